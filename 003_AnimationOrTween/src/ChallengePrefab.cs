@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// One mission button that shows its stars and lets the player in only when the mission is
+/// unlocked.
+/// </summary>
+public class ChallengePrefab : MonoBehaviour {
+	public UILabel name;
+	public Challenge challenge;
+	public UISprite challengeWon;
+	public UILabel score;
+
+	public void FillInfo (Challenge challenge) {
+		this.challenge = challenge;
+		name.text = Localization.Localize(challenge.nameKey);
+		FillInfo ();
+	}
+
+	public void FillInfo () {
+		int obtainedStars = ChallengesConfigCacheManager.Instance.GetChallengeStars(challenge.uid);
+		// The score label is hidden while no stars have been earned.
+		score.gameObject.SetActive (obtainedStars > 0);
+
+		score.text = obtainedStars.ToString ();
+	}
+
+	public void SM_ButtonClicked() {
+		if (ChallengesConfigCacheManager.Instance.IsChallengeEnabled(challenge.uid)) 
+		{
+			Messenger.Broadcast<Challenge>("EnterChallenge", challenge);
+		}else{
+			PopupStack.Instance.BroadcastChallengeMessage("This mission is locked.");
+		}
+	}
+}

@@ -1,0 +1,114 @@
+using System.Collections.Generic;
+
+using UnityEngine;
+
+/// <summary>
+/// Profile picture picker: lists avatars from packs the shop offers, previews the selection and
+/// saves it to the profile on accept.
+/// </summary>
+public class ChangeAvatarPopup : MonoBehaviour
+{
+	public UITexture currentAvatar;
+	public GameObject smallAvatar;
+	public UIGrid grid;
+	private GUIController guiController;
+
+	private int currentAvatarUID;
+
+	public void OnEnable()
+	{
+		BuildAvatarsList();
+
+		// Registered on enable and removed on disable so a hidden popup never reacts to avatar
+		// clicks.
+		Messenger.AddListener<int>("ChangeBigAvatar", ChangeAvatar);
+	}
+
+	public void OnDisable()
+	{
+		Messenger.RemoveListener<int>("ChangeBigAvatar", ChangeAvatar);
+	}
+
+	public void ChangeAvatar(int avatarUID)
+	{
+		currentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(avatarUID)._icon;
+		// The preview keeps its material once created, so only the texture and team colour change
+		// on later picks.
+		if (currentAvatar.material == null)
+		{
+			Material temp = new Material(currentAvatar.shader);
+			temp.mainTexture = currentAvatar.mainTexture;
+			currentAvatar.material = temp;
+		}
+		// The preview is always tinted with the first team's colour.
+		currentAvatar.material.SetColor("_TeamColor", TeamHelper.GetColor(Team.TEAM_1));
+		currentAvatarUID = avatarUID;
+	}
+
+	private void BuildAvatarsList()
+	{
+		int currentAvatarPack = AvatarsConfig.Instance.GetCurrentAvatarPack();
+		AvatarPack tempAvatar = new AvatarPack();
+		GameObject avatar;
+
+		int curAvatarUID = AvatarsConfig.Instance.GetCurrentAvatar().uid;
+
+		List<AvatarPack> avatarPack = AvatarsConfig.Instance.GetUserAvatarsByUID();
+		// Packs the shop does not list are left out, even if the user has them.
+		List<AvatarPack> availAvatarPacks = avatarPack.FindAll(item => ShopController.Instance.IsPackAvailableInShop(item.product_code));
+
+		// Comparing y to x puts purchased packs first; bool ordering puts true after false.
+		availAvatarPacks.Sort((x, y) => ShopController.Instance.IsPackPurchased(y.product_code).CompareTo(ShopController.Instance.IsPackPurchased(x.product_code)));
+
+		for (int i = 0; i < availAvatarPacks.Count; i++)
+		{
+			tempAvatar = availAvatarPacks[i];
+			foreach (Avatar item in tempAvatar.avatars)
+			{
+				avatar = (GameObject)Instantiate(smallAvatar);
+				avatar.transform.parent = grid.transform;
+				avatar.GetComponent<UICheckbox>().radioButtonRoot = grid.transform;
+				avatar.GetComponent<AvatarProfileButton>().SetAvatar(item, true);
+				avatar.GetComponent<UIDragScrollView>().scrollView = grid.transform.parent.GetComponent<UIScrollView>();
+				// The saved avatar's toggle starts active so the radio group opens with it
+				// selected.
+				if (curAvatarUID == item.uid)
+				{
+					avatar.GetComponent<UIToggle>().startsActive = true;
+				}
+				if (ShopController.Instance.IsPackPurchased(tempAvatar.product_code))
+					avatar.GetComponent<AvatarProfileButton>().ShowOnlyApplyButton();
+				else
+					avatar.GetComponent<AvatarProfileButton>().ShowOnlyBuyButton();
+			}
+		}
+		// Only the default avatar is previewed here; for any other, currentAvatarUID stays unset
+		// until a pick arrives through "ChangeBigAvatar".
+		if (curAvatarUID == AvatarsConfig.Instance.GetDefaultAvatarUID())
+		{
+			ChangeAvatar(curAvatarUID);
+		}
+		grid.Reposition();
+	}
+
+	public void OnAcceptChangesEvent()
+	{
+		// The preference is saved before the profile is marked dirty and sent, so the update reads
+		// the new id.
+		PlayerPrefsExt.SetInt("avatar_id", currentAvatarUID);
+		PlayerPrefsExt.Save();
+
+		NetworkController.IsProfileDirty = true;
+		
+		Messenger.Broadcast("UpdateMyAvatar");
+		NetworkController.Instance.UpdateProfile();
+
+		PopupStack.Instance.TryToClose();
+	}
+	
+	public void OnBuyAvatarsEvent()
+	{
+		PopupStack.Instance.TryToClose();
+		Messenger.Broadcast("ShowShopAvatars");
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+
+public class ControllInfoPopup : MonoBehaviour
+{
+    public UILabel labelName;
+    public UILabel labelDescription;
+    public UITexture imageTexture;
+
+    public void ShowPopup(InfoData data)
+    {
+        labelName.text = Localization.GetByKey(data.NameKey);
+        labelDescription.text = Localization.GetByKey(data.DescriptionKey);
+        // The image is optional: an empty path or a missing texture widget keeps whatever texture
+        // was shown before.
+        if (!string.IsNullOrEmpty(data.ImageConfig) && imageTexture != null)
+        {
+            imageTexture.mainTexture = ResourcesHelper.GetResources(data.ImageConfig) as Texture2D;
+            // Resizes the widget to the loaded texture's native size.
+            imageTexture.MakePixelPerfect();
+        }    
+    }
+
+
+}

@@ -1,0 +1,90 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class DailyQuestsCompletedPopup : MonoBehaviour
+{
+    public UITexture questIcon;
+    public UILabel titleQuest;
+    public UILabel eloLable;
+    public UILabel coinsLabel;
+
+    private bool _isClosed;
+    private BetterList<DailyQuest> _quests = new BetterList<DailyQuest>();
+
+    private void Init(DailyQuest quest)
+    {
+        if (quest == null)
+            return;
+
+        titleQuest.text = quest.Title;
+        eloLable.text = quest.Reward.Elo.ToString();
+        coinsLabel.text = quest.Reward.Coins.ToString();
+
+        //Icon
+        ResourcesHelper.LoadTexture(questIcon, quest.icon);
+    }
+
+    public void Init(List<DailyQuest> compleatedQuests)
+    {
+        _quests.Clear();
+        
+        // Stops an earlier run so two sequences never fade the same popup.
+        StopCoroutine("SC_ShowingQuests");
+
+        foreach (DailyQuest item in compleatedQuests)
+        {
+            // Only quests whose step equals RequireStep exactly are shown.
+            if (item.CurrentStep == item.RequireStep)
+                _quests.Add(item);
+        }
+
+        if(_quests != null && _quests.size > 0)
+            StartCoroutine("SC_ShowingQuests");
+    }
+
+    IEnumerator SC_ShowingQuests()
+    {
+            // Waits one frame before the first fade.
+            yield return null;
+
+            float t0 = Time.realtimeSinceStartup;
+            float elapsed = 0.0f;
+            _isClosed = false;
+
+        for (int i = 0; i < _quests.size; i++)
+        {
+            // The callback runs after the fade-out, when i has already moved on, so it reads
+            // _quests at a later index, which can be past the last quest.
+            EventDelegate.Add(TweenAlpha.Begin(gameObject, 0.3f, 0f).onFinished, () =>
+            {
+                Init(_quests[i]);
+                CompleatedDailyQuestsContainer.Instance.currentUserCompleatedQuests.Remove(_quests[i]);
+
+                TweenAlpha.Begin(gameObject, 0.3f, 1f);
+            }, true);
+
+            t0 = Time.realtimeSinceStartup;
+            elapsed = 0.0f;
+            _isClosed = false;
+            // Each quest stays up for 3 seconds of real time, so it ignores time scale, or until
+            // SM_OnClick closes it early.
+            while (elapsed < 3.0f && !_isClosed)
+            {
+                elapsed = Time.realtimeSinceStartup - t0;
+                yield return null;
+            }     
+        }
+
+        // After the last quest the popup fades out and destroys itself.
+        EventDelegate.Add(TweenAlpha.Begin(gameObject, 0.3f, 0f).onFinished, () =>
+        {
+            Destroy(gameObject);
+        }, true);      
+    }
+
+    public void SM_OnClick()
+    {
+        _isClosed = true;
+    }
+}

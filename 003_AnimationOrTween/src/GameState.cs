@@ -1,0 +1,9 @@
+/// <summary>
+/// Playing is 0, so default(GameState) is Playing.
+/// </summary>
+public enum GameState
+{
+	Playing,
+	Won,
+	Lost
+}

@@ -1,0 +1,585 @@
+using UnityEngine;
+using System.Linq;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+using Audio;
+
+public partial class HUD : MonoBehaviour
+{
+	// Replay animation
+
+	public static void ShowReplayAnimation()
+	{
+		// Each replay entry point restarts the queue from scratch. It does nothing while no HUD
+		// instance is registered.
+		if (ce73f94744427d5c896984c8d4ade0bed == null)
+			return;
+		IsReplayAnimationPlaying = true;
+		c2ae78581d45c6c7776c0837fba807273.Clear();
+		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_LabelShowAnimation);
+		// Challenge and Tutorial games have no turn banner step between the labels.
+		if (GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial)
+			c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_OpponentHandAnimation);
+		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_PlayerLabelShowAnimation);
+		ce73f94744427d5c896984c8d4ade0bed.SM_OnReplayAnimation();
+	}
+
+	public static void ShowRealTimeReplayAnimation()
+	{
+		if (ce73f94744427d5c896984c8d4ade0bed == null)
+			return;
+		IsReplayAnimationPlaying = true;
+		c2ae78581d45c6c7776c0837fba807273.Clear();
+		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.DealOpponentCardBlitzGame);
+		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_PlayerLabelHideAnimation);
+		if (GameController.IsMyBlitzGame() == true && GameController.onlineGameMode == OnlineGameMode.Blitz)
+		{
+			c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.ShowAnimationBlitzGame);
+			// The extra hand animation is queued only while replaying in real time and when the
+			// value of initDeck2 is zero.
+			if (NetworkController.Instance.currentGame.initDeck2 == 0 && GameController.Instance.IsRealTimeReplaying)
+				c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_OpponentHandAnimation);
+		}
+		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_PlayerInfoShowAnimation);
+		ce73f94744427d5c896984c8d4ade0bed.SM_OnReplayAnimation();
+	}
+
+	public static void ShowTurnFinishedReplayAnimation()
+	{
+		if (ce73f94744427d5c896984c8d4ade0bed == null)
+			return;
+		IsReplayAnimationPlaying = true;
+		c2ae78581d45c6c7776c0837fba807273.Clear();
+		if (GameController.IsMyBlitzGame() == true && GameController.onlineGameMode == OnlineGameMode.Blitz)
+			c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_OpponentHandAnimation);
+		ce73f94744427d5c896984c8d4ade0bed.SM_OnReplayAnimation();
+	}
+
+	public static bool IsReplayAnimationPlaying
+	{
+		get;
+		private set;
+	}
+
+	void SM_OnReplayAnimation()
+	{
+		// A turn banner from the previous step is destroyed before the next step runs, so only one
+		// banner is on screen at a time.
+		if (ce44ad42b25203a29b487ccd61bd2ec7a != null)
+		{
+			Destroy(ce44ad42b25203a29b487ccd61bd2ec7a);
+			IgnoreSkip = false;
+		}
+		// Each queued step receives the name of this method as its completion message. When the
+		// step finishes it calls back here, and the next step runs. An empty queue marks the
+		// replay as finished.
+		if (c2ae78581d45c6c7776c0837fba807273.Count > 0)
+			c2ae78581d45c6c7776c0837fba807273.Dequeue()("SM_OnReplayAnimation");
+		else
+			IsReplayAnimationPlaying = false;
+	}
+
+	public void SM_PlayerLabelHideAnimation(string message)
+	{
+		playerLabel.SetActive(false);
+		gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+	}
+
+	public void SM_ShowCardSwapped(Callback callback)
+	{
+		GameObject swappedPopup = (GameObject)Instantiate(cardSwappedPopupPrefab);
+		c96c1ed925ed209793072e21083880735 = swappedPopup.GetComponent<CardSwappedController>();
+		c96c1ed925ed209793072e21083880735.Finished = callback;
+		SoundManager.Instance.cls_play(new Sound(opponentUseCardSound));
+	}
+
+	public void HideCardSwapped()
+	{
+		if (c96c1ed925ed209793072e21083880735 != null)
+			c96c1ed925ed209793072e21083880735.Hide();
+	}
+
+	public void SM_ShowCardExtraUsing(Callback callback, string texturePath, string description)
+	{
+		GameObject swappedPopup = (GameObject)Instantiate(cardExtraUsingPopupPrefab);
+		c96c1ed925ed209793072e21083880735 = swappedPopup.GetComponent<CardSwappedController>();
+		c96c1ed925ed209793072e21083880735.UseSpecialInfo = true;
+		c96c1ed925ed209793072e21083880735.PathTexture = texturePath;
+		c96c1ed925ed209793072e21083880735.DescriptionKey = description;
+		c96c1ed925ed209793072e21083880735.Finished = callback;
+		SoundManager.Instance.cls_play(new Sound(opponentUseCardSound));
+	}
+
+	public void HideCardExtraUsing()
+	{
+		if (c96c1ed925ed209793072e21083880735 != null)
+			c96c1ed925ed209793072e21083880735.Hide();
+	}
+
+	void ShowAnimationBlitzGame(string message)
+	{
+		HideOpponentHand();
+		HideOpponentExtra();
+		DealOpponentCardsAnimation(message);
+	}
+
+	void SM_OpponentHandAnimation(string message)
+	{
+		// For Arabic, the banner slide is replaced by the right extra button routine, which gets
+		// the same completion message.
+		if (GameSettings.Instance.Language() == "ar" || GameSettings.Instance.IsArabicDevice())
+		{
+			SetSpriteRightButtonExtra("const_TurnReplay", false);
+			StartCoroutine(RightExtraButtonFire(message));
+			return;
+		}
+
+
+		TeamConfig config = TeamsConfig.Instance.GetTeamConfigByUID(TeamHelper.GetPlayerConfigByTeam(GameController.Instance.CurrentTeam));
+		ce44ad42b25203a29b487ccd61bd2ec7a = (GameObject)Instantiate(config.gameAreaLabelPrefab);
+		UILabel labelNumber = ce44ad42b25203a29b487ccd61bd2ec7a.transform.Find("LabelNumber").gameObject.GetComponent<UILabel>();
+		labelNumber.text = (GameController.Instance.GetCurrentTurn() + 1).ToString();
+
+		Camera camera = NGUITools.FindCameraForLayer(ce44ad42b25203a29b487ccd61bd2ec7a.layer);
+		float offsetx = NGUIMath.CalculateAbsoluteWidgetBounds(ce44ad42b25203a29b487ccd61bd2ec7a.transform).size.x / 2;
+
+		// Both points lie half the banner width outside the screen edges, so the banner enters and
+		// leaves fully off screen.
+		Vector3 _leftPoint = camera.ScreenToWorldPoint(new Vector3(-offsetx, 0, camera.nearClipPlane + 50));
+		Vector3 _rightPoint = camera.ScreenToWorldPoint(new Vector3(camera.pixelWidth + offsetx, 0, camera.nearClipPlane + 50));
+
+		if (gongSound != null) SoundManager.Instance.cls_play(new Sound(gongSound));
+
+		ce44ad42b25203a29b487ccd61bd2ec7a.transform.position = _leftPoint;
+		Hashtable param = new Hashtable();
+		param.Add("delay", 0.2f);
+		param.Add("x", 0);
+		param.Add("easetype", iTween.EaseType.easeOutBack);
+		param.Add("time", 0.3f);
+		iTween.MoveTo(ce44ad42b25203a29b487ccd61bd2ec7a, param);
+
+		param = new Hashtable();
+		param.Add("x", _rightPoint.x);
+		param.Add("delay", 1.5f);
+		param.Add("easetype", iTween.EaseType.easeOutQuad);
+		if (!string.IsNullOrEmpty(message))
+		{
+			param.Add("oncomplete", message);
+			param.Add("oncompletetarget", this.gameObject);
+		}
+		param.Add("time", 0.15f);
+		iTween.MoveTo(ce44ad42b25203a29b487ccd61bd2ec7a, param);
+	}
+
+	void DealOpponentCardBlitzGame(string message)
+	{
+		Hashtable param = new Hashtable();
+		// Moves the label up by its own height, which hides it above the top point it was shown
+		// from.
+		param.Add("y", playerLabel.transform.position.y - NGUIMath.CalculateAbsoluteWidgetBounds(playerLabel.transform).size.y);
+		param.Add("easetype", iTween.EaseType.easeOutQuint);
+		param.Add("time", 0.2f);
+		if (!string.IsNullOrEmpty(message))
+		{
+			param.Add("oncomplete", message);
+			param.Add("oncompletetarget", this.gameObject);
+		}
+		iTween.MoveTo(playerLabel, param);
+
+		// If the label is inactive or no tween was started, no oncomplete fires, so the message is
+		// sent directly here. Without this the replay queue would stall.
+		if (!playerLabel.activeInHierarchy || playerLabel.GetComponent<iTween>() == null)
+			gameObject.SendMessage(message);
+	}
+
+	void SM_PlayerLabelShowAnimation(string message)
+	{
+
+		if (!playerLabel.activeInHierarchy)
+			playerLabel.SetActive(true);
+
+		UILabel playerLabel_label = playerLabel.transform.GetComponentInChildren<UILabel>();
+		UITexture playerLabel_texture = playerLabel.GetComponentInChildren<UITexture>();
+
+		if (GameController.IsMyBlitzGame() == true)
+		{
+			if (GameController.Instance.CurrentTeam == GameController.Instance.OwnTeam)
+			{
+				playerLabel_label.text = Localization.Get("const_YourTurn");
+				playerLabel_texture.mainTexture = AvatarsConfig.Instance.DefaultAvatar().spriteComponent;
+
+				// The texture gets its own material the first time, so that setting _TeamColor
+				// affects only this label.
+				if (playerLabel_texture.material == null)
+				{
+					Material mat = new Material(playerLabel_texture.shader);
+					mat.mainTexture = playerLabel_texture.mainTexture;
+					playerLabel_texture.material = mat;
+				}
+				playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(GameController.Instance.OwnTeam));
+			}
+			else
+			{
+				playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), NetworkController.Instance.Current.name);
+				playerLabel_texture.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatar).spriteComponent;
+
+				Color teamPlayerColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.team);
+				// A team value of 0 falls back to the current team colour instead of the
+				// configured colour.
+				if (NetworkController.Instance.Current.team == 0)
+					teamPlayerColor = TeamHelper.GetColorByTeam(GameController.Instance.CurrentTeam);
+
+				if (playerLabel_texture.material == null)
+				{
+					Material mat = new Material(playerLabel_texture.shader);
+					mat.mainTexture = playerLabel_texture.mainTexture;
+					playerLabel_texture.material = mat;
+				}
+				playerLabel_texture.material.SetColor("_TeamColor", teamPlayerColor);
+			}
+			if (GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.IsRealTimeReplaying)
+			{
+				DealOpponentCards(null);
+			}
+		}
+		else if (GameController.gameMode == GameMode.HotSeat)
+		{
+			if (GameController.Instance.CurrentTeam == Team.TEAM_2)
+				playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), HotSeatController.Instance.currentHotSeatData.player2Name);
+			else if (GameController.Instance.CurrentTeam == Team.TEAM_1)
+				playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), HotSeatController.Instance.currentHotSeatData.player1Name);
+
+			playerLabel_texture.mainTexture = AvatarsConfig.Instance.DefaultAvatar().spriteComponent;
+			if (playerLabel_texture.material == null)
+			{
+				Material mat = new Material(playerLabel_texture.shader);
+				mat.mainTexture = playerLabel_texture.mainTexture;
+				playerLabel_texture.material = mat;
+			}
+
+			if (GameController.Instance.CurrentTeam == Team.TEAM_2)
+				playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(Team.TEAM_2));
+			else if (GameController.Instance.CurrentTeam == Team.TEAM_1)
+				playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(Team.TEAM_1));
+
+		}
+		else if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
+		{
+			playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), Localization.Get("const_Enemy"));
+			// A missing gameData2 or an avatar UID of -1 uses the default avatar.
+			playerLabel_texture.mainTexture = (GameController.Instance.gameData2 != null && GameController.Instance.gameData2.opponentAvatarUID != -1) ?
+			                                       AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.opponentAvatarUID).spriteComponent :
+					AvatarsConfig.Instance.DefaultAvatar().spriteComponent;
+
+			if (playerLabel_texture.material == null)
+			{
+				Material mat = new Material(playerLabel_texture.shader);
+				mat.mainTexture = playerLabel_texture.mainTexture;
+				playerLabel_texture.material = mat;
+			}
+			playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(Team.TEAM_2));
+		}
+
+		Camera camera = NGUITools.FindCameraForLayer(playerLabel.layer);
+		
+		// The label is placed at the screen's top centre, then tweened up by its own height in
+		// local space.
+		Vector3 _topCenterPoint = camera.ScreenToWorldPoint(new Vector3(camera.pixelWidth * 0.5f, 0, camera.nearClipPlane + 50));
+
+		playerLabel.transform.position = _topCenterPoint;
+		Hashtable param = new Hashtable();
+		param.Add("delay", 0.1f);
+		param.Add("x", 0);
+		param.Add("isLocal", true);
+		param.Add("y", playerLabel.transform.localPosition.y + NGUIMath.CalculateAbsoluteWidgetBounds(playerLabel.transform).size.y);
+		param.Add("easetype", iTween.EaseType.easeOutQuint);
+		param.Add("time", 0.2f);
+		if (!string.IsNullOrEmpty(message))
+		{
+			param.Add("oncomplete", message);
+			param.Add("oncompletetarget", this.gameObject);
+		}
+		iTween.MoveTo(playerLabel, param);
+	}
+
+	void DealOpponentCards(string message)
+	{
+		// Clear every slot before dealing, so that redealing never stacks a second card back on
+		// one slot.
+		foreach (Transform tr in ceaa0e1f52708af62dec1ff24a0b155da)
+		{
+			if (tr.childCount > 0)
+				Destroy(tr.GetChild(0).gameObject);
+		}
+
+		// Six hand slots: only the last N slots get a card back, where N is the blitz cards still
+		// in hand. With 4 in hand, slots 2 to 5 are filled and slots 0 and 1 stay empty.
+		int index = 6 - GameController.Instance.CurrentDeck.GetBlitzCardsInHand().Count;
+		TeamConfig opponentTeam = TeamsConfig.Instance.GetTeamConfigByUID(TeamHelper.GetPlayerConfigByTeam(GameController.Instance.CurrentTeam));
+
+		for (int i = index; i < 6; ++i)
+		{
+			GameObject go = NGUITools.AddChild(ceaa0e1f52708af62dec1ff24a0b155da[i].gameObject, cardBackPrefab);
+			go.GetComponentInChildren<UISprite>().spriteName = opponentTeam.cardTypeSprite;
+
+			UITexture back = go.GetComponentInChildren<UITexture>();
+			ResourcesHelper.LoadImageAtURL(back, opponentTeam.cardBackSpritePath);
+			back.gameObject.SetActive(false);
+		}
+
+		opponentExtraCarousel.Clear();
+
+		// Card backs are made for extra cards whose state is anything other than IN_HAND.
+		for (int i = 0; i < GameController.Instance.CurrentDeck.GetExtraCardsInHand().FindAll(
+			s => s.cardState != CardState.IN_HAND).Count; ++i)
+		{
+			GameObject go2 = (Instantiate(cardBackPrefab) as GameObject);
+			go2.GetComponentInChildren<UISprite>().spriteName = "extra-120x160";
+
+			UITexture back2 = go2.GetComponentInChildren<UITexture>();
+			ResourcesHelper.LoadImageAtURL(back2, "HUD/Cards/CardsBack/extra_back");
+			back2.gameObject.SetActive(false);
+
+			opponentExtraCarousel.AddCell(go2);
+		}
+		opponentExtraCarousel.CreateCells();
+		
+				UpdateButtonState();
+
+
+		// Slide the hand in only when neither the hand nor the extra panel is already shown.
+		// Otherwise forward the message at once, so the replay queue still advances.
+		if (!ca17f26920894b575a74ebe5cea9ac85b && !c33170e9579904ff541bae159cde8c109)
+			ShowOpponentHand(message);
+		else
+		if (!string.IsNullOrEmpty(message))
+			gameObject.SendMessage(message);
+	}
+
+	void ShowOpponentHand(string message)
+	{
+		ca17f26920894b575a74ebe5cea9ac85b = true;
+		HideOpponentExtra();
+		Hashtable param = new Hashtable();
+		param.Add("isLocal", true);
+		param.Add("y", c0d2dda1573d6db222612ac7804d9ca7a);
+		param.Add("easetype", iTween.EaseType.easeOutBack);
+		param.Add("time", 0.3f);
+		if (!string.IsNullOrEmpty(message))
+		{
+			param.Add("oncomplete", message);
+			param.Add("oncompletetarget", this.gameObject);
+		}
+		iTween.MoveTo(opponentHandBlitz, param);
+	}
+
+	void HideOpponentHand()
+	{
+		// A running hand tween is about to be replaced and will never fire its oncomplete, so the
+		// replay queue is advanced here by hand.
+		if (opponentHandBlitz.GetComponent<iTween>() != null)
+			ce73f94744427d5c896984c8d4ade0bed.SM_OnReplayAnimation();
+
+		ca17f26920894b575a74ebe5cea9ac85b = false;
+		Hashtable param = new Hashtable();
+		param.Add("isLocal", true);
+		// Hidden position is 200 units below the shown y.
+		param.Add("y", c0d2dda1573d6db222612ac7804d9ca7a - 200);
+		param.Add("easetype", iTween.EaseType.easeOutBack);
+		param.Add("time", 0.3f);
+
+		iTween.MoveTo(opponentHandBlitz, param);
+	}
+
+	void ShowOpponentExtra()
+	{
+		// The hand and the extra panel are exclusive: showing one hides the other, and each flag
+		// tracks which one is out.
+		c33170e9579904ff541bae159cde8c109 = true;
+		HideOpponentHand();
+		// Shown and hidden extra panel positions are y 462 and y -462.
+		TweenPosition.Begin(opponentExtraCardsPanel, 0.3f, new Vector3(opponentExtraCardsPanel.transform.localPosition.x, 462, 0));
+		opponentExtraCardsPanel.GetComponent<TweenPosition>().method = UITweener.Method.EaseOut;
+	}
+
+	void HideOpponentExtra()
+	{
+		c33170e9579904ff541bae159cde8c109 = false;
+		TweenPosition.Begin(opponentExtraCardsPanel, 0.3f, new Vector3(opponentExtraCardsPanel.transform.localPosition.x, -462, 0));
+		opponentExtraCardsPanel.GetComponent<TweenPosition>().method = UITweener.Method.EaseOut;
+	}
+
+	void UpdateUISelectedCell(int index)
+	{
+		if (c33170e9579904ff541bae159cde8c109)
+			ShowOpponentHand(null);
+
+		// Only one slot is raised at a time. The previous slot drops back before the new index is
+		// recorded. -1 means none is raised.
+		if (c571dbc9524d3f53416b821cb47a9d8c2 != -1)
+			DeselectCard(c571dbc9524d3f53416b821cb47a9d8c2);
+
+		c571dbc9524d3f53416b821cb47a9d8c2 = index;
+
+		if (ceaa0e1f52708af62dec1ff24a0b155da[index].childCount > 0)
+		{
+			SoundManager.Instance.cls_play(new Sound(opponentSelectCardSound));
+			TweenPosition.Begin(ceaa0e1f52708af62dec1ff24a0b155da[index].GetChild(0).gameObject, 0.05f, new Vector3(0, 50, 0));
+		}
+	}
+
+	void DeselectCard(int index)
+	{
+		c571dbc9524d3f53416b821cb47a9d8c2 = -1;
+		if (ceaa0e1f52708af62dec1ff24a0b155da[index].childCount > 0)
+			TweenPosition.Begin(ceaa0e1f52708af62dec1ff24a0b155da[index].GetChild(0).gameObject, 0.05f, Vector3.zero);
+	}
+
+	void DeselectExtraCard(int index)
+	{
+		c571dbc9524d3f53416b821cb47a9d8c2 = -1;
+		if (ceaa0e1f52708af62dec1ff24a0b155da[index].childCount > 0)
+		{
+			SoundManager.Instance.cls_play(new Sound(opponentDeselectCardSound));
+			TweenPosition.Begin(ceaa0e1f52708af62dec1ff24a0b155da[index].GetChild(0).gameObject, 0.05f, Vector3.zero);
+		}
+	}
+
+	void DeselectOpponentUsingCard()
+	{
+		TweenPosition.Begin(opponentExtraCarousel.GetCenterObject().gameObject, 0.05f, Vector3.zero);
+		StartCoroutine(UseOpponentExtraCardAnimation(GameObject.Instantiate(opponentExtraCarousel.GetCenterObject().gameObject) as GameObject, true));
+	}
+
+	void EnqueueOpponentUsingCard(int index)
+	{
+		ce23f1abbf0364b347c789e1fca73470c.Enqueue(index);
+	}
+
+	void OnOpponentUseCardEvent()
+	{
+		Transform target = null;
+		// The queued slot is used only if it still holds a card; the index is dequeued only in
+		// that case. Otherwise a random slot that still holds a card is picked. If no slot holds a
+		// card, nothing is played.
+		if (ce23f1abbf0364b347c789e1fca73470c.Count > 0 && ceaa0e1f52708af62dec1ff24a0b155da[ce23f1abbf0364b347c789e1fca73470c.Peek()].childCount > 0)
+			target = ceaa0e1f52708af62dec1ff24a0b155da[ce23f1abbf0364b347c789e1fca73470c.Dequeue()].GetChild(0);
+		else
+		{
+			var query = ceaa0e1f52708af62dec1ff24a0b155da.FindAll(s => s.childCount > 0);
+			if (query != null && query.Count > 0)
+				target = query[UnityEngine.Random.Range(0, query.Count)].GetChild(0);
+		}
+
+		// The raised card is lowered only when the played card is a different one.
+		if (c571dbc9524d3f53416b821cb47a9d8c2 != -1 && target != null && ceaa0e1f52708af62dec1ff24a0b155da[c571dbc9524d3f53416b821cb47a9d8c2] != null
+			&& ceaa0e1f52708af62dec1ff24a0b155da[c571dbc9524d3f53416b821cb47a9d8c2].childCount > 0 && (target != ceaa0e1f52708af62dec1ff24a0b155da[c571dbc9524d3f53416b821cb47a9d8c2].GetChild(0)))
+			DeselectExtraCard(c571dbc9524d3f53416b821cb47a9d8c2);
+
+		c571dbc9524d3f53416b821cb47a9d8c2 = -1;
+
+		if (target != null)
+			StartCoroutine(UseOpponentExtraCardAnimation(target.gameObject));
+	}
+
+	/// <summary>
+	/// With extra set, go is a copy of a carousel cell. Its copied tweens are removed first so they
+	/// don't fight the new ones.
+	/// </summary>
+	IEnumerator UseOpponentExtraCardAnimation(GameObject go, bool extra = false)
+	{
+		if (extra)
+		{
+			Destroy(go.GetComponent<TweenPosition>());
+			Destroy(go.GetComponent<TweenScale>());
+		}
+
+		go.transform.parent = ce73f94744427d5c896984c8d4ade0bed.opponentExtraCardsPanel.transform;
+		go.transform.localPosition = Vector3.zero;
+
+		TweenPosition tweenPos = TweenPosition.Begin(go, 0.3f, Vector3.zero);
+		tweenPos.delay = 0.3f;
+		tweenPos.method = UITweener.Method.EaseIn;
+
+		TweenScale tweenScale = TweenScale.Begin(go, 0.3f, new Vector3(1.3f, 1.3f, 1.3f));
+		tweenScale.delay = 0.3f;
+
+		TweenRotation tweenRot = TweenRotation.Begin(go, 0.08f, Quaternion.Euler(0, 0, -20.0f));
+		tweenRot.delay = 0.84f;
+
+		// This wait of 1.2 s covers the delay plus duration of the first tweens, the longest being
+		// rotation at 0.84 + 0.08 s, before the usage is reported and the face is revealed.
+		yield return new WaitForSeconds(1.2f);
+
+		GameController.Instance.SendCardUsageUpdate(go.GetComponent<CardView>());
+
+		UITexture back = go.transform.GetComponentInChildren<UITexture>();
+		back.gameObject.SetActive(true);
+		// The revealed face is tinted with the colour of the team opposite the own team.
+		back.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(TeamHelper.GetInverseTeam(GameController.Instance.OwnTeam)));
+
+		UISprite back2 = go.transform.GetComponentInChildren<UISprite>();
+		back2.enabled = false;
+
+		tweenPos = TweenPosition.Begin(go, 0.4f, new Vector3(0, 169, 0));
+		tweenPos.delay = 0.5f;
+		tweenPos.method = UITweener.Method.EaseOut;
+
+		tweenRot = TweenRotation.Begin(go, 0.6f, Quaternion.identity);
+		tweenRot.delay = 1.2f;
+		tweenRot.method = UITweener.Method.EaseOut;
+
+		tweenScale = TweenScale.Begin(go, 0.4f, new Vector3(0.6f, 0.6f, 0.6f));
+		tweenScale.delay = 0.9f;
+		tweenScale.method = UITweener.Method.EaseOut;
+
+		yield return new WaitForSeconds(0.81f);
+
+		if (!extra)
+		{
+			yield return new WaitForSeconds(1.5f);
+			for (int i = 0; i < 6; ++i)
+			{
+				// The Begin calls return the tweener, so these waits end as soon as Begin returns
+				// one. The card is destroyed once the loop reaches the first empty slot.
+				while (!TweenAlpha.Begin(go, 0.8f, 0))
+					yield return null;
+
+				while (!TweenColor.Begin(go, 0.8f, Color.black))
+					yield return null;
+				if (ceaa0e1f52708af62dec1ff24a0b155da[i].childCount < 1)
+				{
+					Destroy(go);
+					break;
+				}
+		}
+		}
+		else
+		{
+			yield return new WaitForSeconds(1.5f);
+			TweenAlpha.Begin(go, 0, 0);
+			TweenColor.Begin(go, 0.8f, Color.white);
+			go.GetComponent<TweenColor>().method = UITweener.Method.EaseIn;
+			back.gameObject.SetActive(true);
+
+			// Extra cards spin -1440 degrees, which is four full turns, before they are destroyed.
+			while (!TweenRotation.Begin(go, 1, Quaternion.Euler(0, 0, -1440.0f)))
+				yield return null;
+			back.gameObject.SetActive(false);
+			Destroy(go);
+		}
+
+		UpdateButtonState();
+	}
+
+	void OnRightButtonExtra()
+	{
+		opponentExtraCarousel.OnRightButtonReleasedEvent();
+	}
+
+	void OnLeftButtonExtra()
+	{
+		opponentExtraCarousel.OnLeftButtonReleasedEvent();
+	}
+}

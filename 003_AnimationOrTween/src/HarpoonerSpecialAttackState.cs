@@ -1,0 +1,97 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Pulls the target toward the attacker while the attack animation is in its hitting phase, then
+/// commits the target's new tile as a queued command.
+/// </summary>
+public class HarpoonerSpecialAttackState : SpecialAttackState
+{
+
+    private BaseCharacter enemyUnit;
+    private Vector3 direction;
+    private BaseCharacter target;
+    private float pullDistance;
+
+    #region Setter/Getter
+
+    public override string GetName()
+    {
+        return ToString();
+    }
+
+    #endregion
+
+    #region Interface implementation of IState
+
+    public override void Enter(FiniteStateAutomaton fsaOwner)
+    {
+        enemyUnit = ((BaseCharacter) fsaOwner.Owner);
+        direction = AbilityNode.BestDirection(enemyUnit.GetTile()).normalized;
+
+        target = (BaseCharacter) AbilityNode.GetTarget();
+
+        // Pull covers every tile between target and attacker except the last, scaled by 1.7 units
+        // per tile; a target three tiles away moves (3-1)*1.7 = 3.4 units.
+        pullDistance = (target.GetTile().DistanceTo(enemyUnit.GetTile()) - 1) * 1.7f;
+
+        // The fields must be set before the base Enter runs, since Run and Leave read them.
+        base.Enter(fsaOwner);
+
+    }
+
+    public override StateResult Run(FiniteStateAutomaton fsaOwner)
+    {
+        if (enemyUnit.animationController.AnimationExist(AnimationType.ATTACK))
+        {
+            if (isHitting)
+            {
+                // Spreading the distance over hitDuration means the full pull is covered once the
+                // hitting phase has lasted that long.
+                target.transform.position += direction * Time.deltaTime * (pullDistance / hitDuration);
+            }
+            return StateResult.success;
+        }
+        else
+        {
+            return new StateResult(StateResult.Code.RunNewState, stateLeave);
+        }
+    }
+
+    public override void Leave(FiniteStateAutomaton fsaOwner)
+    {
+        isHitting = false;
+        // The tile is read from the target at this point, so the receiver is computed from
+        // wherever the target stands when the state is left.
+        Tile tile = target.GetTile();
+        TilePropertyChangeCommand command = new TilePropertyChangeCommand();
+        command.Sender = target.GetTile();
+        // Same per-tile offset as the pull in Enter, measured again from the target's current
+        // tile.
+        command.Receiver = GridManager.Instance.Grid.GetTile(tile.GetCoordinatesAxial() + direction * (float) (tile.DistanceTo(enemyUnit.GetTile()) - 1) * 1.7f);
+        command.SetCallback(new Callback<Tile>(target.SetTile));
+
+        GameController.Instance.AddCommand(command);
+
+        base.Leave(fsaOwner);
+    }
+
+    public override void OnInterrupted(bool wasForceToLeave)
+    {
+        // A forced leave queues no tile change; only an interruption during the hit does.
+        if (isHitting && !wasForceToLeave)
+        {
+            Tile tile = target.GetTile();
+            TilePropertyChangeCommand command = new TilePropertyChangeCommand();
+            command.Sender = target.GetTile();
+            // Uses the distance stored in Enter rather than recomputing it from the current tiles.
+            command.Receiver = GridManager.Instance.Grid.GetTile(tile.GetCoordinatesAxial() + direction * pullDistance);
+            command.SetCallback(new Callback<Tile>(target.SetTile));
+
+            GameController.Instance.AddCommand(command);
+        }
+        base.OnInterrupted(wasForceToLeave);
+    }
+
+    #endregion
+}

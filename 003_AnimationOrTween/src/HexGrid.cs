@@ -1,0 +1,501 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+public class HexGrid
+{
+    #region PRIVATE FIELD
+
+    private float _height;
+    private float _xwidth;
+    private float _zwidth;
+    private float _yoffset;
+    private float _outer_size;
+    private float _inner_size;
+    private float _height_minor;
+    private float _distance;
+    private float _vert;
+
+    public List<Tile> Tiles = new List<Tile>();
+
+    private Point[] _zeroedTiles;
+
+    private int _width;
+    private int _heigth;
+
+    private float _gridX = 10f;
+
+    private float _gridZ = 10f;
+
+    private bool _shiftFirstRow;
+    private bool _isLoading;
+    private bool _isNetworkLoading;
+
+    #endregion
+
+    #region PUBLIC PROPERTIES
+
+    public int Width { get { return _width; } protected set { _width = value; } }
+    public int Height { get { return _heigth; } protected set { _heigth = value; } }
+    public bool ShiftFirstRow { get { return _shiftFirstRow; } protected set { _shiftFirstRow = value; } }
+    public float OuterSize { get { return _outer_size; } }
+    public float CellHeight { get { return _height_minor; } }
+    public float FullCellDistance { get { return _distance; } }
+    public float CellWidth { get { return _vert; } }
+    public bool IsLoading { get { return _isLoading; } protected set { _isLoading = value; } }
+    public bool IsNetworkLoading { get { return _isNetworkLoading; } protected set { _isNetworkLoading = value; } }
+
+    #endregion
+
+    #region PUBLIC FUNCTIONS
+
+    public HexGrid()
+    {
+        Width = 5;
+        Height = 5;
+        ShiftFirstRow = false;
+        IsLoading = false;
+        IsNetworkLoading = false;
+    }
+
+    public void SetGridSize(Vector3 size)
+    {
+        _gridX = size.x;
+        _height = size.y;
+        _gridZ = size.z;
+    }
+
+    public Vector3 GetGridSize()
+    {
+        return new Vector3(_gridX, _height, _gridZ);
+    }
+
+    #endregion
+
+    #region PRIVATE FUNCTIONS
+
+    private void Init()
+    {
+        CalculateGridParams();
+        InitGridCells();
+    }
+
+    /// <summary>
+    /// Derives hex metrics from the cell size. With gridX = gridZ = 10: outer 5, inner 7.5, minor
+    /// height 5·√3/2 ≈ 4.33, vert 10, distance ≈ 8.66, and for Width 5 the x width is √3·5·5 ≈
+    /// 43.3.
+    /// </summary>
+    private void CalculateGridParams()
+    {
+        this._outer_size = Mathf.Max(_gridX, _gridZ) / 2;
+        this._inner_size = 1.5f * this._outer_size;
+        // This is r·√3/2, the distance from a hex centre to the middle of a flat edge.
+        this._height_minor = Mathf.Sqrt(this._outer_size * this._outer_size - this._outer_size / 2 * (this._outer_size / 2));
+        this._vert = 2 * this._outer_size;
+        this._distance = 2 * this._height_minor;
+        this._xwidth = Mathf.Sqrt(3) * this._outer_size * Width;
+        this._yoffset = _height;
+        this._zwidth = this._outer_size * (1.5f * Height + 0.5f);
+    }
+
+    public Vector3 GetSize()
+    {
+        return new Vector3(this._xwidth, this._yoffset, this._zwidth);
+    }
+
+    private Vector3 GetStartPosition()
+    {
+        Vector3 pos = new Vector3(_gridX / 2 - this._xwidth / 2, _height / 2 + this._yoffset / 2 , -this._zwidth / 2 + _gridZ / 2);
+
+        return pos;
+    }
+
+    public Vector3 GetPositionForTile(Tile element)
+    {
+        return GetPositionForTile(element.Position);
+    }
+
+    public Vector3 GetPositionForTile(Point tile)
+    {
+        Vector2 coords = new Vector2((float)tile.X, (float)tile.Y);
+        return GetPositionForTile(coords);
+    }
+    public Vector3 GetPositionForTile(Vector2 el)
+    {
+        Vector3 pos = GetStartPosition();
+
+        float shift = 0;
+        // Rows matching this parity are pushed half a cell to the right; rows step by three
+        // quarters of the cell depth.
+        if (!ShiftFirstRow && el.y % 2 != 0 || ShiftFirstRow && el.y % 2 == 0)
+            shift = (this._gridX / 2);
+
+        float x = el.x * _gridX + pos.x + shift;
+        float z = pos.z + el.y * _gridZ * 0.75f;
+        
+        const float y = 0;
+
+        return new Vector3(x, y, z);       
+    }
+
+    public bool IsInShiftedRow(int y)
+    {
+        return ((ShiftFirstRow && y % 2 != 0) || (!ShiftFirstRow && y % 2 == 0));
+    }
+
+    public Point GetTileFromPosition(Vector3 layerPosition)
+    {
+
+        Vector3 pos = GetStartPosition();       
+    
+        // Offsets by half a cell so that a cell centre lands inside its box rather than on a box
+        // edge.
+        float x = layerPosition.x - pos.x + this._height_minor;
+        float z = layerPosition.z - pos.z + this._outer_size;
+
+        // e is half the outer size (2r − 1.5r) and c ≈ 1/√3 is the slope of a slanted hex edge;
+        // with r = 5, e = 2.5 and c ≈ 0.577. The branches below move the result to a neighbour
+        // when the point falls in a corner triangle of the rectangular box.
+        float e = this._vert - this._inner_size;
+        float c = e / this._height_minor;
+
+        // Boxes are one full cell distance wide and 1.5·r deep, matching the 0.75 row step used
+        // for placement.
+        int ex = (int)Mathf.Floor(x / this._distance);
+        int ei = (int)Mathf.Floor(z / this._inner_size);
+        Vector2 deltaCoords = new Vector2(x - ex * this._distance, z - ei * this._inner_size);
+
+        if (IsInShiftedRow(ei))
+        {
+            if (deltaCoords.y < -c * deltaCoords.x + e)
+            {
+                ex--;
+                ei--;
+            }
+            else if (deltaCoords.y < c * deltaCoords.x - e)
+            {
+                ei--;
+            }
+        }
+        else
+        {
+            if (deltaCoords.x >= this._height_minor)
+            {
+                if (deltaCoords.y < -c * deltaCoords.x + e * 2)
+                {
+                    ei--;
+                }
+            }
+            else
+            {
+                if (deltaCoords.y < c * deltaCoords.x)
+                {
+                    ei--;
+                }
+                else
+                {
+                    ex--;
+                }
+            }
+        }
+        return new Point(ex, ei);
+    }
+    
+    private void InitGridCells()
+    {
+        // Builds one extra ring of cells at −1 and at Height or rowWidth. They are kept as
+        // disabled tiles, along with any zeroed tiles.
+        for (float y = -1; y <= Height; y++)
+        {
+            float rowWidth = Width;
+            // In C#, the remainder of a negative number keeps its sign, so row −1 gives −1 and is
+            // treated as an odd row.
+            if ((!ShiftFirstRow && y % 2 != 0) || (ShiftFirstRow && y % 2 == 0))
+            {
+                //In these rows will be one cell less
+                if ((Width + 0.5) * _gridX > _xwidth)
+                    rowWidth--;
+            }
+
+            for (float x = -1; x <= rowWidth; x++)
+            {
+                var cell = new Tile((int) x, (int) y, this);
+
+                Tiles.Add(cell);
+
+                if (y < 0 || y >= Height || x < 0 || x >= rowWidth || (_zeroedTiles != null && _zeroedTiles.Contains(cell.Position)))
+                {
+                    cell.Enabled = false;
+                    cell.SetState(false);
+                }
+            }
+        }
+
+        //neighboursadd
+        for (int i = 0; i < Tiles.Count; i++)
+        {
+            Tiles[i].AddNeigbours(Tiles);
+        }
+    }
+
+    public List<Tile> GetCells()
+    {
+        return Tiles;
+    }
+
+    public Tile GetCell(int x, int y)
+    {
+        return GetCell(new Point(x, y));
+    }
+
+    public Tile GetCell(Point point)
+    {
+        // Linear search; returns null when no tile has that position.
+        return Tiles.Find(element => Point.IsEqual(element.Position, point));
+    }
+
+    public Tile GetCell(Vector3 layerPosition)
+    {
+        return GetCell(GetTileFromPosition(layerPosition));
+    }
+
+    public void LoadConfigStringified(TextAsset config)
+    {
+        if (config == null)
+            return;
+
+        LoadConfigStringified(config.text);
+    }
+
+    public void LoadConfigStringified(string stringified)
+    {
+        Hashtable hash = MiniJsonExtensions.hashtableFromJson(stringified);
+        HexGridData data = new HexGridData(hash);
+        LoadConfig(data);
+    }
+
+    public void LoadConfig(HexGridData gridConfig)
+    {
+        IsLoading = true;
+        IsNetworkLoading = true;
+
+        this._heigth = gridConfig.Height;
+        this._width = gridConfig.Width;
+        
+        this.ShiftFirstRow = gridConfig.ShiftFirstRow;
+        this._zeroedTiles = gridConfig.ZeroedTiles;
+
+        Init();
+
+        foreach (var item in gridConfig.Items)
+        {
+            // Only entries with a positive unit ID create a unit; the rest are skipped.
+            if (item.ID > 0)
+            {
+                string relPath = BaseUnitCacheManager.Instance.GetUnitWithId(item.ID).Prefab;
+                var obj = ResourcesHelper.GetInstance(item.Team, relPath);
+
+                obj = GameObject.Instantiate(obj) as GameObject;
+                BaseUnit hex = obj.GetComponent<BaseUnit>();
+
+                hex.LoadConfig(item);
+
+                Messenger.Broadcast<BaseUnit>("OnUnitCreated", hex);
+            }
+        }
+        IsLoading = false;
+        IsNetworkLoading = false;
+        BaseUnit.LoadTeamStrings();
+    }
+
+    public void Update(HexGridData gridConfig)
+    {
+        foreach (var item in gridConfig.Items)
+        {
+            // Only units that already exist and have a positive instance ID are updated; unknown
+            // ones are ignored.
+            if (item.ID > 0 && item.InstanceID > 0)
+            {
+                var hex = BaseUnit.GetById(item.InstanceID);
+                if (hex != null)
+                {
+                    hex.Update(item);
+                }
+            }
+        }
+    }
+
+    public void UpdateWithServerResult(string requestResult)
+    {
+    }
+
+    public HexGridData GetConfig()
+    {
+        return new HexGridData
+        {
+            Height = _heigth,
+            Width = _width,
+            ShiftFirstRow = _shiftFirstRow,
+            ZeroedTiles = _zeroedTiles,
+            Items = BaseUnit.GetGridState()
+        };
+    }
+
+    public void LoadConfig(GridConfig gridConfig)
+    {
+        IsLoading = true;
+
+        if (gridConfig == null)
+            gridConfig = new GridConfig();
+
+        this.Width = gridConfig.Width;
+        this.Height = gridConfig.Height;
+        this.ShiftFirstRow = gridConfig.ShiftFirstRow;
+        this._zeroedTiles = gridConfig.ZeroedTiles;
+
+        Init();
+
+        for (int i = 0; i < gridConfig.Items.Length; i++)
+        {
+            LoadGridItem(gridConfig.Items[i]);
+        }
+        IsLoading = false;
+
+        BaseUnit.LoadTeamStrings();
+    }
+
+    private void LoadGridItem(GridItem gridItem)
+    {
+        if (string.IsNullOrEmpty(gridItem.PrefabPath))
+        {
+            DebugUtils.Log("Grid item prefab is not specified");
+            return;
+        }
+
+        if (gridItem.Location.Length == 0)
+        {
+            DebugUtils.Log("Grid item location is not specified");
+            return;
+        }
+
+        // One location is picked at random, and the mirrored copy reuses that same pick.
+        var pos = gridItem.Location[Random.Range(0, gridItem.Location.Length)];
+        LoadGridItem(gridItem, pos);
+
+        if (gridItem.Mirroring != Mirroring.none)
+        {
+            LoadGridItem(gridItem, pos, true);
+        }
+    }
+
+    private void LoadGridItem(GridItem gridItem, Point pos, bool mirrored = false)
+    {
+        Team team = gridItem.Team;
+
+        if (mirrored && gridItem.Mirroring != Mirroring.none  && team != Team.NONE)
+        {
+            // The mirrored copy goes to the other team. NONE stays NONE, and any team other than
+            // BLUE becomes RED.
+            team = team == Team.BLUE ? Team.RED : Team.BLUE;
+        }
+
+        var obj = ResourcesHelper.GetInstance(team, gridItem.PrefabPath);
+
+        if (obj == null)
+        {
+            DebugUtils.Log("Wrong prefab path: " + gridItem.PrefabPath);
+            return;
+        }
+
+        obj = GameObject.Instantiate(obj) as GameObject;
+
+        Point position = new Point(pos);
+        if (mirrored && gridItem.Mirroring != Mirroring.none)
+        {
+            // Reflects across the board width. With Width 5, X = 0 becomes 4 in a row where
+            // IsInShiftedRow is true and 3 otherwise.
+            position.X = Width - (IsInShiftedRow(position.Y) ? 1 : 2) - position.X;
+
+            if (gridItem.Mirroring == Mirroring.inverted)
+            {
+                // Inverted mirroring also flips rows, so with Height 5, row 0 becomes row 4.
+                position.Y = Height - 1 - position.Y;
+            }
+        }
+
+        BaseUnit hex = obj.GetComponent<BaseUnit>();
+        if (hex == null)
+        {
+            DebugUtils.Log("Prefab \"" + obj.name + "\" (" + gridItem.PrefabPath + ") has no BaseUnit controller");
+            return;
+        }
+
+        hex.Cleanup();
+        // Takes the next value of the shared counter, so IDs keep rising across loads.
+        hex.ID = ++BaseUnit.lastUID;
+        hex.team = team;
+        if (gridItem.OnFieldArea != null)
+        {
+            // Marked as filled before the unit reads it in LoadConfig.
+            gridItem.OnFieldArea.Filled = true;
+        }
+
+        hex.LoadConfig(gridItem.OnFieldArea);
+        hex.SetTile(GetCell(position));
+
+        if (mirrored && gridItem.Mirroring != Mirroring.none)            
+        {
+            // Reflects the facing angle across the mirror axis, so 30° becomes 150°.
+            obj.transform.localEulerAngles = Vector3.up*(180 - gridItem.Angle);
+        }
+        else
+        {
+            obj.transform.localEulerAngles = Vector3.up*gridItem.Angle;
+        }
+        
+        Messenger.Broadcast<BaseUnit>("OnUnitCreated", hex);
+    }
+
+    public void Destroy()
+    {
+        foreach (var item in Tiles)
+        {
+            var hack = item.GetUnits();
+            while (hack.Count > 0)
+            {
+                GameObject.Destroy(hack[0].gameObject);
+            }
+        }
+        Tiles.Clear();
+    }
+
+    #endregion
+}
+
+
+[System.Serializable]
+public class GridConfig
+{
+    public GridItem[] Items = new GridItem[0];
+    public int Height = 1;
+    public int Width = 2;
+    public bool ShiftFirstRow = false;
+    public Point[] ZeroedTiles = new Point[0];
+}
+[System.Serializable]
+public class GridItem
+{
+    public Team Team = Team.BLUE;
+    public int Angle = 0;
+    public Mirroring Mirroring = Mirroring.normal;
+    public string PrefabPath = string.Empty;
+    public Point[] Location;
+    public OnFieldArea OnFieldArea;
+}
+public enum Mirroring
+{
+    none = 0,
+    normal = 1,
+    inverted = 2
+}

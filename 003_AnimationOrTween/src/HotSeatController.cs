@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Hot-seat setup state. currentHotSeatUserCounter is 0 while the first player chooses and 1 or
+/// more for the second; it returns to 0 when the game starts.
+/// </summary>
+public class HotSeatController : MonoBehaviour
+{
+  public int currentHotSeatUserCounter;
+  public GameData currentHotSeatData;
+  public int extraCardsAmount;
+  /// <summary>
+  /// Created as soon as the class is first used, on a new GameObject, so Instance never returns
+  /// null.
+  /// </summary>
+  private static HotSeatController instance = new GameObject("HotSeatController").AddComponent<HotSeatController>();
+
+  public HotSeatController()
+  {
+    this.currentHotSeatData = new GameData();
+    this.extraCardsAmount = 99;
+  }
+
+  public static HotSeatController Instance
+  {
+    get
+    {
+      return HotSeatController.instance;
+    }
+  }
+
+  public void StartSettingInfo()
+  {
+    this.currentHotSeatData = new GameData();
+    this.currentHotSeatUserCounter = 0;
+  }
+
+  public void ChooseCards(List<Card> avaliableCards)
+  {
+    if (this.currentHotSeatUserCounter == 0)
+      this.currentHotSeatData.cardsIDFirstPlayer = GameController.ConvertIDs(this.currentHotSeatData.teamFirstPlayer, avaliableCards);
+    else if (this.currentHotSeatUserCounter >= 1)
+      this.currentHotSeatData.cardsIDSecondPlayer = GameController.ConvertIDs(this.currentHotSeatData.teamSeconPlayer, avaliableCards);
+    // The second call to ChooseCards starts the game; the first one shows the setup form again so
+    // the next player can choose.
+    ++this.currentHotSeatUserCounter;
+    if (this.currentHotSeatUserCounter >= 2)
+      this.StartGame();
+    else
+      Messenger.Broadcast("SM_ShowSetupForm");
+  }
+
+  private void StartGame()
+  {
+    // The random map is picked only from the first player's team config.
+    TeamConfig teamConfigFromID = TeamsConfig.Instance.GetTeamConfigFromID(this.currentHotSeatData.teamFirstPlayer);
+    // Reset here so that a later setup begins with the first player again.
+    this.currentHotSeatUserCounter = 0;
+    this.currentHotSeatData.mapID = MapHelper.GetRandomMapID(teamConfigFromID);
+    this.currentHotSeatData.avatarIDFirstP = AvatarsConfig.Instance.DefaultAvatarId().Id;
+    this.currentHotSeatData.avatarIDSecondP = AvatarsConfig.Instance.DefaultAvatarId().Id;
+    GameController.SaveCurrentGameID(this.currentHotSeatData);
+    SceneLoader.LoadGame();
+  }
+
+  public void SetTeamId(int teamID)
+  {
+    if (this.currentHotSeatUserCounter == 0)
+      this.currentHotSeatData.teamFirstPlayer = teamID;
+    else if (this.currentHotSeatUserCounter >= 1)
+      this.currentHotSeatData.teamSeconPlayer = teamID;
+  }
+
+  public void SetName(string nickname)
+  {
+    if (this.currentHotSeatUserCounter >= 1)
+      this.currentHotSeatData.nicknameSecondP = nickname;
+    else
+      this.currentHotSeatData.nicknameFirstP = nickname;
+  }
+
+  public string GetCurrentName()
+  {
+    return this.currentHotSeatUserCounter >= 1 ? this.currentHotSeatData.nicknameSecondP : this.currentHotSeatData.nicknameFirstP;
+  }
+
+  public void SetupSingleton()
+  {
+    GameController.gameMode = GameMode.HotSeat;
+    this.StartSettingInfo();
+    // Previously saved data under "HSGD", if any, replaces the fresh GameData set up just above.
+    string str = PlayerPrefsExt.GetString("HSGD", (string) null);
+    if (string.IsNullOrEmpty(str))
+      return;
+    this.currentHotSeatData = MiniJsonExtensions.toObject<GameData>(str);
+  }
+}

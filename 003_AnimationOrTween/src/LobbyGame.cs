@@ -1,0 +1,223 @@
+using UnityEngine;
+
+/// <summary>
+/// One row in the games list, filled from the assigned game reference by Load.
+/// </summary>
+public class LobbyGame : MonoBehaviour {
+
+	public UILabel labelName;
+    
+	public UILabel labelCreateAt;
+
+	public UILabel labelUpdateAt;
+
+    public UILabel labelGameId;
+
+	public GameReference game;
+
+	public GameObject iconMy;
+
+	public GameObject iconOpponent;
+
+    public UISprite myCrown;
+
+    public UISprite opponentCrown;
+
+    public UISprite iconWaiting;
+
+	public UITexture opponentAvatar;
+
+	public VersusIconsSwitcher versusIconsSwitcher;
+    public GameTypeIndicator gameTypeIndicator;
+
+	private string createdYourTurnKey = "const_Created";
+
+	private string wonKey = "const_YouWon";
+
+	private string lostKey = "const_YouLost";
+
+	/// <summary>
+	/// The game field must be set before this runs, since every update reads from it.
+	/// </summary>
+	public void Load()
+	{
+		UpdateCreatedAt();
+		UpdateLastUpdateAt();
+		UpdateName();
+		UpdateOpponentAvatar();
+		UpdateNumberOfCrowns();
+		UpdateIcons();
+		
+		labelGameId.text = game.GameID.ToString();
+		
+		versusIconsSwitcher.IsRanked = game.IsRanked;
+
+		// Drops any UIPanel on the row so it is drawn by the list's panel and not a panel of its
+		// own.
+		if (GetComponent<UIPanel>() != null)
+		{
+			Destroy(GetComponent<UIPanel>());
+		}
+
+        gameTypeIndicator.Init(game.GameType, game.IsRanked);
+	}
+
+    public void UpdateNumberOfCrowns()
+    {
+        // All three markers are hidden first, so a status matching none of the checks shows no
+        // marker.
+        myCrown.gameObject.SetActive(false);
+        opponentCrown.gameObject.SetActive(false);
+        iconWaiting.gameObject.SetActive(false);
+        // PLAYER1WON is treated as the local player's win and PLAYER2WON as the opponent's.
+        if (game.GameStatus == (int) Constants.GameStatus.PLAYER1WON)
+        {
+            myCrown.gameObject.SetActive(true);
+        }
+        else if (game.GameStatus == (int) Constants.GameStatus.PLAYER2WON)
+        {
+            opponentCrown.gameObject.SetActive(true);
+        }
+        else if (game.GameStatus == (int) Constants.GameStatus.WAITING_FOR_OPPONENT 
+            || game.GameStatus == (int) Constants.GameStatus.INVITED_BY_OPPONENT 
+            || game.GameStatus == (int) Constants.GameStatus.STORED)
+	    {
+	        iconWaiting.gameObject.SetActive(true);
+	    }
+	}
+
+	public void UpdateBase()
+	{
+		UpdateCreatedAt();
+		UpdateLastUpdateAt();
+	}
+
+	private void UpdateIcons()
+	{
+		// A zero UID or one not found in the team config falls back to the random sprite.
+		if (game.MyAvatarUID == 0 || TeamsConfig.Instance.GetTeamByUID(game.MyAvatarUID) == null)
+		{
+			iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = "random-120x160";
+		}
+		else
+		{
+			iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetTeamByUID(game.MyAvatarUID).SpriteName;
+		}
+
+		if (game.OpponentAvatarUID == 0 || TeamsConfig.Instance.GetTeamByUID(game.OpponentAvatarUID) == null)
+		{
+			iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = "random-120x160";
+		}
+		else
+		{
+			iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetTeamByUID(game.OpponentAvatarUID).SpriteName;
+		}
+
+        // Random.Range with ints excludes the top value, so the tilt is 0 to 8 degrees, and
+        // mirrored for the opponent. Rotate adds to the current rotation, so each call tilts the
+        // icon further.
+        iconMy.transform.Rotate(new Vector3(0, 0, (float)Random.Range(0, 9)));
+        iconOpponent.transform.Rotate(new Vector3(0, 0, (float)-Random.Range(0, 9)));
+	}
+	
+	public void UpdateCreatedAt()
+	{
+		labelCreateAt.text = string.Format(Localization.Get(createdYourTurnKey), StringFormatter.GetTimeAgo(game.CreateDate));
+	}
+
+	public void UpdateLastUpdateAt()
+	{
+		
+		switch (game.GameStatus){
+		case (int)Constants.GameStatus.PLAYER1WON:
+			labelUpdateAt.text = string.Format(Localization.Get(wonKey), StringFormatter.GetTimeAgo(game.DatePlayed));
+			break;
+		case (int)Constants.GameStatus.PLAYER2WON:
+			labelUpdateAt.text = string.Format(Localization.Get(lostKey), StringFormatter.GetTimeAgo(game.DatePlayed));
+			break;
+		case (int)Constants.GameStatus.INVITED_BY_OPPONENT:
+			labelUpdateAt.text = Localization.Get("const_ChallengeNotAccepted");
+			break;
+		case (int)Constants.GameStatus.PLAYER1_INVITED:
+			labelUpdateAt.text = Localization.Get("const_YouChallengedBy");
+			break;
+		case (int)Constants.GameStatus.WAITING_FOR_OPPONENT:
+			labelUpdateAt.text = Localization.Get("const_WaitingForOpponent");
+			break;
+		case (int)Constants.GameStatus.REVOKED:
+                // there is important difference. It should depend on who revoke it
+                if (game.LastPlayer == 1) // current game info provide me: 'LastPlayer == 1' as indicator that current player made this action
+				{
+				    labelUpdateAt.text = string.Format(Localization.Get("const_YouRevokedGame"), StringFormatter.GetTimeAgo(game.DatePlayed));
+				}
+				else
+				{
+                    labelUpdateAt.text = string.Format(Localization.Get("const_RevokedGame"), game.MyOpponent.Avatar.Name, StringFormatter.GetTimeAgo(game.DatePlayed));
+                }
+			break;
+		case (int)Constants.GameStatus.DECLINED:
+                // there is important difference. It should depend on who declined it
+                if (game.LastPlayer == 1)
+				{
+                    labelUpdateAt.text = string.Format(Localization.Get("const_DeclinedGame"), game.MyOpponent.Avatar.Name, StringFormatter.GetTimeAgo(game.DatePlayed));
+				}
+				else
+				{
+				    labelUpdateAt.text = string.Format(Localization.Get("const_YouDeclinedGame"), StringFormatter.GetTimeAgo(game.DatePlayed));
+				}
+			break;
+        // Any other status shows the time of the last move.
+        default:
+            labelUpdateAt.text = string.Format(Localization.Get("const_LastMove"), StringFormatter.GetTimeAgo(game.DatePlayed));
+		    break;
+		}
+	}
+
+	public void UpdateName()
+	{
+		labelName.text = game.OpponentAvatarName;
+
+		// A game still waiting for an opponent has no known opponent name, so a placeholder is
+		// shown.
+		if (game.GameStatus == (int)Constants.GameStatus.WAITING_FOR_OPPONENT)
+		{
+			labelName.text = Localization.Get("const_Unknown");
+		}
+	}
+	
+	public void UpdateOpponentAvatar()
+	{
+		// The avatar is looked up by MyOldAvatarUID, not by an opponent field.
+		opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.MyOldAvatarUID).Avatar;
+		// A material is created only when none is set, so the team color below is set on a
+		// material owned by this widget.
+		if (opponentAvatar.material == null)
+		{
+			opponentAvatar.material = new Material(opponentAvatar.shader);
+			opponentAvatar.material.mainTexture = opponentAvatar.mainTexture;
+		}
+
+        if (game.OpponentTeamUID != 0)
+        {
+            opponentAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(game.OpponentTeamUID));
+        }
+        else
+        {
+            // Without a team UID, the color comes from who moved last: team 1 when LastPlayer is
+            // 0, otherwise team 2.
+            opponentAvatar.material.SetColor("_TeamColor", game.LastPlayer == 0 ? TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_1).Color : TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).Color);
+        }
+
+	}
+
+	public void SM_PlayGame()
+	{
+	    KontagentEventTracker.Instance.Click("DuelScreenClick", "EnterGame");
+        Messenger.Broadcast<GameReference>("EnterGame", game);
+	}
+
+    public void OnShowUserProfilePopupEvent()
+    {
+        NetworkController.Instance.ShowPopupProfileByUID(game.MyOpponent.Avatar.UID);
+    }
+}

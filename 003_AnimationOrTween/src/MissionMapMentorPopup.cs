@@ -1,0 +1,69 @@
+using UnityEngine;
+
+public class MissionMapMentorPopup : MonoBehaviour 
+{
+	public UITexture mentorTexture;
+
+	public void SetMentorPhoto(string imagePath)
+	{
+		mentorTexture.mainTexture = ResourcesHelper.LoadAsset(imagePath,typeof(Texture)) as Texture;
+		mentorTexture.MakePixelPerfect();
+	}
+
+	public void SM_LogIn()
+	{
+		SendMessage( "SM_ClosePopup" );
+		GUIController.Instance.SM_ShowSignUpForm();
+	}
+
+	public void SM_ClaimReward()
+	{
+		SendMessage( "SM_ClosePopup" );
+		
+		// Claims the first challenge not yet challenged, on the server and in the local cache.
+		int challengeUID = ChallengesConfigCacheManager.Manager.GetNextChallegeNotChallenged().uid;
+		
+		NetworkController.Instance.CompleteChallenge(challengeUID, (int)ChallengeStatus.Claimed);
+		ChallengesConfigCacheManager.Manager.UpdateChallengeStatus(challengeUID, (int)ChallengeStatus.Claimed);
+	}
+
+	public void SM_CreateAccount()
+	{
+		SendMessage( "SM_ClosePopup" );
+		// SM_LogIn sends the close message again, so SM_ClosePopup is sent twice.
+		SM_LogIn();
+	}
+
+	public void SM_PlayAnotherTeam()
+	{
+		PopupStack.Instance.CloseAll();
+		
+		// Moves to the next pack, wrapping to the first after the last one.
+		int currentPackIndex = ChallengesConfigCacheManager.Manager.GetChallengePacks().IndexOf(ChallengesForm.currentChallengePack);
+
+		if (currentPackIndex == ChallengesConfigCacheManager.Manager.GetChallengePacks().Count - 1)
+		{
+			Messenger.Broadcast<ChallengePack>("ShowSubChallenges", ChallengesConfigCacheManager.Manager.GetChallengePacks()[0]);
+		}
+		else
+		{
+			Messenger.Broadcast<ChallengePack>("ShowSubChallenges", ChallengesConfigCacheManager.Manager.GetChallengePacks()[currentPackIndex + 1]);
+		}
+	}
+
+	public void SM_ContinueStory()
+	{
+		SendMessage( "SM_ClosePopup" );
+	}
+
+	public void SM_Continue()
+	{
+		SendMessage( "SM_ClosePopup" );
+	}
+
+	public void OnPlayOnlineEvent()
+	{
+		PopupStack.Instance.CloseAll();
+		GUIController.Instance.SM_ShowBlitz();
+	}
+}

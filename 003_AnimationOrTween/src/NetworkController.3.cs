@@ -1,0 +1,574 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class NetworkController : MonoBehaviour
+{
+    /// <summary>
+    /// Handles the enter-game result. Only the 200 path returns early after its own UnblockUI.
+    /// Every other status falls through to the shared UnblockUI below, carrying an error text where
+    /// one was set. IsEnteringGame is cleared on every path.
+    /// </summary>
+    private void GameBecameReady(GameResponse response)
+    {
+        var error = string.Empty;
+        switch (response.status)
+        {
+            case 200: // Game is ready
+                currentGame = response;
+                c19cf21b5cefa30155c5f2529382037ec = c4b2e5b2e5a0916829b3997124781b61e;
+                // The entered game is marked as last moved by the local user, and it is dropped
+                // from unseenGames once entered.
+                c19cf21b5cefa30155c5f2529382037ec.opponent_last_moved_by = PlayerPrefsExt.GetString("user_id");
+
+                unseenGames.Remove(c19cf21b5cefa30155c5f2529382037ec);
+                UnblockUI(response.requestUUID);
+                Messenger.Broadcast("OnEnterGame");
+                IsEnteringGame = false;
+                return;
+
+            case 404: // Wrong game
+                Messenger.Broadcast("OnError", response.worldUpdateMessage);
+                error = response.worldUpdateMessage;
+
+                Messenger.Broadcast("OnEnterGameFail");
+                break;
+
+            case 406: // Game in wrong state
+                Messenger.Broadcast("ReloadGame");
+                break;
+
+            // 304 sets no error, so the UI is unblocked without a message and no failure is
+            // broadcast.
+            case 304: // game not ready
+                break;
+            case 500: // Internal server error
+            default:
+                Messenger.Broadcast("OnError", "error_InternalServerError");
+                error = response.worldUpdateMessage;
+
+                Messenger.Broadcast("OnEnterGameFail");
+                break;
+        }
+
+        UnblockUI(response.requestUUID, error, response.displayMessage);
+        IsEnteringGame = false;
+    }
+
+    private void OnEnterInCurrentGame(GameResponse response)
+    {
+        // Ignore the response when no game is open, when a 200 carries the same world and
+        // worldUpdate already held (nothing new to show), or when a 200 belongs to a different
+        // team than the open game. Only changed or non-200 results reach GameBecameReady.
+        if (currentGame == null ||
+            (response.status == 200 && response.world == currentGame.world && response.worldUpdate == currentGame.worldUpdate) ||
+            (response.status == 200 && currentGame.teamId != response.teamId))
+            return;
+
+        Messenger.Broadcast("CurrentGameChecked", response);
+        GameBecameReady(response);
+    }
+
+    private void OnEnterInCurrentBlitzGame(GameResponse response)
+    {
+        Messenger.Broadcast("OnBlitzChecked", response);
+    }
+
+    public bool IsTargetCurrent(GameReference targetRef)
+    {
+        return c19cf21b5cefa30155c5f2529382037ec.gameId == targetRef.gameId && c19cf21b5cefa30155c5f2529382037ec.serverId == targetRef.serverId;
+    }
+
+    #region CLEANUP
+
+    public void CleanUpUnseenGame(GameReference targetRef)
+    {
+        var req = this.gameObject.AddComponent<Request>();
+
+        c16c146d41794b45014dd2f35d30299e2 = req;
+        req.Clear();
+        req.SetField("userId", PlayerPrefsExt.GetString("user_id"));
+        req.SetField("gameId", targetRef.gameId);
+
+        req.Post<GameResponse>(
+            BASE_URL + METHOD_CLEANUP_UNSEEN,
+            CleanUpUnseenSuccess,
+            cleanupFail
+        );
+    }
+
+    /// <summary>
+    /// A 200 returns without calling UnblockUI. CleanUpUnseenGame never calls BlockUI, so there is
+    /// nothing to release.
+    /// </summary>
+    public void CleanUpUnseenSuccess(GameResponse response)
+    {
+        var error = string.Empty;
+        switch (response.status)
+        {
+            case 200: // cleaned-up
+                return;
+
+            case 304: // game not found
+                break;
+
+            case 500: // Internal server error
+            default:
+                Messenger.Broadcast("OnError", "error_InternalServerError");
+                error = response.worldUpdateMessage;
+                break;
+        }
+
+        UnblockUI(response.requestUUID, error, response.displayMessage);
+    }
+
+    #endregion
+
+    #region ENTER GAME
+
+    public bool ChallengeFriend(string username)
+    {
+        Request req = this.gameObject.AddComponent<Request>();
+        BlockUI(req, "const_Searching");
+
+        c16c146d41794b45014dd2f35d30299e2 = req;
+        req.Clear();
+        req.SetField("username", username);
+
+        req.Post<LobbyResponse>(
+            BASE_URL + METHOD_CHALLENGE,
+            ChallengeFriendSuccess,
+            cleanupFail
+        );
+        return true;
+    }
+
+    private void ChallengeFriendSuccess(LobbyResponse response)
+    {
+        var error = string.Empty;
+        switch (response.status)
+        {
+            case 200: // Normal
+                Messenger.Broadcast("OnChallenge");
+                break;
+
+            // 500 leaves the error empty here, unlike the default branch, so the UI unblocks
+            // without the server text.
+            case 500: // Internal server error
+                break;
+
+            default:
+                DebugUtils.Log(response.status);
+                error = response.worldUpdateMessage;
+                break;
+        }
+
+        UnblockUI(response.requestUUID, error, response.displayMessage);
+    }
+
+    public bool MakeSetupCall(
+        int teamId,
+        List<Card> gameData,
+        GameReference matchRef,
+        PreferencesResponse request,
+        OnlineGameMode mode,
+        bool shouldRemoveAddedGamesFromList,
+        int ranked,
+        int quickDuel)
+    {
+        return MakeSetupCall(teamId, gameData, matchRef, request, mode, shouldRemoveAddedGamesFromList, ranked, quickDuel, true);
+    }
+
+    /// <summary>
+    /// Pass shouldBlock = false to send the setup without blocking the UI. The shorter overload
+    /// always blocks.
+    /// </summary>
+    public bool MakeSetupCall(
+        int teamId,
+        List<Card> gameData,
+        GameReference matchRef,
+        PreferencesResponse request,
+        OnlineGameMode mode,
+        bool shouldRemoveAddedGamesFromList,
+        int ranked,
+        int quickDuel,
+        bool shouldBlock)
+    {
+        TeamConfig fromTeam = TeamsConfig.Instance.GetTeamById(teamId);
+
+        // Fill in team slots
+        ArrayList slotListToSend = new ArrayList();
+        foreach (Card card in gameData)
+        {
+            slotListToSend.Add(ExtraCardsConfig.Instance.GetSKUByUID(card.GetUID()));
+        }
+        // The leader slot is appended after all card SKUs, so the server reads the last entry as
+        // the leader. Adding anything after it would break that rule.
+        slotListToSend.Add(fromTeam.leader_slot); // Leader must be last entry in the array.
+
+        Request req = this.gameObject.AddComponent<Request>();
+        if (shouldBlock)
+            BlockUI(req, "const_SettingUpTheGame");
+
+        c16c146d41794b45014dd2f35d30299e2 = req;
+        req.Clear();
+
+        req.SetField("gameId", matchRef.gameId);
+        req.SetField("serverId", matchRef.serverId);
+        // For a quick duel the encoded team comes from the source team (srcTeamID), while teamId
+        // and teamSetup still use the selected team.
+        req.SetField("gameData", MapHelper.EncodeTeam(quickDuel == 1 ? TeamsConfig.Instance.GetTeamById(fromTeam.srcTeamID) : fromTeam));
+        req.SetField("teamId", teamId);
+        req.SetField("teamSetup", slotListToSend.toJson());
+        req.SetField("turnData", GameController.ConvertMasterDetailMapToTurnData(teamId, gameData, quickDuel == 1));
+        req.SetField("ranked", ranked);
+        req.SetField("quick", quickDuel);
+
+        // challengedId and addToList are sent only when a preferences response is given. addToList
+        // takes shouldRemoveAddedGamesFromList as it stands.
+        if (request != null)
+        {
+            req.SetField("challengedId", request.targetId);
+            req.SetField("addToList", shouldRemoveAddedGamesFromList);
+        }
+        if (mode == OnlineGameMode.Blitz)
+        {
+            req.SetField("is_blitz", 1);
+        }
+        // Only the whole hours of the local UTC offset are sent, so a +5:30 zone is reported as 5.
+        req.SetField("timezone", DateTimeOffset.Now.Offset.Hours);
+
+        req.Post<LobbyResponse>(
+            BASE_URL + METHOD_SETUP,
+            SetupLobbyGameSuccess,
+            cleanupFail);
+        return true;
+    }
+
+    private void SetupLobbyGameSuccess(LobbyResponse response)
+    {
+        switch (response.status)
+        {
+            case 200:
+                GameReference matchReference = new GameReference();
+                matchReference.gameId = response.gameId;
+                matchReference.name = response.defender;
+                matchReference.state = response.state;
+                matchReference.serverId = response.serverId;
+                matchReference.grf = response.grf;
+                matchReference.queued = response.queued;
+                matchReference.message = response.message;
+                matchReference.displayMessage = response.displayMessage;
+                matchReference.worldUpdateMessage = response.worldUpdateMessage;
+                matchReference.background_asset = response.background_asset;
+                matchReference.profile_asset = response.profile_asset;
+                matchReference.overlay_asset = response.overlay_asset;
+
+                // The pending request field is cleared only on a successful setup.
+                c16c146d41794b45014dd2f35d30299e2 = null;
+
+                UnblockUI(response.requestUUID);
+                Messenger.Broadcast("OnSetup", matchReference);
+                break;
+
+            case 406:
+                // displayMessage 10369 unblocks with OnSetupRejected as an extra callback. Any
+                // other 406 shows the server message only.
+                if (response.displayMessage == 10369)
+                    UnblockUI(response.requestUUID, response.worldUpdateMessage, OnSetupRejected, response.displayMessage);
+                else
+                    UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                break;
+
+            case 500: // Internal server error
+            default:
+                DebugUtils.Log(response.status);
+                UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                break;
+        }
+    }
+
+    #endregion
+
+    #region CANCEL GAME
+
+    public bool CancelLobbyGame(GameReference targetRef)
+    {
+        Request req = this.gameObject.AddComponent<Request>();
+        BlockUI(req, "const_CancellingTheGame");
+
+        ced4804c3c85759bfbc090bf59d468335 = req;
+        req.Clear();
+
+        req.SetField("gameId", targetRef.gameId);
+        req.SetField("serverId", targetRef.serverId);
+
+        // The cancel result is handled by OnGamesList, so the response is treated as a lobby list.
+        req.Post<LobbyResponse>(
+            BASE_URL + METHOD_REJECT,
+            OnGamesList,
+            cleanupFail);
+        return true;
+    }
+
+    #endregion
+
+    #region CANCEL BLITZ GAME
+
+    public bool CancelLobbyBlitzGame(GameReference targetRef)
+    {
+        return CancelLobbyBlitzGame(targetRef, null);
+    }
+
+    public bool CancelLobbyBlitzGame(GameReference targetRef, Callback onComplete)
+    {
+        Request req = this.gameObject.AddComponent<Request>();
+        BlockUI(req, "const_CancellingTheGame");
+
+        ced4804c3c85759bfbc090bf59d468335 = req;
+        req.Clear();
+
+        req.SetField("gameId", targetRef.gameId);
+
+        // onComplete runs after the success handler for any status the server returns, but not
+        // when the request itself fails through cleanupFail.
+        req.Post<CommonResponse>(
+            BASE_URL + METHOD_BLITZ_REJECT,
+            response =>
+            {
+                CancelLobbyBlitzGameSuccess(response);
+                if (onComplete != null)
+                {
+                    onComplete();
+                }
+            },
+            cleanupFail);
+        return true;
+    }
+
+    public void CancelLobbyBlitzGameSuccess(CommonResponse response)
+    {
+        switch (response.status)
+        {
+            case 200:
+                UnblockUI(response.requestUUID);
+                Messenger.Broadcast("OnBlitzCanceled");
+                break;
+            case 500: // Internal server error
+            default:
+                DebugUtils.Log(response.status);
+                UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                break;
+        }
+    }
+
+    #endregion
+
+    #region BLITZ ACCEPT
+
+    /// <summary>
+    /// Accept and ping do not call BlockUI, yet their success handlers still call UnblockUI with
+    /// the response's requestUUID.
+    /// </summary>
+    public bool AcceptBlitzGame(GameReference targetRef)
+    {
+        Request req = this.gameObject.AddComponent<Request>();
+
+        req.Clear();
+        req.SetField("gameId", targetRef.gameId);
+
+        req.Post<BlitzPingResponse>(
+            BASE_URL + METHOD_BLITZ_ACCEPT,
+            AcceptBlitzGameSuccess,
+            cleanupFail
+        );
+        return true;
+    }
+
+    public void AcceptBlitzGameSuccess(BlitzPingResponse response)
+    {
+        switch (response.status)
+        {
+            case 200:
+                UnblockUI(response.requestUUID);
+                Messenger.Broadcast("OnBlitzAcceppted");
+                break;
+            case 500: // Internal server error
+            default:
+                DebugUtils.Log(response.status);
+                UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                break;
+        }
+    }
+
+    #endregion
+
+    #region BLITZ PINGER
+
+    public bool PingBlitzGame(GameReference targetRef)
+    {
+        Request req = this.gameObject.AddComponent<Request>();
+
+        req.Clear();
+        req.SetField("gameId", targetRef.gameId);
+
+        req.Post<BlitzIndexResponse>(
+            BASE_URL + METHOD_BLITZ_PING,
+            OnBlitzChallengePing,
+            cleanupFail);
+        return true;
+    }
+
+    public void OnBlitzChallengePing(BlitzIndexResponse response)
+    {
+        switch (response.status)
+        {
+            case 200:
+                Messenger.Broadcast("OnBlitzPingEnterGame", response.game);
+                break;
+            case 304:
+                // Wait broadcasts carry a number: the game's blitzTimeLimit on 304, 0 on 206 and
+                // -1 on 406. A 304 reads response.game, so that status expects a game in the
+                // response.
+                Messenger.Broadcast("OnBlitzPingWait", response.game.blitzTimeLimit);
+                break;
+            case 206:
+                Messenger.Broadcast("OnBlitzPingWait", 0);
+                break;
+            case 406:
+                Messenger.Broadcast("OnBlitzPingWait", -1);
+                break;
+            case 500: // Internal server error
+            default:
+                DebugUtils.Log(response.status);
+                UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                break;
+        }
+    }
+
+    #endregion
+
+    #region GAME TURN
+
+    public bool SubmitTurn(Request req)
+    {
+        // The blocking text depends on whether the current game state is Won when the turn is
+        // sent.
+        if (GameController.Instance.CurrentGameState == GameState.Won)
+            BlockUI(req, "const_SubmittingVictory");
+        else
+            BlockUI(req, "const_SubmittingTurn");
+
+        c16c146d41794b45014dd2f35d30299e2 = req;
+        req.Clear();
+        req.SetField("userId", PlayerPrefsExt.GetString("user_id"));
+        req.SetField("gameId", currentID);
+        req.SetField("playerPerGame", currentGame.playerPerGame);
+        req.SetField("playerPerTurn", currentGame.playerPerTurn);
+        req.SetField("opponentPerGame", currentGame.opponentPerGame);
+        req.SetField("opponentPerTurn", currentGame.opponentPerTurn);
+        // Turns go to a separate endpoint field rather than BASE_URL, and failures go to
+        // serverAghFail instead of cleanupFail.
+        req.Post<GameResponse>(
+            c08c41c592fec5c29168b96320da0ad64,
+            SubmitTurnSuccess,
+            serverAghFail
+        );
+        return true;
+    }
+
+    private void SubmitTurnSuccess(GameResponse response)
+    {
+        switch (response.status)
+        {
+            case 200: // Success
+                UnblockUI(response.requestUUID);
+                // Remember where the submitted game sat in readyGames before removing it, so the
+                // next ready game can be picked from the same spot.
+                c5cf8fb6cc1daa71c615dce1356679ecb = readyGames.IndexOf(c19cf21b5cefa30155c5f2529382037ec);
+                readyGames.Remove(c19cf21b5cefa30155c5f2529382037ec);
+                // With no ready games left the index becomes -1. Otherwise, if the removed game
+                // was the last entry, the index equals the new count and wraps to 0. Example: 3
+                // games, submit index 2, count becomes 2, index wraps to 0.
+                if (readyGames.Count == 0)
+                    c5cf8fb6cc1daa71c615dce1356679ecb = -1;
+                if (c5cf8fb6cc1daa71c615dce1356679ecb == readyGames.Count)
+                    c5cf8fb6cc1daa71c615dce1356679ecb = 0;
+                currentGame.world = response.world;
+                currentGame.effects = response.effects;
+                currentGame.worldUpdate = response.worldUpdate;
+                SubmittedTurnSuccessfull();
+                Messenger.Broadcast("OnTurnSubmitSuccess");
+                break;
+
+            case 206:
+                //Success but game is over
+                UnblockUI(response.requestUUID);
+                // On a finished game the whole response replaces currentGame, whereas a normal 200
+                // copies only world, effects and worldUpdate.
+                currentGame = response;
+                Messenger.Broadcast("OnTurnSubmitedForGameFinished");
+                break;
+
+            case 406:
+                UnblockUI(response.requestUUID);
+                Messenger.Broadcast("OnTurnSubmitedNotAcceptable");
+                // A rejected turn triggers a reload of the current game after the broadcast.
+                ReloadGame(Current);
+                break;
+
+            case 401: // Invalid session?
+            case 500: // Internal server error
+            default:
+                UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                Messenger.Broadcast("OnTurnSubmitFail");
+                break;
+        }
+    }
+
+    #endregion
+
+    #region FRIENDS
+
+    public bool MakeFriendsCall()
+    {
+        return MakeFriendsCall(string.Empty);
+    }
+
+    /// <summary>
+    /// An empty tag means a background refresh, which also requires the flag field to be true. Any
+    /// call returns false while a friends request is still held in the request field. That field is
+    /// set to the new request just before posting.
+    /// </summary>
+    public bool MakeFriendsCall(string blockingTag)
+    {
+        if (string.IsNullOrEmpty(blockingTag))
+        {
+            if (!ca5fac58b09e7b9ae24983b8787c6caa0)
+                return false;
+
+            //We found an ongoing request for the friends list, don't do anything
+            if (c2a012e1b29dcaf6f2fc0827da1b6506e)
+                return false;
+        }
+
+        //We found an ongoing request for the friends list, don't do anything
+        if (c2a012e1b29dcaf6f2fc0827da1b6506e)
+            return false;
+
+        Request req = this.gameObject.AddComponent<Request>();
+        BlockUI(req, blockingTag);
+
+        c2a012e1b29dcaf6f2fc0827da1b6506e = req;
+        req.Clear();
+        req.SetField("updatedAt", cbb21193b54bcf86d7de895c2811d61dd);
+
+        req.Post<PreferencesResponse>(
+            BASE_URL + METHOD_FRIENDS,
+            friendsSuccess,
+            cleanupFail);
+        return true;
+    }
+    #endregion
+}

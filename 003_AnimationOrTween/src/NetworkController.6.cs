@@ -1,0 +1,547 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+using System.Net.Sockets;
+using System.Text;
+
+
+public partial class NetworkController : MonoBehaviour 
+{
+	void OnApplicationPause(bool paused)
+	{
+		// Only a resume is handled; going to the background does nothing here.
+		if( !paused )
+		{
+			// the game unpaused!
+			if( SceneLoader.IsMainMenuLoaded() && (GlobalController.Instance.viewPath.Count > 0 && GlobalController.Instance.viewPath.Peek().type == ViewType.Lobby) )
+			{
+				// Reload only when the lobby is the top view; other menu screens are left as they
+				// are.
+				ReloadMenu("const_FetchingYourGames");
+			}
+			else if( SceneLoader.IsGameLoaded() && GameController.Instance != null && GameController.CanPlayGames() && GameController.Instance.IsGameOver() )
+			{
+				// A finished game returns to the menu; if the match state is still 0, the opponent
+				// is pinged as well.
+				ReloadMenu(true);
+				if( currentGame != null && currentGame.state == 0 )
+				{
+					NotifyOpponentToCheckMatch();
+				}
+			}
+			else if( SceneLoader.IsGameLoaded() && GameController.Instance != null && GameController.CanPlayGames() && currentGame != null && currentGame.state == 0 )
+			{
+				// On resume during a running match in state 0, only the opponent is pinged and the
+				// scene stays loaded.
+				NotifyOpponentToCheckMatch();
+			}
+		}
+	}
+	
+	IEnumerator StartPreferencesChecking ()
+	{
+		// Waits one frame before scheduling.
+		yield return null;
+
+		// First call after 30 seconds, then every 30 seconds for as long as the component lives.
+		ce73f94744427d5c896984c8d4ade0bed.InvokeRepeating("IM_Preferences"
+		                ,30f
+		                ,30f
+		                );
+		
+		if( IsWSAvailable ) ce73f94744427d5c896984c8d4ade0bed.InitSocketPing();
+	}
+
+	IEnumerator CheckPreferences()
+	{
+		int _userId = PlayerPrefsExt.GetInt("user_id");
+		// A stored user_id of 0 skips the request entirely.
+		if( _userId != 0 )
+		{
+			// The token is read before the yield, so the request uses the value current at this
+			// frame.
+			string _token = NetworkController.Token;
+			
+			yield return null;
+			
+			GetPreferencesIndex(_userId, _token);
+		}
+	}
+
+	public void GetNews()
+	{
+		Request _webRequest;
+		
+		_webRequest = gameObject.AddComponent<Request>();
+		_webRequest.ShowLoading();
+		
+		_webRequest.PostRequest<NewsResponse>( BASE_URL + METHOD_NOTIFICATIONS, OnGetNews, OnRequestServerError);
+	}
+
+	public void OnGetNews(NewsResponse response)
+	{
+		switch(response.status)
+		{
+		case 200:
+			Messenger.Broadcast<NewsResponse>("OnGetNews", response);
+			break;
+		case 304: break;
+		case 401: break;
+		case 418: break;
+		case 500: break;
+		}
+	}
+	
+	public void BuyTapjoyStore()
+	{
+		Request _webRequest = CreateRequest();
+		
+		_webRequest.ShowLoading();
+		
+		_webRequest.PostRequest<PreferencesResponse>( BASE_URL + "shop/tapjoyunseen", OnBuyTapjoyStore, OnRequestServerError);
+	}
+
+	void OnBuyTapjoyStore(PreferencesResponse response)
+	{
+		switch(response.status)
+		{
+		case 200: break;
+		case 304: break;
+		case 401: break;
+		case 418: break;
+		case 500: break;
+		}
+	}
+	
+	public void UpdateAchievments(Request request)
+	{
+		if(!IsAuthenticated) 
+		{
+			return;
+		}
+		
+		request.ShowLoading();
+		
+		request.AddField("gameId", 0);
+		request.AddField("userId", PlayerPrefsExt.GetInt("user_id"));
+		
+		request.PostRequest<GameResponse>(BASE_URL + "achievement/update/", OnUpdateAchievments, OnRequestServerError);
+	}
+
+	void OnUpdateAchievments(GameResponse response)
+	{
+		switch(response.status)
+		{
+		case 200:
+			Messenger.Broadcast<GameResponse>("OnUpdatedAchivments", response);
+			break;
+		case 500:
+			DebugUtils.Log(response.status);
+			break;
+		}
+	}
+	
+	public void SpinWheelInfo()
+	{
+		Request _webRequest;
+		
+		_webRequest = CreateRequest();
+		_webRequest.AddField("spin", 1);
+		
+		_webRequest.ShowLoading();
+		
+		_webRequest.PostRequest<WheelResponse>( BASE_URL + "shop/wheel", OnWheelSpin, OnRequestServerError);
+	}
+	
+	public void GetWheelInfo()
+	{
+		Request _webRequest;
+		
+		_webRequest = CreateRequest();
+		_webRequest.AddField("spin", 0);
+		
+		_webRequest.ShowLoading();
+		_webRequest.blockerMessage = "Entering";
+		
+		_webRequest.PostRequest<WheelResponse>( BASE_URL + "shop/wheel", OnEnterWheel, OnRequestServerError);
+	}
+
+	void OnWheelSpin(WheelResponse response)
+	{
+		Messenger.Broadcast<WheelResponse>("OnWheelSpin", response);
+	}
+
+	void OnEnterWheel(WheelResponse response)
+	{
+		UnblockUI(response.request);
+		
+		Messenger.Broadcast<WheelResponse>("OnEnterWheel", response);
+	}
+	
+	public bool CraftCard(ArrayList crafts)
+	{
+		// While this field holds a request, a second craft is refused and the caller gets false.
+		if( c000b04a06b120a933e2d190552070f80 ) return false;
+		
+		Request _webRequest = gameObject.AddComponent<Request>();
+		BlockUI(_webRequest, "const_Crafting");
+		// The request is stored before posting, so calls made before the reply arrives hit the
+		// guard above.
+		c000b04a06b120a933e2d190552070f80 = _webRequest;
+		_webRequest.ShowLoading();
+		
+		// The craft list is sent as one JSON string field, not as separate form fields.
+		_webRequest.AddField("products", MiniJsonExtensions.toJson(crafts));
+		_webRequest.PostRequest<CraftResponse>(BASE_URL + METHOD_CRAFT_CARD, OnCraftCard, OnRequestServerError);
+		
+		return true;
+	}
+	void OnCraftCard(CraftResponse response)
+	{
+		string _toast = string.Empty;
+		
+		switch(response.status)
+		{
+		case 200:
+			// A 200 reply whose card is not in ExtraCardsConfig is shown as a failed craft, and no
+			// card is added.
+			if( ExtraCardsConfig.instance.Get(response.card) == null )
+			{
+				_toast = "error_CraftFailed";
+				
+				UnblockUI(response.request, _toast);
+			}
+			else
+			{
+				UnblockUI(response.request);
+				
+				ShopController.Instance.AddExtraCardWithFx(response);
+				
+				Messenger.Broadcast<CraftResponse>("OnCardCrafted", response);
+			}
+			break;
+		case 500:
+			_toast = response.data;
+			
+			// On 500 the response contents go to the unblock call along with the toast text.
+			UnblockUI(response.request, _toast, response.contents);
+			break;
+		default:
+			_toast = response.data;
+			
+			UnblockUI(response.request, _toast);
+			break;
+		}
+	}
+	
+	public bool GetBlitz()
+	{
+		// Same pending-request guard as CraftCard; false means no request was sent.
+		if( caedc016e4029f5d50806440accefbbed ) return false;
+		
+		Request _webRequest = gameObject.AddComponent<Request>();
+		BlockUI(_webRequest, "const_Loading");
+		caedc016e4029f5d50806440accefbbed = _webRequest;
+		_webRequest.ShowLoading();
+		
+		_webRequest.PostRequest<BlitzIndexResponse>(BASE_URL + METHOD_BLITZ, OnGetBlitz, OnRequestServerError);
+		
+		return true;
+	}
+	void OnGetBlitz (BlitzIndexResponse response)
+	{
+		string _toast = string.Empty;
+		switch(response.status)
+		{
+		case 200:
+			// The toast is empty here, so the UI is unblocked with no message.
+			UnblockUI(response.request, _toast);
+			
+			Messenger.Broadcast<GameReference>("OnBlitzIndex", response.blitz);
+			
+			break;
+		case 304:
+			UnblockUI(response.request, _toast);
+			
+			// 304 still delivers response.blitz, but under a separate event name.
+			Messenger.Broadcast<GameReference>("OnBlitzIndexNotModified", response.blitz);
+			break;
+		default:
+			_toast = response.data;
+			
+			UnblockUI(response.request, _toast, response.contents);
+			break;
+		}
+	}
+	
+	public void RejectBlitz(int gameId)
+	{
+		Request _webRequest = gameObject.AddComponent<Request>();
+		_webRequest.ShowLoading();
+		_webRequest.AddField("userId", PlayerPrefsExt.GetInt("user_id"));
+		_webRequest.AddField("gameId", gameId);
+		
+		_webRequest.PostRequest<CommonResponse>(ce80289af7e9282488d370a436c699e2a + "blitz/reject", OnRejectBlitz, OnRequestServerError);
+	}
+
+	void OnRejectBlitz(CommonResponse response)
+	{
+		string _toast = string.Empty;
+		switch(response.status)
+		{
+		case 200:
+			UnblockUI(response.request, _toast);
+			
+			break;
+		default:
+			_toast = response.data;
+			
+			UnblockUI(response.request, _toast, response.contents);
+			break;
+		}
+	}
+	
+	public bool GetSocketStatus(Callback<SocketConfigResponse> okCallback, Callback<Request> errorCallback)
+	{
+		Request _webRequest = gameObject.AddComponent<Request>();
+		_webRequest.ShowLoading();
+		_webRequest.PostRequest<SocketConfigResponse>(BASE_URL + METHOD_SOCKET_PING, okCallback, errorCallback);
+		
+		return true;
+	}
+
+	/// <summary>
+	/// Static so it can run from a log or exception hook; it does nothing until the shared instance
+	/// exists.
+	/// </summary>
+	public static void ReportException(string message, string stackTrace, string type)
+	{
+		if( ce73f94744427d5c896984c8d4ade0bed == null ) return;
+
+		// The report is a set of labelled sections, each followed by a blank line; empty arguments
+		// drop their section.
+		var builder = new System.Text.StringBuilder();
+		if( !string.IsNullOrEmpty(type) )
+		{
+			builder.Append("Type:").AppendLine(type).AppendLine();
+		}
+		
+		if( !string.IsNullOrEmpty(message) )
+		{
+			builder.AppendLine("Message:").AppendLine(message).AppendLine();
+		}
+		
+		if( !string.IsNullOrEmpty(stackTrace) )
+		{
+			builder.AppendLine("Trace:").AppendLine(stackTrace).AppendLine();
+		}
+		
+		builder.AppendLine().AppendLine("Additional Info:");
+		builder.AppendLine("-Scene:" + Application.loadedLevelName);
+		// Game details are added only in the game scene, and the current tab only in the main
+		// menu.
+		if( SceneLoader.IsGameLoaded() )
+		{
+			builder.AppendLine("-ID:" + ce73f94744427d5c896984c8d4ade0bed.Current.id);
+			builder.AppendLine("-Turn:" + ce73f94744427d5c896984c8d4ade0bed.Current.turn);
+			builder.AppendLine("-Mode:" + GameController.gameMode.ToString());
+			builder.AppendLine("-Online Mode:" + GameController.onlineGameMode.ToString());
+		}
+		else if( SceneLoader.IsMainMenuLoaded() )
+		{
+			builder.AppendLine("-Tab:" + GlobalController.Instance.GetCurrentTabName());
+		}
+		
+		var request = ce73f94744427d5c896984c8d4ade0bed.gameObject.AddComponent<Request>();
+		// Failures are not logged, and both callbacks are null, so the result of the report is
+		// never seen.
+		request.logFailure = false;
+
+		request.ShowLoading();
+
+		// UTF-8 then Base64, so any stack trace text goes as one ASCII field. For example, the
+		// bytes "Hi" become "SGk=".
+		byte[] bytesToEncode = System.Text.Encoding.UTF8.GetBytes(builder.ToString());
+		
+		request.AddField("data", System.Convert.ToBase64String(bytesToEncode));
+		
+		request.PostRequest<CommonResponse>(NetworkController.BASE_URL + METHOD_REPORT_ERROR, (Callback<CommonResponse>)null, (Callback<Request>)null);
+	}
+	
+	public bool PostKongregateLogin(string id, string token, string data)
+	{
+		if( c8d9c0b77b6367bf6151c407dd01748da )
+			c8d9c0b77b6367bf6151c407dd01748da.DestroyRequest();
+		
+		Request _webRequest = gameObject.AddComponent<Request>();
+		BlockUI(_webRequest, "const_SigningIn");
+		cc1500e18f68970a608ff66c6ce802255 = _webRequest;
+		_webRequest.ShowLoading();
+		
+		_webRequest.AddField("kongregate_id", id);
+		_webRequest.AddField("oauth_token", token);
+		_webRequest.AddField("kongregate_data", data);
+		
+		_webRequest.PostRequest<AuthResponse>(BASE_URL + METHOD_KONGREGATE, OnKongregateAuthComplete, OnRequestServerError);
+		
+		return true;
+	}
+
+	public void GetChallengesRewards(Callback<ChallengesRewardsResponse> onSuccess, bool showLoading)
+	{
+		// With loading shown, this is a GET on its own new GameObject. Otherwise it is a POST made
+		// with CreateRequest.
+		if (showLoading) {
+						Request _webRequest = new UnityEngine.GameObject ("Request").AddComponent<Request> ();
+						_webRequest.GetRequest<ChallengesRewardsResponse> (NetworkController.BASE_URL + "mission/rewards", delegate(ChallengesRewardsResponse challangeResponse) {
+								// onSuccess may be null; the reply is then dropped.
+								if (onSuccess != null) {
+										onSuccess (challangeResponse);
+								}
+								
+						}, (Callback)delegate {
+								this.OnRequestServerError (_webRequest);
+						});
+				} else {
+						Request _webRequest = this.CreateRequest ();
+						_webRequest.PostRequest<ChallengesRewardsResponse> (NetworkController.BASE_URL + "mission/rewards", onSuccess, OnRequestServerError);
+				}
+	}
+
+	#region in development
+	public void SM_YourMove(Request request)
+	{
+		request.PostRequest<CommonResponse>( BASE_URL + METHOD_BLITZ_MOVE, OnYourMove, OnRequestServerError);
+	}
+
+	void OnYourMove(CommonResponse response)
+	{
+	}
+
+	public void scrapCard(int campaignId, int level)
+	{
+		Request _webRequest = CreateRequest();
+		BlockUI(_webRequest, "const_Loading");
+		
+		_webRequest.ShowLoading();
+		
+		System.Collections.Generic.Dictionary<string,string> _list = new System.Collections.Generic.Dictionary<string,string>();
+		// One entry, with the campaign id as key and the level as value. For example, id 3 and
+		// level 2 give {"3":"2"}.
+		_list[campaignId.ToString()] = level.ToString();
+		
+		_webRequest.AddField("compaign", MiniJSON.jsonEncode(_list));
+		
+		_webRequest.PostRequest<MissionsCompletedResponse>(BASE_URL + NetworkController.METHOD_MISSION_COMPLETED, CheckCompaignCompletedComplete, OnRequestServerError);
+	}
+	
+	void CheckCompaignCompletedComplete(MissionsCompletedResponse response)
+	{
+		UnblockUI(response.request);
+		
+		Messenger.Broadcast<MissionsCompletedResponse>("OnMissionsComplited", response);
+	}
+	#endregion
+
+	public void PendingGetIndicators()
+	{
+		Request _webRequest;
+		
+		_webRequest = CreateRequest();
+		
+		_webRequest.ShowLoading();
+		
+		_webRequest.PostRequest<UserPendingResponse>( BASE_URL + "user/pending", OnPendingIndicators, OnRequestServerError);
+	}
+
+	void OnPendingIndicators(UserPendingResponse response)
+	{
+		if(response.status == 200)
+		{
+			// The counters are set before the broadcast so that listeners read the new values.
+			Instance.TotalCountYourTurnGames = response.totalTurnGames;
+			Instance.TotalCountYourFriendRequests = response.totalPendingFriends;
+			
+			// The secret is passed in to read the news, and only after that is it handed to
+			// NotificationReadSecretKey.
+			Instance.TotalCountYourNotifications = News.Instance.DeserializeNews(response.news, response.secret);
+			News.Instance.NotificationReadSecretKey(response.secret);
+			
+			Messenger.Broadcast("OnIndicatorsUpdate");
+			
+			// The active-blitz event is sent only when the reply includes a blitz.
+			if( response.blitz != null )
+			{
+				Messenger.Broadcast<GameReference>("OnUserHasActiveBlitz", response.blitz);
+			}
+		}
+	}
+
+	public void SM_OnFriends(PreferencesResponse response)
+	{
+		ForceUpdateUserPreferences(response);
+	}
+
+	#region Blitz
+
+	static void DialogActivateBlitz()
+	{
+		Messenger.Broadcast("ShowTutorialPopup");
+	}
+	#endregion
+
+	void OnAppUnblockServerError(Request request)
+	{
+		OnRequestServerError(request);
+		
+		// AppUnblocked is broadcast only while IsAppUnblocked is false, and then the flag is set,
+		// so repeated errors do not resend it.
+		if( !IsAppUnblocked )
+		{
+			Messenger.Broadcast("AppUnblocked");
+			cfff8bb454ba8ac64df6359de520e0323 = true;
+		}
+	}
+
+	void RetryLogin()
+	{
+		PopupStack.Instance.Pop();
+		
+		// The saved values are passed to Login before they are cleared. Reversing this order would
+		// log in with nulls.
+		Login(c2a63942d13255035a849ac6edd063da8, c0fa20c81d28676bc9cc8a6960cfcc732);
+		
+		c2a63942d13255035a849ac6edd063da8 = null;
+		c0fa20c81d28676bc9cc8a6960cfcc732 = null;
+	}
+
+	void RetryGetBlitz()
+	{
+		GetBlitz();
+	}
+
+	void OnFriendsChanged(PreferencesResponse response)
+	{
+		// The stored key is deleted and saved at once, before the preferences update runs.
+		PlayerPrefsExt.DeleteKey("lastupdate_leaderboards_Friends");
+		PlayerPrefsExt.Save();
+		
+		ForceUpdateUserPreferences(response);
+	}
+
+	void OnSendMessageError(Request request)
+	{
+		// The shared error handling runs first, then listeners are told the send failed.
+		OnRequestServerError(request);
+		
+		Messenger.Broadcast("SendMessageFail");
+	}
+
+	void OnIndexMessagesError(Request request)
+	{
+		OnRequestServerError(request);
+		
+		Messenger.Broadcast("IndexMessageFail");
+	}
+}

@@ -1,0 +1,81 @@
+using UnityEngine;
+
+public class ProfileCard : MonoBehaviour
+{
+    public UISprite icon;
+
+    public UILabel owned;
+    public UILabel inUse;
+    public UILabel avaliable;
+    public UILabel nameLabel;
+
+    private ExtraCardConfig cardConfig;
+    private CardProfile profile;
+
+    /// <summary>
+    /// Initialise card
+    /// </summary>
+    public void InitData(CardProfile cardUsage)
+    {
+        profile = cardUsage;
+        // The config must exist here, as LoadIcon reads its icon field without a null check.
+        cardConfig = ExtraCardsConfig.Instance.GetCardByUID(profile.card_id);
+        LoadIcon();
+        InitData();
+    }
+
+    /// <summary>
+    /// Refresh card info
+    /// </summary>
+    public void RefreshCardCount()
+    {
+        avaliable.text = profile.left.ToString();
+        inUse.text = profile.in_use.ToString();
+        // Owned is the sum of free and in-use copies, e.g. 3 left and 2 in use shows 5.
+        owned.text = (profile.left + profile.in_use).ToString();
+        nameLabel.gameObject.GetComponent<UILocalize>().key = cardConfig.locTitle;
+        nameLabel.gameObject.GetComponent<UILocalize>().Localize();
+    }
+
+    /// <summary>
+    /// Refreshs the card.
+    /// </summary>
+    public void InitData()
+    {
+        if (cardConfig != null)
+        {
+            // The profile passed in is replaced by the shop's current entry, and a card the shop
+            // no longer lists is hidden.
+            profile = ShopController.Instance.GetProfileById(cardConfig.id);
+            if (profile != null)
+            {
+                RefreshCardCount();
+                icon.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(Team.TEAM_1));
+            }
+            else
+            {
+                gameObject.SetActive(false);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Loads card icon
+    /// </summary>
+    private void LoadIcon()
+    {
+        // The icon is stored as "atlas:sprite"; a value without a colon throws here.
+        icon.atlas = AtlasKeeper.Instance.GetAtlasByName(cardConfig.icon.Split(':')[0]);
+        icon.spriteName = cardConfig.icon.Split(':')[1];
+    }
+    
+    /// <summary>
+    /// Opens buy form by event binding
+    /// </summary>
+    private void SM_ShowBuyForm()
+    {
+        Messenger.Broadcast<string>("ShowExtraCardInfoPopup", profile.card_id);
+    }
+    
+
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class ScreenStuff : MonoBehaviour {
+    //specific info for each screens
+    public string name;
+    public GUIController.TopButtonsSet buttonsSet = GUIController.TopButtonsSet.buttonsGenral;
+    public bool screenNamePanelActive = true;
+    public bool showLobbyButton = true;
+
+    /// <summary>
+    /// Each screen reports its top-bar settings on enable so the shared GUI can update.
+    /// </summary>
+    void OnEnable()
+    {
+        Messenger.Invoke("SM_UpdateScreenStuff", this);
+    }
+}

@@ -1,0 +1,39 @@
+#pragma warning disable
+using System.Collections;
+using UnityEngine;
+using System;
+
+public class ShowCardPointer : UnitEventAction
+{
+	/// <summary>
+	/// Identifies the card to point at; zero by default when "cu" is absent.
+	/// </summary>
+	public int cardUID;
+
+	protected override void Execute(BaseUnit unit)
+	{
+		base.Execute (unit);
+		
+		if(HUD.Instance != null)
+		{
+			HUD.Instance.ShowCardPointer(cardUID);
+		}
+	}
+	
+    public override void FromJson(Hashtable json)
+    {
+        base.FromJson(json);
+		
+        if(json.Contains("cu"))
+        {
+            cardUID = (int)json["cu"];
+        }
+    }
+
+    public override void ToJsonObject(Hashtable json)
+    {
+        base.ToJsonObject(json);
+
+        json["cu"] = cardUID;
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Saves the camera state into this command on do and restores it from here on undo.
+/// </summary>
+public class StoreCameraStateCommand : GameCommand
+{
+    public Vector3 prevPosition;
+    public Quaternion prevRotation;
+    public Vector3 prevOrbitPoint;
+    protected override void ProcessDo(Callback callback)
+    {
+        InGameCamera.Instance.StoreCameraState(this);
+        callback();
+    }
+
+    protected override void ProcessUndo(Callback callback)
+    {
+        InGameCamera.Instance.RestoreCameraState(this);
+        callback();
+    }
+
+}

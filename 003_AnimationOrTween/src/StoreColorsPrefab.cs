@@ -1,0 +1,143 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class StoreColorsPrefab : MonoBehaviour
+{
+	// config with user data
+	public TeamColorsConfig config;
+	
+	public PricingLabel labelPrice;
+	
+	// кнопка покупки
+	public GameObject buttonBuy;
+	
+	public TeamColorButton mainHostColorSprite;
+	public TeamColorButton mainGuestColorSprite;
+	public List<TeamColorButton> hostColorSprites 	= new List<TeamColorButton>();
+	public List<TeamColorButton> guestColorSprites 	= new List<TeamColorButton>();
+	
+	private Product product;
+	
+	public void Show()
+	{
+		if(config != null)
+		{
+			product = ShopController.Instance.findProductWithSKU(config.sku);
+			
+			if(product != null)
+			{
+				if(product.gotFromStore == 0)
+				{
+					UpdateUIWithProduct();
+					
+					// BuyButton must be on buttonBuy, or Init throws.
+					BuyButton buyButton = buttonBuy.GetComponent<BuyButton>();
+					buyButton.Init(product, config);
+				}
+				else if(product.status == 0)
+				{
+					this.gameObject.SetActive(false);
+				}
+				else
+				{
+					labelPrice.hide();
+					buttonBuy.SetActive(false);
+				}
+			}
+			else
+			{
+				this.gameObject.SetActive(false);
+			}
+		}
+	}
+	
+	public void Show(TeamColorsConfig cfg)
+	{
+		config = cfg;
+		// A stored value of 0 counts as unset, so the config's default colours are saved as the
+		// player's choice on first show.
+		if (PlayerPrefsExt.GetUserInt("color_host") == 0)
+			PlayerPrefsExt.SetUserInt("color_host", config.GetSimpleColor(Team.TEAM_1).colorIndex);
+		
+		if (PlayerPrefsExt.GetUserInt("color_guest") == 0)
+			PlayerPrefsExt.SetUserInt("color_guest", config.GetSimpleColor(Team.TEAM_2).colorIndex);
+		
+		UpdateUI();
+		Show();
+	}
+	
+	private void UpdateUI()
+	{
+		mainHostColorSprite.TeamColor = config.GetSimpleColor(Team.TEAM_1);
+		mainGuestColorSprite.TeamColor = config.GetSimpleColor(Team.TEAM_2);
+		
+		List<TeamColor> hostColors = config.GetPallete(Team.TEAM_1);
+		List<TeamColor> guestColors = config.GetPallete(Team.TEAM_2);
+		
+		// Each palette must hold at least as many colours as there are buttons, or the index goes
+		// out of range.
+		int buttonIndex = 0;
+		foreach(TeamColorButton button in hostColorSprites)
+		{
+			button.TeamColor = hostColors[buttonIndex];
+			buttonIndex++;
+		}
+		
+		buttonIndex = 0;
+		foreach(TeamColorButton button in guestColorSprites)
+		{
+			button.TeamColor = guestColors[buttonIndex];
+			buttonIndex++;
+		}
+	}
+	
+	public void UpdateUIWithProduct ()
+	{
+		labelPrice.setPrice(product);
+		
+		// Purchased colours unlock every palette button; otherwise all of them stay blocked until
+		// bought.
+		if(ShopController.Instance.isProductWithSKUPurchased(config.sku))
+		{
+			int buttonIndex = 0;
+			foreach(TeamColorButton button in hostColorSprites)
+			{
+				button.UnlockButton();
+				buttonIndex++;
+			}
+			
+			buttonIndex = 0;
+			foreach(TeamColorButton button in guestColorSprites)
+			{
+				button.UnlockButton();
+				buttonIndex++;
+			}
+			
+			buttonBuy.transform.gameObject.SetActive(false);			
+		}
+		else
+		{
+			// This toggles the parent of buttonBuy, not buttonBuy itself.
+			buttonBuy.transform.parent.gameObject.SetActive(transform.parent.gameObject.activeInHierarchy);
+			if(transform.parent.gameObject.activeInHierarchy)
+			{
+				labelPrice.hide();
+			}
+			
+			
+			int buttonIndex = 0;
+			foreach(TeamColorButton button in hostColorSprites)
+			{
+				button.BlockButton();
+				buttonIndex++;
+			}
+			
+			buttonIndex = 0;
+			foreach(TeamColorButton button in guestColorSprites)
+			{
+				button.BlockButton();
+				buttonIndex++;
+			}
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows or hides a submesh; undo applies the opposite operation.
+/// </summary>
+public class SubmeshChangeCommand : GameCommand
+{
+    public enum SubmeshOperation
+    {
+        SHOW,
+        HIDE
+    }
+
+    public SubMesh submesh;
+    public bool enableShadow;
+    public SubmeshOperation op;
+
+    protected override void ProcessDo(Callback callback)
+    {
+        // A null submesh is ignored but the callback still runs so the action chain continues.
+        if (submesh != null)
+        {
+            if (op == SubmeshOperation.SHOW)
+            {
+                submesh.Show(true, enableShadow);
+            }
+            else if (op == SubmeshOperation.HIDE)
+            {
+                submesh.Show(false, enableShadow);
+            }
+        }
+        callback();
+    }
+
+    protected override void ProcessUndo(Callback callback)
+    {
+        if (submesh != null)
+        {
+            if (op == SubmeshOperation.HIDE)
+            {
+                submesh.Show(true, enableShadow);
+            }
+            else if (op == SubmeshOperation.SHOW)
+            {
+                submesh.Show(false, enableShadow);
+            }
+        }
+        callback();
+    }
+}

@@ -1,0 +1,154 @@
+using UnityEngine;
+
+/// <summary>
+/// Timeline measured from entry: flatten at effShortFlattenScale, move at effWaitBeforeHide, land
+/// at +delayTeleport, unhide at +teleportEffectTime, finish at +effWaitAfterHide. Each step fires
+/// once, guarded by its played flag.
+/// </summary>
+public class TeleportingState : ApplicableState
+{
+
+    public TeleportState parameters;
+
+    public Tile targetTile;
+    public Tile newTile;
+    private float effectStartTime;
+    public Callback callback;
+    private bool isT;
+    private bool playedShortFlattenScale;
+    private bool playedMoving;
+    private bool playedHide;
+    private bool playedUnHide;
+    private bool m_bRestoreOccluder;
+    
+    public TeleportingState() { }
+
+    public override string GetStateName()
+    {
+        return ToString();
+    }
+
+    public override void Enter(FiniteStateAutomaton machine)
+    {
+        BaseCharacter owner = (BaseCharacter) machine.Owner;
+        // Set before base.Enter so the base sees idle as the follow-up state.
+        nextState = owner.stateIdle;
+        
+        base.Enter(machine);
+        
+        effectStartTime = Time.time;
+        isT = true;
+        if (!string.IsNullOrEmpty(parameters.prefEffectTeleportStart))
+        {
+            EffectData data = new EffectData();
+            data.name = "TeleportStart";
+            data.prefabPath = parameters.prefEffectTeleportStart;
+            owner.EffectManager.AddEffect(data);
+        }
+        owner.animationController.PlayAnimation(AnimationType.IDLE);
+    }
+
+    public override StateResult OnRunning(FiniteStateAutomaton machine)
+    {
+        BaseCharacter owner = (BaseCharacter) machine.Owner;
+        // Skipping the replay drops all timed effects and places the unit on the target tile at
+        // once.
+        if (GameController.Instance.SkipReplay)
+        {
+            GameObject.Destroy(owner.gameObject.GetComponent<TweenPosition>());
+            BaseUnitTweener bse = owner.GetComponent<BaseUnitTweener>();
+            if (bse != null)
+            {
+                bse.isUp = true;
+            }
+
+            BaseUnitTweener.tryHide(owner);
+            owner.SetTileWithCoords(targetTile);
+            return new StateResult(StateResult.Code.RunNewState, owner.stateIdle);
+        }
+        // isT is cleared in OnStart and set in Enter, so a run with no Enter since the last
+        // OnStart exits to idle at once.
+        if (!isT)
+        {
+            return new StateResult(StateResult.Code.RunNewState, owner.stateIdle);
+        }
+        // Example: with entry at 10.0 and effShortFlattenScale 0.2, this fires on the first frame
+        // at or after 10.2.
+        if (Mathf.Abs(effectStartTime + parameters.effShortFlattenScale) <= Time.time && !playedShortFlattenScale)
+        {
+            playedShortFlattenScale = true;
+            BaseUnitTweener.Begin(owner, owner.spawnTweenTime, 0f, false, false);
+            if (owner.gameObject.GetComponent<HighlightableObject>() != null)
+            {
+                if (!owner.gameObject.GetComponent<HighlightableObject>().IsOclluder)
+                {	
+                    owner.gameObject.GetComponent<HighlightableObject>().OccluderOn();
+                    // Remembers that this state turned the occluder on, so only that case is
+                    // turned off at unhide.
+                    m_bRestoreOccluder = true;
+                }
+            }
+        }
+        if (Mathf.Abs(effectStartTime + parameters.effWaitBeforeHide) <= Time.time && !playedHide)
+        {
+            Utils.TryShowHealthBar(owner);
+            playedHide = true;
+            // The old tile is told the unit is leaving before the position tween starts.
+            newTile.OnUnitMove(owner);
+            TweenPosition.Begin(owner.gameObject, parameters.delayTeleport, targetTile.GetSceneMeshCoordinates());
+        }
+        if (Mathf.Abs(effectStartTime + parameters.effWaitBeforeHide + parameters.delayTeleport) <= Time.time && !playedMoving)
+        {
+            playedMoving = true;
+            owner.SetTileWithCoords(targetTile);
+            if (!string.IsNullOrEmpty(parameters.prefEffectTeleportEnd))
+            {
+                EffectData data1 = new EffectData();
+                data1.name = "TeleportEnd";
+                data1.prefabPath = parameters.prefEffectTeleportEnd;
+                owner.EffectManager.AddEffect(data1);
+            }
+        }
+        if (Mathf.Abs(effectStartTime + parameters.effWaitBeforeHide + parameters.delayTeleport + parameters.teleportEffectTime) <= Time.time && !playedUnHide)
+        {
+            playedUnHide = true;
+            BaseUnitTweener.Begin(owner, owner.spawnTweenTime, 0f, true);
+            Utils.TryHideHealthBar(owner);
+            if ((owner.gameObject.GetComponent<HighlightableObject>()) != null && m_bRestoreOccluder)
+            {
+                owner.gameObject.GetComponent<HighlightableObject>().OccluderOff();
+            }
+            m_bRestoreOccluder = false;
+        }
+        // The finish time does not include teleportEffectTime, so if effWaitAfterHide is shorter,
+        // the state can end before the unhide step runs.
+        if (Mathf.Abs(effectStartTime + parameters.effWaitBeforeHide + parameters.delayTeleport + parameters.effWaitAfterHide) <= Time.time)
+        {
+            return new StateResult(StateResult.Code.RunNewState, owner.stateIdle);
+        }
+        return StateResult.RUNNING;
+    }
+
+    public override void Exit(FiniteStateAutomaton machine)
+    {
+        base.Exit(machine);
+    }
+
+    public override void OnStart(FiniteStateAutomaton machine)
+    {
+        isT = false;
+        base.OnStart(machine);
+    }
+
+    /// <summary>
+    /// Leaving early cancels any running position tween and snaps the unit onto the target tile.
+    /// </summary>
+    public override void OnLeave(FiniteStateAutomaton machine)
+    {
+        BaseCharacter owner = (BaseCharacter) machine.Owner;
+        GameObject.Destroy(owner.gameObject.GetComponent<TweenPosition>());
+        owner.SetTileWithCoords(targetTile);
+        base.OnLeave(machine);
+    }
+
+}

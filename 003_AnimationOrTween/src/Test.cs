@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour; Awake is empty.
+/// </summary>
+public class Test : MonoBehaviour
+{
+    void Awake()
+    {
+    }
+}

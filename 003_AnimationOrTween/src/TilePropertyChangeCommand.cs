@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Property change command bound to tiles.
+/// </summary>
+public class TilePropertyChangeCommand : PropertyChangeCommand<Tile>
+{
+ 
+}

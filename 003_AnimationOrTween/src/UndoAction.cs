@@ -1,0 +1,36 @@
+#pragma warning disable
+using System.Collections;
+using UnityEngine;
+using System;
+
+public class UndoAction : UnitEventAction
+{
+	/// <summary>
+	/// Defaults to GameSettings.Instance.likeCost, read when the action is constructed, not when it
+	/// runs.
+	/// </summary>
+	public int turnCount = GameSettings.Instance.likeCost;
+
+    protected override void Execute(BaseUnit unit)
+    {
+        // Runs once per selected unit, so with Both the undo is requested twice.
+        GameController.Instance.UndoAction(turnCount);
+    }
+
+    public override void FromJson(Hashtable json)
+    {
+        base.FromJson(json);
+		
+        if(json.Contains("c"))
+        {
+            turnCount = (int)json["c"];
+        }
+    }
+
+    public override void ToJsonObject(Hashtable json)
+    {
+        base.ToJsonObject(json);
+
+		json["c"] = turnCount;
+    }
+}
