@@ -1299,14 +1299,14 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         /// 
         Behave.Runtime.BehaveResult result =  sender.TickAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CFIsTargetDefined,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.IsTargetDefined,         // ID (for runtime, switch & case)
             init4,                   // Tick initialization flag
             sender,                         // sender Tree
             string.Empty,  // Command (string)
             0.0f                            // Floating-point parameter (float)
         );
 
-        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.CFIsTargetDefined;
+        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.IsTargetDefined;
         // The init flag is true only on the first tick of a new run of this action. It stays false
         // while the action keeps returning Running, so TickAgent calls the init forward once per
         // run rather than every frame. Reset4 sets it back to true.
@@ -1339,7 +1339,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         // there is one, or the agent's generic Reset otherwise.
         sender.ResetAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CFIsTargetDefined,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.IsTargetDefined,         // ID (for runtime, switch & case)
             sender,                         // sender Tree
             string.Empty,       // Command (string)
             0.0f                            // Floating-point parameter (float)
@@ -1361,14 +1361,14 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         /// 
         Behave.Runtime.BehaveResult result =  sender.TickAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CDefineTarget,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.DefineTarget,         // ID (for runtime, switch & case)
             init5,                   // Tick initialization flag
             sender,                         // sender Tree
             string.Empty,  // Command (string)
             0.0f                            // Floating-point parameter (float)
         );
 
-        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.CDefineTarget;
+        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.DefineTarget;
         init5 = (result == Behave.Runtime.BehaveResult.Running) ? false : true;
 
         /// Return state  ### DO NOT REMOVE THIS DOCUMENTATION ###
@@ -1396,7 +1396,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         init5 = true;
         sender.ResetAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CDefineTarget,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.DefineTarget,         // ID (for runtime, switch & case)
             sender,                         // sender Tree
             string.Empty,       // Command (string)
             0.0f                            // Floating-point parameter (float)
@@ -1418,14 +1418,14 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         /// 
         Behave.Runtime.BehaveResult result =  sender.TickAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CFIsAttackerDefined,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.IsAttackerDefined,         // ID (for runtime, switch & case)
             init6,                   // Tick initialization flag
             sender,                         // sender Tree
             string.Empty,  // Command (string)
             0.0f                            // Floating-point parameter (float)
         );
 
-        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.CFIsAttackerDefined;
+        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.IsAttackerDefined;
         init6 = (result == Behave.Runtime.BehaveResult.Running) ? false : true;
 
         /// Return state  ### DO NOT REMOVE THIS DOCUMENTATION ###
@@ -1453,7 +1453,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         init6 = true;
         sender.ResetAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CFIsAttackerDefined,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.IsAttackerDefined,         // ID (for runtime, switch & case)
             sender,                         // sender Tree
             string.Empty,       // Command (string)
             0.0f                            // Floating-point parameter (float)
@@ -1475,14 +1475,14 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         /// 
         Behave.Runtime.BehaveResult result =  sender.TickAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CDefineAttacker,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.DefineAttacker,         // ID (for runtime, switch & case)
             init7,                   // Tick initialization flag
             sender,                         // sender Tree
             string.Empty,  // Command (string)
             0.0f                            // Floating-point parameter (float)
         );
 
-        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.CDefineAttacker;
+        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.DefineAttacker;
         init7 = (result == Behave.Runtime.BehaveResult.Running) ? false : true;
 
         /// Return state  ### DO NOT REMOVE THIS DOCUMENTATION ###
@@ -1510,7 +1510,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         init7 = true;
         sender.ResetAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CDefineAttacker,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.DefineAttacker,         // ID (for runtime, switch & case)
             sender,                         // sender Tree
             string.Empty,       // Command (string)
             0.0f                            // Floating-point parameter (float)
@@ -1532,14 +1532,14 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         /// 
         Behave.Runtime.BehaveResult result =  sender.TickAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CAttackTarget,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.AttackTarget,         // ID (for runtime, switch & case)
             init8,                   // Tick initialization flag
             sender,                         // sender Tree
             string.Empty,  // Command (string)
             0.0f                            // Floating-point parameter (float)
         );
 
-        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.CAttackTarget;
+        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.AttackTarget;
         init8 = (result == Behave.Runtime.BehaveResult.Running) ? false : true;
 
         /// Return state  ### DO NOT REMOVE THIS DOCUMENTATION ###
@@ -1567,7 +1567,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         init8 = true;
         sender.ResetAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CAttackTarget,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.AttackTarget,         // ID (for runtime, switch & case)
             sender,                         // sender Tree
             string.Empty,       // Command (string)
             0.0f                            // Floating-point parameter (float)
@@ -1589,14 +1589,14 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         /// 
         Behave.Runtime.BehaveResult result =  sender.TickAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CResetTargetAttacker,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.ResetTargetAttacker,         // ID (for runtime, switch & case)
             init9,                   // Tick initialization flag
             sender,                         // sender Tree
             string.Empty,  // Command (string)
             0.0f                            // Floating-point parameter (float)
         );
 
-        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.CResetTargetAttacker;
+        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.ResetTargetAttacker;
         init9 = (result == Behave.Runtime.BehaveResult.Running) ? false : true;
 
         /// Return state  ### DO NOT REMOVE THIS DOCUMENTATION ###
@@ -1624,7 +1624,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         init9 = true;
         sender.ResetAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CResetTargetAttacker,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.ResetTargetAttacker,         // ID (for runtime, switch & case)
             sender,                         // sender Tree
             string.Empty,       // Command (string)
             0.0f                            // Floating-point parameter (float)
@@ -1646,14 +1646,14 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         /// 
         Behave.Runtime.BehaveResult result =  sender.TickAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CTargetInRange,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.TargetInAttackRange,         // ID (for runtime, switch & case)
             init10,                   // Tick initialization flag
             sender,                         // sender Tree
             string.Empty,  // Command (string)
             0.0f                            // Floating-point parameter (float)
         );
 
-        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.CTargetInRange;
+        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.TargetInAttackRange;
         init10 = (result == Behave.Runtime.BehaveResult.Running) ? false : true;
 
         /// Return state  ### DO NOT REMOVE THIS DOCUMENTATION ###
@@ -1681,7 +1681,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         init10 = true;
         sender.ResetAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CTargetInRange,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.TargetInAttackRange,         // ID (for runtime, switch & case)
             sender,                         // sender Tree
             string.Empty,       // Command (string)
             0.0f                            // Floating-point parameter (float)
@@ -1703,14 +1703,14 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         /// 
         Behave.Runtime.BehaveResult result =  sender.TickAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CApproachTarget,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.ApproachTarget,         // ID (for runtime, switch & case)
             init11,                   // Tick initialization flag
             sender,                         // sender Tree
             string.Empty,  // Command (string)
             0.0f                            // Floating-point parameter (float)
         );
 
-        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.CApproachTarget;
+        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.ApproachTarget;
         init11 = (result == Behave.Runtime.BehaveResult.Running) ? false : true;
 
         /// Return state  ### DO NOT REMOVE THIS DOCUMENTATION ###
@@ -1738,7 +1738,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         init11 = true;
         sender.ResetAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CApproachTarget,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.ApproachTarget,         // ID (for runtime, switch & case)
             sender,                         // sender Tree
             string.Empty,       // Command (string)
             0.0f                            // Floating-point parameter (float)
@@ -1842,14 +1842,14 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         /// 
         Behave.Runtime.BehaveResult result =  sender.TickAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CTargetAttackable,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.IsTargetAttackable,         // ID (for runtime, switch & case)
             init13,                   // Tick initialization flag
             sender,                         // sender Tree
             string.Empty,  // Command (string)
             0.0f                            // Floating-point parameter (float)
         );
 
-        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.CTargetAttackable;
+        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.IsTargetAttackable;
         init13 = (result == Behave.Runtime.BehaveResult.Running) ? false : true;
 
         /// Return state  ### DO NOT REMOVE THIS DOCUMENTATION ###
@@ -1877,7 +1877,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         init13 = true;
         sender.ResetAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CTargetAttackable,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.IsTargetAttackable,         // ID (for runtime, switch & case)
             sender,                         // sender Tree
             string.Empty,       // Command (string)
             0.0f                            // Floating-point parameter (float)
@@ -1974,7 +1974,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         /// 
         Behave.Runtime.BehaveResult result =  sender.TickAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CTargetAlive,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.IsTargetAlive,         // ID (for runtime, switch & case)
             init15,                   // Tick initialization flag
             sender,                         // sender Tree
             string.Empty,  // Command (string)
@@ -1986,7 +1986,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         // approaching. A dead target (agent Failure) becomes Success, so Tick9 then clears target
         // and attacker. Swapping these two branches would clear live targets and keep chasing dead
         // ones.
-        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.CTargetAlive;
+        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.IsTargetAlive;
         init15 = (result == Behave.Runtime.BehaveResult.Running) ? false : true;
 
         /// Return state  ### DO NOT REMOVE THIS DOCUMENTATION ###
@@ -2014,7 +2014,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         init15 = true;
         sender.ResetAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CTargetAlive,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.IsTargetAlive,         // ID (for runtime, switch & case)
             sender,                         // sender Tree
             string.Empty,       // Command (string)
             0.0f                            // Floating-point parameter (float)
@@ -2036,14 +2036,14 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         /// 
         Behave.Runtime.BehaveResult result =  sender.TickAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CResetTargetAttacker,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.ResetTargetAttacker,         // ID (for runtime, switch & case)
             init16,                   // Tick initialization flag
             sender,                         // sender Tree
             string.Empty,  // Command (string)
             0.0f                            // Floating-point parameter (float)
         );
 
-        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.CResetTargetAttacker;
+        sender.LastTickedAction       = (int)BLEnemyBehaveLibrary.ActionType.ResetTargetAttacker;
         // Tick16 and Tick9 share action ID 6 but keep separate init16 and rst16 flags, so the two
         // uses of ResetTargetAttacker track their run state independently.
         init16 = (result == Behave.Runtime.BehaveResult.Running) ? false : true;
@@ -2073,7 +2073,7 @@ public class BTEnemyBehaveLibraryT0 : Behave.Runtime.Tree
         init16 = true;
         sender.ResetAgent
         (
-            (int)BLEnemyBehaveLibrary.ActionType.CResetTargetAttacker,         // ID (for runtime, switch & case)
+            (int)BLEnemyBehaveLibrary.ActionType.ResetTargetAttacker,         // ID (for runtime, switch & case)
             sender,                         // sender Tree
             string.Empty,       // Command (string)
             0.0f                            // Floating-point parameter (float)

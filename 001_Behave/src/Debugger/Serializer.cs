@@ -1439,7 +1439,8 @@ namespace Behave.Debugger {
             }
             {
                 bool value = instance.m_Enabled;
-                if (value) {
+                // Only false is written. On read, a missing flag leaves the constructor's true.
+                if (!value) {
                     ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
                     ProtoWriter.WriteBoolean(value, writer);
                 }
@@ -3021,7 +3022,7 @@ namespace Behave.Debugger {
         /// <summary>
         /// Keys 0 to 42 select the matching Write. An unknown key writes nothing, silently.
         /// </summary>
-        protected internal sealed override void Serialize(int key, object value, ProtoWriter dest) {
+        protected sealed override void Serialize(int key, object value, ProtoWriter dest) {
             switch (key) {
                 case 0:
                     Write((global::Behave.NewAssets.Action)value, dest);
@@ -3159,7 +3160,7 @@ namespace Behave.Debugger {
         /// <summary>
         /// An unknown key returns null instead of throwing.
         /// </summary>
-        protected internal sealed override object Deserialize(int key, object value, ProtoReader source) {
+        protected sealed override object Deserialize(int key, object value, ProtoReader source) {
             switch (key) {
                 case 0:
                     return Read((global::Behave.NewAssets.Action)value, source);
