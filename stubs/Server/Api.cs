@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using Json = System.Collections.Generic.Dictionary<string, object>;
 
 namespace StandInServer
@@ -317,9 +318,11 @@ namespace StandInServer
 			side.SetupTurnData = call.Text("turnData") ?? "";
 		}
 
-		// Both teams are in: the host moves first; a blitz host learns it through the push channel.
+		// Both teams are in: the host moves first. A blitz host learns it through the push channel:
+		// "ping" (200, the game) for an accepted challenge, "blitz" with gameCallback 1 for a random match.
 		static void Start(Game game)
 		{
+			bool challenge = game.Phase == Phase.Invited;
 			game.Phase = Phase.Active;
 			game.GuestAccepted = true;
 			game.Mover = game.Host;
@@ -327,7 +330,9 @@ namespace StandInServer
 			Account guest = State.Find(game.Guest);
 			if (guest != null)
 				guest.GamesStarted++;
-			if (game.Blitz)
+			if (game.Blitz && challenge)
+				Push.Send(game.Host, "ping", View.Status(200).With(new Json { ["game"] = View.Reference(game, game.Host) }));
+			else if (game.Blitz)
 				Push.Send(game.Host, game.Quick ? "quickblitz" : "blitz", View.Reference(game, game.Host).With(new Json { ["gameCallback"] = 1 }));
 		}
 
@@ -690,8 +695,8 @@ namespace StandInServer
 
 		static void AddCounters(Account me, string countersJson)
 		{
-			if (View.Parse(countersJson, null) is System.Text.Json.Nodes.JsonObject counters)
-				foreach (KeyValuePair<string, System.Text.Json.Nodes.JsonNode> pair in counters)
+			if (View.Parse(countersJson, null) is JsonObject counters)
+				foreach (KeyValuePair<string, JsonNode> pair in counters)
 				{
 					int value;
 					if (pair.Value != null && int.TryParse(pair.Value.ToString(), out value))
@@ -716,9 +721,10 @@ namespace StandInServer
 			List<Json> list = State.Rewards.Achievements.Select(a => new Json
 			{
 				["c"] = a.Code, ["st"] = me.Trophies.Contains(a.Code) ? 1 : 0, ["pg"] = Math.Min(State.Counter(me, a.Counter), a.Goal), ["b"] = a.Goal, ["rw"] = "{}",
-				["code"] = a.Code, ["state"] = me.Trophies.Contains(a.Code) ? 1 : 0, ["progress"] = State.Counter(me, a.Counter), ["gold"] = a.Gold,
+				["code"] = a.Code, ["uid"] = a.Code, ["state"] = me.Trophies.Contains(a.Code) ? 1 : 0, ["Completed"] = me.Trophies.Contains(a.Code) ? 1 : 0,
+				["progress"] = State.Counter(me, a.Counter), ["gold"] = a.Gold,
 			}).ToList();
-			return View.Status(200).With(new Json { ["a"] = list, ["z"] = me.Trophies.Count, ["trophies"] = list });
+			return View.Status(200).With(new Json { ["a"] = list, ["z"] = me.Trophies.Count, ["trophies"] = list, ["Trophies"] = list });
 		}
 
 		// achievement/update/: counters as "playerCounters" JSON or as numeric fields.
@@ -727,7 +733,7 @@ namespace StandInServer
 			Account me = call.User;
 			int before = me.Trophies.Count;
 			AddCounters(me, call.Text("playerCounters"));
-			var loose = new System.Text.Json.Nodes.JsonObject();
+			var loose = new JsonObject();
 			foreach (KeyValuePair<string, string> field in call.Fields)
 				if (field.Key.All(char.IsDigit) && int.TryParse(field.Value, out int value))
 					loose[field.Key] = value;
@@ -762,8 +768,14 @@ namespace StandInServer
 			{
 				["i"] = q.Id, ["tl"] = q.Title, ["ds"] = q.Description, ["im"] = q.Image, ["pg"] = Math.Min(QuestProgress(call.User, q), q.Goal), ["b"] = q.Goal,
 				["rw"] = new Json { ["bc"] = q.Gold, ["ex"] = q.Exp },
+				["questId"] = q.Id, ["title"] = q.Title, ["name"] = q.Title, ["description"] = q.Description, ["icon"] = q.Image,
+				["onToday"] = Math.Min(QuestProgress(call.User, q), q.Goal), ["currentPoints"] = Math.Min(QuestProgress(call.User, q), q.Goal),
+				["gradeQuest"] = q.Goal, ["maxPoints"] = q.Goal, ["reward"] = new Json { ["balance"] = q.Gold, ["points"] = q.Exp },
 			}).ToList();
-			return View.Status(200).With(new Json { ["dq"] = list, ["t"] = day, ["z"] = secondsLeft, ["quests"] = list, ["updatedAt"] = day, ["expireTime"] = secondsLeft });
+			return View.Status(200).With(new Json
+			{
+				["dq"] = list, ["t"] = day, ["z"] = secondsLeft, ["quests"] = list, ["dailyQuests"] = list, ["updatedAt"] = day, ["expireTime"] = secondsLeft,
+			});
 		}
 
 		// Public data: rewards per challenge id and star (rewards.json); code is the error number (0).
@@ -782,20 +794,20 @@ namespace StandInServer
 		}
 
 		/// <summary>Campaign progress {"challengeId":"stars"}: the higher stars win; the older [ids] form counts as 3 stars each.</summary>
-		static System.Text.Json.Nodes.JsonObject Campaign(string json)
+		static JsonObject Campaign(string json)
 		{
 			object parsed = View.Parse(json, null);
-			var campaign = new System.Text.Json.Nodes.JsonObject();
-			if (parsed is System.Text.Json.Nodes.JsonObject map)
-				foreach (KeyValuePair<string, System.Text.Json.Nodes.JsonNode> pair in map)
+			var campaign = new JsonObject();
+			if (parsed is JsonObject map)
+				foreach (KeyValuePair<string, JsonNode> pair in map)
 					campaign[pair.Key] = pair.Value != null ? pair.Value.ToString() : "0";
-			else if (parsed is System.Text.Json.Nodes.JsonArray ids)
-				foreach (System.Text.Json.Nodes.JsonNode id in ids)
+			else if (parsed is JsonArray ids)
+				foreach (JsonNode id in ids)
 					campaign[id.ToString()] = "3";
 			return campaign;
 		}
 
-		static int Stars(System.Text.Json.Nodes.JsonObject campaign, string id)
+		static int Stars(JsonObject campaign, string id)
 		{
 			int stars;
 			return campaign[id] != null && int.TryParse(campaign[id].ToString(), out stars) ? stars : 0;
@@ -803,7 +815,7 @@ namespace StandInServer
 
 		static string MergeCampaign(string current, string incoming)
 		{
-			System.Text.Json.Nodes.JsonObject merged = Campaign(current), more = Campaign(incoming);
+			JsonObject merged = Campaign(current), more = Campaign(incoming);
 			foreach (string id in more.Select(pair => pair.Key).ToList())
 				if (Stars(more, id) > Stars(merged, id))
 					merged[id] = Stars(more, id).ToString();
@@ -814,7 +826,7 @@ namespace StandInServer
 		static Json MissionComplete(Call call)
 		{
 			Account me = call.User;
-			System.Text.Json.Nodes.JsonObject before = Campaign(me.Campaign), done = Campaign(call.Text("compaign"));
+			JsonObject before = Campaign(me.Campaign), done = Campaign(call.Text("compaign"));
 			int gold = 0, energy = 0;
 			foreach (string id in done.Select(pair => pair.Key))
 			{
@@ -932,7 +944,7 @@ namespace StandInServer
 		static Json Craft(Call call)
 		{
 			Account me = call.User;
-			List<Product> parts = (View.Parse(call.Text("products"), null) as System.Text.Json.Nodes.JsonArray ?? new System.Text.Json.Nodes.JsonArray())
+			List<Product> parts = (View.Parse(call.Text("products"), null) as JsonArray ?? new JsonArray())
 				.Select(node => State.Product(node != null ? node.ToString() : "")).ToList();
 			bool owned = parts.Count > 0 && parts.All(p => p != null && p.Type == "card") && parts.GroupBy(p => p.Sku).All(group => State.Owned(me, group.First()) >= group.Count());
 			Product result = owned ? State.Catalogue.Products.FirstOrDefault(p => p.Type == "card" && !parts.Contains(p)) : null;

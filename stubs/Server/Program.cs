@@ -8,7 +8,7 @@
 // The session token (from user/signup, user/login, user/relogin) travels as the header
 // "Authorization: Bearer <token>" or "X-Auth-Token: <token>", or as the field authtoken (or token).
 // Replies: always HTTP 200 with a JSON object whose "c"/"status"/"result" hold the real status (see View.Status);
-// an unknown path gets HTTP 404.
+// an unknown path gets HTTP 404. GAME_HOSTS may also map bundles.example here (an empty bundle catalogue).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,6 +63,8 @@ namespace StandInServer
 			app.UseWebSockets();
 			app.Map("/ws", Push.Accept);
 			app.Map("/public/{**path}", Serve);
+			// The asset-bundle catalogue (bundles.example/bundles-json/<platform>.json): no bundles, the client uses its Resources.
+			app.MapGet("/bundles-json/{name}", () => Results.Text("{\"bundles\":[]}", "application/json"));
 			app.Start();
 			return app;
 		}
