@@ -129,10 +129,14 @@ static public class Messenger
 	#endregion
 
 	#region Table
+	/// <summary>All listeners of one event take the same arguments.</summary>
 	static void Add(string eventType, Delegate handler)
 	{
 		Delegate current;
 		eventTable.TryGetValue(eventType, out current);
+		if (current != null && current.GetType() != handler.GetType())
+			throw new InvalidOperationException(string.Format("Messenger: adding a {0} listener to \"{1}\", whose listeners are {2}",
+				handler.GetType(), eventType, current.GetType()));
 		eventTable[eventType] = Delegate.Combine(current, handler);
 	}
 

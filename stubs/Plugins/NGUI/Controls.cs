@@ -12,18 +12,11 @@ public class UICamera : MonoBehaviour
 
 	public class MouseOrTouch
 	{
-		public Vector2 pos;
-		public Vector2 lastPos;
-		public Vector2 delta;
-		public Vector2 totalDelta;
-		public GameObject last;
 		public GameObject current;
 		public GameObject pressed;
 		public GameObject dragged;
 		public float clickTime = 0f;
 		public ClickNotification clickNotification = ClickNotification.Always;
-		public bool touchBegan = true;
-		public bool pressStarted = false;
 		public bool dragStarted = false;
 	}
 
@@ -59,6 +52,35 @@ public class UICamera : MonoBehaviour
 		return null;
 	}
 
+	// Sends an event message to the object (and nothing when it is inactive).
+	public static void Notify (GameObject go, string funcName, object obj)
+	{
+		if (go == null || !go.activeInHierarchy) return;
+		if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
+		else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+	}
+
+	// Delivers a tap on the object as the event system does: press, release, then click unless a
+	// handler turned the click off; clickTime is the time of that click (for double-click checks).
+	public static void Click (GameObject go)
+	{
+		if (currentTouch == null) currentTouch = new MouseOrTouch();
+		MouseOrTouch touch = currentTouch;
+		touch.current = go;
+		touch.pressed = go;
+		touch.dragged = null;
+		touch.dragStarted = false;
+		touch.clickNotification = ClickNotification.Always;
+		Notify(go, "OnPress", true);
+		Notify(go, "OnPress", false);
+		if (touch.clickNotification != ClickNotification.None)
+		{
+			Notify(go, "OnClick", null);
+			touch.clickTime = Time.realtimeSinceStartup;
+		}
+		touch.pressed = null;
+	}
+
 	// Nothing is drawn, so there are no colliders on screen to hit.
 	public static bool Raycast (Vector3 inPos, out RaycastHit hit)
 	{
@@ -82,9 +104,12 @@ public class UIButton : MonoBehaviour
 	Color mDefaultColor;
 	bool mInitDone = false;
 
-	public Color defaultColor { get { Init(); return mDefaultColor; } set { Init(); mDefaultColor = value; } }
-
-	public bool isEnabled { get { return enabled; } set { enabled = value; UpdateColor(value ? mDefaultColor : disabledColor); } }
+	// Off: the button ignores hover, press and click and shows disabledColor.
+	public bool isEnabled
+	{
+		get { return enabled; }
+		set { Init(); enabled = value; UpdateColor(value ? mDefaultColor : disabledColor); }
+	}
 
 	void Init ()
 	{
@@ -188,6 +213,34 @@ public class UIButtonMessage : MonoBehaviour
 	}
 }
 
+/// <summary>
+/// Plays a clip on the chosen event (NGUI 2 name; nothing under a newer name stands for it in the
+/// game's files).
+/// </summary>
+public class UIButtonSound : MonoBehaviour
+{
+	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease }
+
+	public AudioClip audioClip;
+	public Trigger trigger = Trigger.OnClick;
+	public float volume = 1f;
+	public float pitch = 1f;
+
+	void OnHover (bool isOver) { if ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut)) Play(); }
+	void OnPress (bool isPressed) { if ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease)) Play(); }
+	void OnClick () { if (trigger == Trigger.OnClick) Play(); }
+
+	void Play ()
+	{
+		if (!enabled || audioClip == null) return;
+		AudioSource source = NGUITools.AddMissingComponent<AudioSource>(gameObject);
+		source.clip = audioClip;
+		source.volume = volume;
+		source.pitch = pitch;
+		source.Play();
+	}
+}
+
 /// <summary>Scales its target up on hover and press.</summary>
 public class UIButtonScale : MonoBehaviour
 {
@@ -287,7 +340,7 @@ public class UIToggle : MonoBehaviour
 			for (int i = 0; i < list.size; )
 			{
 				UIToggle other = list[i];
-				if (other != this && other.group == group) other.Set(false);
+				if (other != null && other != this && other.group == group) other.Set(false);
 				if (list.size > i && list[i] != other) continue;
 				++i;
 			}
@@ -317,7 +370,6 @@ public class UIInput : MonoBehaviour
 	public static UIInput current;
 
 	[SerializeField] UILabel mLabel;
-	public int characterLimit = 0;
 	public OnValidate onValidate;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -352,7 +404,6 @@ public class UIInput : MonoBehaviour
 		set
 		{
 			if (value == null) value = "";
-			if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
 			if (mValue == value) { UpdateLabel(); return; }
 			mValue = value;
 			UpdateLabel();
@@ -378,7 +429,7 @@ public class UIInput : MonoBehaviour
 		foreach (char ch in text)
 		{
 			char c = onValidate != null ? onValidate(result, result.Length, ch) : ch;
-			if (c != 0 && (characterLimit <= 0 || result.Length < characterLimit)) result += c;
+			if (c != 0) result += c;
 		}
 		value = result;
 	}
@@ -456,28 +507,21 @@ public class UISlider : UIProgressBar { }
 
 public class UIScrollBar : UIProgressBar { }
 
-/// <summary>Runs its lists when this object gets the matching event.</summary>
+/// <summary>Runs onClick when this object is clicked.</summary>
 public class UIEventTrigger : MonoBehaviour
 {
 	public static UIEventTrigger current;
 
-	public List<EventDelegate> onHoverOver = new List<EventDelegate>();
-	public List<EventDelegate> onHoverOut = new List<EventDelegate>();
-	public List<EventDelegate> onPress = new List<EventDelegate>();
-	public List<EventDelegate> onRelease = new List<EventDelegate>();
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
-	void Fire (List<EventDelegate> list)
+	void OnClick ()
 	{
+		if (!enabled) return;
 		UIEventTrigger before = current;
 		current = this;
-		EventDelegate.Execute(list);
+		EventDelegate.Execute(onClick);
 		current = before;
 	}
-
-	void OnHover (bool isOver) { if (enabled) Fire(isOver ? onHoverOver : onHoverOut); }
-	void OnPress (bool pressed) { if (enabled) Fire(pressed ? onPress : onRelease); }
-	void OnClick () { if (enabled) Fire(onClick); }
 }
 
 /// <summary>Moves its target (this object when none) by the drag.</summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Groups the widgets under it: depth, alpha, render queue and an optional clip rectangle
 /// (baseClipRegion: centre x, y and size z, w in local space, moved by clipOffset).
 /// </summary>
-public class UIPanel : MonoBehaviour
+public class UIPanel : UIRect
 {
 	public enum RenderQueue { Automatic, StartAt, Explicit }
 	public delegate void OnChangeDelegate ();
@@ -21,9 +21,7 @@ public class UIPanel : MonoBehaviour
 	[SerializeField] Vector2 mClipOffset = Vector2.zero;
 
 	public int depth { get { return mDepth; } set { mDepth = value; } }
-	public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
-	public Transform cachedTransform { get { return transform; } }
-	public GameObject cachedGameObject { get { return gameObject; } }
+	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 	public UIRoot root { get { return NGUITools.FindInParents<UIRoot>(gameObject); } }
 
 	public bool hasClipping { get { return mClipRange.z > 0f && mClipRange.w > 0f; } }
@@ -60,7 +58,7 @@ public class UIPanel : MonoBehaviour
 	}
 
 	// Bottom-left, top-left, top-right, bottom-right of the view in world space.
-	public Vector3[] worldCorners
+	public override Vector3[] worldCorners
 	{
 		get
 		{
@@ -117,18 +115,6 @@ public class UIRoot : MonoBehaviour
 	public int manualHeight = 720;
 	public int minimumHeight = 320;
 	public int maximumHeight = 1536;
-
-	public int activeHeight
-	{
-		get
-		{
-			int height = Mathf.Max(2, Screen.height);
-			if (scalingStyle != Scaling.PixelPerfect) return manualHeight;
-			if (height < minimumHeight) return minimumHeight;
-			if (height > maximumHeight) return maximumHeight;
-			return height;
-		}
-	}
 
 	public float GetPixelSizeAdjustment (int height)
 	{
@@ -289,7 +275,7 @@ public class UIGrid : MonoBehaviour
 		if (repositionNow) { repositionNow = false; Reposition(); }
 	}
 
-	public List<Transform> GetChildList ()
+	List<Transform> GetChildList ()
 	{
 		List<Transform> list = new List<Transform>();
 		Transform t = transform;
@@ -449,7 +435,6 @@ public class UIAnchor : MonoBehaviour
 	public GameObject container;
 	public Side side = Side.Center;
 	public bool runOnlyOnce = true;
-	public Vector2 relativeOffset = Vector2.zero;
 	public Vector2 pixelOffset = Vector2.zero;
 
 	void Start () { Update(); }
@@ -457,11 +442,10 @@ public class UIAnchor : MonoBehaviour
 	void Update ()
 	{
 		Vector3 min, max;
-		UIWidget widget = container != null ? container.GetComponent<UIWidget>() : null;
-		UIPanel panel = container != null && widget == null ? container.GetComponent<UIPanel>() : null;
-		if (widget != null || panel != null)
+		UIRect rect = container != null ? container.GetComponent<UIRect>() : null;
+		if (rect != null)
 		{
-			Vector3[] corners = widget != null ? widget.worldCorners : panel.worldCorners;
+			Vector3[] corners = rect.worldCorners;
 			min = corners[0];
 			max = corners[2];
 		}
@@ -485,8 +469,6 @@ public class UIAnchor : MonoBehaviour
 			case Side.BottomLeft: fx = 0f; fy = 0f; break;
 			case Side.BottomRight: fx = 1f; fy = 0f; break;
 		}
-		fx += relativeOffset.x;
-		fy += relativeOffset.y;
 		Vector3 pos = new Vector3(Mathf.Lerp(min.x, max.x, fx), Mathf.Lerp(min.y, max.y, fy), transform.position.z);
 		Transform t = transform;
 		t.position = pos;
@@ -507,6 +489,8 @@ public class UIFollowTarget : MonoBehaviour
 	public Camera uiCamera;
 	public bool disableIfInvisible = true;
 
+	bool mVisible = true;
+
 	void LateUpdate ()
 	{
 		if (target == null) return;
@@ -515,8 +499,11 @@ public class UIFollowTarget : MonoBehaviour
 		if (gameCamera == null || uiCamera == null) return;
 		Vector3 pos = gameCamera.WorldToViewportPoint(target.position);
 		bool visible = pos.z > 0f && pos.x > 0f && pos.x < 1f && pos.y > 0f && pos.y < 1f;
-		if (disableIfInvisible)
+		if (disableIfInvisible && visible != mVisible)
+		{
+			mVisible = visible;
 			for (int i = 0; i < transform.childCount; ++i) transform.GetChild(i).gameObject.SetActive(visible);
+		}
 		if (!visible && disableIfInvisible) return;
 		Vector3 world = uiCamera.ViewportToWorldPoint(pos);
 		transform.position = new Vector3(world.x, world.y, transform.position.z);

@@ -43,21 +43,6 @@ public static class NGUIText
 		return fontSize * 0.5f * fontScale;
 	}
 
-	public static float MeasureWidth (string text, int size)
-	{
-		if (string.IsNullOrEmpty(text)) return 0f;
-		int saved = fontSize;
-		fontSize = size;
-		float longest = 0f, line = 0f;
-		for (int i = 0; i < text.Length; ++i)
-		{
-			if (text[i] == '\n') { longest = Mathf.Max(longest, line); line = 0f; continue; }
-			line += finalSpacingX + GetGlyphWidth(text[i], i > 0 ? text[i - 1] : 0);
-		}
-		fontSize = saved;
-		return Mathf.Max(longest, line);
-	}
-
 	// Ends the current line: a trailing space becomes the line break.
 	public static void EndLine (ref StringBuilder s)
 	{
@@ -104,9 +89,11 @@ public static class NGUIText
 		finalSpacingX = 0f;
 	}
 
-	// Scale and pivot of a label for the current language (RTLSupport.FixLabelTextAndScale).
+	// Scale and pivot of a label for a right-to-left language (RTLSupport.FixLabelTextAndScale).
 	public static void FixLabel (UILabel label)
 	{
+		MethodInfo isRTL = GameMethod("isCurrentLanguageRTL");
+		if (isRTL == null || !(bool)isRTL.Invoke(null, null)) return;
 		MethodInfo fix = GameMethod("FixLabelTextAndScale");
 		if (fix != null) fix.Invoke(null, new object[] { label });
 	}
@@ -151,8 +138,8 @@ public static class NGUIText
 /// <summary>
 /// Text for a key in the current language. The language is the one the game stored in its options
 /// (PlayerPrefs "game_options", key LANGUAGE), "en" when none is stored, unless currentLanguage is
-/// set. The text comes from the TextAsset Resources "Localization/&lt;language&gt;" (or
-/// "&lt;language&gt;"), lines "key = value"; a key with no text gives the key itself.
+/// set. The text comes from the TextAsset Resources "Localization/&lt;language&gt;", lines
+/// "key = value" ("\n" for a line break); a key with no text gives the key itself.
 /// </summary>
 public class Localization
 {
@@ -188,7 +175,6 @@ public class Localization
 		mLoadedLanguage = language;
 		mDictionary.Clear();
 		TextAsset asset = Resources.Load("Localization/" + language, typeof(TextAsset)) as TextAsset;
-		if (asset == null) asset = Resources.Load(language, typeof(TextAsset)) as TextAsset;
 		if (asset == null || string.IsNullOrEmpty(asset.text)) return;
 		foreach (string raw in asset.text.Split('\n'))
 		{

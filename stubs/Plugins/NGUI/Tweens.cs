@@ -19,7 +19,6 @@ public abstract class UITweener : MonoBehaviour
 	public bool ignoreTimeScale = true;
 	public float delay = 0f;
 	public float duration = 1f;
-	public int tweenGroup = 0;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	public GameObject eventReceiver;
 	public string callWhenFinished;
@@ -42,8 +41,6 @@ public abstract class UITweener : MonoBehaviour
 			return mAmountPerDelta;
 		}
 	}
-
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
 
 	protected virtual void Start () { }
 
@@ -127,10 +124,6 @@ public abstract class UITweener : MonoBehaviour
 		enabled = true;
 	}
 
-	public void Play () { Play(true); }
-	public void PlayForward () { Play(true); }
-	public void PlayReverse () { Play(false); }
-	public void Toggle () { Play(amountPerDelta < 0f); }
 
 	// Back to the start of the current direction; the delay counts again.
 	public void ResetToBeginning ()
@@ -232,20 +225,8 @@ public class TweenAlpha : UITweener
 
 	public float value
 	{
-		get
-		{
-			UIWidget w = GetComponent<UIWidget>();
-			if (w != null) return w.alpha;
-			UIPanel p = GetComponent<UIPanel>();
-			return p != null ? p.alpha : 1f;
-		}
-		set
-		{
-			UIWidget w = GetComponent<UIWidget>();
-			if (w != null) { w.alpha = value; return; }
-			UIPanel p = GetComponent<UIPanel>();
-			if (p != null) p.alpha = value;
-		}
+		get { UIRect r = GetComponent<UIRect>(); return r != null ? r.alpha : 1f; }
+		set { UIRect r = GetComponent<UIRect>(); if (r != null) r.alpha = value; }
 	}
 
 	public float alpha { get { return value; } set { this.value = value; } }
@@ -304,14 +285,12 @@ public class TweenColor : UITweener
 /// <summary>Springs the object's position towards target; stops (disables itself) when there.</summary>
 public class SpringPosition : MonoBehaviour
 {
-	public delegate void OnFinished (SpringPosition spring);
 	public delegate void OnUpdate (SpringPosition spring);
 
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;
 	public bool worldSpace = false;
 	public bool ignoreTimeScale = false;
-	public OnFinished onFinished;
 	public OnUpdate onUpdate;
 
 	void Update ()
@@ -324,11 +303,7 @@ public class SpringPosition : MonoBehaviour
 		if (done) after = target;
 		if (worldSpace) t.position = after; else t.localPosition = after;
 		if (onUpdate != null) onUpdate(this);
-		if (done)
-		{
-			enabled = false;
-			if (onFinished != null) onFinished(this);
-		}
+		if (done) enabled = false;
 	}
 
 	public static SpringPosition Begin (GameObject go, Vector3 pos, float strength)
@@ -337,7 +312,6 @@ public class SpringPosition : MonoBehaviour
 		if (sp == null) sp = go.AddComponent<SpringPosition>();
 		sp.target = pos;
 		sp.strength = strength;
-		sp.onFinished = null;
 		sp.enabled = true;
 		return sp;
 	}

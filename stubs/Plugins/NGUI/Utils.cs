@@ -38,13 +38,6 @@ public class BetterList<T> : IEnumerable<T>
 		buffer[size++] = item;
 	}
 
-	public void Insert (int index, T item)
-	{
-		Add(item);
-		Array.Copy(buffer, index, buffer, index + 1, size - 1 - index);
-		buffer[index] = item;
-	}
-
 	public int IndexOf (T item)
 	{
 		return buffer == null ? -1 : Array.IndexOf(buffer, item, 0, size);
@@ -66,14 +59,6 @@ public class BetterList<T> : IEnumerable<T>
 		--size;
 		Array.Copy(buffer, index + 1, buffer, index, size - index);
 		buffer[size] = default(T);
-	}
-
-	public T Pop ()
-	{
-		if (size == 0) return default(T);
-		T item = buffer[size - 1];
-		RemoveAt(size - 1);
-		return item;
 	}
 
 	// Empties the list but keeps the storage.
@@ -133,8 +118,6 @@ public class EventDelegate
 	public EventDelegate (Callback call) { mCallback = call; }
 	public EventDelegate (MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
-	public bool isValid { get { return mCallback != null || (target != null && !string.IsNullOrEmpty(methodName)); } }
-
 	public bool Execute ()
 	{
 		if (mCallback != null) { mCallback(); return true; }
@@ -177,21 +160,6 @@ public class EventDelegate
 		added.oneShot = oneShot;
 		list.Add(added);
 		return added;
-	}
-
-	public static void Set (List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return;
-		list.Clear();
-		list.Add(new EventDelegate(callback));
-	}
-
-	public static bool Remove (List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; ++i)
-			if (list[i] != null && list[i].Matches(callback)) { list.RemoveAt(i); return true; }
-		return false;
 	}
 }
 
@@ -293,11 +261,6 @@ public static class NGUITools
 		if (go != null) go.transform.parent = null;
 		UnityEngine.Object.Destroy(obj);
 	}
-
-	public static void SetActive (GameObject go, bool state)
-	{
-		if (go != null) go.SetActive(state);
-	}
 }
 
 public static class NGUIMath
@@ -378,8 +341,6 @@ public static class NGUIMath
 		}
 		return b;
 	}
-
-	public static Bounds CalculateRelativeWidgetBounds (Transform trans) { return CalculateRelativeWidgetBounds(trans, trans, false); }
 
 	public static Bounds CalculateRelativeWidgetBounds (Transform trans, bool considerInactive) { return CalculateRelativeWidgetBounds(trans, trans, considerInactive); }
 

@@ -4,10 +4,32 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+/// <summary>Base of widgets and panels: alpha, corners and the rectangle above in the hierarchy.</summary>
+public abstract class UIRect : MonoBehaviour
+{
+	public Transform cachedTransform { get { return transform; } }
+	public GameObject cachedGameObject { get { return gameObject; } }
+	public abstract float alpha { get; set; }
+	public abstract Vector3[] worldCorners { get; }
+
+	public UIRect parent
+	{
+		get
+		{
+			for (Transform t = transform.parent; t != null; t = t.parent)
+			{
+				UIRect r = t.GetComponent<UIRect>();
+				if (r != null) return r;
+			}
+			return null;
+		}
+	}
+}
+
 /// <summary>
 /// Base of everything drawn: colour, size, pivot and depth. Nothing is rendered; the state is kept.
 /// </summary>
-public class UIWidget : MonoBehaviour
+public class UIWidget : UIRect
 {
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
@@ -24,7 +46,7 @@ public class UIWidget : MonoBehaviour
 		set { if (mColor != value) { mColor = value; MarkAsChanged(); } }
 	}
 
-	public float alpha
+	public override float alpha
 	{
 		get { return mColor.a; }
 		set { Color c = mColor; c.a = value; color = c; }
@@ -40,9 +62,6 @@ public class UIWidget : MonoBehaviour
 	public int width { get { return mWidth; } set { int w = Mathf.Max(value, 2); if (mWidth != w) { mWidth = w; MarkAsChanged(); } } }
 	public int height { get { return mHeight; } set { int h = Mathf.Max(value, 2); if (mHeight != h) { mHeight = h; MarkAsChanged(); } } }
 
-	public Transform cachedTransform { get { return transform; } }
-	public GameObject cachedGameObject { get { return gameObject; } }
-	public bool hasChanged { get { return mChanged; } }
 
 	public virtual Material material { get { return null; } set { } }
 	public virtual Texture mainTexture { get { Material mat = material; return mat != null ? mat.mainTexture : null; } set { } }
@@ -80,7 +99,7 @@ public class UIWidget : MonoBehaviour
 		}
 	}
 
-	public Vector3[] worldCorners
+	public override Vector3[] worldCorners
 	{
 		get
 		{
@@ -90,8 +109,6 @@ public class UIWidget : MonoBehaviour
 			return corners;
 		}
 	}
-
-	public UIPanel panel { get { return UIPanel.Find(transform); } }
 
 	public virtual void MarkAsChanged () { mChanged = true; }
 
@@ -153,12 +170,6 @@ public class UILabel : UIWidget
 	}
 
 	public override Material material { get { return null; } set { } }
-
-	public override void MakePixelPerfect ()
-	{
-		if (overflowMethod == Overflow.ResizeFreely) { width = Mathf.Max(2, Mathf.RoundToInt(NGUIText.MeasureWidth(mText, mFontSize))); height = Mathf.Max(2, mFontSize); }
-		base.MakePixelPerfect();
-	}
 }
 
 public class UISprite : UIWidget
@@ -223,7 +234,7 @@ public class UITexture : UIWidget
 public class UISpriteData
 {
 	public string name = "Sprite";
-	public int x, y, width, height;
+	public int width, height;
 }
 
 /// <summary>Holds the material and the sprite table that sprites are cut from.</summary>

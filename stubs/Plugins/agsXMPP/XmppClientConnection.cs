@@ -67,6 +67,7 @@ namespace agsXMPP
 		public void Open(string username, string password)
 		{
 			string url = "wss://" + (string.IsNullOrEmpty(ConnectServer) ? Server : ConnectServer) + ":" + Port + "/ws";
+			XmppDispatcher.BeginConnect();
 			Task.Run(() => Run(url, username, password));
 		}
 
@@ -91,19 +92,17 @@ namespace agsXMPP
 
 		async Task Run(string url, string username, string password)
 		{
-			string mapped = UnityEngine.Internal.HostMap.Map(url);
-			if (mapped == null) {
-				Post(() => { if (OnSocketError != null) OnSocketError(this, new WebSocketException("host not reachable: " + url)); });
-				return;
-			}
 			bool loggedIn = false;
 			try {
+				string mapped = UnityEngine.Internal.HostMap.Map(url);
+				if (mapped == null)
+					throw new WebSocketException("host not reachable: " + url);
 				using (socket = new ClientWebSocket()) {
 					await socket.ConnectAsync(new Uri(mapped), cancel.Token);
 					await SendText("login " + username + " " + password);
-					string reply = await ReceiveText();
-					if (reply != "ok") {
+					if (await ReceiveText() != "ok") {
 						Post(() => { if (OnAuthError != null) OnAuthError(this, new Element("failure")); });
+						XmppDispatcher.EndConnect();
 						return;
 					}
 					loggedIn = true;
@@ -114,6 +113,7 @@ namespace agsXMPP
 						if (OnLogin != null)
 							OnLogin(this);
 					});
+					XmppDispatcher.EndConnect();
 					Task writer = Write();
 					string text;
 					while ((text = await ReceiveText()) != null) {
@@ -126,17 +126,18 @@ namespace agsXMPP
 						await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
 				}
 			} catch (Exception e) {
-				if (!loggedIn && !cancel.IsCancellationRequested) {
-					Post(() => { if (OnSocketError != null) OnSocketError(this, e); });
+				if (!loggedIn) {
+					if (!cancel.IsCancellationRequested)
+						Post(() => { if (OnSocketError != null) OnSocketError(this, e); });
+					XmppDispatcher.EndConnect();
 					return;
 				}
 			}
-			if (loggedIn)
-				Post(() => {
-					authenticated = false;
-					if (OnClose != null)
-						OnClose(this);
-				});
+			Post(() => {
+				authenticated = false;
+				if (OnClose != null)
+					OnClose(this);
+			});
 		}
 
 		async Task Write()
