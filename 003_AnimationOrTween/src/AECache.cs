@@ -210,7 +210,7 @@ public static class AECache
 	{
 		// The tile is used without a null check, so callers must pass a tile. An entrance owned by
 		// an ally or by no one is allowed; only an enemy entrance refuses entry.
-		return tile.IsPassable && (!(tile.EntranceUnit != null) || !tile.EntranceUnit.IsEnemyOf(self)) && !tile.IsBlocked;
+		return tile.isClosed && (!(tile.EntranceUnit != null) || !tile.EntranceUnit.IsEnemyOf(self)) && !tile.IsBlocked;
 	}
 	public static bool IsDeadCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -224,7 +224,7 @@ public static class AECache
 	{
 		// && binds tighter than ||, so a passable tile is enough on its own whatever the target
 		// is.
-		return tile.IsPassable || target != null && target.IsAllyOf(self);
+		return tile.isClosed || target != null && target.IsAllyOf(self);
 	}
 	public static bool IsSelfOnOwnTurn(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -265,7 +265,7 @@ public static class AECache
 	{
 		// The standing target must be null or dead. A living unit occupies the tile even when it
 		// is an ally.
-		return tile.IsPassable && (!(tile.EntranceUnit != null) || !tile.EntranceUnit.IsEnemyOf(self)) && !(target != null && target.IsAlive);
+		return tile.isClosed && (!(tile.EntranceUnit != null) || !tile.EntranceUnit.IsEnemyOf(self)) && !(target != null && target.IsAlive);
 	}
 	public static bool IsDeadEnemyOnEnemyEntrance(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -350,14 +350,14 @@ public static class AECache
 		bool enemyEntrance = tile.EntranceUnit != null && tile.EntranceUnit.IsEnemyOf(self);
 		// A tile with no blocking units and no enemy entrance is accepted here without checking
 		// IsPassable or the target.
-		if (tile.FindUnits(new System.Predicate<BaseUnit>(BaseUnit.IsBlockingUnit)).Count == 0 && !enemyEntrance)
+		if (tile.GetAllUnits(new System.Predicate<BaseUnit>(BaseUnit.IsBlockingUnit)).Count == 0 && !enemyEntrance)
 		{
 			return true;
 		}
 		// From here on the tile holds a blocking unit or an enemy entrance. It is rejected unless
 		// it is passable, its entrance is not an enemy's, and the target is null or dead and not
 		// an ally.
-		if (!tile.IsPassable)
+		if (!tile.isClosed)
 		{
 			return false;
 		}
@@ -399,7 +399,7 @@ public static class AECache
 	}
 	public static bool IsPassableTileOrAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return tile.IsPassable || (target != null && target.IsAllyOf(self));
+		return tile.isClosed || (target != null && target.IsAllyOf(self));
 	}
 	public static bool IsEnemyCharacterMortal(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -495,7 +495,7 @@ public static class AECache
 		// Multiples of 60 count as in line, including 0. For example, 120 or -60 pass and 90
 		// fails; the absolute value lets negative angles match too. Null units or tiles return
 		// false before AngleTo is called.
-		return self != null && target != null && target.GetTile() != null && self.GetTile() != null && Mathf.Abs(target.GetTile().AngleTo(self.GetTile())) % 60 == 0;
+		return self != null && target != null && target.GetTile() != null && self.GetTile() != null && Mathf.Abs(target.GetTile().SignedAngleTo(self.GetTile())) % 60 == 0;
 	}
 	public static bool IsOtherEnemyCharacterOrSpirit(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -516,7 +516,7 @@ public static class AECache
 	{
 		// Requiring distance > 1 leaves out adjacent targets, so this check and the adjacent one
 		// never both pass.
-		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive && target is Character && self != null && target != null && target.GetTile() != null && self.GetTile() != null && Mathf.Abs(target.GetTile().AngleTo(self.GetTile())) % 60 == 0) && distance > 1;
+		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive && target is Character && self != null && target != null && target.GetTile() != null && self.GetTile() != null && Mathf.Abs(target.GetTile().SignedAngleTo(self.GetTile())) % 60 == 0) && distance > 1;
 	}
 	public static bool IsBaseCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -539,7 +539,7 @@ public static class AECache
 	{
 		// The unit type is tested on target, while passability is read from the tile, which must
 		// not be null.
-		return tile.IsPassable && target is Portal;
+		return tile.isClosed && target is Portal;
 	}
 	public static bool IsCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{

@@ -28,14 +28,14 @@ public class AISimple : MonoBehaviour, IAgent
 	/// <returns>Step of the enemy loop.</returns>
 	IEnumerator SC_Start()
 	{
-		behaviorTree = BLEnemyBehaveLibrary.InstantiateTree(BLEnemyBehaveLibrary.TreeType.SIMPLE, this);
-		// The loop runs only while the game state is WAITING; leaving that state ends this
-		// coroutine for good.
-		while (Application.isPlaying && GameController.Instance.CurrentGameState == GameController.GameStates.WAITING)
+		behaviorTree = BLEnemyBehaveLibrary.InstantiateTree(BLEnemyBehaveLibrary.TreeType.ChallengeEnemyAI, this);
+		// The loop runs only while the game is being played; a win or loss ends this coroutine
+		// for good.
+		while (Application.isPlaying && GameController.Instance.CurrentGameState == GameState.Playing)
 		{
 			// Waits until it is the AI's turn and no animation is playing, so a new action never
 			// begins during a previous move.
-			while(!GameController.Instance.IsAITurn || GameController.Instance.IsAnimating())
+			while(!GameController.Instance.IsAITurn || GameController.Instance.IsActionAnimationPlaying())
 			{
 				yield return null;
 			}
@@ -43,9 +43,9 @@ public class AISimple : MonoBehaviour, IAgent
 			// With no units left to act, the round is ended instead of ticking the tree.
 			if (GameController.Instance.GetRemainingUnitCount() == 0)
 			{
-				GameController.Instance.TransitionToNextRound();
+				GameController.Instance.OnEndTurnClick();
 			}
-			else if(GameController.Instance.IsInteractable())
+			else if(GameController.Instance.IsSelectionAllowed())
 			{
 				// A tree that ends with Success or Failure is reset, which clears both caches and
 				// starts the next decision round.
@@ -102,7 +102,7 @@ public class AISimple : MonoBehaviour, IAgent
 		// checks fail and the not-in-range check succeed.
 		if (attackingTroop != null && attackingTroop.GetTile() != null && targetTroop != null && targetTroop.GetTile() != null)
 		{
-			targetDistance = attackingTroop.GetTile().CalculateDistanceTo(targetTroop.GetTile());
+			targetDistance = attackingTroop.GetTile().GetMoveCost(targetTroop.GetTile());
 		}else{
 			targetDistance = int.MaxValue;
 		}
@@ -155,12 +155,12 @@ public class AISimple : MonoBehaviour, IAgent
 	{
 		// The false argument gives a looser check; failing it rules the pair out with rank 0
 		// before any pathfinding.
-		if(!aggressor.AvailableAttackTowards(target.GetTile(), false))
+		if(!aggressor.CanExecuteAnyAttackAbility(target.GetTile(), false))
 		{
 			return 0;
 		}
-		bool isAttackable = aggressor.GetTile().CalculateDistanceTo(target.GetTile()) <= aggressor.AttackRange &&
-			aggressor.AvailableAttackTowards(target.GetTile());
+		bool isAttackable = aggressor.GetTile().GetMoveCost(target.GetTile()) <= aggressor.AttackRange &&
+			aggressor.CanExecuteAnyAttackAbility(target.GetTile());
 		float attackerRank = aggressor.AttackerRank;
 		float targetRank = target.targetRank;
 		if (!isAttackable)
@@ -213,7 +213,7 @@ public class AISimple : MonoBehaviour, IAgent
 	{
 		// This check relies on targetDistance from the last recalculation, not the current tile
 		// positions, and expects both troops to be set.
-		if (targetDistance <= attackingTroop.AttackRange && attackingTroop.AvailableAttackTowards(targetTroop.GetTile()))
+		if (targetDistance <= attackingTroop.AttackRange && attackingTroop.CanExecuteAnyAttackAbility(targetTroop.GetTile()))
 		{
 			return BehaveResult.Success;
 		}else
@@ -274,7 +274,7 @@ public class AISimple : MonoBehaviour, IAgent
 	/// <param name="sender">The subject to act upon.</param>
 	public BehaveResult TickIsTargetAttackableAction(Tree sender)
 	{
-		if (attackingTroop != null && targetTroop != null && targetTroop.GetTile() != null && attackingTroop.AvailableAttackTowards(targetTroop.GetTile(), false))
+		if (attackingTroop != null && targetTroop != null && targetTroop.GetTile() != null && attackingTroop.CanExecuteAnyAttackAbility(targetTroop.GetTile(), false))
 		{
 			return BehaveResult.Success;
 		}else
@@ -300,7 +300,7 @@ public class AISimple : MonoBehaviour, IAgent
 	{
 		if (attackingTroop != null && targetTroop != null){
 			// The attack is made by moving toward the target's own tile.
-			attackingTroop.MoveToward(targetTroop.GetTile());
+			attackingTroop.ExecuteAbilities(targetTroop.GetTile());
 			return BehaveResult.Success;
 		}else
 		{
@@ -321,9 +321,9 @@ public class AISimple : MonoBehaviour, IAgent
 		{
 			return BehaveResult.Failure;
 		}
-		// Drops the first tile unless it carries a movement recovery cost; the rest of the path is
-		// counted back from the end.
-		if (!path[0].IsMovementRecoveryCost)
+		// Drops the first tile when it is the attacker's own tile; the rest of the path is counted
+		// back from the end.
+		if (path[0] == attackingTroop.GetTile())
 		{
 			path.RemoveAt(0);
 		}
@@ -340,7 +340,7 @@ public class AISimple : MonoBehaviour, IAgent
 			// and Speed 5 it picks index 0.
 			destination = path[path.Count - System.Math.Min(path.Count, (attackingTroop.Speed + 1))];
 		}
-		attackingTroop.MoveToward(destination);
+		attackingTroop.ExecuteAbilities(destination);
 		return BehaveResult.Success;
 	}
 
@@ -369,7 +369,7 @@ public class AISimple : MonoBehaviour, IAgent
 			path = PathFinder.FindPath(attackingTroop, start, end, attackingTroop.FlyRange, cachedMoveToObservation);
 		}else
 		{
-			path = PathFinder.FindPathWithoutDistanceBound(attackingTroop, start, end, cachedMoveToObservation);
+			path = PathFinder.FindPath(attackingTroop, start, end, cachedMoveToObservation);
 		}
 		// See if reaches target.
 		if (path == null || path.Count== 0)
@@ -422,7 +422,7 @@ public class AISimple : MonoBehaviour, IAgent
 		{
 			// The move check is cached per attacker and tile for the pathfinder, so repeated
 			// searches in one round skip AvailableMoveToward.
-			bool observation = attacker.AvailableMoveToward(t);
+			bool observation = attacker.CanExecuteAnyMoveAbility(t);
 			CacheObservation(attacker, t, observation);
 			return observation;
 		}
@@ -454,8 +454,8 @@ public class AISimple : MonoBehaviour, IAgent
 	{
 		// Only living, mortal enemy units with a positive attack range may attack, and only mortal
 		// player units may be targets; every other pair leaves the best pair unchanged.
-		if (candidateTarget == candidateAttacker || !candidateTarget.IsPlayerUnit(null) || candidateTarget.IsImmortal
-			|| !candidateAttacker.IsEnemyUnit(null) || candidateAttacker.IsImmortal || !candidateAttacker.IsAlive || candidateAttacker.AttackRange <= 0)
+		if (candidateTarget == candidateAttacker || !candidateTarget.IsEnemy(null) || candidateTarget.IsImmortal
+			|| !candidateAttacker.IsAlly(null) || candidateAttacker.IsImmortal || !candidateAttacker.IsAlive || candidateAttacker.AttackRange <= 0)
 		{
 			return;
 		}

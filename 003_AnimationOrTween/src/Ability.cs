@@ -36,6 +36,24 @@ public class Ability : JsonInterface {
 	public string directViewExpressionString = string.Empty;
 	private string directViewExpressionClassName;
 	public bool removeOnOwnerDie;
+	/// <summary>
+	/// The ability still runs while its owner is dead (e.g. an effect on death).
+	/// </summary>
+	public bool autoExecuteOnDie;
+	/// <summary>
+	/// Effect: the ability is applied by the unit's own action (ApplyUnitAbilitiesAction); Event: it
+	/// only fires on its events.
+	/// </summary>
+	public FieldAbilityCheckType effectType = FieldAbilityCheckType.Effect;
+	/// <summary>
+	/// The effect text a card gives its ability (challenge and tutorial decks); VerifyParameter
+	/// makes it the ability's condition expression.
+	/// </summary>
+	public string parameter = string.Empty;
+	/// <summary>
+	/// Further abilities a card carries beside its main one.
+	/// </summary>
+	public List<Ability> extraAbilities = new List<Ability>();
 	private bool hasClassMethod;
 	private MethodInfo expressionMethodInfo;
 	private ExpressionEval expressionEval;
@@ -168,7 +186,7 @@ public class Ability : JsonInterface {
 		// If the owning unit with this UID does not exist yet, both creation events are listened
 		// to until OnUnitCreated matches the UID. A unitUID of 0 or less means no lookup is made.
 		if(ownerUnit == null && unitUID > 0) {
-			BaseUnit tempUnit = BaseUnit.GetUnitForUID(unitUID);
+			BaseUnit tempUnit = BaseUnit.GetBaseUnitByID(unitUID);
 			if(tempUnit != null) {
 				ownerUnit = tempUnit;
 			}
@@ -260,7 +278,7 @@ public class Ability : JsonInterface {
 			durationMax = 1;
 		}
 		durationValue = durationMax;
-		excludeAbilities.RemoveNull();
+		excludeAbilities.RemoveAll(exclude => exclude == null);
 		Type AECacheType = Type.GetType ("AECache");
 		// A method on AECache named after the expression class replaces the parsed expression
 		// string. When it is found, SetExpression skips parsing and expressionEval stays null.
@@ -284,6 +302,13 @@ public class Ability : JsonInterface {
 		}
     }
 	
+	public void VerifyParameter () {
+		if(string.IsNullOrEmpty(parameter))
+			return;
+		expression = parameter;
+		SetExpression();
+	}
+
 	public void SetExpression () {
 		if(hasClassMethod) return;
 		expressionEval = new ExpressionEval(expression);
@@ -338,17 +363,17 @@ public class Ability : JsonInterface {
 		// A unit that carries an excluded ability is never a valid trigger. When excludeOwner is
 		// set, only abilities belonging to this ability's owner are looked up.
 		for (int i = 0; i < excludeAbilities.Count; i++) {
-			if(excludeAbilities[i].excludeOwner) {
-				if(unitOwner != null && unit.GetAbilityNamed(excludeAbilities[i].name, unitOwner) != null) {
+			if(excludeAbilities[i].on) {
+				if(unitOwner != null && unit.GetAbilityByUIDFromBaseUnitData(excludeAbilities[i].id, unitOwner) != null) {
 					return false;
 				}
 			}
-			else if(unit.GetAbilityNamed(excludeAbilities[i].name) != null) {
+			else if(unit.GetAbilityByUIDFromBaseUnitData(excludeAbilities[i].id) != null) {
 				return false;
 			}
 		}
 		if(hasClassMethod) {
-			objArray[0] = unit.GetCurrentTile();
+			objArray[0] = unit.GetTile();
 			objArray[1] = unitOwner;
 			objArray[2] = unit;
 			// Argument order for the compiled method is tile, owner, unit, trigger unit, range.
@@ -386,19 +411,19 @@ public class Ability : JsonInterface {
 					// instead of straight tile distance. For example, a wall can make a tile that
 					// is 2 away take 5 steps to reach.
 					if(abilityType == AbilityType.Movement && HasMoveEffect()) {
-						Range = PathFinder.ShortestDistance(unitOwner.GetCurrentTile(), tile, true, !directView);
+						Range = PathFinder.Distance(unitOwner.GetTile(), tile, true, !directView);
 					}
 					else {
-						Range = unitOwner.GetCurrentTile().Distance(tile);
+						Range = unitOwner.GetTile().GetMoveCost(tile);
 					}
 					if(!Utils.InRange (Range, rangeMin, rangeMax))
 						return false;
 				}
 				if(hasDirectViewExpressionClassMethod) {
-					if(directView && !unitOwner.GetCurrentTile().CheckNoBlockPath(tile, unitOwner, HelperIsValidTrigger))
+					if(directView && !unitOwner.GetTile().TrySelectSpacialReachableTilesAlongLine(tile, unitOwner, HelperIsValidTrigger))
 						return false;
 				}
-				else if(directView && !unitOwner.GetCurrentTile().CheckNoBlockPath(tile, unitOwner, directViewExpression))
+				else if(directView && !unitOwner.GetTile().TrySelectSpacialReachableTilesAlongLine(tile, unitOwner, directViewExpression))
 					return false;
 			}
 			if(!hasClassMethod) {
@@ -407,8 +432,8 @@ public class Ability : JsonInterface {
 			}
 			// If the tile holds units, it is valid only when at least one of them passes
 			// IsValidTrigger. An empty tile is checked against the expression on its own.
-			if(tile.GetBaseUnits().Count > 0) {
-				if(tile.ExistsBaseUnit(IsValidTrigger)) {
+			if(tile.GetAllUnits().Count > 0) {
+				if(tile.ContainsUnit(IsValidTrigger)) {
 					return true;
 				}
 			}
@@ -438,7 +463,7 @@ public class Ability : JsonInterface {
 	
 	void OnAction (GameAction action) {
 		if(execution == ExecutionFrequency.PerAnyAction && unitOwner != null) {
-			ApplyAbility(action.endPoint, action.targetTile);
+			ApplyAbility(action.tile, action.tile2);
 		}
 	}
 	
@@ -450,7 +475,7 @@ public class Ability : JsonInterface {
 		// parent. Enter applies the ability without checking IsValidTrigger first, whereas Exit
 		// checks it.
 		this.trigger = actor;
-		ApplyAbility(unitOwner.GetCurrentTile(), actor.GetCurrentTile());
+		ApplyAbility(unitOwner.GetTile(), actor.GetTile());
 	}
 	
 	void OnHexTriggerExit (HexTrigger trigger, BaseUnit actor) {
@@ -458,7 +483,7 @@ public class Ability : JsonInterface {
 			return;
 		
 		this.trigger = actor;
-		ApplyAbility(unitOwner.GetCurrentTile(), actor.GetCurrentTile());
+		ApplyAbility(unitOwner.GetTile(), actor.GetTile());
 	}
 	
 	void OnAttack (Tile owner, Tile targetTile) {
@@ -477,10 +502,10 @@ public class Ability : JsonInterface {
 		// Evaluates IsValidTrigger on the owner argument before applyTarget is compared, so that
 		// evaluation always happens.
 		if(IsValidTrigger(owner) && applyTarget == ApplicationTarget.Owner) {
-			ApplyAbility(owner.GetCurrentTile(), target.GetCurrentTile(), callback);
+			ApplyAbility(owner.GetTile(), target.GetTile(), callback);
 		}
 		else {
-			ApplyAbility(unitOwner.GetCurrentTile(), target.GetCurrentTile(), callback);
+			ApplyAbility(unitOwner.GetTile(), target.GetTile(), callback);
 		}
 	}
 	
@@ -499,7 +524,7 @@ public class Ability : JsonInterface {
 			checkTarget = owner;
 		}
 		else if(applyTarget == ApplicationTarget.Self && unitOwner != null) {
-			checkTarget = unitOwner.GetCurrentTile();
+			checkTarget = unitOwner.GetTile();
 		}
 		currentEffect = 0;
 		appDoneCallback = callback;
@@ -554,7 +579,7 @@ public class Ability : JsonInterface {
 
 	public void RemoveAbility () {
 		if(unitOwner != null) {
-			unitOwner.RemoveAbility(this);
+			unitOwner.RemoveAbilityHandler(this);
 		}
 	}
 
@@ -567,7 +592,7 @@ public class Ability : JsonInterface {
 	void CustomEventArgChange (BaseUnit unit) {
 		if(execution != ExecutionFrequency.CustomEvent)
 			return;
-		ApplyAbility (unitOwner.GetCurrentTile(), unit.GetCurrentTile());
+		ApplyAbility (unitOwner.GetTile(), unit.GetTile());
 	}
 
 	public List<AbilityEffect> GetEffects (AbilityEffectType effectType) {
@@ -581,7 +606,7 @@ public class Ability : JsonInterface {
 
 	public int DistanceBetweenOwnerAndTarget () {
 		if(unitOwner != null && currentTargetTile != null)
-			return unitOwner.GetCurrentTile().GridSegmentDistance(currentTargetTile);
+			return unitOwner.GetTile().GetMoveCost(currentTargetTile);
 		return 0;
 	}
 
@@ -648,6 +673,8 @@ public class Ability : JsonInterface {
 		ability.rangeMin = rangeMin;
 		ability.rangeMax = rangeMax;
 		ability.expression = expression;
+		ability.autoExecuteOnDie = autoExecuteOnDie;
+		ability.effectType = effectType;
 		ability.expressionClassName = expressionClassName;
 		ability.duration = duration;
 		ability.durationMax = durationMax;
@@ -678,8 +705,8 @@ public class Ability : JsonInterface {
 	public AbilityData CloneAbilityData () {
 		AbilityData data = new AbilityData();
 		data.UID = this.UID;
-		data.durationValue = durationValue;
-		data.unitUID = unitUID;
+		data.lvl = durationValue;
+		data.mode = unitUID;
 		return data;
 	}
 	
@@ -693,8 +720,8 @@ public class Ability : JsonInterface {
 			return null;
 		}
 		ab = ab.Clone();
-		ab.durationValue = data.durationValue;
-		ab.unitUID = data.unitUID;
+		ab.durationValue = data.lvl;
+		ab.unitUID = data.mode;
 		return ab;
 	}
 		
@@ -715,6 +742,10 @@ public class Ability : JsonInterface {
 	/// those written by ToJsonObject.
 	/// </summary>
 	public override void FromJson (Hashtable json) {
+		if(json.Contains("autoExecuteOnDie"))
+			autoExecuteOnDie = (bool)json["autoExecuteOnDie"];
+		if(json.Contains("effectType"))
+			effectType = (FieldAbilityCheckType)(int)json["effectType"];
 		if(json.Contains("UID"))
 			UID = (int)json["UID"];
 		if(json.Contains("a"))
@@ -770,6 +801,10 @@ public class Ability : JsonInterface {
 	}
 
 	public override void ToJsonObject (Hashtable json) {
+		if(autoExecuteOnDie != DEFAULT.autoExecuteOnDie)
+			json["autoExecuteOnDie"] = autoExecuteOnDie;
+		if(effectType != DEFAULT.effectType)
+			json["effectType"] = (int)effectType;
 		if(UID != DEFAULT.UID)
 			json["UID"] = UID;
 		if(name != DEFAULT.name)

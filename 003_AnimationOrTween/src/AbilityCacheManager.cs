@@ -41,11 +41,11 @@ public class AbilityCacheManager
 	{
 		mCachedAbilities.Clear();
 		
-		ResourcesHelper.ClearCache();
+		ResourcesHelper.UnloadUnused();
 		
 		// Replaces the list with the loaded one, so abilities added earlier through AddAbility are
 		// dropped.
-		mCachedAbilities = ResourcesHelper.LoadAll<Ability>("AbilitiesCache");
+		mCachedAbilities = ResourcesHelper.LoadCachedModel<Ability>("AbilitiesCache");
 	}
 
 	public void AddAbility(Ability ability)
@@ -57,7 +57,7 @@ public class AbilityCacheManager
 			
 			// Child abilities are cached recursively. Duplicate UIDs are not checked; GetAbility
 			// returns the first match.
-			foreach (Ability childAbility in ability.GetAbilities())
+			foreach (Ability childAbility in ability.QueryCreatedAbilities())
 			{
 				AddAbility(childAbility);
 			}
@@ -88,4 +88,8 @@ public class AbilityCacheManager
 	{
 		return GetAbility(uid) != null;
 	}
+
+	// Names other classes use for the members above.
+	public static AbilityCacheManager Instance { get { return mInstance; } }
+	public Ability Get(int uid) { return GetAbility(uid); }
 }

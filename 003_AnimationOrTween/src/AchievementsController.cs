@@ -112,7 +112,7 @@ private static AchievementsController instance;
 	/// True while the grid loads, as the game ends, or in challenge or tutorial mode. Every
 	/// Register method except RegisterVictory returns early when this is true.
 	/// </summary>
-	bool nonvalidTiming {		get { return GridManager.Instance.Grid.IsLoading||GameController.Instance.IsGameAboutToEnd() || GameController.gameMode==GameMode.Challenge||GameController.gameMode==GameMode.Tutorial;}	}
+	bool nonvalidTiming {		get { return GridManager.Instance.Grid.IsLoading||GameController.Instance.IsGameOver() || GameController.gameMode==GameMode.Challenge||GameController.gameMode==GameMode.Tutorial;}	}
 
 	int FriendlyFireCounter {get { return GetRegisteredEvent("2");}	}
 	
@@ -257,7 +257,7 @@ private static AchievementsController instance;
 	public void RegisterDeathEvent(BaseUnit srcUnit,BaseUnit destUnit,int damageReceived,int damageAvoided)
 	{
 		if (nonvalidTiming) return;
-		if (destUnit.IsMainCharacter(null)){
+		if (destUnit.IsAlly(null)){
 			// Only the first matching source branch applies. The archer check also requires the
 			// hit to equal the target's full MaxHealth.
 			if (destUnit is Character && destUnit.IsDead){
@@ -376,7 +376,7 @@ private static AchievementsController instance;
 
 	public void RegisterSpecialKillEvent(BaseUnit srcUnit,BaseUnit destUnit){
 		if (nonvalidTiming) return;
-		if (destUnit.IsMainCharacter(null)){
+		if (destUnit.IsAlly(null)){
 			// One command object is reused until it is queued. A new one is created after each
 			// AddCommandToStep so that no queued command is changed later.
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
@@ -430,7 +430,7 @@ private static AchievementsController instance;
 	public void RegisterRevealEvent(BaseUnit srcUnit,BaseUnit destUnit,int damageReceived,int damageAvoided)
 	{
 		if (nonvalidTiming) return;
-		if (destUnit.IsRealEnemy(null))
+		if (destUnit.IsEnemy(null))
 		{
 			// Counts only reveals of a real enemy that took no damage.
 			if (damageReceived==0)
@@ -535,7 +535,7 @@ private static AchievementsController instance;
 			}
 			// Reads key "13" from StatsController's table, not from this class. Zero means that
 			// event was never registered there.
-			if (StatsController.Instance.GetRegisteredEvent("13")==0){
+			if (StatsController.Instance.GetStat("13")==0){
 				ipcc = new IntPropertyChangeCommand();
 				ipcc.to = 1;IPCC=ipcc;
 				IPCC.from = allVictoryVictoryCounter;
@@ -579,7 +579,7 @@ private static AchievementsController instance;
 				IPCC.OnApplyChange+=setnoCommonEnemyKillCounter;
 				GameController.Instance.AddCommandToStep(IPCC);
 			}
-			if (StatsController.Instance.GetRegisteredEvent("13")==0){
+			if (StatsController.Instance.GetStat("13")==0){
 				ipcc = new IntPropertyChangeCommand();
 				ipcc.to = 1;IPCC=ipcc;
 				IPCC.from = aloneVictoryCounter;

@@ -5,11 +5,23 @@
 public class ApplicableState : StateBase
 {
     public EffectTargets AffectedObject;
-	public StateBase prevState;
+	public StateBase nextState;
     private Callback applyDelegate;
     private bool applyStarted, characterDestroyed;
     private Tile target;
     public bool interruptable;
+    /// <summary>
+    /// Runs once when the state is left, after its effects have been applied.
+    /// </summary>
+    public Callback onCompletedCallback;
+    /// <summary>
+    /// Runs once if the character is destroyed while the state is applying.
+    /// </summary>
+    public Callback destroyDelegate;
+    /// <summary>
+    /// Set when the state's projectile applies the effects on its hit.
+    /// </summary>
+    public bool applyActionOnghostKill;
 
     public Callback OnApply { set { applyDelegate = value; } }
 
@@ -22,7 +34,7 @@ public class ApplicableState : StateBase
         }
     }
 
-    public override string GetDebugString()
+    public override string GetName()
     {
         return ToString();
     }
@@ -34,12 +46,12 @@ public class ApplicableState : StateBase
         characterDestroyed = false;
     }
 
-    public override StateResult Act(FiniteStateAutomaton Owner)
+    public override StateResult Run(FiniteStateAutomaton Owner)
     {
         return StateResult.None;
     }
 
-    public void ApplyEffects()
+    public virtual void ApplyEffects(bool skipAnim)
     {
         // Guards against a second apply, for example from both the animation event and Exit.
         if (applyStarted)
@@ -64,15 +76,21 @@ public class ApplicableState : StateBase
         }
     }
 
-    public override void Exit(FiniteStateAutomaton Owner)
+    public override void Leave(FiniteStateAutomaton Owner)
     {
-        base.Exit(Owner);
+        base.Leave(Owner);
         // An interruptable state skips its effects when left early.
         if (!interruptable)
-            ApplyEffects();
+            ApplyEffects(false);
+        if (onCompletedCallback != null)
+        {
+            Callback completed = onCompletedCallback;
+            onCompletedCallback = null;
+            completed();
+        }
     }
 
-    public override void OnDestroyCharacter(FiniteStateAutomaton Owner)
+    public virtual void OnDestroyCharacter(FiniteStateAutomaton Owner)
     {
         // Before apply starts, destruction is only recorded and handled later in ApplyEffects.
         if (applyStarted && destroyDelegate != null)
@@ -87,7 +105,7 @@ public class ApplicableState : StateBase
         }
     }
 
-    protected void FinishStateImmediate()
+    public void FinishStateImmediate()
     {
         target = null;
         interruptable = false;
@@ -95,9 +113,9 @@ public class ApplicableState : StateBase
 			AffectedObject.OnApplyStateCompleted();
     }
 
-	public override void OnCancel (FiniteStateAutomaton Owner)
+	public override void OnInterrupted(FiniteStateAutomaton Owner)
 	{
-		// Cancelling returns to the state that was active before this one.
-		Owner.SwitchState(prevState);
+		// Cancelling moves on to the state that follows this one.
+		Owner.ChangeState(nextState);
 	}
 }

@@ -19,6 +19,13 @@ public class ApplicationValue : JsonInterface
 
     public double precision = 1;
 
+    /// <summary>
+    /// The amount an ability effect applies (damage, heal, modifier), and the factor its Scaled
+    /// modifier operations are multiplied by.
+    /// </summary>
+    public int Value;
+    public int scale = 1;
+
     bool needsCalculated = true;
     /// <summary>
     /// Computed lazily once: max is raised to earnedPoints, and noise applies only when
@@ -71,6 +78,18 @@ public class ApplicationValue : JsonInterface
         // Setting match in the initializer copies the computed value and marks the clone as
         // already calculated.
         return new ApplicationValue {earnedPoints = earnedPoints, max = max, min = min, precision = precision, match = match};
+    }
+
+    /// <summary>An amount of this value's kind multiplied by its scale (1 leaves it as it is).</summary>
+    public int GetValueConsideringScale(int value) {
+        return value * scale;
+    }
+
+    public ApplicationValue Clone() {
+        ApplicationValue copy = clone();
+        copy.Value = Value;
+        copy.scale = scale;
+        return copy;
     }
 
     public ApplicationValue() {

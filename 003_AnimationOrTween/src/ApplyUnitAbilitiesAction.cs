@@ -46,9 +46,9 @@ public class ApplyUnitAbilitiesAction:GameAction
 		if (abilities.Count > 0)
 		{
 			var ability = abilities.Dequeue();
-			if (ability.IsCanBeUsed)
+			if (ability.IsActive)
 			{
-				ability.ActivateAbility(tile, tile2, () =>
+				ability.ApplyAbility(tile, tile2, () =>
 				{
 					ApplyAbility();
 				});
@@ -69,7 +69,7 @@ public class ApplyUnitAbilitiesAction:GameAction
 	{
 		return new GameActionData
 		{
-			type = UID,
+			UID = UID,
 			tile = tile.GetUID(),
 			tile2 = tile2.GetUID()//uid
 		};

@@ -28,7 +28,7 @@ public class ArtifactsDamagingAction:GameAction
 			Tile maxHpTile = null;
 			foreach (var u in BaseUnit.GetAliveUnits())
 			{
-				if (u is VictoryUnit && u.IsAlive(null))
+				if (u is VictoryUnit && u.IsAlive)
 				{
 					// Strict comparisons: on a health tie the first unit found wins, and a unit at
 					// exactly the minimum is never picked.
@@ -55,7 +55,7 @@ public class ArtifactsDamagingAction:GameAction
 				// The countdown popup shows only in live play with a turn timer; replays and
 				// skipped replays go straight to OnCancel. Timeout, choice and cancel all lead to
 				// the same strike.
-				if (!GameController.Instance.SkipReplay && !GameController.Instance.IsReplay() && NetworkController.Instance.currentGame.timerValue>0)
+				if (!GameController.Instance.SkipReplay && !GameController.Instance.IsReplaying() && NetworkController.Instance.currentGame.timerValue>0)
 				{
 					var popupGO = UnityEngine.Object.Instantiate(
 						ResourcesHelper.Load("HUD/TimeExpiredPopup", typeof(GameObject)) as GameObject) as GameObject;
@@ -101,7 +101,7 @@ public class ArtifactsDamagingAction:GameAction
 					OnCancelCallback += FinishAction;
 					cmd.OnComplete = OnCancelCallback;
 				}
-				GameController.Instance.AddCommand(cmd);
+				GameController.Instance.PerformCommand(cmd);
 			}
 			isCanceled = true;
 		}
@@ -117,7 +117,7 @@ public class ArtifactsDamagingAction:GameAction
 		{
 			return new GameActionData
 			{
-				type = UID
+				UID = UID
 			};
 		}
 
@@ -147,7 +147,7 @@ public class PerTurnAction:GameAction
 		{
 			if (!isTimerBased)
 			{
-				BaseUnit.NotifyBufs();
+				BaseUnit.ExecuteUnitsTurnStart();
 			}
 			else
 			{
@@ -162,7 +162,7 @@ public class PerTurnAction:GameAction
 						isStarted = false;
 					}
 				});
-				BaseUnit.NotifyUnits(callback);
+				BaseUnit.ExecuteUnitsTurnEnd(callback);
 			}
 		}
 

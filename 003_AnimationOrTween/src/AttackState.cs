@@ -1,12 +1,12 @@
 /// <summary>
-/// Plays the attack animation and returns to the previous state once it ends.
+/// Plays the attack animation and moves on to nextState once it ends.
 /// </summary>
 public class AttackState : ApplicableState
 {
 
     public AttackState() {}
 
-    public override string GetDebugString()
+    public override string GetName()
     {
         return ToString();
     }
@@ -14,18 +14,18 @@ public class AttackState : ApplicableState
     public override void Enter(FiniteStateAutomaton Owner)
     {
         base.Enter(Owner);
-        (Owner.Owner as BaseCharacter).animationController.RunAnimation(AnimationType.ATTACK);
+        (Owner.Owner as BaseCharacter).animationController.PlayAnimation(AnimationType.ATTACK);
 
     }
 
-    public override StateResult Act(FiniteStateAutomaton Owner)
+    public override StateResult Run(FiniteStateAutomaton Owner)
     {
         BaseCharacter character = (Owner.Owner as BaseCharacter);
 
         // Acts as an if: the state waits while the attack animation is still playing.
-        while (character.animationController.IsAnimationPlaying(AnimationType.ATTACK))
+        while (character.animationController.IsPlaying(AnimationType.ATTACK))
             return StateResult.Empty;
 
-        return new StateResult(StateResult.Code.RunNewState, prevState);
+        return new StateResult(StateResult.Code.RunNewState, nextState);
     }
 }

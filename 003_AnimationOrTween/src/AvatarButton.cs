@@ -21,7 +21,7 @@ public class AvatarButton : MonoBehaviour {
 
 			// The team colour is set on whatever material ends up on the sprite, whether created
 			// here or already present.
-			avatarSprite.material.SetColor("_TeamColor", TeamHelper.GetColor(Team.TEAM_1));
+			avatarSprite.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 		}
 	}
 	public UITexture avatarSprite;
@@ -49,7 +49,7 @@ public class AvatarButton : MonoBehaviour {
 			avatarSprite.material = tempMaterial;
 		}
 
-		avatarSprite.material.SetColor("_TeamColor", TeamHelper.GetColor(Team.TEAM_1));
+		avatarSprite.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 	}
 
 }

@@ -42,10 +42,10 @@ public class AvatarPackDescriptionPopup : MonoBehaviour
 		// Bonus label starts hidden; only the all-zero-price branch turns it back on. If no branch
 		// matches, every state label stays as it was except the bonus.
 		labelBonus.gameObject.SetActive (false);
-		Product productInfo = ShopController.Instance.GetProductInfo(avatarPack.config_id);
+		Product productInfo = ShopController.Instance.GetProduct(avatarPack.config_id);
 		// Locked products and a cash price of 1 are both shown as owned, and this check wins over
 		// any coin, rating or item price.
-		if( ShopController.Instance.isProductLocked(avatarPack.config_id) || productInfo.cash_price == 1 )
+		if( ShopController.Instance.AlreadyOwned(avatarPack.config_id) || productInfo.cash_price == 1 )
 		{
 			buttonBuy.gameObject.SetActive(false);
 			labelOwned.gameObject.SetActive(true);
@@ -55,7 +55,7 @@ public class AvatarPackDescriptionPopup : MonoBehaviour
 		{
 			buttonBuy.gameObject.SetActive(true);
 			buttonBuy.labelPrice.gameObject.SetActive(true);
-			buttonBuy.UpdateInfo( productInfo, avatarPack );
+			buttonBuy.InitFromProduct( productInfo, avatarPack );
 			labelOwned.gameObject.SetActive(false);
 		}
 		else if( productInfo.coin_price == 0 && productInfo.rating_price == 0 && productInfo.item_price == 0 )
@@ -84,7 +84,7 @@ public class AvatarPackDescriptionPopup : MonoBehaviour
 			{
 				obj = (GameObject)Instantiate(avatarButtonSmallPrefab);
 				obj.transform.parent = list.transform;
-				obj.GetComponent<AvatarButton>().UpdateInfo(av, true);
+				obj.GetComponent<AvatarButton>().SetFriendSettings(av, true);
 				obj.transform.localPosition = Vector3.zero;
 				// Two rows for large packs, e.g. 7 avatars gives Ceil(7/2) = 4 columns.
 				list.GetComponent<UITablePositioned>().columns = (int)Mathf.Ceil((float)count/2);
@@ -93,14 +93,14 @@ public class AvatarPackDescriptionPopup : MonoBehaviour
 			{
 				obj = (GameObject)Instantiate(avatarButtonMiddlePrefab);
 				obj.transform.parent = list.transform;
-				obj.GetComponent<AvatarButton>().UpdateInfo(av, true);
+				obj.GetComponent<AvatarButton>().SetFriendSettings(av, true);
 				obj.transform.localPosition = Vector3.zero;
 			}
 			else if( count >= 1 )
 			{
 				obj = (GameObject)Instantiate(avatarButtonLargePrefab);
 				obj.transform.parent = list.transform;
-				obj.GetComponent<AvatarButton>().UpdateInfo(av, true);
+				obj.GetComponent<AvatarButton>().SetFriendSettings(av, true);
 				obj.transform.localPosition = Vector3.zero;
 			}
 		}

@@ -25,10 +25,10 @@ public class AvatarProfileButton : MonoBehaviour
 			avatarSprite.material = newMaterial;
 		}
 		
-		avatarSprite.material.SetColor("_TeamColor", TeamHelper.GetTeamIDColor(Team.TEAM_1));
+		avatarSprite.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 
 		// The checkbox is ticked only for the avatar currently selected.
-		gameObject.GetComponent<UICheckbox>().isChecked = (avatar.avatar_uid == AvatarsConfig.Instance.GetCurrentAvatar().avatar_uid);
+		gameObject.GetComponent<UIToggle>().value = (avatar.avatar_uid == AvatarsConfig.Instance.GetCurrentAvatar().avatar_uid);
 
 	}
 

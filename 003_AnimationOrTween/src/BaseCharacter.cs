@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using BehaveAPI;
 
 
 /// <summary>
@@ -46,7 +45,7 @@ public class BaseCharacter : BaseUnit
 	
 	public StateBase CurrentState
 	{
-		get { return this.brain.activeState; }
+		get { return this.brain.State; }
 	}
 	
 	#endregion
@@ -176,23 +175,23 @@ public class BaseCharacter : BaseUnit
 		int numStep;
 		
 		//need to compute before setting the actual position,
-		numStep = this.mapController.GetStep(aTile);
+		numStep = this.GetTile().GetMoveCost(aTile);
 
-        AchievementsController.Instance.IncrementTileMoveTo(this, numStep);
+        AchievementsController.Instance.RegisterCannoneerEvent(this, numStep);
 
 		// stateWalk is a shared instance, so each move overwrites the settings of the previous
 		// one. A new move queued before the old one finishes changes the target of both.
 		WalkState state = (WalkState)this.stateWalk;
-		state.speed = this.walkSpeed;
-		state.map = this.mapController;
-		state.gridToReach = aTile;
+		state.tween = this.walkSpeed;
+		state.startTile = this.GetTile();
+		state.destinationTile = aTile;
 		state.onReachedTileCallback = new Callback(
 			delegate()
 			{
 				this.Broadcast<BaseCharacter>("OnMoved", this);
 				Messenger.Broadcast<BaseUnit, BaseUnit>("_OnMoved", this, this);
 				aCallback();
-				CameraFollow.WalkFinished(state, this);
+				CameraFollow.CameraFollowMoveFinished(state, this);
 			});
 		state.save = aSave;
 
@@ -200,7 +199,7 @@ public class BaseCharacter : BaseUnit
 		// first and the walk is queued after it as the rotate state's next state.
 		Callback cameraActionAfterAnimation = delegate()
 		{
-			float rot = this.rotationToTile(state.GetTargetPosition());
+			float rot = this.rotationToTile(state.GetDestinationPoint());
 			if (Mathf.Abs(rot) > 1.0f)
 			{
 				this.Rotate(rot, state);
@@ -211,7 +210,7 @@ public class BaseCharacter : BaseUnit
 			}
 		};
 		
-		CameraFollow.MoveTo(state, this, cameraActionAfterAnimation);
+		CameraFollow.CameraFollowMove(state, this, cameraActionAfterAnimation);
 	}
 	
 	#endregion
@@ -240,9 +239,9 @@ public class BaseCharacter : BaseUnit
 		base.MarkForRemovalAndRemoveFromGameInternal(aOtherUnit);
 	
 		//check if unit died stomped by another
-		if( this.mapController != null && aOtherUnit.autoStomp )
+		if( aOtherUnit != null && aOtherUnit.autoStomp )
 		{
-			var units = this.mapController.GetAllUnitsObject();
+			var units = BaseUnit.GetAllUnits();
 			for (int i = 0; i < units.Count; i++) 
 			{
 				var unit = units[i];
@@ -268,9 +267,9 @@ public class BaseCharacter : BaseUnit
 		//check if unit died stomped by another
 		if (aMovingObject == this)
 		{
-			if(this.mapController != null)
+			if(GridManager.Instance != null)
 			{
-				var units = this.mapController.GetAllUnitsObject();
+				var units = BaseUnit.GetAllUnits();
 				for (int i = 0; i < units.Count; i++) 
 				{
 					var unit = units[i];
@@ -294,9 +293,9 @@ public class BaseCharacter : BaseUnit
 		//check if unit died stomped by another
 		if (aMovingObject == this)
 		{
-			if(this.mapController != null)
+			if(GridManager.Instance != null)
 			{
-				var units = this.mapController.GetAllUnitsObject();
+				var units = BaseUnit.GetAllUnits();
 				for (int i = 0; i < units.Count; i++) 
 				{
 					var unit = units[i];
@@ -320,9 +319,9 @@ public class BaseCharacter : BaseUnit
 		//check if unit died stomped by another
 		if (aMovingObject == this)
 		{
-			if(this.mapController != null)
+			if(GridManager.Instance != null)
 			{
-				var units = this.mapController.GetAllUnitsObject();
+				var units = BaseUnit.GetAllUnits();
 				for (int i = 0; i < units.Count; i++) 
 				{
 					var unit = units[i];
@@ -356,11 +355,11 @@ public class BaseCharacter : BaseUnit
 
         AttackState state = (AttackState)this.stateAttack;
         state.nextState = this.stateIdle;
-        state.gridToFace = aTarget.position;
-        state.effectTarget = aTarget;
+        state.attackTarget = aTarget.targetTile;
+        state.AffectedObject = aTarget;
         // aAction runs at the hit moment, before the attack animation ends. The base attack runs
         // only on completion, with a null action so aAction is not called twice.
-        state.onEffectCallback = new Callback(
+        state.OnApply = new Callback(
         	delegate()
 			{
         		if (null != aAction)
@@ -369,7 +368,7 @@ public class BaseCharacter : BaseUnit
         		}
         		// Uses aAttackingUnit, which may differ from this, so the camera returns to
         		// whoever attacked.
-        		CameraFollow.MoveBackTo(state, aAttackingUnit as BaseCharacter);
+        		CameraFollow.CameraFollowAttackFinished(state, aAttackingUnit as BaseCharacter);
 			});
         state.onCompletedCallback = new Callback(
         	delegate()
@@ -380,7 +379,7 @@ public class BaseCharacter : BaseUnit
         //only rotate to the target if there is rotated beyond cone angle
         Callback cameraActionAfterWindup = delegate()
         	{
-	        	float rot = this.rotationToTile(aTarget.position);
+	        	float rot = this.rotationToTile(aTarget.targetTile);
 	        	
 			    if (Mathf.Abs(rot) > 1.0f)
 			    {
@@ -392,7 +391,7 @@ public class BaseCharacter : BaseUnit
 				}
 			};        
 
-        CameraFollow.PlayAttackAnimation(state, aAttackingUnit as BaseCharacter, cameraActionAfterWindup);
+        CameraFollow.CameraFollowAttack(state, aAttackingUnit as BaseCharacter, cameraActionAfterWindup);
     }
 
     //may overload by derived class to customize attack start animation
@@ -415,16 +414,16 @@ public class BaseCharacter : BaseUnit
 
         //NOTE: currently same as ExecuteAttack
         this.stateSpecialAttack.nextState = this.stateIdle;
-        this.stateSpecialAttack.gridToFace = aTarget.position;
-        this.stateSpecialAttack.effectTarget = aTarget;
-        this.stateSpecialAttack.onEffectCallback = new Callback(
+        this.stateSpecialAttack.attackTarget = aTarget.targetTile;
+        this.stateSpecialAttack.AffectedObject = aTarget;
+        this.stateSpecialAttack.OnApply = new Callback(
         	delegate()
 			{
         		if (null != aAction)
         		{
 					aAction();
         		}
-        		CameraFollow.MoveBackTo(this.stateSpecialAttack, aAttackingUnit as BaseCharacter);
+        		CameraFollow.CameraFollowAttackFinished(this.stateSpecialAttack, aAttackingUnit as BaseCharacter);
 			});
         this.stateSpecialAttack.onCompletedCallback = new Callback(
         	delegate()
@@ -435,7 +434,7 @@ public class BaseCharacter : BaseUnit
         //only rotate to the target if there is rotated beyond cone angle
         Callback cameraActionAfterWindup = delegate()
         	{
-	        	float rot = this.rotationToTile(aTarget.position);
+	        	float rot = this.rotationToTile(aTarget.targetTile);
 	        	
 			    if (Mathf.Abs(rot) > 1.0f)
 			    {
@@ -447,7 +446,7 @@ public class BaseCharacter : BaseUnit
 				}
 			};        
 
-        CameraFollow.PlayAttackAnimation(this.stateSpecialAttack, aAttackingUnit as BaseCharacter, cameraActionAfterWindup);
+        CameraFollow.CameraFollowAttack(this.stateSpecialAttack, aAttackingUnit as BaseCharacter, cameraActionAfterWindup);
     }
     
     /// <summary>
@@ -457,9 +456,9 @@ public class BaseCharacter : BaseUnit
     {
     	SpecialStompState state = (SpecialStompState)this.stateSpecialStomp;
     	state.nextState = this.stateIdle;
-	    state.gridToFace = aTarget.position;
-	    state.effectTarget = aTarget;
-	    state.onEffectCallback = new Callback(
+	    state.attackTarget = aTarget.targetTile;
+	    state.AffectedObject = aTarget;
+	    state.OnApply = new Callback(
 	    	delegate()
 			{
 	    		if (null != aAction)
@@ -475,7 +474,7 @@ public class BaseCharacter : BaseUnit
 				base.ExecuteStomp(aTarget, aAction);
 			});
 		
-		float rot = rotationToTile(aTarget.position);
+		float rot = rotationToTile(aTarget.targetTile);
         if (Mathf.Abs(rot) > 1.0f)
         {
         	Rotate(rot, state);
@@ -491,16 +490,16 @@ public class BaseCharacter : BaseUnit
     	// unlike attack and walk.
     	HealState healState = new HealState();
 		healState.nextState = this.stateIdle;
-		healState.gridToFace = aTarget.position;
-		healState.effectTarget = aTarget;
-		healState.onEffectCallback = new Callback(
+		healState.attackTarget = aTarget.targetTile;
+		healState.AffectedObject = aTarget;
+		healState.OnApply = new Callback(
 			delegate()
 			{
 				if (null != aAction)
 				{
 					aAction();
 				}
-				CameraFollow.HealFinished(healState, this);
+				CameraFollow.CameraFollowHealFinished(healState, this);
 			} );
 		healState.onCompletedCallback = new Callback(
 			delegate()
@@ -510,7 +509,7 @@ public class BaseCharacter : BaseUnit
 		
 		Callback cameraActionAfterAnimation = delegate()
 			{
-				float rot = rotationToTile(aTarget.position);
+				float rot = rotationToTile(aTarget.targetTile);
 				if (Mathf.Abs(rot) > 1.0f)
 				{
 					Rotate(rot, healState);
@@ -521,7 +520,7 @@ public class BaseCharacter : BaseUnit
 				}
 			};
 		
-		CameraFollow.PlayHealAnimation(healState, this, cameraActionAfterAnimation);
+		CameraFollow.CameraFollowHeal(healState, this, cameraActionAfterAnimation);
     }
     
     /// <summary>
@@ -536,25 +535,25 @@ public class BaseCharacter : BaseUnit
     public override void Fade(Callback aAction)
 	{
 		SpawnState state = (SpawnState)this.stateSpawn;
-		state.onReachedTileCallback = new Callback(
+		state.onSpawnFinish = new Callback(
     		delegate()
 			{
 				base.Fade(aAction);
 				
 				// Reads stateSpawn again rather than using the captured state. They are the same
 				// shared instance.
-				CameraFollow.SpawnFinished((SpawnState)this.stateSpawn, this);
+				CameraFollow.CameraFollowSpawnFinished((SpawnState)this.stateSpawn, this);
 			});
 		
 		this.brain.QueueState(this.stateSpawn);
 		
-		CameraFollow.PlaySpawnAnimation(state, this);
+		CameraFollow.CameraFollowSpawn(state, this);
 	}
 	
 	protected override void FadeRemoval(bool aWaitForAnimationToFinish)
 	{
 		DieState state = (DieState)this.stateDie;
-		state.waitForAnimationToFinish = aWaitForAnimationToFinish;
+		state.forceDead = !aWaitForAnimationToFinish;
 		this.brain.QueueState(state);
 	}
 
@@ -581,7 +580,7 @@ public class BaseCharacter : BaseUnit
     {
         if (IsAlive)
         {
-            if (aSkipAnimation || !(this.brain.activeState is HitState))
+            if (aSkipAnimation || !(this.brain.State is HitState))
             {
                 this.brain.QueueState(this.stateHit);
             }
@@ -593,24 +592,24 @@ public class BaseCharacter : BaseUnit
 		// Plays the knockback animation only when the brain is idle or mid-transition. Otherwise
 		// the knockback is applied at once with aAction.
 		if( this.brain.isStateChanged || 
-			this.brain.activeState == this.stateIdle)
+			this.brain.State == this.stateIdle)
 		{
 			KnockBackState state = (KnockBackState)this.stateKnockBack;
 			state.nextState = this.stateIdle;
-			state.onEffectCallback = aAction;
-			state.effectTarget = aTarget;
+			state.OnApply = aAction;
+			state.AffectedObject = aTarget;
 			state.onCompletedCallback = new Callback(
 				delegate()
 				{
-					// aAction has already been given as onEffectCallback, so null is passed here
+					// aAction has already been given as OnApply, so null is passed here
 					// to avoid calling it a second time.
-					this.ExecuteWallKnockbackAfterAnimationFinished(aTarget, null);
+					base.ExecuteWallKnockback(aTarget, null);
 				});
 			this.brain.QueueState(this.stateKnockBack);
 		}
 		else
 		{
-			ExecuteWallKnockbackAfterAnimationFinished(aTarget, aAction);
+			base.ExecuteWallKnockback(aTarget, aAction);
 		}
 	}
 
@@ -645,10 +644,10 @@ public class BaseCharacter : BaseUnit
 		// A zero or negative speedRotate keeps the RotateState default speed.
 		if (0 < this.speedRotate)
 		{
-			state.speed = this.speedRotate;
+			state.DegreesPerSec = this.speedRotate;
 		}
 		state.nextState = aNextState;
-		state.rot = aRot;
+		state.direction = aRot;
 		
 		this.brain.QueueState(state);
 	}
@@ -688,17 +687,17 @@ public class BaseCharacter : BaseUnit
 	
 	public void StopSpecialAction()
 	{
-		if (brain.activeState is ApplicableState)
+		if (brain.State is ApplicableState)
 		{
-			(brain.activeState as ApplicableState).StopApplyingAbility();
+			(brain.State as ApplicableState).FinishStateImmediate();
 		}
 	}
 	
 	public void HandleSkipSpecialAction(bool aToRestoreCooldown)
 	{
-		if (brain.activeState is SpecialAttackState)
+		if (brain.State is SpecialAttackState)
 		{
-			(brain.activeState as SpecialAttackState).StopFromAttacking(aToRestoreCooldown);
+			(brain.State as SpecialAttackState).FinishStateImmediate();
 		}
 	}
 	
@@ -714,7 +713,7 @@ public class BaseCharacter : BaseUnit
 		{
 			if (false == string.IsNullOrEmpty (anim.animationName))
 			{
-				this.animationController.PlayUnitTile(anim.unitTileType , anim.animationName);
+				this.animationController.AddChangeableAnimation(anim.unitTileType , anim.animationName);
 			}
 		}
 	}
@@ -727,7 +726,7 @@ public class BaseCharacter : BaseUnit
 		{
 			if (false == string.IsNullOrEmpty (anim.animationName))
 			{
-				this.animationController.StopUnitTile (anim.unitTileType , anim.animationName);
+				this.animationController.RemoveChangeableAnimation (anim.unitTileType , anim.animationName);
 			}
 		}
 	}
@@ -811,9 +810,9 @@ public class BaseCharacter : BaseUnit
     	{
     		// An applicable state that is running is not interrupted. The end pose becomes its
     		// next state, so the ability finishes first.
-    		if (brain.activeState is ApplicableState)
+    		if (brain.State is ApplicableState)
     		{
-    			(brain.activeState as ApplicableState).nextState = stateToChangeTo;
+    			(brain.State as ApplicableState).nextState = stateToChangeTo;
     		}
     		else
     		{
@@ -829,38 +828,37 @@ public class BaseCharacter : BaseUnit
     public override void TeleportToTile (Tile aMap, Callback aAction, TeleportState aTeleportTypeWithInternalState)
     {
 		TeleportingState state = new TeleportingState ();
-        state.aMap = aMap;
-        state.mapController = this.mapController;
-        state.onEffectCallback = new Callback(delegate()
+        state.targetTile = aMap;
+        state.OnApply = new Callback(delegate()
         {
 			this.CommonInternalToBeCallAtTeleportTo(ExecutionFrequency.OnTeleported, aAction);
-			CameraFollow.Teleport(state, this);
+			CameraFollow.CameraFollowTeleportFinished(state, this);
 		});
-		state.teleporterType = aTeleportTypeWithInternalState;
+		state.parameters = aTeleportTypeWithInternalState;
 		
 		Callback cameraActionAfterAnimation = delegate()
 		{
 			this.brain.QueueState(state);
 		};
 		
-		CameraFollow.PlayTeleportAnimation(state, this, cameraActionAfterAnimation);
+		CameraFollow.CameraFollowTeleport(state, this, cameraActionAfterAnimation);
     }
     
 	public override void PlayAnimationStun (EffectTargets aTarget, Callback aAction, Callback<EffectTarget> aEffectCompletedCallback)
 	{
 		CustomActionState state = new CustomActionState();
 		state.nextState = this.stateIdle;
-		state.onEffectCallback = new Callback(
+		state.OnApply = new Callback(
 			delegate()
 			{
 				if (null != aAction)
 				{
 					aAction();
 				}
-				CameraFollow.CustomActionFinished(state, this);
+				CameraFollow.CameraFollowCustomActionFinished(state, this);
 			});
-		state.gridToFace = aTarget.position;
-		state.effectTarget = aTarget;
+		state.attackTarget = aTarget.targetTile;
+		state.AffectedObject = aTarget;
 		state.onCompletedCallback = new Callback(
 			delegate()
 			{
@@ -870,7 +868,7 @@ public class BaseCharacter : BaseUnit
 		
 		Callback cameraActionAfterAnimation = delegate()
 		{
-			float rot = this.rotationToTile(aTarget.position);
+			float rot = this.rotationToTile(aTarget.targetTile);
 			if (Mathf.Abs(rot) > 1.0f)
 			{
 				this.Rotate(rot, state);
@@ -881,7 +879,59 @@ public class BaseCharacter : BaseUnit
 			}
 		};
 		
-		CameraFollow.PlayCustomAction(state, this, cameraActionAfterAnimation);
+		CameraFollow.CameraFollowCustomAction(state, this, cameraActionAfterAnimation);
+	}
+
+	/// <summary>
+	/// Animation event at the hit frame: the running ability state applies its effects.
+	/// </summary>
+	public void ApplyAction()
+	{
+		if (CurrentState is ApplicableState)
+		{
+			(CurrentState as ApplicableState).ApplyEffects(false);
+		}
+	}
+
+	/// <summary>
+	/// Animation events around the special attack's hit: the special attack state is hitting while
+	/// active is set.
+	/// </summary>
+	public void SpecialAttacks(bool active)
+	{
+		if (CurrentState is SpecialAttackState)
+		{
+			(CurrentState as SpecialAttackState).isHitting = active;
+		}
+	}
+
+	/// <summary>
+	/// Animation event when the attack lands: every character among the targets of the running
+	/// ability state plays its hit.
+	/// </summary>
+	public void FireTargetHit(bool interrupt)
+	{
+		ApplicableState state = CurrentState as ApplicableState;
+		if (state == null || state.AffectedObject == null)
+		{
+			return;
+		}
+		for (int i = 0; i < state.AffectedObject.size; i++)
+		{
+			BaseCharacter target = state.AffectedObject[i].targetUnit as BaseCharacter;
+			if (target != null)
+			{
+				target.BecomeVictim(interrupt);
+			}
+		}
+	}
+
+	/// <summary>
+	/// How much a won game adds to the win stat (StatsController).
+	/// </summary>
+	public static int PlayerScoreType()
+	{
+		return 1;
 	}
 
     #endregion

@@ -4,12 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using Pathfinding;
 
 using Audio;
-using TilesGame;
-using TutorialUI;
-using TilesGame.Abilities;
 
 public partial class BaseUnit : BaseMessenger
 {
@@ -287,10 +283,10 @@ public partial class BaseUnit : BaseMessenger
 				return;
 			
 			IntPropertyChangeCommand changeCommand = new IntPropertyChangeCommand();
-			changeCommand.oldValue = _knockoutDeathTurnCounter;
-			changeCommand.newValue = value;
-			changeCommand.AddDecodeHandler(SetKnockoutDeathCounter);
-			GameController.Instance.AddCommand(changeCommand);
+			changeCommand.value2 = _knockoutDeathTurnCounter;
+			changeCommand.value1 = value;
+			changeCommand.SetValues(SetKnockoutDeathCounter);
+			GameController.Instance.PerformCommand(changeCommand);
 		}
 	}
 
@@ -373,7 +369,7 @@ public partial class BaseUnit : BaseMessenger
 
 		// Registration with the grid happens after default data so the grid sees health and flags
 		// already loaded.
-		GridManager.Instance.AddUnit (this);
+		GridManager.Instance.AddChildToUnitContainer (this);
 
 		mUnitPointer = new UnitPointerMeneger();
 		HighlightableComponent = gameObject.AddComponent<HighlightableObject>();
@@ -452,7 +448,7 @@ public partial class BaseUnit : BaseMessenger
 
 	protected void Update()
 	{
-		if (GameController.IsPause())
+		if (GameController.IsGamePause())
 		{
 			return;
 		}
@@ -468,7 +464,7 @@ public partial class BaseUnit : BaseMessenger
 			UpdateRendererMaterials(mainRenderer);
 		}
 		else if(mainWidget != null) {
-			mainWidget.color = team.GetColor();
+			mainWidget.color = TeamHelper.GetTeamColor(team);
 		}
 
 		foreach (var ren in renderers)
@@ -486,12 +482,12 @@ public partial class BaseUnit : BaseMessenger
 			// materials are tinted fully.
 			if (mat.HasProperty("_TeamColor"))
 			{
-				Color col = team.GetColor();
+				Color col = TeamHelper.GetTeamColor(team);
 				col.a = mat.GetColor("_TeamColor").a;
 				mat.SetColor("_TeamColor", col);
 			}
 			else
-				mat.color = team.GetColor();
+				mat.color = TeamHelper.GetTeamColor(team);
 		}
 	}
 	
@@ -499,7 +495,7 @@ public partial class BaseUnit : BaseMessenger
 	{
 		if (subMeshController != null)
 		{
-			subMeshController.OnRebuildMeshes += OnRebuildMeshes;
+			subMeshController.OnRebuild += OnRebuildMeshes;
 		}
 
 		this.AddStaticFilteredCallback<BaseUnit>("OnTileChanged", OnTileChanged);
@@ -513,7 +509,7 @@ public partial class BaseUnit : BaseMessenger
 
 		foreach (var ability in abilities)
 		{
-			ability.caster = this;
+			ability.unitOwner = this;
 		}
 
 		if (IsDead)
@@ -526,7 +522,7 @@ public partial class BaseUnit : BaseMessenger
 	{
 		if (subMeshController != null)
 		{
-			subMeshController.OnRebuildMeshes -= OnRebuildMeshes;
+			subMeshController.OnRebuild -= OnRebuildMeshes;
 		}
 
 		this.RemoveStaticFilteredCallback<BaseUnit>("OnTileChanged", OnTileChanged);
@@ -538,13 +534,13 @@ public partial class BaseUnit : BaseMessenger
 
 		foreach (var ability in abilities)
 		{
-			ability.caster = null;
+			ability.unitOwner = null;
 		}
 
 		// Leaving the tile on disable keeps the grid from holding units that are not active.
 		AddTile(null);
 
-		mUnitPointer.RemoveUnit(this);
+		mUnitPointer.RemovePointer(this);
 	}
 
 	private void OnDestroy()
@@ -618,7 +614,7 @@ public partial class BaseUnit : BaseMessenger
 			// present.
 			if (IsDead && !ability.autoExecuteOnDie)
 			{
-				ability.IsOn = false;
+				ability.IsActive = false;
 			}
 
 			abilities.Add(ability);
@@ -626,9 +622,9 @@ public partial class BaseUnit : BaseMessenger
 			// across replay and network play.
 			abilities.StableSort();
 
-			ability.OnAdded();
-			ability.caster = this;
-			StatsController.Instance.AddAbilityToLog(ability);
+			ability.Init();
+			ability.unitOwner = this;
+			StatsController.Instance.RegisterDamageTarget(ability);
 			SendAbilityStaticMessage(ability);
 		}
 	}
@@ -641,7 +637,7 @@ public partial class BaseUnit : BaseMessenger
 		if (abilities.Contains(ability))
 		{
 			abilities.Remove(ability);
-			ability.caster = null;
+			ability.unitOwner = null;
 			SendAbilityRemoveStaticMessage(ability);
 		}
 	}
@@ -654,19 +650,19 @@ public partial class BaseUnit : BaseMessenger
 	public void AddAbilityHandler(Ability ability)
 	{
 		AddAbilityCommand command = new AddAbilityCommand();
-		command.AddDecodeHandlers(AddAbilityHandlerInternal, RemoveAbilityHandlerInternal);
+		command.SetValues(AddAbilityHandlerInternal, RemoveAbilityHandlerInternal);
 		command.unit = this;
 		command.ability = ability;
-		GameController.Instance.AddCommand(command);
+		GameController.Instance.PerformCommand(command);
 	}
 	
 	public void RemoveAbilityHandler(Ability ability)
 	{
 		RemoveAbilityCommand command = new RemoveAbilityCommand();
-		command.AddDecodeHandlers(AddAbilityHandlerInternal, RemoveAbilityHandlerInternal);
+		command.SetValues(AddAbilityHandlerInternal, RemoveAbilityHandlerInternal);
 		command.unit = this;
 		command.ability = ability;
-		GameController.Instance.AddCommand(command);
+		GameController.Instance.PerformCommand(command);
 
 	}
 	
@@ -674,7 +670,7 @@ public partial class BaseUnit : BaseMessenger
 	{
 		while (eventHandlers.Count > 0)
 		{
-			eventHandlers[0].SetUnit(null);
+			eventHandlers[0].RegisterEvent(null);
 			eventHandlers.Remove(eventHandlers[0]);
 		}
 	}
@@ -689,21 +685,23 @@ public partial class BaseUnit : BaseMessenger
 
 	private void SendAbilityStaticMessage(Ability ability)
 	{
-		if (!string.IsNullOrEmpty(ability.identifier))
+		if (!string.IsNullOrEmpty(ability.name))
 		{
-			this.SendStaticMessage("On" + ability.identifier + "AbilityAdded", this);
-			Messenger.SendStatic("On" + ability.identifier + "AbilityAdded", this);
+			this.SendStaticMessage("On" + ability.name + "AbilityAdded", this);
+			Messenger.SendStatic("On" + ability.name + "AbilityAdded", this);
 		}
 
-		ConsiderAbilityType(ability.type);
+		ConsiderAbilityType(ability.abilityType);
+		UpdateAppliedEffects(this);
 	}
 
 	private void SendAbilityRemoveStaticMessage(Ability ability)
 	{
-		if (!string.IsNullOrEmpty(ability.identifier))
-			this.SendStaticMessage("On" + ability.identifier + "AbilityRemoved", this);
+		if (!string.IsNullOrEmpty(ability.name))
+			this.SendStaticMessage("On" + ability.name + "AbilityRemoved", this);
 
-		ConsiderAbilityType(ability.type);
+		ConsiderAbilityType(ability.abilityType);
+		UpdateAppliedEffects(this);
 	}
 
 	private void ConsiderAbilityType(AbilityType type)
@@ -729,12 +727,12 @@ public partial class BaseUnit : BaseMessenger
 		int maxRange = 0;
 		abilities.ForEach(item =>
 		{
-			if (type == item.type)
+			if (type == item.abilityType)
 			{
 				// When isFly is true, abilities that fly are skipped. The loop therefore yields
 				// the largest range among abilities that do not fly.
-				if (!isFly || !item.isFly)
-					maxRange = Mathf.Max(maxRange, item.range);
+				if (!isFly || !item.skipPath)
+					maxRange = Mathf.Max(maxRange, item.rangeMax);
 			}
 		});
 
@@ -748,8 +746,8 @@ public partial class BaseUnit : BaseMessenger
 			int minRange = int.MaxValue;
 			abilities.ForEach(item =>
 			{
-				if (type == item.type)
-					minRange = Mathf.Min(minRange, item.minRange);
+				if (type == item.abilityType)
+					minRange = Mathf.Min(minRange, item.rangeMin);
 			});
 			return minRange;
 		}
@@ -766,8 +764,8 @@ public partial class BaseUnit : BaseMessenger
 			{
 				// Only abilities with a damage effect count toward the attack minimum range. If no
 				// ability qualifies the result stays int.MaxValue, not 0.
-				if (type == item.type && item.abilityEffects.Find(IsDamageEffect) != null)
-					minRange = Mathf.Min(minRange, item.minRange);
+				if (type == item.abilityType && item.effects.Find(IsDamageEffect) != null)
+					minRange = Mathf.Min(minRange, item.rangeMin);
 			});
 			return minRange;
 		}
@@ -785,7 +783,7 @@ public partial class BaseUnit : BaseMessenger
 	
 	public List<Ability> GetAbilitiesByType(AbilityType type)
 	{
-		return abilities.FindAll( item => item.type == type );
+		return abilities.FindAll( item => item.abilityType == type );
 	}
 
     private int GetAbilityEffectValue(AbilityEffectType effectType)
@@ -794,14 +792,14 @@ public partial class BaseUnit : BaseMessenger
         // stable-sorted when added, so that order decides which effect wins.
         foreach (var ability in abilities)
         {
-            foreach (var effect in ability.abilityEffects)
+            foreach (var effect in ability.effects)
             {
                 if (effect.effectType == effectType && effect.isUse)
                 {
                     if ((effectType == AbilityEffectType.Move) ||
                         (effectType == AbilityEffectType.Teleport))
                     {
-                        return ability.range;
+                        return ability.rangeMax;
                     }
                     else
                     {
@@ -818,7 +816,7 @@ public partial class BaseUnit : BaseMessenger
         List<AbilityEffect> effectList = new List<AbilityEffect>();
         for (int ii = 0; ii < abilities.Count; ii++)
         {
-            effectList.AddRange(abilities[ii].GetAbilityEffectList(effectType));
+            effectList.AddRange(abilities[ii].GetEffects(effectType));
         }
         return effectList;
     }
@@ -899,8 +897,8 @@ public partial class BaseUnit : BaseMessenger
 			// The modifier is rebuilt from every matching effect on all abilities each time.
 			// Accumulating instead of clearing would double-count effects that are already
 			// present.
-			modifierData.Clear();
-			modifierData.abilityEffects.AddRange(modifierList);
+			modifierData.Reset();
+			modifierData.effects.AddRange(modifierList);
 			for (int ii = 0; ii < modifierList.Count; ii++)
 			{
 				int value = modifierList[ii].value.Value;
@@ -957,12 +955,12 @@ public partial class BaseUnit : BaseMessenger
 		                             modifierData.multiplyValue * ((modifierData.multiplyScaledValue!=1) ? modifierData.multiplyScaledValue * modifierValue.scale : 1) + 
 		                             modifierData.addAbsoluteValue + modifierData.addAbsoluteScaledValue*modifierValue.scale));
 
-		foreach(AbilityEffect effect in modifierData.abilityEffects)
+		foreach(AbilityEffect effect in modifierData.effects)
 		{
 			if ((effect.sourceBaseUnit != null) &&
 				(effect.sourceBaseUnit is BoostUnit))
 			{
-				StatsController.Instance.AddBoostUnitToLog(effect.sourceBaseUnit as BoostUnit);
+				StatsController.Instance.RegisterBoostConsumed(effect.sourceBaseUnit as BoostUnit);
 			}
 		}
 
@@ -1001,7 +999,7 @@ public partial class BaseUnit : BaseMessenger
 	public bool ExecuteAbilities(Tile selectedTile, bool checkParams)
 	{
 		if( GameController.gameMode == GameMode.Tutorial &&
-		   !TutorialAI.Instance.AllowToUseAbilitity(selectedTile) ) {
+		   !TutorialAI.Instance.IsThisTheTileToGo(selectedTile) ) {
 			return false;
 		}
 
@@ -1013,7 +1011,7 @@ public partial class BaseUnit : BaseMessenger
 		if(result)
 		{
 			GameAction action = new ApplyUnitAbilitiesAction(GetTile(), selectedTile);
-			GameController.Instance.EnqueueAction(action);
+			GameController.Instance.PerformAction(action);
 			action.Execute();
 		}
 			
@@ -1031,12 +1029,12 @@ public partial class BaseUnit : BaseMessenger
 		{
 			Ability item = abilities[i];
 			
-			if ( item.executionFrequency == ExecutionFrequency.OnAction && item.CanExecute(selectedTile))
+			if ( item.execution == ExecutionFrequency.PerOwnerAction && item.IsValidTarget(selectedTile))
 			{
 				// haveAutoTargetAbilities is never set to true, so the first executable OnAction
 				// ability is enough.
 				if (!haveAutoTargetAbilities || 
-					item.TryAutoTargetEachTurn(selectedTile))
+					item.HasSomeEffect(selectedTile))
 				{
 					result = true;
 					break;
@@ -1091,15 +1089,15 @@ public partial class BaseUnit : BaseMessenger
 		// play decode the command through SetCurrentHealth, so both paths run the same clamping
 		// and death logic.
 		IntPropertyChangeCommand changeCommand = new IntPropertyChangeCommand();
-		changeCommand.oldValue = oldHealth;
-		changeCommand.newValue = oldHealth - (int)realDamage.value;
-		changeCommand.AddDecodeHandler(SetCurrentHealth);
-		GameController.Instance.AddCommand(changeCommand);
+		changeCommand.value2 = oldHealth;
+		changeCommand.value1 = oldHealth - (int)realDamage.value;
+		changeCommand.SetValues(SetCurrentHealth);
+		GameController.Instance.PerformCommand(changeCommand);
 
 		// CurrentHealth is read here after the command has been queued. Whether it already holds
 		// the new value depends on when GameController runs the command.
-		StatsController.Instance.AddUnitsDamageToLog(sender, this, oldHealth, CurrentHealth);
-		AchievementsController.Instance.AddUnitsDamageToLog(sender, this, oldHealth, CurrentHealth);
+		StatsController.Instance.RegisterReceivedDamage(sender, this, (int)realDamage.value, oldHealth - CurrentHealth);
+		AchievementsController.Instance.RegisterDeathEvent(sender, this, oldHealth - CurrentHealth, (int)realDamage.value - (oldHealth - CurrentHealth));
 		OnAfterReceiveDamage(sender, realDamage);
 	}
 
@@ -1119,8 +1117,8 @@ public partial class BaseUnit : BaseMessenger
 		// If clamping leaves health unchanged, for example a hit on a unit that has reached its
 		// floor, a "0" popup is shown so the player still sees the hit. The popup is suppressed in
 		// network play and while a replay is being skipped.
-		if( clampValue == CurrentHealth && health != null && !GameController.Instance.IsNetworkPlay() && !GameController.Instance.SkipReplay ) {
-				health.Spawn("0", damageColor, 0f);
+		if( clampValue == CurrentHealth && health != null && !GameController.IsOnlineGame() && !GameController.Instance.SkipReplay ) {
+				health.Add("0", damageColor, 0f);
 		}
 		SetCurrentHealthBase(value);
 	}
@@ -1132,10 +1130,10 @@ public partial class BaseUnit : BaseMessenger
 
 		int oldHealth = CurrentHealth;
 		
-		// A VictoryUnit's health has a lower bound supplied by GameController.GetBloodRate and is
+		// A VictoryUnit's health has a lower bound supplied by GameController.GetBottomLimitForLimitingHealthMode and is
 		// not clamped to zero. Whether it can die therefore depends on that value.
 		if (this is VictoryUnit)
-			CurrentHealth = Mathf.Clamp(value, GameController.Instance.GetBloodRate(CurrentHealth), MaxHealth);
+			CurrentHealth = Mathf.Clamp(value, GameController.Instance.GetBottomLimitForLimitingHealthMode(CurrentHealth), MaxHealth);
 		else
 			CurrentHealth = Mathf.Clamp(value, 0, MaxHealth);
 		
@@ -1161,23 +1159,24 @@ public partial class BaseUnit : BaseMessenger
 
 			this.SendStaticMessage("OnDie", this);
 			Messenger.SendStatic("OnUnitDie", this);
+			OnDieInternal();
 
 			SetVisualDeathState(false);
 		}
 		Messenger.SendStatic("OnUnitHealthChanged", this);
 
-		if( health != null && !GameController.Instance.IsNetworkPlay() && !GameController.Instance.SkipReplay) {
+		if( health != null && !GameController.IsOnlineGame() && !GameController.Instance.SkipReplay) {
 			if (CurrentHealth > oldHealth)
-				health.Spawn("+" + (CurrentHealth - oldHealth), healColor, 0f);
+				health.Add("+" + (CurrentHealth - oldHealth), healColor, 0f);
 			else if (CurrentHealth < oldHealth)
-				health.Spawn("-" + (oldHealth - CurrentHealth), damageColor, 0f);
+				health.Add("-" + (oldHealth - CurrentHealth), damageColor, 0f);
 		}
 		
 		if (hudHealtbar != null)
 		{
 			hudHealtbar.Value = (float)CurrentHealthNormilized;
 
-			if( CurrentHealth > 0 && !GameController.Instance.IsNetworkPlay() && !GameController.Instance.SkipReplay ) {
+			if( CurrentHealth > 0 && !GameController.IsOnlineGame() && !GameController.Instance.SkipReplay ) {
 				ShowMiniInfo();
 
 				// The bar shown after a health change hides itself after miniInfoLifetime seconds.
@@ -1297,9 +1296,9 @@ public partial class BaseUnit : BaseMessenger
 		if (data.currentHealth >= 0)
 				CurrentHealth = data.currentHealth;
 
-		if (force || data.speed != defaultData.speed)
+		if (force || data.walkSpeed != defaultData.walkSpeed)
 		{
-			walkSpeed = data.speed;
+			walkSpeed = data.walkSpeed;
 		}
 
 		if (force || data.identifier != defaultData.identifier)
@@ -1378,21 +1377,21 @@ public partial class BaseUnit : BaseMessenger
 		{
 			UnitEventHandler eventHandler = data.eventHandlers[i].Clone();
 			eventHandlers.Add(eventHandler);
-			eventHandler.SetUnit(this);
+			eventHandler.RegisterEvent(this);
 		}
 
 		// During network loading, abilities come from HexGridItemData instead, so this branch adds
 		// none of its own to avoid duplicates.
 		if (!GridManager.Instance.Grid.IsNetworkLoading)
 		{
-			for (int i = 0; i < data.abilitiesData.Count; i++)
+			for (int i = 0; i < data.abilities.Count; i++)
 			{
-				Ability abilityInside = data.abilitiesData[i];
+				Ability abilityInside = data.abilities[i];
 
 				AbilityData abilityData = new AbilityData();
 				abilityData.UID = abilityInside.UID;
 				
-				Ability ability = Ability.ApplyDefaultData(abilityData);
+				Ability ability = Ability.GetFromAbilityData(abilityData);
 				// When there is no registered ability for a UID, the embedded copy is used only in
 				// Tutorial and Challenge modes. In other modes a null is passed on, and
 				// AddAbilityHandlerInternal ignores it.
@@ -1410,17 +1409,17 @@ public partial class BaseUnit : BaseMessenger
 						GameController.gameMode == GameMode.Tutorial)
 					{
 						bool haveChanges = false;
-						if (abilityInside.useLimit != Ability.DEFAULT.useLimit)
+						if (abilityInside.durationMax != Ability.DEFAULT.durationMax)
 						{
 							haveChanges = true;
-							ability.useLimit = abilityInside.useLimit;
+							ability.durationMax = abilityInside.durationMax;
 						}
-						for (int j = 0, _count = abilityInside.abilityEffects.Count; j < _count; j++)
+						for (int j = 0, _count = abilityInside.effects.Count; j < _count; j++)
 						{
-							if (abilityInside.abilityEffects[j].useLimit != AbilityEffect.DEFAULT.useLimit)
+							if (abilityInside.effects[j].useLimit != AbilityEffect.DEFAULT.useLimit)
 							{
 								haveChanges = true;
-								ability.abilityEffects[j].useLimit = abilityInside.abilityEffects[j].useLimit;
+								ability.effects[j].useLimit = abilityInside.effects[j].useLimit;
 							}
 						}
 						if (haveChanges)
@@ -1491,9 +1490,9 @@ public partial class BaseUnit : BaseMessenger
 		// Otherwise loaded abilities would stack on top of the current ones.
 		RemoveAbilities();
 
-		for (int i = 0, _count = data.abilitiesData.Count; i < _count; i++)
+		for (int i = 0, _count = data.abilities.Count; i < _count; i++)
 		{
-			AddAbilityHandlerInternal(Ability.ApplyDefaultData(data.abilitiesData[i]));
+			AddAbilityHandlerInternal(Ability.GetFromAbilityData(data.abilities[i]));
 		}
 
 		// Health is set again after abilities are rebuilt, in case adding them changed it.
@@ -1518,7 +1517,7 @@ public partial class BaseUnit : BaseMessenger
 		{
 			if (!ability.autoExecuteOnDie)
 			{
-				ability.IsOn = false;
+				ability.IsActive = false;
 			}
 		}
 
@@ -1541,7 +1540,7 @@ public partial class BaseUnit : BaseMessenger
 		{
 			if (!ability.autoExecuteOnDie)
 			{
-				ability.IsOn = true;
+				ability.IsActive = true;
 			}
 		}
 
@@ -1555,12 +1554,12 @@ public partial class BaseUnit : BaseMessenger
 
 	public Ability GetAbilityByUIDFromBaseUnitData(string identifier)
 	{
-		return abilities.Find( item => item.identifier == identifier );
+		return abilities.Find( item => item.name == identifier );
 	}
 	
 	public Ability GetAbilityByUIDFromBaseUnitData(string identifier, BaseUnit targetUnit)
 	{
-		return abilities.Find( item => item.identifier == identifier && item.targetUnit == targetUnit);		
+		return abilities.Find( item => item.name == identifier && item.ownerUnit == targetUnit);		
 	}
 
 	public Ability GetAbilityByUID(int uid)
@@ -1575,7 +1574,7 @@ public partial class BaseUnit : BaseMessenger
 		for (int i = 0; i < AllUnits.Count; i++)
 		{
 			Ability ability = AllUnits[i].GetAbilityByUIDFromBaseUnitData(ruleCheckerIdentifier);
-			if (ability != null && ability.targetUnit == sender)
+			if (ability != null && ability.ownerUnit == sender)
 				units.Add(AllUnits[i]);
 		}
 		
@@ -1586,7 +1585,7 @@ public partial class BaseUnit : BaseMessenger
 	{
 		RemoveUnit removeUnitCommand = new RemoveUnit();
 		removeUnitCommand.unit = this;
-		GameController.Instance.AddCommand(removeUnitCommand);
+		GameController.Instance.PerformCommand(removeUnitCommand);
 	}
 
 	public void StaticRemoveSelf()
@@ -1597,8 +1596,8 @@ public partial class BaseUnit : BaseMessenger
 
 	public void Stomp(BaseUnit unit)
 	{
-		StatsController.Instance.AddUnitBoostStompToLog(unit, this);
-		AchievementsController.Instance.AddUnitBoostStompToLog(unit, this);
+		StatsController.Instance.RegisterChestOpen(this, unit);
+		AchievementsController.Instance.RegisterSpecialKillEvent(unit, this);
 		this.SendStaticMessage("OnUnitStomp", this);
 		Messenger.SendStatic<BaseUnit, BaseUnit>("_OnUnitsStomped", this, this);
 		RemoveSelf();
@@ -1613,7 +1612,7 @@ public partial class BaseUnit : BaseMessenger
 	{
 		if (subMeshController != null)
 		{
-			subMeshController.AddEffect(effectName, onlyIfNotExists);
+			subMeshController.ShowSubMesh(effectName, onlyIfNotExists);
 		}
 	}
 	
@@ -1621,7 +1620,7 @@ public partial class BaseUnit : BaseMessenger
 	{
 		if (subMeshController != null)
 		{
-			subMeshController.RemoveEffect(effectName, onlyIfExists);
+			subMeshController.HideSubMesh(effectName, onlyIfExists);
 		}
 	}
 	
@@ -1652,9 +1651,9 @@ public partial class BaseUnit : BaseMessenger
 					}
 					if (!string.IsNullOrEmpty(selectedEffect) && GetComponent<EffectsContainer>() != null)
 					{
-						EffectData effect = GetComponent<EffectsContainer>().GetEffect(selectedEffect);
+						EffectData effect = GetComponent<EffectsContainer>().GetEffectByName(selectedEffect);
 						if(effect != null) {
-							EffectManager.AttachEffect(effect);
+							EffectManager.StartEffect(effect);
 						}
 					}
 				}
@@ -1682,17 +1681,17 @@ public partial class BaseUnit : BaseMessenger
 		return AllUnits.Find( item => item.ID == ID );
 	}
 
-	public virtual void Attack(EffectTargets effectUnits, AttackType attackType, Callback callback)
+	public virtual void ExecuteAttack(EffectTargets effectUnits, AttackType attackType, Callback callback)
 	{
-		Attack(effectUnits, attackType, this, callback);
+		ExecuteAttack(effectUnits, attackType, this, callback);
 	}
 
-	public virtual void MagicalAttack(EffectTargets effectUnits, AttackType attackType, Callback callback)
+	public virtual void ExecuteSpecialAttack(EffectTargets effectUnits, AttackType attackType, Callback callback)
 	{
-		MagicalAttack(effectUnits, attackType, this, callback);
+		ExecuteSpecialAttack(effectUnits, attackType, this, callback);
 	}
 	
-	public virtual void Special(EffectTargets effectUnits, Callback callback)
+	public virtual void ExecuteStomp(EffectTargets effectUnits, Callback callback)
 	{
 		Stomp(effectUnits, callback);
 	}
@@ -1700,15 +1699,18 @@ public partial class BaseUnit : BaseMessenger
 	public void ChangeCurrentTile(Tile tile)
 	{
 		TilePropertyChangeCommand changeCommand = new TilePropertyChangeCommand();
-		changeCommand.oldValue = GetTile();
-		changeCommand.newValue = tile;
-		changeCommand.AddDecodeHandler(AddTile);
-		GameController.Instance.AddCommand(changeCommand);
+		changeCommand.value2 = GetTile();
+		changeCommand.value1 = tile;
+		changeCommand.SetValues(AddTile);
+		GameController.Instance.PerformCommand(changeCommand);
 	}
 
-	public virtual void MoveTo(Tile tile, bool ignoreTrigger, Callback callback)
+	public virtual void MoveToTile(Tile tile, bool ignoreTrigger, Callback callback)
 	{
+		Tile oldTile = GetTile();
+		OnFacingFinalTileInternal(this, oldTile, tile);
 		ChangeCurrentTile(tile);
+		OnStoppedAtTileInternal(this, oldTile, tile);
 
 		this.SendStaticMessage("OnMoved", this);
 		Messenger.SendStatic<BaseUnit, BaseUnit>("_OnMoved", this, this);
@@ -1717,8 +1719,10 @@ public partial class BaseUnit : BaseMessenger
 			callback();
 	}
 
-	public virtual void TeleportTo(Tile tile, Callback callback, TeleportState state)
+	public virtual void TeleportToTile(Tile tile, Callback callback, TeleportState state)
 	{
+		ChangeCurrentTile(tile);
+		CommonInternalToBeCallAtTeleportTo(ExecutionFrequency.OnTeleported, callback);
 	}
 	
 	public void ChangeAbilityHealthBase(ModifierOperation operation, ApplicationValue value)
@@ -1736,35 +1740,36 @@ public partial class BaseUnit : BaseMessenger
 		newValue = value.GetValueConsideringScale(newValue);
 
 		IntPropertyChangeCommand changeCommand = new IntPropertyChangeCommand();
-		changeCommand.oldValue = CurrentHealth;
+		changeCommand.value2 = CurrentHealth;
 		// The result is not clamped here. SetCurrentHealthBase clamps it when the command decodes.
-		changeCommand.newValue = CurrentHealth + newValue;
-		changeCommand.AddDecodeHandler(SetCurrentHealthBase);
-		GameController.Instance.AddCommand(changeCommand);
+		changeCommand.value1 = CurrentHealth + newValue;
+		changeCommand.SetValues(SetCurrentHealthBase);
+		GameController.Instance.PerformCommand(changeCommand);
 	}
 
 	private void ChangeAbilityHealthBase(EffectTarget effectTarget, ModifierOperation operation)
 	{
-		if (effectTarget.unit != null)
+		if (effectTarget.targetUnit != null)
 		{
-			int oldHealth = effectTarget.unit.CurrentHealth;
-			effectTarget.unit.ChangeAbilityHealthBase(operation, (ApplicationValue)effectTarget.data);
+			int oldHealth = effectTarget.targetUnit.CurrentHealth;
+			effectTarget.targetUnit.ChangeAbilityHealthBase(operation, (ApplicationValue)effectTarget.effectData);
 
 			if (sendEventCommand)
 			{
-				StatsController.Instance.AddUnitsHealthBaseChanged(this,
-				                                                   effectTarget.unit, oldHealth, 
-				                                                   effectTarget.unit.CurrentHealth);
-				AchievementsController.Instance.AddUnitsHealthBaseChanged(this,
-				                                                   effectTarget.unit, oldHealth, 
-				                                                   effectTarget.unit.CurrentHealth);
+				AchievementsController.Instance.RegisterHealEvent(this, effectTarget.targetUnit.CurrentHealth - oldHealth);
 
 			}
 		}
 	}
 
-	public virtual void ChangeAbilityHealthBase(EffectTargets units, ModifierOperation operation, Callback callback)
+	public virtual void ExecuteHeal(EffectTargets units, ModifierOperation operation, Callback callback)
 	{
+		for (int i = 0; i < units.size; i++)
+		{
+			ChangeAbilityHealthBase(units[i], operation);
+		}
+		if (callback != null)
+			callback();
 	}
 
 	public virtual void KnockBack(Tile tile)
@@ -1775,10 +1780,10 @@ public partial class BaseUnit : BaseMessenger
 		Tile fromTile = GetTile();
 
 		TilePropertyChangeCommand changeCommand = new TilePropertyChangeCommand();
-		changeCommand.oldValue = GetTile();
-		changeCommand.newValue = tile;
-		changeCommand.AddDecodeHandler(AddTile);
-		GameController.Instance.AddCommand(changeCommand);
+		changeCommand.value2 = GetTile();
+		changeCommand.value1 = tile;
+		changeCommand.SetValues(AddTile);
+		GameController.Instance.PerformCommand(changeCommand);
 		if (knockBackDelegate != null)
 		{
 			knockBackDelegate.Invoke();
@@ -1787,7 +1792,7 @@ public partial class BaseUnit : BaseMessenger
 		this.SendStaticMessage("OnUnitKnockBacked", this, fromTile, tile);
 	}
 
-	public virtual void KnockBack(EffectTargets units, Callback callback)
+	public virtual void ExecuteWallKnockback(EffectTargets units, Callback callback)
 	{
 		ChangePosition(units, callback);
 	}
@@ -1835,7 +1840,7 @@ public partial class BaseUnit : BaseMessenger
 
 	protected void ExecuteAbilities(ExecutionFrequency freq, BaseUnit sender, RefVal arg, Callback callback)
 	{
-		List<Ability> execAbilities = abilities.FindAll( item => item.executionFrequency == freq );
+		List<Ability> execAbilities = abilities.FindAll( item => item.execution == freq );
 		
 		// With no matching abilities the callback runs immediately, so callers never wait on an
 		// empty set.
@@ -1862,10 +1867,10 @@ public partial class BaseUnit : BaseMessenger
 
 		foreach (var execAbility in execAbilities)
 		{
-			if (execAbility.IsOn)
+			if (execAbility.IsActive)
 			{
-				execAbility.arg = arg;
-				execAbility.Execute(sender, this, final);
+				execAbility.refValue = arg;
+				execAbility.ApplyAbility(sender, this, final);
 			}
 		}
 
@@ -1885,10 +1890,10 @@ public partial class BaseUnit : BaseMessenger
 			if( CurrentHealth > MaxHealth ) 
 			{
 				IntPropertyChangeCommand changeCommand = new IntPropertyChangeCommand();
-				changeCommand.oldValue = CurrentHealth;
-				changeCommand.newValue = CurrentHealth;
-				changeCommand.AddDecodeHandler(SetCurrentHealthBase);
-				GameController.Instance.AddCommand(changeCommand);
+				changeCommand.value2 = CurrentHealth;
+				changeCommand.value1 = CurrentHealth;
+				changeCommand.SetValues(SetCurrentHealthBase);
+				GameController.Instance.PerformCommand(changeCommand);
 			}
 			
 			if (hudHealtbar != null)
@@ -2086,7 +2091,7 @@ public partial class BaseUnit : BaseMessenger
 		HexGridItemData data = new HexGridItemData();
 		data.UID = ID;
 		// Throws if the unit has no tile. Saved data requires every unit to be placed.
-		data.tileInfo = GetTile().UID;
+		data.tileInfo = GetTile().GetUID();
 		data.rotation = (int)Rotation;
 		data.immortal = immortal;
 		data.health = HealthBase;
@@ -2103,10 +2108,10 @@ public partial class BaseUnit : BaseMessenger
 		data.healthLimit = healthLimit;
 		data.canBeUpgraded = canBeUpgraded;
 
-		data.abilitiesData.Clear();
+		data.abilities.Clear();
 		foreach (Ability ability in abilities)
 		{
-			data.abilitiesData.Add(ability.GetAbilityHandlerData());
+			data.abilities.Add(ability.CloneAbilityData());
 		}
 
 		data.unitUID = UID;
@@ -2204,7 +2209,7 @@ public partial class BaseUnit : BaseMessenger
 	{
 		if (unit != null && unit.subMeshController != null && unit.subMeshController.needRebuild)
 		{
-			unit.subMeshController.NotifyRebuild();
+			unit.subMeshController.Rebuild();
 			unit.HighlightableComponent.ReinitMaterials();
 		}
 	}
@@ -2253,9 +2258,9 @@ public partial class BaseUnit : BaseMessenger
 
             // Passing !checkTarget lets callers test attack range without needing a valid target
             // on the tile.
-            if ((item.type == AbilityType.Attack || item.type == AbilityType.Special) && item.CanExecute(selectedTile, !checkTarget))
+            if ((item.abilityType == AbilityType.Attack || item.abilityType == AbilityType.Special) && item.IsValidTarget(selectedTile, !checkTarget))
             {
-                if (item.TryAutoTargetEachTurn(selectedTile))
+                if (item.HasSomeEffect(selectedTile))
                 {
                     result = true;
                     break;
@@ -2276,9 +2281,9 @@ public partial class BaseUnit : BaseMessenger
 		{
 			Ability item = abilities[i];
 			
-			if ( item.type == AbilityType.Move && item.CanExecute(selectedTile, true))
+			if ( item.abilityType == AbilityType.Move && item.IsValidTarget(selectedTile, true))
 			{
-				if (item.TryAutoTargetEachTurn(selectedTile))
+				if (item.HasSomeEffect(selectedTile))
 				{
 					result = true;
 					break;

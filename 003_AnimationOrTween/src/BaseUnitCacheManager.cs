@@ -40,8 +40,8 @@ public class BaseUnitCacheManager
 	public void Load ()
 	{
 		unitCaches.Clear ();
-		ResourcesHelper.LoadTitle ();
-		unitCaches = ResourcesHelper.GetResourceDocumentsByFileName <BaseUnitCache> ("BaseUnitsCache");
+		ResourcesHelper.UnloadUnused ();
+		unitCaches = ResourcesHelper.LoadCachedModel <BaseUnitCache> ("BaseUnitsCache");
 	}
 
 	/// <summary>
@@ -85,4 +85,10 @@ public class BaseUnitCacheManager
 		// Null when no entry has this id.
 		return cache?.info;
 	}
+
+	// Names other classes use for the members above.
+	public static void Initialize () { Init (); }
+	public BaseUnitCache GetByUID (int uid) { return GetBaseUnitCacheByUID (uid); }
+	public BaseUnitCache GetUnitWithId (int uid) { return GetBaseUnitCacheByUID (uid); }
+	public UnitInfo GetUnitById (int uid) { BaseUnitCache cache = GetBaseUnitCacheByUID (uid); return cache != null ? cache.info : null; }
 }

@@ -54,9 +54,9 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			newMaterial.mainTexture = avatarMy.mainTexture;
 			avatarMy.material = newMaterial;
 		}
-		avatarMy.material.SetColor("_TeamColor", TeamHelper.GetTeamIDColor(Team.TEAM_1));
+		avatarMy.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 
-		timerBackground.color = TeamHelper.GetTeamIDColor(Team.TEAM_1);
+		timerBackground.color = TeamHelper.GetTeamColor(Team.TEAM_1);
 
 		if(gameBlitzRef.serverIDOpponent == 0){
 			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).textureBlitzLobby;

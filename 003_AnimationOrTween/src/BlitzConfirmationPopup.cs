@@ -52,7 +52,7 @@ public class BlitzConfirmationPopup : MonoBehaviour
 		public void SetObjects (GameReference gr)
 		{
 				this.gameReference = gr;
-				this.avatarMy.mainTexture = AvatarsConfig.Instance.GetMyAvatar ().Avatar;
+				this.avatarMy.mainTexture = AvatarsConfig.Instance.GetMyAvatar ().SpriteLoader;
 				// A material is created only when the texture has none, so that "_TeamColor" can
 				// be set on it below.
 				if (this.avatarMy.material == null) {
@@ -63,14 +63,14 @@ public class BlitzConfirmationPopup : MonoBehaviour
 				this.avatarMy.material.SetColor ("_TeamColor", TeamHelper.GetColor (Team.TEAM_2));
 				// No team colour is set on the random opponent's avatar.
 				if (this.gameReference.MmrForBlizz == 0) {
-						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (-1).Avatar;
+						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (-1).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material2 = new Material (this.avatarOpponent.shader);
 								material2.mainTexture = this.avatarOpponent.mainTexture;
 								this.avatarOpponent.material = material2;
 						}
 				} else {
-						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (this.gameReference.Avatar).Avatar;
+						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (this.gameReference.Avatar).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material3 = new Material (this.avatarOpponent.shader);
 								material3.mainTexture = this.avatarOpponent.mainTexture;
@@ -108,6 +108,6 @@ public class BlitzConfirmationPopup : MonoBehaviour
 						}
 				}
 				this.versusIconsSwitcher.IsRanked = this.gameReference.Ranked;
-				this.gameTypeIndicator.setGameType (this.gameReference.GameType, this.gameReference.Ranked);
+				this.gameTypeIndicator.Configure(this.gameReference.isQuickGame, this.gameReference.Ranked);
 		}
 }

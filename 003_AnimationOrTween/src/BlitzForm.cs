@@ -78,14 +78,14 @@ public class BlitzForm : MonoBehaviour
 			PlayerPrefsExt.Save();
 
 			GameObject confirmPopup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/InfoMessageMentor", typeof(GameObject)) as GameObject);
-			confirmPopup.GetComponent<InfoMessageMentor>().SetupInfoMessage("lbl_WelcomeToBlitzTitle", "lbl_WelcomeToBlitzDescription", "btn_Ok", delegate() {
+			confirmPopup.GetComponent<InfoMessageMentor>().Init("lbl_WelcomeToBlitzTitle", "lbl_WelcomeToBlitzDescription", "btn_Ok", delegate() {
 				PopupStack.Instance.ClearPopupList();
 				// After the mentor closes, the New Game button pulses at 1.1 scale to draw
 				// attention.
 				TweenScale.Begin(buttonNewGame, 0.5f, new Vector3(1.1f,1.1f,1.1f)).style = UITweener.Style.PingPong;
 			});
 			confirmPopup.GetComponent<Popup>().onCancel = delegate() { confirmPopup.SendMessage("SM_Continue"); };
-			PopupStack.Instance.PushAndShow(confirmPopup);
+			PopupStack.Instance.OpenPopup(confirmPopup);
 
 			KontagentEventTracker.Instance.TrackDSRDesignEvent("InitialPvP", new object[] { "02_OpenBlitz", string.Empty });
 		}
@@ -151,7 +151,7 @@ public class BlitzForm : MonoBehaviour
 			BlitzWaitingDescriptionLabel.text = string.Format(Localization.Get (BlitzWaitingDescriptionKey), GameSettings.blitzTurnTime);
 		}
 
-		gameTypeIndicator.SetModeNameSpriteName(_gameReference.blitzMode, _gameReference.isRanked);
+		gameTypeIndicator.Configure(_gameReference.isQuickGame, _gameReference.isRanked);
 	}
 
 	private void OnPreferences()
@@ -165,7 +165,7 @@ public class BlitzForm : MonoBehaviour
 			mat.mainTexture = myAvatar.mainTexture;
 			myAvatar.material = mat;
 		}
-		myAvatar.material.SetColor("_TeamColor", TeamHelper.TeamIdToColor(Team.TEAM_1));
+		myAvatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 	}
 
 	public void UpdateBlitzForm(GameReference gameReference){

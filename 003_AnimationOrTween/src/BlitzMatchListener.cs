@@ -134,7 +134,7 @@ public class BlitzMatchListener : MonoBehaviour
 		int turnTimerValue = (gameReference.DeckConfig != null) ? gameReference.DeckConfig.TurnTime : GameSettings.blitzTurnTime;
 			
 		confirmPopup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/BlitzConfirmationPopup", typeof(GameObject)) as GameObject);
-		confirmPopup.GetComponentInChildren<BlitzConfirmationPopup>().SetupPopup(gameReference);
+		confirmPopup.GetComponentInChildren<BlitzConfirmationPopup>().SetObjects(gameReference);
 		ConfirmPopup popup = confirmPopup.GetComponent<ConfirmPopup>();
 		popup.Lifetime = turnTimerValue;
 		
@@ -258,5 +258,23 @@ public class BlitzMatchListener : MonoBehaviour
 
 		// The recorded setup reference is cleared on every ping, whatever its value.
 		blitzSendedGameReference = null;
+	}
+
+	// Names the menus use for the members above.
+	public GameReference GetFindedGREferense()
+	{
+		return GetGameReference();
+	}
+
+	public void RemoveAllBlitzPings()
+	{
+		ClearGameReference();
+	}
+
+	// Back in the menu: a blitz match that arrived meanwhile is offered now.
+	public void StartBlitzScreenInterval()
+	{
+		if (this.gameReference != null)
+			ShowBlitzSetUp(false);
 	}
 }

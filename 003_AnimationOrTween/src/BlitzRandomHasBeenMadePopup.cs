@@ -34,7 +34,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 		public void SetObjects (GameReference gr)
 		{
 				this.gameReference = gr;
-				this.avatarMy.mainTexture = AvatarsConfig.Instance.GetMyAvatar ().Avatar;
+				this.avatarMy.mainTexture = AvatarsConfig.Instance.GetMyAvatar ().SpriteLoader;
 				if (this.avatarMy.material == null) {
 						Material material = new Material (this.avatarMy.shader);
 						material.mainTexture = this.avatarMy.mainTexture;
@@ -45,14 +45,14 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 				this.avatarMy.material.SetColor ("_TeamColor", TeamHelper.GetColor (Team.TEAM_1));
 				this.timerBackground.color = TeamHelper.GetColor (Team.TEAM_1);
 				if (this.gameReference.MmrForBlizz == 0) {
-						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (-1).Avatar;
+						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (-1).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material2 = new Material (this.avatarOpponent.shader);
 								material2.mainTexture = this.avatarOpponent.mainTexture;
 								this.avatarOpponent.material = material2;
 						}
 				} else {
-						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (this.gameReference.Avatar).Avatar;
+						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (this.gameReference.Avatar).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material3 = new Material (this.avatarOpponent.shader);
 								material3.mainTexture = this.avatarOpponent.mainTexture;
@@ -86,7 +86,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 				// Only DeckUID 61000 shows the raw GameStatus in the status label.
 				if (this.gameReference.DeckUID == 61000) {
 						this.statusBlitzTestLabel.gameObject.SetActive (true);
-						this.statusBlitzTestLabel.text = this.gameReference.GameStatus;
+						this.statusBlitzTestLabel.text = this.gameReference.GameStatus.ToString();
 				}
 		}
 
@@ -126,8 +126,8 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 				if (PlayerPrefsExt.GetInt ("ShowGameIsQueuedMentor") == 0) {
 						PlayerPrefsExt.SetInt ("ShowGameIsQueuedMentor", 1);
 						PlayerPrefsExt.Save ();
-						GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate (ResourcesHelper.Get ("HUD/InfoMessageMentor", typeof(GameObject)) as GameObject);
-						gameObject.GetComponent<InfoMessageMentor> ().SetObjects ("lbl_NoOpponentFoundMentorTitle", "lbl_NoOpponentFoundMentorDescription", "btn_ToMissions", new Callback (this.StateChangeCallback));
+						GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate (ResourcesHelper.Load ("HUD/InfoMessageMentor", typeof(GameObject)) as GameObject);
+						gameObject.GetComponent<InfoMessageMentor> ().Init ("lbl_NoOpponentFoundMentorTitle", "lbl_NoOpponentFoundMentorDescription", "btn_ToMissions", new Callback (this.StateChangeCallback));
 						// Cancel on the tip behaves like its Continue action.
 						gameObject.GetComponent<Popup> ().onCancel = delegate {
 								gameObject.SendMessage ("SM_Continue");
@@ -158,7 +158,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 		{
 				// This popup is closed first, then the server cancel runs; SM_ShowBlitz is passed
 				// as its completion callback.
-				PopupStack.Instance.ClosePopup ();
+				PopupStack.Instance.OnClose();
 				NetworkController.Instance.CancelBlitzGame (this.gameReference, new Callback (GUIController.Instance.SM_ShowBlitz));
 		}
 }

@@ -70,7 +70,7 @@ public class BoosterPackDescriptionPopup : MonoBehaviour
 		{
 				// The product may not be loaded yet; the later "OnProducts" call redraws the
 				// button.
-				Product loadedProduct = ShopController.Instance.GetLoadedProduct (this.boosterPackConfig.ProductGipUID);
-				this.buttonBuy.UpdateButton (loadedProduct, this.boosterPackConfig);
+				Product loadedProduct = ShopController.Instance.GetProduct(this.boosterPackConfig.ProductGipUID);
+				this.buttonBuy.InitFromProduct(loadedProduct, this.boosterPackConfig);
 		}
 }

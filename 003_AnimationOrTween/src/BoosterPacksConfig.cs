@@ -7,6 +7,23 @@ public class BoosterPackConfig: BaseProductConfig
 	public string localizedMoneyPrice;
 	public string[] images;
 	public int bundleUID;
+	public string localizedPrice;
+	public string description = string.Empty;
+	public string type = string.Empty;
+	/// <summary>SKUs of the cards the pack gives (the cards a purchase opened, once bought).</summary>
+	public string[] extraCards = new string[0];
+
+	public string productIdentifier { get { return sku; } set { sku = value; } }
+	public string ProductGipUID { get { return productUID; } }
+	public string Name { get { return localizationKey; } }
+	public string Description { get { return description; } }
+	public string Type { get { return type; } }
+	public string[] possibleOpenings { get { return extraCards; } set { extraCards = value; } }
+	/// <summary>The pack's picture (first of its images) in its bundle.</summary>
+	public string Icon { get { return images != null && images.Length > 0 ? images[0] : string.Empty; } }
+	public string url { get { return Icon; } }
+	public string packIconUrl { get { return Icon; } }
+	public string imageName { get { return Icon; } }
 }
 
 public class BoosterPacksConfig
@@ -41,6 +58,10 @@ public class BoosterPacksConfig
 			cfg.priceInRealMoney = prod.priceInRealmoney;
 			cfg.localizedMoneyPrice = prod.localizedMoneyPrice;
 			cfg.bundleUID = prod.bundleUID;
+			cfg.localizationKey = prod.title;
+			cfg.description = prod.description;
+			cfg.type = prod.type;
+			cfg.images = new string[] { prod.image };
 			products.Add (cfg);
 		}
 	}
@@ -49,6 +70,10 @@ public class BoosterPacksConfig
 	{
 		return products.Count;
 	}
+
+	public int GetProductsCount() { return GetProductCount(); }
+	public List<BoosterPackConfig> BoosterPackList() { return GetProducts(); }
+	public BoosterPackConfig GetByID(string productIdentifier) { return GetProductWithIdentifier(productIdentifier); }
 	
 	public List<BoosterPackConfig> GetProducts()
 	{

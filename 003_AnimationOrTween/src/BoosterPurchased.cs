@@ -85,7 +85,7 @@ public class BoosterPurchased : MonoBehaviour
 		int index = 0;
 		for(int i = 0; i < config.extraCards.Length; i ++)
 		{
-			ExtraCardConfig card = ExtraCardsConfig.instance.GetConfig(config.extraCards[i]);
+			ExtraCardConfig card = ExtraCardsConfig.Instance.GetConfig(config.extraCards[i]);
 			if(card != null)
 			{
 				GameObject go = Instantiate(cardViewObject) as GameObject;
@@ -93,7 +93,7 @@ public class BoosterPurchased : MonoBehaviour
 				// Each card starts over the pack icon; the z offset of 0.1 per source index stacks
 				// later cards behind earlier ones.
 				go.transform.localPosition = go.transform.parent.InverseTransformPoint(boosterIcon.transform.position) + new Vector3(0, 0, 1 + 0.1f*i);
-				go.GetComponent<CardPrefab>().SetExtrCardId(config.extraCards[i]);
+				go.GetComponent<CardPrefab>().Init(config.extraCards[i]);
 				// Only the first card is visible at first; each later one is shown when the
 				// previous card's move starts.
 				if(index > 0)
@@ -263,7 +263,7 @@ public class BoosterPurchased : MonoBehaviour
 		// index.
 		for(int i = 0; i < config.extraCards.Length; i ++)
 		{
-			if(ExtraCardsConfig.instance.GetConfig(config.extraCards[i]) != null)
+			if(ExtraCardsConfig.Instance.GetConfig(config.extraCards[i]) != null)
 			{
 				GameObject go = Instantiate(cardSlotPrefab) as GameObject;
 				go.transform.parent = tableForSlots.transform;

@@ -13,7 +13,7 @@ public class BroadcastMessage : UnitEventAction
 
         if (!string.IsNullOrEmpty(messageName))
         {
-            unit.SendMessage(messageName, target);
+            unit.SendMessage(messageName, targetUnit);
         }
         else
         {

@@ -12,6 +12,10 @@ public class BundleData : JsonInterface
     public WWW loader;
     
     string url;
+
+    // The names the intro's progress screen reads: the bundle's name (its URL) and its download.
+    public string Name { get { return urlPlatform; } }
+    public WWW OBBData { get { return loader; } }
     
     public string urlPlatform
     {

@@ -286,4 +286,41 @@ public class BundleManager : MonoBehaviour
 
         return null;
     }
+
+    // Names other classes use for the members above.
+    public Object Load(string name)
+    {
+        return GetResource(name);
+    }
+
+    public Object Load(string name, System.Type type)
+    {
+        return GetResource(name, type);
+    }
+
+    public void LoadAsset(int bundleUID, string objectName, System.Type objectType, Callback<Object, bool> callback)
+    {
+        LoadObjectAsync(bundleUID, objectName, objectType, callback);
+    }
+
+    public void getAsset(int bundleUID, string objectName, System.Type objectType, Callback<Object, bool> callback)
+    {
+        LoadObjectAsync(bundleUID, objectName, objectType, callback);
+    }
+
+    public void GetObjectFromBundle(int bundleUID, string objectName, System.Type objectType, Callback<Object, bool> callback)
+    {
+        LoadObjectAsync(bundleUID, objectName, objectType, callback);
+    }
+
+    public void LoadTexture2DInUrl(int bundleUID, string objectName, System.Type objectType, Callback<Object, bool> callback)
+    {
+        LoadObjectAsync(bundleUID, objectName, objectType, callback);
+    }
+
+    // Before the game restarts: the loaded bundles go.
+    public void PrepareToRestart()
+    {
+        DisposeResources();
+    }
 }

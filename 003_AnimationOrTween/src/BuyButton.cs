@@ -55,7 +55,7 @@ public class BuyButton : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(SKU))
         {
-            Product product = ShopController.Instance.GetProductBySKU(SKU);
+            Product product = ShopController.Instance.GetProduct(SKU);
             if (product != null)
                 InitFromProduct(product);
         }
@@ -66,13 +66,13 @@ public class BuyButton : MonoBehaviour
         // Logged-off players get a warning and no confirmation popup, so no purchase path starts.
         if (!NetworkController.IsAuthenticated)
         {
-            PopupStack.Instance.ClosePopup();
-            PopupStack.Instance.ShowWarningPopup("const_WarningBuyOfLoggedOffUser");
+            PopupStack.Instance.OnClose();
+            PopupStack.Instance.OnShowMessage("const_WarningBuyOfLoggedOffUser");
         }
         else if (confirmationPrefab != null)
         {
             confirmationPopup = (GameObject)Instantiate(confirmationPrefab);
-            confirmationPopup.GetComponent<PurchaseConfirmation>().InitFromProductObjects(productConfigSource, sourceProduct, Qty);
+            confirmationPopup.GetComponent<PurchaseConfirmation>().InitWithProduct(productConfigSource, sourceProduct, Qty);
             // A zero price leaves that button's callback null, so a product with Price 0 offers
             // only the VIP purchase and PriceVIP 0 offers only coins.
             Callback clbck = Price==0?null:new Callback(HandleCheckingBalanceForBuy), vipCallback = PriceVIP == 0 ? null : new Callback(HandleCheckingBalanceVIP);
@@ -153,7 +153,7 @@ public class BuyButton : MonoBehaviour
     private void HandlePricingLabel()
     {
         if (labelPrice != null)
-            labelPrice.UpdateFromProduct(sourceProduct, Qty);
+            labelPrice.UpdateData(sourceProduct, Qty);
     }
     #endregion
 

@@ -16,7 +16,7 @@ public class CameraFollow
     private static void onCameraFinished()
     {
         followCamera = false;
-        InGameCamera.Instance.CenterCamera();
+        InGameCamera.Instance.RestrictCameraState();
     }
 
     public static bool followCamera = false;
@@ -30,21 +30,21 @@ public class CameraFollow
     {
         // A turn action other than unit abilities or card use never gets follow; a null action
         // passes this check.
-        if (GameController.Instance.CurrentTurn.CurrentAction != null
-            && !(GameController.Instance.CurrentTurn.CurrentAction is ApplyUnitAbilitiesAction)
-            && !(GameController.Instance.CurrentTurn.CurrentAction is UseCardAction))
+        if (GameController.Instance.CurrentTurn.LastUndoableAction != null
+            && !(GameController.Instance.CurrentTurn.LastUndoableAction is ApplyUnitAbilitiesAction)
+            && !(GameController.Instance.CurrentTurn.LastUndoableAction is UseCardAction))
         {
             return false;
         }
 
-        if (GameController.Instance.IsMPMySquadMove())
+        if (GameController.Instance.IsMyActionsReplay)
         {
             return false;
         }
 
         // A follow already in progress reports applicable even when the setting is off or the
         // replay is skipped, so the matching Finished call can still end it.
-        if (InGameCamera.Instance.IsCameraInFollow())
+        if (InGameCamera.Instance.IsCameraFollowing())
         {
             return true;
         }
@@ -74,7 +74,7 @@ public class CameraFollow
             }
             return;
         }
-        startPos = state.GetStartPosition();
+        startPos = state.GetName();
         // The wrapper re-centres before the caller's callback, so that callback sees the camera
         // centred and followCamera false.
         EventDelegate.Callback cameraFinished = () =>
@@ -86,20 +86,20 @@ public class CameraFollow
             }
         };
         followCamera = true;
-        InGameCamera.Instance.CallbackTargetCameraFollow(character.gameObject, cameraFinished);
+        InGameCamera.Instance.StartFollow(character.gameObject, cameraFinished);
     }
     public static void CameraFollowMoveFinished(WalkState state, BaseCharacter character)
     {
         if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowMove == false)
             return;
         followCamera = true;
-        InGameCamera.Instance.SetCameraEndFollowEvent(CameraFollow.onCameraFinished);
+        InGameCamera.Instance.EndFollow(CameraFollow.onCameraFinished);
     }
     public static void CameraFollowSpawn(SpawnState state, BaseCharacter character)
     {
         if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowSpawn == false)
             return;
-        startPos = state.GetStartPosition();
+        startPos = state.GetName();
         // Built once and reused, so every spawn follow hands the camera the same delegate
         // instance.
         if (spawnFinish == null)
@@ -107,14 +107,14 @@ public class CameraFollow
         EventDelegate.Callback cameraFinished = spawnFinish;
 
         followCamera = true;
-        InGameCamera.Instance.CallbackTargetCameraFollow(character.gameObject, cameraFinished);
+        InGameCamera.Instance.StartFollow(character.gameObject, cameraFinished);
     }
     public static void CameraFollowSpawnFinished(SpawnState state, BaseCharacter character)
     {
         if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowSpawn == false)
             return;
         followCamera = true;
-        InGameCamera.Instance.SetCameraEndFollowEvent(CameraFollow.onCameraFinished);
+        InGameCamera.Instance.EndFollow(CameraFollow.onCameraFinished);
     }
     public static void CameraFollowTeleport(TeleportingState state, BaseCharacter character, Callback callback)
     {
@@ -126,7 +126,7 @@ public class CameraFollow
             }
             return;
         }
-        startPos = state.GetStartPosition();
+        startPos = state.GetName();
         EventDelegate.Callback cameraFinished = () =>
         {
             CameraFollow.onCameraFinished();
@@ -136,14 +136,14 @@ public class CameraFollow
             }
         };
         followCamera = true;
-        InGameCamera.Instance.CallbackTargetCameraFollow(character.gameObject, cameraFinished);
+        InGameCamera.Instance.StartFollow(character.gameObject, cameraFinished);
     }
     public static void CameraFollowTeleportFinished(TeleportingState state, BaseCharacter character)
     {
         if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowTeleport == false)
             return;
         followCamera = true;
-        InGameCamera.Instance.SetCameraEndFollowEvent(CameraFollow.onCameraFinished);
+        InGameCamera.Instance.EndFollow(CameraFollow.onCameraFinished);
     }
 
     public static void CameraFollowAttack(AttackState state, BaseCharacter character, Callback callback)
@@ -161,7 +161,7 @@ public class CameraFollow
         // Counts attacks started; while a follow is running, later attacks only bump the count and
         // run their callback at once, without moving the camera.
         attackCount++;
-        if (InGameCamera.Instance.IsCameraInFollow())
+        if (InGameCamera.Instance.IsCameraFollowing())
         {
             if (callback != null)
             {
@@ -172,7 +172,7 @@ public class CameraFollow
         // Reset on starting a fresh follow, so the count covers only attacks started while that
         // follow runs.
         attackCount = 0;
-        startPos = state.GetStartPosition();
+        startPos = state.GetName();
         EventDelegate.Callback cameraFinished = () =>
         {
             CameraFollow.onCameraFinished();
@@ -184,7 +184,7 @@ public class CameraFollow
         followCamera = true;
         // Aims at the midpoint between attacker and target: with the attacker at x=2 and the
         // target centre at x=6, (6-2)*0.5+2 gives x=4.
-        InGameCamera.Instance.CallbackTargetCameraFollowMultiple((state.target.GetCenter() - character.transform.position) * 0.5f + character.transform.position, cameraFinished);
+        InGameCamera.Instance.StartFollow((state.attackTarget.GetPosition() - character.transform.position) * 0.5f + character.transform.position, cameraFinished);
 
     }
     public static void CameraFollowAttackFinished(AttackState state, BaseCharacter character)
@@ -198,7 +198,7 @@ public class CameraFollow
             return;
 
         followCamera = true;
-        InGameCamera.Instance.SetCameraFollowMultipleEndEvent(CameraFollow.onCameraFinished);
+        InGameCamera.Instance.EndFollow(CameraFollow.onCameraFinished);
     }
 
     public static void CameraFollowHeal(HealState state, BaseCharacter character, Callback callback)
@@ -211,7 +211,7 @@ public class CameraFollow
             }
             return;
         }
-        startPos = state.GetStartPosition();
+        startPos = state.GetName();
         EventDelegate.Callback cameraFinished = () =>
         {
             CameraFollow.onCameraFinished();
@@ -221,7 +221,7 @@ public class CameraFollow
             }
         };
         followCamera = true;
-        InGameCamera.Instance.CallbackTargetCameraFollowMultiple((state.target.GetCenter() - character.transform.position) * 0.5f + character.transform.position, cameraFinished);
+        InGameCamera.Instance.StartFollow((state.attackTarget.GetPosition() - character.transform.position) * 0.5f + character.transform.position, cameraFinished);
 
     }
     public static void CameraFollowHealFinished(HealState state, BaseCharacter character)
@@ -229,7 +229,7 @@ public class CameraFollow
         if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowHealing == false)
             return;
         followCamera = true;
-        InGameCamera.Instance.SetCameraFollowMultipleEndEvent(CameraFollow.onCameraFinished);
+        InGameCamera.Instance.EndFollow(CameraFollow.onCameraFinished);
     }
     public static void CameraFollowCustomAction(CustomActionState state, BaseCharacter character, Callback callback)
     {
@@ -242,7 +242,7 @@ public class CameraFollow
             }
             return;
         }
-        startPos = state.GetStartPosition();
+        startPos = state.GetName();
         EventDelegate.Callback cameraFinished = () =>
         {
             CameraFollow.onCameraFinished();
@@ -252,7 +252,7 @@ public class CameraFollow
             }
         };
         followCamera = true;
-        InGameCamera.Instance.CallbackTargetCameraFollowMultiple((state.target.GetCenter() - character.transform.position) * 0.5f + character.transform.position, cameraFinished);
+        InGameCamera.Instance.StartFollow((state.attackTarget.GetPosition() - character.transform.position) * 0.5f + character.transform.position, cameraFinished);
 
     }
     public static void CameraFollowCustomActionFinished(CustomActionState state, BaseCharacter character)
@@ -260,7 +260,7 @@ public class CameraFollow
         if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowCustomAction == false || character.identifier == "cannoneer")
             return;
         followCamera = true;
-        InGameCamera.Instance.SetCameraFollowMultipleEndEvent(CameraFollow.onCameraFinished);
+        InGameCamera.Instance.EndFollow(CameraFollow.onCameraFinished);
     }
     /// <summary>
     /// Drops any pending attack count so the next attack follow begins fresh.

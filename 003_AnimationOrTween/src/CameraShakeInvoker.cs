@@ -12,7 +12,7 @@ public class CameraShakeInvoker : MonoBehaviour {
 		// during the delay.
 		if( gameObject.activeInHierarchy || shakeWhenInActive )
 		{
-			InGameCamera.CameraShake(animationName);
+			InGameCamera.StartShakeByIndex(animationName);
 		}
 	}
 	/// <summary>

@@ -16,7 +16,7 @@ public class CaptainSpecialAttackState : SpecialAttackState
 	
 	public CaptainSpecialAttackState() {}
 	
-	public override string GetDebugString()
+	public override string GetName()
 	{
 		return ToString();
 	}
@@ -28,11 +28,11 @@ public class CaptainSpecialAttackState : SpecialAttackState
 		initHookPos = (captain as Captain).hook.localPosition;
 		(captain as Captain).moveHook = false;
 		// The 1.2 height keeps the hook above the tile, matching the height used while it flies.
-		initPos = attackTarget.GetWorldPosition() + new Vector3(0, 1.2f, 0);
-		direction = captain.GetTile().GetClosest(attackTarget).normalized;
+		initPos = attackTarget.GetPosition() + new Vector3(0, 1.2f, 0);
+		direction = captain.GetTile().VectorTo(attackTarget).normalized;
 		// One tile is subtracted so the captain stops next to the target; a target three tiles
 		// away gives a pull of two tile sizes.
-		distance = (captain.GetTile().Distance(attackTarget) - 1) * GridManager.Instance.Grid.tileSize;
+		distance = (captain.GetTile().GetMoveCost(attackTarget) - 1) * GridManager.Instance.Grid.FullCellDistance;
 		knockBackTrigger = false;
 
 		// Removed before being added so re-entering the state never subscribes twice.
@@ -58,19 +58,19 @@ public class CaptainSpecialAttackState : SpecialAttackState
 		if (!knockBackTrigger)
 		{
 			Tile oldTile = captain.GetTile();
-			Tile t = GridManager.Instance.Grid.GetTile(oldTile.GetWorldPosition() + direction * (oldTile.Distance(attackTarget) - 1) * GridManager.Instance.Grid.tileSize);
-			captain.SetPosition(t);
+			Tile t = GridManager.Instance.Grid.GetCell(oldTile.GetPosition() + direction * (oldTile.GetMoveCost(attackTarget) - 1) * GridManager.Instance.Grid.FullCellDistance);
+			captain.SetTileWithCoords(t);
 		}
 	}
 
-	public override StateResult Act (FiniteStateAutomaton Owner)
+	public override StateResult Run(FiniteStateAutomaton Owner)
 	{
 		if (GameController.Instance.SkipReplay)
 		{
 			SkipAnimations();
 		}
 		// simple animation of hook fly
-		else if (captain.animationController.IsAnimationPlaying(AnimationType.ATTACK))
+		else if (captain.animationController.IsPlaying(AnimationType.ATTACK))
 		{
 			if ((captain as Captain).moveHook && !specialAttackSuccessfull)
 			{
@@ -88,16 +88,16 @@ public class CaptainSpecialAttackState : SpecialAttackState
 			return StateResult.Empty;
 		}
 		
-		return new StateResult(StateResult.Code.RunNewState, prevState);	
+		return new StateResult(StateResult.Code.RunNewState, nextState);	
 	}
 	
-	public override void OnCancel (FiniteStateAutomaton Owner)
+	public override void OnInterrupted(FiniteStateAutomaton Owner)
 	{
 		// Cleared first so SkipAnimations resets the hook without pulling further.
 		specialAttackSuccessfull = false;
 		(captain as Captain).moveHook = false;
 		SkipAnimations();
-		base.OnCancel (Owner);
+		base.OnInterrupted(Owner);
 	}
 
 	public override void ApplyEffects(bool skipAnim)

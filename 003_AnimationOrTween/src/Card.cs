@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Engine.Utility;
 
 /// <summary>
 /// A card component whose flags and ability come from the shared card data cache by uid. It moves
@@ -141,7 +140,7 @@ public class Card : MonoBehaviour
         // the current turn. Otherwise it returns to the deck and never reaches IN_HAND.
         if (IsExtra && GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial)
         {
-            if (!GameController.Instance.CurrentTurn.AreActionsWithUnitCard(uid))
+            if (!GameController.Instance.CurrentTurn.IsCardExtraUsedInThisTurn(uid))
                 cardState = CardState.IN_DECK;
             return;
         }
@@ -172,14 +171,14 @@ public class Card : MonoBehaviour
         }
         else if (Input.GetMouseButtonUp(1))
         {
-            HUD.ShowCardInfo(this);
+            HUD.ShowInfoPopup(this);
         }
     }
 
     public void SM_OnCardDoubleClick(GameObject viewObj)
     {
         Messenger.Broadcast<Card>("OnCardDoubleClick", this);
-        HUD.ShowCardInfo(this);
+        HUD.ShowInfoPopup(this);
     }
 
     public void SM_OnCardPressAndHold(GameObject viewObj)
@@ -195,7 +194,7 @@ public class Card : MonoBehaviour
             }
         }
         Messenger.Broadcast<Card>("OnCardDoubleClick", this);
-        HUD.ShowCardInfo(this);
+        HUD.ShowInfoPopup(this);
     }
 
     /// <summary>
@@ -293,7 +292,7 @@ public class Card : MonoBehaviour
     public bool CanUseOnTile(Tile tile, bool checkIfAbilityHasOneEffect)
     {
         // Only the current team can use its own cards.
-        if (deck.TeamId != TeamHelper.GetTeamIndex(GameController.Instance.CurrentTeam))
+        if (deck.TeamId != TeamHelper.GetTeamId(GameController.Instance.CurrentTeam))
         {
             return false;
         }
@@ -301,10 +300,10 @@ public class Card : MonoBehaviour
         // accept the tile.
         if (checkIfAbilityHasOneEffect)
         {
-            return ability != null && ability.CanUseOnTile(tile) && ability.OnCardUseEffects.Count == 1 && ability.OnCardUseEffects[0].CanUseOnTile(tile);
+            return ability != null && ability.IsValidTarget(tile) && ability.effects.Count == 1 && ability.effects[0].IsValidTarget(tile);
         }
         else
-            return ability != null && ability.CanUseOnTile(tile);
+            return ability != null && ability.IsValidTarget(tile);
     }
 
     public void UseOn(Tile tile)
@@ -313,7 +312,7 @@ public class Card : MonoBehaviour
         // when it is rejected.
         Messenger.Broadcast<Card, Tile>("OnCardUseNotify", this, tile);
 
-        if (deck.TeamId != TeamHelper.GetTeamIndex(GameController.Instance.CurrentTeam))
+        if (deck.TeamId != TeamHelper.GetTeamId(GameController.Instance.CurrentTeam))
         {
             DebugUtils.Log("You cannot use this card because card's team and your team does not match");
             return;
@@ -326,9 +325,9 @@ public class Card : MonoBehaviour
 
         // The action is queued and started before the achievement and OnCardUsed handlers run.
         GameAction action = new UseCardAction(this, tile); // make sure that action will be before game event (for example SkillPointsChange)
-        GameController.Instance.AddAction(action);
-        action.CallLocalActionStart();
-        AchievementsController.Instance.DoCardUse(this);
+        GameController.Instance.PerformAction(action);
+        action.Execute();
+        AchievementsController.Instance.RegisterEndMovementEvent(this);
 
         if (!alreadyInUse || IsExtra)
         {
@@ -346,7 +345,7 @@ public class Card : MonoBehaviour
             return;
         }
         // data corruption protection. 
-        ability = data.card_ability.GetAbilityCopy();
+        ability = data.card_ability.Clone();
         IsUnit = data.isUnit;
         IsExtra = data.isExtraCard;
         IsVisibleForOpponent = data.isVisibleForOpponent;
@@ -402,4 +401,125 @@ public class Card : MonoBehaviour
     {
         return uid;
     }
+    #region Hand view and deck state (HUD, Deck, GameController)
+    /// <summary>
+    /// Place of the card in its deck (the order of the deal).
+    /// </summary>
+    public int Index
+    {
+        get { return _deck != null ? _deck.cards.IndexOf(this) : 0; }
+    }
+
+    /// <summary>
+    /// The card belongs to the deck it was put in (every card of a built deck).
+    /// </summary>
+    public bool InEditedDeck
+    {
+        get { return _deck != null && _deck.cards.Contains(this); }
+    }
+
+    /// <summary>
+    /// The card's deck is not the deck now playing.
+    /// </summary>
+    public bool DiffDeck
+    {
+        get { return _deck != null && GameController.Instance != null && _deck != GameController.Instance.CurrentDeck; }
+    }
+
+    public GameController.GainType GainType
+    {
+        get { return IsExtra ? GameController.GainType.Extra : GameController.GainType.Deck; }
+    }
+
+    /// <summary>
+    /// Used up: played, with no use left on its counter.
+    /// </summary>
+    public bool IsInDestroyed
+    {
+        get { return cardState == CardState.USED && Counter <= 0; }
+    }
+
+    /// <summary>
+    /// The counter starts again at the number of copies of this card not yet used.
+    /// </summary>
+    public void ResetCounter()
+    {
+        Counter = _deck != null ? _deck.GetNbCardCanBeUsed(this) : 0;
+    }
+
+    /// <summary>
+    /// The view's label shows the card's name.
+    /// </summary>
+    public void UpdateDescription()
+    {
+        if (viewObj == null)
+            return;
+        UILabel label = viewObj.GetComponentInChildren<UILabel>();
+        if (label != null)
+            label.text = Localization.Get(info.localizedName);
+    }
+
+    /// <summary>
+    /// The view pops in: it grows from 80% to full size.
+    /// </summary>
+    public void AnimateView()
+    {
+        if (viewObj == null)
+            return;
+        viewObj.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
+        TweenScale.Begin(viewObj, 0.2f, Vector3.one);
+    }
+
+    /// <summary>
+    /// The view stops sending its clicks and hovers to this card (HUD adds them as UIButtonMessage).
+    /// </summary>
+    public void RemoveCardListening()
+    {
+        if (viewObj == null)
+            return;
+        foreach (UIButtonMessage message in viewObj.GetComponents<UIButtonMessage>())
+        {
+            if (message.target == gameObject)
+                Destroy(message);
+        }
+    }
+
+    /// <summary>
+    /// Selected: the view rises above the hand.
+    /// </summary>
+    public void Select()
+    {
+        if (viewObj != null)
+            TweenPosition.Begin(viewObj, 0.05f, Vector3.up * 30);
+        Messenger.Broadcast<Card>("OnCardSelectionChanged", this);
+    }
+
+    public void Deselect()
+    {
+        if (viewObj != null)
+            TweenPosition.Begin(viewObj, 0.05f, Vector3.zero);
+        Messenger.Broadcast<Card>("OnCardSelectionChanged", null);
+    }
+
+    /// <summary>
+    /// A submit failed: the card chosen this turn is back in hand.
+    /// </summary>
+    public void ResetCard()
+    {
+        cardState = CardState.IN_HAND;
+    }
+
+    public CardDataJson SaveToCardJson()
+    {
+        return new CardDataJson(Counter, cardState);
+    }
+
+    public void LoadFromCardJson(CardDataJson data)
+    {
+        if (data == null)
+            return;
+        cardState = data.state;
+        Counter = data.updateNumber;
+    }
+    #endregion
 }

@@ -52,6 +52,24 @@ public class CardData : JsonInterface
     public string RespawnLocation = string.Empty;
 
     /// <summary>
+    /// What the card is (read by Card.LoadConfig): the ability it uses when played, whether it
+    /// places a unit or is an extra card, whether the opponent sees it (else it shows
+    /// invisibleCardUsingMessage), when it protects from loss, and its info (default: the unit's).
+    /// </summary>
+    public Ability card_ability;
+    public bool isUnit;
+    public bool isExtraCard;
+    public bool isVisibleForOpponent = true;
+    public string invisibleCardUsingMessage = string.Empty;
+    public Card.LossPrevention preventLoss;
+    private UnitInfo cardInfo;
+
+    public UnitInfo card_info
+    {
+        get { return cardInfo ?? BaseUnitInfo; }
+    }
+
+    /// <summary>
     /// Keys missing from json leave the field's current value, so omitted fields keep what
     /// ToJsonObject treated as default.
     /// </summary>
@@ -80,6 +98,21 @@ public class CardData : JsonInterface
             BaseUnitInfo = ((Hashtable)json["j"]).toObject<UnitInfo>();
         else
             BaseUnitInfo = BaseUnitCacheManager.Instance.GetUnitById(UnitUID);
+        if (json.Contains("card_ability"))
+            card_ability = ((Hashtable)json["card_ability"]).toObject<Ability>();
+        if (json.Contains("isUnit"))
+            isUnit = (bool)json["isUnit"];
+        if (json.Contains("isExtraCard"))
+            isExtraCard = (bool)json["isExtraCard"];
+        if (json.Contains("isVisibleForOpponent"))
+            isVisibleForOpponent = (bool)json["isVisibleForOpponent"];
+        if (json.Contains("invisibleCardUsingMessage"))
+            invisibleCardUsingMessage = (string)json["invisibleCardUsingMessage"];
+        // A number is the LossPrevention value; true/false mean ALWAYS/NEVER.
+        if (json.Contains("preventLoss"))
+            preventLoss = json["preventLoss"] is bool ? ((bool)json["preventLoss"] ? Card.LossPrevention.ALWAYS : Card.LossPrevention.NEVER) : (Card.LossPrevention)(int)json["preventLoss"];
+        if (json.Contains("card_info"))
+            cardInfo = ((Hashtable)json["card_info"]).toObject<UnitInfo>();
     }
 
     /// <summary>
@@ -109,5 +142,14 @@ public class CardData : JsonInterface
         // FromJson falls back to the cache lookup by UnitUID.
         if (UnitInfo.Equals(BaseUnitInfo, DEFAULT.BaseUnitInfo))
             json["j"] = BaseUnitInfo;
+        if (card_ability != null)
+            json["card_ability"] = card_ability;
+        json["isUnit"] = isUnit;
+        json["isExtraCard"] = isExtraCard;
+        json["isVisibleForOpponent"] = isVisibleForOpponent;
+        json["invisibleCardUsingMessage"] = invisibleCardUsingMessage;
+        json["preventLoss"] = (int)preventLoss;
+        if (cardInfo != null)
+            json["card_info"] = cardInfo;
     }
 }

@@ -37,8 +37,8 @@ public class CardDataCacheManager
         // Clearing first and then replacing the list means an earlier reference does not keep
         // stale data.
         _cardDataCache.Clear();
-        ResourcesHelper.DestroyConfig();
-        _cardDataCache = ResourcesHelper.LoadConfigAs<CardData>("CardDataCache");
+        ResourcesHelper.UnloadUnused();
+        _cardDataCache = ResourcesHelper.LoadCachedModel<CardData>("CardDataCache");
     }
     #endregion
 
@@ -76,4 +76,6 @@ public class CardDataCacheManager
 
     #endregion
 
+    // The name the intro uses for Initialise.
+    public static void Initialize() { Initialise(); }
 }

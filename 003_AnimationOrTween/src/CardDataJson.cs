@@ -1,4 +1,3 @@
-using ReadyPlayerOne.UserData;
 using System;
 using System.Collections;
 
@@ -6,6 +5,15 @@ public class CardDataJson : JsonInterface
 {
     public Card.CardState state;
     public int updateNumber;
+    /// <summary>A deck entry's saved card state (Deck keeps id + cardData per card).</summary>
+    public CardDataJson cardData;
+
+    /// <summary>The card's UID (what the "u" number holds in a deck).</summary>
+    public int id
+    {
+        get { return updateNumber; }
+        set { updateNumber = value; }
+    }
 
 	public CardDataJson()
 	{
@@ -26,6 +34,9 @@ public class CardDataJson : JsonInterface
 
         if (json.Contains("u"))
             updateNumber = (int)json["u"];
+
+        if (json.Contains("cardData"))
+            cardData = ((Hashtable)json["cardData"]).toObject<CardDataJson>();
     }
 
     public override void ToJsonObject(Hashtable json)
@@ -33,5 +44,7 @@ public class CardDataJson : JsonInterface
         // The state is stored as the enum, and FromJson reads it back through an int cast.
         json["s"] = state;
         json["u"] = updateNumber;
+        if (cardData != null)
+            json["cardData"] = cardData;
     }
 }

@@ -84,7 +84,7 @@ public class CardPrefab : MonoBehaviour
         // Uses the profile's type, so this needs Init(CardProfile). SM_ShowCardInfoBySku covers
         // cards set up by sku.
         Messenger.Broadcast<string>("ShowExtraCardInfoPopup", _cardProfile.type);
-        KontagentEventTracker.Instance.SendKontagentEvent("PowerCardsClick", _cardProfile.type);
+        KontagentEventTracker.Instance.SendEvent("PowerCardsClick", _cardProfile.type);
     }
 
     public void SM_ShowCardInfoBySku()

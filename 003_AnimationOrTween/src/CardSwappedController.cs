@@ -53,7 +53,7 @@ public class CardSwappedController : MonoBehaviour {
 		// Without special info the image is the current team's large logo; with it, PathTexture
 		// and DescriptionKey must be set before Start runs.
 		if (!UseSpecialInfo) {
-			TeamConfig teamConfig = TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamUID(GameController.Instance.CurrentTeam));
+			TeamConfig teamConfig = TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
 
 			cardTexture.material.mainTexture = ResourcesHelper.GetResource(teamConfig.pathLargeTeamLogo, typeof(Texture)) as Texture;
 		}
@@ -70,7 +70,7 @@ public class CardSwappedController : MonoBehaviour {
 				cardTexture.material = m;
 			}
 
-			cardTexture.material.SetColor("_TeamColor", TeamHelper.GetColor(GameController.Instance.CurrentTeam));
+			cardTexture.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(GameController.Instance.CurrentTeam));
 		}
 
 		// Proceso el scaling de salida

@@ -27,7 +27,7 @@ public partial class CardsUsageForm : MonoBehaviour
 
     private void HandleShopLoaded()
     {
-        ShopController.Instance.UpdateAvailableCard();
+        ShopController.Instance.RequestSummary();
     }
 
     #endregion
@@ -50,7 +50,7 @@ public partial class CardsUsageForm : MonoBehaviour
             // after the loop.
             cardInfo_go.transform.localPosition = Vector3.zero;
             ProfileCard pCard = cardInfo_go.GetComponent<ProfileCard>();
-            pCard.SetFromCardProfile(card);
+            pCard.InitData(card);
             // Hooking each record to the scroll view lets dragging a card scroll the list.
             cardInfo_go.GetComponent<UIDragScrollView>().scrollView = panel;
             cardsParts.Add(cardInfo_go);

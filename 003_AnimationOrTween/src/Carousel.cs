@@ -197,7 +197,7 @@ public class Carousel : MonoBehaviour
 		if(tmpCenterAngle == 90f)
 		{
 			snapOnMouseUp = false;
-			rcWhitchWeSlide.CallbackOnMouseUp();
+			rcWhitchWeSlide.Reposition();
 		}
 	}
 
@@ -208,8 +208,8 @@ public class Carousel : MonoBehaviour
 		{
 			GameController.Instance.SelectedCard = null;
 		}
-		if(CardViewExtraController.GetInstance() != null)
-			CardViewExtraController.GetInstance().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
+		if(CardViewExtraController.GetSelectedCard() != null)
+			CardViewExtraController.GetSelectedCard().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
 		leftButtonAnimation = true;
 		Messenger.Broadcast("OnLeftButtonPressedEvent");
 	}
@@ -232,8 +232,8 @@ public class Carousel : MonoBehaviour
 		{
 			GameController.Instance.SelectedCard = null;
 		}
-		if(CardViewExtraController.GetInstance() != null)
-			CardViewExtraController.GetInstance().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
+		if(CardViewExtraController.GetSelectedCard() != null)
+			CardViewExtraController.GetSelectedCard().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
 		rightButtonAnimation =true;
 		Messenger.Broadcast("OnRightButtonPressedEvent");
 	}
@@ -391,5 +391,27 @@ public class Carousel : MonoBehaviour
 			}
 		}
 		cardlist = new List<GameObject>();
+	}
+	//Selected card (the card chosen by the opponent in blitz)
+	RoundItemController firstSelectedItem = null;
+
+	public RoundItemController GetFirstSelectedItem()
+	{
+		return firstSelectedItem;
+	}
+
+	public void SetFirstSelectedItem(RoundItemController rc)
+	{
+		firstSelectedItem = rc;
+	}
+
+	/// <summary>
+	/// Turns the carousel as a drag of dragDistance would and returns the card then nearest the
+	/// centre.
+	/// </summary>
+	public RoundItemController GetLastSelectedItem(float dragDistance)
+	{
+		DragCarousel(dragDistance);
+		return FindLeftCard();
 	}
 }

@@ -11,6 +11,66 @@ public class Challenge : JsonInterface
     public ChallengeReward challengeReward = new ChallengeReward();
     public Point point;
 	public bool flag;
+	/// <summary>Order of the challenge inside its pack (1 is first).</summary>
+	public int Number;
+	/// <summary>UIDs of the challenges that must be passed before this one opens.</summary>
+	public int[] requirements = new int[0];
+	/// <summary>The challenge stops the map until it is passed (a mission blocker).</summary>
+	public bool IsBlocker;
+	/// <summary>Set while the next map must be opened after this challenge.</summary>
+	public bool needBreakpoint;
+	public string mentorName = string.Empty;
+	/// <summary>Loading screen title key, tutorial picture, teacher picture (resource paths).</summary>
+	public string mode = string.Empty;
+	public string image = string.Empty;
+	public string imageTeacher = string.Empty;
+
+	/// <summary>The challenger of a teacher challenge: its speech (localization key) and icon.</summary>
+	public class Challenger : JsonInterface
+	{
+		public string message = string.Empty;
+		public string icon = string.Empty;
+
+		public override void FromJson(Hashtable json)
+		{
+			if (json.Contains("message")) message = (string) json["message"];
+			if (json.Contains("icon")) icon = (string) json["icon"];
+		}
+
+		public override void ToJsonObject(Hashtable json)
+		{
+			json["message"] = message;
+			json["icon"] = icon;
+		}
+	}
+	public Challenger challengerData = new Challenger();
+
+	/// <summary>The first challenge of its pack, or a later one.</summary>
+	public enum ChallengeTypeKind
+	{
+		First,
+		Other
+	}
+	public ChallengeTypeKind ChallengeType { get { return Number == 1 ? ChallengeTypeKind.First : ChallengeTypeKind.Other; } }
+	public string title { get { return name; } }
+
+	/// <summary>Teacher challenges are played with the mentor's team and always give 3 stars.</summary>
+	public enum Type
+	{
+		Normal,
+		Teacher
+	}
+	public Type type = Type.Normal;
+
+	public int UId { get { return uid; } }
+	public int ChallengeUid { get { return uid; } }
+	public int ChallengeID { get { return uid; } }
+	public string Name { get { return name; } }
+	public string nameKey { get { return name; } }
+	public GameData2 gameData2 { get { return config; } }
+	public ChallengeReward challengeRewards { get { return challengeReward; } }
+	/// <summary>Where the challenge sits on the mission map.</summary>
+	public Point position { get { return point; } }
 	/// <summary>
 	/// A non-empty override from the record wins; otherwise the value comes from the pack that
 	/// holds this challenge uid.
@@ -98,6 +158,15 @@ public class Challenge : JsonInterface
 		{
 			flag = (bool) json["b"];
 		}
+		if (json.Contains("Number")) Number = (int) json["Number"];
+		if (json.Contains("requirements")) requirements = ((ArrayList) json["requirements"]).asArray<int>();
+		if (json.Contains("IsBlocker")) IsBlocker = (bool) json["IsBlocker"];
+		if (json.Contains("mentorName")) mentorName = (string) json["mentorName"];
+		if (json.Contains("type")) type = (Type) (int) json["type"];
+		if (json.Contains("mode")) mode = (string) json["mode"];
+		if (json.Contains("image")) image = (string) json["image"];
+		if (json.Contains("imageTeacher")) imageTeacher = (string) json["imageTeacher"];
+		if (json.Contains("challengerData")) challengerData = ((Hashtable) json["challengerData"]).toObject<Challenger>();
     }
 
     public override void ToJsonObject(Hashtable json)
@@ -114,5 +183,14 @@ public class Challenge : JsonInterface
 		json["ms"] = musicUrlOverriden;
 		json["mb"] = builtInMusicOverriden;
 		json["b"] = flag;
+		json["Number"] = Number;
+		json["requirements"] = requirements;
+		json["IsBlocker"] = IsBlocker;
+		json["mentorName"] = mentorName;
+		json["type"] = (int) type;
+		json["mode"] = mode;
+		json["image"] = image;
+		json["imageTeacher"] = imageTeacher;
+		json["challengerData"] = challengerData;
     }
 }

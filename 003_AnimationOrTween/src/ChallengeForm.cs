@@ -168,8 +168,8 @@ public partial class ChallengeForm : MonoBehaviour
 		selectedFriend = user;
 		this.slidingPopup.slidePanel.SetActive(true);
 		this.slidingPopup.Closed = () => { OnCloseFriendBanner(); };
-		this.slidingPopup.PopOut();
-		this.friendDescription.SetFriendInfo(user);
+		this.slidingPopup.OpenPopup();
+		this.friendDescription.SetupDescription(user);
 	}
 
 	public bool IsFriend(PreferencesResponse user) {
@@ -186,7 +186,7 @@ public partial class ChallengeForm : MonoBehaviour
 	{
 		// The confirmation popup is cleared before the removal request is sent. selectedFriend is
 		// still the friend who was shown when the question was asked.
-		PopupStack.Instance.Clear();
+		PopupStack.Instance.OnClose();
 		// remove friend from DB
 		NetworkController.Instance.RemoveFriend(selectedFriend.Id);
 	}
@@ -196,7 +196,7 @@ public partial class ChallengeForm : MonoBehaviour
 		
 		// The confirm callback is attached to the second button ("const_Yes"). "const_No" gets
 		// null and just dismisses.
-		PopupStack.Instance.Message(
+		PopupStack.Instance.OnConfirmMessage(
 			String.Format(Localization.Get("const_WishToRemoveFriend"), selectedFriend.NickName),
 			"const_No", "const_Yes",
 			null,
@@ -236,7 +236,7 @@ public partial class ChallengeForm : MonoBehaviour
 			
 			GameObject g = Instantiate(this.challengeFriendPrefab) as GameObject;
 			g.transform.parent = gridRequestedFriends.transform;
-            g.GetComponent<ChallengeFriendPrefab>().SetFriendInfo(currentFriendsRequested[i]);
+            g.GetComponent<ChallengeFriendPrefab>().FillInfo(currentFriendsRequested[i]);
 			g.transform.localPosition = new Vector3(posX, posY, 0);
 			posY -= gameHeight + friendPrefabInterval;
 			this.cFriends.Add(g);
@@ -250,7 +250,7 @@ public partial class ChallengeForm : MonoBehaviour
 		{
 			GameObject g = Instantiate(this.challengeFriendPrefab) as GameObject;
 			g.transform.parent = this.grid.transform;
-            g.GetComponent<ChallengeFriendPrefab>().SetFriendInfo(onlineFriends[i]);
+            g.GetComponent<ChallengeFriendPrefab>().FillInfo(onlineFriends[i]);
 			g.transform.localPosition = new Vector3(posX, posY, 0);
 			posY -= gameHeight + friendPrefabInterval;
 			this.cFriends.Add(g);
@@ -357,7 +357,7 @@ public partial class ChallengeForm : MonoBehaviour
 	public void SM_OnSubmit() {
 		// UIInput has lost focus and final value is ready
 		if(String.IsNullOrEmpty(username)) {
-			PopupStack.Instance.Message("const_ShouldEnterNickname");
+			PopupStack.Instance.OnShowMessage("const_ShouldEnterNickname");
 			return;
 		}
 		

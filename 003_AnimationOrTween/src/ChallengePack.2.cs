@@ -11,7 +11,36 @@ public class ChallengePack : JsonInterface
 
 	public string name;
 
-	public int progress;
+	public int uid;
+
+	/// <summary>Textures and texts of the pack on the mission screens (resource paths, keys).</summary>
+	public string icon = string.Empty;
+	public string mode = string.Empty;
+	public string mentor = string.Empty;
+	public string mentorTexture = string.Empty;
+	public string musicURL = string.Empty;
+	public string musicBuiltin = string.Empty;
+	/// <summary>Team whose avatar leads the pack.</summary>
+	public int AvatarUID;
+	/// <summary>Card UIDs the mentor gives when the pack is completed.</summary>
+	public int[] Cards = new int[0];
+	/// <summary>Pictures of the pack: blocker popup, small and big flags, mission backs (name + index).</summary>
+	public string iconPopup = string.Empty;
+	public string _SmallImageName = string.Empty;
+	public string _BigImageName = string.Empty;
+	public string IconName = string.Empty;
+
+	public int UId { get { return uid; } }
+	public int ChallengeUid { get { return uid; } }
+	public string nameKey { get { return name; } }
+	public string texture { get { return thumbnailUrl; } }
+	public string pathIconTexture { get { return thumbnailUrl; } }
+
+	/// <summary>UIDs of the pack's challenges, in order.</summary>
+	public List<int> challengesUIDS
+	{
+		get { return challenges.ConvertAll(challenge => challenge.uid); }
+	}
 
 	public string thumbnailUrl;
 
@@ -45,9 +74,7 @@ public class ChallengePack : JsonInterface
 		}
 		if (json.Contains("u"))
 		{
-			// A direct cast to int throws if the parsed number arrives boxed as another numeric
-			// type.
-			progress = (int)json["u"];
+			uid = (int)json["u"];
 		}
 		if (json.Contains("i"))
 		{
@@ -77,6 +104,18 @@ public class ChallengePack : JsonInterface
 		{
 			timeLimit = (int)json["ti"];
 		}
+		if (json.Contains("icon")) icon = (string)json["icon"];
+		if (json.Contains("mode")) mode = (string)json["mode"];
+		if (json.Contains("mentor")) mentor = (string)json["mentor"];
+		if (json.Contains("mentorTexture")) mentorTexture = (string)json["mentorTexture"];
+		if (json.Contains("musicURL")) musicURL = (string)json["musicURL"];
+		if (json.Contains("musicBuiltin")) musicBuiltin = (string)json["musicBuiltin"];
+		if (json.Contains("AvatarUID")) AvatarUID = (int)json["AvatarUID"];
+		if (json.Contains("Cards")) Cards = ((ArrayList)json["Cards"]).asArray<int>();
+		if (json.Contains("iconPopup")) iconPopup = (string)json["iconPopup"];
+		if (json.Contains("_SmallImageName")) _SmallImageName = (string)json["_SmallImageName"];
+		if (json.Contains("_BigImageName")) _BigImageName = (string)json["_BigImageName"];
+		if (json.Contains("IconName")) IconName = (string)json["IconName"];
 	}
 
 	public override void ToJsonObject(Hashtable json)
@@ -84,7 +123,7 @@ public class ChallengePack : JsonInterface
 		// Writes every key, including null or empty strings.
 		json["ch"] = challenges;
 		json["n"] = name;
-		json["u"] = progress;
+		json["u"] = uid;
 		json["i"] = thumbnailUrl;
 		json["ts"] = datePublished;
 		json["tb"] = thumbnailBorder;
@@ -92,5 +131,17 @@ public class ChallengePack : JsonInterface
 		json["f"] = fleeStatus;
 		json["s"] = startingStatus;
 		json["ti"] = timeLimit;
+		json["icon"] = icon;
+		json["mode"] = mode;
+		json["mentor"] = mentor;
+		json["mentorTexture"] = mentorTexture;
+		json["musicURL"] = musicURL;
+		json["musicBuiltin"] = musicBuiltin;
+		json["AvatarUID"] = AvatarUID;
+		json["Cards"] = Cards;
+		json["iconPopup"] = iconPopup;
+		json["_SmallImageName"] = _SmallImageName;
+		json["_BigImageName"] = _BigImageName;
+		json["IconName"] = IconName;
 	}
 }

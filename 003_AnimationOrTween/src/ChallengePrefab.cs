@@ -29,7 +29,7 @@ public class ChallengePrefab : MonoBehaviour {
 		{
 			Messenger.Broadcast<Challenge>("EnterChallenge", challenge);
 		}else{
-			PopupStack.Instance.BroadcastChallengeMessage("This mission is locked.");
+			PopupStack.Instance.OnShowMessage("This mission is locked.");
 		}
 	}
 }

@@ -48,6 +48,23 @@ public class ChallengeReward : JsonInterface
 
 	
 	/// <summary>
+	/// Puts into reward what a result newly earns: the stage rewards from the stars held before up to
+	/// the stars now won (nothing when the result is not better).
+	/// </summary>
+	public void AcceptChallengeRewards(int previousStars, int stars)
+	{
+		if (stars > previousStars)
+		{
+			GetSumReward(previousStars, stars);
+		}
+		else
+		{
+			reward.gold = 0;
+			reward.energy = 0;
+		}
+	}
+
+	/// <summary>
 	/// Sums stage rewards in the half-open range [from, to) into reward; null stages are skipped,
 	/// and indices outside the array throw.
 	/// </summary>

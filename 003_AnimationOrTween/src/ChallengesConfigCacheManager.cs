@@ -6,7 +6,7 @@ public class ChallengesConfigCacheManager
 {
     List<ChallengePack> iconCache = new List<ChallengePack>();
     Dictionary<string, string> passedChallenges = new Dictionary<string, string>();
-    static ChallengesConfigCacheManager instance;
+    internal static ChallengesConfigCacheManager instance;
 
     public ChallengesConfigCacheManager()
     {
@@ -38,8 +38,8 @@ public class ChallengesConfigCacheManager
     public void Restore()
     {
         iconCache.Clear();
-        ResourcesHelper.ClearCache();
-        iconCache = ResourcesHelper.load1DListFromXml<ChallengePack>("ChallengesCache");
+        ResourcesHelper.UnloadUnused();
+        iconCache = ResourcesHelper.LoadCachedModel<ChallengePack>("ChallengesCache");
     }
 
     public void RegisterNewPack(ChallengePack pack)
@@ -74,6 +74,11 @@ public class ChallengesConfigCacheManager
             }
         }
         return null;
+    }
+
+    public Challenge[] GetChallenges()
+    {
+        return GetAllChallenges().ToArray();
     }
 
     public List<Challenge> GetAllChallenges()
@@ -278,12 +283,12 @@ public class ChallengesConfigCacheManager
         int packUid = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challengeId).UId;
         if (ChallengesConfigCacheManager.Instance.IsChallengePackCompleted(packUid, true, true))
         {
-            KontagentEventTracker.Instance.TrackCustomEvent("MissionsCompleteOn3Stars", new object[] { ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challengeId).UId });
+            KontagentEventTracker.Instance.SendEvent("MissionsCompleteOn3Stars", new object[] { ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challengeId).UId });
         }
 
         if (GameController.gameMode == GameMode.Tutorial && stars == 3)
         {
-            KontagentEventTracker.Instance.TrackCustomEvent("TutorialComplete", new object[] { challengeId, Localization.Get(ChallengesForm.currentChallengePack.name) });
+            KontagentEventTracker.Instance.SendEvent("TutorialComplete", new object[] { challengeId, Localization.Get(ChallengesForm.currentChallengePack.name) });
 
             TapjoyPlugin.ActionComplete(GameSettings.tapjoyTutorialNodeSuccessfullyCompletedEvent);
             if (NetworkController.IsComplete)
@@ -309,7 +314,7 @@ public class ChallengesConfigCacheManager
         {
             // The next pack's position in the list is reported through the Difficulty names. Index
             // 0, 1 or 2 gives easy, medium or hard; a higher index gives a null name.
-            KontagentEventTracker.Instance.TrackCustomEvent("ChallengePackUnlocked", new object[] { Platform.GetDeviceName(), Enum.GetName(typeof(Difficulty), iconCache.IndexOf(next)) }); 
+            KontagentEventTracker.Instance.SendEvent("ChallengePackUnlocked", new object[] { Platform.GetDeviceName(), Enum.GetName(typeof(Difficulty), iconCache.IndexOf(next)) }); 
         }
     }
 
@@ -559,13 +564,13 @@ public class ChallengesConfigCacheManager
             return;
         }
 
-        if (response.status == 200 && response.code == 0)
+        if (response.status == 200 && response.errorCode == 0)
         {
             foreach (Challenge challenge in GetAllChallenges())
             {
                 for (int i = 0; i < challenge.challengeRewards.rewards.Length; i++)
                 {
-                    ChallengeRewards reward = response.challenges.rewards.Find(cr => cr.UId == challenge.UId);
+                    ChallengeRewards reward = response.challenges.rewards.Find(cr => cr.id == challenge.UId);
                     if(reward != null)
                         challenge.challengeRewards.rewards[i] = reward.rewards[i];
                 }
@@ -573,7 +578,7 @@ public class ChallengesConfigCacheManager
         }
         else
         {
-            Debug.LogError(response.message);
+            Debug.LogError(response.Message);
         }
     }
     
@@ -712,5 +717,48 @@ public class ChallengesConfigCacheManager
         easy = 0,
         medium = 1,
         hard = 2,
+    }
+
+    // Names other screens use for the members above.
+    public static ChallengesConfigCacheManager Manager { get { return instance; } }
+    public static void Initialize() { Init(); }
+    public void LoadChallengesPacks() { Restore(); }
+    public void CheckChallenges(bool notify) { ReadPassedChallengesJson(); }
+    public void RefreshChallengesStars() { ReadPassedChallengesJson(); }
+    public List<ChallengePack> GetChallengePacks() { return GetPackList(); }
+    public int GetChallengePacksCount() { return GetPackCount(); }
+    public ChallengePack GetOriginalChallengeByUID(ChallengePack pack) { return GetChallengePackByUID(pack.UId); }
+    public int GetNumChallenges(int packUid) { return GetChallengePackByUID(packUid).challenges.Count; }
+    public int GetNumStars(int packUid) { return CalculateNumberOfPossibleStarsInPack(packUid); }
+    public int GetNumWonStars(int packUid) { return CalculateCollectedStarsForPack(packUid); }
+    public bool HasClaimedChestAvalible(int packUid, bool factorUnlockableChallenge, bool celebrateCurrentCompleted) { return IsChallengePackCompleted(packUid, factorUnlockableChallenge, celebrateCurrentCompleted); }
+    public bool CanPlayChallenge(int challengeUid) { return IsChallengeAvailable(challengeUid); }
+    public bool IsChallengeEnabled(int challengeUid) { return IsChallengeAvailable(challengeUid); }
+    public int GetChallengeAchievedStars(int challengeUid) { return GetChallengeStars(challengeUid); }
+    public Challenge GetFirstChallenge() { return GetFirstQuestForPath(); }
+    public Challenge FindLastProcessedChallenge() { return GetLastPassedChallenge(); }
+    public Challenge GetLastChallenge() { List<Challenge> all = GetAllChallenges(); return all.Count > 0 ? all[all.Count - 1] : null; }
+    public void SetCompleted(int challengeUid, int stars) { SaveChallengeProgress(challengeUid, stars); }
+    public void UpdateChallenge(int challengeUid, int stars) { SaveChallengeProgress(challengeUid, stars); }
+    // A challenge counts as challenged once a result (or a claim, status 0) is stored for it; its
+    // stars tell new (none stored), failed (0), in progress (1-2) and done (3).
+    public Challenge GetNextChallegeNotChallenged() { return GetAllChallenges().Find(challenge => !passedChallenges.ContainsKey(challenge.UId.ToString())); }
+    public void UpdateChallengeStatus(int challengeUid, int status) { SaveChallengeProgress(challengeUid, status); }
+    public bool IsNewChallenge(int challengeUid) { return IsChallengeAvailable(challengeUid) && !passedChallenges.ContainsKey(challengeUid.ToString()); }
+    public bool IsFailedChallenge(int challengeUid) { return passedChallenges.ContainsKey(challengeUid.ToString()) && GetChallengeStars(challengeUid) == 0; }
+    public bool IsInProgressChallenge(int challengeUid) { int stars = GetChallengeStars(challengeUid); return stars > 0 && stars < 3; }
+    // The last challenge of a pack is its treasure mission (it earns no stars); its chest opens once
+    // the pack is completed.
+    public bool IsTreasureMission(int challengeUid) { ChallengePack pack = FindPackByChallengeUID(challengeUid); return pack != null && pack.challenges[pack.challenges.Count - 1].UId == challengeUid; }
+    public bool IsComebackComping(int challengeUid) { return IsComebackComping(challengeUid, false); }
+    public bool IsComebackComping(int challengeUid, bool celebrateCurrentCompleted) { ChallengePack pack = FindPackByChallengeUID(challengeUid); return pack != null && IsChallengePackCompleted(pack.UId, true, celebrateCurrentCompleted); }
+    public bool HasFirstChallengesBeenCompleted(int challengeUid) { return HasPackChallengeBeenCompleted(challengeUid, 0); }
+    public bool HasSecondChallengesBeenCompleted(int challengeUid) { return HasPackChallengeBeenCompleted(challengeUid, 1); }
+    public bool HasLastChallengesBeenCompleted() { Challenge last = GetLastChallenge(); return last != null && IsChallengePassed(last.UId); }
+
+    bool HasPackChallengeBeenCompleted(int challengeUid, int index)
+    {
+        ChallengePack pack = FindPackByChallengeUID(challengeUid);
+        return pack != null && pack.challenges.Count > index && IsChallengePassed(pack.challenges[index].UId);
     }
 }

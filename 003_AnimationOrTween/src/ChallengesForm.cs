@@ -1,7 +1,4 @@
 using UnityEngine;
-using Mission;
-using Config;
-using Solvovel.Tools;
 
 
 public partial class ChallengesForm : MonoBehaviour {
@@ -169,7 +166,7 @@ public partial class ChallengesForm : MonoBehaviour {
             {
                 challenge = NGUITools.AddChild(missionsContainer, ChallengesConfigCacheManager.instance.IsTreasureMission(challenges[i].ChallengeUid) == true ? missionTreasureOpenPrefab : missionPassedPrefab);
                 challenge.transform.localPosition = new Vector3(challenges[i].position.PosX, challenges[i].position.PosY, 0);
-                challenge.GetComponent<MissionPassedPrefab>().Setup(challenges[i]);
+                challenge.GetComponent<MissionPassedPrefab>().Init(challenges[i]);
                 allMissions.Add(challenge);
             }
             else if (ChallengesConfigCacheManager.instance.CanPlayChallenge(challenges[i].ChallengeUid))
@@ -193,14 +190,14 @@ public partial class ChallengesForm : MonoBehaviour {
                     }
                     challenge = NGUITools.AddChild(missionsContainer, prefab);
                     challenge.transform.localPosition = new Vector3(challenges[i].position.PosX, challenges[i].position.PosY, 0);
-                    challenge.GetComponent<MissionPassedPrefab>().Setup(currentChallengePack.challenges[i]);
+                    challenge.GetComponent<MissionPassedPrefab>().Init(currentChallengePack.challenges[i]);
                     allMissions.Add(challenge);
                 }
                 else
                 {
                     challenge = NGUITools.AddChild(missionsContainer, missionBlocker);
                     challenge.transform.localPosition = new Vector3(challenges[i].position.PosX, challenges[i].position.PosY, 0);
-                    challenge.GetComponent<MissionPassedPrefab>().Setup(currentChallengePack.challenges[i]);
+                    challenge.GetComponent<MissionPassedPrefab>().Init(currentChallengePack.challenges[i]);
                     allMissions.Add(challenge);
                     // The analytics event fires only the first time any blocker is reached,
                     // because the flag is set right after and never cleared here.
@@ -216,7 +213,7 @@ public partial class ChallengesForm : MonoBehaviour {
             {
                 challenge = NGUITools.AddChild(missionsContainer, missionTreasureClosePrefab);
                 challenge.transform.localPosition = new Vector3(challenges[i].position.PosX, challenges[i].position.PosY, 0);
-                challenge.GetComponent<MissionPassedPrefab>().Setup(currentChallengePack.challenges[i]);
+                challenge.GetComponent<MissionPassedPrefab>().Init(currentChallengePack.challenges[i]);
                 allMissions.Add(challenge);
             }
         }
@@ -304,7 +301,7 @@ public partial class ChallengesForm : MonoBehaviour {
             {
                 currentGOPopup = (GameObject)Instantiate(teacherPopup);
 
-                currentGOPopup.GetComponent<TeacherChallenges>().Setup(challenge);
+                currentGOPopup.GetComponent<TeacherChallenges>().ChangeTeacherChallenges(challenge);
                 currentGOPopup.GetComponent<Popup>().onCancel = CloseTeacherChallenge;
                 PopupStack.Instance.Push(currentGOPopup);
 
@@ -336,7 +333,7 @@ public partial class ChallengesForm : MonoBehaviour {
     {
         currentGOPopup = (GameObject)Instantiate(teacherBlockerPopup);
 
-        currentGOPopup.GetComponent<MissionBlockerController>().Setup(challenge);
+        currentGOPopup.GetComponent<MissionBlockerController>().SetSettings(challenge);
         currentGOPopup.GetComponent<Popup>().onCancel = CloseTeacherChallenge;
         PopupStack.Instance.Push(currentGOPopup);
 
@@ -367,14 +364,14 @@ public partial class ChallengesForm : MonoBehaviour {
         {
             var teacher = ((GameObject)Instantiate(teacherChallengeRewardOnline)).GetComponent<MissionMapMentorPopup>();
 
-            teacher.Setup(currentChallengePack.Cards);
+            teacher.SetMentorPhoto(currentChallengePack.mentorTexture);
             PopupStack.Instance.Push(teacher.gameObject);
         }
         else
         {
             var teacher = ((GameObject)Instantiate(teacherChallengeRewardOffline)).GetComponent<MissionMapMentorPopup>();
 
-            teacher.Setup(currentChallengePack.Cards);
+            teacher.SetMentorPhoto(currentChallengePack.mentorTexture);
             PopupStack.Instance.Push(teacher.gameObject);
         }
     }
@@ -394,7 +391,7 @@ public partial class ChallengesForm : MonoBehaviour {
             {
                 var teacher = ((GameObject)Instantiate(tutorialComplete)).GetComponent<MissionMapMentorPopup>();
 
-                teacher.Setup(currentChallengePack.Cards);
+                teacher.SetMentorPhoto(currentChallengePack.mentorTexture);
 
                 PopupStack.Instance.Push(teacher.gameObject);
 
@@ -415,8 +412,8 @@ public partial class ChallengesForm : MonoBehaviour {
             {
                 var teacher = ((GameObject)Instantiate(missionMapComplete)).GetComponent<MissionMapMentorPopup>();
 
-                teacher.Setup(currentChallengePack.Cards);
-                PopupStack.Instance.PushWithSimpleHide(teacher.gameObject);
+                teacher.SetMentorPhoto(currentChallengePack.mentorTexture);
+                PopupStack.Instance.OpenPopup(teacher.gameObject);
             }
         }
     }
@@ -507,14 +504,14 @@ public partial class ChallengesForm : MonoBehaviour {
         {
             GameObject teacher = (GameObject)Instantiate(teacherChallengeRewardComeback);
 
-            teacher.GetComponent<MissionMapMentorPopup>().Setup(currentChallengePack.Cards);
+            teacher.GetComponent<MissionMapMentorPopup>().SetMentorPhoto(currentChallengePack.mentorTexture);
             PopupStack.Instance.Push(teacher.gameObject);
         }
         else if (tutorComplitedPopupIsShowed == false)
         {
             GameObject teacher = (GameObject)Instantiate(teacherChallengeRewardPreview);
 
-            teacher.GetComponent<MissionMapMentorPopup>().Setup(currentChallengePack.Cards);
+            teacher.GetComponent<MissionMapMentorPopup>().SetMentorPhoto(currentChallengePack.mentorTexture);
             PopupStack.Instance.Push(teacher.gameObject);
         }
         else if (ChallengesConfigCacheManager.instance.HasFirstChallengesBeenCompleted(currentChallengePack.ChallengeUid) == true
@@ -539,7 +536,7 @@ public partial class ChallengesForm : MonoBehaviour {
     {
         var teacher = ((GameObject)Instantiate(teacherChallengeRewardPreview)).GetComponent<MissionMapMentorPopup>();
 
-        teacher.Setup(currentChallengePack.Cards);
+        teacher.SetMentorPhoto(currentChallengePack.mentorTexture);
         PopupStack.Instance.Push(teacher.gameObject);
     }
 
@@ -553,9 +550,9 @@ public partial class ChallengesForm : MonoBehaviour {
     private GameObject ShowCoinsReward(int value, Callback Close)
     {
         var rewardPopup = ((GameObject)Instantiate(missionRewardCoins)).GetComponent<RewardPopupController>();
-        rewardPopup.Setup(null, value.ToString());
+        rewardPopup.InitPopup(null, value.ToString());
 
-        PopupStack.Instance.PushWithSimpleHide(rewardPopup.gameObject, false, Vector3.zero);
+        PopupStack.Instance.OpenPopup(rewardPopup.gameObject, false, Vector3.zero);
         return rewardPopup.gameObject;
     }
 

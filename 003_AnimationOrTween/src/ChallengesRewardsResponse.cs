@@ -41,10 +41,10 @@ public class ChallengeRewardFull : JsonInterface {
         // input are ignored.
         Challenge[] challenges = ChallengesConfigCacheManager.Instance.GetChallenges();
         foreach ( var challenge in challenges ) {
-            if ( json.Contains( challenge.id.ToString() ) ) {
-                this.rewards.Add( MiniJsonExtensions.toObject<ChallengeRewards>( ( Hashtable ) json[challenge.id.ToString()] ) );
+            if ( json.Contains( challenge.UId.ToString() ) ) {
+                this.rewards.Add( MiniJsonExtensions.toObject<ChallengeRewards>( ( Hashtable ) json[challenge.UId.ToString()] ) );
                 // The id is not part of the nested object, so it is set on the entry just added.
-                this.rewards [ this.rewards.Count -1 ].id = challenge.id;
+                this.rewards [ this.rewards.Count -1 ].id = challenge.UId;
             }
         }
     }
@@ -58,6 +58,9 @@ public class ChallengeRewardFull : JsonInterface {
 
 public class ChallengesRewardsResponse : CommonResponse {
     public ChallengeRewardFull rewards;
+
+    // The name the challenges cache reads: the rewards per challenge ("rw").
+    public ChallengeRewardFull challenges { get { return rewards; } }
 
     public override void FromJson( Hashtable json ) {
         base.FromJson( json );

@@ -41,7 +41,7 @@ public class ChangeAvatarPopup : MonoBehaviour
 			currentAvatar.material = temp;
 		}
 		// The preview is always tinted with the first team's colour.
-		currentAvatar.material.SetColor("_TeamColor", TeamHelper.GetColor(Team.TEAM_1));
+		currentAvatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 		currentAvatarUID = avatarUID;
 	}
 
@@ -55,10 +55,10 @@ public class ChangeAvatarPopup : MonoBehaviour
 
 		List<AvatarPack> avatarPack = AvatarsConfig.Instance.GetUserAvatarsByUID();
 		// Packs the shop does not list are left out, even if the user has them.
-		List<AvatarPack> availAvatarPacks = avatarPack.FindAll(item => ShopController.Instance.IsPackAvailableInShop(item.product_code));
+		List<AvatarPack> availAvatarPacks = avatarPack.FindAll(item => ShopController.Instance.GetProduct(item.product_code) != null);
 
 		// Comparing y to x puts purchased packs first; bool ordering puts true after false.
-		availAvatarPacks.Sort((x, y) => ShopController.Instance.IsPackPurchased(y.product_code).CompareTo(ShopController.Instance.IsPackPurchased(x.product_code)));
+		availAvatarPacks.Sort((x, y) => ShopController.Instance.AlreadyOwned(y.product_code).CompareTo(ShopController.Instance.AlreadyOwned(x.product_code)));
 
 		for (int i = 0; i < availAvatarPacks.Count; i++)
 		{
@@ -67,8 +67,8 @@ public class ChangeAvatarPopup : MonoBehaviour
 			{
 				avatar = (GameObject)Instantiate(smallAvatar);
 				avatar.transform.parent = grid.transform;
-				avatar.GetComponent<UICheckbox>().radioButtonRoot = grid.transform;
-				avatar.GetComponent<AvatarProfileButton>().SetAvatar(item, true);
+				avatar.GetComponent<UIToggle>().group = grid.GetInstanceID();
+				avatar.GetComponent<AvatarProfileButton>().UpdateInfo(item, true);
 				avatar.GetComponent<UIDragScrollView>().scrollView = grid.transform.parent.GetComponent<UIScrollView>();
 				// The saved avatar's toggle starts active so the radio group opens with it
 				// selected.
@@ -76,10 +76,10 @@ public class ChangeAvatarPopup : MonoBehaviour
 				{
 					avatar.GetComponent<UIToggle>().startsActive = true;
 				}
-				if (ShopController.Instance.IsPackPurchased(tempAvatar.product_code))
-					avatar.GetComponent<AvatarProfileButton>().ShowOnlyApplyButton();
+				if (ShopController.Instance.AlreadyOwned(tempAvatar.product_code))
+					avatar.GetComponent<AvatarProfileButton>().enable();
 				else
-					avatar.GetComponent<AvatarProfileButton>().ShowOnlyBuyButton();
+					avatar.GetComponent<AvatarProfileButton>().disable();
 			}
 		}
 		// Only the default avatar is previewed here; for any other, currentAvatarUID stays unset

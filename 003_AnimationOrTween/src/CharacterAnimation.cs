@@ -287,6 +287,39 @@ public partial class CharacterAnimation : MonoBehaviour
 		return null;
 	}
 
+	// The animation state played for an animation type: its override if one is set ("NONE_ANIMATION"
+	// plays nothing), else the changeable animation added last, else one of the type's animations
+	// at random, else the type's default animation. Null when the character has no such clip.
+	AnimationState c53e42a1fc23f1e8060611574f74c08da(AnimationType animationType)
+	{
+		string animationName;
+
+		if (!animationOverrideDictionary.TryGetValue(animationType, out animationName) || string.IsNullOrEmpty(animationName))
+		{
+			BetterList<string> changeable;
+			string[] names = GetAnimationNames(animationType);
+
+			if (animationChangeableDictionary.TryGetValue(animationType, out changeable) && changeable.cabde635c779be2588861a2a5cfe28983 > 0)
+				animationName = changeable[changeable.cabde635c779be2588861a2a5cfe28983 - 1];
+			else if (names != null && names.Length > 0)
+				animationName = names[UnityEngine.Random.Range(0, names.Length)];
+			else
+				animationName = GetDefaultAnimationName(animationType);
+		}
+
+		if (string.IsNullOrEmpty(animationName) || animationName == "NONE_ANIMATION")
+			return null;
+
+		return _animation[animationName];
+	}
+
+	// Cross fades to the given state at once, as the main animation of layer 0
+	void cd077152ad9f93716de57174374cc414c(AnimationState state)
+	{
+		state.layer = 0;
+		CrossFade(state, 0.1f);
+	}
+
 	// Adds an animation name to the changeable animations of the given type
 	public void AddChangeableAnimation(AnimationType animationType, string animationName)
 	{

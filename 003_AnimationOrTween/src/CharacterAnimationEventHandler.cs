@@ -75,10 +75,10 @@ public class CharacterAnimationEventHandler : MonoBehaviour
             return;
         if(effectsContainer != null)
         {
-            EffectData effect = effectsContainer.GetEffectData(effectName.stringParameter);
+            EffectData effect = effectsContainer.GetEffectByName(effectName.stringParameter);
             if (effect != null)
             {
-                character.EffectManager.AttachEffect(effect);
+                character.EffectManager.StartEffect(effect);
                 // Only immortal effects are recorded per animation state, since they stay attached
                 // until StopEffect detaches them. Other effects are not tracked.
                 if (effect.immortal)
@@ -106,7 +106,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
         if (startedEffects.ContainsKey(name.animationState.name))
             startedEffects[name.animationState.name].Remove(name.stringParameter);
 
-        character.EffectManager.DetachEffect(name.stringParameter);
+        character.EffectManager.StopEffect(name.stringParameter);
     }
     #endregion
 
@@ -130,7 +130,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 					data.hitCallback = (p) =>
 					                          {
 						if (data.applyActionOnHit)
-							currentState.ApplyActionOnGhosts();
+							currentState.ApplyEffects(false);
 
 						if (data.fireTargetHitOnHit)
 						{
@@ -147,20 +147,20 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 				    // sets only the position and leaves startRotation as it was.
 				    if (character.ObjectSocketSystem != null && !string.IsNullOrEmpty(data.socket))
 				    {
-					    data.startPoint = character.ObjectSocketSystem.GetSocketPosition(data.socket);
-					    data.startRotation = character.ObjectSocketSystem.GetSocketRotation(data.socket);
+					    data.startPoint = character.ObjectSocketSystem.getSocketPosition(data.socket);
+					    data.startRotation = character.ObjectSocketSystem.getSocketRotation(data.socket);
 				    }
 				    else
-					    data.startPoint = character.GetSightPoint().GetPosition();
+					    data.startPoint = character.GetTile().GetPosition();
 
 				    // The target is lifted by heightOfTarget. For example, a target at y = 0 with
 				    // heightOfTarget = 1.5 is aimed at y = 1.5.
-				    data.targetPoint = currentState.CurrentTarget.GetPosition() + Vector3.up * data.heightOfTarget;
+				    data.targetPoint = currentState.attackTarget.GetPosition() + Vector3.up * data.heightOfTarget;
                 }
 
 				// The ProjectileData from the container is filled in directly rather than copied,
 				// so these values carry over between spawns of the same projectile.
-				ProjectileFactory.Instance.CreateProjectile(ref data);
+				ProjectileFactory.Instance.create(ref data);
 			}
 			else
                 DebugUtils.LogError("[" + character.gameObject.name + "] Could not find projectile configuration for: \"" + projectileName+"\"");
@@ -173,7 +173,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
     #region Submeshes
     private void ShowSubMesh(AnimationEvent submeshName)
     {
-		character.ShowSubMesh(submeshName.stringParameter, false);
+		character.AddEffect(submeshName.stringParameter, false);
         // Showing a sub-mesh that this state hid only cancels that hide record. Otherwise the show
         // is recorded, so each name sits in at most one of the two maps for a state.
         if (hidedSubMeshes.ContainsKey(submeshName.animationState.name))
@@ -189,7 +189,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 
     private void HideSubMesh(AnimationEvent submeshName)
     {
-		character.HideSubMesh(submeshName.stringParameter, false);
+		character.RemoveEffect(submeshName.stringParameter, false);
         // This mirrors ShowSubMesh: hiding cancels an earlier show record, otherwise the hide is
         // recorded.
         if (showedSubMeshes.ContainsKey(submeshName.animationState.name))
@@ -218,16 +218,16 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 			ApplicableState currentState = (ApplicableState)character.CurrentState;
 			EffectData targetEffect = null;
 			if (effectsContainer != null)
-				targetEffect = effectsContainer.GetEffectData(effectName);
+				targetEffect = effectsContainer.GetEffectByName(effectName);
 			if (targetEffect != null)
 			{
 				// The effect is copied so the target position and rotation do not change the
 				// shared configuration.
-				EffectData copy = targetEffect.GetCopy();
+				EffectData copy = targetEffect.Clone();
 				copy.customTransform = true;
-				copy.customPosition = currentState.CurrentTarget.GetPosition();
+				copy.customPosition = currentState.attackTarget.GetPosition();
 				copy.customRotation = character.transform.rotation;
-				character.EffectManager.AttachEffect(copy);
+				character.EffectManager.StartEffect(copy);
 			}
 		}
 	}
@@ -236,7 +236,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 
     private void ShakeCamera(string animationName)
     {
-        InGameCamera.ShakeByAnimation(animationName);
+        InGameCamera.StartShakeByIndex(animationName);
     }
 	
 	#region Weapon trail
@@ -249,7 +249,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 			return;
 		}
 
-		WeaponTrailData data = weaponTrailsContainer.GetWeaponTrailData(name.stringParameter);
+		WeaponTrailData data = weaponTrailsContainer.GetTrailByName(name.stringParameter);
 
 		if(data == null)
 		{
@@ -257,7 +257,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 			return;
 		}	
 
-		character.animationController.ShowWeaponTrail(data);
+		character.animationController.StartWeaponTrail(data);
 
         if (showedWeaponTrail.ContainsKey(name.animationState.name))
             showedWeaponTrail[name.animationState.name].Add(name.stringParameter);
@@ -276,7 +276,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 			return;
 		}
 
-		WeaponTrailData data = weaponTrailsContainer.GetWeaponTrailData(name.stringParameter);
+		WeaponTrailData data = weaponTrailsContainer.GetTrailByName(name.stringParameter);
 		
 		if(data == null)
 		{
@@ -284,7 +284,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 			return;
 		}
 		
-		character.animationController.HideWeaponTrail(data);
+		character.animationController.ResetWeaponTrail(data);
 
         // Stop and fade-out both drop the trail from the started list. Nothing is removed if the
         // state has no entry.
@@ -300,7 +300,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 			return;
 		}
 
-		WeaponTrailData data = weaponTrailsContainer.GetWeaponTrailData(name.stringParameter);
+		WeaponTrailData data = weaponTrailsContainer.GetTrailByName(name.stringParameter);
 
 		if(data == null)
 		{
@@ -308,7 +308,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 			return;
 		}	
 
-        character.animationController.FadeOutWeaponTrail(data);
+        character.animationController.StopWeaponTrail(data);
 
         if (showedWeaponTrail.ContainsKey(name.animationState.name))
             showedWeaponTrail[name.animationState.name].Remove(name.stringParameter);

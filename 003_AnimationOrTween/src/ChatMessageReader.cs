@@ -438,7 +438,7 @@ public class ChatMessageReader : MonoBehaviour {
             Request request = NetworkController.Instance.IndexMessage(); 
             request.blockerMessage = message;
             request.Push("time", time);
-            NetworkController.Instance.SendRequest(request);
+            NetworkController.Instance.GenericRequest(request);
         }
     }
 

@@ -8,7 +8,7 @@ public class CheckVictory : UnitEventAction
         base.Invoke(unit);
         if (GameController.Instance != null)
         {
-            GameController.Instance.CheckVictory();
+            GameController.Instance.CheckTutorialGoals();
         }
     }
 }

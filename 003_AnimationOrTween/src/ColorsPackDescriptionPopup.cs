@@ -32,10 +32,10 @@ public class ColorsPackDescriptionPopup : MonoBehaviour {
 	public void FillInfo () {
 		labelBonus.gameObject.SetActive(false);
 		
-		Product currentProduct = ShopController.Instance.GetProductBySKU(profileColorsConfig.skuItem);
+		Product currentProduct = ShopController.Instance.GetProduct(profileColorsConfig.skuItem);
 		
 		// Treated as owned when the shop has it or its product quantity is 1.
-		if (ShopController.Instance.HasProduct(profileColorsConfig.skuItem) || currentProduct.quantity == 1) {
+		if (ShopController.Instance.AlreadyOwned(profileColorsConfig.skuItem) || currentProduct.quantity == 1) {
 			
 			buttonBuy.gameObject.SetActive( false );
 			labelOwned.gameObject.SetActive( true );
@@ -45,7 +45,7 @@ public class ColorsPackDescriptionPopup : MonoBehaviour {
 		
 		else {
 			buttonBuy.gameObject.SetActive( true );
-			buttonBuy.FillInfo(currentProduct,profileColorsConfig );
+			buttonBuy.InitFromProduct(currentProduct,profileColorsConfig );
 			
 			labelOwned.gameObject.SetActive( false );		}
 	}

@@ -42,13 +42,13 @@ public class CommonResponse : JsonInterface {
     /// <summary>
     /// Returned HTTP status code.
     /// </summary>
-    private int code;
+    public int code;
 
     /// <summary>
     /// Friendlier alternative for
     /// the error message.
     /// </summary>
-    private string message;
+    public string message;
 
     /// <summary>
     /// Alternate message information.
@@ -75,6 +75,24 @@ public class CommonResponse : JsonInterface {
     public Request request;
 
     public CommonResponse() { }
+
+    // The names the handlers read for the values above: the status ("c"), the game error number
+    // ("e"), the message ("m") and the request the reply belongs to.
+    public int status { get { return this.Code; } set { this.Code = value; } }
+    public int result { get { return this.Code; } set { this.Code = value; } }
+    public int displayMessage { get { return this.errorCode; } }
+    public int error_code { get { return this.errorCode; } }
+    public int contents { get { return this.errorCode; } }
+    public int facebookMergeResponseCode { get { return this.errorCode; } }
+    public int ShowCode { get { return this.errorCode; } }
+    public string error { get { return this.Message; } }
+    public string worldUpdateMessage { get { return this.Message; } }
+    public string exceptionMessage { get { return this.Message; } }
+    public string data { get { return this.Message; } }
+    public Request Request { get { return this.request; } }
+    public Request requestUUID { get { return this.request; } }
+    public Request appBlockerID { get { return this.request; } }
+    public Request caller { get { return this.request; } }
 
     public CommonResponse( Hashtable data ) : base( data ) { }
 

@@ -39,7 +39,7 @@ public class CraftCardPrefab : MonoBehaviour {
 
     public void Init(CardProfile prof)
     {
-        _product = ShopController.Instance.GetProductByCardId(prof.m_cardName);
+        _product = ShopController.Instance.GetProduct(prof.m_cardName);
         _cardProfile = prof;
 
         Init();
@@ -167,7 +167,7 @@ public class CraftCardPrefab : MonoBehaviour {
 
             GameObject newCraftCard = (GameObject)Instantiate(DragableCraftCard);
             newCraftCard.transform.position = new Vector3(transform.position.x, transform.position.y, 0);
-            newCraftCard.GetComponent<DragableCraftCard>().SetPrefab(this);
+            newCraftCard.GetComponent<DragableCraftCard>().SetConfig(this);
             newCraftCard.collider.enabled = false;
             cardsInSlotsCount++;
             

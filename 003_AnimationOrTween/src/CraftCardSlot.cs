@@ -20,7 +20,7 @@ public class CraftCardSlot : MonoBehaviour {
 		if (dragableCard != null && dragableCard.CanBeDropped ) {
 
 			if(dragableCard.view != null) {
-				dragableCard.view.SetIdle();
+				dragableCard.view.SendMessage("SM_OnHover", false);
 			}
 
 			Transform placeSlot = dragableCard.transform;
@@ -33,7 +33,7 @@ public class CraftCardSlot : MonoBehaviour {
 			placeSlot.collider.GetComponent<BoxCollider>().size = new Vector3(120, 160, 18);
 			placeSlot.localScale = new Vector3(0.9f, 0.9f, 1.0f);
 			
-			dragableCard.SetDroppable();
+			dragableCard.CanBeDropped = true;
 			Messenger.Broadcast<string>("OnCardToSlotAdded", dragableCard.Card.ID);
 			// Lowered by one panel depth once it is placed in the slot.
 			placeSlot.gameObject.GetComponent<UIPanel>().depth--;

@@ -129,9 +129,9 @@ public partial class CraftCardsForm : MonoBehaviour
              cardClickData.cardsInSlotsCount++;
 
              UnityEngine.GameObject dragableCard = (UnityEngine.GameObject)Instantiate(dragableCraftCard);
-             dragableCard.GetComponent<DragableCraftCard>().SetData(cardClickData);
+             dragableCard.GetComponent<DragableCraftCard>().SetConfig(cardClickData);
 
-             slotClass.AddCardToSLot(dragableCard);    
+             slotClass.DropObject(dragableCard);    
         }
     }
 
@@ -225,8 +225,8 @@ public partial class CraftCardsForm : MonoBehaviour
         // the end of SC_BlikCoroutine.
         _withoutProccess = true;
         _extraCardInfoPopupInstance.GetComponent<Popup>().onCancel = OnCancel;
-        _extraCardInfoPopup.SetExtraCard(_craftedCardType);
-        _extraCardInfoPopup.SetProccessingAccquiredCardOn();
+        _extraCardInfoPopup.Load(_craftedCardType);
+        _extraCardInfoPopup.TurnOffTexture();
         PopupStack.Instance.ShowPopup(_extraCardInfoPopupInstance,false,Vector3.zero);
     }
 
@@ -263,7 +263,7 @@ public partial class CraftCardsForm : MonoBehaviour
 	IEnumerator SC_BlikCoroutine()
 	{
 		StartCoroutine(SC_GlowCoroutine());
-        _extraCardInfoPopup.ProccesingAccquiredCard();
+        _extraCardInfoPopup.TurnOnTexture();
 		Color alpha = craftedCard.color;
 		alpha.a = 0f;
 		craftedCard.color = alpha;
@@ -385,8 +385,7 @@ public partial class CraftCardsForm : MonoBehaviour
     }
 
 	/// <summary>
-	/// Appends cards to the grid and to _cardsInFormList; nothing here removes the rows made
-	/// earlier.
+	/// Rebuilds the grid from the given profiles; UpdateCardCount drops the rows made earlier.
 	/// </summary>
 	private void UpdateCardsList(CardProfile[] cardProfiles)
 	{
@@ -400,13 +399,13 @@ public partial class CraftCardsForm : MonoBehaviour
 			card.transform.localPosition = new UnityEngine.Vector3(0, 0, 0);
 
 			CraftCardPrefab cardScript = card.GetComponent<CraftCardPrefab>();
-			cardScript.SetCardData(cardProfiles[i]);
+			cardScript.Init(cardProfiles[i]);
 			card.GetComponent<UIDragScrollView>().scrollView = panel;
 
 			// Cards of the ExcludeRarity rarity, "rare" by default, are shown but cannot be used
 			// for crafting; an empty value excludes none.
-			if (!string.IsNullOrEmpty(ExcludeRarity) && cardScript.GetRatity() == ExcludeRarity)
-				cardScript.SetDisableForCraftingState();
+			if (!string.IsNullOrEmpty(ExcludeRarity) && cardScript.GetProduct().ProductType == ExcludeRarity)
+				cardScript.SetColorToNarmal();
 
 			_cardsInFormList.Add(card);
 		}
@@ -487,7 +486,7 @@ public partial class CraftCardsForm : MonoBehaviour
     private void OnCancel()
     {
         if(!_withoutProccess)
-        PopupStack.Instance.HideAllPopups();
+        PopupStack.Instance.CloseAll();
     }
 
 }

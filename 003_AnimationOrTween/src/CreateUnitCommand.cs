@@ -12,6 +12,10 @@ public class CreateUnitCommand:GameCommand
     public string identifier;
     public Tile tile;
     public Callback OnComplete;
+    /// <summary>
+    /// Off: the unit appears without its spawn animation.
+    /// </summary>
+    public bool ShowAnimation = true;
     protected GameObject instance;
 
     protected override void ExecuteInternal(Callback pOnComplete)
@@ -48,37 +52,42 @@ public class CreateUnitCommand:GameCommand
         {
             unit.team = Team.NONE;
         }
-        unit.SetTile(tile);
+        unit.AddTile(tile);
 
         if (unit as BaseCharacter != null && unit.team != Team.NONE)
         {
             // Characters face their own side: +90° for the first team, −90° for the other.
-            unit.transform.Rotate( Vector3.up * 90 * (unit.team == Team.FIRST ? 1 : -1) );
+            unit.transform.Rotate( Vector3.up * 90 * (unit.team == Team.TEAM_1 ? 1 : -1) );
         }
         if ( unit as EntrancePoint != null && unit.team != Team.NONE )
         {
-            unit.transform.localEulerAngles = ( Vector3.up * 180 * ( unit.team == Team.FIRST ? 1 : 0 ) );
+            unit.transform.localEulerAngles = ( Vector3.up * 180 * ( unit.team == Team.TEAM_1 ? 1 : 0 ) );
         }
 
         Messenger.EventForTutorial<BaseUnit>("OnUnitCreated", unit);
-        if (unit as BaseCharacter != null)
+        if (!ShowAnimation)
         {
-            (unit as BaseCharacter).AnimateSpawning(OnComplete);
+            if (OnComplete != null)
+                OnComplete();
+        }
+        else if (unit as BaseCharacter != null)
+        {
+            (unit as BaseCharacter).Fade(OnComplete);
         }
         else if (unit as BoostUnit != null || unit as EntrancePoint != null)
         {
-            unit.AnimateSpawning(OnComplete);
+            unit.Fade(OnComplete);
         }
         else
         {
-            // Other units report completion from OnStarted; skipped replays call it at once.
+            // Other units report completion from OnVisible; skipped replays call it at once.
             unit.Started = OnComplete;
             if (GameController.Instance.SkipReplay)
             {
-                unit.OnStarted();
+                unit.OnVisible();
             }
         }
-        StatsController.Instance.CardWasSpawned(unit);
+        StatsController.Instance.RegisterChestOpen(null, unit);
         pOnComplete();
     }
 

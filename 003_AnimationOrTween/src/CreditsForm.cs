@@ -40,11 +40,11 @@ public class CreditsForm : MonoBehaviour
 			UILabel title = block1.transform.Find("Title").gameObject.GetComponent<UILabel>();
             // Arabic text gets ArabicDigits RTL mode and any other text gets plain Digits; title
             // and body are checked separately.
-            title.rtlMode = ArabicProcessor.IsArabicText(block.Title) ? NGUIText.RTLMode.ArabicDigits : NGUIText.RTLMode.Digits;
+            title.rtlMode = ArabicProcessor.containsArabic(block.Title) ? NGUIText.RTLMode.ArabicDigits : NGUIText.RTLMode.Digits;
             title.text = block.Title;
 
 			UILabel text = block1.transform.Find("TextAnchor/Text").gameObject.GetComponent<UILabel>();
-            text.rtlMode = ArabicProcessor.IsArabicText(block.List) ? NGUIText.RTLMode.ArabicDigits : NGUIText.RTLMode.Digits;
+            text.rtlMode = ArabicProcessor.containsArabic(block.List) ? NGUIText.RTLMode.ArabicDigits : NGUIText.RTLMode.Digits;
 			text.text = block.List;
 
 			_blocks.Add(block1);

@@ -24,6 +24,16 @@ public class CurrencyPack : BaseProductConfig
     public string freeDescription;
 
     public bool UseExternalPrice;
+
+    // The names the store screens use for the fields above.
+    [XmlIgnore] public string NameKey { get { return localizationKey; } }
+    [XmlIgnore] public string imageName { get { return icon; } }
+    [XmlIgnore] public string normalText { get { return freeTitle; } }
+    [XmlIgnore] public string freeIntroText { get { return freeDescription; } }
+    /// <summary>1 for a video offer, 0 for a simple one.</summary>
+    [XmlIgnore] public int modelId { get { return isVideoOffer; } }
+    /// <summary>A pack of coins (gold) rather than of crystals.</summary>
+    [XmlIgnore] public bool isGold { get { return CurrencyPacksConfig.Instance.CoinPacks.Contains(this); } }
 }
 
 public class CurrencyPacksConfig
@@ -61,6 +71,10 @@ public class CurrencyPacksConfig
             return instance;
         }
     }
+
+    /// <summary>A coin pack by its store id, and a crystal pack by its SKU (BankCurrency's two tabs).</summary>
+    public CurrencyPack GetConfigByStoreId(string id) { return GetCurrencyPackById(id); }
+    public CurrencyPack GetConfigBySKU(string sku) { return GetCrystalPackById(sku); }
 
     public CurrencyPack GetCurrencyPackById(string id)
     {

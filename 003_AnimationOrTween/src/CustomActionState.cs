@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the custom action animation and returns to the previous state when it ends.
+/// Plays the custom action animation and moves on to nextState when it ends.
 /// </summary>
 public class CustomActionState : ApplicableState
 {
     public CustomActionState() {}
 
-    public override string GetDebugString()
+    public override string GetName()
     {
         return ToString();
     }
@@ -15,17 +15,17 @@ public class CustomActionState : ApplicableState
     public override void Enter(FiniteStateAutomaton Owner)
     {
         base.Enter(Owner);
-        (Owner.Owner as BaseCharacter).animationController.RunAnimation(AnimationType.CUSTOM_ACTION);
+        (Owner.Owner as BaseCharacter).animationController.PlayAnimation(AnimationType.CUSTOM_ACTION);
     }
 
-    public override StateResult Act(FiniteStateAutomaton Owner)
+    public override StateResult Run(FiniteStateAutomaton Owner)
     {
         BaseCharacter character = (Owner.Owner as BaseCharacter);
         
         // Acts as an if: the state waits while the animation is still playing.
-        while (character.animationController.IsAnimationPlaying(AnimationType.CUSTOM_ACTION))
+        while (character.animationController.IsPlaying(AnimationType.CUSTOM_ACTION))
             return StateResult.Empty;
         
-        return new StateResult(StateResult.Code.RunNewState, prevState);    
+        return new StateResult(StateResult.Code.RunNewState, nextState);    
     }
 }

@@ -17,12 +17,12 @@ public class DailyQuestsCompletedPopup : MonoBehaviour
         if (quest == null)
             return;
 
-        titleQuest.text = quest.Title;
-        eloLable.text = quest.Reward.Elo.ToString();
-        coinsLabel.text = quest.Reward.Coins.ToString();
+        titleQuest.text = quest.title;
+        eloLable.text = quest.reward.points.ToString();
+        coinsLabel.text = quest.reward.balance.ToString();
 
         //Icon
-        ResourcesHelper.LoadTexture(questIcon, quest.icon);
+        ResourcesHelper.LoadTexture(questIcon, quest.image);
     }
 
     public void Init(List<DailyQuest> compleatedQuests)
@@ -34,8 +34,8 @@ public class DailyQuestsCompletedPopup : MonoBehaviour
 
         foreach (DailyQuest item in compleatedQuests)
         {
-            // Only quests whose step equals RequireStep exactly are shown.
-            if (item.CurrentStep == item.RequireStep)
+            // Only quests whose progress equals the goal exactly are shown.
+            if (item.progress == item.goal)
                 _quests.Add(item);
         }
 

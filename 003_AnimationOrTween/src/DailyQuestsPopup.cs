@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using UnityEngine;
 
 public class DailyQuestsPopup : MonoBehaviour 
@@ -19,12 +20,12 @@ public class DailyQuestsPopup : MonoBehaviour
 
 	void SetupQuest(DailyQuest quest)
 	{
-		titleQuest.text = quest.name;
+		titleQuest.text = quest.title;
 		descriptionQuest.text = quest.description;
-		progress.text = quest.currentPoints.ToString() + "/" + quest.maxPoints.ToString();
-		eloLable.text = quest.reward.playerAward.experience.ToString();
-		coinsLabel.text = quest.reward.playerAward.coins.ToString();
-		ResourcesHelper.LoadTexture(questIcon,quest.iconName);		
+		progress.text = quest.progress.ToString() + "/" + quest.goal.ToString();
+		eloLable.text = quest.reward.points.ToString();
+		coinsLabel.text = quest.reward.balance.ToString();
+		ResourcesHelper.LoadTexture(questIcon,quest.image);		
 		// The counter is one-based, so index 0 of 3 reads "(1/3)".
 		numberCurrentQuest.text = "("+(currentQuestIndex+1).ToString()+"/" + currentQuests.Size + ")";
 		title.text = Localization.Localize("lbl_DailyQuests");
@@ -51,7 +52,7 @@ public class DailyQuestsPopup : MonoBehaviour
 		{
 			// Only unfinished quests are listed; a quest with currentPoints at or above maxPoints
 			// is dropped.
-			if (quest.currentPoints < quest.maxPoints)
+			if (quest.progress < quest.goal)
 				currentQuests.Add(quest);
 		}
 

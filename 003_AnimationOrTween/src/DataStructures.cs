@@ -5,6 +5,30 @@ using System.Collections.Generic;
 
 public class HexGridItemData : JsonInterface
 {
+	// Unit state that BaseUnit reads and writes; JSON keys are the member names.
+	public int health;
+	public int currentHealth = -1;
+	public bool preventLoss;
+	public bool isVisibleForOpponent = true;
+	public bool isPullable = true;
+	public bool isObstacle = true;
+	public bool isKnockbackable = true;
+	public bool isEmpty;
+	public bool immortal;
+	public bool ignoreTrigger;
+	public int healthLimit = int.MaxValue;
+	public bool canBeUpgraded = true;
+	public bool autoStomp;
+	public int UID;
+	public int unitUID;
+	public int tileInfo = -1;
+	public int rotation;
+	public int knockoutDeathTurnCounter;
+	// The grid's names: the unit's type id, its instance id and its team.
+	public int ID { get { return unitUID; } set { unitUID = value; } }
+	public int InstanceID { get { return UID; } set { UID = value; } }
+	public Team Team { get { return team; } set { team = value; } }
+
 	public int spellId = 0;
 	public Point location = Point.Cross;
 	public int instanceID = 0;
@@ -69,7 +93,7 @@ public class HexGridItemData : JsonInterface
 		clone.targetable = targetable;
 
 		foreach(AbilityData ability in abilities)
-			clone.abilities.Add(ability.Clone());
+			clone.abilities.Add(ability.clone());
 
 		return clone;
 	}
@@ -81,6 +105,25 @@ public class HexGridItemData : JsonInterface
 	/// </summary>
 	public override void FromJson(Hashtable json)
 	{
+		if (json.Contains("health")) health = (int)json["health"];
+		if (json.Contains("currentHealth")) currentHealth = (int)json["currentHealth"];
+		if (json.Contains("preventLoss")) preventLoss = (bool)json["preventLoss"];
+		if (json.Contains("isVisibleForOpponent")) isVisibleForOpponent = (bool)json["isVisibleForOpponent"];
+		if (json.Contains("isPullable")) isPullable = (bool)json["isPullable"];
+		if (json.Contains("isObstacle")) isObstacle = (bool)json["isObstacle"];
+		if (json.Contains("isKnockbackable")) isKnockbackable = (bool)json["isKnockbackable"];
+		if (json.Contains("isEmpty")) isEmpty = (bool)json["isEmpty"];
+		if (json.Contains("immortal")) immortal = (bool)json["immortal"];
+		if (json.Contains("ignoreTrigger")) ignoreTrigger = (bool)json["ignoreTrigger"];
+		if (json.Contains("healthLimit")) healthLimit = (int)json["healthLimit"];
+		if (json.Contains("canBeUpgraded")) canBeUpgraded = (bool)json["canBeUpgraded"];
+		if (json.Contains("autoStomp")) autoStomp = (bool)json["autoStomp"];
+		if (json.Contains("UID")) UID = (int)json["UID"];
+		if (json.Contains("unitUID")) unitUID = (int)json["unitUID"];
+		if (json.Contains("tileInfo")) tileInfo = (int)json["tileInfo"];
+		if (json.Contains("rotation")) rotation = (int)json["rotation"];
+		if (json.Contains("knockoutDeathTurnCounter")) knockoutDeathTurnCounter = (int)json["knockoutDeathTurnCounter"];
+
 		if (json.Contains("a"))
 		{
 			spellId = (int)json["a"];
@@ -166,6 +209,25 @@ public class HexGridItemData : JsonInterface
 	
 	public override void ToJsonObject(Hashtable json)
 	{
+		if (health != DEFAULT.health) json["health"] = health;
+		if (currentHealth != DEFAULT.currentHealth) json["currentHealth"] = currentHealth;
+		if (preventLoss != DEFAULT.preventLoss) json["preventLoss"] = preventLoss;
+		if (isVisibleForOpponent != DEFAULT.isVisibleForOpponent) json["isVisibleForOpponent"] = isVisibleForOpponent;
+		if (isPullable != DEFAULT.isPullable) json["isPullable"] = isPullable;
+		if (isObstacle != DEFAULT.isObstacle) json["isObstacle"] = isObstacle;
+		if (isKnockbackable != DEFAULT.isKnockbackable) json["isKnockbackable"] = isKnockbackable;
+		if (isEmpty != DEFAULT.isEmpty) json["isEmpty"] = isEmpty;
+		if (immortal != DEFAULT.immortal) json["immortal"] = immortal;
+		if (ignoreTrigger != DEFAULT.ignoreTrigger) json["ignoreTrigger"] = ignoreTrigger;
+		if (healthLimit != DEFAULT.healthLimit) json["healthLimit"] = healthLimit;
+		if (canBeUpgraded != DEFAULT.canBeUpgraded) json["canBeUpgraded"] = canBeUpgraded;
+		if (autoStomp != DEFAULT.autoStomp) json["autoStomp"] = autoStomp;
+		if (UID != DEFAULT.UID) json["UID"] = UID;
+		if (unitUID != DEFAULT.unitUID) json["unitUID"] = unitUID;
+		if (tileInfo != DEFAULT.tileInfo) json["tileInfo"] = tileInfo;
+		if (rotation != DEFAULT.rotation) json["rotation"] = rotation;
+		if (knockoutDeathTurnCounter != DEFAULT.knockoutDeathTurnCounter) json["knockoutDeathTurnCounter"] = knockoutDeathTurnCounter;
+
 		if (spellId != DEFAULT.spellId)
 		{
 			json["a"] = spellId;
@@ -258,6 +320,13 @@ public class HexGridData : JsonInterface
 	public bool flat = false;
 	public Point[] blocked;
 	public List<HexGridItemData> items = new List<HexGridItemData>();
+
+	// The grid's names for the same data (HexGrid.LoadConfig/GetConfig).
+	public int Width { get { return gw; } set { gw = value; } }
+	public int Height { get { return gh; } set { gh = value; } }
+	public bool ShiftFirstRow { get { return flat; } set { flat = value; } }
+	public Point[] ZeroedTiles { get { return blocked; } set { blocked = value; } }
+	public List<HexGridItemData> Items { get { return items; } set { items = value; } }
 
 	public HexGridData()
 	{

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-public class Deck : MonoBehaviour
+public partial class Deck : MonoBehaviour
 {
 	public List<Card> cards = new List<Card>();
 
@@ -32,7 +32,7 @@ public class Deck : MonoBehaviour
 		for(int i = 0; i < cards.Count; i++ )
 		{
 			//Clone the cards so we don't edit the deck prefab
-			cards[i] = Card.Clone(cards[i]);
+			cards[i] = Card.Copy(cards[i]);
 			cards[i].deck = this;
 		}
 
@@ -171,7 +171,7 @@ public class Deck : MonoBehaviour
 					break;
 			} else {
 				addedCard = true;
-				drawnCard.PutInHand();
+				drawnCard.SM_OnCardInHand();
 				allNewCards.Add(drawnCard);
 			}
 		}
@@ -194,7 +194,7 @@ public class Deck : MonoBehaviour
 		if( !card.IsInDeck )
 		{
 			bool inHand = card.IsInHand;
-			card.PutInDeck();
+			card.SM_OnCardInDeck();
 			if( inHand )
 			{
 				OnCardsInHandChanged();
@@ -210,9 +210,9 @@ public class Deck : MonoBehaviour
 			bool inHand = card.IsInHand;
 			foreach( Card c in cards.FindAll(c=>c.GetUID() == card.GetUID() && c.IsInDeck) )
 			{
-				c.PutAllCardSameUIDInDeck();
+				c.SM_OnCardPutInDeck();
 			}
-			card.PutAllCardSameUIDInDeck();
+			card.SM_OnCardPutInDeck();
 			if( inHand )
 			{
 				OnCardsInHandChanged();
@@ -225,7 +225,7 @@ public class Deck : MonoBehaviour
 	{
 		foreach( Card c in cards.FindAll(c=>c.IsInSwap) )
 		{
-			c.PutInDeck();
+			c.SM_OnCardInDeck();
 		}
 	}
 
@@ -245,7 +245,7 @@ public class Deck : MonoBehaviour
 	{
 		if( !card.IsInHand )
 		{
-			card.PutInHand();
+			card.SM_OnCardInHand();
 			OnCardsInHandChanged();
 			OnCardsInDeckChanged();
 		}
@@ -255,7 +255,7 @@ public class Deck : MonoBehaviour
 	{
 		foreach( Card c in cards.FindAll(c=>c.GetUID() == card.GetUID() && c.IsInSwap) )
 		{
-			c.PutInDeck();
+			c.SM_OnCardInDeck();
 		}
 	}
 
@@ -398,7 +398,7 @@ public class Deck : MonoBehaviour
 			// covers every previous card, because the loaded cards are all copies.
 			while(tmp.Count > 0)
 			{
-				tmp[0].Destroy();
+				tmp[0].destroyObject();
 				tmp.RemoveAt(0);
 			}
 		}
@@ -418,7 +418,7 @@ public class Deck : MonoBehaviour
 	{
 		for(int i = 0; i < cards.Count; i++ )
 		{
-			cards[i].Destroy();
+			cards[i].destroyObject();
 		}
 		Destroy(this.gameObject);
 	}
@@ -466,7 +466,7 @@ public class Deck : MonoBehaviour
 			{
 				// Cards are cloned and their saved state is copied in, so the new deck never
 				// shares Card objects with the original.
-				Card p = Card.Clone(c);
+				Card p = Card.Copy(c);
 				p.LoadFromCardJson(c.SaveToCardJson());
 				deck.cards.Add(p);
 			}

@@ -1,10 +1,15 @@
-using ReadyPlayerOne.UserData;
 using System;
 using System.Collections;
 
 public class DeckDataJson : JsonInterface
 {
     public CardDataJson[] cardsData = null;
+
+    public CardDataJson[] cards
+    {
+        get { return cardsData; }
+        set { cardsData = value; }
+    }
 
     public DeckDataJson()
     {

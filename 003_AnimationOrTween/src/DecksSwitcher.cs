@@ -130,8 +130,8 @@ public class DecksSwitcher : MonoBehaviour {
             HideCardUsageScreen();
 
             GameController.Instance.SelectedCard = null;
-            if (CardViewExtraController.Instance() != null)
-                CardViewExtraController.Instance().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
+            if (CardViewExtraController.GetSelectedCard() != null)
+                CardViewExtraController.GetSelectedCard().viewObj.GetComponent<CardViewExtraController>().SelectedCard = null;
         }
     }
 
@@ -148,13 +148,10 @@ public class DecksSwitcher : MonoBehaviour {
     }
 
     /// <summary>
-    /// Nothing happens while trash is selected. On the regular tab with the craft panel open and a
-    /// card selected, the button asks for trash instead of switching decks.
+    /// On the regular tab with the craft panel open and a card selected, the button asks for trash
+    /// instead of switching decks.
     /// </summary>
     public void SM_SwitchDeck() {
-        if(GameController.Instance.TrashSelected())
-            return;
-
         if (activeButton == extraCardsButton) {
             ShowCardsPanel();
         } else if (GameController.IsCraftCardPanelActive() && GameController.Instance.SelectedCard != null) {
@@ -251,5 +248,43 @@ public class DecksSwitcher : MonoBehaviour {
     public void OnReposition() {
         resizer.Resize();
         grid.transform.localPosition -= new Vector3((resizer.gameObject.GetComponent<UIBalloon>().width / 2) - resizer.offset.x / 2, 0, 0);
+    }
+    /// <summary>
+    /// True when the deck is a full deck (30 cards), false for a balance deck (18 cards).
+    /// </summary>
+    public bool IsFullDeck { get; private set; }
+
+    public void SetFullDeck() {
+        IsFullDeck = true;
+    }
+
+    public void SetBalanceDeck() {
+        IsFullDeck = false;
+    }
+
+    /// <summary>
+    /// Back to the regular-cards tab in front. teamSuffix names the team's art (TeamsConfig); the
+    /// tab texture itself comes from SetTeamConfig.
+    /// </summary>
+    public void ResetSwitch(string teamSuffix) {
+        TeamSuffix = teamSuffix;
+        activeButton = cardsButton;
+        cardsButton.GetComponent<UIPanel>().depth = 3;
+        extraCardsButton.GetComponent<UIPanel>().depth = 1;
+    }
+
+    public string TeamSuffix { get; private set; }
+
+    public void ShowSwitcher() {
+        extraCardsButton.SetActive(true);
+    }
+
+    /// <summary>
+    /// No extra cards: only the regular tab stays, in front.
+    /// </summary>
+    public void HideSwitcher() {
+        if (IsExtraActive)
+            ShowCardsPanel();
+        extraCardsButton.SetActive(false);
     }
 }

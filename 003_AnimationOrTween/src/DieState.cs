@@ -8,7 +8,7 @@ public class DieState : StateBase
 
     public DieState() {}
 
-    public override string GetDebugString()
+    public override string GetName()
     {
         return ToString();
     }
@@ -16,18 +16,18 @@ public class DieState : StateBase
     public override void Enter(FiniteStateAutomaton Owner)
     {
         base.Enter(Owner);
-        (Owner.Owner as BaseCharacter).animationController.RunAnimation(AnimationType.DIE, forceDead);
+        (Owner.Owner as BaseCharacter).animationController.PlayAnimation(AnimationType.DIE, forceDead);
     }
 
-    public override StateResult Act(FiniteStateAutomaton Owner)
+    public override StateResult Run(FiniteStateAutomaton Owner)
     {
         return StateResult.Empty;
     }
 
 
-    public override void Exit(FiniteStateAutomaton Owner)
+    public override void Leave(FiniteStateAutomaton Owner)
     {
-        base.Exit(Owner);
+        base.Leave(Owner);
         // The death callback fires on exit, after the state has been left.
         if (onDie != null)
             onDie();
@@ -36,7 +36,7 @@ public class DieState : StateBase
     /// <summary>
     /// Left empty so a death cannot be cancelled.
     /// </summary>
-    public override void OnCancel (FiniteStateAutomaton Owner)
+    public override void OnInterrupted(FiniteStateAutomaton Owner)
     {
 		// not possible
     }

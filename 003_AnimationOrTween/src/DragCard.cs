@@ -19,7 +19,7 @@ public class DragCard : MonoBehaviour {
         view = viewPrefab;
         // Takes the text after the first ':' in iconName, so the name must contain a colon.
         icon.spriteName = config.iconName.Split(':')[1];
-        icon.material.SetColor("_TeamColor", TeamHelper.GetColorForTeam(Team.TEAM_1));
+        icon.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
     }
 
     /// <summary>
@@ -68,6 +68,14 @@ public class DragCard : MonoBehaviour {
             view.cardsInSlotsCount--;
             Destroy(gameObject);
         }
+    }
+
+    /// <summary>
+    /// After the card was put somewhere: in an ExtraCardSlot it stays put (no further drop); anywhere
+    /// else it can be dropped again.
+    /// </summary>
+    public void SwitchState() {
+        CanBeDropped = transform.parent == null || transform.parent.GetComponent<ExtraCardSlot>() == null;
     }
 
     public void ShowOpenEffect() {

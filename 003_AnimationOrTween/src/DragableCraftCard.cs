@@ -12,6 +12,7 @@ public class DragableCraftCard : MonoBehaviour {
 
     public GameObject effect;
     public GameObject glow;
+    public GameObject banOn;
 
     private GameObject effectObj;
 
@@ -60,7 +61,7 @@ public class DragableCraftCard : MonoBehaviour {
     /// name must contain ':'.
     /// </summary>
     public void SetConfig(CraftCardPrefab viewPrefab) {
-        Card = viewPrefab.GetCard();
+        Card = viewPrefab.GetProduct();
         view = viewPrefab;
 
         ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardConfigByName(Card.productType);
@@ -106,7 +107,7 @@ public class DragableCraftCard : MonoBehaviour {
     }
 
     public void SM_DeleteObject() {
-        view.DestroyCardSlot(gameObject);
+        view.DoDrop(gameObject);
     }
 
     /// <summary>
@@ -115,9 +116,16 @@ public class DragableCraftCard : MonoBehaviour {
     /// </summary>
     public void SM_DragCardSelected() {
         if (transform.parent != null && transform.parent.GetComponent<CraftCardSlot>() != null) {
-            view.Return();
+            view.PlayPickSound();
             SM_DeleteObject();
         }
+    }
+
+    /// <summary>
+    /// Hides the mark that shows the card cannot be used.
+    /// </summary>
+    public void HideBanOn() {
+        if (banOn != null) banOn.SetActive(false);
     }
 
     public void DeleteDrag() {

@@ -95,7 +95,7 @@ public class Effect
                 }
                 else if ( !string.IsNullOrEmpty( data.socket ) && owner.ObjectSocketSystem != null )
                 {
-                    instance = owner.ObjectSocketSystem.AttachToSocket( instance, data.socket );
+                    instance = owner.ObjectSocketSystem.InstantiateAndAttachObject( instance, data.socket );
                     // A non-local effect is unparented from the socket, so it stays where it
                     // started instead of following the unit.
                     if ( !data.isLocal )
@@ -238,7 +238,7 @@ public class EffectManager
         effects.RemoveAll( Effect.IsEffectInvalid );
 
         // While skipping, loading or after the match ends, only immortal effects are started.
-        if ( GameController.Instance.SkipReplay || GameController.Instance.IsMatchFinalized() || owner.IsLoading || GridManager.Instance.Grid.IsLoading )
+        if ( GameController.Instance.SkipReplay || GameController.Instance.IsGameOver() || owner.IsLoading || GridManager.Instance.Grid.IsLoading )
         {
             if ( !newEffectData.immortal )
             {
@@ -246,7 +246,7 @@ public class EffectManager
             }
         }
 
-        if ( GameController.Instance.IsMatchFinalized() && newEffectData.immortal )
+        if ( GameController.Instance.IsGameOver() && newEffectData.immortal )
         {
             // This changes the caller's EffectData object itself, not a copy.
             newEffectData.delay = 0.0f;
@@ -306,4 +306,14 @@ public class EffectTargets : BetterList<EffectTarget>
 {
     public Tile sourceTile;
     public Tile targetTile;
+    /// <summary>
+    /// Runs when the unit state that applies these targets has finished.
+    /// </summary>
+    public Callback onApplyStateCompleted;
+
+    public void OnApplyStateCompleted()
+    {
+        if (onApplyStateCompleted != null)
+            onApplyStateCompleted();
+    }
 }

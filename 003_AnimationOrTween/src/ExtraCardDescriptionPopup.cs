@@ -48,7 +48,7 @@ public class ExtraCardDescriptionPopup : MonoBehaviour
         Card co = card.GetComponent<Card>();
 
         icon.material.mainTexture = ResourcesHelper.Load(item.icon) as Texture;
-        icon.material.SetColor("_TeamColor", TeamHelper.GetColor(Team.TEAM_1)); 
+        icon.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1)); 
 
         labelDescription.text = Localization.Localize(co.info.description);
         labelType.text = Localization.Localize(co.info.type);
@@ -63,7 +63,7 @@ public class ExtraCardDescriptionPopup : MonoBehaviour
     /// </summary>
     public void Refresh()
     {
-		Product product = ShopController.Instance.GetProductByKey(item.collection);
+		Product product = ShopController.Instance.GetProduct(item.collection);
 
         // Only owned == 1 hides the shop controls and shows the unavailable label; any other value
         // shows the buy button.
@@ -80,11 +80,11 @@ public class ExtraCardDescriptionPopup : MonoBehaviour
             labelOwned.gameObject.SetActive(false);
             shopControls.SetActive(true);
 
-            buttonBuy.SetItem(product, item);
+            buttonBuy.InitFromProduct(product, item);
         }
 
 		// The availability count is updated whether or not the card is owned.
-		int count = ShopController.Instance.GetProductValidCount(item.collection);
+		int count = ShopController.Instance.CardCountAvailaible(item.collection);
 		indicator.LablelValue =  count;
     }
 

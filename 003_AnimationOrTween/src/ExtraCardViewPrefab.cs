@@ -39,7 +39,7 @@ public class ExtraCardViewPrefab : MonoBehaviour
         // atlasName is split on ':' and the part after the first colon is used as the sprite; with
         // no colon this index throws.
         icon.spriteName = config.atlasName.Split(':')[1];
-        icon.material.SetColor("_TeamColor", TeamHelper.GetColorForTeam(Team.TEAM_1));
+        icon.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
         
         product = ShopController.Instance.GetProduct(config.productId);
         amount = this.profile.amount;
@@ -110,6 +110,25 @@ public class ExtraCardViewPrefab : MonoBehaviour
             Messenger.Send<ExtraCardViewPrefab>("OnSelectedCardChange", this);
         }
         clicked = 0;
+    }
+
+    /// <summary>
+    /// A dragged copy of this card flew back without being placed in a slot: the card is counted
+    /// back and the copy destroyed.
+    /// </summary>
+    public void DestroyCardSlot(GameObject copy)
+    {
+        cardsInSlotsCount--;
+        copy.transform.parent = null;
+        Destroy(copy);
+    }
+
+    /// <summary>
+    /// A copy is taken back out of its slot (the caller lowers the count): plays the card sound.
+    /// </summary>
+    public void Return()
+    {
+        PlaySound();
     }
 
     #region ??? I don't know how it works

@@ -149,7 +149,7 @@ public class ExtraCardsScreen : MonoBehaviour
         var deck = new List<Card>();
         
 		if(GameController.gameMode == GameMode.HotSeat)
-			HotSeatController.Instance.GenerateSimulateBattleFromExtraCards(deck);
+			HotSeatController.Instance.ChooseCards(deck);
         else
 			Messenger.Send<List<Card>>("OnTeamSetup",deck);
     }

@@ -82,7 +82,7 @@ public class FacebookFriendPrefab : MonoBehaviour
 	public void SM_OnInvite()
 	{
 		string space = " ";
-		string notificationMessage = string.Format(Localization.Get("const_FBInviteMsg")+space+Localization.Get("const_FBInviteMsgUsername"), NicknamesController.GetNickname());
+		string notificationMessage = string.Format(Localization.Get("const_FBInviteMsg")+space+Localization.Get("const_FBInviteMsgUsername"), NicknamesController.GetMainPlayerNickname());
 
 		// When FacebookController reports it is available, nothing is sent from here.
 		if(FacebookController.IsAvailable)

@@ -39,7 +39,7 @@ public class FeatureDescriptionPopup : MonoBehaviour
         Product p = ShopController.Instance.GetProduct(_config.productId);
 				
         // Owned or enabled comes first and shows "owned" whatever the price.
-        if (ShopController.Instance.IsProductOwned(_config.productId) || p.isEnabled == 1)
+        if (ShopController.Instance.AlreadyOwned(_config.productId) || p.isEnabled == 1)
         {
             buttonBuy.gameObject.SetActive(false);
             labelOwned.gameObject.SetActive(true);
@@ -49,7 +49,7 @@ public class FeatureDescriptionPopup : MonoBehaviour
         {
             buttonBuy.gameObject.SetActive(true);
             buttonBuy.labelPrice.gameObject.SetActive(true);
-            buttonBuy.SetProduct(p, _config);
+            buttonBuy.InitFromProduct(p, _config);
             labelOwned.gameObject.SetActive(false);
         }
         else if (p.amount == 0 && p.cost == 0 && p.lockAmount == 0)

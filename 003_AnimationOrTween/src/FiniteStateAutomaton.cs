@@ -5,8 +5,24 @@
 public abstract class StateBase
 {    
     public abstract string GetName();
-    public abstract StateResult Update(FiniteStateAutomaton sender);
-    public abstract void OnPause(FiniteStateAutomaton sender);
+    public abstract StateResult Run(FiniteStateAutomaton sender);
+
+    /// <summary>
+    /// Called when the state must end at once (a skipped replay); the state applies its outcome
+    /// without animation.
+    /// </summary>
+    public virtual void OnInterrupted(FiniteStateAutomaton sender)
+    {
+
+    }
+
+    /// <summary>
+    /// Called on every update of the automaton, before Run.
+    /// </summary>
+    public virtual void FixedUpdate(FiniteStateAutomaton sender)
+    {
+
+    }
 
     protected StateBase()
     {
@@ -18,17 +34,20 @@ public abstract class StateBase
 
     }
 
-    public virtual void OnEnter(FiniteStateAutomaton sender)
+    public virtual void Enter(FiniteStateAutomaton sender)
     {
        
     }
 
-    public virtual void OnLeave(FiniteStateAutomaton sender)
+    public virtual void Leave(FiniteStateAutomaton sender)
     {
       
     }
 
-    public virtual void OnRunReplay(FiniteStateAutomaton sender)
+    /// <summary>
+    /// Called once the state has become the current one, after Enter.
+    /// </summary>
+    public virtual void OnStart(FiniteStateAutomaton sender)
     {
     
     }
@@ -93,6 +112,14 @@ public struct StateResult
 
     static public readonly StateResult KeepCurrentState = new StateResult(StateResult.Code.KeepCurrentState);
 
+    // The states' names for "keep running" and "finished".
+    static public readonly StateResult success = KeepCurrentState;
+    static public readonly StateResult RUNNING = KeepCurrentState;
+    static public readonly StateResult Empty = KeepCurrentState;
+    static public readonly StateResult None = KeepCurrentState;
+    static public readonly StateResult InProgress = KeepCurrentState;
+    static public readonly StateResult Finished = Terminate;
+
     public StateResult.Code Result;
 
     public StateBase RunState;
@@ -146,6 +173,8 @@ public class FiniteStateAutomaton
     /// Определяет было ли запуска данного КСА
     /// </summary>
     bool m_was_run;
+
+    StateBase m_queuedState;
 
     object m_owner;
 
@@ -242,14 +271,15 @@ public class FiniteStateAutomaton
 
         if (m_currentState != null)
         {
-            // Order: old OnPreLeave, new OnEnter, swap, old OnPostLeave, new OnRunReplay, then
-            // optional OnPause. During OnEnter, State still returns the old state.
+            // Order: old OnPreLeave and Leave, new Enter, swap, old OnPostLeave, new OnStart, then
+            // optional OnInterrupted. During OnEnter, State still returns the old state.
             m_currentState.OnPreLeave(this);
+            m_currentState.Leave(this);
         }
 
         if (newState != null)
         {
-            newState.OnEnter(this);
+            newState.Enter(this);
         }
 
         StateBase prevState = m_currentState;
@@ -264,7 +294,7 @@ public class FiniteStateAutomaton
 
         if (m_currentState != null)
         {
-            m_currentState.OnRunReplay(this);
+            m_currentState.OnStart(this);
         }
 
         // When replay skipping is on, every state except IdleState is paused at once after
@@ -273,7 +303,7 @@ public class FiniteStateAutomaton
             && GameController.Instance.SkipReplay
             && !(m_currentState is IdleState))
         {
-            m_currentState.OnPause(this);
+            m_currentState.OnInterrupted(this);
         }
     }
 
@@ -284,12 +314,37 @@ public class FiniteStateAutomaton
     /// </summary>
     public void Update()
     {
-        // Each call runs one Update of the current state and applies at most one transition.
+        // A queued state replaces the current one first. Each call then runs one Run of the
+        // current state and applies at most one transition.
+        if (m_queuedState != null)
+        {
+            StateBase queued = m_queuedState;
+            m_queuedState = null;
+            ChangeState(queued);
+        }
         if (m_currentState != null)
         {
-            StateResult result = m_currentState.Update(this);
+            m_currentState.FixedUpdate(this);
+            StateResult result = m_currentState.Run(this);
             ProcessUpdateResult(result);
         }
+    }
+
+    /// <summary>
+    /// Queues a state; it replaces the current one at the next Update. A later call before that
+    /// Update wins.
+    /// </summary>
+    public void QueueState(StateBase state)
+    {
+        m_queuedState = state;
+    }
+
+    /// <summary>
+    /// True while a queued state waits for the next Update, or while no state runs.
+    /// </summary>
+    public bool isStateChanged
+    {
+        get { return m_queuedState != null || m_currentState == null; }
     }
 
     /// <summary>

@@ -29,6 +29,6 @@ public class FreeTeamPrefab : MonoBehaviour
 	
 	public void SM_ShowInfo()
 	{
-		stf.ShowDescriptionPopup(team);
+		stf.OnProdTeam(team);
 	}
 }

@@ -7,7 +7,7 @@ public class FreeTeamSelector : MonoBehaviour
 	/// </summary>
 	public void SM_TryTeam()
 	{
-		TeamConfig teamConfig = gameObject.GetComponent<TeamDescriptionPopup>().TeamConfig;
+		TeamConfig teamConfig = gameObject.GetComponent<TeamDescriptionPopup>().GetCurrentConfig();
 		
 		Messenger.Broadcast<TeamConfig>("OnTryTeam",teamConfig);
 	}
@@ -15,7 +15,7 @@ public class FreeTeamSelector : MonoBehaviour
 	
 	public void SM_ChooseTeam()
 	{
-		TeamConfig teamConfig = gameObject.GetComponent<TeamDescriptionPopup>().TeamConfig;
+		TeamConfig teamConfig = gameObject.GetComponent<TeamDescriptionPopup>().GetCurrentConfig();
 		
 		Messenger.Broadcast<TeamConfig>("OnChooseTeam",teamConfig);
 	}

@@ -315,7 +315,7 @@ public class GUIController : MonoBehaviour
             {
                 Application.ExternalCall("fbConnect", false);
             }
-            else if (Platform.isKongregate && !Application.isEditor)
+            else if (Platform.kongregate() && !Application.isEditor)
             {
                 Application.ExternalCall("kgConnect", false);
             }
@@ -451,7 +451,7 @@ public class GUIController : MonoBehaviour
 
             if (startView == ViewType.SubChallenges)
             {
-                GetView(ViewType.SubChallenges).GetComponent<ChallengesForm>().SM_UpdateHeroButton();
+                GetView(ViewType.SubChallenges).GetComponent<ChallengesForm>().ScrollViewChangedLocationByBack();
             }
 
             // Hot-seat always returns to Splash, overriding any earlier choice including a forced
@@ -929,7 +929,7 @@ public class GUIController : MonoBehaviour
         // share its view type, parking them in temp; the first entry at the same or a higher
         // sub-level with a different type is where back lands. Example: a stack of Splash(main),
         // Lobby(main), Challenge(sub) with Challenge current stops on Lobby.
-        while (Convert.ToInt32(viewPath.Peek().subLevelOrder) < Convert.ToInt32(current.subLevelOrder) ||
+        while (Convert.ToInt32(viewPath.Peek().isBanner) < Convert.ToInt32(current.isBanner) ||
             viewPath.Peek().viewType == current.viewType)
         {
             temp.Push(viewPath.Pop());
@@ -958,7 +958,7 @@ public class GUIController : MonoBehaviour
             _HideView(viewPath.Pop().viewType);
             // Relies on a lower-level or different-type entry sitting below; if every entry
             // matched, Peek on the emptied stack would throw.
-            while (Convert.ToInt32(viewPath.Peek().subLevelOrder) < Convert.ToInt32(current.subLevelOrder) ||
+            while (Convert.ToInt32(viewPath.Peek().isBanner) < Convert.ToInt32(current.isBanner) ||
                 viewPath.Peek().viewType == current.viewType)
             {
                 GetView(viewPath.Pop().viewType).SetActive(false);
@@ -979,7 +979,7 @@ public class GUIController : MonoBehaviour
     public void ShowBoosterPurchasedScreen(BoosterPackConfig booster)
     {
         ChangeView(ViewType.BoosterPurchased, false);
-        viewBoosterPackPurchased.GetComponent<BoosterPurchased>().InitSocial(booster);
+        viewBoosterPackPurchased.GetComponent<BoosterPurchased>().SetConfigData(booster);
     }
 
     public void ReInputSplash()
@@ -1015,7 +1015,7 @@ public class GUIController : MonoBehaviour
 
     public void ShowExtraCardsForm()
     {
-        ShopController.Instance.UpdateCards();
+        ShopController.Instance.RequestSummary();
         ChangeView(ViewType.ExtraCards, true);
     }
 
@@ -1023,7 +1023,7 @@ public class GUIController : MonoBehaviour
     {
         if (!ShowLoginForm())
         {
-            ShopController.Instance.UpdateCards();
+            ShopController.Instance.RequestSummary();
             ChangeView(ViewType.PowerCards, true);
             KontagentEventTracker.Instance.sendEventMessage("ViewPowerCards", new object[] { Platform.name });
             UpdateUserData();
@@ -1124,7 +1124,7 @@ public class GUIController : MonoBehaviour
     void OnBlitzIndexNotModified(GameReference gr)
     {
         ChangeView(ViewType.Blitz, true);
-        viewBlitz.GetComponent<BlitzForm>().SetBlitzIndexNotModified(gr);
+        viewBlitz.GetComponent<BlitzForm>().OpenBlitz(gr);
     }
 
     void OnBlitzIndex(GameReference gr)
@@ -1141,11 +1141,10 @@ public class GUIController : MonoBehaviour
 
             accepted = gr;
             challengedUser = gr.toPlayer;
-            viewBlitz.GetComponent<BlitzForm>().OnBlitzEnd(gr);
+            viewBlitz.GetComponent<BlitzForm>().UpdateBlitzForm(gr);
             GameObject popupBlitzConfirmation = (GameObject)Instantiate(ResourcesHelper.Load("HUD/BlitzConfirmationPopup", typeof(GameObject)) as GameObject);
 
-            popupBlitzConfirmation.GetComponentInChildren<BlitzConfirmationPopup>().Init(gr);
-            popupBlitzConfirmation.GetComponentInChildren<BlitzConfirmationPopup>().SetQIGongColor();
+            popupBlitzConfirmation.GetComponentInChildren<BlitzConfirmationPopup>().SetObjects(gr);
 
             var popup = popupBlitzConfirmation.GetComponent<ConfirmPopup>();
             popup.onCancel = () =>
@@ -1176,7 +1175,7 @@ public class GUIController : MonoBehaviour
         {
             // Show Blitz Fragment
             ChangeView(ViewType.Blitz, true);
-            viewBlitz.GetComponent<BlitzForm>().OnBlitzEnd(gr);
+            viewBlitz.GetComponent<BlitzForm>().UpdateBlitzForm(gr);
 
             if (BlitzRandomPopup != null)
             {
@@ -1229,7 +1228,7 @@ public class GUIController : MonoBehaviour
             if (viewPath.Peek().viewType != ViewType.Profile)
             {
                 NetworkController.Instance.SendFetch();
-                ShopController.Instance.UpdateCards();
+                ShopController.Instance.RequestSummary();
                 ChangeView(ViewType.Profile, true);
                 UpdateUserData();
             }
@@ -1256,12 +1255,12 @@ public class GUIController : MonoBehaviour
         // ping response choose Setup or SelectTeam.
         if (this.isAnyTeamBought())
         {
-            ShopController.Instance.UpdateCards();
+            ShopController.Instance.RequestSummary();
             ChangeView(ViewType.Setup, true);
         }
         else
         {
-            ShopController.Instance.UpdateCards();
+            ShopController.Instance.RequestSummary();
 
             this.waitForShopPing = true;
         }
@@ -1273,13 +1272,13 @@ public class GUIController : MonoBehaviour
 
         if (this.isAnyTeamBought())
         {
-            ShopController.Instance.UpdateCards();
+            ShopController.Instance.RequestSummary();
             ChangeView(ViewType.Setup, true);
             Messenger.Broadcast("OnSetupFormShow");
         }
         else
         {
-            ShopController.Instance.UpdateCards();
+            ShopController.Instance.RequestSummary();
 
             this.waitForShopPing = true;
         }
@@ -1315,7 +1314,7 @@ public class GUIController : MonoBehaviour
         {
             TeamConfig conf = TeamsConfig.Instance.teams[i];
 
-            Product prod = ShopController.Instance.GetProductById(conf.PurchaseProductId);
+            Product prod = ShopController.Instance.GetProduct(conf.PurchaseProductId);
 
             // Scans all teams even after a match; the result is true if any team product has stock
             // above zero, false for zero teams.
@@ -1330,7 +1329,7 @@ public class GUIController : MonoBehaviour
 
     public void GetCards()
     {
-        ShopController.Instance.Deal(onlineGameMode, currentDeckType, currentGameType);
+        ShopController.Instance.RequestSummary(onlineGameMode, currentDeckType, currentGameType);
     }
 
     void OnTeamSetup(List<Card> extraCards)
@@ -1415,7 +1414,7 @@ public class GUIController : MonoBehaviour
                 {
                     var popup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/BlitzChallengeHasBeenMadePopup", typeof(GameObject)) as GameObject);
                     blitzChallengePopup = popup;
-                    popup.GetComponentInChildren<BlitzChallengeHasBeenMadePopup>().Init(Game);
+                    popup.GetComponentInChildren<BlitzChallengeHasBeenMadePopup>().UpdateInfo(Game);
                     ConfirmPopup blitzPopup = popup.GetComponent<ConfirmPopup>();
 
                     blitzPopup.onCancel = () =>
@@ -1427,7 +1426,7 @@ public class GUIController : MonoBehaviour
                     {
                         NetworkController.Instance.CancelBlitzGame(Game);
                         ChangeView(ViewType.Blitz, true);
-                        viewBlitz.GetComponent<BlitzForm>().OnBlitzStart();
+                        viewBlitz.GetComponent<BlitzForm>().SM_ShowTabNewGame();
                     };
                     blitzPopup.Lifetime = lifetime;
                     blitzPopup.stopBubble = true;
@@ -1443,7 +1442,7 @@ public class GUIController : MonoBehaviour
                 if (blitzRandomPopup == null)
                 {
                     var popup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/BlitzRandomHasBeenMade", typeof(GameObject)) as GameObject);
-                    popup.GetComponentInChildren<BlitzRandomHasBeenMadePopup>().Init(Game);
+                    popup.GetComponentInChildren<BlitzRandomHasBeenMadePopup>().SetObjects(Game);
                     blitzRandomPopup = popup;
                     ConfirmPopup rndPopup = popup.GetComponent<ConfirmPopup>();
 
@@ -1453,7 +1452,7 @@ public class GUIController : MonoBehaviour
                 }
                 else
                 {
-                    blitzRandomPopup.GetComponentInChildren<BlitzRandomHasBeenMadePopup>().Init(Game);
+                    blitzRandomPopup.GetComponentInChildren<BlitzRandomHasBeenMadePopup>().SetObjects(Game);
                     ConfirmPopup bdwPopup = blitzRandomPopup.GetComponent<ConfirmPopup>();
 
                     bdwPopup.Lifetime = lifetime;
@@ -1473,7 +1472,7 @@ public class GUIController : MonoBehaviour
             PopupStack.Instance.ShowPopUp(popup, callback, null, null);
         }
 
-        ShopController.Instance.UpdateCards();
+        ShopController.Instance.RequestSummary();
     }
 
     void OnBlitzPingWait(int time)
@@ -1590,7 +1589,7 @@ public class GUIController : MonoBehaviour
             challengedUser = Game.toPlayer;
 
             GameObject popup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/AcceptOrDeclinePopup", typeof(GameObject)) as GameObject);
-            popup.GetComponent<AcceptOrDeclinePrefabController>().InitChollangeGame(new Callback(delegate ()
+            popup.GetComponent<AcceptOrDeclinePrefabController>().SetNickName(new Callback(delegate ()
             {
                 if (challengedUser != null)
                 {
@@ -1627,7 +1626,7 @@ public class GUIController : MonoBehaviour
         else if (Game.state == 1)
         {
             GameObject popup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/UnChalengePopup", typeof(GameObject)) as GameObject);
-            popup.GetComponent<AcceptOrDeclinePrefabController>().InitChollangeGame(Game);
+            popup.GetComponent<AcceptOrDeclinePrefabController>().SetNickName(Game);
             popup.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = Game.toPlayer.nickName;
 
             UITexture textureAvatar = popup.GetComponentInChildren<UITexture>();
@@ -1694,7 +1693,7 @@ public class GUIController : MonoBehaviour
         if (!ShowLoginForm())
         {
             ChangeView(ViewType.Shop, true);
-            ShopController.Instance.UpdateCards();
+            ShopController.Instance.RequestSummary();
         }
     }
 
@@ -1759,9 +1758,10 @@ public class GUIController : MonoBehaviour
 
     void SM_SetHotSeatMode()
     {
-        HotSeatController.Instance.ResetHotSeatController();
+        HotSeatController.Instance.SetupSingleton();
 
-        if (GameController.IsHintMode())
+        // A saved hot-seat game ("HSGD") opens the hot-seat form, to continue it or start anew.
+        if (GameController.HasHotSeatGameData())
         {
             SM_ShowHotSeatForm();
         }
@@ -1784,13 +1784,13 @@ public class GUIController : MonoBehaviour
     public void ShowExtraCardInfoPopup(string sku)
     {
         var popup = (GameObject)Instantiate(extraCardInfoPopup);
-        popup.GetComponentInChildren<NewExtraCardDescriptionPopup>().Init(sku);
+        popup.GetComponentInChildren<NewExtraCardDescriptionPopup>().Load(sku);
         PopupStack.Instance.ShowPopUp(popup, false, Vector3.zero);
     }
 
     public void SM_OnInvite()
     {
-        string friendName = NicknamesController.GetNickname();
+        string friendName = NicknamesController.GetMainPlayerNickname();
         string inviteMsg = Localization.Localize("const_FBInviteMsg");
 
         if (!string.IsNullOrEmpty(friendName))
@@ -1824,7 +1824,7 @@ public class GUIController : MonoBehaviour
     {
         var popup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/PlayerProfilePopup", typeof(GameObject)) as GameObject);
         PopupStack.Instance.ShowPopUp(popup);
-        popup.GetComponentInChildren<PlayerProfileInfo>().Init(pr);
+        popup.GetComponentInChildren<PlayerProfileInfo>().InitData(pr);
     }
     
     public void SM_ButtonNewBlitz()
@@ -1904,7 +1904,7 @@ public class GUIController : MonoBehaviour
         }
 
         var popupBlitzConfinue = (GameObject)Instantiate(ResourcesHelper.Load("HUD/BlitzContinueToBattlePopup", typeof(GameObject)) as GameObject);
-        popupBlitzConfinue.GetComponentInChildren<BlitzConfirmationPopup>().Init(gr);
+        popupBlitzConfinue.GetComponentInChildren<BlitzConfirmationPopup>().SetObjects(gr);
 
         var popup = popupBlitzConfinue.GetComponent<ConfirmPopup>();
         popup.onChoice1 = () =>
@@ -1940,10 +1940,10 @@ public class GUIController : MonoBehaviour
         }
 
         int count = 0;
-        foreach(DailyQuest q in response.data)
+        foreach(DailyQuest q in response.quests)
         {
             // Counts unfinished quests; if all are done or the list is empty, no popup.
-            if (q.progress < q.count)
+            if (q.progress < q.goal)
                 count++;
         }
 
@@ -1951,9 +1951,9 @@ public class GUIController : MonoBehaviour
             return;
 
         var popup = (GameObject)Instantiate(this.dailyQuestsPopup);
-        popup.GetComponentInChildren<DailyQuestsPopup>().showDailyQuests(response);
+        popup.GetComponentInChildren<DailyQuestsPopup>().OnDataSetuped(response);
 
-        PopupStack.Instance.ShowMainChallengesPopUp(popup);
+        PopupStack.Instance.OpenPopup(popup);
     }
 
     private void OnSubChallengesLoaded()
@@ -2048,13 +2048,13 @@ public class GUIController : MonoBehaviour
         // An open completed-quests popup is refreshed in place rather than duplicated.
         if (dailyQuestsCompleatedPopupObj != null && dailyQuestsCompleatedPopupObj.activeInHierarchy)
         {
-            ((DailyQuestsCompletedPopup)dailyQuestsCompleatedPopupObj.GetComponent(typeof(DailyQuestsCompletedPopup))).showDailyQuests(CompleatedDailyQuestsContainer.instance.CompletedDailyQuests);
+            ((DailyQuestsCompletedPopup)dailyQuestsCompleatedPopupObj.GetComponent(typeof(DailyQuestsCompletedPopup))).Init(CompleatedDailyQuestsContainer.instance.CompletedDailyQuests);
         }
         else
         {
             dailyQuestsCompleatedPopupObj = (GameObject)Instantiate(this.dailyQuestsCompleatedPopup);
             dailyQuestsCompleatedPopupObj.transform.parent = this.gameObject.transform;
-            ((DailyQuestsCompletedPopup)dailyQuestsCompleatedPopupObj.GetComponent(typeof(DailyQuestsCompletedPopup))).showDailyQuests(CompleatedDailyQuestsContainer.instance.CompletedDailyQuests);
+            ((DailyQuestsCompletedPopup)dailyQuestsCompleatedPopupObj.GetComponent(typeof(DailyQuestsCompletedPopup))).Init(CompleatedDailyQuestsContainer.instance.CompletedDailyQuests);
         }
     }
 
@@ -2071,7 +2071,7 @@ public class GUIController : MonoBehaviour
         if (!isExitPopupOpened)
         {
             isExitPopupOpened = true;
-            PopupStack.Instance.ShowNoYesPopup("lbl_SteamExitPopup", new Callback(() =>
+            PopupStack.Instance.OnConfirmMessage("lbl_SteamExitPopup", new Callback(() =>
             {
                 isExitPopupOpened = false;
             }), new Callback(

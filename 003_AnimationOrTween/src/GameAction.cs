@@ -12,11 +12,23 @@ public abstract class GameAction
     /// Time of the last finish or cancel; -1 means no interval is running.
     /// </summary>
     public static float DELETE_COMMAND_INTERVAL = -1;
+    /// <summary>
+    /// Time of the last action start, finish or cancel; idle units start resting some time after it.
+    /// </summary>
+    public static float TimeOfChange = -1;
     public const int UID = 0;
 
     /* Parameters */
     public Tile from;
     public Tile to;
+    public Tile tile;
+    public Tile tile2;
+
+    /// <summary>
+    /// Set by a subclass while its work runs past ActionStartInternal; the action finishes when it
+    /// is cleared.
+    /// </summary>
+    protected bool isStarted;
 
     bool isExecuting = false;
     public bool executing { get { return isExecuting; }
@@ -27,6 +39,7 @@ public abstract class GameAction
             if (isExecuting != value)
             {
                 isExecuting = value;
+                TimeOfChange = Time.time;
 
                 if (isExecuting)
                 {
@@ -39,9 +52,9 @@ public abstract class GameAction
                 else
                 {
                     DELETE_COMMAND_INTERVAL = Time.time;
-                    if (onFinish != null)
+                    if (onExecuted != null)
                     {
-                        onFinish(this);
+                        onExecuted(this);
                     }
                     Messenger.Broadcast<GameAction>("OnActionExecuted", this);
                 }
@@ -57,15 +70,19 @@ public abstract class GameAction
         // Pushed before it runs, so a command that is still running gets undone too if the action
         // is cancelled.
         commands.Push(command);
-        command.PerformActions();
+        command.Execute();
     }
 
-    public abstract void PerformActions();
-    public abstract GameActionData PackData();
-    public abstract void UpdateData(GameActionData data);
+    public abstract void ActionStartInternal();
+    public abstract GameActionData GetActionData();
+    public abstract void SetupActionFromData(GameActionData actionData);
+
+    public virtual void ActionFinished()
+    {
+    }
 
     public Callback<GameAction> onStart;
-    public Callback<GameAction> onFinish;
+    public Callback<GameAction> onExecuted;
     public Callback<GameAction> onCancel;
     public Callback<GameAction> onCanceled;
 
@@ -79,9 +96,10 @@ public abstract class GameAction
         // Commands are popped last-in first-out, so they are undone in reverse order of execution.
         while(commands.Count>0)
         {
-            commands.Pop().Cancel();
+            commands.Pop().Undo();
         }
         DELETE_COMMAND_INTERVAL = Time.time;
+        TimeOfChange = Time.time;
         if (onCanceled != null)
         {
             onCanceled(this);
@@ -92,5 +110,62 @@ public abstract class GameAction
     public static void StartDeleteInterval()
     {
         DELETE_COMMAND_INTERVAL = -1;
+    }
+
+    /// <summary>
+    /// Starts the action: runs ActionStartInternal and finishes once isStarted is clear.
+    /// </summary>
+    public void Execute()
+    {
+        isStarted = false;
+        executing = true;
+        ActionStartInternal();
+        if (isStarted)
+        {
+            GameController.Instance.StartCoroutine(WaitForFinish());
+        }
+        else
+        {
+            Finish();
+        }
+    }
+
+    /// <summary>
+    /// Runs a received (replayed) action the same way as a local one.
+    /// </summary>
+    public void DoAction()
+    {
+        Execute();
+    }
+
+    private IEnumerator WaitForFinish()
+    {
+        while (isStarted)
+        {
+            yield return null;
+        }
+        Finish();
+    }
+
+    private void Finish()
+    {
+        ActionFinished();
+        executing = false;
+    }
+
+    public GameActionData GetGameActionData()
+    {
+        return GetActionData();
+    }
+
+    public void SetupWithGameActionData(GameActionData actionData)
+    {
+        SetupActionFromData(actionData);
+    }
+
+    public static void ResetSomeStaticsVariablesOnGameReset()
+    {
+        DELETE_COMMAND_INTERVAL = -1;
+        TimeOfChange = -1;
     }
 }

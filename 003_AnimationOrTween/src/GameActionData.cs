@@ -22,6 +22,8 @@ public class GameActionData : JsonInterface
     public int cardUID;
     public Point from;
     public Point to;
+    public int tile;
+    public int tile2;
 
 
         
@@ -40,6 +42,8 @@ public class GameActionData : JsonInterface
         cloned.cardUID = cardUID;
         cloned.from = from;
         cloned.to = to;
+        cloned.tile = tile;
+        cloned.tile2 = tile2;
         return cloned;
     }
 
@@ -66,6 +70,14 @@ public class GameActionData : JsonInterface
         {
             to = ((System.Collections.Hashtable)json["d"]).toObject<Point>();
         }
+        if (json.Contains("a"))
+        {
+            tile = (int)json["a"];
+        }
+        if (json.Contains("b"))
+        {
+            tile2 = (int)json["b"];
+        }
     }
 
 	/// <summary>
@@ -77,5 +89,7 @@ public class GameActionData : JsonInterface
         json["c"] = cardUID;
         json["s"] = from;
         json["d"] = to;
+        json["a"] = tile;
+        json["b"] = tile2;
     }
 }

@@ -26,12 +26,12 @@ public abstract class GameCommand
     public void Execute()
     {
         State = GameCommandState.Running;
-        InternalExecute(InternalCommandFinished);
+        ExecuteInternal(InternalCommandFinished);
     }
     public void Undo()
     {
         State = GameCommandState.Running;
-        InternalUndo(InternalCommandUndone);
+        RevertInternal(InternalCommandUndone);
     }
     private void InternalCommandFinished()
     {
@@ -47,6 +47,6 @@ public abstract class GameCommand
         if (commandFinished != null)
             commandFinished(this);
     }
-    protected abstract void InternalExecute(Callback callback);
-    protected abstract void InternalUndo(Callback callback);
+    protected abstract void ExecuteInternal(Callback callback);
+    protected abstract void RevertInternal(Callback callback);
 }

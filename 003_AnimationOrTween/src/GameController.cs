@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class GameController : MonoBehaviour {
+public partial class GameController : MonoBehaviour {
 	#region Public properties
 	public Deck deckPrefab1;
 	public Deck deckPrefab2;
@@ -111,7 +111,7 @@ public class GameController : MonoBehaviour {
 		set {
 			if(_deck1 != value) {
 				if(_deck1 != null)
-					_deck1.Dispose();
+					_deck1.Destroy();
 
 				_deck1 = value;
 				_deck1.transform.parent = transform;
@@ -127,7 +127,7 @@ public class GameController : MonoBehaviour {
 		set {
 			if(_deck2 != value) {
 				if(_deck2 != null)
-					_deck2.Dispose();
+					_deck2.Destroy();
 
 				_deck2 = value;
 				_deck2.transform.parent = transform;
@@ -482,11 +482,11 @@ public class GameController : MonoBehaviour {
 	}
 
 	private static void ResetSomeStaticsVariablesOnGameReset() {
-		Ability.ResetSomeStaticsVariablesOnGameReset();
-		CharacterAnimation.ResetSomeStaticsVariablesOnGameReset();
-		BaseUnit.ResetSomeStaticsVariablesOnGameReset();
+		Ability.ClearAbilityInstances();
+		CharacterAnimation.ResetPlayingAnimationsOnceCount();
+		BaseUnit.ClearAllUnits();
 		GameAction.ResetSomeStaticsVariablesOnGameReset();
-		CameraFollow.ResetSomeStaticsVariablesOnGameReset();
+		CameraFollow.CameraFollowAttackClearCount();
 	}
 
 	#region Unity events
@@ -521,20 +521,20 @@ public class GameController : MonoBehaviour {
 			// the data instead of fixed TEAM_2.
 			if(gameMode == GameMode.Tutorial || isTeacherChallenge) {
 				gameData2 = isTeacherChallenge ? crntChal.gameData2 : TutorialsConfigCacheManager.Instance.GetTutorialByUID(MapUID).gameData2;
-				_aiTeam = gameData2.aiTeam;
-				_currentTeam = gameData2.startingTeam;
-				gameData2.Init();
+				_aiTeam = gameData2.turnTeam;
+				_currentTeam = gameData2.firstTurnTeam;
+				gameData2.Initialize();
 			} else if(gameMode == GameMode.Challenge) {
 				_aiTeam = Team.TEAM_2;
 				gameData2 = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID).gameData2;
 				if(MapUID == 101)
 					KontagentEventTracker.Instance.TrackEvent("InitialUX", new object[] { "03_A_StartNextMission" });
-				gameData2.Init();
+				gameData2.Initialize();
 			}
 
 			TeamId1 = gameData2.deckTeamId1;
 			TeamId2 = gameData2.deckTeamId2;
-			deck1 = gameData2.CreatePlayerDeck();
+			deck1 = gameData2.CreateNewDeck();
 			// In tutorial and challenge games the second deck starts empty.
 			deck2 = Deck.CreateEmptyDeck(TeamId2);
 		}
@@ -550,16 +550,16 @@ public class GameController : MonoBehaviour {
 
 		if (gameMode == GameMode.HotSeat) {
 			LoadHotSeatGameData();
-		} else if (gameMode == GameMode.Standalone) {
+		} else if (gameMode == GameMode.None) {
 			DebugUtils.Log("Starting standalone game...");
-			deck1 = Deck.CreateFromPrefab(deckPrefab1, TeamId1);
-			deck2 = Deck.CreateFromPrefab(deckPrefab2, TeamId2);
+			deck1 = Deck.Clone(deckPrefab1, TeamId1);
+			deck2 = Deck.Clone(deckPrefab2, TeamId2);
 		} else if(gameMode == GameMode.Online) {
 			DebugUtils.Log("Starting network game...");
 			ProcessOnlineGame(false);
 		}
 
-		AchievementsController.InitAchievementsOnMap();
+		AchievementsController.CleanRegisteredAchievements();
 
 		DebugUtils.LogTime("Awake time: " + (Time.realtimeSinceStartup - startTime));
 	}
@@ -701,7 +701,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	private void OnTurnSubmitedNotAcceptable() {
-		_fsa.SetAction(null);
+		_fsa.ChangeState(null);
 	}
 
 	private void OnDestroy() {
@@ -771,14 +771,14 @@ public class GameController : MonoBehaviour {
 		_selectedUnit = unit;
 		_selectedUnit.IsSelected = true;
 
-		GridManager.Instance.GenerateUnitAvailableTiles(_selectedUnit);
+		GridManager.Instance.ShowAvailableMoveAndAttack(_selectedUnit);
 	}
 
 	public void MassUnselectedTiles() {
 		if (_selectedUnit != null) {
 			HideAcceptMovePopup();
 
-			GridManager.Instance.ClearAvailableTiles();
+			GridManager.Instance.ClearAll();
 			_selectedUnit.IsSelected = false;
 
 			_selectedUnit = null;
@@ -807,27 +807,27 @@ public class GameController : MonoBehaviour {
 			if(tileUnit == null) return;
 
 			if(gameMode == GameMode.Tutorial && TutorialAI.Instance != null) {
-				if(!TutorialAI.Instance.IsGoalNeedUnit(tile) || TutorialAI.Instance.IsMessageShowing || !TutorialAI.Instance.WelcomeMessageClosed) return;
+				if(!TutorialAI.Instance.IsThisTheTileToUnity(tile) || TutorialAI.Instance.IsMessageShowing || !TutorialAI.Instance.WelcomeMessageClosed) return;
 			}
 
 			SetSelectedUnit(tileUnit);
 		} else {
 			if(gameMode == GameMode.Tutorial && TutorialAI.Instance != null) {
-				if(!TutorialAI.Instance.IsGoalNeedTile(tile) || TutorialAI.Instance.IsMessageShowing || !TutorialAI.Instance.WelcomeMessageClosed) return;
+				if(!TutorialAI.Instance.IsThisTheTileToGo(tile) || TutorialAI.Instance.IsMessageShowing || !TutorialAI.Instance.WelcomeMessageClosed) return;
 			}
 
 			BaseUnit unit = _selectedUnit;
 			// A click on another tile the unit cannot reach re-selects whatever is on it, possibly
 			// nothing.
-			if (unit.IsAvailable(null) && tile != unit.GetTile() && unit.IsAlive) {
-				if (!unit.CanMoveTo(tile)) {
+			if (BaseUnit.CheckUnitSelectable(unit) && tile != unit.GetTile() && unit.IsAlive) {
+				if (!unit.CanExecuteAbilities(tile)) {
 					HideAcceptMovePopup();
 					MassUnselectedTiles();
 					SetSelectedUnit(tileUnit);
 				} else if(IsOnlineGame() && onlineGameMode == OnlineGameMode.Blitz && !isMoveConfirmed) {
 					ShowAcceptMovePopup(tile);
 				} else {
-					unit.MoveTo(tile);
+					unit.ExecuteAbilities(tile);
 					MassUnselectedTiles();
 				}
 			} else if (tileUnit != null && tile != unit.GetTile()) {
@@ -860,16 +860,16 @@ public class GameController : MonoBehaviour {
 
 		bool isCardUsed = false;
 		if(SelectedCard != null) {
-			if(gameMode == GameMode.Tutorial && TutorialAI.Instance != null && !TutorialAI.Instance.IsGoalNeedTile(tile)) return;
+			if(gameMode == GameMode.Tutorial && TutorialAI.Instance != null && !TutorialAI.Instance.IsThisTheTileToGo(tile)) return;
 
 			// Tutorial and challenge games pass true to CanUse.
-			if (SelectedCard.CanUse(tile, gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge)) {
+			if (SelectedCard.CanUseOnTile(tile, gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge)) {
 				if(IsOnlineGame() && onlineGameMode == OnlineGameMode.Blitz && !isMoveConfirmed) {
 					ShowAcceptMovePopup(tile);
 					return;
 				}
 
-				SelectedCard.Use(tile);
+				SelectedCard.UseOn(tile);
 				isCardUsed = true;
 			}
 
@@ -896,10 +896,10 @@ public class GameController : MonoBehaviour {
 		if(gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID) return;
 
 		MassUnselectedTiles();
-		BaseUnit unit = TileUtils.GetUnitOnTile(tile);
+		BaseUnit unit = tile.GetUnit();
 
 		if (unit != null)
-			HUD.ShowUnitInfo(unit);
+			HUD.ShowInfoPopup(unit);
 	}
 
 	private void OnFallThroughClickListener() {
@@ -911,13 +911,13 @@ public class GameController : MonoBehaviour {
 		if(card != null) {
 			MassUnselectedTiles();
 			card.Select();
-			GridManager.Instance.GenerateCardAvailableTiles(card);
+			GridManager.Instance.ShowAvailableCard(card);
 		}
 	}
 
 	private void OnCardDeselected(Card card) {
 		if(card != null) {
-			GridManager.Instance.ClearAvailableTiles();
+			GridManager.Instance.ClearAll();
 			card.Deselect();
 		}
 	}
@@ -925,7 +925,7 @@ public class GameController : MonoBehaviour {
 	private bool IsCardSelectionDelayed() {
 		// True while this player's per-turn command is still animating after a mouse release and
 		// actions remain. The card click is then deferred instead of dropped.
-		return IsMyTurn() && _currentTurn != null && _currentTurn.CommandPerTurn != null && _currentTurn.CommandPerTurn.isExecuting && GetMaxCountDoableActions() > 0 && Input.GetMouseButtonUp(0);
+		return IsMyTurn() && _currentTurn != null && _currentTurn.LastUndoableAction != null && _currentTurn.LastUndoableAction.executing && GetMaxCountDoableActions() > 0 && Input.GetMouseButtonUp(0);
 	}
 
 	private void OnCardClickListener(Card card) {
@@ -966,7 +966,7 @@ public class GameController : MonoBehaviour {
 				return false;
 		} else {
 			if(gameMode == GameMode.Tutorial && TutorialAI.Instance != null) {
-				return TutorialAI.Instance.IsGoalNeedCard(card.GetUID());
+				return TutorialAI.Instance.CanUseThisCard(card.GetUID());
 			}
 			if(!AllowCardSelection) {
 				return false;
@@ -978,7 +978,7 @@ public class GameController : MonoBehaviour {
 
 	private IEnumerator SelectCardAfterCommand(Card card) {
 		// Waits for the running command to finish before the deferred selection is applied.
-		while(_currentTurn.CommandPerTurn.isExecuting)
+		while(_currentTurn.LastUndoableAction.executing)
 			yield return null;
 
 		if(card.IsVisible)
@@ -990,7 +990,7 @@ public class GameController : MonoBehaviour {
 	public void Surrender() {
 		// A surrender during submission is ignored. A surrender during replay is deferred, and
 		// ReplayTurn calls Surrender again when it ends.
-		if (_fsa.CurrentAction is GameSubmitState) {
+		if (_fsa.State is GameSubmitState) {
 			return;
 		}
 
@@ -1039,12 +1039,12 @@ public class GameController : MonoBehaviour {
 		isUndoing = true;
 
 		// Peek and Undo run before Pop, so the turn is still on the stack while its undo executes.
-		undoActions.Peek().Undo();
+		undoActions.Peek().UndoAll();
 		undoActions.Pop();
 
 		if(undoActions.Count > 0) {
 			_isReplaying = true;
-			undoActions.Peek().Undo();
+			undoActions.Peek().UndoAll();
 			undoActions.Pop();
 			_isReplaying = false;
 		} else {
@@ -1135,9 +1135,9 @@ public class GameController : MonoBehaviour {
 			HideAcceptMovePopup();
 
 		GameSubmitState submitState = new GameSubmitState();
-		submitState.resetCallback = new Callback(OnMoveSubmiting);
-		submitState.submitCallback = new Callback<GameSubmitState.SubmitStatus>(OnTurnSubmitCompleted);
-		_fsa.SetAction(submitState);
+		submitState.OnEnter = new Callback(OnMoveSubmiting);
+		submitState.OnExit = new Callback<GameSubmitState.SubmitStatus>(OnTurnSubmitCompleted);
+		_fsa.ChangeState(submitState);
 	}
 
 	private void OnMoveSubmiting() {
@@ -1150,8 +1150,8 @@ public class GameController : MonoBehaviour {
 	/// </summary>
 	private void OnTurnSubmitCompleted(GameSubmitState.SubmitStatus submitStatus) {
 		isUndoing = true;
-		if(_currentTurn.CommandPerTurn != null && _currentTurn.CommandPerTurn is PerTurnAction && gameMode != GameMode.Tutorial && gameMode != GameMode.Challenge && !_isRealTimeReplay)
-			_currentTurn.UndoLastCommand();
+		if(_currentTurn.LastUndoableAction != null && _currentTurn.LastUndoableAction is PerTurnAction && gameMode != GameMode.Tutorial && gameMode != GameMode.Challenge && !_isRealTimeReplay)
+			_currentTurn.UndoLastAction();
 		isUndoing = false;
 
 		// A failed surrender submission returns the state from Lost to Playing.
@@ -1164,7 +1164,7 @@ public class GameController : MonoBehaviour {
 			isUndoing = true;
 			blitzReplayActions.Clear();
 			StopCoroutine(ReplayTurn(null));
-			undoActions.Peek().Undo();
+			undoActions.Peek().UndoAll();
 			undoActions.Pop();
 			isUndoing = false;
 		}
@@ -1213,7 +1213,7 @@ public class GameController : MonoBehaviour {
 			if(gameMode != GameMode.HotSeat)
 				StartTurn();
 
-			if(gameMode == GameMode.Standalone)
+			if(gameMode == GameMode.None)
 				PerformAction(new PerTurnAction(true)).Execute();
 
 			if(gameMode == GameMode.Challenge || gameMode == GameMode.Tutorial)
@@ -1223,7 +1223,7 @@ public class GameController : MonoBehaviour {
 
 	private void OnTurnSubmitedListener(GameSubmitState.SubmitStatus submitStatus) {
 		if(submitStatus == GameSubmitState.SubmitStatus.Success) {
-			BaseCharacter.ResetTimeToLive();
+			BaseCharacter.checkAliveCharacterKnockoutDeathCounters();
 			PerformAction(new PerTurnAction(true)).Execute();
 
 			if(IsOnlineGame() && onlineGameMode == OnlineGameMode.Blitz) {
@@ -1265,16 +1265,16 @@ public class GameController : MonoBehaviour {
 
 		// An online or hot-seat map that already holds actions is only partly loaded, so the turn
 		// is replayed instead of started. Only unplayed maps get a fresh grid snapshot.
-		bool isPartiallyLoadedCurrentGame = (IsOnlineGame() || gameMode == GameMode.HotSeat) && CurrentMap.actions != null;
+		bool isPartiallyLoadedCurrentGame = (IsOnlineGame() || gameMode == GameMode.HotSeat) && CurrentMap.history != null;
 		if(IsOnlineGame() || gameMode == GameMode.HotSeat) {
 			if(!isPartiallyLoadedCurrentGame) {
-				CurrentMap.tiles = GridManager.Instance.Grid.GetGridState();
+				CurrentMap.gridData = GridManager.Instance.Grid.GetConfig();
 				CurrentMap.lastUID = BaseUnit.lastUID;
 			}
 		}
 
 		if(!IsOnlineGame() && CurrentDeck != null)
-			CurrentDeck.InitWithCards(true);
+			CurrentDeck.FillHandFromDeck(true);
 
 		if(!isPartiallyLoadedCurrentGame) {
 			StartCoroutine(PerformTurnStart());
@@ -1297,7 +1297,7 @@ public class GameController : MonoBehaviour {
 			_localGameData.Refresh();
 			if(onlineGameMode == OnlineGameMode.Blitz && IsMyTurn()) {
 				waitForTurnStartAnimation = true;
-				HUD.PlayTurnStartAnimation();
+				HUD.ShowReplayAnimation();
 			}
 
 			GameActionData[] actionsData = NetworkController.Instance.currentGame.actionsData;
@@ -1365,7 +1365,7 @@ public class GameController : MonoBehaviour {
 			Messenger.Broadcast("OnRealTimeReplayStarted");
 
 		if(!_isRealTimeReplay && !_isMyActionsReplay) {
-			_currentTurn.ProcessCommandLoading(CurrentMap.actions);
+			_currentTurn.InitializeActionsQueueFromReceivedData(CurrentMap.history);
 
 			GameActionData[] actionsData = NetworkController.Instance.currentGame.actionsData;
 			if (actionsData != null && actionsData.Length > 0) {
@@ -1407,15 +1407,15 @@ public class GameController : MonoBehaviour {
 		}
 
 		if(_isRealTimeReplay || _isMyActionsReplay)
-			_currentTurn.ProcessCommandLoading(blitzReplayActions);
+			_currentTurn.InitializeActionsQueueFromReceivedData(blitzReplayActions);
 
 		yield return new WaitForSeconds(1.5f);
 
 		// After each replayed action, the loop waits for the command, any running abilities and
 		// one-shot animations to finish before the next action starts.
-		while(_currentTurn.ReplayNextAction()) {
-			while(_currentTurn != null && _currentTurn.CommandPerTurn != null && _currentTurn.CommandPerTurn.isExecuting
-				|| Ability.AbilitesExecuting.Count > 0 || CharacterAnimation.IsPlayingAnimationOnce)
+		while(_currentTurn.ProcessNextQueuedAction()) {
+			while(_currentTurn != null && _currentTurn.LastUndoableAction != null && _currentTurn.LastUndoableAction.executing
+				|| Ability.abilityInstances.Count > 0 || CharacterAnimation.IsPlayingAnimationOnce)
 				yield return null;
 
 			// A revert request aborts the replay mid-way. The later steps then skip grid
@@ -1446,14 +1446,14 @@ public class GameController : MonoBehaviour {
 				while(_isWaitingBlitzMoves)
 					yield return null;
 
-				_currentTurn.ProcessCommandLoading(blitzReplayActions);
+				_currentTurn.InitializeActionsQueueFromReceivedData(blitzReplayActions);
 			}
 		}
 
 		if(!_isMyActionsReplay)
 			PerformAction(new PerTurnAction(true)).Execute();
 
-		while(_currentTurn.CommandPerTurn.isExecuting || Ability.AbilitesExecuting.Count > 0 || CharacterAnimation.IsPlayingAnimationOnce)
+		while(_currentTurn.LastUndoableAction.executing || Ability.abilityInstances.Count > 0 || CharacterAnimation.IsPlayingAnimationOnce)
 			yield return null;
 
 		if(!_isMyActionsReplay && (IsOpponentTurnReplay() || _isRealTimeReplay)) {
@@ -1478,7 +1478,7 @@ public class GameController : MonoBehaviour {
 		// logic starts from the post-replay board.
 		if(!_needRevertTurn && !IsMyActionsReplay) {
 			Messenger.Broadcast("OnTurnReplayed");
-			CurrentMap.tiles = GridManager.Instance.Grid.GetGridState();
+			CurrentMap.gridData = GridManager.Instance.Grid.GetConfig();
 			CurrentMap.lastUID = BaseUnit.lastUID;
 			countUsedExtraCard = 0;
 		}
@@ -1593,7 +1593,7 @@ public class GameController : MonoBehaviour {
 			_winEffectInstance = (GameObject)Instantiate(winEffect, Vector3.zero, Quaternion.Euler(Vector3.zero));
 
 		if(winMusic != null)
-			Audio.MusicManager.Instance.PlayMusic(new Audio.Sound(winMusic));
+			Audio.MusicManager.Instance.Play(new Audio.Sound(winMusic));
 
 		MassUnselectedTiles();
 		SelectedCard = null;
@@ -1602,8 +1602,8 @@ public class GameController : MonoBehaviour {
 	}
 
 	private void OnPlayingState() {
-		if (Audio.MusicManager.Instance.GetMusicClip() != null) {
-			if (Audio.MusicManager.Instance.GetMusicClip() == winMusic || Audio.MusicManager.Instance.GetMusicClip() == lossMusic)
+		if (Audio.MusicManager.Instance.GetCurrentSong() != null) {
+			if (Audio.MusicManager.Instance.GetCurrentSong() == winMusic || Audio.MusicManager.Instance.GetCurrentSong() == lossMusic)
 				EnvironmentMusic.reset = true;
 		}
 
@@ -1620,7 +1620,7 @@ public class GameController : MonoBehaviour {
 			_lossEffectInstance = (GameObject)Instantiate(lossEffect, Vector3.zero, Quaternion.Euler(Vector3.zero));
 
 		if(lossMusic != null)
-			Audio.MusicManager.Instance.PlayMusic(new Audio.Sound(lossMusic));
+			Audio.MusicManager.Instance.Play(new Audio.Sound(lossMusic));
 
 		MassUnselectedTiles();
 		SelectedCard = null;
@@ -1648,7 +1648,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public bool IsGameSubmiting() {
-		return _fsa.CurrentAction is GameSubmitState && !_fsa.IsCompleted;
+		return _fsa.State is GameSubmitState && !_fsa.IsIdle;
 	}
 
 	/// <summary>
@@ -1664,7 +1664,7 @@ public class GameController : MonoBehaviour {
 				_isOpponentTurnFinished = true;
 			} else if(_localGameData.myTurnNumber != 0 && !_isReplaying && !SceneLoader.Instance.IsLoading) {
 				isUndoing = true;
-				undoActions.Peek().Undo();
+				undoActions.Peek().UndoAll();
 				undoActions.Pop();
 				_localGameData.Refresh();
 
@@ -1691,11 +1691,11 @@ public class GameController : MonoBehaviour {
 		// drop any in-progress local turn and restart it.
 		if (NetworkController.Instance.currentID == _localGameData.currentPlayer && !_localGameData.IsOverTimeout()) {
 			if (onlineGameMode == OnlineGameMode.Blitz) {
-				if(SceneLoader.Instance.IsLoading && CurrentMap.tiles != null) {
+				if(SceneLoader.Instance.IsLoading && CurrentMap.gridData != null) {
 					ProcessOnlineGame(true);
 
-					GridManager.Instance.Grid.Dispose();
-					GridManager.Instance.Grid.Load(CurrentMap.tiles);
+					GridManager.Instance.Grid.Destroy();
+					GridManager.Instance.Grid.LoadConfig(CurrentMap.gridData);
 				} else {
 					TurnTimer = currentGame.turnTime + currentGame.lastMove.timerShift;
 					_isTurnTimerStarted = false;
@@ -1708,7 +1708,7 @@ public class GameController : MonoBehaviour {
 				// applied twice.
 				if(GetDoableCount() > 0) {
 					isUndoing = true;
-					undoActions.Peek().Undo();
+					undoActions.Peek().UndoAll();
 					undoActions.Pop();
 					isUndoing = false;
 				}
@@ -1913,7 +1913,7 @@ public class GameController : MonoBehaviour {
 	private void IM_ShowWelcomeMessage() {
 		GameObject welcomeMessagePopup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/WelcomeMessageMentor", typeof(GameObject)) as GameObject);
 
-		bool hasWelcomeMessage = !string.IsNullOrEmpty(gameData2.educationalWelcomeMessage);
+		bool hasWelcomeMessage = !string.IsNullOrEmpty(gameData2.welcomeMessage);
 		welcomeMessagePopup.GetComponent<WelcomeMessageMentor>().Setup(gameData2, hasWelcomeMessage, new Callback(OnWelcomeMessageClosed));
 
 		welcomeMessagePopup.GetComponent<Popup>().onCancel = delegate() { welcomeMessagePopup.SendMessage("SM_Continue"); };
@@ -1938,7 +1938,7 @@ public class GameController : MonoBehaviour {
 		// one once enough lessons are played, and 0 for a new challenge.
 		if(trainerCrntChal != null && trainerCrntChal.hintsNum == gameData2.hints.Length - 1) {
 			curNum = trainerCrntChal.hintsNum;
-		} else if(trainerCrntChal != null && gameData2.hints[trainerCrntChal.hintsNum + 1].lessonNum <= trainerCrntChal.lessonPlayed) {
+		} else if(trainerCrntChal != null && gameData2.hints[trainerCrntChal.hintsNum + 1].count <= trainerCrntChal.lessonPlayed) {
 			curNum = Mathf.Clamp(trainerCrntChal.hintsNum + 1, 0, gameData2.hints.Length - 1);
 		} else if(trainerCrntChal != null) {
 			curNum = trainerCrntChal.hintsNum;
@@ -1946,9 +1946,9 @@ public class GameController : MonoBehaviour {
 
 		GameObject hintsPopup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/HintsMentor", typeof(GameObject)) as GameObject);
 		// Random.Range with ints excludes the upper bound, so any content entry can be chosen.
-		int randNum = UnityEngine.Random.Range(0, gameData2.hints[curNum].contents.Length);
+		int randNum = UnityEngine.Random.Range(0, gameData2.hints[curNum].hint.Length);
 
-		hintsPopup.GetComponent<HintsMentor>().SetData(gameData2.hints[curNum].contents[randNum]);
+		hintsPopup.GetComponent<HintsMentor>().ShowHint(gameData2.hints[curNum].hint[randNum]);
 		PopupStack.Instance.PushPopup(hintsPopup);
 
 		if(trainerCrntChal != null) {
@@ -1966,8 +1966,8 @@ public class GameController : MonoBehaviour {
 
 	public int GetEarnedStars() {
 		if(gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge) {
-			bool isPlayerGoalAchieved = gameData2.IsPlayerGoalAchieved();
-			bool isAIGoalAchieved = gameData2.IsAIGoalAchieved();
+			bool isPlayerGoalAchieved = gameData2.VictoryConditionMet();
+			bool isAIGoalAchieved = gameData2.LoseConditionMet();
 			if(!IsAITurn && isPlayerGoalAchieved || IsAITurn && isAIGoalAchieved) {
 				Challenge challenge = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
 				if(challenge == null || challenge.type == Challenge.Type.Teacher)
@@ -1985,8 +1985,8 @@ public class GameController : MonoBehaviour {
 		if(CurrentGameState != GameState.Playing) return;
 		if(gameMode != GameMode.Tutorial && gameMode != GameMode.Challenge) return;
 
-		bool isPlayerGoalAchieved = gameData2.IsPlayerGoalAchieved();
-		bool isAIGoalAchieved = gameData2.IsAIGoalAchieved();
+		bool isPlayerGoalAchieved = gameData2.VictoryConditionMet();
+		bool isAIGoalAchieved = gameData2.LoseConditionMet();
 
 		// The goal counts as resolved only for the side whose turn it is. A goal reached by the
 		// other side loses, with a restart popup.
@@ -2015,9 +2015,9 @@ public class GameController : MonoBehaviour {
 	private void IM_ShowLoseChallengeMessage() {
 		GameObject losePopup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/TeacherLosePopup", typeof(GameObject)) as GameObject);
 		MultiButtonsPopup buttonsPopup = losePopup.GetComponent<MultiButtonsPopup>();
-		buttonsPopup.Setup(string.Empty, string.Empty, null, string.Empty, null, new Callback(RestartChallenge));
+		buttonsPopup.Show(string.Empty, string.Empty, null, string.Empty, null, new Callback(RestartChallenge));
 		buttonsPopup.onCancel = new Callback(OnLoseChallengeCancel);
-		buttonsPopup.onChoice1 = new Callback(HUD.Instance.RestartGame);
+		buttonsPopup.onChoice1 = new Callback(RestartChallenge);
 		losePopup.transform.GetChild(0).Find("Mentor").GetComponent<UITexture>().mainTexture = ResourcesHelper.Load(ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(MapUID).mentorTexture, typeof(Texture)) as Texture;
 		PopupStack.Instance.PushPopup(losePopup);
 	}
@@ -2029,7 +2029,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	private void OnLoseChallengeCancel() {
-		RadialUndo.Instance.SetActive(true);
+		RadialUndo.Instance.EnableButtonUndo(true);
 		PopupStack.Instance.PopPopup();
 	}
 
@@ -2056,7 +2056,7 @@ public class GameController : MonoBehaviour {
 			if(message.onClose != null)
 				message.onClose(message);
 		};
-		teacherPopup.GetComponent<TutorialTeacherPopup>().Init(message, ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID).mentorName);
+		teacherPopup.GetComponent<TutorialTeacherPopup>().SetMessage(message, ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID).mentorName);
 		PopupStack.Instance.PushPopup(teacherPopup);
 
 		_isTutorialMessageShowing = false;
@@ -2092,7 +2092,7 @@ public class GameController : MonoBehaviour {
 				SelectedCard = null;
 
 				if(card.viewObj != null)
-					card.viewObj.GetComponent<CardSoundController>().PlayTrash();
+					card.viewObj.GetComponent<CardSoundController>().SwitchCardsSound();
 
 				GameAction action = new MoveCardToDeckAction(card);
 				PerformAction(action);
@@ -2105,7 +2105,7 @@ public class GameController : MonoBehaviour {
 		if(gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge) return;
 
 		if(card == SelectedCard && card.viewObj != null)
-			card.viewObj.GetComponent<CardSoundController>().PlayTrash();
+			card.viewObj.GetComponent<CardSoundController>().SwitchCardsSound();
 
 		GameAction action = new MoveCardToDeckAction(card);
 		PerformAction(action);
@@ -2126,9 +2126,9 @@ public class GameController : MonoBehaviour {
 		SelectedCard = null;
 
 		// An artifact damage action is undone together with the last command.
-		if(_currentTurn.CommandPerTurn is ArtifactsDamagingAction)
-			_currentTurn.UndoCommandPerTurn();
-		_currentTurn.UndoLastCommand();
+		if(_currentTurn.LastUndoableAction is ArtifactsDamagingAction)
+			_currentTurn.UndoLastAction();
+		_currentTurn.UndoLastAction();
 
 		Messenger.Broadcast("OnUndoCard");
 		Messenger.Broadcast("OnUndoCommands");
@@ -2141,8 +2141,8 @@ public class GameController : MonoBehaviour {
 		isUndoing = true;
 		// Undoes up to count commands, stopping early if the turn runs out. An emptied turn
 		// restarts from the turn start.
-		while(_currentTurn.doableCount > 0 && count > 0) {
-			_currentTurn.UndoLastCommand();
+		while(_currentTurn.UndoableActionsCount > 0 && count > 0) {
+			_currentTurn.UndoLastAction();
 			count--;
 		}
 
@@ -2153,31 +2153,31 @@ public class GameController : MonoBehaviour {
 		if(CurrentGameState == GameState.Lost || CurrentGameState == GameState.Won)
 			CurrentGameState = GameState.Playing;
 
-		if(_currentTurn.doableCount == 0)
+		if(_currentTurn.UndoableActionsCount == 0)
 			StartTurn();
 	}
 
 	public int GetDoableCount() {
-		return _currentTurn == null ? 0 : _currentTurn.doableCount;
+		return _currentTurn == null ? 0 : _currentTurn.UndoableActionsCount;
 	}
 
 	public int GetMaxCountDoableActions() {
 		if(_currentTurn == null)
 			return GameSettings.Instance.turnRestrictionCount;
 
-		return GameSettings.Instance.turnRestrictionCount - _currentTurn.doableCount;
+		return GameSettings.Instance.turnRestrictionCount - _currentTurn.UndoableActionsCount;
 	}
 
 	public GameAction PerformAction(GameAction action) {
 		if(_currentTurn != null)
-			_currentTurn.PerformAction(action);
+			_currentTurn.AddAction(action);
 
 		return action;
 	}
 
 	public void PerformCommand(GameCommand command) {
-		if(_currentTurn != null && _currentTurn.CommandPerTurn != null && command.isActionable) {
-			_currentTurn.CommandPerTurn.HandleCommand(command);
+		if(_currentTurn != null && _currentTurn.LastUndoableAction != null && command.canBeUndone) {
+			_currentTurn.LastUndoableAction.RunCommand(command);
 		} else {
 			command.Execute();
 		}
@@ -2210,7 +2210,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	private IEnumerator CheckTutorialGoalsAfterAbilities() {
-		while(Ability.AbilitesExecuting.Count > 0)
+		while(Ability.abilityInstances.Count > 0)
 			yield return null;
 
 		CheckTutorialGoals();
@@ -2248,7 +2248,7 @@ public class GameController : MonoBehaviour {
 			if(currentVictoryUnits == 0 && opponentVictoryUnits == 0) {
 				// When both sides have no victory units, or both are eliminated with equal counts,
 				// the side with an end-of-turn command pending wins.
-				if(_currentTurn.CommandPerTurn != null) {
+				if(_currentTurn.LastUndoableAction != null) {
 					state = GameState.Won;
 					victoryType = VictoryType.Desecration;
 				} else {
@@ -2262,7 +2262,7 @@ public class GameController : MonoBehaviour {
 			}
 		} else if(!currentTeamAlive && !opponentTeamAlive) {
 			if(currentVictoryUnits == opponentVictoryUnits) {
-				if(_currentTurn.CommandPerTurn != null) {
+				if(_currentTurn.LastUndoableAction != null) {
 					state = GameState.Won;
 					victoryType = VictoryType.Elimination;
 				} else {
@@ -2288,7 +2288,7 @@ public class GameController : MonoBehaviour {
 
 		CurrentGameState = state;
 		if(victoryType != VictoryType.None)
-			AchievementsController.Instance.OnVictory(victoryType, CurrentTeam, OpponentsTeam);
+			AchievementsController.Instance.RegisterVictory(victoryType, CurrentTeam, OpponentsTeam);
 	}
 
 	private void OnUnitDieListener(BaseUnit unit) {
@@ -2314,7 +2314,7 @@ public class GameController : MonoBehaviour {
 			return false;
 
 		// Standalone has no per-turn action limit.
-		if(gameMode != GameMode.Standalone && _currentTurn != null && _currentTurn.doableCount >= GameSettings.Instance.turnRestrictionCount)
+		if(gameMode != GameMode.None && _currentTurn != null && _currentTurn.UndoableActionsCount >= GameSettings.Instance.turnRestrictionCount)
 			return false;
 
 		if(CurrentGameState != GameState.Playing && (gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge))
@@ -2327,13 +2327,13 @@ public class GameController : MonoBehaviour {
 		if(CurrentGameState != GameState.Playing && gameMode == GameMode.Tutorial)
 			return true;
 
-		if(_isReplaying || _fsa.CurrentAction is GameSubmitState || _isTutorialMessageShowing)
+		if(_isReplaying || _fsa.State is GameSubmitState || _isTutorialMessageShowing)
 			return true;
 
-		if(Ability.AbilitesExecuting.Count > 0)
+		if(Ability.abilityInstances.Count > 0)
 			return true;
 
-		if(_currentTurn != null && _currentTurn.CommandPerTurn != null && _currentTurn.CommandPerTurn.isExecuting)
+		if(_currentTurn != null && _currentTurn.LastUndoableAction != null && _currentTurn.LastUndoableAction.executing)
 			return true;
 
 		if(gameMode == GameMode.HotSeat && CurrentGameState != GameState.Playing)
@@ -2360,13 +2360,13 @@ public class GameController : MonoBehaviour {
 		if(IsMyTurn() && GetDoableCount() < 1 && !IsSurrendering() && onlineGameMode == OnlineGameMode.None && !IsAITurn)
 			return false;
 
-		if(_isReplaying || _fsa.CurrentAction is GameSubmitState)
+		if(_isReplaying || _fsa.State is GameSubmitState)
 			return false;
 
-		if(Ability.AbilitesExecuting.Count > 0)
+		if(Ability.abilityInstances.Count > 0)
 			return false;
 
-		if(_currentTurn != null && _currentTurn.CommandPerTurn == null && CurrentGameState != GameState.Playing && !IsSurrendering())
+		if(_currentTurn != null && _currentTurn.LastUndoableAction == null && CurrentGameState != GameState.Playing && !IsSurrendering())
 			return false;
 
 		return true;
@@ -2379,13 +2379,13 @@ public class GameController : MonoBehaviour {
 		if(!IsMyTurn())
 			return false;
 
-		if(_isReplaying || _fsa.CurrentAction is GameSubmitState)
+		if(_isReplaying || _fsa.State is GameSubmitState)
 			return false;
 
-		if(_currentTurn != null && _currentTurn.CommandPerTurn != null && _currentTurn.CommandPerTurn.isExecuting)
+		if(_currentTurn != null && _currentTurn.LastUndoableAction != null && _currentTurn.LastUndoableAction.executing)
 			return false;
 
-		if(Ability.AbilitesExecuting.Count > 0)
+		if(Ability.abilityInstances.Count > 0)
 			return false;
 
 		if(gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionUID != GameActionData.UNDO_ACTION_UID)
@@ -2395,13 +2395,13 @@ public class GameController : MonoBehaviour {
 	}
 
 	private bool CanRevertTurn() {
-		if(!_needRevertTurn || _isReplaying || _fsa.CurrentAction is GameSubmitState)
+		if(!_needRevertTurn || _isReplaying || _fsa.State is GameSubmitState)
 			return false;
 
-		if(_currentTurn != null && _currentTurn.CommandPerTurn != null && _currentTurn.CommandPerTurn.isExecuting)
+		if(_currentTurn != null && _currentTurn.LastUndoableAction != null && _currentTurn.LastUndoableAction.executing)
 			return false;
 
-		if(Ability.AbilitesExecuting.Count > 0)
+		if(Ability.abilityInstances.Count > 0)
 			return false;
 
 		if(HUD.IsReplayAnimationPlaying)
@@ -2411,7 +2411,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public bool IsActionAnimationPlaying() {
-		bool isCommandExecuting = _currentTurn != null && _currentTurn.CommandPerTurn != null && _currentTurn.CommandPerTurn.isExecuting;
+		bool isCommandExecuting = _currentTurn != null && _currentTurn.LastUndoableAction != null && _currentTurn.LastUndoableAction.executing;
 
 		if(!IsMyTurn() && _isRealTimeReplay && isCommandExecuting)
 			return true;
@@ -2419,13 +2419,13 @@ public class GameController : MonoBehaviour {
 		if(!IsMyTurn())
 			return false;
 
-		if(_isReplaying || _fsa.CurrentAction is GameSubmitState)
+		if(_isReplaying || _fsa.State is GameSubmitState)
 			return false;
 
 		if(isCommandExecuting)
 			return true;
 
-		if(Ability.AbilitesExecuting.Count > 0)
+		if(Ability.abilityInstances.Count > 0)
 			return true;
 
 		return false;
@@ -2462,27 +2462,27 @@ public class GameController : MonoBehaviour {
 	public static Deck CreateDeckFromServerResponse(int teamID, List<Card> cards) {
 		Deck deck = Deck.CreateEmptyDeck(teamID);
 		deck.cards.AddRange(cards);
-		deck.InitWithCards(true);
+		deck.FillHandFromDeck(true);
 		return deck;
 	}
 
 	public static string CreateHandStringFromServerResponse(int teamID, List<Card> cards, bool isFirst) {
 		Hand hand = new Hand();
 		Deck deck = CreateDeckFromServerResponse(isFirst ? TeamsConfig.Instance.GetTeamByTeamId(teamID).teamID : teamID, cards);
-		hand.handCards = deck.GetCards();
-		deck.Dispose();
+		hand.handCards = deck.SaveToDeckDataJson();
+		deck.Destroy();
 		return MiniJSON.jsonEncode(hand);
 	}
 
 	public static Hand CreateHandFromServerResponse(int teamID, List<Card> cards) {
 		Deck deck = Deck.CreateEmptyDeck(teamID);
 		deck.cards.AddRange(cards);
-		deck.InitWithCards(true);
+		deck.FillHandFromDeck(true);
 
 		Hand hand = new Hand();
-		hand.handCards = deck.GetCards();
+		hand.handCards = deck.SaveToDeckDataJson();
 
-		deck.Dispose();
+		deck.Destroy();
 
 		return hand;
 	}
@@ -2501,7 +2501,7 @@ public class GameController : MonoBehaviour {
 			// loop runs backwards so removal keeps the indices valid.
 			for(int i = deck.cards.Count - 1; i >= 0; i--) {
 				if(deck.cards[i].IsExtra && deck.cards[i].Counter > 0) {
-					deck.cards[i].Dispose();
+					deck.cards[i].destroyObject();
 					deck.cards.Remove(deck.cards[i]);
 				}
 			}
@@ -2530,7 +2530,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	private void ProcessOnlineGame(bool keepLoadedDecks) {
-		BaseUnit.ResetUnits();
+		BaseUnit.ClearAllUnits();
 
 		GameResponse game = NetworkController.Instance.currentGame;
 		if(game == null) {
@@ -2557,12 +2557,12 @@ public class GameController : MonoBehaviour {
 			// from the server hand.
 			if(!keepLoadedDecks) {
 				deck1 = Deck.CreateEmptyDeck(TeamId1);
-				deck1.Load(myHand.handCards);
+				deck1.LoadFromDeckDataJson(myHand.handCards);
 			}
 			AddExtraCards(deck1, false);
 
 			deck2 = Deck.CreateEmptyDeck(TeamId2);
-			deck2.Load(opponentHand.handCards);
+			deck2.LoadFromDeckDataJson(opponentHand.handCards);
 			AddExtraCards(deck2, true);
 		} else {
 			_currentTeam = Team.TEAM_2;
@@ -2577,12 +2577,12 @@ public class GameController : MonoBehaviour {
 			}
 
 			deck1 = Deck.CreateEmptyDeck(TeamId1);
-			deck1.Load(opponentHand.handCards);
+			deck1.LoadFromDeckDataJson(opponentHand.handCards);
 			AddExtraCards(deck1, true);
 
 			if(!keepLoadedDecks) {
 				deck2 = Deck.CreateEmptyDeck(TeamId2);
-				deck2.Load(myHand.handCards);
+				deck2.LoadFromDeckDataJson(myHand.handCards);
 			}
 			AddExtraCards(deck2, false);
 		}
@@ -2596,8 +2596,8 @@ public class GameController : MonoBehaviour {
 		BaseUnit.lastUID = CurrentMap.lastUID;
 
 		// The saved grid is applied only when decks are kept during a non-replay reload.
-		if(!_isRealTimeReplay && keepLoadedDecks && CurrentMap.tiles != null)
-			GridManager.Instance.Grid.ApplyGridState(CurrentMap.tiles);
+		if(!_isRealTimeReplay && keepLoadedDecks && CurrentMap.gridData != null)
+			GridManager.Instance.Grid.Update(CurrentMap.gridData);
 
 		// During real-time replay the turn's stats are added onto the registered counters instead
 		// of replacing them.
@@ -2615,7 +2615,7 @@ public class GameController : MonoBehaviour {
 			StatsController.registeredEvents = new Hashtable();
 		}
 
-		AchievementsController.InitAchievementsOnMap();
+		AchievementsController.CleanRegisteredAchievements();
 	}
 
 	private void LoadHotSeatGameData() {
@@ -2633,9 +2633,9 @@ public class GameController : MonoBehaviour {
 		numberCurrentTurn = gameData.turnNumber;
 
 		deck1 = Deck.CreateEmptyDeck(TeamId1);
-		deck1.Load(gameData.hand1.handCards);
+		deck1.LoadFromDeckDataJson(gameData.hand1.handCards);
 		deck2 = Deck.CreateEmptyDeck(TeamId2);
-		deck2.Load(gameData.hand2.handCards);
+		deck2.LoadFromDeckDataJson(gameData.hand2.handCards);
 
 		CurrentMap = gameData.map;
 		BaseUnit.lastUID = CurrentMap.lastUID;
@@ -2682,7 +2682,7 @@ public class GameController : MonoBehaviour {
 			StartTurnTimer();
 
 			// With no game time left, artifact damage applies once per turn.
-			if(GameTimeLeft == 0 && !CurrentTurn.HasArtifactsDamagingAction())
+			if(GameTimeLeft == 0 && !CurrentTurn.WasArtifactDamage())
 				StartCoroutine(ApplyArtifactsDamage(null));
 		}
 	}
@@ -2726,6 +2726,8 @@ public class GameController : MonoBehaviour {
 		if(!IsOnlineGame() || onlineGameMode != OnlineGameMode.Blitz)
 			yield break;
 
+		_isTurnAutoSubmitted = true;
+
 		while(!CanPerformTurn()) {
 			if(_isReplaying)
 				SkipReplay = true;
@@ -2746,7 +2748,7 @@ public class GameController : MonoBehaviour {
 			_isSurrendering = false;
 			isUndoing = true;
 			// The turn is undone without popping it from the stack.
-			undoActions.Peek().Undo();
+			undoActions.Peek().UndoAll();
 			isUndoing = false;
 
 			int winner = NetworkController.Instance.currentGame.winner;
@@ -2761,7 +2763,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	private void OnGameTimeOut(Callback callback) {
-		if(IsMyTurn() && !CurrentTurn.HasArtifactsDamagingAction()) {
+		if(IsMyTurn() && !CurrentTurn.WasArtifactDamage()) {
 			if(IsActionAnimationPlaying())
 				SkipReplay = true;
 
@@ -2790,7 +2792,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	private void SendLastBlitzMove() {
-		List<GameActionData> actionsData = CurrentTurn.GetActionsData();
+		List<GameActionData> actionsData = CurrentTurn.GetActionsDataForSendingToServer();
 		if(actionsData.Count > 0) {
 			Request request = NetworkController.Instance.CreateRequest();
 			request.Reset();
@@ -2812,7 +2814,7 @@ public class GameController : MonoBehaviour {
 
 		// Only the next consecutive action number is accepted, apart from action UID 4. A gap
 		// triggers a full reload of blitz moves.
-		if(response.actionNumber - _lastKnownActionsCount == 1 || response.gameAction.actionUID == 4) {
+		if(response.actionNumber - _lastKnownActionsCount == 1 || response.gameAction.UID == 4) {
 			_lastKnownActionsCount = response.actionNumber;
 			blitzReplayActions.Add(response.gameAction);
 		} else {
@@ -2824,7 +2826,7 @@ public class GameController : MonoBehaviour {
 	private void ShowAcceptMovePopup(Tile tile) {
 		HideAcceptMovePopup();
 		_acceptMovePopupInstance = (GameObject)Instantiate(acceptMovePopup);
-		_acceptMovePopupInstance.AddComponent<UIFollow2>().target = GridManager.Instance.GetTileView(tile).transform;
+		_acceptMovePopupInstance.AddComponent<UIFollow2>().target = GridManager.Instance.FindTileBehaviour(tile).transform;
 		_acceptMovePopupInstance.GetComponent<UIFollow2>().NeedZoom = true;
 		EventDelegate.Add(_acceptMovePopupInstance.GetComponent<MoveAcceptPopup>().triger.onClick, new EventDelegate.Callback(delegate() {
 			isMoveConfirmed = true;
@@ -2875,13 +2877,13 @@ public class GameController : MonoBehaviour {
 		if(CompleatedDailyQuestsContainer.Instance.completedQuests.Count == 0 || SceneLoader.Instance.IsLoading) return;
 
 		if(_compleatedDailyQuestsPopupInstance != null && _compleatedDailyQuestsPopupInstance.activeInHierarchy) {
-			_compleatedDailyQuestsPopupInstance.GetComponent<DailyQuestsCompletedPopup>().SetData(CompleatedDailyQuestsContainer.Instance.completedQuests);
+			_compleatedDailyQuestsPopupInstance.GetComponent<DailyQuestsCompletedPopup>().Init(CompleatedDailyQuestsContainer.Instance.completedQuests);
 			return;
 		}
 
 		_compleatedDailyQuestsPopupInstance = (GameObject)Instantiate(dailyQuestsCompleatedPopup);
 		_compleatedDailyQuestsPopupInstance.transform.parent = gameObject.transform;
-		_compleatedDailyQuestsPopupInstance.GetComponent<DailyQuestsCompletedPopup>().SetData(CompleatedDailyQuestsContainer.Instance.completedQuests);
+		_compleatedDailyQuestsPopupInstance.GetComponent<DailyQuestsCompletedPopup>().Init(CompleatedDailyQuestsContainer.Instance.completedQuests);
 	}
 
 	private void OnDailyQuestsLoaded(DailyQuestsResponse response) {
@@ -2894,7 +2896,7 @@ public class GameController : MonoBehaviour {
 		if(questCount == 0) return;
 
 		GameObject dailyQuestsPopupInstance = (GameObject)Instantiate(dailyQuestsPopup);
-		dailyQuestsPopupInstance.GetComponentInChildren<DailyQuestsPopup>().SetData(response);
+		dailyQuestsPopupInstance.GetComponentInChildren<DailyQuestsPopup>().OnDataSetuped(response);
 		PopupStack.Instance.PushPopup(dailyQuestsPopupInstance);
 	}
 	#endregion Daily quests

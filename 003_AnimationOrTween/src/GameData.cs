@@ -20,6 +20,32 @@ public class GameData : JsonInterface
     public int player1Team = 1;
     public int player2Team = 1;
 
+    /// <summary>Hot seat: whose turn it is (the first player's), the map UID, the players' card IDs.</summary>
+    public bool isFirstPlayer = true;
+    public int mapID;
+    public int[] cardsIDFirstPlayer;
+    public int[] cardsIDSecondPlayer;
+
+    // The names the hot seat code uses for the fields above.
+    public int teamFirstPlayer { get { return player1Team; } set { player1Team = value; } }
+    public int teamSeconPlayer { get { return player2Team; } set { player2Team = value; } }
+    public int teamId1 { get { return player1Team; } }
+    public int teamId2 { get { return player2Team; } }
+    public string nicknameFirstP { get { return gameName; } set { gameName = value; } }
+    public string nicknameSecondP { get { return opponentName; } set { opponentName = value; } }
+    public string firstPlayerNickname { get { return gameName; } }
+    public string secondPlayerNickname { get { return opponentName; } }
+    public int avatarIDFirstP { get { return myID; } set { myID = value; } }
+    public int avatarIDSecondP { get { return opponentID; } set { opponentID = value; } }
+    public int turnNumber { get { return state; } }
+    public int currentTurnNumber { get { return state; } set { state = value; } }
+    public bool team { get { return isFirstPlayer; } set { isFirstPlayer = value; } }
+    public Hand hand1 { get { return myHand; } }
+    public Hand hand2 { get { return opponentHand; } }
+    public Hand deckTouch1 { get { return myHand; } }
+    public Hand deckTouch2 { get { return opponentHand; } }
+    public Map currentMap { get { return map; } set { map = value; } }
+
     public GameData() : base()
     {
     }
@@ -87,5 +113,17 @@ public class GameData : JsonInterface
         json["h1"] = myHand;
         json["h2"] = opponentHand;
         json["m"] = map;
+        json["fp"] = isFirstPlayer;
+        json["mid"] = mapID;
+        json["c1"] = cardsIDFirstPlayer;
+        json["c2"] = cardsIDSecondPlayer;
+        if (json.Contains("fp"))
+            isFirstPlayer = (bool)json["fp"];
+        if (json.Contains("mid"))
+            mapID = (int)json["mid"];
+        if (json.Contains("c1"))
+            cardsIDFirstPlayer = ((ArrayList)json["c1"]).asArray<int>();
+        if (json.Contains("c2"))
+            cardsIDSecondPlayer = ((ArrayList)json["c2"]).asArray<int>();
     }
 }

@@ -47,6 +47,20 @@ public class GameData2 : JsonInterface {
 
     public Team firstTurnTeam = Team.TEAM_2;
 
+    /// <summary>
+    /// The scene of the match and the teams of the two decks (JSON keys are the member names).
+    /// </summary>
+    public string mapScene = GameController.defaultScene;
+    public int deckTeamId1 = 1;
+    public int deckTeamId2 = 2;
+
+    /// <summary>
+    /// Avatars of the two sides (-1: none, the side's own avatar is shown).
+    /// </summary>
+    public int ChosenAvatar = -1;
+    public int opponentAvatarUID = -1;
+    public int user2_uid = -1;
+
 
 	/// <summary>
 	/// Listeners are registered in the constructor and removed only in the finalizer, so every
@@ -104,7 +118,7 @@ public class GameData2 : JsonInterface {
         if (expressionVariables != null && expressionVariables.Length > 0) {
             for (int i = 0; i < expressionVariables.Length; i++) {
                 ExpressionVariable expr = expressionVariables[i];
-                gameEval.SetVariable(expr.name, expr.value());
+                gameEval.SetVariable(expr.name, expr.GetValue());
             }
         }
 
@@ -122,13 +136,13 @@ public class GameData2 : JsonInterface {
     void ActionExecuted(GameAction action) {
         if (gameEval != null) {
             gameEval.SetVariable("EXECUTING_ACTION", false);
-            gameEval.SetVariable("ACTIONS_LEFT", GameController.Instance.GetRemainingActions());
+            gameEval.SetVariable("ACTIONS_LEFT", GameController.Instance.GetMaxCountDoableActions());
         }
     }
 
     void UndoCommands() {
         if (gameEval != null) {
-            gameEval.SetVariable("ACTIONS_LEFT", GameController.Instance.GetRemainingActions());
+            gameEval.SetVariable("ACTIONS_LEFT", GameController.Instance.GetMaxCountDoableActions());
         }
     }
 
@@ -177,7 +191,7 @@ public class GameData2 : JsonInterface {
 				c.Counter = 1;
 			};
 
-			d.InitializeDeck(deckData, cb);
+			d.LoadFromDeckDataJson(deckData, cb);
         }
         return d;
     }
@@ -190,11 +204,11 @@ public class GameData2 : JsonInterface {
         bool allVictoryDead = true;
         bool allStomped = true;
 
-        List<BaseUnit> units = BaseUnit.GetAll();
+        List<BaseUnit> units = BaseUnit.GetAllUnits();
         int len = units.Count;
         for (int i = 0; i < len; ++i) {
             BaseUnit u = units[i];
-            if (u == null || !u.IsCountedForVictory(null))
+            if (u == null || !u.IsEnemy(null))
                 continue;
             
             if (u.IsAlive) {
@@ -243,11 +257,11 @@ public class GameData2 : JsonInterface {
         // An empty current deck on the non-AI turn blocks the loss result below.
         bool isEmpty = !GameController.Instance.IsAITurn && GameController.Instance.CurrentDeck.IsEmpty();
 
-        List<BaseUnit> units = BaseUnit.GetAll();
+        List<BaseUnit> units = BaseUnit.GetAllUnits();
         int len = units.Count;
         for (int i = 0; i < len; ++i) {
             BaseUnit u = units[i];
-            if (u == null || !u.IsCountedForDefeat(null))
+            if (u == null || !u.IsAlly(null))
                 continue;
 
             if (u.IsAlive) {
@@ -300,6 +314,12 @@ public class GameData2 : JsonInterface {
         if (json.Contains("e")) earnings = (string)json["e"];
 
 		if(json.Contains("gc")) gridConfig = MiniJsonExtensions.toObject<GridConfig>((Hashtable)json["gc"]);
+		if(json.Contains("mapScene")) mapScene = (string)json["mapScene"];
+		if(json.Contains("deckTeamId1")) deckTeamId1 = (int)json["deckTeamId1"];
+		if(json.Contains("deckTeamId2")) deckTeamId2 = (int)json["deckTeamId2"];
+		if(json.Contains("ChosenAvatar")) ChosenAvatar = (int)json["ChosenAvatar"];
+		if(json.Contains("opponentAvatarUID")) opponentAvatarUID = (int)json["opponentAvatarUID"];
+		if(json.Contains("user2_uid")) user2_uid = (int)json["user2_uid"];
 
 		if(json.Contains("t1")) initialActions1 = (int)json["t1"];
         if (json.Contains("t2")) initialActions2 = (int)json["t2"];
@@ -342,6 +362,12 @@ public class GameData2 : JsonInterface {
         json["e"] = this.earnings;
 
         json["gc"] = this.gridConfig;
+        json["mapScene"] = this.mapScene;
+        json["deckTeamId1"] = this.deckTeamId1;
+        json["deckTeamId2"] = this.deckTeamId2;
+        json["ChosenAvatar"] = this.ChosenAvatar;
+        json["opponentAvatarUID"] = this.opponentAvatarUID;
+        json["user2_uid"] = this.user2_uid;
 
         json["t1"] = this.initialActions1;
         json["t2"] = this.initialActions2;
@@ -415,9 +441,9 @@ public class GameData2 : JsonInterface {
 
     public class HintData : JsonInterface {
 
-        public string text = string.Empty;
-        public string description = string.Empty;
-        public string position = string.Empty;
+        public string hintTitle = string.Empty;
+        public string hintMessage = string.Empty;
+        public string hintPicture = string.Empty;
 
         public HintData() {
 
@@ -425,17 +451,17 @@ public class GameData2 : JsonInterface {
 
         public override void FromJson(Hashtable json) {
             if (json.Contains("t"))
-                this.text = (string)json["t"];
+                this.hintTitle = (string)json["t"];
             if (json.Contains("d"))
-                this.description = (string)json["d"];
+                this.hintMessage = (string)json["d"];
             if (json.Contains("p"))
-                this.position = (string)json["p"];
+                this.hintPicture = (string)json["p"];
         }
 
         public override void ToJsonObject(Hashtable json) {
-            json["t"] = text;
-            json["d"] = description;
-            json["p"] = position;
+            json["t"] = hintTitle;
+            json["d"] = hintMessage;
+            json["p"] = hintPicture;
         }
     }
 }

@@ -37,13 +37,13 @@ public class GameMapCacheManager {
         // Clears both pools and the resources cache first, so a reload replaces earlier entries
         // instead of adding to them.
         Reset();
-        ResourcesHelper.ClearCache();
-		mapEnvCfgPool		= ResourcesHelper.LoadAll<MapEnvironment>("EnvironmentCache");
-		mapConfigPool		= ResourcesHelper.LoadAll<MapConfig>("GameMapCache");
+        ResourcesHelper.UnloadUnused();
+		mapEnvCfgPool		= ResourcesHelper.LoadCachedModel<MapEnvironment>("EnvironmentCache");
+		mapConfigPool		= ResourcesHelper.LoadCachedModel<MapConfig>("GameMapCache");
 
         // Only map configs are initialized here; environment configs are used as loaded.
         foreach (MapConfig mapConfig in mapConfigPool) {
-            mapConfig.Initialize();
+            mapConfig.AttachThisBoardToEnvironments();
         }
     }
 
@@ -89,4 +89,11 @@ public class GameMapCacheManager {
 	public bool containsMapCfgId(int _goID) {
 		return getMapCfgById(_goID) != null;
 	}
+
+	// Names other classes use for the members above.
+	public static GameMapCacheManager Manager { get { return Instance; } }
+	public static void Initialize() { CreateSingleton(); }
+	public MapConfig GetData(int uid) { return getMapCfgById(uid); }
+	public MapEnvironment GetMapGroupByUID(int uid) { return getMapEnvById(uid); }
+	public MapEnvironment GetEnvironmentByUID(int uid) { return getMapEnvById(uid); }
 }

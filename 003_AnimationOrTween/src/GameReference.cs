@@ -114,6 +114,136 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 		get { return gameDetails.opponent.userId; }
 	}
 	
+	// Read by their long names: the lobby status (Constants.GameStatus), the server, the match flags.
+	public int status;
+	public int serverId;
+	public bool hasLogs;
+	public bool opponentAccepted;
+	public string name;
+	public int blitzTimeLimit;
+	public int gameCallback;
+	public int waitingGA;
+	public int waitingForOpponentTeam;
+	// Set by the client: the setup reply's extras and who moved last.
+	public int grf;
+	public int queued;
+	public string message;
+	public int displayMessage;
+	public string worldUpdateMessage;
+	public string background_asset;
+	public string profile_asset;
+	public string overlay_asset;
+	public string opponent_last_moved_by;
+	// Read by their long names as well: the ranked and challenge flags, this player's and the
+	// opponent's teams, whether this player created the game, who moved last.
+	public bool isRanked;
+	public bool isChallenge;
+	public int team;
+	public int opponentTeam;
+	public bool iAmCreator;
+	public int LastPlayer;
+	// Sent by no reply of this server: they keep their defaults.
+	public int AccessType;
+	public int DeckUID;
+	public int challenge;
+	public bool MaxAchivedRank;
+	public bool battleRecordingModeActive;
+	public bool useTeamsConfig;
+	public string whiteUserUID;
+	public ChallengeState challengeState;
+	public DisposeSettings disposeSettings;
+	public GamePreferences preferences = new GamePreferences();
+
+	// The names the handlers read for the values above: the game's id is "i", its state "si", its
+	// type "t" (1: blitz), the opponent's id "u" and the opponent's profile "d"/"o".
+	public int id { get { return challengeId1; } set { challengeId1 = value; } }
+	public int gameId { get { return challengeId1; } set { challengeId1 = value; } }
+	public int gameReferenceUID { get { return challengeId1; } }
+	public int state { get { return gameState; } set { gameState = value; } }
+	public int gameType { get { return challengeType; } }
+	public int SourceUID { get { return userId; } }
+	public string hostName { get { return name; } }
+	public PreferencesResponse toPlayer { get { return gameDetails != null && gameDetails.opponent != null ? gameDetails.opponent : new PreferencesResponse(); } }
+	public TurnSettings DeckConfig { get { return new TurnSettings { TurnTime = blitzTimeLimit, FirstPriorityTime = blitzTimeLimit, FallbackTime = blitzTimeLimit }; } }
+	public CameraPosition cameraPosition { get { return new CameraPosition { playerData = new WaitingState { waitingForOpponentTeam = waitingForOpponentTeam } }; } }
+	public Opponent opponent {
+		get {
+			PreferencesResponse profile = toPlayer;
+			return new Opponent {
+				player = new OpponentPlayer { id = userId },
+				rank = new OpponentRank { name = profile.Name, elo = profile.elo, level = profile.level, wins = profile.wins, losses = profile.losses },
+				socialUser = new OpponentSocialUser { uid = profile.facebookId },
+			};
+		}
+	}
+
+	public class TurnSettings { public int TurnTime; public int FirstPriorityTime; public int FallbackTime; }
+	public class WaitingState { public int waitingForOpponentTeam; }
+	public class CameraPosition { public WaitingState playerData; }
+	public class OpponentPlayer { public int id; }
+	public class OpponentRank { public string name; public int elo; public int level; public int wins; public int losses; }
+	public class OpponentSocialUser { public string uid; }
+	public class Opponent { public OpponentPlayer player; public OpponentRank rank; public OpponentSocialUser socialUser; }
+	public class ChallengeState { public int lifetime; }
+	public class DisposeSettings { public int challengeHasBeenMadeScreenLifetimeSecs; }
+	public class GamePreferences { public GamePreferencesData data = new GamePreferencesData(); }
+	public class GamePreferencesData { public string appUpdateUrl = string.Empty; }
+	public class OpponentAvatar { public string Name; public int UID; }
+	public class OpponentRecord { public OpponentAvatar Avatar; }
+	public class OpponentProfile { public string name; public int avatarImage; public int avatarId; }
+	public class OpponentAccount { public OpponentProfile Profile; }
+	public class BlitzPing { public PreferencesResponse preferencesResponse; }
+
+	// More names the screens read for the values above.
+	public int GameID { get { return challengeId1; } }
+	public int GameStatus { get { return status; } }
+	public bool isFinished { get { return status >= (int)Constants.GameStatus.PLAYER1WON; } }
+	public int currentTurn { get { return challengeId2; } }
+	public bool isBlitz { get { return challengeType == 1; } }
+	public BlitzTimers blitz { get { return blitzTimers; } }
+	public bool isQuickGame { get { return isQuickmatch; } }
+	public bool IsRanked { get { return isRanked; } }
+	public bool Ranked { get { return isRanked; } }
+	public bool ranked { get { return isRanked; } }
+	public bool rankedGame { get { return isRanked; } }
+	public bool isRandomGame { get { return isRanked; } }
+	public bool joined { get { return opponentAccepted; } }
+	public DateTime CreateDate { get { return lastGameTime; } }
+	public DateTime createTime { get { return lastGameTime; } }
+	public DateTime DatePlayed { get { return challengeStartTime; } }
+	public int MyAvatarUID { get { return team; } }
+	public int sendedTeamId { get { return team; } }
+	public int OpponentTeamUID { get { return opponentTeam; } }
+	// 1 when this player created the game (and sits on the host side), else 2.
+	public int User { get { return iAmCreator ? 1 : 2; } }
+	public int opponentId { get { return iAmCreator ? 1 : 2; } }
+	// The opponent: id "u", name "name", profile "d"/"o" (avatar, colour).
+	public int serverIDOpponent { get { return userId; } }
+	public int MmrForBlizz { get { return userId; } }
+	public string ReceiverName { get { return name; } }
+	public string OpponentAvatarName { get { return name; } }
+	public string opponentName { get { return name ?? string.Empty; } }
+	public string opponentNickname { get { return name; } }
+	public string playerNickOpponent { get { return name; } }
+	public int Avatar { get { return toPlayer.avatarId; } }
+	public int avatarID { get { return toPlayer.avatarId; } }
+	public int avatarUID { get { return toPlayer.avatarId; } }
+	public int opponentAvatarUID { get { return toPlayer.avatarId; } }
+	public int OpponentAvatarUID { get { return toPlayer.avatarId; } }
+	public int OpponentAvatarID { get { return toPlayer.avatarId; } }
+	public int MyOldAvatarUID { get { return toPlayer.avatarId; } }
+	public int title { get { return toPlayer.avatarId; } }
+	public int LvlTeamColor { get { return toPlayer.colorHost; } }
+	public int OpponentTeamColor { get { return toPlayer.colorHost; } }
+	public int teamColorIDOpponent { get { return toPlayer.colorHost; } }
+	public int opponentTeamColorUID { get { return toPlayer.colorHost; } }
+	public int teamColorUID { get { return toPlayer.colorHost; } }
+	public int avatar { get { return toPlayer.colorHost; } }
+	public int color { get { return toPlayer.colorHost; } }
+	public OpponentRecord MyOpponent { get { return new OpponentRecord { Avatar = new OpponentAvatar { Name = name, UID = toPlayer.avatarId } }; } }
+	public OpponentAccount OpponentUser { get { return new OpponentAccount { Profile = new OpponentProfile { name = name, avatarImage = toPlayer.avatarId, avatarId = toPlayer.colorHost } }; } }
+	public BlitzPing pingResponce { get { return new BlitzPing { preferencesResponse = toPlayer }; } }
+
 	public GameReference() { }
 	public GameReference(Hashtable json) : base(json) { }
 	/// <summary>
@@ -139,5 +269,20 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 		if (json.Contains("t")) challengeType = (int)json["t"];
 		if (json.Contains("rd")) isReady = (int)json["rd"] == 1;
 		if (json.Contains("qm")) isQuickmatch = (int)json["qm"] == 1;
+		if (json.Contains("status")) status = (int)json["status"];
+		if (json.Contains("serverId")) serverId = (int)json["serverId"];
+		if (json.Contains("hasLogs")) hasLogs = (bool)json["hasLogs"];
+		if (json.Contains("opponentAccepted")) opponentAccepted = (bool)json["opponentAccepted"];
+		if (json.Contains("name")) name = (string)json["name"];
+		if (json.Contains("blitzTimeLimit")) blitzTimeLimit = (int)json["blitzTimeLimit"];
+		if (json.Contains("gameCallback")) gameCallback = (int)json["gameCallback"];
+		if (json.Contains("waitingGA")) waitingGA = (int)json["waitingGA"];
+		if (json.Contains("waitingForOpponentTeam")) waitingForOpponentTeam = (int)json["waitingForOpponentTeam"];
+		if (json.Contains("isRanked")) isRanked = (bool)json["isRanked"];
+		if (json.Contains("isChallenge")) isChallenge = (bool)json["isChallenge"];
+		if (json.Contains("team")) team = (int)json["team"];
+		if (json.Contains("opponentTeam")) opponentTeam = (int)json["opponentTeam"];
+		if (json.Contains("iAmCreator")) iAmCreator = (bool)json["iAmCreator"];
+		if (json.Contains("LastPlayer")) LastPlayer = (int)json["LastPlayer"];
 	}
 }

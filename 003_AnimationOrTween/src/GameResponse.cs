@@ -1,8 +1,6 @@
-using GardenoNetworkingTools;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using P31RestKit;
 
 /// <summary>
 /// Reads one game-state reply. Every key is optional: an absent key leaves the field at its default
@@ -155,7 +153,7 @@ public class GameResponse : CommonResponse
             // the lookup.
             foreach (CardProfile profile in op_cards)
             {
-                ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetUidExtraConfigFromOldUid(profile.c);
+                ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetByID(profile.sku);
                 result.Add(ExtraCardsConfig.Instance.GetCardByUID(extraCardConfig.uid));
             }
             return result.ToArray();
@@ -174,7 +172,7 @@ public class GameResponse : CommonResponse
             List<Card> result = new List<Card>();
             foreach (CardProfile profile in pp_cards)
             {
-                ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetUidExtraConfigFromOldUid(profile.c);
+                ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetByID(profile.sku);
                 result.Add(ExtraCardsConfig.Instance.GetCardByUID(extraCardConfig.uid));
             }
             return result.ToArray();
@@ -292,6 +290,86 @@ public class GameResponse : CommonResponse
        }
     }
 
+    // Read by their long names: the player's side, the match's timing and the per-game counters the
+    // turn submit sends back.
+    public bool isFirstPlayer;
+    public int myTeamId;
+    public int opponentTeamId;
+    public int turnTime;
+    public int winner;
+    public int state;
+    public GameState gameState;
+    public string effects;
+    public int playerPerGame;
+    public int playerPerTurn;
+    public int opponentPerGame;
+    public int opponentPerTurn;
+    public int order;
+    public Hashtable context;
+    // The match's settings, read by their long names (absent ones keep their defaults).
+    public int version;
+    public int MinimumHealth;
+    public int topLimitHealth;
+    public int bottomLimitHealth;
+    public int actionNum;
+    public int allowedExtraCardPerTurn;
+    public int maxUseCount;
+    public int extraCardsTime;
+    public int roundsCountToUseExtraCards;
+    public int cardsPerRound;
+    public int configuration_PowerCardsCount;
+    public int currentTurnIndex;
+    public int gameMode;
+    public int gameTime;
+    public int player2GameTimeLeft;
+    public int timerValue;
+    public int submitCounter;
+    public int usedCardCount;
+    public int opponentUsedCards;
+    public int initDeck2;
+    public int lastGameTime;
+    public bool IsSender;
+    public bool hasFlag;
+    public bool isInvertPlayers;
+    public bool isInvertedMirror;
+    public LastMove lastMove = new LastMove();
+
+    public class LastMove { public int timerShift; }
+
+    // More names the match reads: the turn ("ct"), the actions ("as"), the players' extra cards
+    // ("pp"/"op"), the trophies won ("pr"), the tokens ("pk"), the teams.
+    public int Version { get { return version; } }
+    public int currentTurn { get { return ct; } }
+    public int myTurnNumber { get { return ct; } }
+    public GameActionData[] actionsData { get { return As; } }
+    public CardProfile[] myExtraCards { get { return pp_cards; } }
+    public CardProfile[] opponentExtraCards { get { return op_cards; } }
+    public TrophyDetails[] trophies { get { return trophyDetails; } }
+    public TrophyDetails[] achievements { get { return trophyDetails; } }
+    public int myTeam { get { return myTeamId; } }
+    public int opponentTeam { get { return opponentTeamId; } }
+    public bool isTeam0 { get { return isFirstPlayer; } }
+    public bool HasToken(string key) { return isCardDrop(key); }
+    public bool HasMojika(string key) { return isCardDrop(key); }
+
+    // The names the handlers read for the values above: the map "gd", the actions "td", the hands
+    // "ph"/"oh", the stats "ps"/"os", the turn "ct" (also the match's world) and its revision "y".
+    public string mapJSON { get { return gd; } }
+    public string actions { get { return td; } }
+    public string myHand { get { return ph; } }
+    public string opponentHand { get { return oh; } }
+    public string oppHand { get { return oh; } }
+    public string stats { get { return ps_spawn_ids; } }
+    public string oppStats { get { return os_spawn_ids; } }
+    public int turnNumber { get { return ct; } }
+    public int number { get { return ct; } set { ct = value; } }
+    public int world { get { return ct; } set { ct = value; } }
+    public int worldUpdate { get { return i; } set { i = value; } }
+    public int teamId { get { return myTeamId; } }
+    public bool IsFirstPlayer { get { return isFirstPlayer; } }
+    public bool IsCoPlayerHost { get { return isFirstPlayer; } }
+    public bool iAmCreator { get { return isFirstPlayer; } }
+
     public GameResponse()
 	{
     }
@@ -405,11 +483,65 @@ public class GameResponse : CommonResponse
         if (json.Contains("i"))
             g = (int)json["i"];
 
+        if (json.Contains("isFirstPlayer"))
+            isFirstPlayer = (bool)json["isFirstPlayer"];
+        if (json.Contains("myTeamId"))
+            myTeamId = (int)json["myTeamId"];
+        if (json.Contains("opponentTeamId"))
+            opponentTeamId = (int)json["opponentTeamId"];
+        if (json.Contains("turnTime"))
+            turnTime = (int)json["turnTime"];
+        if (json.Contains("winner"))
+            winner = (int)json["winner"];
+        if (json.Contains("state"))
+            state = (int)json["state"];
+        if (json.Contains("gameState"))
+            gameState = (GameState)(int)json["gameState"];
+        if (json.Contains("effects"))
+            effects = (string)json["effects"];
+        if (json.Contains("playerPerGame"))
+            playerPerGame = (int)json["playerPerGame"];
+        if (json.Contains("playerPerTurn"))
+            playerPerTurn = (int)json["playerPerTurn"];
+        if (json.Contains("opponentPerGame"))
+            opponentPerGame = (int)json["opponentPerGame"];
+        if (json.Contains("opponentPerTurn"))
+            opponentPerTurn = (int)json["opponentPerTurn"];
+        if (json.Contains("order"))
+            order = (int)json["order"];
+        if (json.Contains("context"))
+            context = json["context"] as Hashtable;
+        version = ReadInt(json, "version", version);
+        MinimumHealth = ReadInt(json, "MinimumHealth", MinimumHealth);
+        topLimitHealth = ReadInt(json, "topLimitHealth", topLimitHealth);
+        bottomLimitHealth = ReadInt(json, "bottomLimitHealth", bottomLimitHealth);
+        actionNum = ReadInt(json, "actionNum", actionNum);
+        allowedExtraCardPerTurn = ReadInt(json, "allowedExtraCardPerTurn", allowedExtraCardPerTurn);
+        maxUseCount = ReadInt(json, "maxUseCount", maxUseCount);
+        extraCardsTime = ReadInt(json, "extraCardsTime", extraCardsTime);
+        roundsCountToUseExtraCards = ReadInt(json, "roundsCountToUseExtraCards", roundsCountToUseExtraCards);
+        cardsPerRound = ReadInt(json, "cardsPerRound", cardsPerRound);
+        configuration_PowerCardsCount = ReadInt(json, "configuration_PowerCardsCount", configuration_PowerCardsCount);
+        currentTurnIndex = ReadInt(json, "currentTurnIndex", currentTurnIndex);
+        gameMode = ReadInt(json, "gameMode", gameMode);
+        gameTime = ReadInt(json, "gameTime", gameTime);
+        player2GameTimeLeft = ReadInt(json, "player2GameTimeLeft", player2GameTimeLeft);
+        timerValue = ReadInt(json, "timerValue", timerValue);
+        submitCounter = ReadInt(json, "submitCounter", submitCounter);
+        usedCardCount = ReadInt(json, "usedCardCount", usedCardCount);
+        opponentUsedCards = ReadInt(json, "opponentUsedCards", opponentUsedCards);
+        initDeck2 = ReadInt(json, "initDeck2", initDeck2);
+        lastGameTime = ReadInt(json, "lastGameTime", lastGameTime);
         // This runs after every key has been read, so a -1 coming from this reply or left from an
         // earlier one always ends as int.MaxValue.
         if (gb_pitchTextureUid == -1)
             gb_pitchTextureUid = int.MaxValue;
 	}
+
+    static int ReadInt(Hashtable json, string key, int current)
+    {
+        return json.Contains(key) ? (int)json[key] : current;
+    }
 
     /// <summary>
     /// True only when one of the pk_tokens has card id c equal to cardId. Returns false when there
@@ -424,7 +556,7 @@ public class GameResponse : CommonResponse
 
         foreach(var token in pk_tokens)
         {
-            if (token.c == cardId)
+            if (token.key == cardId)
             {
                 return true;
             }

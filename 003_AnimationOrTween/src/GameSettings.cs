@@ -1,4 +1,3 @@
-using MiniJSON;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
@@ -116,6 +115,10 @@ public class GameSettings
     /// Lazily builds the singleton. It loads saved options first and then fills only the missing
     /// keys, so stored choices win over defaults.
     /// </summary>
+    public static GameSettings Instance {
+        get { return instance; }
+    }
+
     public static GameSettings instance {
         get {
             if (_instance == null) {
@@ -423,5 +426,175 @@ public class GameSettings
     public bool IsRightToLeft () {
         return Application.systemLanguage == SystemLanguage.Arabic
                || _instance._directionality == "ar";
+    }
+    // ---- Tuning values, service keys and option helpers the rest of the game reads ----
+
+    /// <summary>The settings singleton (PushNotificationsController's name for it).</summary>
+    public static GameSettings Active {
+        get { return instance; }
+    }
+
+    /// <summary>Seconds between lobby list fetches that the network layer never goes below.</summary>
+    public static class Config {
+        public const float FETCH_OVERLOAD_NECESSARY_TIME = 5.0f;
+    }
+
+    /// <summary>Random delay range (seconds) before a win or loss animation starts.</summary>
+    public class ResultAnimationDelay {
+        public float c90441e2ce8c1b5e38cadad0c47b7183c = 0.0f;
+        public float c2c16c197d295e67289410c8849825625 = 0.5f;
+    }
+    public static readonly ResultAnimationDelay c17534de224bca4e91e6316405db6e632 = new ResultAnimationDelay();
+
+    public const string NOOB_COMPLETE_TAPJOY_ACTION_ID = "noob_complete";
+    public const string CHALLENGE_COMPLETE_TAPJOY_ACTION_ID = "challenge_complete";
+    public const string tapjoyTutorialNodeSuccessfullyCompletedEvent = "tutorial_node_completed";
+    public const string tapjoyMagnolotStoryCompletedEvent = "story_completed";
+
+    // Analytics keys: none is configured in this build.
+    public static readonly Kontagent.KontagentMode kontagentMode = Kontagent.KontagentMode.Test;
+    public static readonly string kontagentKey = string.Empty;
+    public static readonly string kongregateAPIKey = string.Empty;
+    public static readonly string FlurryID = string.Empty;
+
+    /// <summary>Blitz timing in seconds: a turn, the wait for a first-priority opponent, then for anyone.</summary>
+    public static int blitzTurnTime = 60;
+    public static int blitzFirstPriorityTime = 30;
+    public static int blitzFallbackTime = 60;
+    /// <summary>Seconds a blitz challenge waits for an answer when the game does not say.</summary>
+    public static int defaultBlitzWaitTimer = 60;
+    public static int challengeHasBeenMadeScreenLifetimeSecs = 60;
+
+    /// <summary>Text scale of Arabic labels when a label sets none.</summary>
+    public static readonly float DEFAULT_SCALE_TEXT_SMALL = 0.8f;
+    public static readonly float DEFAULT_SCALE_TEXT_LARGE = 1.0f;
+
+    /// <summary>Match rules: actions a player may do in a turn, cards drawn into the hand.</summary>
+    public int actionsPerTurn = 3;
+    public int turnRestrictionCount = 3;
+    public int MaxActionPointsOnTurn = 3;
+    public int RealTimeCp = 3;
+    public int cardsInHand = 3;
+    public int initialCardsInHand = 3;
+    /// <summary>On a setup draw the hand is filled with units until it holds this many.</summary>
+    public int handLimit = 3;
+    /// <summary>Cards a blitz carousel holds at most.</summary>
+    public int MaxCards = 5;
+    /// <summary>Turns an undo costs.</summary>
+    public int likeCost = 1;
+    public bool needMoveConfirmation = false;
+
+    /// <summary>Seconds between polls: chat while open / closed, game list, lobby, turn notifications.</summary>
+    public float chatPingTimeWhenActivChatSec = 5.0f;
+    public float chatPingTimeWhenNotActivChatSec = PING_MSG_REFRESH_TIME;
+    public float gameListCheckInterval = 30.0f;
+    public float autorefreshTime = 30.0f;
+    public float ClientGetNotificationDelay = 30.0f;
+
+    /// <summary>Idle animation: seconds until a unit falls asleep, and the pause range between idles.</summary>
+    public float timeToCharacterSleep = 20.0f;
+    public float minTimeToRepeatIdle = 5.0f;
+    public float maxTimeToRepeatIdle = 10.0f;
+
+    /// <summary>Days after which the rate-us question comes back, one entry per refusal.</summary>
+    public float[] CancelationIntervals = { 1.0f, 3.0f, 7.0f };
+
+    public float MUSIC_VOLUME = 1.0f;
+
+    public bool CameraFollowMove = true;
+    public bool CameraFollowSpawn = true;
+    public bool CameraFollowTeleport = true;
+    public bool CameraFollowAttack = true;
+    public bool CameraFollowHealing = true;
+    public bool CameraFollowCustomAction = true;
+
+    public Color VictoryNormalText = new Color32(255, 238, 188, 255);
+    public Color DefeatNormalText = new Color32(208, 206, 200, 255);
+    public Color greatHPBarColor = HEALTH_INDICATOR_COLORS[0];
+    public Color mediumHPBarColor = HEALTH_INDICATOR_COLORS[1];
+    public Color lowHPBarColor = HEALTH_INDICATOR_COLORS[2];
+    public Color colorGreenChallenge = new Color32(0x3B, 0xD5, 0x55, 255);
+    static readonly Color32[] HEALTH_INDICATOR_COLORS = {
+        new Color32(0x3B, 0xD5, 0x55, 255), new Color32(255, 233, 0, 255), new Color32(0xFC, 0x50, 0x50, 255) };
+
+    public bool AcceptBlitzMove {
+        get { return ShowAcceptMoveBlitz; }
+        set { ShowAcceptMoveBlitz = value; }
+    }
+
+    /// <summary>The full-screen choice, kept between runs.</summary>
+    public bool fullscreen {
+        get { return PlayerPrefsExt.GetInt("fullscreen", 0) == 1; }
+        set { PlayerPrefsExt.SetInt("fullscreen", value ? 1 : 0); }
+    }
+
+    public void ChangeScreenMode(bool fullScreen) {
+        fullscreen = fullScreen;
+        SetFullScreen(fullScreen);
+    }
+
+    public bool GetBool(Options option) {
+        return GetBoolOption(option);
+    }
+
+    public void SetBool(Options option, bool value) {
+        SetBoolOption(option, value);
+    }
+
+    /// <summary>The language code in use: the stored option, else the built-in default ("en").</summary>
+    public string Language() {
+        string language = GetLanguage();
+        return string.IsNullOrEmpty(language) ? LANGUAGE : language;
+    }
+
+    public string getLanguageAsString() {
+        return Language();
+    }
+
+    public string GetPreferredLanguageCode() {
+        return Language();
+    }
+
+    /// <summary>Prefix of the localized resource files (e.g. Credits/enCredits).</summary>
+    public string GetLocalizationName() {
+        return Language();
+    }
+
+    public bool IsArabicDevice() {
+        return Application.systemLanguage == SystemLanguage.Arabic;
+    }
+
+    public bool showArabicNumbers() {
+        return IsRightToLeft();
+    }
+
+    public void OpenURL(string url) {
+        OpenUrl(url);
+    }
+
+    public void OpenHelpPage() {
+        OpenGuidePage();
+    }
+
+    public void ShowForgotPasswordWebPage() {
+        OpenResetPasswordPage();
+    }
+
+    public void ShareEmailTemplate() {
+        SendInviteEmail();
+    }
+
+    /// <summary>Opens the store page of the game (to rate it, or to get a new version).</summary>
+    public void DoRate() {
+        OpenGooglePlayStorePage();
+    }
+
+    public void openBazaarPage() {
+        OpenGooglePlayStorePage();
+    }
+
+    /// <summary>Analytics: a mission level was started.</summary>
+    public void TrackLevelStarted(string levelName, int packIndex) {
+        Debug.Log("Level started: " + levelName + " (pack " + packIndex + ")");
     }
 }

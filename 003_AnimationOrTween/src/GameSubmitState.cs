@@ -34,11 +34,11 @@ public class GameSubmitState : StateBase
         return base.ToString();
     }
 
-    public override void OnEnterState(FiniteStateAutomaton owner)
+    public override void Enter(FiniteStateAutomaton owner)
     {
-        base.OnEnterState(owner);
+        base.Enter(owner);
         // Read once on enter so that the same listeners added here are removed again in
-        // OnExitState.
+        // Leave.
         this.useServerTurnSubmission = GameController.UseServerTurnSubmission();
         if (this.useServerTurnSubmission)
         {
@@ -54,9 +54,9 @@ public class GameSubmitState : StateBase
         this.submitStatus = SubmitStatus.Submiting;
     }
 
-    public override void OnLeaveState(FiniteStateAutomaton owner)
+    public override void OnStart(FiniteStateAutomaton owner)
     {
-        base.OnLeaveState(owner);
+        base.OnStart(owner);
         GameController gameController = (GameController)owner.Owner;
         // Captured before submission so that a failed submit can reset exactly these cards on
         // exit.
@@ -69,11 +69,11 @@ public class GameSubmitState : StateBase
             this.submitStatus = SubmitStatus.Success;
             if (GameController.gameMode == GameMode.HotSeat)
             {
-                if (gameController.CanPerformCommand() && !GameController.IsSinglePlayerGameMode())
+                if (gameController.CanPerformTurn() && !GameController.IsSinglePlayerGameMode())
                 {
                     this.currentMapBackup.gridHash = GridManager.Instance.Grid.GetHash();
                 }
-                this.currentMapBackup.currentTurn = gameController.CurrentTurn.GetSimpleTurn();
+                this.currentMapBackup.history = gameController.CurrentTurn.GetActionsDataForSendingToServer();
                 if (gameController.CurrentTeam == Team.TEAM_1)
                 {
                     HotSeatController.Instance.currentHotSeatData.deckTouch1.cardIds = gameController.CurrentDeck.GetCardsIds();
@@ -89,7 +89,7 @@ public class GameSubmitState : StateBase
                 HotSeatController.Instance.currentHotSeatData.currentMap = this.currentMapBackup;
                 // The whole hot-seat record is serialized under one key, and Save flushes it so it
                 // survives a restart.
-                PlayerPrefsExt.SetValueString("HSGD", MiniJSON.jsonEncode(HotSeatController.Instance.currentHotSeatData));
+                PlayerPrefsExt.SetString("HSGD", MiniJSON.jsonEncode(HotSeatController.Instance.currentHotSeatData));
                 PlayerPrefsExt.Save();
             }
             return;
@@ -97,21 +97,21 @@ public class GameSubmitState : StateBase
         GameResponse currentGame = NetworkController.Instance.currentGame;
         Request request = NetworkController.Instance.CreateRequest();
         request.addProperty("turnNumber", currentGame.number);
-        if (gameController.CanPerformCommand() && !GameController.IsSinglePlayerGameMode())
+        if (gameController.CanPerformTurn() && !GameController.IsSinglePlayerGameMode())
         {
             this.currentMapBackup.gridHash = GridManager.Instance.Grid.GetHash();
         }
-        this.currentMapBackup.currentTurn = gameController.CurrentTurn.GetSimpleTurn();
+        this.currentMapBackup.history = gameController.CurrentTurn.GetActionsDataForSendingToServer();
         // The hash and simple turn are set on the clone first so they go out inside turnData.
         request.addProperty("turnData", MiniJSON.jsonEncode(this.currentMapBackup));
         // The hand is sent from a copy of the deck, which is cleared once the request has been
         // handed off.
-        Deck deck = Deck.deckFromDeck(gameController.CurrentDeck);
+        Deck deck = Deck.CloneAsBaseDeck(gameController.CurrentDeck);
         Hand hand = new Hand()
         {
-            cardIds = deck.GetCardsIds()
+            handCards = deck.SaveToDeckDataJson()
         };
-        request.addProperty("playerExtra", MiniJSON.jsonEncode(gameController.CurrentTurn.GetExtraCardsIds()));
+        request.addProperty("playerExtra", MiniJSON.jsonEncode(gameController.CurrentTurn.GetExtraCardsSKUUsedInThisTurn()));
         request.addProperty("opponentExtra", "[]");
         request.addProperty("playerHand", MiniJSON.jsonEncode(hand));
         request.addProperty("opponentHand", currentGame.oppHand);
@@ -137,7 +137,7 @@ public class GameSubmitState : StateBase
                 }
         }
         request.addProperty("playerCounters", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
-        if (GameController.onlineGameMode != OnlineMode.UNDEFINED)
+        if (GameController.onlineGameMode != OnlineGameMode.None)
         {
             request.addProperty("turn_timer", gameController.TurnTimeUsed);
         }
@@ -147,19 +147,19 @@ public class GameSubmitState : StateBase
         {
             this.OnTurnSubmitFailed();
         }
-        deck.Clear();
+        deck.Destroy();
     }
 
-    public override StateResult OnProcessState(FiniteStateAutomaton owner)
+    public override StateResult Run(FiniteStateAutomaton owner)
     {
         return this.submitStatus != SubmitStatus.Submiting
              ? StateResult.Finished
              : StateResult.InProgress;
     }
 
-    public override void OnExitState(FiniteStateAutomaton owner)
+    public override void Leave(FiniteStateAutomaton owner)
     {
-        base.OnExitState(owner);
+        base.Leave(owner);
         if (this.useServerTurnSubmission)
         {
             Messenger.RemoveListener("OnTurnSubmitSuccess", new Callback(this.OnTurnSubmitSuccess));
@@ -214,7 +214,7 @@ public class GameSubmitState : StateBase
         DebugUtils.Log("Network error: Could not submit turn. Please try again later.");
     }
 
-    public override void OnResumeState(FiniteStateAutomaton owner)
+    public override void OnResume(FiniteStateAutomaton owner)
     {
     }
 

@@ -22,7 +22,7 @@ public class GameTurn
     {
         if (actionsStack.Count > 0 && actionsStack.Peek() != null)
         {
-            actionsStack.Pop().UndoAction();
+            actionsStack.Pop().Cancel();
         }
     }
 
@@ -103,7 +103,7 @@ public class GameTurn
         for (int i = 0; i < receivedData.Count; i++)
         {
             GameAction action = null;
-            switch (receivedData[i].actionType)
+            switch (receivedData[i].UID)
             {
                 case 1:
                     action = new ApplyUnitAbilitiesAction(null, null);
@@ -118,7 +118,7 @@ public class GameTurn
                     action = new ArtifactsDamagingAction();
                     break;
                 default:
-                    DebugUtils.LogError("Unknown action type: " + receivedData[i].actionType);
+                    DebugUtils.LogError("Unknown action type: " + receivedData[i].UID);
                     break;
             }
 
@@ -144,7 +144,7 @@ public class GameTurn
                 Card card = ((UseCardAction)actionsArray[i]).card;
                 if (card.IsExtra)
                 {
-                    result.Add(ExtraCardsConfig.instance.GetSKUByUID(card.GetUID()));
+                    result.Add(ExtraCardsConfig.Instance.GetSKUByUID(card.GetUID()));
                 }
             }
         }

@@ -11,6 +11,8 @@ public class View
 	public ViewType type;
 	public bool isBanner;
 
+	public ViewType viewType { get { return type; } set { type = value; } }
+
 	public View (ViewType type, bool isBanner)
 	{
 		this.type = type;
@@ -35,6 +37,14 @@ public class GlobalController: MonoBehaviour
 	}
 
 	public Stack<View> viewPath = new Stack<View>();
+
+	/// <summary>
+	/// Name of the menu view on top of the history (for error reports), empty when there is none.
+	/// </summary>
+	public string GetCurrentTabName()
+	{
+		return viewPath.Count > 0 ? viewPath.Peek().type.ToString() : string.Empty;
+	}
 
 	//остальной код класса
 	public Vector3 modalPopupSize = new Vector3 (584f, 450f);

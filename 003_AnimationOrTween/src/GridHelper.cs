@@ -27,7 +27,7 @@ public static class GridHelper {
 			t2 = queue.Dequeue();
 			hash.Add(t2);
 			
-			if(t.Distance(t2) <= f) {
+			if(t.GetMoveCost(t2) <= f) {
 				list.Add(t2);
 				
 				foreach(Tile  t3 in t2.AllNeighbours) {
@@ -52,10 +52,10 @@ public static class GridHelper {
 		}
 		
 		List<Tile> results = new List<Tile>();
-		List<Tile> mapTiles = GridManager.Instance.Grid.AllTiles();
+		List<Tile> mapTiles = GridManager.Instance.Grid.GetCells();
 		
 		foreach(Tile t in mapTiles) {
-			if(source.Distance(t) <= range) {
+			if(source.GetMoveCost(t) <= range) {
 				results.Add(t);
 			}
 		}

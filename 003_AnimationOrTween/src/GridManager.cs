@@ -37,7 +37,7 @@ public class GridManager : MonoBehaviour {
 		
 		_hexGrid = new HexGrid();
 		Vector3 tileSize = Hex.GetComponent<TileBehaviour>().Size;
-		_hexGrid.TileSize = tileSize;
+		_hexGrid.SetGridSize(tileSize);
 		
 		_unitContainer = new GameObject("UnitContainer");
 		_unitContainer.transform.parent = transform;
@@ -61,10 +61,10 @@ public class GridManager : MonoBehaviour {
 			
 			if(GameController.gameMode == GameMode.Tutorial || 
 			   GameController.gameMode == GameMode.Challenge) {
-				_hexGrid.SetTiles(GameController.Instance.gameData2._GridConfig);
+				_hexGrid.LoadConfig(GameController.Instance.gameData2.gridConfig);
 			} else {
 				GridConfig gridConfig = GameMapCacheManager.Instance.GetData(defaultMapId).GridConfig;
-				_hexGrid.SetTiles(gridConfig);
+				_hexGrid.LoadConfig(gridConfig);
 			}
 			// Both teams get fresh victory units whenever the map comes from a config, whether a
 			// stored config or the tutorial or challenge data.
@@ -77,18 +77,18 @@ public class GridManager : MonoBehaviour {
 			// A map-supplied config takes priority; in that case the victory units are left as
 			// they are.
 			if(map.OptionalGridConfig != null) {
-				_hexGrid.SetTiles(map.OptionalGridConfig);
+				_hexGrid.LoadConfig(map.OptionalGridConfig);
 			} else {
 				GridConfig gridConfig = GameMapCacheManager.Instance.GetData(map.GridConfigId).GridConfig;
-				_hexGrid.SetTiles(gridConfig);
+				_hexGrid.LoadConfig(gridConfig);
 				map.stealth = VictoryUnit.GetNewCopy(Team.TEAM_1);
 				map.stealth2 = VictoryUnit.GetNewCopy(Team.TEAM_2);
 			}
 		}
 		Transform hexContainer = _hexContainer.transform;
-		List<Tile> tiles = _hexGrid.AllTiles();
+		List<Tile> tiles = _hexGrid.GetCells();
 		foreach(Tile tile in tiles) {
-			GameObject go = (GameObject)GameObject.Instantiate(Hex, tile.Position, Quaternion.identity);
+			GameObject go = (GameObject)GameObject.Instantiate(Hex, tile.GetPosition(), Quaternion.identity);
 			go.name = "Hex - " + tile;
 			go.transform.parent = hexContainer;
 			
@@ -128,7 +128,7 @@ public class GridManager : MonoBehaviour {
 		
 		boxCollider.isTrigger = true;
 		
-		Vector3 size = _hexGrid.MapSize();
+		Vector3 size = _hexGrid.GetSize();
 		// Flattened so the trigger is a plane the size of the map for click hits.
 		size.y = 0f;
 		
@@ -141,8 +141,7 @@ public class GridManager : MonoBehaviour {
 	/// </summary>
 	public TileBehaviour FindTileBehaviour(Tile tile) {
 		return _tileList.Find(
-			delegate (TileBehaviour tb) { return Point.Compare(tb.tile.AxialCoordinates, 
-															   tile.AxialCoordinates); });
+			delegate (TileBehaviour tb) { return tb.tile.PositionOnGrid == tile.PositionOnGrid; });
 	}
 	
 	/// <summary>
@@ -151,41 +150,41 @@ public class GridManager : MonoBehaviour {
 	private void ShowAvailableMove(Tile tile) {
 		if(GameController.gameMode == GameMode.Tutorial
 		  && TutorialAI.Instance != null
-			&& !TutorialAI.Instance.AllowMove(tile)) {
+			&& !TutorialAI.Instance.IsThisTheTileToGo(tile)) {
 			return;
 		}
 		
-		FindTileBehaviour(tile).ShowMove();
+		FindTileBehaviour(tile).SetMove();
 	}
 	
 	private void ShowAvailableAttack(Tile tile) {
 		if(GameController.gameMode == GameMode.Tutorial
 		  && TutorialAI.Instance != null
-			&& !TutorialAI.Instance.AllowMove(tile)) {
+			&& !TutorialAI.Instance.IsThisTheTileToGo(tile)) {
 			return;
 		}
 		
-		FindTileBehaviour(tile).ShowAttack2();
+		FindTileBehaviour(tile).SetAttack();
 	}
 	
 	private void ShowAvailableSpecial(Tile tile) {
 		if(GameController.gameMode == GameMode.Tutorial
 		  && TutorialAI.Instance != null
-			&& !TutorialAI.Instance.AllowMove(tile)) {
+			&& !TutorialAI.Instance.IsThisTheTileToGo(tile)) {
 			return;
 		}
 		
-		FindTileBehaviour(tile).ShowSpecial2();
+		FindTileBehaviour(tile).SetSpecial();
 	}
 	
 	private void ShowAvailableCard(Tile tile) {
 		if(GameController.gameMode == GameMode.Tutorial
 		  && TutorialAI.Instance != null
-			&& !TutorialAI.Instance.AllowMove(tile)) {
+			&& !TutorialAI.Instance.IsThisTheTileToGo(tile)) {
 			return;
 		}
 		
-		FindTileBehaviour(tile).ShowCard();
+		FindTileBehaviour(tile).SetTarget();
 	}
 	
 	/// <summary>
@@ -215,10 +214,10 @@ public class GridManager : MonoBehaviour {
             IList<Ability> specialAb = unit.GetAbility(AbilityType.Special);
             TileUtils.FilterTileByAbility(results, specialAb, ShowAvailableSpecial);
 			
-			FindTileBehaviour(unit.CurrentTile).ShowSelectedUnit();
+			FindTileBehaviour(unit.CurrentTile).SetSelect();
 		} else {
 			// A dead unit only has its own tile marked, with no range shown.
-			FindTileBehaviour(unit.CurrentTile).ShowSelectedUnitOnly();
+			FindTileBehaviour(unit.CurrentTile).SetSelect();
 		}
 	}
 	
@@ -244,11 +243,11 @@ public class GridManager : MonoBehaviour {
 	}
 
 	public void ClearAll() {
-		_hexGrid.AllTiles().ForEach(tile => { FindTileBehaviour(tile).ClearAll(); });
+		_hexGrid.GetCells().ForEach(tile => { FindTileBehaviour(tile).SetDefault(); });
 	}
 	
 	public void ShowAvailableCard(Card card) {
-		List<Tile> tiles = _hexGrid.AllTiles();
+		List<Tile> tiles = _hexGrid.GetCells();
         
         TileUtils.FilterTileByAbility(tiles, card, ShowAvailableCard);
 	}
@@ -265,7 +264,7 @@ public class GridManager : MonoBehaviour {
         }
 		
 		// The hit point is converted to a tile; points outside the grid give null.
-		Tile t = _hexGrid.RoundedAxialToPixel(UICamera.lastHit.point);
+		Tile t = _hexGrid.GetCell(UICamera.lastHit.point);
 		if(t != null && t.Walkable) {
 			Messenger.Broadcast("OnTileClick", t);
 		}
@@ -276,7 +275,7 @@ public class GridManager : MonoBehaviour {
 			return;
 		}
 		
-		Tile t = _hexGrid.RoundedAxialToPixel(UICamera.lastHit.point);
+		Tile t = _hexGrid.GetCell(UICamera.lastHit.point);
 		if(t != null && t.Walkable) {
 			Messenger.Broadcast<Tile>("OnTileDoubleClick", t);
 		}
@@ -287,7 +286,7 @@ public class GridManager : MonoBehaviour {
 	}
 	
 	private void OnTilePressAndHold() {
-		Tile t = _hexGrid.RoundedAxialToPixel(UICamera.lastHit.point);
+		Tile t = _hexGrid.GetCell(UICamera.lastHit.point);
 		if(t != null && t.Walkable) {
 			Messenger.Broadcast<Tile>("OnTilePressAndHold", t);
 		}
@@ -316,6 +315,6 @@ public class GridManager : MonoBehaviour {
 	}
 	
 	private void ClearAll(Tile t) {
-		FindTileBehaviour(t).ClearAll();
+		FindTileBehaviour(t).SetDefault();
 	}
 }

@@ -33,7 +33,7 @@ public partial class HUD : MonoBehaviour
 		c2ae78581d45c6c7776c0837fba807273.Clear();
 		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.DealOpponentCardBlitzGame);
 		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_PlayerLabelHideAnimation);
-		if (GameController.IsMyBlitzGame() == true && GameController.onlineGameMode == OnlineGameMode.Blitz)
+		if (GameController.IsOnlineGame() == true && GameController.onlineGameMode == OnlineGameMode.Blitz)
 		{
 			c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.ShowAnimationBlitzGame);
 			// The extra hand animation is queued only while replaying in real time and when the
@@ -41,7 +41,7 @@ public partial class HUD : MonoBehaviour
 			if (NetworkController.Instance.currentGame.initDeck2 == 0 && GameController.Instance.IsRealTimeReplaying)
 				c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_OpponentHandAnimation);
 		}
-		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_PlayerInfoShowAnimation);
+		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_PlayerLabelShowAnimation);
 		ce73f94744427d5c896984c8d4ade0bed.SM_OnReplayAnimation();
 	}
 
@@ -51,7 +51,7 @@ public partial class HUD : MonoBehaviour
 			return;
 		IsReplayAnimationPlaying = true;
 		c2ae78581d45c6c7776c0837fba807273.Clear();
-		if (GameController.IsMyBlitzGame() == true && GameController.onlineGameMode == OnlineGameMode.Blitz)
+		if (GameController.IsOnlineGame() == true && GameController.onlineGameMode == OnlineGameMode.Blitz)
 			c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_OpponentHandAnimation);
 		ce73f94744427d5c896984c8d4ade0bed.SM_OnReplayAnimation();
 	}
@@ -97,7 +97,7 @@ public partial class HUD : MonoBehaviour
 	public void HideCardSwapped()
 	{
 		if (c96c1ed925ed209793072e21083880735 != null)
-			c96c1ed925ed209793072e21083880735.Hide();
+			c96c1ed925ed209793072e21083880735.SelfDestroy();
 	}
 
 	public void SM_ShowCardExtraUsing(Callback callback, string texturePath, string description)
@@ -114,14 +114,14 @@ public partial class HUD : MonoBehaviour
 	public void HideCardExtraUsing()
 	{
 		if (c96c1ed925ed209793072e21083880735 != null)
-			c96c1ed925ed209793072e21083880735.Hide();
+			c96c1ed925ed209793072e21083880735.SelfDestroy();
 	}
 
 	void ShowAnimationBlitzGame(string message)
 	{
 		HideOpponentHand();
 		HideOpponentExtra();
-		DealOpponentCardsAnimation(message);
+		DealOpponentCards(message);
 	}
 
 	void SM_OpponentHandAnimation(string message)
@@ -136,10 +136,10 @@ public partial class HUD : MonoBehaviour
 		}
 
 
-		TeamConfig config = TeamsConfig.Instance.GetTeamConfigByUID(TeamHelper.GetPlayerConfigByTeam(GameController.Instance.CurrentTeam));
+		TeamConfig config = TeamsConfig.Instance.GetTeamConfigByUID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
 		ce44ad42b25203a29b487ccd61bd2ec7a = (GameObject)Instantiate(config.gameAreaLabelPrefab);
 		UILabel labelNumber = ce44ad42b25203a29b487ccd61bd2ec7a.transform.Find("LabelNumber").gameObject.GetComponent<UILabel>();
-		labelNumber.text = (GameController.Instance.GetCurrentTurn() + 1).ToString();
+		labelNumber.text = (GameController.Instance.CurrentTurnNumber() + 1).ToString();
 
 		Camera camera = NGUITools.FindCameraForLayer(ce44ad42b25203a29b487ccd61bd2ec7a.layer);
 		float offsetx = NGUIMath.CalculateAbsoluteWidgetBounds(ce44ad42b25203a29b487ccd61bd2ec7a.transform).size.x / 2;
@@ -202,7 +202,7 @@ public partial class HUD : MonoBehaviour
 		UILabel playerLabel_label = playerLabel.transform.GetComponentInChildren<UILabel>();
 		UITexture playerLabel_texture = playerLabel.GetComponentInChildren<UITexture>();
 
-		if (GameController.IsMyBlitzGame() == true)
+		if (GameController.IsOnlineGame() == true)
 		{
 			if (GameController.Instance.CurrentTeam == GameController.Instance.OwnTeam)
 			{
@@ -217,7 +217,7 @@ public partial class HUD : MonoBehaviour
 					mat.mainTexture = playerLabel_texture.mainTexture;
 					playerLabel_texture.material = mat;
 				}
-				playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(GameController.Instance.OwnTeam));
+				playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(GameController.Instance.OwnTeam));
 			}
 			else
 			{
@@ -228,7 +228,7 @@ public partial class HUD : MonoBehaviour
 				// A team value of 0 falls back to the current team colour instead of the
 				// configured colour.
 				if (NetworkController.Instance.Current.team == 0)
-					teamPlayerColor = TeamHelper.GetColorByTeam(GameController.Instance.CurrentTeam);
+					teamPlayerColor = TeamHelper.GetTeamColor(GameController.Instance.CurrentTeam);
 
 				if (playerLabel_texture.material == null)
 				{
@@ -246,9 +246,9 @@ public partial class HUD : MonoBehaviour
 		else if (GameController.gameMode == GameMode.HotSeat)
 		{
 			if (GameController.Instance.CurrentTeam == Team.TEAM_2)
-				playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), HotSeatController.Instance.currentHotSeatData.player2Name);
+				playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), HotSeatController.Instance.currentHotSeatData.opponentName);
 			else if (GameController.Instance.CurrentTeam == Team.TEAM_1)
-				playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), HotSeatController.Instance.currentHotSeatData.player1Name);
+				playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), HotSeatController.Instance.currentHotSeatData.gameName);
 
 			playerLabel_texture.mainTexture = AvatarsConfig.Instance.DefaultAvatar().spriteComponent;
 			if (playerLabel_texture.material == null)
@@ -259,9 +259,9 @@ public partial class HUD : MonoBehaviour
 			}
 
 			if (GameController.Instance.CurrentTeam == Team.TEAM_2)
-				playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(Team.TEAM_2));
+				playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_2));
 			else if (GameController.Instance.CurrentTeam == Team.TEAM_1)
-				playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(Team.TEAM_1));
+				playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 
 		}
 		else if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
@@ -278,7 +278,7 @@ public partial class HUD : MonoBehaviour
 				mat.mainTexture = playerLabel_texture.mainTexture;
 				playerLabel_texture.material = mat;
 			}
-			playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(Team.TEAM_2));
+			playerLabel_texture.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_2));
 		}
 
 		Camera camera = NGUITools.FindCameraForLayer(playerLabel.layer);
@@ -316,7 +316,7 @@ public partial class HUD : MonoBehaviour
 		// Six hand slots: only the last N slots get a card back, where N is the blitz cards still
 		// in hand. With 4 in hand, slots 2 to 5 are filled and slots 0 and 1 stay empty.
 		int index = 6 - GameController.Instance.CurrentDeck.GetBlitzCardsInHand().Count;
-		TeamConfig opponentTeam = TeamsConfig.Instance.GetTeamConfigByUID(TeamHelper.GetPlayerConfigByTeam(GameController.Instance.CurrentTeam));
+		TeamConfig opponentTeam = TeamsConfig.Instance.GetTeamConfigByUID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
 
 		for (int i = index; i < 6; ++i)
 		{
@@ -328,11 +328,11 @@ public partial class HUD : MonoBehaviour
 			back.gameObject.SetActive(false);
 		}
 
-		opponentExtraCarousel.Clear();
+		opponentExtraCarousel.ClearCarousel();
 
 		// Card backs are made for extra cards whose state is anything other than IN_HAND.
 		for (int i = 0; i < GameController.Instance.CurrentDeck.GetExtraCardsInHand().FindAll(
-			s => s.cardState != CardState.IN_HAND).Count; ++i)
+			s => s.GetCardState() != Card.CardState.IN_HAND).Count; ++i)
 		{
 			GameObject go2 = (Instantiate(cardBackPrefab) as GameObject);
 			go2.GetComponentInChildren<UISprite>().spriteName = "extra-120x160";
@@ -341,9 +341,9 @@ public partial class HUD : MonoBehaviour
 			ResourcesHelper.LoadImageAtURL(back2, "HUD/Cards/CardsBack/extra_back");
 			back2.gameObject.SetActive(false);
 
-			opponentExtraCarousel.AddCell(go2);
+			opponentExtraCarousel.LoadCard(go2);
 		}
-		opponentExtraCarousel.CreateCells();
+		opponentExtraCarousel.DispalyCardList();
 		
 				UpdateButtonState();
 
@@ -448,8 +448,8 @@ public partial class HUD : MonoBehaviour
 
 	void DeselectOpponentUsingCard()
 	{
-		TweenPosition.Begin(opponentExtraCarousel.GetCenterObject().gameObject, 0.05f, Vector3.zero);
-		StartCoroutine(UseOpponentExtraCardAnimation(GameObject.Instantiate(opponentExtraCarousel.GetCenterObject().gameObject) as GameObject, true));
+		TweenPosition.Begin(opponentExtraCarousel.FindLeftCard().gameObject, 0.05f, Vector3.zero);
+		StartCoroutine(UseOpponentExtraCardAnimation(GameObject.Instantiate(opponentExtraCarousel.FindLeftCard().gameObject) as GameObject, true));
 	}
 
 	void EnqueueOpponentUsingCard(int index)
@@ -512,12 +512,12 @@ public partial class HUD : MonoBehaviour
 		// rotation at 0.84 + 0.08 s, before the usage is reported and the face is revealed.
 		yield return new WaitForSeconds(1.2f);
 
-		GameController.Instance.SendCardUsageUpdate(go.GetComponent<CardView>());
+		SendCardUsageUpdate(go.GetComponent<CardView>());
 
 		UITexture back = go.transform.GetComponentInChildren<UITexture>();
 		back.gameObject.SetActive(true);
 		// The revealed face is tinted with the colour of the team opposite the own team.
-		back.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(TeamHelper.GetInverseTeam(GameController.Instance.OwnTeam)));
+		back.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(TeamHelper.GetInverseTeam(GameController.Instance.OwnTeam)));
 
 		UISprite back2 = go.transform.GetComponentInChildren<UISprite>();
 		back2.enabled = false;

@@ -111,7 +111,7 @@ public partial class HUD : MonoBehaviour {
         {
             args = new Hashtable();
             args.Add("isLocal", true);
-            args.Add("y", saveDeckY - 200f);
+            args.Add("y", slotsObjectLocalY - 200f);
             args.Add("easetype", iTween.EaseType.easeOutQuad);
             args.Add("time", 0.3f);
             if (!string.IsNullOrEmpty(onCompleteCallback))
@@ -125,9 +125,9 @@ public partial class HUD : MonoBehaviour {
         Transform carouselTf = carousel.transform.parent.parent;
 
         carousel.transform.parent.gameObject.SetActive(true);
-        // Carousel drops 500 units below its saved Y; MoveDeckIn returns it to saveCarouselY, or
+        // Carousel drops 500 units below its saved Y; MoveDeckIn returns it to carouselLocalY, or
         // to 382 when HaveToSendWithThisOne is set.
-        TweenPosition.Begin(carouselTf.gameObject, 0.3f, new Vector3(carouselTf.localPosition.x, saveCarouselY - 500, 0));
+        TweenPosition.Begin(carouselTf.gameObject, 0.3f, new Vector3(carouselTf.localPosition.x, carouselLocalY - 500, 0));
         carouselTf.GetComponent<TweenPosition>().method = UITweener.Method.EaseOut;
     }
 
@@ -231,7 +231,7 @@ public partial class HUD : MonoBehaviour {
         {
             args = new Hashtable();
             args.Add("isLocal", true);
-            args.Add("y", saveDeckY);
+            args.Add("y", slotsObjectLocalY);
             args.Add("easetype", iTween.EaseType.easeOutBack);
             args.Add("time", 0.3f);
             if (!string.IsNullOrEmpty(onCompleteCallback))
@@ -246,7 +246,7 @@ public partial class HUD : MonoBehaviour {
 
         carousel.transform.parent.gameObject.SetActive(true);
 
-        TweenPosition.Begin(carouselTf.gameObject, 0.3f, new Vector3(carouselTf.localPosition.x, HaveToSendWithThisOne ? 382 : saveCarouselY, 0));
+        TweenPosition.Begin(carouselTf.gameObject, 0.3f, new Vector3(carouselTf.localPosition.x, HaveToSendWithThisOne ? 382 : carouselLocalY, 0));
         carouselTf.GetComponent<TweenPosition>().method = UITweener.Method.EaseOut;
 
         // Runs after the tweens start, so the turn order updates while the deck is still sliding
@@ -255,7 +255,7 @@ public partial class HUD : MonoBehaviour {
 
         // The turn banner only appears online, when the opponent is connected and no opponent
         // replay follows this one.
-        if (GameController.IsOnline() && !GameController.Instance.HasOpponentConnectionProblem() && !GameController.Instance.ReplayOpponentAfterMe)
+        if (GameController.IsOnlineGame() && !HasOpponentConnectionProblem() && !GameController.Instance.ReplayOpponentAfterMe)
             PopUpYourTurnSplash("lbl_YourTurn", false);
     }
 
@@ -326,15 +326,15 @@ public partial class HUD : MonoBehaviour {
         if (GameController.gameMode != GameMode.HotSeat)
         {
             //all cards discovered
-            if (GameController.Instance.GetCurrentCarouselEntryCount() == 0 && !GameController.Instance.AllTurnsSentManually())
+            if (GameController.Instance.GetCurrentCarouselEntryCount() == 0 && !AllTurnsSentManually())
                 return;
 
-            if (!GameController.Instance.AllTurnsSentManually() && GameController.gameMode != GameMode.Challenge)
+            if (!AllTurnsSentManually() && GameController.gameMode != GameMode.Challenge)
             {
                 if (state == GameState.Won)
                 {
                     //activate submit points popup
-                    if (!(GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.IsOnline() && GameController.Instance.GetCurrentCarouselEntryCount() == GameSettings.Instance.MaxCards))
+                    if (!(GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.IsOnlineGame() && GameController.Instance.GetCurrentCarouselEntryCount() == GameSettings.Instance.MaxCards))
                     {
                         // The one-second delay lets the end-of-game animation play before the
                         // popup appears.
@@ -354,28 +354,28 @@ public partial class HUD : MonoBehaviour {
         else // hot seat
         {
             //all cards discovered
-            if (GameController.Instance.GetCurrentCarouselEntryCount() == 0 && !GameController.Instance.AllTurnsSentManually())
+            if (GameController.Instance.GetCurrentCarouselEntryCount() == 0 && !AllTurnsSentManually())
             {
                 if (state == GameState.Lost)
                 {
                     // The message names TEAM_1's user as winner when TEAM_1 lost, so the names
                     // follow whose view is current rather than the team labels.
                     if (GameController.Instance.OwnTeam == Team.TEAM_1)
-                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.currentUser_1 + " win " + HotSeatController.Instance.currentHotSeatData.currentUser_2 + " lose.");
+                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.gameName + " win " + HotSeatController.Instance.currentHotSeatData.opponentName + " lose.");
                     else if (GameController.Instance.OwnTeam == Team.TEAM_2)
-                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.currentUser_2 + " win " + HotSeatController.Instance.currentHotSeatData.currentUser_1 + " lose.");
+                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.opponentName + " win " + HotSeatController.Instance.currentHotSeatData.gameName + " lose.");
                 }
                 else if (state == GameState.Won)
                 {
                     if (GameController.Instance.OwnTeam == Team.TEAM_2)
-                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.currentUser_1 + " win " + HotSeatController.Instance.currentHotSeatData.currentUser_2 + " lose.");
+                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.gameName + " win " + HotSeatController.Instance.currentHotSeatData.opponentName + " lose.");
                     else if (GameController.Instance.OwnTeam == Team.TEAM_1)
-                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.currentUser_2 + " win " + HotSeatController.Instance.currentHotSeatData.currentUser_1 + " lose.");
+                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.opponentName + " win " + HotSeatController.Instance.currentHotSeatData.gameName + " lose.");
                 }
             }
             else
             {
-                if (!GameController.Instance.AllTurnsSentManually() && state == GameState.Won)
+                if (!AllTurnsSentManually() && state == GameState.Won)
                     Invoke("IM_ShowSubmitVictoryPopup", 1.0f);
             }
         }
@@ -387,8 +387,8 @@ public partial class HUD : MonoBehaviour {
         {
             GameObject popup = Instantiate(ResourcesHelper.Load("HUD/SubmitVictoryPopup", typeof(GameObject)) as GameObject) as GameObject;
             ConfirmPopup p = popup.GetComponent<ConfirmPopup>();
-            p.onTimeOut = GameController.Instance.SimpleSend;
-            p.onChoice1 = GameController.Instance.SimpleSend;
+            p.onTimeOut = GameController.Instance.OnEndTurnClick;
+            p.onChoice1 = GameController.Instance.OnEndTurnClick;
             p.timerText = Localization.GetString("const_Submit");
             // Timing out after six seconds submits just as choice 1 does, so the result is sent
             // either way.
@@ -401,7 +401,7 @@ public partial class HUD : MonoBehaviour {
     {
         GameObject popup = Instantiate(victoryScreenChallenges) as GameObject;
         popup.GetComponentInChildren<VictoryScreenChallenges>().SetSubmitPointsPopup(GameController.MapUID);
-        popup.GetComponent<Popup>().onCancel = GameController.Instance.SendChallengeScore;
+        popup.GetComponent<Popup>().onCancel = GameController.Instance.OnBack_ExitChallenge;
         PopupStack.Instance.ShowPopup(popup);
         // The camera turns off 0.8 seconds later, after the popup has had time to show.
         Invoke("IM_DeactivateCamera", 0.8f);
@@ -453,8 +453,8 @@ public partial class HUD : MonoBehaviour {
     {
         // With first-turn options, rounds 0 and 1 are both opening rounds, so saving starts after
         // round 1; otherwise it starts after round 0.
-        if (((GameController.Instance.FirstTurnsOptions() && GameController.Instance.GetRoundCounter() > 1)
-            || (!GameController.Instance.FirstTurnsOptions() && GameController.Instance.GetRoundCounter() > 0)))
+        if (((FirstTurnsOptions() && GameController.Instance.GetRoundCounter() > 1)
+            || (!FirstTurnsOptions() && GameController.Instance.GetRoundCounter() > 0)))
         {
             RefreshExtraCards(false);
         }
@@ -495,7 +495,7 @@ public partial class HUD : MonoBehaviour {
     {
         // Existing items are destroyed first, then every card is reset, so the carousel is rebuilt
         // from fresh counters each time.
-        carousel.DestroyItems();
+        carousel.ClearCarousel();
         Card[] actionCards = GameController.Instance.CurrentDeck.cards.FindAll(card => card.InEditedDeck && card.GainType == GameController.GainType.Extra && !card.DiffDeck).ToArray();
         int count = actionCards.Length;
         // Counters must be reset before the loop below, which skips cards whose counter is zero.
@@ -510,7 +510,7 @@ public partial class HUD : MonoBehaviour {
             if (c.viewObj == null && c.Counter > 0)
             {
                 roundItem = (GameObject)Instantiate(extraCardPrefab);
-                carousel.AddRoundItem(roundItem);
+                carousel.LoadCard(roundItem);
                 roundItem.transform.localPosition = Vector3.zero;
                 PreviousExtraRoundItems.Add(roundItem);
                 CardViewExtraController co = roundItem.GetComponentInChildren<CardViewExtraController>();
@@ -529,14 +529,14 @@ public partial class HUD : MonoBehaviour {
             if (c.Counter == 0)
                 c.ResetCounter();
         }
-        carousel.ArrangeItems();
+        carousel.DispalyCardList();
     }
 
     public void ExtraRecalcsmall()
     {
         // Opening rounds (round 0, or rounds 0 and 1 with first-turn options) in modes other than
         // Challenge, Tutorial and HotSeat show the extras; later rounds refresh with false.
-        if (((!GameController.Instance.FirstTurnsOptions() && GameController.Instance.GetRoundCounter() == 0) || (GameController.Instance.FirstTurnsOptions() && (GameController.Instance.GetRoundCounter() == 1 || GameController.Instance.GetRoundCounter() == 0)))
+        if (((!FirstTurnsOptions() && GameController.Instance.GetRoundCounter() == 0) || (FirstTurnsOptions() && (GameController.Instance.GetRoundCounter() == 1 || GameController.Instance.GetRoundCounter() == 0)))
             && GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial && GameController.gameMode != GameMode.HotSeat)
         {
             if (!GameController.Instance.IsRealTimeReplaying)
@@ -587,7 +587,7 @@ public partial class HUD : MonoBehaviour {
         GameObject backupConfirm = PopupStack.Instance.confirmSimple;
         PopupStack.Instance.confirmSimple = confirmRevers;
         // Play is the first choice with no action; only the resign button calls DoResign.
-        PopupStack.Instance.ShowConfirmationPopup("const_DoYouWantToResign", "btn_Play", "btn_Resign", null, GameController.Instance.DoResign);
+        PopupStack.Instance.ShowConfirmationPopup("const_DoYouWantToResign", "btn_Play", "btn_Resign", null, GameController.Instance.Surrender);
         PopupStack.Instance.confirmSimple = backupConfirm;
     }
 
@@ -605,7 +605,7 @@ public partial class HUD : MonoBehaviour {
         else if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
         {
             // Challenge and Tutorial restart the whole challenge instead of the round.
-            PopupStack.Instance.ShowConfirmationPopup("const_DoYouWantToReset", null, GameController.Instance.DoRebeginChallenge);
+            PopupStack.Instance.ShowConfirmationPopup("const_DoYouWantToReset", null, GameController.Instance.RestartChallenge);
         }
         else
             DoReplay();
@@ -616,6 +616,6 @@ public partial class HUD : MonoBehaviour {
         // The replay is prepared before the round restarts, so its state is set when
         // DoRebeginRound runs.
         PrepareReplay();
-        GameController.Instance.DoRebeginRound();
+        GameController.Instance.RequestRevertTurn();
     }
 }

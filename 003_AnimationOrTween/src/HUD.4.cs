@@ -1,15 +1,13 @@
 using UnityEngine;
 using Audio;
 using System;
-using Components;
-using MiniJSON;
 
 public partial class HUD : MonoBehaviour
 {
     public void SetupLabels()
     {
-        string myNick = NicknamesController.getMyNickname();
-        string opponentsNick = NicknamesController.getOpponentNickname();
+        string myNick = NicknamesController.GetMainPlayerNickname();
+        string opponentsNick = NicknamesController.GetOtherPlayerNickname();
 
         if (GameController.gameMode == GameMode.Online)
         {
@@ -182,12 +180,12 @@ public partial class HUD : MonoBehaviour
         // spyglass item or spyglass token is held; otherwise the spyglass description popup is
         // shown instead.
         if (team == GameController.Instance.OwnTeam
-            || ShopController.Instance.HasItem("misc.spyglass" + ShopController.skuSuffix)
+            || ShopController.Instance.AlreadyOwned("misc.spyglass" + ShopController.skuSuffix)
             || NetworkController.Instance.currentGame.HasMojika("token.Spyglass"))
         {
             GameObject clone = (GameObject)GameObject.Instantiate(((GameObject)ResourcesHelper.GetResourceByPath("HUD/ReinforcementContentPrefab", typeof(GameObject))));
             ReinforcementContentPrefab reinforcement = clone.GetComponentInChildren<ReinforcementContentPrefab>();
-            reinforcement.SetupController(team);
+            reinforcement.Initialize(team);
 
             PopupStack.Instance.PushAndShowPopup(clone);
         }
@@ -221,7 +219,7 @@ public partial class HUD : MonoBehaviour
 
             GameObject content = (GameObject)GameObject.Instantiate(((GameObject)ResourcesHelper.GetResourceByPath("HUD/SpyglassDescriptionSpecial", typeof(GameObject))));
 
-            content.GetComponent<SpyglassDescriptionPopup>().Init(config, descrConfig);
+            content.GetComponent<SpyglassDescriptionPopup>().SetCard(config, descrConfig);
 
             content.transform.parent = slidingCmp.slidePanel.transform;
             content.transform.localPosition = new Vector3(270, 0f, -1f);
@@ -238,7 +236,7 @@ public partial class HUD : MonoBehaviour
     {
         GameObject clone = (GameObject)GameObject.Instantiate(((GameObject)ResourcesHelper.GetResourceByPath("HUD/UserInfoPopup", typeof(GameObject))));
         UserInfoPopup popup = clone.GetComponentInChildren<UserInfoPopup>();
-        popup.SetupController(team, CurrentOpponentData);
+        popup.Show(team, CurrentOpponentData);
 
         PopupStack.Instance.PushAndShowPopup(clone, true, position);
     }
@@ -255,7 +253,7 @@ public partial class HUD : MonoBehaviour
         {
             PopupStack.Instance.ShowInfoPopup("const_DoYouWantToQuit", null, ConfirmShowModeChangePopup );
         }
-        else if ( GameController.IsReplay() && NetworkController.Instance.currentGame != null && NetworkController.Instance.currentGame.submitCounter != 0 )
+        else if ( GameController.Instance.IsReplaying() && NetworkController.Instance.currentGame != null && NetworkController.Instance.currentGame.submitCounter != 0 )
         {
             // Cancel submit:
             SM_CancelSubmitForOnlineGame();
@@ -323,13 +321,13 @@ public partial class HUD : MonoBehaviour
 
         // In a replay that was already submitted and not won, the button cancels the submission
         // instead.
-        if ( GameController.IsReplay() && GameController.Instance.CurrentGameState != GameState.Won &&  NetworkController.Instance.currentGame.submitCounter != 0 )
+        if ( GameController.Instance.IsReplaying() && GameController.Instance.CurrentGameState != GameState.Won &&  NetworkController.Instance.currentGame.submitCounter != 0 )
         {
             SM_CancelSubmitForOnlineGame();
             return;
         }
 
-        if ( GameController.gameMode == GameMode.Online && !GameController.Instance.IsInterruptedGame() && !GameController.IsMyTurn() && !GameController.Instance.CheckEndGame() && !this.IsReplayAnimationPlaying )
+        if ( GameController.gameMode == GameMode.Online && !GameController.WasResumed() && !GameController.IsMyTurn() && !GameController.Instance.CheckEndGame() && !IsReplayAnimationPlaying )
         {
             // In blitz the button does nothing while waiting for the opponent; in other online
             // modes it leaves the match.
@@ -340,7 +338,7 @@ public partial class HUD : MonoBehaviour
 
             buttonSubmit.GetComponent<UIToggleButton>().Set( "commit" );
 
-            IM_HidePausePopup();
+            SM_HidePausePopup();
 
             SM_BlitzClockTimeStop();
 
@@ -355,7 +353,7 @@ public partial class HUD : MonoBehaviour
                     if (!GameController.Instance.IsAITurn)
                         SM_ShowVictoryPopup();
                     else
-                        GameController.Instance.ContinueToEnemyTurn();
+                        GameController.Instance.OnEndTurnClick();
 
                     return;
                 }
@@ -370,7 +368,7 @@ public partial class HUD : MonoBehaviour
                     if (GameController.Instance.IsAITurn)
                         SM_ShowVictoryPopup();
                     else
-                        GameController.Instance.ContinueToEnemyTurn();
+                        GameController.Instance.OnEndTurnClick();
                     return;
                 }
             }
@@ -379,11 +377,11 @@ public partial class HUD : MonoBehaviour
             // points have been spent; a full or empty pool submits straight away.
             if ( GameController.Instance.AreThereCardsInDeckIdle() && GameController.Instance.GetActionPointsLeft() < GameSettings.Instance.MaxActionPointsOnTurn &&  GameController.Instance.GetActionPointsLeft() != 0 )
             {
-                PopupStack.Instance.ShowInfoPopup( "const_SubmitTurn", "const_YouHaveUnusedActionPoints", null, GameController.Instance.DrawCardsForRestOfDeck );
+                PopupStack.Instance.ShowInfoPopup( "const_SubmitTurn", "const_YouHaveUnusedActionPoints", null, GameController.Instance.OnEndTurnClick );
             }
             else
             {
-                GameController.Instance.DrawCardsForRestOfDeck();
+                GameController.Instance.OnEndTurnClick();
             }
         }
     }
@@ -448,13 +446,13 @@ public partial class HUD : MonoBehaviour
 
     private void CheckViewAllDeck()
     {
-        if (!GameController.IsReplay())
+        if (!GameController.Instance.IsReplaying())
         {
             // Regrid and recolour only when the card back no longer matches the own team, which
             // means the viewing side changed.
-            if (cardBack.GetComponent<UISprite>().spriteName != TeamsConfig.Instance.GetTeamByUID(TeamHelper.ToTeamId(GameController.Instance.OwnTeam)).TeamCardBackName)
+            if (cardBack.GetComponent<UISprite>().spriteName != TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(GameController.Instance.OwnTeam)).TeamCardBackName)
             {
-                switcher.ForceSetGridType(TeamsConfig.Instance.GetTeamByUID(TeamHelper.ToTeamId(GameController.Instance.OwnTeam)));
+                switcher.SetTeamConfig(TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(GameController.Instance.OwnTeam)));
                 currentTeamColorSprite.color = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
                 UpdateTimerValue();
             }
@@ -488,7 +486,7 @@ public partial class HUD : MonoBehaviour
 
     public void PutCardInTheStaic()
     {
-        if ( !GameController.IsReplay() )
+        if ( !GameController.Instance.IsReplaying() )
         {
             RemoveOldCards();
 
@@ -502,9 +500,9 @@ public partial class HUD : MonoBehaviour
                 BlackScreen.SetActive(true);
 
                 if (GameController.Instance.OwnTeam == Team.TEAM_2)
-                    BlackScreen.GetComponentInChildren<UILabel>().text = NicknamesController.getOpponentNickname();
+                    BlackScreen.GetComponentInChildren<UILabel>().text = NicknamesController.GetOtherPlayerNickname();
                 else if (GameController.Instance.OwnTeam == Team.TEAM_1)
-                    BlackScreen.GetComponentInChildren<UILabel>().text = NicknamesController.getMyNickname();
+                    BlackScreen.GetComponentInChildren<UILabel>().text = NicknamesController.GetMainPlayerNickname();
             }
         }
 
@@ -512,14 +510,14 @@ public partial class HUD : MonoBehaviour
 
         if ( switcher.IsExtraActive )
         {
-            switcher.HideExtraButtons();
+            switcher.ShowCardsPanel();
         }
     }
 
     public void UpdateTimerValue()
     {
         // Clocks update only in replay mode during blitz games.
-        if ( !GameController.IsReplay() )
+        if ( !GameController.Instance.IsReplaying() )
         {
             return;
         }
@@ -548,7 +546,7 @@ public partial class HUD : MonoBehaviour
             CancelInvoke( "IM_ShowRandomTaunt" );
             CancelInvoke( "IM_HideTaunt" );
 
-            SetClockState( true, false );
+            ShowBlitzTimer( true, false );
 
             ClockLeft.SetActive( !isPlayer1 );
             ClockRight.SetActive( isPlayer1 );
@@ -574,11 +572,11 @@ public partial class HUD : MonoBehaviour
         }
         else if ( ( GameController.Instance.CheckEndGame() || GameController.Instance.ReplayOpponentAfterMe ) && !GameController.Instance.IsRealTimeReplaying ) 
         {
-            SetClockState( false, false );
+            ShowBlitzTimer( false, false );
         }
         else if (NetworkController.Instance.currentGame.submitCounter == 0)
         {
-            SetClockState( true, true );
+            ShowBlitzTimer( true, true );
             ClockLeft.SetActive( !isPlayer1 );
             ClockRight.SetActive( isPlayer1 );
 

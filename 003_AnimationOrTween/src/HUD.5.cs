@@ -18,7 +18,7 @@ public partial class HUD : MonoBehaviour {
 
         // Only the local team's deck may be dealt. This guard stops the opponent's cards from
         // being instantiated face-up in the player's hand.
-        if(GameController.Instance.CurrentDeck.TeamId != TeamHelper.GetByte(GameController.Instance.OwnTeam)) {            
+        if(GameController.Instance.CurrentDeck.TeamId != TeamHelper.GetTeamId(GameController.Instance.OwnTeam)) {            
             DebugUtils.Log("Something went wrong. This should not happen in any case. Preventing from watching opponent's cards...");
             return;
         }
@@ -95,7 +95,7 @@ public partial class HUD : MonoBehaviour {
                 // The deal sound plays once per deal, on the first card only, not once for each
                 // card.
                 if(i == 0 && cardDealSound != null) {
-                    PlaySound(cardDealSound);
+                    PlaySoundFX(cardDealSound);
                 }
                 iTween.MoveTo(card, hashtable);
             } else {
@@ -134,7 +134,7 @@ public partial class HUD : MonoBehaviour {
                 iconSprite.spriteName = activeCards[i].spriteName;
                 // The icon is tinted with the team whose turn it currently is, not necessarily
                 // OwnTeam.
-                iconSprite.material.SetColor("_TeamColor", TeamHelper.GetColor(GameController.Instance.CurrentTeam));
+                iconSprite.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(GameController.Instance.CurrentTeam));
             }
             if(activeCards[i].IsVisible) {
                 activeCards[i].UpdateDescription();
@@ -179,7 +179,7 @@ public partial class HUD : MonoBehaviour {
 		if (!GameController.IsOwnGame()) {
 			return;
 		}
-		switcher.SwitchDeck();
+		switcher.SM_SwitchDeck();
 		ShowNextCard();
 	}
     #endregion
@@ -272,7 +272,7 @@ public partial class HUD : MonoBehaviour {
 	/// Shows the pause popup.
 	/// </summary>
 	public void SM_ShowPausePopup() {
-		pausePopup.ShowPopup();
+		pausePopup.OpenPopup();
 	}
 
 	/// <summary>
@@ -287,7 +287,7 @@ public partial class HUD : MonoBehaviour {
 		if(!PopupController.isPopupOpen) {
 			GameObject popupBase = Instantiate(popupBasePrefab) as GameObject;
 			// The popup base is sized to 584 x 514 before its content is attached.
-			popupBase.GetComponent<PopupController>().SetSize(new Vector3(584, 514),true);
+			popupBase.GetComponent<PopupController>().ResizeFrame(new Vector2(584, 514),true);
 			GameObject popup = Instantiate(contentPrefab) as GameObject;
 			// The content sits one unit toward the camera so it renders in front of the popup
 			// base.
@@ -320,7 +320,7 @@ public partial class HUD : MonoBehaviour {
 		UpdateVictoryCounter(Team.TEAM_1, VictoryUnit.GetVictoryCounter(Team.TEAM_1));
 		UpdateVictoryCounter(Team.TEAM_2, VictoryUnit.GetVictoryCounter(Team.TEAM_2));
 		UpdateReplayControlsVisibility();
-		PlayerNamesUpdate();
+		SetupLabels();
 		UpdateCardsCounter();
         ShowMoveNextCardPopup();
 
@@ -370,26 +370,26 @@ public partial class HUD : MonoBehaviour {
         }
 		// && binds tighter than ||. This reads as (replay not playing in real time, or actions
 		// from the current command) and IgnoreSkip is false.
-		if ((gameController.IsReplay() && !gameController.IsRealTimeReplaying || GameController.Instance.ActionsFromCurrentCommand()) && !IgnoreSkip) {
+		if ((gameController.IsReplaying() && !gameController.IsRealTimeReplaying || GameController.Instance.ActionsFromCurrentCommand()) && !IgnoreSkip) {
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(true);
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("replay");
             SetButtonBlockTextAndActive(String.Empty, "const_Skip");
 		}
 		else if(gameController.CurrentGameState != GameState.CheckForNextCommand && GameController.IsOwnGame() &&
-				NetworkController.Instance.currentGame.gm_state != GameModels.GameState.GAME_FINISHED) {
+				NetworkController.Instance.currentGame.winner == 0) {
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(true);
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("replay");
             ShowReplayButtonSettings();
             SetButtonBlockTextAndActive(String.Empty, "const_Continue");
         }
-		else if(gameController.IsRealTimeGameLoadingFinished() &&
-				((gameController.GetCountOfCommandPoints() > 0 && GameController.gameMode != GameMode.Tutorial)
-				|| (GameController.gameMode == GameMode.Tutorial && gameController.CurrentGameState == GameState.CheckForNextCommand && gameController.FTUEIndex == 0))) {
+		else if(IsRealTimeGameLoadingFinished() &&
+				((gameController.GetMaxCountDoableActions() > 0 && GameController.gameMode != GameMode.Tutorial)
+				|| (GameController.gameMode == GameMode.Tutorial && gameController.CurrentGameState == GameState.CheckForNextCommand && FTUEIndex == 0))) {
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(true);
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("commit");
 			// When all real-time command points are still available, the button reads "Submit
 			// turn". Once some are spent it shows the waiting state.
-			if(gameController.GetCountOfCommandPoints() == GameSettings.Instance.RealTimeCp) {
+			if(gameController.GetMaxCountDoableActions() == GameSettings.Instance.RealTimeCp) {
                 SetButtonBlockTextAndActive(String.Empty, "const_SubmitTurn");
                 ShowReplayButtonSettings();
 			} else {
@@ -397,7 +397,7 @@ public partial class HUD : MonoBehaviour {
                 SetCursorHourglass();
             }
 		}
-		else if(gameController.NeedToCreateNewGame() && GameController.onlineGameMode == OnlineGameMode.None) {
+		else if(gameController.CanGoToNextGame() && GameController.onlineGameMode == OnlineGameMode.None) {
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(true);
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("next");
             SetButtonBlockTextAndActive(String.Empty, "const_NextGame");
@@ -419,15 +419,15 @@ public partial class HUD : MonoBehaviour {
             SetCursorHourglass();
         }
         else if(GameController.IsOwnGame() && GameController.onlineGameMode == OnlineGameMode.None &&
-				!gameController.IsRightMove() && !gameController.NeedToCreateNewGame() && !GameController.IsEmptyReplayList &&
-				!gameController.IsReplay() && !IsReplayAnimationPlaying && !SceneLoader.Instance.IsLoading &&
+				!GameController.IsMyTurn() && !gameController.CanGoToNextGame() && !GameController.IsEmptyReplayList &&
+				!gameController.IsReplaying() && !IsReplayAnimationPlaying && !SceneLoader.Instance.IsLoading &&
 				!NetworkController.Instance.IsEnteringGame &&
 				(!GameController.Instance.IsFirstChecking || NetworkController.Instance.IsWSAvailable && !gameController.IsFirstCheckingGamesList)) {
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(true);
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("leave");
             SetButtonBlockTextAndActive(String.Empty, "const_YourGames");
-        } else if((GameController.IsEmptyReplayList && !gameController.IsRealTimeGameLoadingFinished() && !gameController.IsWaitingForNewGame()) ||
-                        gameController.IsReplay() || 
+        } else if((GameController.IsEmptyReplayList && !IsRealTimeGameLoadingFinished() && !IsWaitingForNewGame()) ||
+                        gameController.IsReplaying() || 
                         (!GameController.IsEmptyReplayList &&
                             (!GameController.Instance.IsFirstChecking || 
                             (NetworkController.Instance.IsWSAvailable && !gameController.IsFirstCheckingGamesList))) ||
@@ -472,9 +472,9 @@ public partial class HUD : MonoBehaviour {
             }
             if(Input.GetKeyDown(KeyCode.O)) {
 				if (GameController.IsOwnGame() && !NetworkController.Instance.currentGame.IsFirstPlayer) {
-					CardDeckClick(Team.TEAM_1, team1Label.transform.position);
+					ShowInfo(Team.TEAM_1, team1Label.transform.position);
 				} else {
-					CardDeckClick(Team.TEAM_2, team2Label.transform.position);
+					ShowInfo(Team.TEAM_2, team2Label.transform.position);
 				}
             }
 			if(Input.GetKeyDown(KeyCode.I)) {
@@ -487,9 +487,9 @@ public partial class HUD : MonoBehaviour {
 
 			if(Input.GetKeyDown(KeyCode.P)) {
 				if (GameController.IsOwnGame() && !NetworkController.Instance.currentGame.IsFirstPlayer) {
-					CardDeckClick(Team.TEAM_2, team2Label.transform.position);
+					ShowInfo(Team.TEAM_2, team2Label.transform.position);
 				} else {
-					CardDeckClick(Team.TEAM_1, team1Label.transform.position);
+					ShowInfo(Team.TEAM_1, team1Label.transform.position);
 				}
             }
             // Return submits only while the submit button's collider is enabled.
@@ -520,7 +520,7 @@ public partial class HUD : MonoBehaviour {
     public void SM_ClickOnBlackScreen() {
         GameController.Instance.IsPause = false;
         BlackScreen.SetActive(false);
-        GameController.Instance.StartCheckForNewCommand();
+        IM_RefreshSlots(false);
     }
 
     public void EnableReplayControlsPointers() {
@@ -545,7 +545,7 @@ public partial class HUD : MonoBehaviour {
         TweenPosition.Begin(speechBoard, 0.2f, new Vector3(0, 362, -50));
         TweenPosition tweenPosition = speechBoard.GetComponent<TweenPosition>();
         tweenPosition.method = UITweener.Method.EaseOut;
-        EventDelegate.Add(tweenPosition.onFinished, new EventDelegate.Callback(TweenSpeechEnd));
+        EventDelegate.Add(tweenPosition.onFinished, new EventDelegate.Callback(ShowNecromanceNotification));
     }
     public void TweenSpeechCallback() {
         UITweener tweener = TweenPosition.Begin(speechBoard, 0.2f, new Vector3(0, 520, -50));

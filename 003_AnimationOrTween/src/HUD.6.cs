@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Behave.Runtime;
-using P31;
-using EnemyBehaveLibrary;
 
 public partial class HUD : MonoBehaviour
 {
@@ -151,7 +149,7 @@ public partial class HUD : MonoBehaviour
                         // Selects the card in the carousel without triggering its next-step
                         // callback, so pointing at a card does not advance the flow.
                         rrichcScript.CallNextCallback = false;
-                        rrichcScript.carousel.SelectCard(rrichcScript);
+                        rrichcScript.carousel.SetFocusedCard(rrichcScript);
                     }
                     
                     return;
@@ -188,7 +186,7 @@ public partial class HUD : MonoBehaviour
         {
             GameObject trophiesGO = (GameObject)Instantiate(trophiesPopup);
             trophiesGO.GetComponentInChildren<TrophiesPopup>().onCancel = cancelHandler;
-            trophiesGO.GetComponentInChildren<TrophiesPopup>().ShowTrophiesIcons();    
+            trophiesGO.GetComponentInChildren<TrophiesPopup>().ReplenishTrophies();    
             trophiesGO.GetComponent<Popup>().onCancel = cancelHandler;
             PopupStack.Instance.PushPopup(trophiesGO);
         }
@@ -196,7 +194,7 @@ public partial class HUD : MonoBehaviour
         {
             GameObject trophiesGO = (GameObject)Instantiate(oneTrophyPopup);
             trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().onCancel = cancelHandler;
-            trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().CreateTrophyInfo(NetworkController.Instance.currentGame.trophies[0]);
+            trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().InitData(NetworkController.Instance.currentGame.trophies[0]);
             trophiesGO.GetComponent<Popup>().onCancel = cancelHandler;
             PopupStack.Instance.PushPopup(trophiesGO);
         }
@@ -204,7 +202,7 @@ public partial class HUD : MonoBehaviour
         // Logs one ClaimReward event for each trophy, whichever popup was shown.
         foreach (TrophyDetails td in NetworkController.Instance.currentGame.trophies)
         {
-           KontagentEventTracker.Instance.log("ClaimReward",new object[] {td.trophyID});
+           KontagentEventTracker.Instance.SendEvent("ClaimReward",new object[] {td.trophyID});
         }
     }
 
@@ -217,13 +215,13 @@ public partial class HUD : MonoBehaviour
 		if (game.trophies.Length > 1)
         {
             GameObject trophiesGO = (GameObject)Instantiate(trophiesPopup);
-            trophiesGO.GetComponentInChildren<TrophiesPopup>().ShowTrophiesIcons(game.trophies);
+            trophiesGO.GetComponentInChildren<TrophiesPopup>().ReplenishTrophies(game.trophies);
             PopupStack.Instance.PushPopup(trophiesGO);
         }
         else if (game.trophies.Length == 1)
         {
 			GameObject trophiesGO = (GameObject)Instantiate(oneTrophyPopup);
-            trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().CreateTrophyInfo(game.trophies[0]);
+            trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().InitData(game.trophies[0]);
             PopupStack.Instance.PushPopup(trophiesGO);
         }
     }
@@ -242,7 +240,7 @@ public partial class HUD : MonoBehaviour
         NetworkController.Instance.CommitGame(NetworkController.Instance.Current);
         // A finished blitz game clears the saved turn-timer value, so it is not restored for the
         // next game.
-        if (GameController.cGMode() && GameController.onlineGameMode == OnlineGameMode.Blitz)
+        if (GameController.IsOnlineGame() && GameController.onlineGameMode == OnlineGameMode.Blitz)
         {
             PlayerPrefsExt.DeleteKey("TurnTimerValue");
             PlayerPrefsExt.Save();
@@ -356,7 +354,7 @@ public partial class HUD : MonoBehaviour
 
     public void UpdateReinforcementButtons(bool state)
     {
-        if (GameController.cGMode())
+        if (GameController.IsOnlineGame())
         {
             // The creator and the other player get swapped icons and help configs, so each button
             // keeps the same meaning from either seat.
@@ -490,7 +488,7 @@ public partial class HUD : MonoBehaviour
 
     private void UpdateBlitzTimer(int seconds)
     {
-        if (GameController.cGMode() && GameController.onlineGameMode != OnlineGameMode.Normal && GameController.Instance != null)
+        if (GameController.IsOnlineGame() && GameController.onlineGameMode != OnlineGameMode.None && GameController.Instance != null)
         {
             // The timer label replaces the replay and waiting visuals only while the count is
             // between 1 and the turn length and the turn timer is running. At 0, or before the
@@ -551,7 +549,7 @@ public partial class HUD : MonoBehaviour
     private void LeaveGameAtBlitz()
     {
         // Only online blitz games can be left this way. Every other mode returns without action.
-        if (!GameController.cGMode() || (GameController.cGMode() && GameController.onlineGameMode != OnlineGameMode.Blitz))
+        if (!GameController.IsOnlineGame() || (GameController.IsOnlineGame() && GameController.onlineGameMode != OnlineGameMode.Blitz))
         {
             return;
         }

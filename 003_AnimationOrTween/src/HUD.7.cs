@@ -128,7 +128,7 @@ public partial class HUD : MonoBehaviour
 		SpinnerWaitingBlitz.SetActive(false);
 		labelBlitzTimer.gameObject.SetActive(false);
         
-        currentTeamColorSprite.color = TeamHelper.GetColor(GameController.Instance.OpponentsTeam);
+        currentTeamColorSprite.color = TeamHelper.GetTeamColor(GameController.Instance.OpponentsTeam);
         
         // Only Minutes and Seconds are printed, so hours are dropped; 3725 seconds shows as 02:05.
         TimeSpan t = TimeSpan.FromSeconds( GameController.Instance.GameTimeLeft);
@@ -271,7 +271,7 @@ public partial class HUD : MonoBehaviour
         // Pause opens only when no sliding popup is showing and pause is not already open.
         if (!SlidingPopup.IsAnyPopupOpened && !pausePopup.isOpened)
         {
-            pausePopup.Show();
+            pausePopup.OpenPopup();
         }
 	}
 

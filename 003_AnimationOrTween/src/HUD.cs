@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Scene;
 using UnityEngine;
 
 public partial class HUD : MonoBehaviour {
@@ -205,11 +204,11 @@ public partial class HUD : MonoBehaviour {
 		// The pause popup is optional. Its open and close callbacks are wired only when it is
 		// assigned.
 		if (pausePopup != null) {
-			pausePopup.Opening=OnPopupOpening;
-			pausePopup.Closed = OnPopupClosed;
+			pausePopup.Opening=HideGameInterface;
+			pausePopup.Closed = ShowGameInterface;
 		}
 		InitiateReinforsmentButtons ();
-		InitCardSlots ();
+		InitSlots ();
 		InitializeTurnSounds();
 
 		// set texture for tutorial panel
@@ -249,7 +248,7 @@ public partial class HUD : MonoBehaviour {
 		// gets the team suffix for its own side.
 		switcher.ResetSwitch(TeamsConfig.Instance.getSuffixForTeam(TeamHelper.TeamToShortStringNotation(GameController.Instance.OwnTeam)));
 		opponentDecksSwitcher.ResetSwitch(TeamsConfig.Instance.getSuffixForTeam(TeamHelper.TeamToShortStringNotation(GameController.Instance.OpponentsTeam)));
-		currentTeamColorSprite.color = TeamHelper.TeamToColor (GameController.Instance.OwnTeam);
+		currentTeamColorSprite.color = TeamHelper.GetTeamColor (GameController.Instance.OwnTeam);
 
 		DeselectShowCard(false, false);
 		// The resting Y positions are recorded once. They are read later, so they must be taken
@@ -259,10 +258,10 @@ public partial class HUD : MonoBehaviour {
 		// depth breaks this reference.
 		carouselLocalY = carousel.transform.parent.parent.localPosition.y;
 
-		// Resuming an interrupted live match first resumes the turn by matchmaking id, then
-		// reconnects. It assumes Current.challenge.blitz is populated whenever WasResumed is true.
+		// Resuming an interrupted live match first resumes the turn by the game's id, then
+		// reconnects.
 		if (GameController.WasResumed()) {
-			NetworkController.Instance.PlayTurnResume(NetworkController.Instance.Current.challenge.blitz.matchMakingId, false);
+			NetworkController.Instance.PlayTurnResume(NetworkController.Instance.currentID, false);
 			NetworkController.Instance.PlayReconnect (null);
 		}
 		// Challenge and Tutorial matches are passed false, and every other mode is passed true.
@@ -414,4 +413,706 @@ public partial class HUD : MonoBehaviour {
 		// scene is gone.
 		instance = null;
 	}
+	#region Names the other parts use
+	// The same objects as the fields above, under the names HUD.2 to HUD.7 use.
+	static HUD ce73f94744427d5c896984c8d4ade0bed { get { return instance; } }
+	static Queue<Callback<string>> c2ae78581d45c6c7776c0837fba807273 { get { return undoActionsQueqe; } }
+	CardSwappedController c96c1ed925ed209793072e21083880735 { get { return cardSwappedController; } set { cardSwappedController = value; } }
+	int c571dbc9524d3f53416b821cb47a9d8c2 { get { return availableOpponentHandSlotIndex; } set { availableOpponentHandSlotIndex = value; } }
+	Queue<int> ce23f1abbf0364b347c789e1fca73470c { get { return selectionQueue; } }
+	List<Transform> ceaa0e1f52708af62dec1ff24a0b155da { get { return opponentHandSlots; } }
+	/// <summary>Free hand slots (CreateListOfSlots fills it, FindFirstAvailableSlot takes from it).</summary>
+	BetterList<GameObject> cf4730f2183984df00e046461f7a6c219 { get { return cardSlots; } set { cardSlots = value; } }
+	/// <summary>Resting local Y of the hand slots, taken in Start.</summary>
+	float c0d2dda1573d6db222612ac7804d9ca7a { get { return slotsObjectLocalY; } }
+	/// <summary>True while the extra-card tray is raised and the hand slots are moved down.</summary>
+	bool cabe7d64c98ca08610e8e7c34bf85a1d2 { get { return cardsPanelDown; } set { cardsPanelDown = value; } }
+	/// <summary>With the extra-card tray raised, the deck tween carries the callback and the slots stay where they are.</summary>
+	bool HaveToSendWithThisOne { get { return cardsPanelDown; } }
+
+	/// <summary>The turn banner of the replay animation (one at a time).</summary>
+	GameObject ce44ad42b25203a29b487ccd61bd2ec7a;
+	/// <summary>True while the opponent's blitz hand is shown.</summary>
+	bool ca17f26920894b575a74ebe5cea9ac85b = false;
+	/// <summary>True while the opponent's extra-card panel is shown.</summary>
+	bool c33170e9579904ff541bae159cde8c109 = false;
+	/// <summary>Time (since level load) of the last tap on submit.</summary>
+	float c43e3b37a0ec48309b9a345de7600708b = -1f;
+	/// <summary>True while taunts run on the opponent's timer balloon (it then shows no "Thinking").</summary>
+	bool c758b236572d4e5030f23a957a0bc07f0 = false;
+	/// <summary>True once the clocks are set up for a spectator (ShowBlitzTimerForSpectator).</summary>
+	bool c8c78424f2d72f3674843294662e6dabf = false;
+	/// <summary>The looping warning sound of the last seconds of a blitz turn, null when none plays.</summary>
+	GameObject c87a085bd5d14fa670a4e0b390dcc16cb;
+	/// <summary>Seconds left in a blitz turn when the warning sound starts.</summary>
+	int cef614b593f60c213c258f3383df9be18 = 10;
+	/// <summary>The new-version notice, while it is shown.</summary>
+	GameObject c77f9e764d84f2ff965bc97b1bfdde1f4;
+	/// <summary>True while the Steam exit confirmation is open.</summary>
+	bool c993f6d9624f316839ba512052d0f0bed = false;
+	/// <summary>Index of the last taunt shown, -1 before the first.</summary>
+	int cea52ca5e20eb37fd2fae293dceb2481b = -1;
+
+	bool IsForYourTurnSplash = false;
+	/// <summary>Set when the opponent's extra-card counters no longer match its carousel.</summary>
+	bool opponentDiffDecksCounters = false;
+	/// <summary>The extra-card views built for the current round (destroyed when the round's extras are refreshed).</summary>
+	List<GameObject> PreviousExtraRoundItems = new List<GameObject>();
+	List<GameObject> OpponentPreviousExtraRoundItems = new List<GameObject>();
+	static List<UICamera> lockedCameras = new List<UICamera>();
+	#endregion
+
+	#region Replay animation steps (queued by HUD.2)
+	/// <summary>
+	/// First step of a replay: the "Replay" label, then the next step.
+	/// </summary>
+	void SM_LabelShowAnimation (string message) {
+		ShowReplayLabel ();
+		gameObject.SendMessage (message, SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>
+	/// Right-to-left languages: the turn caption goes on the replay label instead of the sliding banner.
+	/// </summary>
+	void SetSpriteRightButtonExtra (string key, bool show) {
+		if (replayLabel == null)
+			return;
+		replayLabel.text = Localization.Get (key);
+		replayLabel.gameObject.SetActive (show);
+	}
+
+	/// <summary>
+	/// Shows the caption for as long as the banner would slide, then hides it and sends message.
+	/// </summary>
+	IEnumerator RightExtraButtonFire (string message) {
+		if (replayLabel != null)
+			replayLabel.gameObject.SetActive (true);
+		yield return new WaitForSeconds (1.5f);
+		if (replayLabel != null)
+			replayLabel.gameObject.SetActive (false);
+		if (!string.IsNullOrEmpty (message))
+			gameObject.SendMessage (message, SendMessageOptions.DontRequireReceiver);
+	}
+	#endregion
+
+	#region Set-up called from Awake and Start
+	void InitiatePrefabs () {
+		// The skip balloon and the your-turn splash start hidden; PopUpSkipPopup and
+		// PopUpYourTurnSplash scale them in.
+		if (skipPopup != null)
+			skipPopup.transform.localScale = Vector3.zero;
+		if (yourTurnSplash != null)
+			yourTurnSplash.transform.localScale = Vector3.zero;
+	}
+
+	void InitiateReinforsmentButtons () {
+		// Hidden until Start knows the game mode (OnOfflineMode).
+		reinforcment1Button.transform.parent.gameObject.SetActive (false);
+		reinforcment2Button.transform.parent.gameObject.SetActive (false);
+	}
+
+	void InitializeTurnSounds () {
+		turnStartSound = null;
+		c87a085bd5d14fa670a4e0b390dcc16cb = null;
+	}
+
+	/// <summary>
+	/// Lowers the selected card of the hand back into its slot.
+	/// </summary>
+	void DeselectShowCard (bool animated, bool playSound) {
+		currentExtraCardIndex = -1;
+		Card card = GameController.Instance.SelectedCard;
+		if (card != null && card.viewObj != null)
+			TweenPosition.Begin (card.viewObj, animated ? 0.05f : 0f, Vector3.zero);
+		if (playSound && opponentDeselectCardSound != null)
+			PlaySoundFX (opponentDeselectCardSound);
+	}
+
+	/// <summary>
+	/// Reinforcement buttons exist only in games against another player (state true).
+	/// </summary>
+	void OnOfflineMode (bool state) {
+		UpdateReinforcementButtons (state);
+	}
+
+	void RemoveTurnTimer () {
+		StopTaunt ();
+		StopSoundCountdown ();
+		StopGameCountdown ();
+	}
+	#endregion
+
+	#region Message handlers (OnEnable)
+	void OnMapLoaded () {
+		SetupLabels ();
+		SetupAvatars ();
+		UpdateVictoryCounter (Team.TEAM_1, VictoryUnit.GetVictoryCounter (Team.TEAM_1));
+		UpdateVictoryCounter (Team.TEAM_2, VictoryUnit.GetVictoryCounter (Team.TEAM_2));
+		UpdateTeamHealthBar (Team.TEAM_1);
+		UpdateTeamHealthBar (Team.TEAM_2);
+		UpdateReplayControlsVisibility ();
+	}
+
+	void OnEnterGame () {
+		SetupLabels ();
+		SetupAvatars ();
+	}
+
+	void OnHudUpdate () {
+		OnMapLoaded ();
+		UpdateCardsCounter ();
+	}
+
+	/// <summary>
+	/// A new turn: the hand of the team now playing is dealt into the free slots.
+	/// </summary>
+	void OnTurnStart () {
+		IgnoreSkip = false;
+		InitTurnOrderAndDisplay ();
+		IM_RefreshSlots (true);
+		CheckDeckOnEmpty ();
+		UpdateReplayControlsVisibility ();
+	}
+
+	void OnCardsInHandChanged () {
+		IM_RefreshSlots (true);
+	}
+
+	void OnCardsInDeckChanged () {
+		UpdateCardsCounter ();
+	}
+
+	/// <summary>
+	/// A played card leaves the hand: its view goes and its slot is free again.
+	/// </summary>
+	void OnCardUsed (Card card, Tile tile) {
+		card.FinishCardViewAnimation ();
+		if (card.viewObj == null)
+			card.slot = null;
+		OnCardExpired (card, tile);
+		UpdateCardsCounter ();
+	}
+
+	/// <summary>
+	/// An undo may bring cards back to the hand; their views are built again.
+	/// </summary>
+	void OnUndoCard () {
+		IM_RefreshSlots (false);
+	}
+
+	/// <summary>
+	/// The turn is being sent: the hand is cleared (hot seat: the black screen hides it) and the
+	/// countdowns stop.
+	/// </summary>
+	void OnTurnSubmiting () {
+		RemoveTurnTimer ();
+		ScaleDownSubmitButton ();
+		DeselectShowCard (false, false);
+		PutCardInTheStaic ();
+	}
+
+	/// <summary>
+	/// Another popup opens: the pause popup closes.
+	/// </summary>
+	void OnShowPopup () {
+		if (pausePopup != null && pausePopup.isOpened)
+			SM_HidePausePopup ();
+	}
+
+	void OnUnitHealthChanged (BaseUnit unit) {
+		UpdateTeamHealthBar (unit.team);
+		if (unit.CurrentHealth <= 0)
+			ShowInfoPopupOnDeath (unit);
+	}
+
+	void OnHideCards () {
+		MoveDeckOut (null);
+	}
+
+	void OnTimerStarted () {
+		ShowBlitzTimer (true, false);
+		UpdateTimerValue ();
+	}
+
+	/// <summary>
+	/// An opponent's move arrived: it is no longer thinking, so the taunts stop.
+	/// </summary>
+	void OnOpponentActionMade (int actionsCount) {
+		c758b236572d4e5030f23a957a0bc07f0 = false;
+		StopTaunt ();
+		UpdateTimerValue ();
+	}
+
+	/// <summary>
+	/// The friends list arrived: the opponent's entry in it (same uid) becomes the opponent data,
+	/// so the user-info popup shows the friendship.
+	/// </summary>
+	void OnFriendsList (PreferencesResponse[] friends) {
+		if (friends == null || currentOpponentData == null)
+			return;
+		foreach (PreferencesResponse friend in friends) {
+			if (friend != null && friend.uid == currentOpponentData.uid)
+				CurrentOpponentData = friend;
+		}
+	}
+
+	void OnShowOpponentCardsPanel () {
+		ShowOpponentHand (null);
+	}
+
+	void OnOpponentSubmittedTurn () {
+		StopTaunt ();
+		HideOpponentHand ();
+		HideOpponentExtra ();
+	}
+
+	// The handlers below hand the message to the method of HUD.2 to HUD.7 that does the work.
+	/// <summary>
+	/// A failed submit gives the turn back: the hand cleared in OnTurnSubmiting is shown again.
+	/// </summary>
+	void OnTurnSubmited (GameSubmitState.SubmitStatus status) {
+		if (status != GameSubmitState.SubmitStatus.Success)
+			IM_RefreshSlots (false);
+		OnSendOperationComplete (status);
+	}
+	void OnGameStateChanged (GameState state) { OnGameOver (state); }
+	void OnShowUnitInfo () { ShowInfoPopup (); }
+	void OnResignClickHandler () { SoftResign (); }
+	void OnHideDeck () { DeckOff (); }
+	void OnTrophiesEarned (Callback cancelHandler) { ShowTrophies (cancelHandler); }
+	void OnUpdatedAchivments (GameResponse game) { ShowTrophies (game); }
+	void OnGameFinished (Callback cancelHandler) { ShowVictoryScreen (cancelHandler); }
+	void OnShowGameStateLabel () { ShowGameStateLabel (); }
+	void SM_HideGameStateLabel () { HideGameStateLabel (); }
+	void OnShowExtraCardsPanel () { ShowHideLockedCards (); }
+	void OnShowCardsPanel () { ShowHideUnlockedCards (); }
+	void OnShowPlayerProfile (PreferencesResponse opponentData) { SetOpponentData (opponentData); }
+	void OnBlitzTimerChanged (int seconds) { UpdateBlitzTimer (seconds); }
+	void OnBeforeBlitzAutosubmit () { StopCountdown (); }
+	void OnTimerPaused (bool paused) { UpdateClock (paused); }
+	void ShowNewVersionAvailablePopup () { ShowNewVersionAvailable (); }
+
+	// The opponent's live (blitz) moves.
+	void OpponentTurnStarted () { ShowRealTimeReplayAnimation (); }
+	void OnOpponentStartWatchingReplay () { ShowBlitzTimerForSpectator (); }
+	void OnOpponentSelectCard (int index) { UpdateUISelectedCell (index); }
+	void OnOpponentDeSelectCard (int index) { DeselectCard (index); }
+	void OnOpponentUseCard (int index) { EnqueueOpponentUsingCard (index); }
+	void OnOpponentSelectExtraCard (float dragDistance) { opponentExtraCarousel_OnCardSelected (dragDistance); }
+	void OnOpponentDeSelectExtraCard () { OpponentExtraCarousel_OnCardDeselected (); }
+	void OnOpponentUseExtraCardEvent () { DeselectOpponentUsingCard (); }
+	void OnShowOpponentExtraCardsPanel () { ShowOpponentExtra (); }
+	void OnOpponentPressLeftCarousel () { OnClickOpponentLeftScroll (); }
+	void OnOpponentPressRightCarousel () { OnClickOpponentRightScroll (); }
+	void OnOpponentReleaseLeftCarousel () { OnLeftButtonExtra (); }
+	void OnOpponentReleaseRightCarousel () { OnRightButtonExtra (); }
+	#endregion
+
+	#region Hand, slots and counters
+	/// <summary>
+	/// Rebuilds the free-slot list and the views of the cards in hand (animated: dealt from the deck).
+	/// </summary>
+	void IM_RefreshSlots (bool animated) {
+		if (GameController.Instance.CurrentDeck == null)
+			return;
+		CreateListOfSlots ();
+		OnShowDeckContent (animated);
+	}
+
+	/// <summary>
+	/// A free hand slot, null when every slot holds a card.
+	/// </summary>
+	GameObject GetFreeSlot () {
+		if (cf4730f2183984df00e046461f7a6c219 == null || cf4730f2183984df00e046461f7a6c219.size == 0)
+			return null;
+		return FindFirstAvailableSlot ();
+	}
+
+	/// <summary>
+	/// Removes the views of cards that are no longer in hand, so only the hand is shown.
+	/// </summary>
+	void HideDeckContent () {
+		foreach (Card card in GameController.Instance.CurrentDeck.cards) {
+			if (!card.IsInHand && !card.IsExtra && card.viewObj != null) {
+				Destroy (card.viewObj);
+				card.viewObj = null;
+				card.slot = null;
+			}
+		}
+	}
+
+	void PlayerHandAppear () {
+		if (cardsPanel != null && !cardsPanel.activeSelf)
+			cardsPanel.SetActive (true);
+	}
+
+	void UpdateDeckView () {
+		UpdateCardsCounter ();
+		CheckViewAllDeck ();
+	}
+
+	/// <summary>
+	/// After an extra card expired, the carousel shows the next one.
+	/// </summary>
+	void ShowNextCard () {
+		carousel.OnSlideOneCardRightEvent ();
+	}
+
+	/// <summary>
+	/// Clears the extra-card views of the last round; with show set they are built again from the deck.
+	/// </summary>
+	void RefreshExtraCards (bool show) {
+		foreach (GameObject item in PreviousExtraRoundItems) {
+			if (item != null)
+				Destroy (item);
+		}
+		PreviousExtraRoundItems.Clear ();
+		if (GameController.Instance.CurrentDeck == null)
+			return;
+		foreach (Card card in GameController.Instance.CurrentDeck.cards) {
+			if (card.IsExtra && card.viewObj != null) {
+				card.viewObj = null;
+				card.slot = null;
+			}
+		}
+		if (show)
+			ExtraRecalcComplex ();
+	}
+
+	/// <summary>
+	/// Each extra card view shows its card's counter again.
+	/// </summary>
+	void NeedToRecalcCounter () {
+		foreach (CardViewExtraController view in carousel.GetComponentsInChildren<CardViewExtraController> ()) {
+			if (view.card != null)
+				view.Counter = view.card.Counter;
+		}
+	}
+
+	void OpponentExtraRecalc () {
+		opponentDiffDecksCounters = false;
+		OpponentPreviousExtraRoundItems.Clear ();
+		UpdateButtonState ();
+	}
+
+	/// <summary>
+	/// The opponent's carousel stopped on a card: that card is raised.
+	/// </summary>
+	void OnOpponentExtraScrolled () {
+		RoundItemController item = opponentExtraCarousel.GetFirstSelectedItem ();
+		if (item == null)
+			return;
+		PlaySoundFX (opponentSelectCardSound);
+		TweenPosition.Begin (item.gameObject, 0.05f, new Vector3 (0, 50, 0));
+	}
+
+	/// <summary>
+	/// The opponent's blitz controls: the extra panel is shown only when it holds cards.
+	/// </summary>
+	void UpdateButtonState () {
+		bool hasExtra = opponentExtraCarousel.GetComponentsInChildren<RoundItemController> ().Length > 0;
+		if (!hasExtra && c33170e9579904ff541bae159cde8c109)
+			HideOpponentExtra ();
+	}
+
+	void ExtraHUDUpdate () {
+		if (GameController.IsOnlineGame ())
+			UpdateExtraCardsSwitcher ();
+		UpdateCardsCounter ();
+	}
+
+	/// <summary>
+	/// Shows whose turn it is: the team colour of the current team.
+	/// </summary>
+	void InitTurnOrderAndDisplay () {
+		currentTeamColorSprite.color = TeamHelper.GetTeamColor (GameController.Instance.CurrentTeam);
+		UpdateCardsCounter ();
+	}
+
+	void UpdateVictoryCounter (Team team, int count) {
+		Indicator indicator = team == Team.TEAM_1 ? indicator1 : indicator2;
+		if (indicator != null)
+			indicator.LablelValue = count;
+	}
+
+	/// <summary>
+	/// A team's health bar: the health of its units on the field against their maximum.
+	/// </summary>
+	void UpdateTeamHealthBar (Team team) {
+		int health = 0;
+		int maxHealth = 0;
+		foreach (BaseUnit unit in BaseUnit.GetAllUnits ()) {
+			if (unit.team != team)
+				continue;
+			health += Mathf.Max (unit.CurrentHealth, 0);
+			maxHealth += unit.MaxHealth;
+		}
+		IM_SetTeamBarColor (team, maxHealth > 0 ? (float)health / maxHealth : 0f);
+	}
+
+	/// <summary>
+	/// The undo button is shown while the player plays, not while a turn is replayed.
+	/// </summary>
+	void UpdateReplayControlsVisibility () {
+		if (undoButton != null)
+			undoButton.SetActive (!GameController.Instance.IsReplaying ());
+	}
+	#endregion
+
+	#region Match state the match core does not keep
+	/// <summary>
+	/// Turns are sent by the submit button or by the blitz timer; no record of which says "all by
+	/// hand", so no game counts as such.
+	/// </summary>
+	bool AllTurnsSentManually () {
+		return false;
+	}
+
+	/// <summary>
+	/// This game has no opening-round options: only round 0 is an opening round.
+	/// </summary>
+	bool FirstTurnsOptions () {
+		return false;
+	}
+
+	/// <summary>
+	/// The opponent's connection is not watched in a match.
+	/// </summary>
+	bool HasOpponentConnectionProblem () {
+		return false;
+	}
+
+	/// <summary>
+	/// A live game is loaded once its stored moves are replayed.
+	/// </summary>
+	bool IsRealTimeGameLoadingFinished () {
+		return !GameController.Instance.IsReplaying ();
+	}
+
+	/// <summary>
+	/// The match never waits for a new game to be created.
+	/// </summary>
+	bool IsWaitingForNewGame () {
+		return false;
+	}
+
+	/// <summary>
+	/// Step of the first-time tutorial flow; there is only the start.
+	/// </summary>
+	int FTUEIndex {
+		get { return 0; }
+	}
+
+	/// <summary>
+	/// An opponent's card was revealed: the card-usage markers of its deck are brought up to date.
+	/// </summary>
+	void SendCardUsageUpdate (CardView view) {
+		opponentDecksSwitcher.UgradeDeckUsage ();
+	}
+	#endregion
+
+	#region Submit button
+	/// <summary>
+	/// The submit button's caption: text, then the localized key.
+	/// </summary>
+	void SetButtonBlockTextAndActive (string text, string key) {
+		UILabel label = buttonSubmit.GetComponentInChildren<UILabel> ();
+		if (label != null)
+			label.text = text + (string.IsNullOrEmpty (key) ? string.Empty : Localization.Get (key));
+	}
+
+	/// <summary>
+	/// Waiting: the button stops pulsing.
+	/// </summary>
+	void SetCursorHourglass () {
+		ScaleDownSubmitButton ();
+	}
+
+	void ShowSubmitButtonSettings () {
+		SetButtonBlockTextAndActive (string.Empty, "const_SubmitTurn");
+	}
+
+	void ShowReplayButtonSettings () {
+		ScaleDownSubmitButton ();
+	}
+
+	void SM_CancelSubmitForOnlineGame () {
+		PopupStack.Instance.ShowConfirmationPopup ("const_DoYouWantToReplay", null, DoReplay);
+	}
+
+	/// <summary>
+	/// The end of a challenge or tutorial: the challenge's victory popup when the player won,
+	/// else the victory screen (which shows the defeat).
+	/// </summary>
+	void SM_ShowVictoryPopup () {
+		if (GameController.Instance.CurrentGameState == GameState.Won && !GameController.Instance.IsAITurn && victoryScreenChallenges != null) {
+			ShowSubmitPointsPopupCallout ();
+			return;
+		}
+		GameObject vsScreen = (GameObject)Instantiate (victoryScreen);
+		vsScreen.GetComponentInChildren<VictoryScreen1> ().ShowVictoryScreen ();
+		PopupStack.Instance.PushPopup (vsScreen);
+	}
+
+	void PrepareReplay () {
+		StopTaunt ();
+		HideReplayLabel ();
+		DeselectShowCard (false, false);
+	}
+
+	/// <summary>
+	/// Reports the outcome of a finished online game to analytics.
+	/// </summary>
+	void SendTrainingEvolution () {
+		KontagentEventTracker.Instance.SendEvent ("TrainingEvolution", new object[] { GameController.Instance.CurrentGameState.ToString () });
+	}
+
+	/// <summary>
+	/// No IQ-test popup exists in this game; nothing is shown.
+	/// </summary>
+	void TestingIQPopup () {
+	}
+	#endregion
+
+	#region Blitz clocks, taunts and sounds
+	void SM_BlitzClockTimeStop () {
+		StopSoundCountdown ();
+		StopGameCountdown ();
+	}
+
+	/// <summary>
+	/// In an online blitz game, while the opponent plays, taunts start on its balloon.
+	/// </summary>
+	void SM_TryPlayAutoTaunt () {
+		if (GameController.IsOnlineGame () && GameController.onlineGameMode == OnlineGameMode.Blitz && !GameController.IsMyTurn ()) {
+			c758b236572d4e5030f23a957a0bc07f0 = true;
+			ReadyForTaunt ();
+		}
+	}
+
+	void StartSoundCountdown () {
+		if (!IsInvoking ("IM_PlayTimerBeep"))
+			InvokeRepeating ("IM_PlayTimerBeep", 0f, 1f);
+	}
+
+	void StopSoundCountdown () {
+		CancelInvoke ("IM_PlayTimerBeep");
+	}
+
+	void IM_PlayTimerBeep () {
+		if (timerBeepSound != null)
+			PlaySoundFX (timerBeepSound);
+	}
+
+	/// <summary>
+	/// Stops the warning sound of the last seconds.
+	/// </summary>
+	void StopGameCountdown () {
+		if (c87a085bd5d14fa670a4e0b390dcc16cb != null)
+			Destroy (c87a085bd5d14fa670a4e0b390dcc16cb);
+		c87a085bd5d14fa670a4e0b390dcc16cb = null;
+	}
+
+	void UpdateBlitzTimerColor () {
+		labelBlitzTimer.color = GameController.Instance.TurnTimer <= cef614b593f60c213c258f3383df9be18 ? Color.red : Color.white;
+	}
+
+	void FreezRealTimeReplay () {
+		GameController.Instance.IsPause = true;
+	}
+
+	void UnFreezRealTimeReplay (string message) {
+		GameController.Instance.IsPause = false;
+	}
+
+	/// <summary>
+	/// Leaving a blitz game when its time is up: resign, ask first, or leave at once.
+	/// </summary>
+	void LeaveAtBlitzTimer (bool askFirst, bool resign) {
+		if (resign)
+			SoftResign ();
+		else if (askFirst)
+			SM_Exit ();
+		else
+			ConfirmShowModeChangePopup ();
+	}
+	#endregion
+
+	#region Called by the match (GameController, tutorial actions)
+	/// <summary>
+	/// Blocks the game's input (the cameras of other layers than the HUD's) during replays.
+	/// </summary>
+	public static void LockInput () {
+		foreach (UICamera uiCamera in UICamera.list.ToArray ()) {
+			if (uiCamera.enabled && (instance == null || uiCamera.gameObject.layer != instance.gameObject.layer)) {
+				uiCamera.enabled = false;
+				lockedCameras.Add (uiCamera);
+			}
+		}
+	}
+
+	public static void UnlockInput () {
+		foreach (UICamera uiCamera in lockedCameras) {
+			if (uiCamera != null)
+				uiCamera.enabled = true;
+		}
+		lockedCameras.Clear ();
+	}
+
+	public static bool IsInputLocked {
+		get { return lockedCameras.Count > 0; }
+	}
+
+	public void SetSkipButtonVisibility (bool visible) {
+		if (skipPopup != null)
+			skipPopup.SetActive (visible);
+	}
+
+	public void EnableSkipStartTutorialChallengeButton () {
+		IgnoreSkip = false;
+		SetSkipButtonVisibility (true);
+	}
+
+	public void ShowReplayLabel () {
+		if (replayLabel == null)
+			return;
+		replayLabel.text = Localization.Get ("const_Replay");
+		replayLabel.gameObject.SetActive (true);
+	}
+
+	public void HideReplayLabel () {
+		if (replayLabel != null)
+			replayLabel.gameObject.SetActive (false);
+	}
+
+	/// <summary>
+	/// An undo in a challenge: the pointer at the undo button goes away.
+	/// </summary>
+	public void ReleaseSelectedUndoAction () {
+		DisableReplayControlsPointers ();
+	}
+
+	/// <summary>
+	/// A lost challenge: the hand, the pointers and the submit button are hidden, then callback runs.
+	/// </summary>
+	public void HideControls (Callback callback) {
+		DisableReplayControlsPointers ();
+		HideHelpPointer ();
+		HideSubmitPointer ();
+		HideSwitcherPointer ();
+		MoveDeckOut (null);
+		if (submitContainer != null)
+			submitContainer.SetActive (false);
+		if (callback != null)
+			callback ();
+	}
+
+	/// <summary>
+	/// Extra cards were added to the own deck: the extra-card views are built again.
+	/// </summary>
+	public void RefreshCards () {
+		RefreshExtraCards (true);
+		UpdateCardsCounter ();
+	}
+	#endregion
 }

@@ -33,7 +33,7 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
 
         // Pull covers every tile between target and attacker except the last, scaled by 1.7 units
         // per tile; a target three tiles away moves (3-1)*1.7 = 3.4 units.
-        pullDistance = (target.GetTile().DistanceTo(enemyUnit.GetTile()) - 1) * 1.7f;
+        pullDistance = (target.GetTile().GetMoveCost(enemyUnit.GetTile()) - 1) * 1.7f;
 
         // The fields must be set before the base Enter runs, since Run and Leave read them.
         base.Enter(fsaOwner);
@@ -42,7 +42,7 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
 
     public override StateResult Run(FiniteStateAutomaton fsaOwner)
     {
-        if (enemyUnit.animationController.AnimationExist(AnimationType.ATTACK))
+        if (enemyUnit.animationController.IsPlaying(AnimationType.ATTACK))
         {
             if (isHitting)
             {
@@ -54,7 +54,7 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
         }
         else
         {
-            return new StateResult(StateResult.Code.RunNewState, stateLeave);
+            return new StateResult(StateResult.Code.RunNewState, nextState);
         }
     }
 
@@ -65,32 +65,32 @@ public class HarpoonerSpecialAttackState : SpecialAttackState
         // wherever the target stands when the state is left.
         Tile tile = target.GetTile();
         TilePropertyChangeCommand command = new TilePropertyChangeCommand();
-        command.Sender = target.GetTile();
+        command.value2 = target.GetTile();
         // Same per-tile offset as the pull in Enter, measured again from the target's current
         // tile.
-        command.Receiver = GridManager.Instance.Grid.GetTile(tile.GetCoordinatesAxial() + direction * (float) (tile.DistanceTo(enemyUnit.GetTile()) - 1) * 1.7f);
-        command.SetCallback(new Callback<Tile>(target.SetTile));
+        command.value1 = GridManager.Instance.Grid.GetCell(tile.GetPosition() + direction * (float) (tile.GetMoveCost(enemyUnit.GetTile()) - 1) * 1.7f);
+        command.SetValues(new Callback<Tile>(target.AddTile));
 
-        GameController.Instance.AddCommand(command);
+        GameController.Instance.PerformCommand(command);
 
         base.Leave(fsaOwner);
     }
 
-    public override void OnInterrupted(bool wasForceToLeave)
+    public override void OnInterrupted(FiniteStateAutomaton fsaOwner)
     {
-        // A forced leave queues no tile change; only an interruption during the hit does.
-        if (isHitting && !wasForceToLeave)
+        // Only an interruption during the hit queues the tile change.
+        if (isHitting)
         {
             Tile tile = target.GetTile();
             TilePropertyChangeCommand command = new TilePropertyChangeCommand();
-            command.Sender = target.GetTile();
+            command.value2 = target.GetTile();
             // Uses the distance stored in Enter rather than recomputing it from the current tiles.
-            command.Receiver = GridManager.Instance.Grid.GetTile(tile.GetCoordinatesAxial() + direction * pullDistance);
-            command.SetCallback(new Callback<Tile>(target.SetTile));
+            command.value1 = GridManager.Instance.Grid.GetCell(tile.GetPosition() + direction * pullDistance);
+            command.SetValues(new Callback<Tile>(target.AddTile));
 
-            GameController.Instance.AddCommand(command);
+            GameController.Instance.PerformCommand(command);
         }
-        base.OnInterrupted(wasForceToLeave);
+        base.OnInterrupted(fsaOwner);
     }
 
     #endregion

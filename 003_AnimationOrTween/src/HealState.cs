@@ -27,9 +27,9 @@ public class HealState : ApplicableState
     {
         base.FixedUpdate(fsaOwner);
         BaseCharacter character = (BaseCharacter) fsaOwner.Owner;
-        if (!character.animationController.AnimationExist(AnimationType.HEAL))
+        if (!character.animationController.IsPlaying(AnimationType.HEAL))
         {
-            fsaOwner.ChangeState(stateLeave);
+            fsaOwner.ChangeState(nextState);
         }
     }
 
@@ -37,11 +37,11 @@ public class HealState : ApplicableState
     {
         BaseCharacter character = (BaseCharacter) fsaOwner.Owner;
         // The loop body always returns, so this acts as a single check.
-        while (character.animationController.AnimationExist(AnimationType.HEAL))
+        while (character.animationController.IsPlaying(AnimationType.HEAL))
         {
             return StateResult.success;
         }
-        return new StateResult(StateResult.Code.RunNewState, stateLeave);
+        return new StateResult(StateResult.Code.RunNewState, nextState);
     }
 
     #endregion

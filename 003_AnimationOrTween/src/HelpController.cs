@@ -103,7 +103,7 @@ public class HelpController : MonoBehaviour
     if (!isSystemDeactivation)
     {
       GameController.Instance.SelectedCard = null;
-      GameController.Instance.SwitchMouseTilesHighlightingOff();
+      GameController.Instance.MassUnselectedTiles();
       // Reset by OnDeactivateHelp, so every fresh activation goes through the delayed pass again.
       isSystemDeactivation = true;
       Invoke("IM_OnActivateHelp", 0.06f);
@@ -303,7 +303,7 @@ public class HelpController : MonoBehaviour
 
     // A tile with no unit ends help mode; a unit tile only opens info from the controller that
     // sits on that unit.
-    BaseUnit baseUnit = TileUtils.GetUnitOnTile(tile_);
+    BaseUnit baseUnit = tile_.GetUnit();
     if (baseUnit != null)
     {
       if (baseUnit == gameObject.GetComponent<BaseUnit>())
@@ -316,7 +316,7 @@ public class HelpController : MonoBehaviour
           return;
         }
 
-        HUD.ShowUnitInfoWindow(baseUnit);
+        HUD.ShowInfoPopup(baseUnit);
       }
     } 
     else
@@ -346,7 +346,7 @@ public class HelpController : MonoBehaviour
             return;
           }
 
-          HUD.ShowUnitInfoWindow(baseUnit);
+          HUD.ShowInfoPopup(baseUnit);
         }
         else
         {
@@ -360,7 +360,7 @@ public class HelpController : MonoBehaviour
 
           if (target.parent.GetComponent<CardViewExtraController>() != null)
           {
-            HUD.ShowUnitInfoWindow(target.parent.GetComponent<CardViewExtraController>().card);
+            HUD.ShowInfoPopup(target.parent.GetComponent<CardViewExtraController>().card);
           }
           else
           {
@@ -368,7 +368,7 @@ public class HelpController : MonoBehaviour
                 target.parent.GetComponent<UIButtonMessage>().target != null &&
                 target.parent.GetComponent<UIButtonMessage>().target.GetComponent<Card>() != null)
             {
-              HUD.ShowUnitInfoWindow(target.parent.GetComponent<UIButtonMessage>().target.GetComponent<Card>());
+              HUD.ShowInfoPopup(target.parent.GetComponent<UIButtonMessage>().target.GetComponent<Card>());
             }
           }
 
@@ -399,22 +399,22 @@ public class HelpController : MonoBehaviour
           return;
         }
 
-        gameObject.GetComponent<ControllInfo>().SetData();
+        gameObject.GetComponent<ControllInfo>().Init();
 
 
         // The popup prefab is chosen by whether the control's info has an image.
-        if(string.IsNullOrEmpty(gameObject.GetComponent<ControllInfo>().controllInfoData.image))
+        if(string.IsNullOrEmpty(gameObject.GetComponent<ControllInfo>().controllInfoData.ImageConfig))
         {
           GameObject popup= (GameObject)Instantiate(ResourcesHelper.GetResource("HUD/ControllInfoPopupWithoutImage",
             typeof(GameObject)) as GameObject);
-          popup.GetComponentInChildren<ControllInfoPopup>().ShowData(gameObject.GetComponent<ControllInfo>().controllInfoData);
+          popup.GetComponentInChildren<ControllInfoPopup>().ShowPopup(gameObject.GetComponent<ControllInfo>().controllInfoData);
           PopupStack.Instance.ShowPopup(popup, true, gameObject.transform.position);
         }
         else
         {
           GameObject popup = (GameObject)Instantiate(ResourcesHelper.GetResource("HUD/ControllInfoPopupWithImage",
             typeof(GameObject)) as GameObject);
-          popup.GetComponentInChildren<ControllInfoPopup>().ShowData(gameObject.GetComponent<ControllInfo>().controllInfoData);
+          popup.GetComponentInChildren<ControllInfoPopup>().ShowPopup(gameObject.GetComponent<ControllInfo>().controllInfoData);
           PopupStack.Instance.ShowPopup(popup, true, gameObject.transform.position);
         }
       }

@@ -235,13 +235,40 @@ public class HexGrid
         //neighboursadd
         for (int i = 0; i < Tiles.Count; i++)
         {
-            Tiles[i].AddNeigbours(Tiles);
+            Tiles[i].LoadNeighbors(Tiles);
         }
     }
 
     public List<Tile> GetCells()
     {
         return Tiles;
+    }
+
+    /// <summary>
+    /// A short fingerprint of the units on the grid (id, tile and health of each), sent with a turn
+    /// so that both sides can see that they hold the same board.
+    /// </summary>
+    public string GetHash()
+    {
+        System.Text.StringBuilder state = new System.Text.StringBuilder();
+        foreach (Tile tile in Tiles)
+        {
+            foreach (BaseUnit unit in tile.GetAllUnits())
+                state.Append(unit.ID).Append(':').Append(tile.GetUID()).Append(':').Append(unit.CurrentHealth).Append(';');
+        }
+        using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+        {
+            byte[] hash = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(state.ToString()));
+            return System.BitConverter.ToString(hash).Replace("-", string.Empty);
+        }
+    }
+
+    /// <summary>
+    /// The tile with the given id (its index, see Tile.GetUID), or null.
+    /// </summary>
+    public Tile GetTile(int uid)
+    {
+        return uid >= 0 && uid < Tiles.Count ? Tiles[uid] : null;
     }
 
     public Tile GetCell(int x, int y)
@@ -252,7 +279,7 @@ public class HexGrid
     public Tile GetCell(Point point)
     {
         // Linear search; returns null when no tile has that position.
-        return Tiles.Find(element => Point.IsEqual(element.Position, point));
+        return Tiles.Find(element => element.PositionOnGrid == point);
     }
 
     public Tile GetCell(Vector3 layerPosition)
@@ -293,7 +320,7 @@ public class HexGrid
             // Only entries with a positive unit ID create a unit; the rest are skipped.
             if (item.ID > 0)
             {
-                string relPath = BaseUnitCacheManager.Instance.GetUnitWithId(item.ID).Prefab;
+                string relPath = BaseUnitCacheManager.Instance.GetUnitWithId(item.ID).contractAddress;
                 var obj = ResourcesHelper.GetInstance(item.Team, relPath);
 
                 obj = GameObject.Instantiate(obj) as GameObject;
@@ -351,12 +378,10 @@ public class HexGrid
 
         this.Width = gridConfig.Width;
         this.Height = gridConfig.Height;
-        this.ShiftFirstRow = gridConfig.ShiftFirstRow;
-        this._zeroedTiles = gridConfig.ZeroedTiles;
 
         Init();
 
-        for (int i = 0; i < gridConfig.Items.Length; i++)
+        for (int i = 0; gridConfig.Items != null && i < gridConfig.Items.Length; i++)
         {
             LoadGridItem(gridConfig.Items[i]);
         }
@@ -367,20 +392,20 @@ public class HexGrid
 
     private void LoadGridItem(GridItem gridItem)
     {
-        if (string.IsNullOrEmpty(gridItem.PrefabPath))
+        if (string.IsNullOrEmpty(gridItem.Prefab))
         {
             DebugUtils.Log("Grid item prefab is not specified");
             return;
         }
 
-        if (gridItem.Location.Length == 0)
+        if (gridItem.Size == null || gridItem.Size.Length == 0)
         {
             DebugUtils.Log("Grid item location is not specified");
             return;
         }
 
         // One location is picked at random, and the mirrored copy reuses that same pick.
-        var pos = gridItem.Location[Random.Range(0, gridItem.Location.Length)];
+        var pos = gridItem.Size[Random.Range(0, gridItem.Size.Length)];
         LoadGridItem(gridItem, pos);
 
         if (gridItem.Mirroring != Mirroring.none)
@@ -396,15 +421,15 @@ public class HexGrid
         if (mirrored && gridItem.Mirroring != Mirroring.none  && team != Team.NONE)
         {
             // The mirrored copy goes to the other team. NONE stays NONE, and any team other than
-            // BLUE becomes RED.
-            team = team == Team.BLUE ? Team.RED : Team.BLUE;
+            // TEAM_1 becomes TEAM_2.
+            team = team == Team.TEAM_1 ? Team.TEAM_2 : Team.TEAM_1;
         }
 
-        var obj = ResourcesHelper.GetInstance(team, gridItem.PrefabPath);
+        var obj = ResourcesHelper.GetInstance(team, gridItem.Prefab);
 
         if (obj == null)
         {
-            DebugUtils.Log("Wrong prefab path: " + gridItem.PrefabPath);
+            DebugUtils.Log("Wrong prefab path: " + gridItem.Prefab);
             return;
         }
 
@@ -427,31 +452,28 @@ public class HexGrid
         BaseUnit hex = obj.GetComponent<BaseUnit>();
         if (hex == null)
         {
-            DebugUtils.Log("Prefab \"" + obj.name + "\" (" + gridItem.PrefabPath + ") has no BaseUnit controller");
+            DebugUtils.Log("Prefab \"" + obj.name + "\" (" + gridItem.Prefab + ") has no BaseUnit controller");
             return;
         }
 
-        hex.Cleanup();
+        hex.AddTile(null);
         // Takes the next value of the shared counter, so IDs keep rising across loads.
         hex.ID = ++BaseUnit.lastUID;
         hex.team = team;
-        if (gridItem.OnFieldArea != null)
+        if (gridItem.Extensions != null)
         {
-            // Marked as filled before the unit reads it in LoadConfig.
-            gridItem.OnFieldArea.Filled = true;
+            hex.ApplyDefaultData(gridItem.Extensions);
         }
-
-        hex.LoadConfig(gridItem.OnFieldArea);
-        hex.SetTile(GetCell(position));
+        hex.AddTile(GetCell(position));
 
         if (mirrored && gridItem.Mirroring != Mirroring.none)            
         {
-            // Reflects the facing angle across the mirror axis, so 30° becomes 150°.
-            obj.transform.localEulerAngles = Vector3.up*(180 - gridItem.Angle);
+            // The mirrored copy faces the other way.
+            obj.transform.localEulerAngles = Vector3.up*180;
         }
         else
         {
-            obj.transform.localEulerAngles = Vector3.up*gridItem.Angle;
+            obj.transform.localEulerAngles = Vector3.zero;
         }
         
         Messenger.Broadcast<BaseUnit>("OnUnitCreated", hex);
@@ -473,29 +495,3 @@ public class HexGrid
     #endregion
 }
 
-
-[System.Serializable]
-public class GridConfig
-{
-    public GridItem[] Items = new GridItem[0];
-    public int Height = 1;
-    public int Width = 2;
-    public bool ShiftFirstRow = false;
-    public Point[] ZeroedTiles = new Point[0];
-}
-[System.Serializable]
-public class GridItem
-{
-    public Team Team = Team.BLUE;
-    public int Angle = 0;
-    public Mirroring Mirroring = Mirroring.normal;
-    public string PrefabPath = string.Empty;
-    public Point[] Location;
-    public OnFieldArea OnFieldArea;
-}
-public enum Mirroring
-{
-    none = 0,
-    normal = 1,
-    inverted = 2
-}

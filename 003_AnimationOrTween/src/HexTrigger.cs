@@ -17,6 +17,15 @@ public class HexTrigger : BaseMessenger
         UpdateUnits();
     }
 
+    /// <summary>
+    /// Called once the listeners are attached: the units already in range are sent as entering.
+    /// </summary>
+    public void Init()
+    {
+        triggeredUnits.Clear();
+        UpdateUnits();
+    }
+
     void OnEnable()
     {
         Messenger.AddListener<BaseUnit>("OnUnitTileChanged", OnUnitTileChanged);
@@ -48,7 +57,7 @@ public class HexTrigger : BaseMessenger
     /// </summary>
     void OnUnitTileChanged(BaseUnit unit)
     {
-        if (unit.GetCurrentTile() != null)
+        if (unit.GetTile() != null)
         {
             UpdateUnits();
         }
@@ -63,7 +72,7 @@ public class HexTrigger : BaseMessenger
     /// </summary>
     void OnResurrect(BaseUnit unit)
     {
-        if (unit.GetCurrentTile() != null)
+        if (unit.GetTile() != null)
         {
             UpdateUnits();
         }
@@ -112,7 +121,7 @@ public class HexTrigger : BaseMessenger
     void UpdateUnits()
     {
         // Without an owner on a tile the previous set is kept as it is and no messages are sent.
-        if (Owner == null || Owner.GetCurrentTile() == null)
+        if (Owner == null || Owner.GetTile() == null)
             return;
 
         List<Tile> regin;
@@ -120,12 +129,12 @@ public class HexTrigger : BaseMessenger
         if (radius == 0)
             regin = new List<Tile>(1);
         else
-            regin = GridHelper.FindNearestTiles(Owner.GetCurrentTile(), radius);
-        regin.Add(Owner.GetCurrentTile());
+            regin = GridHelper.BreadthFirstSearch(Owner.GetTile(), radius);
+        regin.Add(Owner.GetTile());
         List<BaseUnit> units = new List<BaseUnit>(0);
         for (int i = 0; i < regin.Count; i++)
         {
-            List<BaseUnit> inRegin = regin[i].GetUnitsOnTile();
+            List<BaseUnit> inRegin = regin[i].GetAllUnits();
             for (int j = 0; j < inRegin.Count; j++)
             {
                 // Dead units and units flagged ignoreTrigger never count as inside.

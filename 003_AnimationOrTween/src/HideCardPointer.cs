@@ -11,7 +11,7 @@ public class HideCardPointer : UnitEventAction
 		base.Invoke(unit);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.ShowCardPointerAtUnitPosition(cardUID);
+			HUD.Instance.HideArrowPointeToCarouselCard(cardUID);
 		}
 	}
 

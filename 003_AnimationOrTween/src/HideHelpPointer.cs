@@ -9,7 +9,7 @@ public class HideHelpPointer : UnitEventAction
 		base.Invoke(unit);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.HideHelpPin();
+			HUD.Instance.HideHelpPointer();
 		}
 	}
 }

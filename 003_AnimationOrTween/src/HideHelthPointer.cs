@@ -14,7 +14,7 @@ public class HideHelthPointer : UnitEventAction
 		base.Invoke(unit);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.HideUnitHpPoint(teamType);
+			HUD.Instance.DeactivateMvmntPointForTeam(teamType);
 		}
 	}
 	

@@ -9,7 +9,7 @@ public class HideSpeech : UnitEventAction
 		base.Invoke(unit);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.HideSpeech();
+			HUD.Instance.TweenSpeechCallback();
 		}
 	}
 }

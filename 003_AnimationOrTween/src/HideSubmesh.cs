@@ -6,7 +6,7 @@ public class HideSubmesh : UnitEventAction
     {
         base.Invoke(unit);
         // "sn" supplies the name.
-        unit.HideSubmesh(submeshName, true);
+        unit.RemoveEffect(submeshName, true);
     }
 
     public override void FromJson(System.Collections.Hashtable json)

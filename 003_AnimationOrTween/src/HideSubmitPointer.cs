@@ -9,7 +9,7 @@ public class HideSubmitPointer : UnitEventAction
 		base.Invoke(unit);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.HideSubmitPin();
+			HUD.Instance.HideSubmitPointer();
 		}
 	}
 }

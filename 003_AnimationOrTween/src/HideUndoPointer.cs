@@ -10,7 +10,7 @@ public class HideUndoPointer : UnitEventAction
 		base.Invoke(unit);
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.HideUndoPin();
+			HUD.Instance.DisableReplayControlsPointers();
 		}
 	}
 

@@ -14,7 +14,7 @@ public class HideUnitPointer : UnitEventAction
 
         // Collects the matches into a separate list first, so destroying them does not change the
         // list being walked.
-        List<BaseUnit> units = GridManager.Instance.Grid.Query(x, y).FindAll(delegate(BaseUnit _unit)
+        List<BaseUnit> units = GridManager.Instance.Grid.GetCell(x, y).GetAllUnits().FindAll(delegate(BaseUnit _unit)
         {
             return _unit is UnitPointer;
         });

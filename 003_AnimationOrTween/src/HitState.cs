@@ -28,7 +28,7 @@ public class HitState : StateBase
     public override StateResult Run(FiniteStateAutomaton fsaOwner)
     {
         BaseCharacter character = (BaseCharacter) fsaOwner.Owner;
-        while (character.animationController.AnimationExist(AnimationType.HIT))
+        while (character.animationController.IsPlaying(AnimationType.HIT))
         {
             return StateResult.success;
         }

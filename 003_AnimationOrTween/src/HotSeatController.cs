@@ -39,9 +39,9 @@ public class HotSeatController : MonoBehaviour
   public void ChooseCards(List<Card> avaliableCards)
   {
     if (this.currentHotSeatUserCounter == 0)
-      this.currentHotSeatData.cardsIDFirstPlayer = GameController.ConvertIDs(this.currentHotSeatData.teamFirstPlayer, avaliableCards);
+      this.currentHotSeatData.cardsIDFirstPlayer = avaliableCards.ConvertAll(card => card.uid).ToArray();
     else if (this.currentHotSeatUserCounter >= 1)
-      this.currentHotSeatData.cardsIDSecondPlayer = GameController.ConvertIDs(this.currentHotSeatData.teamSeconPlayer, avaliableCards);
+      this.currentHotSeatData.cardsIDSecondPlayer = avaliableCards.ConvertAll(card => card.uid).ToArray();
     // The second call to ChooseCards starts the game; the first one shows the setup form again so
     // the next player can choose.
     ++this.currentHotSeatUserCounter;
@@ -60,7 +60,7 @@ public class HotSeatController : MonoBehaviour
     this.currentHotSeatData.mapID = MapHelper.GetRandomMapID(teamConfigFromID);
     this.currentHotSeatData.avatarIDFirstP = AvatarsConfig.Instance.DefaultAvatarId().Id;
     this.currentHotSeatData.avatarIDSecondP = AvatarsConfig.Instance.DefaultAvatarId().Id;
-    GameController.SaveCurrentGameID(this.currentHotSeatData);
+    GameController.SaveHotSeatGameData(this.currentHotSeatData);
     SceneLoader.LoadGame();
   }
 

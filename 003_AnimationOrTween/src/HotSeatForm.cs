@@ -1,4 +1,3 @@
-using Core;
 using UnityEngine;
 
 public class HotSeatForm : MonoBehaviour {
@@ -17,7 +16,7 @@ public class HotSeatForm : MonoBehaviour {
     }
 
     void StartNewGameiPhone() {
-        HotSeatController.Instance.Prepare4NewGame();
+        HotSeatController.Instance.StartSettingInfo();
         guiController.SM_ShowSetupForm();
     }
 }

@@ -47,30 +47,30 @@ public class IdleState : StateBase
         if (!character.IsAlive)
         {
             DieState state = (DieState) character.stateDie;
-            // Set on the die state before switching to it.
-            state.isAliveAfterDie = true;                           
+            // Set on the die state before switching to it: the death animation is played.
+            state.forceDead = false;                           
             return new StateResult(StateResult.Code.RunNewState, state);
         }
         // Resting starts once no change has happened for timeToCharacterSleep seconds; a
         // TimeOfChange of zero or less never starts or stops it.
         if (!character.IsSelected && !isResting && GameAction.TimeOfChange > 0f  
             && Time.time > GameAction.TimeOfChange + GameSettings.Instance.timeToCharacterSleep  
-            && !GameController.Instance.IsWaitingTransition())
+            && !GameController.Instance.IsBusy())
         {
             StartResting(0);
 
         }
         else if (!character.IsSelected && GameAction.TimeOfChange > 0f
             && Time.time < GameAction.TimeOfChange + GameSettings.Instance.timeToCharacterSleep
-            && !GameController.Instance.IsWaitingTransition())
+            && !GameController.Instance.IsBusy())
         {
             // A recent change cancels resting until the sleep delay has passed again.
             isResting = false;
         }
 
-        if (!character.IsSelected && isResting && Time.time >= restingTime && !GameController.Instance.IsWaitingTransition())
+        if (!character.IsSelected && isResting && Time.time >= restingTime && !GameController.Instance.IsBusy())
         {
-            float animationTime = character.animationController.GetRandomAnimationLength();
+            float animationTime = character.animationController.PlayIdleInsertion();
             // The next rest time is counted from the end of the chosen animation, so idle
             // animations do not overlap.
             StartResting(animationTime);
@@ -99,7 +99,7 @@ public class IdleState : StateBase
                 {
                     character.animationController.PlayAnimation(AnimationType.IDLE_SELECTED);
                 }
-                else if (!CameraFollow.IsFollowing)
+                else if (!CameraFollow.followCamera)
                 {
                     StartResting(0);
                     character.animationController.PlayAnimation(AnimationType.IDLE);

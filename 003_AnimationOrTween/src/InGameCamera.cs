@@ -100,7 +100,7 @@ public class InGameCamera : MonoBehaviour
     {
         // Recording mode in these scenes shrinks the zoom ceilings and moves the start position
         // 20% closer to the origin.
-        if (GameController.isEnvOrRaid() && NetworkController.Instance.Current.battleRecordingModeActive)
+        if (GameController.IsGame() && NetworkController.Instance.Current.battleRecordingModeActive)
         {
             innerDistanceMax *= 0.8f;
             outerDistanceMax *= 0.8f;
@@ -167,7 +167,7 @@ public class InGameCamera : MonoBehaviour
 
     private void OnUndo()
     {
-        if (GameController .Instance .ActionQueueCount() >0)
+        if (GameController .Instance .GetDoableCount() >0)
             OnThunderInScene();
     }
 
@@ -249,7 +249,7 @@ public class InGameCamera : MonoBehaviour
             }
         }
         
-        if (GameController .IsPerformingAction())
+        if (GameController .Instance .IsActionAnimationPlaying())
             return false;
 
         // Input stays locked until RestrictCameraState has run at least once and broadcast
@@ -308,7 +308,7 @@ public class InGameCamera : MonoBehaviour
             return;
         }
 
-		if( _isFollowing ||	 CameraFollow.isFollowing )
+		if( _isFollowing ||	 CameraFollow.followCamera )
 			return;
 
         if (useMouse || (useTouch && Application.isEditor))
@@ -566,7 +566,7 @@ public class InGameCamera : MonoBehaviour
 
         distance = Mathf.Min(distance, Mathf.Min(innerBounds.size.x, innerBounds.size.z) / 2);
 
-        Vector2 corner = Utils.Get2DVector(tr.position + tr.forward * realDistance);
+        Vector2 corner = (tr.position + tr.forward * realDistance).to2D();
 
         Vector2 high = corner + new Vector2(distance, distance);
         Vector2 low = corner + new Vector2(-distance, -distance);
@@ -612,7 +612,7 @@ public class InGameCamera : MonoBehaviour
         _savedFactorValue = (_startTargetCameraDistance - innerDistanceMin) / (innerDistanceMax - innerDistanceMin);
 	} 
 
-	void RestrictCameraState()
+	public void RestrictCameraState()
     {
 		FillDistance();
 
@@ -1045,7 +1045,7 @@ public class InGameCamera : MonoBehaviour
             // already in place.
             if (obj.transform.position != target.position)
             {
-                followFictiveTween = TweenPosition.Begin(target.gameObject, GetFollowTime(CameraFollow.last_command_name), obj.transform.position);
+                followFictiveTween = TweenPosition.Begin(target.gameObject, GetFollowTime(CameraFollow.startPos), obj.transform.position);
                 followFictiveTween.method = followTweenInMethod;
 
                 EventDelegate.Add(followFictiveTween.onFinished, followEndCallback, true);
@@ -1059,7 +1059,7 @@ public class InGameCamera : MonoBehaviour
             // bottom, followDistance + up]. With the defaults that band is 16..21.
             if (_startTargetCameraDistance <= followDistance - followDistanceThresholdBottom || _startTargetCameraDistance >= followDistance + followDistanceThresholdUp)
             {
-                 TweenFloat followTween = TweenFloat .Begin(gameObject, GetFollowTime(CameraFollow.last_command_name), _startTargetCameraDistance, followDistance, (float t) =>
+                 TweenFloat followTween = TweenFloat .Begin(gameObject, GetFollowTime(CameraFollow.startPos), _startTargetCameraDistance, followDistance, (float t) =>
                     {
                         tr.position = target.position + tr.rotation * -Vector3.forward * t;
                         _startTargetCameraDistance = t;
@@ -1096,7 +1096,7 @@ public class InGameCamera : MonoBehaviour
             {
                 beforeFollowDistance = SetPositionNow(beforeFollowDistance);
 
-                TweenFloat followTween = TweenFloat.Begin(gameObject, GetFollowTime(CameraFollow.last_command_name), _startTargetCameraDistance, beforeFollowDistance, (float t) =>
+                TweenFloat followTween = TweenFloat.Begin(gameObject, GetFollowTime(CameraFollow.startPos), _startTargetCameraDistance, beforeFollowDistance, (float t) =>
                 {
                     tr.position = target.position + tr.rotation * -Vector3.forward * t;
                     _startTargetCameraDistance = t;
@@ -1106,7 +1106,7 @@ public class InGameCamera : MonoBehaviour
 
                 // When this check fails, the callback runs at once instead of waiting for the
                 // zoom-out.
-                if(CameraFollow.checkCastSpell ())
+                if(CameraFollow.IsCameraFollowingApplicable ())
                     EventDelegate.Add(followTween.onFinished, followEndCallback, true);
                 else if (followEndCallback != null)
                 {
@@ -1136,7 +1136,7 @@ public class InGameCamera : MonoBehaviour
 
             if (to != target.position)
             {
-                followFictiveTween      = TweenPosition.Begin(target.gameObject, GetFollowTime(CameraFollow.last_command_name), to);
+                followFictiveTween      = TweenPosition.Begin(target.gameObject, GetFollowTime(CameraFollow.startPos), to);
                 followFictiveTween.method = followTweenInMethod;
 
                 EventDelegate.Add(followFictiveTween.onFinished, followEndCallback, true);
@@ -1148,7 +1148,7 @@ public class InGameCamera : MonoBehaviour
             
             if (_startTargetCameraDistance <= followDistance - followDistanceThresholdBottom || _startTargetCameraDistance >= followDistance + followDistanceThresholdUp)
             {
-               TweenFloat followTween  = TweenFloat.Begin(gameObject, GetFollowTime(CameraFollow.last_command_name), _startTargetCameraDistance, followDistance, (float t) =>
+               TweenFloat followTween  = TweenFloat.Begin(gameObject, GetFollowTime(CameraFollow.startPos), _startTargetCameraDistance, followDistance, (float t) =>
                 {
                     tr.position = target.position + tr.rotation * -Vector3.forward * t;
                     _startTargetCameraDistance = t;
@@ -1227,14 +1227,14 @@ public class InGameCamera : MonoBehaviour
         // step restores.
         StoreCameraStateCommand cam = new StoreCameraStateCommand();
 
-        GameController.Instance.ExecuteAction(cam);
+        GameController.Instance.PerformCommand(cam);
     }
 
     public void StoreCameraState(StoreCameraStateCommand scsc)
     {
-        scsc.cameraPosition = tr.position;
-        scsc.cameraRotation = tr.rotation;
-        scsc.cameraTarget = target.position;
+        scsc.prevPosition = tr.position;
+        scsc.prevRotation = tr.rotation;
+        scsc.prevOrbitPoint = target.position;
     }
 
     public void RestoreCameraState(StoreCameraStateCommand scsc)
@@ -1245,9 +1245,9 @@ public class InGameCamera : MonoBehaviour
         if (_springForDistance != null)
             _springForDistance.enabled = false;
         
-        tr.position = scsc.cameraPosition;
-        tr.rotation = scsc.cameraRotation;
-        target.position = scsc.cameraTarget;
+        tr.position = scsc.prevPosition;
+        tr.rotation = scsc.prevRotation;
+        target.position = scsc.prevOrbitPoint;
 
         // A restore ends any follow, so LateUpdate no longer pulls the target toward the old
         // object.

@@ -25,17 +25,17 @@ public class IncrementCustomVariables : UnitEventAction
 					// Non-INT variables are skipped.
 					if (expressionVariable.type == ExpressionVariable.Type.INT)
 					{
-						ExpressionEvaluation.ExpressionEval expEval = GameController.Instance.gameData2.eval;
+						ExpressionEvaluation.ExpressionEval expEval = GameController.Instance.gameData2.gameEval;
 						SetCustomVariable setVariable = new SetCustomVariable();
 						setVariable.key = expressionVariable.key;
 						setVariable.oldValue = expEval.getVariableAsInt(expressionVariable.key);
 						// Example: a current value of 3 and an increment of 2 queue a change to 5.
 						setVariable.newValue = System.Convert.ToInt32(setVariable.oldValue) + System.Convert.ToInt32(expressionVariable.GetValue());
-						setVariable.SetCallback(expEval.onActionCompleteHandler);
+						setVariable.SetOnUpdatedCallback(expEval.onActionCompleteHandler);
                         // The change goes through the action queue rather than being applied
                         // directly, and the expression evaluator's handler is called when it
                         // completes.
-                        GameController.Instance.AddActionToQueue(setVariable);
+                        GameController.Instance.PerformCommand(setVariable);
 					}
 				}
 			}

@@ -27,11 +27,11 @@ public class KnockBackState : ApplicableState
     {
         BaseCharacter character = (BaseCharacter) fsaOwner.Owner;
         // The loop body always returns, so this acts as a single check.
-        while (character.animationController.AnimationExist(AnimationType.KNOCK_BACK))
+        while (character.animationController.IsPlaying(AnimationType.KNOCK_BACK))
         {
             return StateResult.success;
         }
-        return new StateResult(StateResult.Code.RunNewState, stateLeave);
+        return new StateResult(StateResult.Code.RunNewState, nextState);
     }
     #endregion
 }

@@ -79,13 +79,13 @@ public class Kontagent : MonoBehaviour
 
 	public void OnLogedOut()
 	{
-		KontagentEventTracker.KetInfo.SendInfoEvent("AccountLogout", Platform.GetNameWithPlatform());
+		KontagentEventTracker.Instance.SendEvent("AccountLogout", Platform.GetNameWithPlatform());
 		StopSession();
 	}
 
 	public void OnLogedIn()
 	{
-		KontagentEventTracker.KetInfo.SendInfoEvent("AccountLogin", Platform.GetNameWithPlatform());
+		KontagentEventTracker.Instance.SendEvent("AccountLogin", Platform.GetNameWithPlatform());
 		StartSession();
 	}
 	

@@ -113,7 +113,7 @@ public class LabelMoneyController : MonoBehaviour
             mat.mainTexture = avatar.mainTexture;
             avatar.material = mat;
         }
-        avatar.material.SetColor("_TeamColor", TeamHelper.GetColorById(Team.TEAM_1));
+        avatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
         // The panel is refreshed so the new texture is redrawn.
         UIPanel.Find(avatar.transform).Refresh();
     }
@@ -165,7 +165,7 @@ public class LabelMoneyController : MonoBehaviour
             mat.mainTexture = avatar.mainTexture;
             avatar.material = mat;
         }
-        avatar.material.SetColor("_TeamColor", TeamHelper.GetColorById(Team.TEAM_1));
+        avatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 
         rank.spriteName = "rank_small_" + PlayerPrefsExt.GetInt("rank").ToString();
     }
@@ -245,7 +245,7 @@ public class LabelMoneyController : MonoBehaviour
         {
             FirstOnlineMatchPopup.Instance.OnCancel = 
                 () => { 
-                PopupStack.Instance.CloseCurrentPopup();
+                PopupStack.Instance.OnClose();
                     StartCoroutine(SC_LevelChanged(level));
             };
         }

@@ -9,7 +9,7 @@ public class LanguageCheckboxValue : MonoBehaviour
 
 	private void OnEnable ()
 	{
-		UICheckbox checkbox = GetComponent<UICheckbox> ();
+		UIToggle checkbox = GetComponent<UIToggle> ();
 		if (checkbox != null) {
 		}
 	}

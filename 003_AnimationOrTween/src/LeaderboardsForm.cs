@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using P31RestKit;
 using System;
-using Core;
 
 /// <summary>
 /// Shows general, friends and weekly rankings, keeping each type's last response in PlayerPrefs and
@@ -29,7 +27,7 @@ public class LeaderboardsForm : MonoBehaviour {
 		showMoreButton.SetActive(false);
 		offset = 0;
 		HideLeaderboards();
-		myScoresLabel.HideScores();
+		myScoresLabel.SetEmpty();
 		
 		UpdateAvatar();
 		// Reopening the form shows the last selected scoreboard type, because the field is not
@@ -51,14 +49,14 @@ public class LeaderboardsForm : MonoBehaviour {
 			m.mainTexture = avatar.mainTexture;
 			avatar.material = m;
 		}
-		avatar.material.SetColor("_TeamColor", TeamHelper.GetColor(Team.TEAM_1));
+		avatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 	}
 	void OnScoreboard(ScoreboardResponse response, ScoreboardType scoreboardType){
 		//first we are updating player's own score
 		if(response.CurrentUserScore!=null){
 			// This reads the score from NetworkController rather than from the response argument,
 			// and assumes both are the same.
-			myScoresLabel.UpdateVisuals(NetworkController.Instance.currentScoreboard.CurrentUserScore);
+			myScoresLabel.InitData(NetworkController.Instance.currentScoreboard.CurrentUserScore);
 		}
 		items1.Clear();
 		items1.AddRange(response.Scores);
@@ -78,7 +76,7 @@ public class LeaderboardsForm : MonoBehaviour {
 			GameObject leaderboard = ((GameObject)Instantiate(leaderboardPrefab));
 			items.Add(leaderboard);
 			leaderboard.transform.parent = leaderboardGrid.transform;
-			leaderboard.GetComponent<ProfileLeaderboardNew>().UpdateVisuals(items1[i]);
+			leaderboard.GetComponent<ProfileLeaderboardNew>().InitData(items1[i]);
 			leaderboard.GetComponent<UIDragScrollView>().scrollView = leaderboardsPanel;
 		}
 		leaderboardGrid.Reposition();
@@ -113,7 +111,7 @@ public class LeaderboardsForm : MonoBehaviour {
 	public void SM_Show(ScoreboardType scoreboardType){
 		
 		HideLeaderboards();
-		this.myScoresLabel.UpdateUsername(PlayerPrefsExt.GetString("username"));
+		this.myScoresLabel.SetName(PlayerPrefsExt.GetString("username"));
 		
 		Show(scoreboardType);
 		// The reset handler is added once per SM_Show and removes itself, so repeated calls do not
@@ -136,7 +134,7 @@ public class LeaderboardsForm : MonoBehaviour {
 		if (lastUpdate!=DateTime.MinValue && DateTime.Now.Subtract(lastUpdate).TotalMinutes < 5){
 			// Only a null check guards this line; an empty string would reach the JSON parser.
 			if(PlayerPrefsExt.GetString("my_leaderboards_cashe_" + currentScoreboardType)!=null){
-				myScoresLabel.UpdateVisuals(MiniJsonExtensions.toObject<UserScoreboard>(PlayerPrefsExt.GetString("my_leaderboards_cashe_" + currentScoreboardType)));
+				myScoresLabel.InitData(MiniJsonExtensions.toObject<UserScoreboard>(PlayerPrefsExt.GetString("my_leaderboards_cashe_" + currentScoreboardType)));
 			}
 			if(!string.IsNullOrEmpty(PlayerPrefsExt.GetString("leaderboards_cashe_"+currentScoreboardType))){
 				items1.Clear();

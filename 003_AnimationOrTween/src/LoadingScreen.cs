@@ -302,7 +302,7 @@ public class LoadingScreen : MonoBehaviour
 
 	public void SM_SetGameType(GameReference gr)
 	{
-		this.gameTypeIndicator.SwitchTypeIndicator(gr.challengeType, gr.rankedGame);
+		this.gameTypeIndicator.Configure(gr.isQuickGame, gr.rankedGame);
 	}
 
 	public void SM_SetPlayersStats(GameReference gr)
@@ -318,13 +318,13 @@ public class LoadingScreen : MonoBehaviour
 			// The rank number forms both keys, e.g. rank 3 gives the text key "rank.name_3" and
 			// the texture "Ranks/rank_3".
 			this.guestRankName.text = Localization.Get("rank.name_" + gr.opponent.rank.name.ToString());
-			this.guestRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + gr.opponent.rank.name.ToString()) as Texture2D);
+			this.guestRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + gr.opponent.rank.name.ToString(), typeof(Texture2D)) as Texture2D);
 			this.hostLevel.text = PlayerPrefsExt.GetInt("level").ToString();
 			this.hostElo.text = PlayerPrefsExt.GetInt("elo").ToString();
 			this.hostLoses.text = PlayerPrefsExt.GetInt("games_lost").ToString();
 			this.hostWins.text = PlayerPrefsExt.GetInt("games_won").ToString();
 			this.hostRankName.text = Localization.Get("rank.name_" + PlayerPrefsExt.GetInt("rank").ToString());
-			this.hostRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + PlayerPrefsExt.GetInt("rank").ToString()) as Texture2D);
+			this.hostRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + PlayerPrefsExt.GetInt("rank").ToString(), typeof(Texture2D)) as Texture2D);
 			return;
 		}
 		this.hostLevel.text = gr.opponent.rank.level.ToString();
@@ -332,12 +332,12 @@ public class LoadingScreen : MonoBehaviour
 		this.hostLoses.text = gr.opponent.rank.losses.ToString();
 		this.hostWins.text = gr.opponent.rank.wins.ToString();
 		this.hostRankName.text = Localization.Get("rank.name_" + gr.opponent.rank.name.ToString());
-		this.hostRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + gr.opponent.rank.name.ToString()) as Texture2D);
+		this.hostRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + gr.opponent.rank.name.ToString(), typeof(Texture2D)) as Texture2D);
 		this.guestLevel.text = PlayerPrefsExt.GetInt("level").ToString();
 		this.guestElo.text = PlayerPrefsExt.GetInt("elo").ToString();
 		this.guestLoses.text = PlayerPrefsExt.GetInt("games_lost").ToString();
 		this.guestWins.text = PlayerPrefsExt.GetInt("games_won").ToString();
 		this.guestRankName.text = Localization.Get("rank.name_" + PlayerPrefsExt.GetInt("rank").ToString());
-		this.guestRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + PlayerPrefsExt.GetInt("rank").ToString()) as Texture2D);
+		this.guestRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + PlayerPrefsExt.GetInt("rank").ToString(), typeof(Texture2D)) as Texture2D);
 	}
 }

@@ -62,7 +62,7 @@ public partial class LobbyForm : MonoBehaviour
 		// the fetch is tried once more; the second result is not checked.
 		if (!this.SM_UpdateGames("const_FetchingYourGames") && PopupStack.popupsOpen)
 		{
-			PopupStack.Instance.CloseCurrentPopup();
+			PopupStack.Instance.OnClose();
 			this.SM_UpdateGames("const_FetchingYourGames");
 		}
 		Messenger.AddListener<bool>("OnBuildGamesList", new Callback<bool>(this.SM_BuildGamesList));
@@ -127,12 +127,12 @@ public partial class LobbyForm : MonoBehaviour
 			material.mainTexture = this.myAvatar.mainTexture;
 			this.myAvatar.material = material;
 		}
-		this.myAvatar.material.SetColor("_TeamColor", TeamHelper.GetColor(Team.TEAM_1));
+		this.myAvatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 	}
 
 	private void OnDisable()
 	{
-		this.CancelInvokeAll();
+		this.CancelInvoke();
 		if (this.scrollBar)
 		{
 			this.scrollBar.alpha = 0f;
@@ -186,7 +186,7 @@ public partial class LobbyForm : MonoBehaviour
 				TweenColor.Begin(uIWidget.gameObject, 0.01f, color);
 			}
 			this.unseenGameLabel.GetComponent<LobbyUnseenGame>().game = this.unseenGames[0];
-			this.unseenGameLabel.GetComponent<LobbyUnseenGame>().UpdateInformation();
+			this.unseenGameLabel.GetComponent<LobbyUnseenGame>().Load();
 			return;
 		}
 		UIWidget[] componentsInChildren2 = this.unseenGameLabel.GetComponentsInChildren<UIWidget>();
@@ -226,7 +226,7 @@ public partial class LobbyForm : MonoBehaviour
 	{
 		GameObject gameObject = UnityEngine.Object.Instantiate(this.lobbyGamePrefab) as GameObject;
 		gameObject.GetComponent<LobbyGame>().game = game;
-		gameObject.GetComponent<LobbyGame>().UpdateInformation();
+		gameObject.GetComponent<LobbyGame>().Load();
 		gameObject.transform.parent = this.grid.transform;
 		gameObject.transform.localPosition = pos;
 		this.gamesArray.Add(gameObject);
@@ -242,7 +242,7 @@ public partial class LobbyForm : MonoBehaviour
 		{
 			for (int i = 0; i < this.gamesArray.size; i++)
 			{
-				this.gamesArray[i].GetComponent<LobbyGame>().GM_UpdateGame();
+				this.gamesArray[i].GetComponent<LobbyGame>().Load();
 			}
 		}
 	}

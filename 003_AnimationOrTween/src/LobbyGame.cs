@@ -59,7 +59,7 @@ public class LobbyGame : MonoBehaviour {
 			Destroy(GetComponent<UIPanel>());
 		}
 
-        gameTypeIndicator.Init(game.GameType, game.IsRanked);
+        gameTypeIndicator.Configure(game.isQuickGame, game.IsRanked);
 	}
 
     public void UpdateNumberOfCrowns()
@@ -188,7 +188,7 @@ public class LobbyGame : MonoBehaviour {
 	public void UpdateOpponentAvatar()
 	{
 		// The avatar is looked up by MyOldAvatarUID, not by an opponent field.
-		opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.MyOldAvatarUID).Avatar;
+		opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.MyOldAvatarUID).SpriteLoader;
 		// A material is created only when none is set, so the team color below is set on a
 		// material owned by this widget.
 		if (opponentAvatar.material == null)

@@ -1,4 +1,3 @@
-using GardenoNetworkingTools;
 using System.Collections;
 
 /// <summary>
@@ -39,6 +38,24 @@ public class LobbyResponse : CommonResponse
             return _finished;
         }
     }
+
+    // Read by their long names: whether the list is whole, and the setup reply's extras.
+    public bool isComplexUpdate;
+    public string defender;
+    public int state;
+    public int serverId;
+    public int grf;
+    public int queued;
+    public string background_asset;
+    public string profile_asset;
+    public string overlay_asset;
+
+    // The names the handlers read for the values above: the games "gs", the game's id "g", the
+    // list's version "z" and the count of games waiting for this player "tt".
+    public GameReference[] games { get { return gs ?? new GameReference[0]; } }
+    public int gameId { get { return g; } }
+    public int updatedAt { get { return z; } }
+    public int yourTurnGamesCount { get { return tt; } }
 
     public LobbyResponse()
     {
@@ -97,6 +114,33 @@ public class LobbyResponse : CommonResponse
 
         if (json.Contains("ta"))
             ta = (int)json["ta"] == 1;
+
+        if (json.Contains("isComplexUpdate"))
+            isComplexUpdate = (bool)json["isComplexUpdate"];
+
+        if (json.Contains("defender"))
+            defender = (string)json["defender"];
+
+        if (json.Contains("state"))
+            state = (int)json["state"];
+
+        if (json.Contains("serverId"))
+            serverId = (int)json["serverId"];
+
+        if (json.Contains("grf"))
+            grf = (int)json["grf"];
+
+        if (json.Contains("queued"))
+            queued = (int)json["queued"];
+
+        if (json.Contains("background_asset"))
+            background_asset = (string)json["background_asset"];
+
+        if (json.Contains("profile_asset"))
+            profile_asset = (string)json["profile_asset"];
+
+        if (json.Contains("overlay_asset"))
+            overlay_asset = (string)json["overlay_asset"];
     }
 }
 
@@ -105,6 +149,10 @@ public class MissionsCompletedResponse : CommonResponse
     public int bc;
     public int ex;
     public System.Collections.Generic.List<MissionReward> rw = new System.Collections.Generic.List<MissionReward>();
+
+    // The names the challenges screen reads: the cards won ("rw") and the gold ("bc").
+    public System.Collections.Generic.List<MissionReward> cards { get { return rw; } }
+    public int coins { get { return bc; } }
 
     public MissionsCompletedResponse()
     {

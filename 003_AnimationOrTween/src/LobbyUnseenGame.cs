@@ -73,7 +73,7 @@ public class LobbyUnseenGame : MonoBehaviour
 
     public void UpdateOpponentAvatar()
     {
-        opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.MyOldAvatarUID).Avatar;
+        opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.MyOldAvatarUID).SpriteLoader;
         if (opponentAvatar.material == null)
         {
             opponentAvatar.material = new Material(opponentAvatar.shader);
@@ -99,7 +99,7 @@ public class LobbyUnseenGame : MonoBehaviour
     {
 
         NetworkController.Instance.ConfirmGameState(game);
-        NetworkController.Instance.unseenGames.RemoveFromGameList(game);
+        NetworkController.Instance.unseenGames.Remove(game);
         Messenger.Broadcast("OnCleanupUnseen");
     }
 

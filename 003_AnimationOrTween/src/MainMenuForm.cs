@@ -1,5 +1,4 @@
 using UnityEngine;
-using EntitySystem;
 
 /// <summary>
 /// Main menu; opens popups and shows the first online match hint.
@@ -24,8 +23,8 @@ public class MainMenuForm : MonoBehaviour
     {
         Messenger.AddListener("ShowBlitzHint", OnBlitzHint);
         Messenger.AddListener("OnLogedIn", OnLogin);
-        settings.EnableData();
-        menu.EnableData();
+        settings.slidePanel.SetActive(true);
+        menu.slidePanel.SetActive(true);
         // Called directly as well, because a hint broadcast sent while the menu was disabled has
         // no listener.
         OnBlitzHint();
@@ -51,7 +50,7 @@ public class MainMenuForm : MonoBehaviour
         if (SlidingPopup.IsAnyPopupOpened == false &&
             menu.isOpened == false)
         {
-            menu.ShowPopup();
+            menu.OpenPopup();
         }
     }
     
@@ -81,7 +80,7 @@ public class MainMenuForm : MonoBehaviour
                 Popup popup = obj.GetComponent<Popup>();
                 popup.onCancel = () =>
                 {
-                    PopupStack.Instance.HideTopmostPopup();
+                    PopupStack.Instance.OnClose();
                     KontagentEventTracker.Instance.TrackEvent("InitialPvP", "01_B_ShowNoPopUp", string.Empty);
                 };
             }
@@ -94,7 +93,7 @@ public class MainMenuForm : MonoBehaviour
                 Popup popup = obj.GetComponent<Popup>();
                 popup.onCancel = () =>
                 {
-                    PopupStack.Instance.HideTopmostPopup();
+                    PopupStack.Instance.OnClose();
                     KontagentEventTracker.Instance.TrackEvent("InitialPvP", "01_B_ShowNoPopUp", string.Empty);
                 };
             }                      
@@ -103,10 +102,10 @@ public class MainMenuForm : MonoBehaviour
 
     public void SM_ShowSettings()
     {
-        settings.ShowPopup();
+        settings.OpenPopup();
     }
     public void SM_ShowMenu()
     {
-        menu.ShowPopup();
+        menu.OpenPopup();
     }    
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// Saved map state: environment, action history, grid and protector hit points.
@@ -18,6 +17,30 @@ public class Map : JsonInterface
 
     public int player1ProtectorHP;
     public int player2ProtectorHP;
+    /// <summary>A grid config carried by the map itself (used instead of the map config's grid).</summary>
+    public GridConfig OptionalGridConfig;
+    /// <summary>Hash of the grid state, sent with a turn so the server can check it.</summary>
+    public string gridHash;
+    /// <summary>Saved state of each team's victory units (first team, second team).</summary>
+    public List<HexGridItemData> stealth;
+    public List<HexGridItemData> stealth2;
+
+    // The names other parts of the game use: the environment (map group) and the map config.
+    public int mapGroupUID { get { return environmentUID; } }
+    public int mapUID { get { return mapEnvUID; } }
+    public int GridConfigId { get { return mapEnvUID; } }
+
+    /// <summary>The units on the grid (the grid data's items).</summary>
+    public List<HexGridItemData> tiles
+    {
+        get { return gridData != null ? gridData.items : null; }
+        set
+        {
+            if (gridData == null)
+                gridData = new HexGridData();
+            gridData.items = value;
+        }
+    }
 
     public Map() : base() { }
 
@@ -44,6 +67,10 @@ public class Map : JsonInterface
         }
         cloned.player1ProtectorHP = player1ProtectorHP;
         cloned.player2ProtectorHP = player2ProtectorHP;
+        cloned.OptionalGridConfig = OptionalGridConfig;
+        cloned.gridHash = gridHash;
+        cloned.stealth = stealth;
+        cloned.stealth2 = stealth2;
         return cloned;
     }
 
@@ -81,6 +108,22 @@ public class Map : JsonInterface
         {
             player2ProtectorHP = (int)json["vh2"];
         }
+        if (json.Contains("gc"))
+        {
+            OptionalGridConfig = ((System.Collections.Hashtable)json["gc"]).toObject<GridConfig>();
+        }
+        if (json.Contains("gh"))
+        {
+            gridHash = (string)json["gh"];
+        }
+        if (json.Contains("stealth"))
+        {
+            stealth = ((System.Collections.ArrayList)json["stealth"]).toList<HexGridItemData>();
+        }
+        if (json.Contains("stealth2"))
+        {
+            stealth2 = ((System.Collections.ArrayList)json["stealth2"]).toList<HexGridItemData>();
+        }
     }
 
 	public override void ToJsonObject(System.Collections.Hashtable json)
@@ -94,5 +137,13 @@ public class Map : JsonInterface
         json["gd"] = gridData;
         json["vh1"] = player1ProtectorHP;
         json["vh2"] = player2ProtectorHP;
+        if (OptionalGridConfig != null)
+            json["gc"] = OptionalGridConfig;
+        if (gridHash != null)
+            json["gh"] = gridHash;
+        if (stealth != null)
+            json["stealth"] = stealth;
+        if (stealth2 != null)
+            json["stealth2"] = stealth2;
     }
 }

@@ -13,6 +13,11 @@ public class MapConfig : JsonInterface {
     public int defaultEnv = 1;
     public int[] environments;
     public bool nextMap;
+    /// <summary>The map may be picked at random for its environment.</summary>
+    public bool isDefault;
+
+    public int UID { get { return uid; } }
+    public GridConfig GridConfig { get { return grid; } }
 
     public MapConfig() {
 
@@ -29,9 +34,9 @@ public class MapConfig : JsonInterface {
     public void AttachThisBoardToEnvironments() {
         if (environments!=null && environments.Length>0) {
             for (int i = 0; i < environments.Length; i++) {
-                MapEnvironment env = GameMapCacheManager.Manager.GetEnvironmentByUID(environments[i]);
+                MapEnvironment env = GameMapCacheManager.Instance.getMapEnvById(environments[i]);
                 if (env!=null) {
-                    env.AddAvailableBoard(this);
+                    env.AddEnvironment(this);
                 } else {
                     Debug.LogError("Trying to add GameBosrd " + uid + " to non-existing environment " + environments[i]);
                 }
@@ -47,7 +52,7 @@ public class MapConfig : JsonInterface {
         if (environmentUID ==0) {
             environmentUID = defaultEnv;
         }
-        return GameMapCacheManager.Manager.GetEnvironmentByUID(environmentUID);
+        return GameMapCacheManager.Instance.getMapEnvById(environmentUID);
     }
 
     /// <summary>
@@ -74,6 +79,9 @@ public class MapConfig : JsonInterface {
             // Stored as an int flag: 1 means true, any other value false.
             nextMap = (int)json["nm"] == 1 ? true : false;
         }
+        if (json.Contains("isDefault")) {
+            isDefault = (bool)json["isDefault"];
+        }
     }
 
     public override void ToJsonObject(Hashtable json) {
@@ -83,5 +91,6 @@ public class MapConfig : JsonInterface {
         json["de"] = defaultEnv;
         json["e"] = environments;
         json["nm"] = nextMap ? 1 : 0;
+        json["isDefault"] = isDefault;
     }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// Environment and the map configs that belong to it.
@@ -11,6 +10,10 @@ public class MapEnvironment : JsonInterface
 
     public int UID;
     public string TypeText;
+    /// <summary>Scene that is loaded for a match in this environment.</summary>
+    public string sceneName = string.Empty;
+
+    public int uid { get { return UID; } }
 
     List<MapConfig> mapConfigs = new List<MapConfig>();
 
@@ -20,6 +23,12 @@ public class MapEnvironment : JsonInterface
         // Random.Range with ints excludes the upper bound, so any index from 0 to Count-1 can be
         // picked.
         return configs[Random.Range(0, configs.Count)];
+    }
+
+    /// <summary>This environment when the map config with that UID belongs to it, else null.</summary>
+    public MapEnvironment GetMapByUID(int mapUID)
+    {
+        return mapConfigs.Exists(cfg => cfg.uid == mapUID) ? this : null;
     }
 
     public void AddEnvironment(MapConfig mapConfig)
@@ -42,11 +51,16 @@ public class MapEnvironment : JsonInterface
         {
             TypeText = (string)json["s"];
         }
+        if (json.Contains("sceneName"))
+        {
+            sceneName = (string)json["sceneName"];
+        }
     }
 
 	public override void ToJsonObject(System.Collections.Hashtable json)
 	{
         json["u"] = UID;
         json["s"] = TypeText;
+        json["sceneName"] = sceneName;
     }
 }

@@ -11,12 +11,18 @@ public static class MapHelper
 
         // Throws if the chosen environment has no default config, because the random index would
         // fall outside an empty list.
-        MapEnvironment environment = config.GetRandomEnv();
+        MapEnvironment environment = config.GetEnvironment();
 
         MapConfig mapconfig = environment.GetRandomMapConfig();
         map.mapEnvUID = mapconfig.UID;
         map.environmentUID = environment.UID;
         return map;
+    }
+
+    /// <summary>UID of a random default map config of one of the team's environments.</summary>
+    public static int GetRandomMapID(TeamConfig config)
+    {
+        return GetDefaultMap(config).mapEnvUID;
     }
 
     public static string GetDefaultMapString(TeamConfig config)

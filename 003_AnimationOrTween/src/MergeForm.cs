@@ -1,4 +1,3 @@
-using P31RestKit;
 using UnityEngine;
 
 /// <summary>
@@ -63,7 +62,7 @@ public class MergeForm : MonoBehaviour {
 		if (!IsValid())
 			return;
 
-        NetworkController.Instance.Login(this);
+        NetworkController.Instance.OnMerge(this);
 	}
 	bool IsValid()
 	{

@@ -38,13 +38,13 @@ public class MineSpecialAttack : SpecialAttackState
 	
 	public override StateResult Run(FiniteStateAutomaton fsaOwner) 
 	{
-        if (enemyUnit.animationController.AnimationExist(AnimationType.ATTACK))
+        if (enemyUnit.animationController.IsPlaying(AnimationType.ATTACK))
         {
             return StateResult.success;
         }
         else
         {
-            return new StateResult(StateResult.Code.RunNewState, stateLeave);
+            return new StateResult(StateResult.Code.RunNewState, nextState);
         }
     }
 	
@@ -58,13 +58,13 @@ public class MineSpecialAttack : SpecialAttackState
 	    enemyUnit.removeDelay = 0.0f;
 	    enemyUnit.removeTweenTime = 0.0f;
         // Called after visibility is cleared, so the tile update sees the mine as hidden again.
-        enemyUnit.OnTileChanged();
+        enemyUnit.SendStaticMessage("OnTileChanged", enemyUnit);
         
     }
 
-    public override void OnInterrupted(bool wasForceToLeave)
+    public override void OnInterrupted(FiniteStateAutomaton fsaOwner)
     {
-        base.OnInterrupted(wasForceToLeave);
+        base.OnInterrupted(fsaOwner);
     }
     #endregion
 }

@@ -42,11 +42,11 @@ public class MissionPacksScreen : MonoBehaviour
         {
             if (TeamsConfig.Instance.GetTeamByUID(packs[j].AvatarUID) != null)
             {
-                Product product = ShopController.Instance.GetProductByProductID(TeamsConfig.Instance.GetTeamByUID(packs[j].AvatarUID).ID);
+                Product product = ShopController.Instance.GetProduct((ShopController.ProductIDs)TeamsConfig.Instance.GetTeamByUID(packs[j].AvatarUID).ID);
                 if (product != null && product.ProductStatus == 0)
                 {
                     GameObject containerAdd = NGUITools.AddChild(missionContainer.gameObject, missionPackPrefab);
-                    containerAdd.GetComponent<ChallengePackPrefab>().Init(packs[j]);
+                    containerAdd.GetComponent<ChallengePackPrefab>().FillInfo(packs[j]);
                     // Lets drags on each row scroll the parent scroll view.
                     containerAdd.AddComponent<UIDragScrollView>().scrollView = scrollView;
                 }

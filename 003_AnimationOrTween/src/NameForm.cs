@@ -47,7 +47,7 @@ public class NameForm : MonoBehaviour
         Username.defaultText = Username.label.text;
         // A proposed Kongregate name is used only outside the editor. On Steam the Steam name is
         // applied afterwards and replaces it.
-        if (Platform.isKongregate && !Application.isEditor && !string.IsNullOrEmpty(KongregateController.proposedName))
+        if (Platform.kongregate() && !Application.isEditor && !string.IsNullOrEmpty(KongregateController.proposedName))
         {
             Username.value = KongregateController.proposedName;
             Username.isSelected = true;
@@ -130,7 +130,7 @@ public class NameForm : MonoBehaviour
         // Facebook merge form.
         numAccounts = num;
         var popup = (GameObject)Instantiate(contentPrefab);
-        popup.GetComponent<JoinAccounts>().SetUsername(username);
+        popup.GetComponent<JoinAccounts>().setDescription(username);
         PopupStack.Instance.ShowPopup(popup);
     }
 

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using Kongregate;
-using BehaveLibrary.Core;
 using UnityEngine;
 using Behave.Runtime;
 
@@ -243,7 +241,7 @@ public partial class NetworkController : MonoBehaviour
 				// Tapjoy actions fire only when the name is accepted, marking the account as
 				// finished.
 				TapjoyPlugin.ActionComplete(GameSettings.NOOB_COMPLETE_TAPJOY_ACTION_ID);
-				if (ChallengesConfigCacheManager.Instance.HasChallenges()) {
+				if (ChallengesConfigCacheManager.Instance.hasPassedAny()) {
 					TapjoyPlugin.ActionComplete(GameSettings.CHALLENGE_COMPLETE_TAPJOY_ACTION_ID);
 				}
 
@@ -477,30 +475,27 @@ public partial class NetworkController : MonoBehaviour
 				
 				foreach (GameReference game in response.games) {
 					switch (game.status) {
-						case (int)MatchManager.GameStatus.ATTACK:
+						// A running game; it is ready when it is this player's turn.
+						case (int)Constants.GameStatus.STORED:
 							if (response.isComplexUpdate) {
 								currentGames.Add(game);
 							}
-							break;
-						
-						case (int)MatchManager.GameStatus.ORDER:
-							if (response.isComplexUpdate) {
-								currentGames.Add(game);
+							if (game.isReady) {
+								readyGames.Add(game);
+								_readyGamesCount = 0;
 							}
-							readyGames.Add(game);
-							_readyGamesCount = 0;
 							break;
 						
-						case (int)MatchManager.GameStatus.INVITATION:
-						case (int)MatchManager.GameStatus.LOBBY:
-						case (int)MatchManager.GameStatus.REMATCH_INVITATION:
+						case (int)Constants.GameStatus.INVITED_BY_OPPONENT:
+						case (int)Constants.GameStatus.WAITING_FOR_OPPONENT:
+						case (int)Constants.GameStatus.PLAYER1_INVITED:
 							waitingGames.Add(game);
 							break;
 						
-						case (int)MatchManager.GameStatus.VICTORY:
-						case (int)MatchManager.GameStatus.DEFEAT:
-						case (int)MatchManager.GameStatus.DRAW:
-						case (int)MatchManager.GameStatus.DROP:
+						case (int)Constants.GameStatus.PLAYER1WON:
+						case (int)Constants.GameStatus.PLAYER2WON:
+						case (int)Constants.GameStatus.DECLINED:
+						case (int)Constants.GameStatus.REVOKED:
 							if (game.hasLogs) {
 								// A finished game with logs counts as unseen unless it is the game
 								// currently open in a running GameController.
@@ -588,7 +583,7 @@ public partial class NetworkController : MonoBehaviour
 		
 		// The callback is captured here so it only reaches the failure handler; success goes to
 		// OnEnterGame without it.
-		request.Post<GameResponse>(url, new Callback<GameResponse>(OnEnterGame), new Callback<Request> (delegate(Request request0) {
+		request.Post<GameResponse>(url, new Callback<GameResponse>(GameBecameReady), new Callback<Request> (delegate(Request request0) {
 			OnEnterGameFail(request0, callback);
 		}));
 		return true;

@@ -218,10 +218,10 @@ public partial class NetworkController : MonoBehaviour
         req.SetField("serverId", matchRef.serverId);
         // For a quick duel the encoded team comes from the source team (srcTeamID), while teamId
         // and teamSetup still use the selected team.
-        req.SetField("gameData", MapHelper.EncodeTeam(quickDuel == 1 ? TeamsConfig.Instance.GetTeamById(fromTeam.srcTeamID) : fromTeam));
+        req.SetField("gameData", MapHelper.GetDefaultMapString(quickDuel == 1 ? TeamsConfig.Instance.GetTeamById(fromTeam.srcTeamID) : fromTeam));
         req.SetField("teamId", teamId);
         req.SetField("teamSetup", slotListToSend.toJson());
-        req.SetField("turnData", GameController.ConvertMasterDetailMapToTurnData(teamId, gameData, quickDuel == 1));
+        req.SetField("turnData", GameController.CreateHandStringFromServerResponse(teamId, gameData, quickDuel == 1));
         req.SetField("ranked", ranked);
         req.SetField("quick", quickDuel);
 
@@ -473,7 +473,7 @@ public partial class NetworkController : MonoBehaviour
         req.Post<GameResponse>(
             c08c41c592fec5c29168b96320da0ad64,
             SubmitTurnSuccess,
-            serverAghFail
+            OnSubmitTurn
         );
         return true;
     }
@@ -515,7 +515,7 @@ public partial class NetworkController : MonoBehaviour
                 UnblockUI(response.requestUUID);
                 Messenger.Broadcast("OnTurnSubmitedNotAcceptable");
                 // A rejected turn triggers a reload of the current game after the broadcast.
-                ReloadGame(Current);
+                EnterGame(Current);
                 break;
 
             case 401: // Invalid session?
@@ -566,7 +566,7 @@ public partial class NetworkController : MonoBehaviour
 
         req.Post<PreferencesResponse>(
             BASE_URL + METHOD_FRIENDS,
-            friendsSuccess,
+            OnUpdateFriendsList,
             cleanupFail);
         return true;
     }

@@ -1,4 +1,3 @@
-using Brigade2D;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -254,7 +253,7 @@ public partial class NetworkController : MonoBehaviour
 
         request.AddArguement("userId", playerId);
 
-        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_REMOVE, OnDeleteFriend, Request_OnFailure);
+        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_REMOVE, OnFriendsChanged, Request_OnFailure);
 
         return true;
     }
@@ -294,7 +293,7 @@ public partial class NetworkController : MonoBehaviour
 
         request.AddArguement("oauth_token", oauthToken);
 
-        request.PostSession<AuthResponse>(BASE_URL + METHOD_LOGIN_STEAM, OnLoginSteam, Request_OnFailure);
+        request.PostSession<AuthResponse>(BASE_URL + METHOD_LOGIN_STEAM, onAccount, Request_OnFailure);
     }
 
 
@@ -405,8 +404,7 @@ public partial class NetworkController : MonoBehaviour
             return unseenGames[0];
         }
 
-        if (ToolbarController.Instance.ActiveTabID != Tools.PICKED_HEROES
-            && c5cf8fb6cc1daa71c615dce1356679ecb > -1
+        if (c5cf8fb6cc1daa71c615dce1356679ecb > -1
             && readyGames != null && readyGames.Count > 0)
         {
 
@@ -418,7 +416,7 @@ public partial class NetworkController : MonoBehaviour
                 {
                     var reference = readyGames[i];
 
-                    if (reference.gameState != GameState.Mulligan)
+                    if (reference.gameState != (int)GameState.Mulligan)
                     {
                         return reference;
                     }
@@ -483,7 +481,7 @@ public partial class NetworkController : MonoBehaviour
         // Also claims the poll slot, which stops HideLogo from polling during a turn-ready
         // request.
         request.PostSession<GameResponse>(BASE_URL + "blitz/actions",
-            OnTurnReadyResponse, (c) =>
+            OnEnterInCurrentBlitzGame, (c) =>
             {
                 Request_OnFailure(c);
                 // onSuccess runs on failure too, so the caller is always resumed.
@@ -681,7 +679,7 @@ public partial class NetworkController : MonoBehaviour
                                 {
                                     AchievementsController.Instance.succesTutorials = 1;
 
-                                    ChallengesConfigCacheManager.instance.Refresh();
+                                    ChallengesConfigCacheManager.instance.ReadPassedChallengesJson();
                                 }
                             }
 
@@ -729,16 +727,16 @@ public partial class NetworkController : MonoBehaviour
 
                     // Merges the local and server campaign maps under the "Passed Challenges" key.
                     // Either map may be empty if its source was missing or unparsable.
-                    ReadCampaignDeterminant(localTutorialsHash, stringTutorialResponse, "Passed Challenges");
+                    UpdateScoresForPlayer(localTutorialsHash, stringTutorialResponse, "Passed Challenges");
 
                     if (TutorialsConfigCacheManager.instance != null)
                     {
-                        TutorialsConfigCacheManager.instance.NotifyOfChanges();
+                        TutorialsConfigCacheManager.instance.LoadPassedTutorialsFromDB();
                     }
 
                     if (ChallengesConfigCacheManager.instance != null)
                     {
-                        ChallengesConfigCacheManager.instance.NotifyOfChanges();
+                        ChallengesConfigCacheManager.instance.ReadPassedChallengesJson();
                     }
                 }
 

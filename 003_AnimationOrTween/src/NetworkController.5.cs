@@ -179,11 +179,11 @@ public partial class NetworkController : MonoBehaviour
         // endpoint goes straight to auth_response.
         if (sendOrginalUniqueIdentifier)
         {
-            request.Post<AuthResponse>(this.BASE_URL + this.METHOD_FACEBOOKSSO, (auth) => auth_fb_response(auth), (req) => ErrorHandle(req));
+            request.Post<AuthResponse>(BASE_URL + METHOD_FACEBOOKSSO, (auth) => auth_fb_response(auth), (req) => ErrorHandle(req));
         }
         else
         {
-            request.Post<AuthResponse>(this.BASE_URL + this.METHOD_FACEBOOK, (auth) => auth_response(auth), (req) => ErrorHandle(req));
+            request.Post<AuthResponse>(BASE_URL + METHOD_FACEBOOK, (auth) => onAccount(auth), (req) => ErrorHandle(req));
         }
     }
 
@@ -204,7 +204,7 @@ public partial class NetworkController : MonoBehaviour
                         string email = ((Hashtable)response.results[KEY_USER_TABLE])[KEY_EMAIL].ToString();
                         DebugUtils.Log("on sso ");
                         MergeEmail = email;
-                        MergeForm.Show();
+                        MergeForm.ShowMergePopup();
                     }
                     else
                     {
@@ -260,7 +260,7 @@ public partial class NetworkController : MonoBehaviour
 
         // The server response always goes to auth_response, whatever the merge choice was.
         request.AddParam("merge", merge);
-        request.Post<AuthResponse>(this.BASE_URL + this.METHOD_MERGE, (req) => auth_response(req), (req) => ErrorHandle(req));
+        request.Post<AuthResponse>(BASE_URL + METHOD_MERGE, (req) => onAccount(req), (req) => ErrorHandle(req));
 
         return true;
     }
@@ -273,7 +273,7 @@ public partial class NetworkController : MonoBehaviour
         request.SetAuthentationType();
         request.AddParam("gameId", currentID);
         request.AddParam("userId", PlayerPrefsExt.GetString("user_id"));
-        request.Post<IndexResponse>(this.EventsURL + this.METHOD_SEND, (response) => Postbuffin(response), (req) => ErrorHandlePost(req));
+        request.Post<IndexResponse>(this.EventsURL + METHOD_SEND, (response) => Postbuffin(response), (req) => OnSendMessageError(req));
     }
     void Postbuffin(IndexResponse result)
     {
@@ -297,7 +297,7 @@ public partial class NetworkController : MonoBehaviour
         BlockUI(request);
         request.SetAuthentationType();
         request.AddParam("gameId", currentID);
-        request.Post<IndexResponse>(this.EventsURL + this.METHOD_INDEX, (response) => GenericResponse(response), (req) => ErrorHandleIndex(req));
+        request.Post<IndexResponse>(this.EventsURL + METHOD_INDEX, (response) => GenericResponse(response), (req) => OnIndexMessagesError(req));
     }
     void GenericResponse(IndexResponse result)
     {
@@ -323,7 +323,7 @@ public partial class NetworkController : MonoBehaviour
         request.SetAuthentationType();
         request.AddParam("gameId", currentID);
         request.AddParam("userId", PlayerPrefsExt.GetString("user_id"));
-        request.Post<PingResponse>(this.EventsURL + this.METHOD_PING, (response) => PingResponse(response), (req) => ErrorHandle(req));
+        request.Post<PingResponse>(this.EventsURL + METHOD_PING, (response) => PingResponse(response), (req) => ErrorHandle(req));
     }
 
     void PingResponse(PingResponse result)
@@ -356,18 +356,18 @@ public partial class NetworkController : MonoBehaviour
 
         // Any other ScoreboardType posts nothing, which leaves the overlay blocked by the earlier
         // BlockUI call.
-        if (type == ScoreboardType.Powerranking)
+        if (type == ScoreboardType.General)
         {
-            request.Post<ScoreboardResponse>(this.BASE_URL + this.METHOD_SCOREBOARD, (res) => ScoreboardResponse(res, type), (req) => ErrorHandle(req));
+            request.Post<ScoreboardResponse>(BASE_URL + METHOD_SCOREBOARD, (res) => ScoreboardResponse(res, type), (req) => ErrorHandle(req));
 
         }
         else if (type == ScoreboardType.Friends)
         {
-            request.Post<ScoreboardResponse>(this.BASE_URL + this.METHOD_SCOREBOARD_FRIENDS, (res) => ScoreboardResponse(res, type), (req) => ErrorHandle(req));
+            request.Post<ScoreboardResponse>(BASE_URL + METHOD_SCOREBOARD_FRIENDS, (res) => ScoreboardResponse(res, type), (req) => ErrorHandle(req));
         }
         else if (type == ScoreboardType.Weekly)
         {
-            request.Post<ScoreboardResponse>(this.BASE_URL + this.METHOD_SCOREBOARD_WEEKLY, (res) => ScoreboardResponse(res, type), (req) => ErrorHandle(req));
+            request.Post<ScoreboardResponse>(BASE_URL + METHOD_SCOREBOARD_WEEKLY, (res) => ScoreboardResponse(res, type), (req) => ErrorHandle(req));
 
         }
     }
@@ -420,7 +420,7 @@ public partial class NetworkController : MonoBehaviour
         ranksRequest = request;
         request.SetAuthentationType();
 
-        request.Post<RanksResponse>(this.BASE_URL + this.METHOD_RANKS, (response) => Ranks(response), (req) => ErrorHandle(req));
+        request.Post<RanksResponse>(BASE_URL + METHOD_RANKS, (response) => Ranks(response), (req) => ErrorHandle(req));
     }
 
     void Ranks(RanksResponse response)
@@ -462,7 +462,7 @@ public partial class NetworkController : MonoBehaviour
         BlockUI(request, reason);
         request.SetAuthentationType();
 
-        request.Post<TrophiesResponse>(this.BASE_URL + this.METHOD_TROPHIES, (response) => Trophies(response), (req) => ErrorHandle(req));
+        request.Post<TrophiesResponse>(BASE_URL + METHOD_TROPHIES, (response) => Trophies(response), (req) => ErrorHandle(req));
     }
 
     void Trophies(TrophiesResponse response)
@@ -502,11 +502,11 @@ public partial class NetworkController : MonoBehaviour
         request.SetAuthentationType();
         if (login)
         {
-            request.Post<DailyQuestsResponse>(this.BASE_URL + this.METHOD_DEALYQUESTS, login_success => DailyQuestsLoginResponse(login_success), login_failed => ErrorHandle(login_failed));
+            request.Post<DailyQuestsResponse>(BASE_URL + METHOD_DEALYQUESTS, login_success => DailyQuestsLoginResponse(login_success), login_failed => ErrorHandle(login_failed));
         }
         else
         {
-            request.Post<DailyQuestsResponse>(this.BASE_URL + this.METHOD_DEALYQUESTS, quests_success => DailyQuestsResponse(quests_success), fail => ErrorHandle(fail));
+            request.Post<DailyQuestsResponse>(BASE_URL + METHOD_DEALYQUESTS, quests_success => DailyQuestsResponse(quests_success), fail => ErrorHandle(fail));
         }
     }
 

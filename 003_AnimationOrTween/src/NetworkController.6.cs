@@ -206,7 +206,7 @@ public partial class NetworkController : MonoBehaviour
 		case 200:
 			// A 200 reply whose card is not in ExtraCardsConfig is shown as a failed craft, and no
 			// card is added.
-			if( ExtraCardsConfig.instance.Get(response.card) == null )
+			if( ExtraCardsConfig.Instance.GetByID(response.card) == null )
 			{
 				_toast = "error_CraftFailed";
 				
@@ -216,7 +216,7 @@ public partial class NetworkController : MonoBehaviour
 			{
 				UnblockUI(response.request);
 				
-				ShopController.Instance.AddExtraCardWithFx(response);
+				ShopController.Instance.ParseSummary(response);
 				
 				Messenger.Broadcast<CraftResponse>("OnCardCrafted", response);
 			}
@@ -344,7 +344,7 @@ public partial class NetworkController : MonoBehaviour
 		if( SceneLoader.IsGameLoaded() )
 		{
 			builder.AppendLine("-ID:" + ce73f94744427d5c896984c8d4ade0bed.Current.id);
-			builder.AppendLine("-Turn:" + ce73f94744427d5c896984c8d4ade0bed.Current.turn);
+			builder.AppendLine("-Turn:" + ce73f94744427d5c896984c8d4ade0bed.Current.challengeId2);
 			builder.AppendLine("-Mode:" + GameController.gameMode.ToString());
 			builder.AppendLine("-Online Mode:" + GameController.onlineGameMode.ToString());
 		}
@@ -383,7 +383,7 @@ public partial class NetworkController : MonoBehaviour
 		_webRequest.AddField("oauth_token", token);
 		_webRequest.AddField("kongregate_data", data);
 		
-		_webRequest.PostRequest<AuthResponse>(BASE_URL + METHOD_KONGREGATE, OnKongregateAuthComplete, OnRequestServerError);
+		_webRequest.PostRequest<AuthResponse>(BASE_URL + METHOD_KONGREGATE, onAccount, OnRequestServerError);
 		
 		return true;
 	}
@@ -480,7 +480,7 @@ public partial class NetworkController : MonoBehaviour
 
 	public void SM_OnFriends(PreferencesResponse response)
 	{
-		ForceUpdateUserPreferences(response);
+		OnUpdateFriendsList(response);
 	}
 
 	#region Blitz
@@ -527,7 +527,7 @@ public partial class NetworkController : MonoBehaviour
 		PlayerPrefsExt.DeleteKey("lastupdate_leaderboards_Friends");
 		PlayerPrefsExt.Save();
 		
-		ForceUpdateUserPreferences(response);
+		OnUpdateFriendsList(response);
 	}
 
 	void OnSendMessageError(Request request)

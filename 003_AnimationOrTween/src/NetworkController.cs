@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using Behave.Runtime;
-using Pathfinding;
 
 public partial class NetworkController : MonoBehaviour
 {
@@ -377,7 +376,7 @@ public partial class NetworkController : MonoBehaviour
 	{
 		if (IsBlocked)
 		{
-			PopupStack.Instance.EndRequest(orequest);
+			PopupStack.Instance.CloseBlockerForRequest(orequest);
 		
 			if (!string.IsNullOrEmpty(msg))
 				Messenger.Broadcast<string, int>("ShowMessage", msg, code);
@@ -400,7 +399,7 @@ public partial class NetworkController : MonoBehaviour
 	{
 		if (IsBlocked)
 		{
-			PopupStack.Instance.EndRequest(orequest);
+			PopupStack.Instance.CloseBlockerForRequest(orequest);
 		
 			if (!string.IsNullOrEmpty(msg))
 			{
@@ -501,7 +500,7 @@ public partial class NetworkController : MonoBehaviour
 			
 			if (Platform.IsSteam())
 			{
-				SteamManager.Instance.StartRelogin();
+				SteamManager.Instance.LoginUser();
 			}
 			else
 			{
@@ -554,7 +553,7 @@ public partial class NetworkController : MonoBehaviour
 		{
 			if (NetworkController.IsConnected == false)
 			{
-				SteamManager.Instance.BeginTicketRequest();
+				SteamManager.Instance.LoginUser();
 			}
 			
 			return;	
@@ -582,7 +581,7 @@ public partial class NetworkController : MonoBehaviour
 		request.attach("userId", PlayerPrefsExt.GetInt("user_id"));
 		
 		
-		request.Send<AuthResponse>(BASE_URL + METHOD_CONNECT, OnConnectionSuccess, OnConnectionResponse);
+		request.Send<AuthResponse>(BASE_URL + METHOD_CONNECT, OnConnectionSuccess, OnConnectionReceived);
 	}
 	
 	private void OnConnectionSuccess(AuthResponse iResponse)
@@ -601,15 +600,15 @@ public partial class NetworkController : MonoBehaviour
 		
 		switch (iResponse.Code)
 		{
-			case ServerResponse.OK:
+			case CommonResponse.CODE_OK:
 				IsConnected = true;
 				break;
 				
-			case ServerResponse.Unauthorized:
+			case CommonResponse.CODE_AUTHREQUIRED:
 				IsConnected = true;
 				IsAuthenticated = false;
 				break;
-			case ServerResponse.Teapot:
+			case CommonResponse.CODE_TEAPOT:
 			{
 				if (Platform.IsFacebook() && !Application.isEditor)
 				{
@@ -649,7 +648,7 @@ public partial class NetworkController : MonoBehaviour
 				}
 				break;
 			}
-			case ServerResponse.Internal_Server_Error:
+			case CommonResponse.CODE_SERVERERROR:
 			default:
 				DebugUtils.LogResponse(iResponse);
 				networkMessage = iResponse.Message;
@@ -682,7 +681,7 @@ public partial class NetworkController : MonoBehaviour
 		request.CreateNormalRequest();
 		request.attach("email", email);
 		request.attach("password", password);
-		request.Send<AuthResponse>(BASE_URL + METHOD_LOGIN, OnLoginSuccess, OnConnectionReceived);
+		request.Send<AuthResponse>(BASE_URL + METHOD_LOGIN, onAccount, OnConnectionReceived);
 		
 		// The email is saved after Send is called, so it is stored whether or not the login
 		// succeeds.
@@ -705,7 +704,7 @@ public partial class NetworkController : MonoBehaviour
 		request.CreateNormalRequest();
 		request.attach("id", userID);
 		request.attach("token", authToken);
-		request.Send<AuthResponse>(BASE_URL + METHOD_RELOGIN, OnLoginSuccess, OnConnectionReceived);
+		request.Send<AuthResponse>(BASE_URL + METHOD_RELOGIN, onAccount, OnConnectionReceived);
 		
 		// The id and token are persisted before the response arrives. A later
 		// OnAuthentication(false) can use them to relogin.
@@ -733,4 +732,741 @@ public partial class NetworkController : MonoBehaviour
 		get { return _MergeEmail; }
 		set { _MergeEmail = value; }
 	}
+
+	#region fields the parts share
+
+	// Keys of the merge data in an auth reply ({"enemy":{"email":...},"host":{"email":...}}) and of the
+	// Facebook SSO results.
+	private const string _enemy = "enemy";
+	private const string _host = "host";
+	private const string _email = "email";
+	private const string KEY_IS_NEW_USER = "isNewUser";
+	private const string KEY_USER_TABLE = "user";
+	private const string KEY_EMAIL = "email";
+
+	// The game's paths all hang off BASE_URL: the battle paths, the chat messages, the turn submit,
+	// the current-game poll and the blitz reject.
+	private string _baseUrl { get { return BASE_URL; } }
+	private string EventsURL { get { return BASE_URL; } }
+	private string c08c41c592fec5c29168b96320da0ad64 { get { return _BATTLE_COMMIT_PATH; } }
+	private string c7fe7b9c4d078f5e4c24754acdec49a10 { get { return _BATTLE_PATH; } }
+	private string ce80289af7e9282488d370a436c699e2a { get { return BASE_URL; } }
+
+	private static NetworkController ce73f94744427d5c896984c8d4ade0bed
+	{
+		get { return instance; }
+		set { instance = value; }
+	}
+
+	// Requests in flight, one slot per kind: a filled slot keeps a second one of that kind from starting.
+	private Request _requestAuth;
+	private Request _requestFetch;
+	private Request _requestBattle;
+	private Request idTokenReqeust;
+	private Request FacebookRequest;
+	private Request ranksRequest;
+	private Request movesRequest;
+	private Request c16c146d41794b45014dd2f35d30299e2;
+	private Request c1deb7f91a34425d748d2bd0adffdf84d;
+	private Request c2a012e1b29dcaf6f2fc0827da1b6506e;
+	private Request cc1500e18f68970a608ff66c6ce802255;
+	private Request c8d9c0b77b6367bf6151c407dd01748da;
+	private Request ced4804c3c85759bfbc090bf59d468335;
+	private Request caedc016e4029f5d50806440accefbbed;
+	private Request c000b04a06b120a933e2d190552070f80;
+
+	// The game entered last (Current) and the one being entered.
+	private GameReference _gameCurrent = new GameReference();
+	private GameReference c19cf21b5cefa30155c5f2529382037ec
+	{
+		get { return _gameCurrent; }
+		set { _gameCurrent = value; }
+	}
+	private GameReference _gameCurrentLight
+	{
+		get { return _PendingGameReference; }
+		set { _PendingGameReference = value; }
+	}
+	private GameReference c4b2e5b2e5a0916829b3997124781b61e
+	{
+		get { return _PendingGameReference; }
+	}
+
+	// Index in readyGames of the next game to show; -1 when there is none.
+	private int _readyGamesCount = -1;
+	private int c5cf8fb6cc1daa71c615dce1356679ecb
+	{
+		get { return _readyGamesCount; }
+		set { _readyGamesCount = value; }
+	}
+
+	// The updatedAt cursors of the lobby, the friends list and the preferences.
+	private int _lobbyUpdated;
+	private int _friendsUpdated;
+	private int cbb21193b54bcf86d7de895c2811d61dd
+	{
+		get { return _friendsUpdated; }
+		set { _friendsUpdated = value; }
+	}
+	private int c24df368112b9a37f71d28e3f13d03c43
+	{
+		get { return _LastPreferencesVersion; }
+		set { _LastPreferencesVersion = value; }
+	}
+
+	// The preferences and friends requests run only for a signed-in player.
+	private bool ca5fac58b09e7b9ae24983b8787c6caa0
+	{
+		get { return _IsAuthenticated; }
+	}
+
+	// A profile sync waits for the next preferences reply.
+	private bool cae7cfee631a0a1f5430dc03df4fc667d;
+
+	// The credentials of the last form login, for RetryLogin.
+	private string c2a63942d13255035a849ac6edd063da8
+	{
+		get { return loginSourceEmail; }
+		set { loginSourceEmail = value; }
+	}
+	private string c0fa20c81d28676bc9cc8a6960cfcc732
+	{
+		get { return loginSourcePassword; }
+		set { loginSourcePassword = value; }
+	}
+
+	private bool cfff8bb454ba8ac64df6359de520e0323
+	{
+		get { return _IsAppUnblocked; }
+		set { _IsAppUnblocked = value; }
+	}
+
+	private float _lastFetchMoment = -1000f;
+	private static bool _isManualLogout;
+	private bool _logged;
+	private bool _isConnectTry;
+	private string _facebookIdTry;
+	private string _facebookDataTry;
+	private bool sendOrginalUniqueIdentifier;
+	private bool inGameStatsDirty;
+	public bool ConnectionFailed;
+
+	private bool Connected
+	{
+		get { return IsConnected; }
+	}
+
+	private bool IsInternetReachable
+	{
+		get { return !networkNotReachable; }
+	}
+
+	#endregion
+
+	// The push channel's keep-alive: its server answers XMPP pings (WebSocketController), so the
+	// client starts the connection here.
+	void InitSocketPing()
+	{
+		GetSocketStatus(delegate(SocketConfigResponse response) { }, delegate(Request request) { });
+	}
+
+	// The closures of NetworkController.7.cs: a friends reply applied, a failed request, a scoreboard reply.
+	void c542b9357108ea8f6a2f202e34a56aa83(PreferencesResponse response)
+	{
+		OnUpdateFriendsList(response);
+	}
+
+	void c8fc2785abeb3ec38ab7fcb246988efcd(Request request)
+	{
+		OnRequestServerError(request);
+	}
+
+	void cdc03d75de8d159d207b57361e7b9bea5(ScoreboardResponse response, ScoreboardType type)
+	{
+		ScoreboardResponse(response, type);
+	}
+
+	// The friend-request closure: its controller and the player asked.
+	private sealed partial class gm
+	{
+		internal NetworkController c2c7c2d8fd1920d3d3d30182deecf1ae1;
+		internal PreferencesResponse cdcd906b5062ac5898e6646450781fa72;
+	}
+
+	#region requests and their failures
+
+	public Request CreateAuthenticatedRequest()
+	{
+		Request request = CreateRequest();
+		request.SetAuthentationType();
+		return request;
+	}
+
+	public Request InitRequest()
+	{
+		return CreateRequest();
+	}
+
+	public Request GetRequest()
+	{
+		return CreateRequest();
+	}
+
+	public Request GetBaseRequest()
+	{
+		return CreateRequest();
+	}
+
+	public Request IndexMessage()
+	{
+		return CreateAuthenticatedRequest();
+	}
+
+	public void PingMessage()
+	{
+		GenericPing();
+	}
+
+	// The achievement counters a caller put into the request.
+	public void Send(Request request)
+	{
+		UpdateAchievments(request);
+	}
+
+	public void PostRequest(Request request)
+	{
+		UpdateAchievments(request);
+	}
+
+	// A blitz move (GameController.SendLastBlitzMove).
+	public void SendRequest(Request request)
+	{
+		SM_YourMove(request);
+	}
+
+	// A request that failed on the way (no reply, HTTP error, no JSON): the server counts as unreachable.
+	void OnRequestServerError(Request request)
+	{
+		OnConnectionReceived(request);
+	}
+
+	void Request_OnFailure(Request request)
+	{
+		OnRequestServerError(request);
+	}
+
+	void ErrorHandle(Request request)
+	{
+		OnRequestServerError(request);
+	}
+
+	void cleanupFail(Request request)
+	{
+		OnRequestServerError(request);
+	}
+
+	void OnAuthFail(Request request)
+	{
+		OnAppUnblockServerError(request);
+	}
+
+	void OnEnterGameFail(Request request, Callback callback)
+	{
+		IsEnteringGame = false;
+		OnRequestServerError(request);
+		Messenger.Broadcast("OnEnterGameFail");
+		if (callback != null)
+			callback();
+	}
+
+	#endregion
+
+	#region account
+
+	void Relogin()
+	{
+		Login(PlayerPrefsExt.GetInt("user_id"), Token);
+	}
+
+	public void Authenticate()
+	{
+		IM_Connect();
+	}
+
+	public void ConnectingToSServer(string blockerMessage)
+	{
+		IM_Connect(blockerMessage);
+	}
+
+	public void SignUp(LoginForm form)
+	{
+		SignIn(form);
+	}
+
+	public bool CheckAccounts(string name)
+	{
+		return ValidateName(name);
+	}
+
+	public bool Logout()
+	{
+		return LogOut();
+	}
+
+	public void AuthenticateFB(string facebookId, string oauthToken, string facebookData)
+	{
+		FacebookLoginUpstream(facebookId, oauthToken, facebookData);
+	}
+
+	public void OnFacebookLogin()
+	{
+		FacebookLogin();
+	}
+
+	public void FBManualLogin()
+	{
+		FacebookLogin();
+	}
+
+	public void reLoginFBplugin()
+	{
+		FacebookLogin();
+	}
+
+	public void doMergeFB(string facebookId, string oauthToken, string facebookData)
+	{
+		AuthorizeWithFacebook(facebookId, oauthToken, facebookData);
+	}
+
+	public void SendUserMerge(bool merge)
+	{
+		MergeFacebookAccount(merge);
+	}
+
+	public void RequestAuth(string kongregateId, string token, string data)
+	{
+		PostKongregateLogin(kongregateId, token, data);
+	}
+
+	// The player confirmed a new account for the social id that had none.
+	void BeginNewGame()
+	{
+		PopupStack.Instance.CloseTwoButtons();
+		AuthorizeWithFacebook(_facebookIdTry, PlayerPrefsExt.GetString("facebook_token"), _facebookDataTry);
+	}
+
+	public void SendUserUpdate()
+	{
+		SyncProfile();
+	}
+
+	public void UpdateProfile()
+	{
+		SyncProfile();
+	}
+
+	// The name is set: the profile goes up once fresh preferences are in.
+	void OnProfileUpdating()
+	{
+		IsProfileDirty = true;
+		cae7cfee631a0a1f5430dc03df4fc667d = true;
+		SendPreferences();
+	}
+
+	// Merges the server's passed tutorials into the stored ones.
+	void UpdateTutorialStateProgress(PreferencesResponse response)
+	{
+		if (string.IsNullOrEmpty(response.tutorialProgress))
+			return;
+		List<int> local = MiniJsonExtensions.asList<int>(MiniJsonExtensions.arrayListFromJson(PlayerPrefsExt.GetString("Passed Tutorials")));
+		List<int> server = MiniJsonExtensions.asList<int>(MiniJsonExtensions.arrayListFromJson(response.tutorialProgress));
+		UpdateScoresForPlayer(local, server, "Passed Tutorials");
+	}
+
+	// The player's own profile (userId 0), or another player's.
+	public void GetUserProfile(int userId, string blockerMessage, Callback onLoaded, bool saveOwn)
+	{
+		Request request = CreateAuthenticatedRequest();
+		BlockUI(request, blockerMessage);
+		request.AddParam("userID", userId);
+		request.Post<PreferencesResponse>(BASE_URL + METHOD_USER_INFO, delegate(PreferencesResponse response) {
+			UnblockUI(response.request);
+			if (response.result == 200 && saveOwn && userId == 0)
+				SavePreferences(response);
+			if (onLoaded != null)
+				onLoaded();
+		}, Request_OnFailure);
+	}
+
+	public void GetUserProfile(string username)
+	{
+		Request request = CreateAuthenticatedRequest();
+		BlockUI(request, "const_Loading");
+		request.AddParam("username", username);
+		request.Post<PreferencesResponse>(BASE_URL + METHOD_USER_INFO, OnShowPlayerProfile, Request_OnFailure);
+	}
+
+	void GetPreferencesIndex(int userId, string token)
+	{
+		Request request = CreateAuthenticatedRequest();
+		c8d9c0b77b6367bf6151c407dd01748da = request;
+		request.AddParam("userId", userId);
+		request.AddParam("token", token);
+		request.Post<PreferencesResponse>(BASE_URL + METHOD_PREFERENCES, OnPreferences, Request_OnFailure);
+	}
+
+	public void LoadUsers()
+	{
+		SendPreferences();
+	}
+
+	public void UpdateMoney()
+	{
+		BuyTapjoyStore();
+	}
+
+	public void GetPlayerStats(int userId, bool blockUI)
+	{
+		OnShowPlayerProfile(userId, blockUI);
+	}
+
+	public void GetPlayerStats(string userId, bool blockUI)
+	{
+		OnShowPlayerProfile(int.Parse(userId), blockUI);
+	}
+
+	public void GetUserStatsByIDAsync(PreferencesResponse player)
+	{
+		OnShowPlayerProfile(player.playerId);
+	}
+
+	public void ShowPopupProfileByUID(int userId)
+	{
+		OnShowPlayerProfile(userId);
+	}
+
+	#endregion
+
+	#region lobby and games
+
+	public bool SM_RequestUserGames(string startupAppBlockerID)
+	{
+		return FetchGamesList(startupAppBlockerID);
+	}
+
+	public bool LoadGamesList(bool readyOnly)
+	{
+		return FetchGamesList(readyOnly);
+	}
+
+	public bool SendFetch()
+	{
+		return FetchGamesList();
+	}
+
+	// The lobby on top of the menu, or the menu after a finished game.
+	void ReloadMenu(string blockerMessage)
+	{
+		FetchGamesList(blockerMessage);
+	}
+
+	void ReloadMenu(bool leaveGame)
+	{
+		if (leaveGame)
+			SceneLoader.LoadMainMenu();
+		else
+			FetchGamesList();
+	}
+
+	public bool SendTeamSetup(int teamId, List<Card> cards, GameReference matchRef, PreferencesResponse challenged, OnlineGameMode mode, bool addToList, int ranked, int quickDuel)
+	{
+		return MakeSetupCall(teamId, cards, matchRef, challenged, mode, addToList, ranked, quickDuel);
+	}
+
+	public bool SendTeamSetup(int teamId, List<Card> cards, GameReference matchRef, PreferencesResponse challenged, OnlineGameMode mode, bool addToList, int ranked, int quickDuel, bool shouldBlock)
+	{
+		return MakeSetupCall(teamId, cards, matchRef, challenged, mode, addToList, ranked, quickDuel, shouldBlock);
+	}
+
+	void OnSetupRejected()
+	{
+		FetchGamesList();
+	}
+
+	public bool SendRefreshOpponents()
+	{
+		return MakeFriendsCall();
+	}
+
+	public bool GetNicknameCheckAvailable(string username)
+	{
+		return ChallengeFriend(username);
+	}
+
+	public bool RejectOnlineGame(GameReference game)
+	{
+		return CancelLobbyGame(game);
+	}
+
+	public bool GameReject(GameReference game)
+	{
+		return CancelLobbyGame(game);
+	}
+
+	public bool ClientReject(GameReference game)
+	{
+		return CancelLobbyGame(game);
+	}
+
+	// A finished game has been shown: it no longer counts as unseen.
+	public void CommitGame(GameReference game)
+	{
+		CleanUpUnseenGame(game);
+	}
+
+	public void ConfirmGameState(GameReference game)
+	{
+		CleanUpUnseenGame(game);
+	}
+
+	public void GetGameById(bool blockUI)
+	{
+		HideLogo(blockUI);
+	}
+
+	// The current-game poll; a failed poll is reported as CurrentGameCheckFailed.
+	public void CheckCurrentGame(bool checkFrozen)
+	{
+		if (cc1500e18f68970a608ff66c6ce802255 || c16c146d41794b45014dd2f35d30299e2) return;
+		Request request = CreateAuthenticatedRequest();
+		BlockUI(request, "const_ConnectingToServer");
+		c16c146d41794b45014dd2f35d30299e2 = request;
+		request.AddArguement("userId", PlayerPrefsExt.GetInt("user_id"));
+		request.AddArguement("gameId", currentID);
+		request.AddArguement("turnNumber", currentGame.turnNumber);
+		request.PostSession<GameResponse>(c7fe7b9c4d078f5e4c24754acdec49a10, delegate(GameResponse response) {
+			UnblockUI(response.request);
+			OnEnterInCurrentGame(response);
+		}, delegate(Request failed) {
+			UnblockUI(failed);
+			Messenger.Broadcast<bool>("CurrentGameCheckFailed", checkFrozen);
+		});
+	}
+
+	// A rematch invitation that is waiting for this player's answer.
+	public GameReference GetUnansweredRematchChallenge()
+	{
+		for (int i = 0; i < waitingGames.size; i++)
+		{
+			if (waitingGames[i].status == (int)Constants.GameStatus.INVITED_BY_OPPONENT)
+				return waitingGames[i];
+		}
+		return null;
+	}
+
+	public void PlayTurnResume(int gameId, bool blockUI)
+	{
+		HideLogo(blockUI);
+	}
+
+	public void PlayReconnect(Callback onFailure)
+	{
+		EnterGame(Current, onFailure);
+	}
+
+	// The turn was taken: the game waits for the opponent now.
+	void SubmittedTurnSuccessfull()
+	{
+		if (TotalCountYourTurnGames > 0)
+			TotalCountYourTurnGames--;
+	}
+
+	// Tells the opponent's client to poll the match (blitz matches, through the push channel).
+	void NotifyOpponentToCheckMatch()
+	{
+		if (IsWSAvailable && GameController.onlineGameMode == OnlineGameMode.Blitz)
+			WebSocketController.Instance.SendTurn(Current.opponent.player.id.ToString(), "notify " + currentID + "|" + Current.opponent.player.id + "|submit");
+	}
+
+	public void CompleteChallenge(int challengeUID, int status)
+	{
+		scrapCard(challengeUID, status);
+	}
+
+	#endregion
+
+	#region blitz
+
+	public bool SendBlitzIndex()
+	{
+		return GetBlitz();
+	}
+
+	public bool CheckBlitzGame()
+	{
+		return GetBlitz();
+	}
+
+	public bool CheckBlitzGame(GameReference game)
+	{
+		return PingBlitzGame(game);
+	}
+
+	public bool CancelBlitz(GameReference game)
+	{
+		return CancelLobbyBlitzGame(game);
+	}
+
+	public bool CancelBlitzGame(GameReference game)
+	{
+		return CancelLobbyBlitzGame(game);
+	}
+
+	public bool CancelBlitzGame(GameReference game, Callback onComplete)
+	{
+		return CancelLobbyBlitzGame(game, onComplete);
+	}
+
+	public bool WidthdrawFromBlitz(GameReference game)
+	{
+		return CancelLobbyBlitzGame(game);
+	}
+
+	// Game id 0: the player's own waiting blitz, whichever it is.
+	public bool CancelWaitingBlitz()
+	{
+		return CancelLobbyBlitzGame(new GameReference());
+	}
+
+	public bool CancelPickUserRequestV2()
+	{
+		return CancelWaitingBlitz();
+	}
+
+	public void DeclineBlitzGame(GameReference game)
+	{
+		RejectBlitz(game.gameId);
+	}
+
+	public void SendRecuseBlitzMatch(int gameId)
+	{
+		RejectBlitz(gameId);
+	}
+
+	public bool TryAgainBlitz(GameReference game)
+	{
+		return PingBlitzGame(game);
+	}
+
+	public bool SendQIGongColor(GameReference game)
+	{
+		return AcceptBlitzGame(game);
+	}
+
+	public void LoadBlitzMoves(Callback onFailure)
+	{
+		OnTurnReady(onFailure);
+	}
+
+	public bool GetSocketServerIP(Callback<SocketConfigResponse> okCallback, Callback<Request> errorCallback)
+	{
+		return GetSocketStatus(okCallback, errorCallback);
+	}
+
+	#endregion
+
+	#region friends, scores, news
+
+	public bool FetchFriendLists(string loadingText)
+	{
+		return UpdateFriendsList(loadingText);
+	}
+
+	public bool SendFriendRequest(PreferencesResponse player)
+	{
+		return OnAddToFriends(player);
+	}
+
+	public bool AcceptFriendRequest(int playerId)
+	{
+		return OnAcceptFriend(playerId);
+	}
+
+	public bool AcceptFriendRequest(int playerId, Callback onSuccess)
+	{
+		return OnAcceptFriend(playerId, onSuccess);
+	}
+
+	public bool DeclineFriendRequest(int playerId)
+	{
+		return OnDontAcceptFriend(playerId);
+	}
+
+	public bool RejectFriendRequest(int playerId, Callback onSuccess)
+	{
+		return OnDontAcceptFriend(playerId, onSuccess);
+	}
+
+	public bool RemoveFriend(int playerId)
+	{
+		return DeleteFriend(playerId);
+	}
+
+	// The friends' count of requests waiting for this player.
+	void OnFriendsListLoaded()
+	{
+		TotalCountYourFriendRequests = currentFriendsRequsted.Count;
+		Messenger.Broadcast("OnIndicatorsUpdate");
+	}
+
+	public void GetRanks(int updatedAt)
+	{
+		Ranks(updatedAt);
+	}
+
+	public void RequestLeaderboards(Request request, ScoreboardType type)
+	{
+		Scoreboard(request, type);
+	}
+
+	public void GetDailyQuests(int updatedAt, string reason, Callback success)
+	{
+		DailyQuests(updatedAt, reason, success);
+	}
+
+	public void NRK_GetNews()
+	{
+		GetNews();
+	}
+
+	public void CheckNotificationsFromServer()
+	{
+		PendingGetIndicators();
+	}
+
+	public void SendWheelRequest()
+	{
+		GetWheelInfo();
+	}
+
+	#endregion
+
+	#region messages
+
+	public static void SendExceptionReport(string message, string stackTrace, string type)
+	{
+		ReportException(message, stackTrace, type);
+	}
+
+	public void FormatAndDisplayError(string message)
+	{
+		Messenger.Broadcast<string, int>("ShowMessage", message, 0);
+	}
+
+	public void OpenUrl(string url, bool inGame)
+	{
+		Application.OpenURL(url);
+	}
+
+	#endregion
 }

@@ -35,7 +35,7 @@ public class NewExtraCardDescriptionPopup : MonoBehaviour {
 
         // Sets the texture on the existing material before the null check, so a material must
         // already be assigned.
-        imageTexture.material.mainTexture = ResourcesHelper.LoadResources(extraCardConfig.CardImageFile) as Texture;
+        imageTexture.material.mainTexture = ResourcesHelper.Load(extraCardConfig.CardImageFile) as Texture;
 
 		if (imageTexture.material == null) 
 		{
@@ -57,9 +57,9 @@ public class NewExtraCardDescriptionPopup : MonoBehaviour {
 	/// </summary>
 	private void LoadRarityIcon()
 	{
-		if (ShopController.Instance.GetProductByProductID(imageName) == null)
+		if (ShopController.Instance.GetProduct(imageName) == null)
 			return;
-		string imagePassName=ShopController.Instance.GetProductByProductID(imageName).ProductType;
+		string imagePassName=ShopController.Instance.GetProduct(imageName).ProductType;
 		// The product types map as rare to elite, seldom to master, and common to essential.
 		if (imagePassName=="rare") {
 			raritySprite.spriteName=u_rare;

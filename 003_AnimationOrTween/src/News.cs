@@ -68,8 +68,8 @@ public class News : MonoBehaviour
 
     void showPopup(NewsResponse news)
 	{
-		newsPopup.GetComponent<NewsPopup> ().UpdateData (news);
-		slidingPopup.showPopup ();
+		newsPopup.GetComponent<NewsPopup> ().generateObjects (news);
+		slidingPopup.OpenPopup();
     }
 
 	void SM_HidePopup()
@@ -122,6 +122,22 @@ public class News : MonoBehaviour
 			PlayerPrefsExt.SetString ("Seen News", MiniJSON.jsonEncode (seenNews));
 			PlayerPrefsExt.Save ();
 		}
+	}
+
+	/// <summary>
+	/// Reads the news ids of the pending reply: drops stored seen ids that are no longer listed and
+	/// returns how many listed news are still unread.
+	/// </summary>
+	public int DeserializeNews(System.Collections.ArrayList news, int secret){
+		ClearUnusedSeenNews(news);
+		return GetActualNewsCount(news.Count, news);
+	}
+
+	/// <summary>
+	/// Keeps the server's news stamp from the pending reply; it is sent with the next news request.
+	/// </summary>
+	public void NotificationReadSecretKey(int secret){
+		UpdatedAt = secret;
 	}
 
 	/// <summary>

@@ -19,8 +19,8 @@ public class NewsItemObject : MonoBehaviour
 	{
 		// The item is removed before its link opens; a null item (setNewsItem never called) throws
 		// here.
-		News.Instance.removeNews(m_NewsItem.id);
-		News.Instance.openUrlNews(m_NewsItem);
+		News.Instance.onItemClick(m_NewsItem);
+		News.Instance.DoActionURLString(m_NewsItem.action);
 	}
 }
 

@@ -1,11 +1,12 @@
 using System.Collections;
-using GardenoNetworkingTools;
 /// <summary>
 /// ms stays null when the reply has no "ms" key.
 /// </summary>
 public class NewsResponse : CommonResponse
 {
     public NewsItem[] ms;
+
+    public NewsItem[] news { get { return ms ?? new NewsItem[0]; } }
 
     public NewsResponse ()
 	{

@@ -9,6 +9,17 @@ public class OnlineGameData
 
 	public int version;
 
+	// The server's turn state as last seen by this client.
+	public int turnNumber;
+	public int myTurnNumber;
+	public int winner;
+	public int currentPlayer;
+
+	/// <summary>
+	/// Set when the snapshot must be taken again before it is next compared.
+	/// </summary>
+	public bool needRefresh;
+
 	public OnlineGameData()
 	{
 
@@ -34,11 +45,38 @@ public class OnlineGameData
 	{
 		return GameController.IsOnlineGame()
 			&& (NetworkController.Instance.currentGame.opponentTeam - opponentTeam > 1
-				|| GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.IsTurnTimeOver());
+				|| GameController.onlineGameMode == OnlineGameMode.Blitz && IsOverTimeout());
 	}
 
 	public bool CanContinue()
 	{
-		return !IsGameChanged() && !GameController.IsGameOver();
+		return !IsGameChanged() && !GameController.Instance.IsGameOver();
+	}
+
+	/// <summary>
+	/// Takes the snapshot again, with the server's turn number, winner and whose turn it is.
+	/// </summary>
+	public void Refresh()
+	{
+		CopyMultiplayer();
+		GameResponse game = NetworkController.Instance.currentGame;
+		turnNumber = game.turnNumber;
+		myTurnNumber = game.myTurnNumber;
+		winner = game.winner;
+		currentPlayer = game.myTurnNumber != 0 ? NetworkController.Instance.currentID : -1;
+		needRefresh = false;
+	}
+
+	public bool IsFirstTurn()
+	{
+		return turnNumber <= 1;
+	}
+
+	/// <summary>
+	/// A blitz turn whose time has run out.
+	/// </summary>
+	public bool IsOverTimeout()
+	{
+		return GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.GameTimeLeft == 0;
 	}
 }

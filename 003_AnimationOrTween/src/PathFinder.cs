@@ -19,7 +19,7 @@ public struct PathPoint
     public PathPoint(Tile _cell, float _power, float _delay)
     {
         cell = _cell;
-        vector3 = cell.GetVector3();
+        vector3 = cell.GetPosition();
         power = _power;
         delay = _delay;
     }
@@ -73,7 +73,7 @@ public static class PathFinder
             if (walkAll)
                 neighbour = path.LastStep.AllNeighbours;
             else
-                neighbour = path.LastStep.EnemyNeighbours;
+                neighbour = path.LastStep.Neighbours;
             foreach (var next in neighbour)
             {
                 double distance = StepCost(path.LastStep, next);
@@ -122,7 +122,7 @@ public static class PathFinder
             {
                 // The reference comparison lets the destination in even when it is impassable or
                 // fails the condition.
-                if ((next.Passable && (Condition != null ? Condition(owner, next) : owner.IsTileForJump(next))) || (object)next == (object)destination)
+                if ((next.isClosed && (Condition != null ? Condition(owner, next) : owner.IsTileForJump(next))) || (object)next == (object)destination)
                 {
                     double distance = StepCost(path.LastStep, next);
                     var newPath = path.AddStep(next, distance);
@@ -172,7 +172,7 @@ public static class PathFinder
             {
                 // The destination counts as a landing tile only if CanStay allows it from the
                 // hop's starting tile.
-                if (path.LastStep.DistanceTo(next) <= step && ((next.Passable && (Condition != null ? Condition(owner, next) : owner.IsTileForJump(next))) || ((object)next == (object)destination && destination.CanStay(path.LastStep))))
+                if (path.LastStep.GetMoveCost(next) <= step && ((next.isClosed && (Condition != null ? Condition(owner, next) : owner.IsTileForJump(next))) || ((object)next == (object)destination && destination.CanStay(path.LastStep))))
                 {
                     var newPath = path.AddStep(next, 1.0);
                     // A flat +1 instead of a distance estimate makes this a breadth-first order by
@@ -206,13 +206,13 @@ public static class PathFinder
         // restores it.
         if (ignoreEnemy)
         {
-            bak = destination.Passable;
-            destination.Passable = true;
+            bak = destination.isClosed;
+            destination.isClosed = true;
         }
         var path = FindPath(start, destination, walkAll);
         if (ignoreEnemy)
         {
-            destination.Passable = bak;
+            destination.isClosed = bak;
         }
         if (path != null)
             return path.ToList().Count - 1;

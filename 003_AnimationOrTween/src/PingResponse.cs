@@ -1,5 +1,4 @@
 using System.Collections;
-using GardenoNetworkingTools;
 
 public class PingResponse : CommonResponse
 {
@@ -11,6 +10,10 @@ public class PingResponse : CommonResponse
         public string b;
         public string g;
         public int n;
+
+        // The names the chat reads: the game ("g") and the count of unread messages ("cn").
+        public string indexGame { get { return g; } }
+        public int countMessagesForCoPlayer { get { return n; } }
 
         public masPing()
         {}
@@ -35,6 +38,8 @@ public class PingResponse : CommonResponse
     }
 
     public masPing[] j;
+
+    public masPing[] ping { get { return j ?? new masPing[0]; } }
 
     public PingResponse()
     {

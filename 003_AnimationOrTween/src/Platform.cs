@@ -31,7 +31,7 @@ public static class Platform
 			return false;
 		}			
 		
-		return Utils.GetParam(Application.absoluteURL, "platform", string.Empty) == "facebook";
+		return Application.absoluteURL.GetQuerystring("platform", string.Empty) == "facebook";
     }
 	
 	/**
@@ -44,7 +44,7 @@ public static class Platform
 			return false;
 		}			
 		
-		return Utils.GetParam(Application.absoluteURL, "platform", string.Empty) == "kongregate";
+		return Application.absoluteURL.GetQuerystring("platform", string.Empty) == "kongregate";
     }
 	
 	public static bool iOS()
@@ -69,5 +69,104 @@ public static class Platform
 	public static string GetOSDescription()
 	{
 		return SystemInfo.operatingSystem;
+	}
+	// The build running here is the plain network (desktop) build: no store, Steam, Facebook,
+	// Kongregate or FGL portal around it.
+
+	public static bool isNetwork()
+	{
+		return true;
+	}
+
+	public static bool isFGL()
+	{
+		return false;
+	}
+
+	public static bool isKongregate()
+	{
+		return kongregate();
+	}
+
+	public static bool IsKongregate()
+	{
+		return kongregate();
+	}
+
+	public static bool isFacebook
+	{
+		get { return facebook(); }
+	}
+
+	public static bool IsFacebook()
+	{
+		return facebook();
+	}
+
+	public static bool HasNoFacebookSupport()
+	{
+		return !facebook();
+	}
+
+	public static bool isSteam
+	{
+		get { return IsSteam(); }
+	}
+
+	public static bool IsSteam()
+	{
+		return false;
+	}
+
+	public static bool IsAmazon()
+	{
+		return false;
+	}
+
+	public static bool IsBlackBox()
+	{
+		return false;
+	}
+
+	public static bool IsMobile()
+	{
+		return mobile();
+	}
+
+	public static bool IsIosOrAndroidEditor()
+	{
+		return Application.isEditor && (mobile() || iOS());
+	}
+
+	public static bool IsStandalone()
+	{
+		return !mobile() && !iOS() && !Application.isWebPlayer;
+	}
+
+	/// <summary>Platform part of asset bundle names.</summary>
+	public static string GetName()
+	{
+		return GetPlatformName();
+	}
+
+	public static string name
+	{
+		get { return GetPlatformName(); }
+	}
+
+	/// <summary>Platform name sent with tracking events.</summary>
+	public static string GetCurrentPlatformString()
+	{
+		return GetPlatform();
+	}
+
+	public static string GetNameWithPlatform()
+	{
+		return GetPlatform();
+	}
+
+	public static string GetDeviceName()
+	{
+		return SystemInfo.deviceName;
 	}
 }

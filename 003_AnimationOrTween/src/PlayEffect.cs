@@ -33,7 +33,7 @@ public class PlayEffect : UnitEventAction
         effectData.duration = duration;
         effectData.isLocal = localCoordinates;
         effectData.immortal = immortal;
-        unit.EffectManager.AddEffect(effectData);
+        unit.EffectManager.StartEffect(effectData);
     }
 
     public override void FromJson(Hashtable json)

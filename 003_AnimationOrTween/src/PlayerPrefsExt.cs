@@ -87,6 +87,33 @@ public class PlayerPrefsExt
 		PlayerPrefs.DeleteKey(key);
 	}
 	
+	public static void RemoveKey(string key)
+	{
+		DeleteKey(key);
+	}
+
+	/// <summary>A setting of the player on this device (the same store as GetInt/SetInt).</summary>
+	public static int GetUserInt(string key)
+	{
+		return GetInt(key);
+	}
+
+	public static void SetUserInt(string key, int value)
+	{
+		SetInt(key, value);
+	}
+	
+	/// <summary>Forgets a stored value (the friends leaderboard's last update time, so it is fetched again).</summary>
+	public static void c6552cce332074f5408833e96559b6163(string key)
+	{
+		DeleteKey(key);
+	}
+
+	public static void c66a6fc997e422240fecc4dfc48c39355()
+	{
+		Save();
+	}
+
 	public static void DeleteAll()
 	{
 		PlayerPrefs.DeleteAll();

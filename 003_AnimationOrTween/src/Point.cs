@@ -9,6 +9,9 @@ using UnityEngine;
 public class Point : JsonInterface
 {
   public int X;
+  /// <summary>X and Y as map coordinates (a mission's place on the mission map).</summary>
+  public int PosX { get { return X; } }
+  public int PosY { get { return Y; } }
   private int y;
   public int XType;
   public int RowType;
@@ -66,7 +69,7 @@ public class Point : JsonInterface
     Point pointToPlaceAt;
     // Offsets on indented rows are nudged by one column when the first row is shifted, so the
     // world direction matches the hex layout.
-    if (GridManager.Instance.Grid.IsRowWithIndentation(this.Y) && GridManager.Instance.Grid.ShiftFirstRow)
+    if (GridManager.Instance.Grid.IsInShiftedRow(this.Y) && GridManager.Instance.Grid.ShiftFirstRow)
     {
       pointToPlaceAt = this + one;
     }
@@ -74,7 +77,7 @@ public class Point : JsonInterface
     {
       pointToPlaceAt = this;
     }
-    Vector3 dir = hexGrid.PointToWorld(pointToPlaceAt) - GridManager.Instance.Grid.PointToWorld(zero);
+    Vector3 dir = hexGrid.GetPositionForTile(pointToPlaceAt) - GridManager.Instance.Grid.GetPositionForTile(zero);
 
     int baseAngle = ang;
     // Vector3.Angle is unsigned (0-180), so the sign of z sets the side: a direction at -30
@@ -123,6 +126,35 @@ public class Point : JsonInterface
   public static Point one
   {
     get { return new Point(1, 0); }
+  }
+
+  /// <summary>The point off the grid (-1, -1): "no location".</summary>
+  public static Point Cross
+  {
+    get { return new Point(-1, -1); }
+  }
+
+  /// <summary>Same coordinates; two nulls are equal, a null and a point are not.</summary>
+  public static bool IsEqual(Point p0, Point p1)
+  {
+    if (object.ReferenceEquals(p0, null) || object.ReferenceEquals(p1, null))
+      return object.ReferenceEquals(p0, p1);
+    return p0.X == p1.X && p0.Y == p1.Y;
+  }
+
+  public static bool IsDifferent(Point p0, Point p1)
+  {
+    return !IsEqual(p0, p1);
+  }
+
+  public static bool Compare(Point p0, Point p1)
+  {
+    return IsEqual(p0, p1);
+  }
+
+  public static bool ArePointsEquivalent(Point p0, Point p1)
+  {
+    return IsEqual(p0, p1);
   }
 
   public override void FromJson(Hashtable json)

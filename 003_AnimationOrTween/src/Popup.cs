@@ -53,7 +53,7 @@ public class Popup : MonoBehaviour
 		if (onCancel != null) {
 			onCancel ();
 		} else {
-		    PopupStack.Instance.PopStack ();
+		    PopupStack.Instance.OnClose();
 		}
 	}
 	

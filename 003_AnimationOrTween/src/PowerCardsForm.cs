@@ -39,7 +39,7 @@ public class PowerCardsForm : MonoBehaviour
 
     void OnProducts()
     {
-        ShopController.Instance.LoadInventory();
+        ShopController.Instance.RequestUSUProfile();
     }
 
     void InitCardsForm()
@@ -114,14 +114,14 @@ public class PowerCardsForm : MonoBehaviour
         foreach(GameObject o in cardPopups)
         {
             CardPrefab popup = o.GetComponent<CardPrefab>();
-            if( ( popup.IsCardCommon() && showCommonCards ) ||
-                ( popup.IsCardSeldom() && showSeldomCards ) ||
-                ( popup.IsCardRare() && showRareCards ) 
+            if( ( popup.IsCommon() && showCommonCards ) ||
+                ( popup.IsSeldom() && showSeldomCards ) ||
+                ( popup.IsRare() && showRareCards ) 
             )
             {
                 o.SetActive(true);
                 cardsCount++;
-                if( showOnlyAvailableCards && !popup.IsCardAvailable() ) 
+                if( showOnlyAvailableCards && !popup.IsInUse() ) 
                 {
                     o.SetActive(false);
                     cardsCount--;

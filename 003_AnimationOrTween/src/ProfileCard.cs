@@ -19,7 +19,7 @@ public class ProfileCard : MonoBehaviour
     {
         profile = cardUsage;
         // The config must exist here, as LoadIcon reads its icon field without a null check.
-        cardConfig = ExtraCardsConfig.Instance.GetCardByUID(profile.card_id);
+        cardConfig = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(profile.card_id);
         LoadIcon();
         InitData();
     }
@@ -46,11 +46,11 @@ public class ProfileCard : MonoBehaviour
         {
             // The profile passed in is replaced by the shop's current entry, and a card the shop
             // no longer lists is hidden.
-            profile = ShopController.Instance.GetProfileById(cardConfig.id);
+            profile = ShopController.Instance.GetCardStats(cardConfig.id);
             if (profile != null)
             {
                 RefreshCardCount();
-                icon.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(Team.TEAM_1));
+                icon.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
             }
             else
             {
@@ -65,7 +65,7 @@ public class ProfileCard : MonoBehaviour
     private void LoadIcon()
     {
         // The icon is stored as "atlas:sprite"; a value without a colon throws here.
-        icon.atlas = AtlasKeeper.Instance.GetAtlasByName(cardConfig.icon.Split(':')[0]);
+        icon.atlas = AtlasKeeper.Instance.GetAtlas(cardConfig.icon.Split(':')[0]);
         icon.spriteName = cardConfig.icon.Split(':')[1];
     }
     

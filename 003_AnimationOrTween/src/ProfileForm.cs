@@ -142,7 +142,7 @@ public partial class ProfileForm : MonoBehaviour
 
 	void OnProducts()
 	{
-		ShopController.Instance.LoadInventory();
+		ShopController.Instance.RequestUSUProfile();
 	}
 
 
@@ -159,7 +159,7 @@ public partial class ProfileForm : MonoBehaviour
 		    GameObject trophy = (GameObject) Object.Instantiate(trophiePrefab);
 		    trophy.transform.parent = trophiesList.transform;
 		    trophy.transform.localPosition = Vector3.zero;
-		    trophy.GetComponent<ProfileTrophy>().Init(UserController.Instance.userTrophies.trophies[i]);
+		    trophy.GetComponent<ProfileTrophy>().InitData(UserController.Instance.userTrophies.trophies[i]);
 			if (!UserController.Instance.userTrophies.trophies[i].accessAvailable)
 				trophy.SetActive(false);
 		    trophiesPool.Add(trophy);
@@ -208,10 +208,10 @@ public partial class ProfileForm : MonoBehaviour
 		}
 		// The team colour is written into the material's _TeamColor property, so the avatar must
 		// use a material whose shader reads it, and the panel is refreshed to redraw it.
-		avatar.material.SetColor("_TeamColor", TeamHelper.GetColorForTeam(Team.TEAM_1));
+		avatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 		UIPanel.Find(avatar.transform).Refresh();
-	    hostColor.color = TeamHelper.GetColorForTeam(Team.TEAM_1);
-        guestColor.color = TeamHelper.GetColorForTeam(Team.TEAM_2);
+	    hostColor.color = TeamHelper.GetTeamColor(Team.TEAM_1);
+        guestColor.color = TeamHelper.GetTeamColor(Team.TEAM_2);
 	}
 
 #region From_MonoMessages
@@ -279,7 +279,7 @@ public partial class ProfileForm : MonoBehaviour
 	{
 		// If the team colours product is not in the inventory, the product info form for it opens
 		// instead of the colour popup.
-		if(ShopController.Instance.IsInventoryProd(TeamColorsConfig.Instance.buyInventoryResource))
+		if(ShopController.Instance.AlreadyOwned(TeamColorsConfig.Instance.buyInventoryResource))
 		{
 			GameObject popup = (GameObject)Instantiate(changeColorPopup);
 			PopupStack.Instance.AddPopup(popup);

@@ -112,7 +112,7 @@ public class ProfileTrophyInfo : Popup
             {
                 continue;
             }
-            if (reward.card.count_type == ShopController.ProductIDs.BalanceOneCoin)
+            if (reward.card.productID == ShopController.ProductIDs.BalanceOneCoin)
             {
 
                 prefab = (GameObject)Instantiate(rewardCurrency);
@@ -124,7 +124,7 @@ public class ProfileTrophyInfo : Popup
                 prefab.transform.localPosition = Vector3.zero;
                 prefab.name = "reward" + rewardIterator;
             }
-            else if (reward.card.count_type == ShopController.ProductIDs.BalanceOneCrystal)
+            else if (reward.card.productID == ShopController.ProductIDs.BalanceOneCrystal)
             {
                 prefab = (GameObject)Instantiate(rewardCurrency);
                 prefab.transform.Find("Icon").GetComponent<UISprite>().spriteName = "ea_crystals_pack1";
@@ -138,9 +138,9 @@ public class ProfileTrophyInfo : Popup
 
                 // The id is looked up first as an extra card, then as an avatar; a match for
                 // neither shows nothing.
-                string id = reward.card.card_id;
+                string id = reward.card.sku;
                 //check if extra card
-                ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetCardByUID(id);
+                ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(id);
                 if (extraCardConfig != null)
                 {
                     prefab = (GameObject)Instantiate(rewardCard);
@@ -162,7 +162,7 @@ public class ProfileTrophyInfo : Popup
                 else
                 {
                     //check if avatar
-                    AvatarPack avatar = AvatarsConfig.Instance.GetAvatarById(id);
+                    AvatarPack avatar = AvatarsConfig.Instance.GetAvatarById(int.Parse(id));
                     if (avatar != null)
                     {
                         prefab = (GameObject)Instantiate(rewardAvatar);

@@ -64,10 +64,10 @@ public class RTLSupport : MonoBehaviour
 				// Labels at 30 or above take the big Arabic scale; smaller ones take the small
 				// scale.
 				if (lbl.fontSize >= 30)
-					lbl.cachedTransform.localScale = localize.GetArScaleBig();
+					lbl.cachedTransform.localScale = localize.getDefaultScaleLarge();
 				else
 				if (lbl.fontSize < 30)
-					lbl.cachedTransform.localScale = localize.GetArScaleSmall();
+					lbl.cachedTransform.localScale = localize.getDefaultScaleSmall();
 			}
 			
 			// Centered pivots are left alone; only left pivots mirror to right here, and the

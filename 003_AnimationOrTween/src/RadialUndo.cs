@@ -154,7 +154,7 @@ public class RadialUndo : MonoBehaviour {
     }
 
     void setCurrentUndoCountingIndicator() {
-        int undoSegmentsFilledCount = GameController.Instance.CurrentUndoCount;
+        int undoSegmentsFilledCount = GameController.Instance.GetDoableCount();
         if (!GameController.IsInReplayMode && !GameController.Instance.IsGameFinished()) {
             for (int i = segmentsCount - 1; i >= 0; i--) {
                 radialSegments[i].color = usedSegmentColor;
@@ -240,7 +240,7 @@ public class RadialUndo : MonoBehaviour {
         // Runs last so that, in challenges and tutorials, it overrides every branch above. Outside
         // the CommitNewActions state, or on an AI turn, the button is locked whatever the count.
         if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial) {
-            if (GameController.Instance.CurrentGameState != GameState.CommitNewActions || GameController.Instance.IsAITurn) {
+            if (GameController.Instance.CurrentGameState != GameState.Playing || GameController.Instance.IsAITurn) {
                 buttonUndo.GetComponent<UIButton>().enabled = false;
                 Color tempC = backgroundButton.GetComponent<UISprite>().color;
                 tempC.a = 0.3f;
@@ -251,7 +251,7 @@ public class RadialUndo : MonoBehaviour {
     }
 
     void SM_UndoCommand() {
-        GameController.Instance.RevertState();
+        GameController.Instance.UndoLastAction();
     }
 
     private void Update() {
@@ -416,7 +416,7 @@ public class RadialUndo : MonoBehaviour {
         // Same challenge and tutorial override as in setCurrentUndoCountingIndicator; it must stay
         // last to win.
         if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial) {
-            if (GameController.Instance.CurrentGameState != GameState.CommitNewActions || GameController.Instance.IsAITurn) {
+            if (GameController.Instance.CurrentGameState != GameState.Playing || GameController.Instance.IsAITurn) {
                 buttonUndo.GetComponent<UIButton>().enabled = false;
                 Color tempC = backgroundButton.GetComponent<UISprite>().color;
                 tempC.a = 0.3f;

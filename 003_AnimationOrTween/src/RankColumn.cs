@@ -61,7 +61,7 @@ public class RankColumn : MonoBehaviour
          mat.mainTexture = sh.mainTexture;
          sh.material = mat;
       }
-      sh.material.SetColor("_TeamColor", TeamHelper.GetColor(Team.TEAM_1));
+      sh.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 
       UIPanel.Find(sh.transform).Refresh();
 
@@ -119,6 +119,32 @@ public class RankColumn : MonoBehaviour
       }
 
       labelAmount.GetComponent<UILabel>().text = range;
+   }
+
+   /// <summary>
+   /// Hides the column's icon, labels and avatar, ready to animate in again.
+   /// </summary>
+   public void AnimateShowOut()
+   {
+      icon.SetActive(false);
+      if (effect != null)
+      {
+         effect.SetActive(false);
+      }
+      TweenAlpha.Begin(labelName.gameObject, 0.1f, 0f);
+      TweenAlpha.Begin(labelAmount.gameObject, 0.1f, 0f);
+      avatar.GetComponent<UIWidget>().alpha = 0f;
+   }
+
+   /// <summary>
+   /// Animates the column in: the rank icon, then the name and range, and the avatar on the
+   /// player's own rank.
+   /// </summary>
+   public void AnimateShowIn()
+   {
+      ShowRank();
+      ShowAppearanceName();
+      ShowAppearanceAvatar();
    }
 
    private void ChangeProgresssBar(float val)

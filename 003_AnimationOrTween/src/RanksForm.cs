@@ -43,7 +43,7 @@ public class RanksForm : MonoBehaviour
         // Every column reloads its items, whichever rank was updated.
         for(int i = 0, j = columns.Length; i < j; i++)
 	    {
-            columns[i].UpdateItems();
+            columns[i].ChangeRange();
 	    }
     }
 
@@ -66,7 +66,7 @@ public class RanksForm : MonoBehaviour
 
         for (int i = 0, j = columns.Length; i < j; i++)
         {
-            columns[i].UpdateScrollView();
+            columns[i].UpdateLayout();
         }
     }
 

@@ -19,7 +19,7 @@ public class ReinforcementCardPrefab : MonoBehaviour
 
     public void SM_ShowInfo()
     {
-        HUD.ShowBigCard(GetCard(), transform.position);
+        HUD.ShowInfoPopup(GetCard(), transform.position);
     }
 
     public Card GetCard()

@@ -278,7 +278,7 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 			newAtlasObject = NGUITools.AddChild(this.gameObject, spellSample.iconAtlas.gameObject);
 			spellAtlasBase = newAtlasObject.GetComponent<UIAtlas>();
 			spellAtlasBase.spriteMaterial = Instantiate(spellSample.iconAtlas.spriteMaterial) as Material;
-			spellAtlasBase.spriteMaterial.SetColor("_TeamColor", TeamHelper.TeamColor(team));
+			spellAtlasBase.spriteMaterial.SetColor("_TeamColor", TeamHelper.GetTeamColor(team));
 			atlases.Add(spellAtlasBase);
 		}
 		if ( cardSample != null )
@@ -286,7 +286,7 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 			newAtlasObject = NGUITools.AddChild(this.gameObject, cardSample.iconAtlas.gameObject);
 			cardAtlasBase = newAtlasObject.GetComponent<UIAtlas>();
 			cardAtlasBase.spriteMaterial = Instantiate(cardSample.iconAtlas.spriteMaterial) as Material;
-			cardAtlasBase.spriteMaterial.SetColor("_TeamColor", TeamHelper.TeamColor(team));
+			cardAtlasBase.spriteMaterial.SetColor("_TeamColor", TeamHelper.GetTeamColor(team));
 			atlases.Add(cardAtlasBase);			
 		}
 	}
@@ -295,15 +295,15 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 	{
 		string teamNameString = string.Empty;
 		if ( team == GameController.Instance.OwnTeam )
-			teamNameString = NicknamesController.NickNameFor1Player();
+			teamNameString = NicknamesController.GetMainPlayerNickname();
 		else
-			teamNameString = NicknamesController.NickNameFor2Player();
+			teamNameString = NicknamesController.GetOtherPlayerNickname();
 		title.text = string.Format( Localization.Localize(ReinforcementsLocalizationKey), teamNameString );
 	}
 	
 	void SetupTabTexts()
 	{
-		var teamConfig = TeamsConfig.Instance.teamConfigByUID(team.UID());
+		var teamConfig = TeamsConfig.Instance.teamConfigByUID(TeamHelper.GetTeamId(team));
 		teamName.text = Localization.Localize(teamConfig.teamName);
 		cardsButton.GetComponentInChildren<UITexture>().mainTexture = ResourcesHelper.LoadFromResources(teamConfig.tabIconTextureName, typeof(Texture2D)) as Texture2D;
 	}
@@ -324,11 +324,11 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 
 			if (team == Team.TEAM_1)
 			{
-				teamColor_1 = TeamHelper.TeamColor(Team.TEAM_1);
+				teamColor_1 = TeamHelper.GetTeamColor(Team.TEAM_1);
 			}
 			else if (team == Team.TEAM_2)
 			{
-				teamColor_2 = TeamHelper.TeamColor(Team.TEAM_2);
+				teamColor_2 = TeamHelper.GetTeamColor(Team.TEAM_2);
 			}
 		}
 		else
@@ -342,11 +342,11 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 			var opponentInfo = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatarUID);
 			var myInfo = AvatarsConfig.Instance.CurrentPlayerInfo_1(); 
 			var opponentColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.teamColorUID);
-			var myColor = TeamHelper.TeamColor(GameController.Instance.OwnTeam);
+			var myColor = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 			if (team == Team.TEAM_1)
 			{
 				if(NetworkController.Instance.Current.teamColorUID == 0)
-					opponentColor = TeamHelper.TeamColor(Team.TEAM_1);
+					opponentColor = TeamHelper.GetTeamColor(Team.TEAM_1);
 				mainTexture = NetworkController.Instance.currentGame.hasFlag ? myInfo.avatarTexture : opponentInfo.avatarTexture;
 				var teamColor = NetworkController.Instance.currentGame.hasFlag ? myColor : opponentColor;
 				teamColor_1 = teamColor;
@@ -354,7 +354,7 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 			else if (team == Team.TEAM_2)
 			{
 				if(NetworkController.Instance.Current.teamColorUID == 0)
-					opponentColor = TeamHelper.TeamColor(Team.TEAM_2);
+					opponentColor = TeamHelper.GetTeamColor(Team.TEAM_2);
 				mainTexture = NetworkController.Instance.currentGame.hasFlag ? opponentInfo.avatarTexture : myInfo.avatarTexture;
 				var teamColor = NetworkController.Instance.currentGame.hasFlag ? opponentColor : myColor;
 				teamColor_2 = teamColor;

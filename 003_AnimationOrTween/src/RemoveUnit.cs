@@ -1,4 +1,3 @@
-using HedgehogTeam.EasyTouch;
 using UnityEngine;
 
 /// <summary>
@@ -11,14 +10,14 @@ public class RemoveUnit : GameCommand
     
     private Tile prevTile;
 
-    protected override void ProcessDo(Callback callback)
+    protected override void ExecuteInternal(Callback callback)
     {
         Messenger.Broadcast<BaseUnit>("OnUnitRemoving", unit);
         // Marked before any tween starts, so the unit counts as removed while the effect is still
         // playing.
         unit.IsMarkedAsRemoved = true;
         // Remembered so undo can place the unit back where it stood.
-        prevTile = unit.Tile;
+        prevTile = unit.GetTile();
 
         // The effect is skipped when replay is skipped or the tween time is zero, and removal then
         // happens at once.
@@ -27,7 +26,7 @@ public class RemoveUnit : GameCommand
             BaseCharacter character = unit as BaseCharacter;
             if (character.useRemoveScaleEffect)
             {
-                BaseUnitScaleTweener.Create(character, character.removeTweenTime, character.removeDelay);
+                BaseUnitScaleTweener.DoStartScaleTween(character, character.removeTweenTime, character.removeDelay, false);
                 BaseUnitScaleTweener tweener = character.GetComponent<BaseUnitScaleTweener>();
                 EventDelegate.Add(tweener.onFinished, () =>
                 {
@@ -40,7 +39,7 @@ public class RemoveUnit : GameCommand
             }
             else
             {
-                BaseUnitTweener.Create(character, character.removeTweenTime, character.removeDelay);
+                BaseUnitTweener.Tween(character, character.removeTweenTime, character.removeDelay, false);
                 BaseUnitTweener tweener = character.GetComponent<BaseUnitTweener>();
                 EventDelegate.Add(tweener.onFinished, () =>
                 {
@@ -72,13 +71,13 @@ public class RemoveUnit : GameCommand
         callback();
     }
 
-    protected override void ProcessUndo(Callback callback)
+    protected override void RevertInternal(Callback callback)
     {
         if (unit != null)
         {
             unit.IsMarkedAsRemoved = false;
             unit.gameObject.SetActive(true);
-            unit.Place(prevTile);
+            unit.AddTile(prevTile);
         }
         callback();
     }

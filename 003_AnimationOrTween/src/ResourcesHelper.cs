@@ -125,4 +125,56 @@ public static class ResourcesHelper
          texture.mainTexture = null;
       }
    }
+   // ---- The names other parts of the game use for the loaders above ----
+
+   public static Object Get(string path) { return Load(path); }
+   public static Object GetResource(string path, System.Type type) { return Load(path, type); }
+   public static Object GetResources(string path) { return Load(path); }
+   public static Object GetResources(string path, System.Type type) { return Load(path, type); }
+   public static Object GetResourceByPath(string path, System.Type type) { return Load(path, type); }
+   public static Object GetObject(string path, System.Type type) { return Load(path, type); }
+   public static Object GetPreloadedResource(string path, System.Type type) { return Load(path, type); }
+   public static Object LoadResource(string path, System.Type type) { return Load(path, type); }
+   public static Object LoadResources(string path, System.Type type) { return Load(path, type); }
+   public static Object LoadFromResources(string path) { return Load(path); }
+   public static Object LoadFromResources(string path, System.Type type) { return Load(path, type); }
+   public static Object LoadAsset(string path, System.Type type) { return Load(path, type); }
+   public static Object LoadFromFile(string path, System.Type type) { return Load(path, type); }
+   public static Object LoadResourcesWithFullPath(string path, System.Type type) { return Load(path, type); }
+   public static Object LoadObjectFromAssetBundleOrResources(string path, System.Type type) { return Load(path, type); }
+   public static Object LoadTexture(string path) { return Load(path, typeof(Texture2D)); }
+   public static Object LoadTexture(string path, System.Type type) { return Load(path, type); }
+   public static Object GetAtlasTexture(string path) { return Load(path, typeof(Texture2D)); }
+
+   public static GameObject GetInstance(Team team, string path) { return Load(team, path); }
+   public static GameObject LoadGameObject(Team team, string path) { return Load(team, path); }
+   public static GameObject LoadTeamPrefab(int teamId, string path) { return Load(teamId, path); }
+   public static GameObject LoadAndInstantiate(string path) { return LoadInst(path); }
+
+   /// <summary>Shows the texture at path in the widget (loaded at once; there is no download here).</summary>
+   public static void LoadTexture(UITexture texture, string path) { texture.LoadTextureContent(path); }
+   public static void LoadSingleTexture(UITexture texture, string path) { texture.LoadTextureContent(path); }
+   public static void AssignTexture(UITexture texture, string path) { texture.LoadTextureContent(path); }
+   public static void AsignUITextureResFromLocalFolder(UITexture texture, string path) { texture.LoadTextureContent(path); }
+   public static void LoadTextureAsuncAndAddToTransfrom(UITexture texture, string path) { texture.LoadTextureContent(path); }
+   public static void LoadImageAtURL(UITexture texture, string path) { texture.LoadTextureContent(path); }
+   public static void UnloadTexture(UITexture texture) { texture.UnloadTextureContent(); }
+   public static void ClearTextureSlot(UITexture texture) { texture.UnloadTextureContent(); }
+
+   /// <summary>Loads are synchronous here, so there is never a pending load to cancel.</summary>
+   public static void CancelTextureAsync(UITexture texture) { }
+
+   public static void UnloadTexture(Texture texture)
+   {
+      if (texture != null)
+      {
+         Unload(texture);
+      }
+   }
+
+   public static void IconUnCaching(Texture texture) { UnloadTexture(texture); }
+   public static void UnloadObject(Object asset) { Unload(asset); }
+   public static void UnLoadUnusedResources(Object asset) { Unload(asset); }
+   public static AsyncOperation UnloadUnusedAssets() { return UnloadUnused(); }
+   public static AsyncOperation UnloadAll() { return UnloadUnused(); }
 }

@@ -54,6 +54,69 @@ public class PreferencesResponse : CommonResponse
     public int gsDecile;
     public int UpgradeDecile;
 
+    // Read by their long names: the campaign ({"<challengeId>":"<stars>"}) and the passed tutorials
+    // ([ids]) as JSON strings, a friend row's accept (1: friends) and requested (2: asks this player).
+    public string compaign;
+    public string tutorialProgress;
+    public int accept;
+    public int requested;
+    public int adFree;
+    public int currentLevel;
+    public int nextLevel;
+    public int cl2;
+    public int cardsPerGame;
+    public int iap;
+    public int gamesStarted;
+    public int userDeck;
+    public int isFriendly = -1;
+    public int koth;
+    public bool blitz;
+    public string facebookId;
+
+    // The names the handlers read for the values above.
+    public int playerId { get { return Id; } set { Id = value; } }
+    public int userId { get { return Id; } }
+    public int uid { get { return Id; } }
+    public int targetId { get { return Id; } }
+    public string username { get { return Name; } }
+    public string nickname { get { return Name; } }
+    public string NickName { get { return Name; } }
+    public string nickName { get { return Name; } }
+    public string c059fc586a93445623241be9997284236 { get { return Name; } }
+    public string first_name { get { return Name; } }
+    public string first { get { return Name; } }
+    public int rank { get { return gameScore; } }
+    public int score_ranked_rank { get { return gameScore; } }
+    public int wins { get { return matchmadeRank; } }
+    public int gamesWon { get { return matchmadeRank; } }
+    public int total_wins { get { return matchmadeRank; } }
+    public int losses { get { return gemcount; } }
+    public int gamesLost { get { return gemcount; } }
+    public int total_loses { get { return gemcount; } }
+    public int avatarId { get { return availableItem; } }
+    public int avatar_id { get { return availableItem; } }
+    public int avatarid { get { return availableItem; } }
+    public int avatarUid { get { return availableItem; } }
+    public int pictureId { get { return availableItem; } }
+    public int colorHost { get { return Cash; } }
+    public int teamColor { get { return Cash; } }
+    public int teamid { get { return Cash; } }
+    public int ea_team_id { get { return Cash; } }
+    public int colorSchemeUid { get { return Cash; } }
+    public int colorGuest { get { return realCash; } }
+    public int elo { get { return eo; } }
+    public int score_ranked { get { return eo; } }
+    public int level { get { return upgradelevel; } }
+    public int buildLevel { get { return upgradelevel; } }
+    public int gold { get { return BoostersCount; } }
+    public int balance { get { return BoostersCount; } }
+    public int updateAt { get { return Zeni; } }
+    public PreferencesResponse[] list { get { return Users ?? new PreferencesResponse[0]; } }
+    public int isFriend { get { return accept; } }
+    public int friendRequest { get { return requested; } }
+    public bool isBlitzAvailable { get { return blitz; } }
+    public string fbId { get { return facebookId; } }
+
     public PreferencesResponse() { }
     public PreferencesResponse(Hashtable json) : base(json) { }
     /// <summary>
@@ -192,6 +255,39 @@ public class PreferencesResponse : CommonResponse
         {
             UpgradeDecile = (int)json["ud"];
         }
+        if (json.Contains("compaign"))
+        {
+            compaign = (string)json["compaign"];
+        }
+        if (json.Contains("tutorialProgress"))
+        {
+            tutorialProgress = (string)json["tutorialProgress"];
+        }
+        accept = ReadInt(json, "accept", accept);
+        requested = ReadInt(json, "requested", requested);
+        adFree = ReadInt(json, "adFree", adFree);
+        currentLevel = ReadInt(json, "currentLevel", currentLevel);
+        nextLevel = ReadInt(json, "nextLevel", nextLevel);
+        cl2 = ReadInt(json, "cl2", cl2);
+        cardsPerGame = ReadInt(json, "cardsPerGame", cardsPerGame);
+        iap = ReadInt(json, "iap", iap);
+        gamesStarted = ReadInt(json, "gamesStarted", gamesStarted);
+        userDeck = ReadInt(json, "userDeck", userDeck);
+        isFriendly = ReadInt(json, "isFriendly", isFriendly);
+        koth = ReadInt(json, "koth", koth);
+        if (json.Contains("blitz"))
+        {
+            blitz = (bool)json["blitz"];
+        }
+        if (json.Contains("facebookId"))
+        {
+            facebookId = (string)json["facebookId"];
+        }
+    }
+
+    static int ReadInt(Hashtable json, string key, int current)
+    {
+        return json.Contains(key) ? (int)json[key] : current;
     }
 }
 
@@ -202,6 +298,9 @@ public class RanksResponse : CommonResponse
 {
     public int[] levelRanks = null;
     public int upgradeRank = 0;
+    // The ranks' version ("z"), sent back as updatedAt.
+    public int updatedAt { get { return upgradeRank; } }
+    public int[] rankRange { get { return levelRanks; } }
     public RanksResponse() : base() { }
     public override void FromJson(Hashtable json)
     {
@@ -235,6 +334,16 @@ public class UserScoreboard : JsonInterface
     public int Rank = 0;
     public int levels = 0;
     public int id = 0;
+    // Read by its long name: the player's rank class (the rank's name and badge).
+    public int score_ranked_rank;
+
+    // The names the leaderboard rows read: the position ("rk"), the name ("n"), the elo ("eo"), the
+    // level ("ul") and the player, as a profile to open ("u").
+    public int rank { get { return Rank; } }
+    public string first_name { get { return Name; } }
+    public int score_ranked { get { return eo; } }
+    public int level { get { return levels; } }
+    public PreferencesResponse src_prefs { get { return new PreferencesResponse { playerId = id }; } }
     public UserScoreboard() { }
     public UserScoreboard(Hashtable json) : base(json) { }
     public override void FromJson(Hashtable json)
@@ -262,6 +371,10 @@ public class UserScoreboard : JsonInterface
         if(json.Contains("u"))
         {
             id = (int)json["u"];
+        }
+        if(json.Contains("rank"))
+        {
+            score_ranked_rank = (int)json["rank"];
         }   
     }
     /// <summary>
@@ -285,6 +398,9 @@ public class ScoreboardResponse : CommonResponse
 {
     public UserScoreboard userdata;
     public UserScoreboard[] playerlist;
+    // The names the leaderboard reads: the player's own row ("ur") and the rows ("ls").
+    public UserScoreboard CurrentUserScore { get { return userdata; } }
+    public UserScoreboard[] Scores { get { return playerlist ?? new UserScoreboard[0]; } }
     public ScoreboardResponse() : base() { }
     public override void FromJson(Hashtable json)
     {
@@ -382,6 +498,26 @@ public class ShopResponse : CommonResponse
     public string[] NewItems = null;
     public PlayerToken[] playerTokens;
     public CardProfile[] cards = null;
+    // Read by their long names: the shop's version, the purchase's reward, the game context a
+    // purchase in a match changes, and the blocker state.
+    public int updatedAt;
+    public string rewardProduct;
+    public int rewardAmount;
+    public string[] awardBoosters;
+    public Hashtable context;
+    public int activeBlockRequest;
+    public bool clearBlocker;
+
+    // The names the shop reads for the values above: the status ("c"), message ("m") and error
+    // number ("e"), the products ("pd"), the balance ("t"), the player's cards ("sm") and the extra
+    // cards a match allows ("ug").
+    public int serverResponse { get { return Code; } }
+    public string serverStatus { get { return Message; } }
+    public int errorId { get { return errorCode; } }
+    public Product[] products { get { return shopInfos; } }
+    public int balance { get { return CashAvailable; } }
+    public CardProfile[] summary { get { return cards ?? new CardProfile[0]; } }
+    public int allowedExtraCardsQuantity { get { return numProducts; } }
 
     public ShopResponse() : base() { }
     public ShopResponse(Hashtable json) : base(json) { }
@@ -444,6 +580,34 @@ public class ShopResponse : CommonResponse
         {
             numProducts = (int)json["ug"];
         }
+        if(json.Contains("updatedAt"))
+        {
+            updatedAt = (int)json["updatedAt"];
+        }
+        if(json.Contains("rewardProduct"))
+        {
+            rewardProduct = (string)json["rewardProduct"];
+        }
+        if(json.Contains("rewardAmount"))
+        {
+            rewardAmount = (int)json["rewardAmount"];
+        }
+        if(json.Contains("awardBoosters"))
+        {
+            awardBoosters = ((ArrayList)json["awardBoosters"]).asArray<string>();
+        }
+        if(json.Contains("context"))
+        {
+            context = json["context"] as Hashtable;
+        }
+        if(json.Contains("activeBlockRequest"))
+        {
+            activeBlockRequest = (int)json["activeBlockRequest"];
+        }
+        if(json.Contains("clearBlocker"))
+        {
+            clearBlocker = (bool)json["clearBlocker"];
+        }
         // The image prefix is added before the booster subset goes to BoosterPacksConfig, so that
         // config receives the prefixed paths. For example, prefix "tokens/" and Image "a.png" give
         // "tokens/a.png".
@@ -459,7 +623,7 @@ public class ShopResponse : CommonResponse
             // This runs on every parse that has "pd", even with no prefix. Only entries whose
             // ModuleDescription is exactly "booster" (case-sensitive) pass, and null entries are
             // dropped.
-            BoosterPacksConfig.Instance.setShopInfos(Array.FindAll(shopInfos,(info) => info != null && info.ModuleDescription == "booster"));
+            BoosterPacksConfig.Instance.SetProducts(Array.FindAll(shopInfos,(info) => info != null && info.ModuleDescription == "booster"));
             if(!string.IsNullOrEmpty(suffix) && shopInfos != null)
             {
                 foreach(Product el in shopInfos)
@@ -468,7 +632,7 @@ public class ShopResponse : CommonResponse
                     // Otherwise, for example, CreditPrice 250 and suffix "cr" give "250 cr".
                     if(el.CreditPrice != 0)
                     {
-                        el.price = el.CreditPrice.ToString() + " " + suffix;
+                        el.priceText = el.CreditPrice.ToString() + " " + suffix;
                     }
                 }
             }
@@ -485,6 +649,12 @@ public class SocketConfigResponse : CommonResponse
     public string Host;
     public int InteractionToken;
     public int Policy = 0;
+    // The names the push channel's setup reads: the XMPP host ("host"), its port ("it") and the
+    // secure port ("policy").
+    public string server_name { get { return Host; } }
+    public string server_ip { get { return Host; } }
+    public int port { get { return InteractionToken; } }
+    public int secure_port { get { return Policy; } }
     public SocketConfigResponse() : base() { }
     public override void FromJson(Hashtable json)
     {
@@ -522,6 +692,9 @@ public class Reward : JsonInterface
     /// Amount that you need to earn this object 
     /// </summary>
     public int Amount;
+    // The names the trophy screen reads: the product won and how many.
+    public Product card { get { return rewardItem; } }
+    public int count { get { return Amount; } }
     public Reward() { }
     /// <summary>
     /// Deserializes into a Reward Objecdt
@@ -532,7 +705,7 @@ public class Reward : JsonInterface
         {
             // The stored product comes from the shop lookup, so its result depends on what
             // ShopController already holds for that id string.
-            rewardItem = ShopController.Instance.getShopInfo((string)json ["s"]);
+            rewardItem = ShopController.Instance.GetProduct((string)json ["s"]);
         }
         if (json.Contains("a"))
         {
@@ -548,6 +721,26 @@ public class Reward : JsonInterface
 [DonotObfuscatePublicFields]
 public class TrophyDetails : JsonInterface
 {
+    // Set by the game response for a trophy won in a match: what it was won for, and how many.
+    public string source;
+    public int count;
+    // Sent by no reply of this server: it keeps its default.
+    public int statistic;
+    public bool accessAvailable = true;
+
+    // The names the screens read for the values below: the code, title and image, the state
+    // (1: completed), the progress and the progress needed.
+    public string trophyID { get { return code; } }
+    public string uid { get { return code; } }
+    public string Name { get { return code; } }
+    public string locTitle { get { return title; } }
+    public string icon { get { return image; } }
+    public int Completed { get { return state; } }
+    public int currentScore { get { return progress; } }
+    public int maxScore { get { return ProgressPoints; } }
+    public int total_count { get { return ProgressPoints; } }
+    public int left { get { return ProgressPoints - progress; } }
+    public Reward[] GetRewards() { return asRewardArray(); }
     /// <summary>
     /// String Code for you to identify this trophy
     /// </summary>
@@ -627,7 +820,7 @@ public class TrophyDetails : JsonInterface
                 {
                     rewardsList.Add (new Reward ()
                     {
-                        rewardItem = (ShopController.Instance.getShopInfo((ShopController.ProductIDs)int.Parse(productIDStr))),
+                        rewardItem = (ShopController.Instance.GetProduct((ShopController.ProductIDs)int.Parse(productIDStr))),
                         Amount = (int)map[productIDStr]});
                 }
                 Reward[] outputArray = rewardsList.ToArray();
@@ -691,6 +884,7 @@ public class TrophiesResponse : CommonResponse
     [System.Xml.Serialization.XmlArray("Trophies"),System.Xml.Serialization.XmlArrayItem("Trophy")]
     public TrophyDetails[] DefaultTrophies = null;
     public int zeroRankTrophiesEarned = 0;
+    public TrophyDetails[] Trophies { get { return DefaultTrophies ?? new TrophyDetails[0]; } }
     public TrophiesResponse() : base() { }
     public override void FromJson(Hashtable json)
     {
@@ -718,6 +912,13 @@ public class UserPendingResponse : CommonResponse
     public int packId = 0;
     public GameReference guildFightData = null;
     public System.Collections.ArrayList availablePacks = null;
+    // The names the handler reads: the games waiting for this player ("gs"), the friend requests
+    // ("fd"), the player's running blitz ("bm"), the news ("br") and their read key ("ns").
+    public int totalTurnGames { get { return isFightActive; } }
+    public int totalPendingFriends { get { return placeholder; } }
+    public GameReference blitz { get { return guildFightData; } }
+    public ArrayList news { get { return availablePacks ?? new ArrayList(); } }
+    public int secret { get { return packId; } }
     public UserPendingResponse() : base() { }
     public override void FromJson(Hashtable json)
     {

@@ -181,6 +181,25 @@ public class PlayerReward : JsonInterface {
     /// null.
     /// </summary>
     public System.Collections.Hashtable bonuses = new System.Collections.Hashtable();
+    // The match summary as a JSON string ("m", its "overall" entry) and the daily loot box ("dl").
+    public string m;
+    public DailyLootbox dl;
+
+    // The names the game response reads for the sections above.
+    public System.Collections.ArrayList pp { get { return playerPoints; } }
+    public System.Collections.ArrayList op { get { return opponentPoints; } }
+    public RewardElo e { get { return rewardElo; } }
+    public RewardExpirience x { get { return rewardExperience; } }
+    public System.Collections.Hashtable tr { get { return awards; } }
+
+    public class DailyLootbox : JsonInterface {
+        public int c;
+        public override void FromJson( Hashtable json ) {
+            if ( json.Contains( "c" ) ) {
+                this.c = ( int ) json["c"];
+            }
+        }
+    }
 
     /// <summary>
     /// Initializes a new instance of the <see cref="PlayerReward"/> class.
@@ -227,6 +246,14 @@ public class PlayerReward : JsonInterface {
         if (json.Contains("bs")) {
             // A non-table value under "bs" throws InvalidCastException here.
             this.bonuses = (Hashtable) json["bs"];
+        }
+
+        if (json.Contains("m")) {
+            this.m = (string) json["m"];
+        }
+
+        if (json.Contains("dl")) {
+            this.dl = MiniJsonExtensions.toObject<DailyLootbox>((Hashtable) json["dl"]);
         }
 
 

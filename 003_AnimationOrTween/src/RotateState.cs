@@ -36,7 +36,7 @@ public class RotateState : ApplicableState {
     public override void FixedUpdate (FiniteStateAutomaton fsaOwner) {
         base.FixedUpdate (fsaOwner);
         BaseCharacter character = (BaseCharacter) fsaOwner.Owner;
-        if (!character.animationController.AnimationExist(AnimationType.ROTATE))
+        if (!character.animationController.IsPlaying(AnimationType.ROTATE))
         {
             // During a skipped replay the fallback turn never starts, and Run goes straight to
             // queueing the final rotation.
@@ -54,11 +54,11 @@ public class RotateState : ApplicableState {
 
         if (Mathf.Abs(direction) > 0f)
         {
-            while (character.animationController.AnimationExist(AnimationType.ROTATE))
+            while (character.animationController.IsPlaying(AnimationType.ROTATE))
             {
                 // The animation's model rotation is scaled by direction, so the animation plays
                 // for either sign and size of turn.
-                character.Rotation = character.animationController.GetModelRotation() * direction + startRotation;
+                character.Rotation = character.animationController.GetRotationProgress() * direction + startRotation;
 
                 return StateResult.success;
             }
@@ -82,15 +82,15 @@ public class RotateState : ApplicableState {
             // The final rotation is committed as a command from the start angle, so the state ends
             // on the exact target angle whatever the per-frame steps added up to.
             FloatPropertyChangeCommand command = new FloatPropertyChangeCommand();
-            command.Sender = startRotation;
-            command.Receiver = startRotation + direction;
+            command.value2 = startRotation;
+            command.value1 = startRotation + direction;
 
-            command.SetCallback(new Callback<float>(character.SetRotation));
+            command.SetValues(new Callback<float>(character.SetRotation));
 
-            GameController.Instance.AddCommand(command);
+            GameController.Instance.PerformCommand(command);
         }
 
-        return new StateResult(StateResult.Code.RunNewState, stateLeave);
+        return new StateResult(StateResult.Code.RunNewState, nextState);
     }
 
     public override void Leave (FiniteStateAutomaton fsaOwner) {
@@ -110,12 +110,12 @@ public class RotateState : ApplicableState {
         BaseCharacter character = ((BaseCharacter)fsaOwner.Owner);
         // An interruption still queues the full turn, so the unit ends at the intended angle.
         FloatPropertyChangeCommand command = new FloatPropertyChangeCommand();
-        command.Sender = startRotation;
-        command.Receiver = startRotation + direction;
+        command.value2 = startRotation;
+        command.value1 = startRotation + direction;
 
-        command.SetCallback(new Callback<float>(character.SetRotation));
+        command.SetValues(new Callback<float>(character.SetRotation));
 
-        GameController.Instance.AddCommand(command);
+        GameController.Instance.PerformCommand(command);
 
         base.OnInterrupted(fsaOwner);
     }

@@ -43,7 +43,7 @@ public class RoundItemController : MonoBehaviour
          {
             GameController.Instance.SelectedCard = null;
 
-            if (GameController.OnlinePvP() && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.countUsedExtraCard < NetworkController.Instance.currentGame.roundsCountToUseExtraCards)
+            if (GameController.IsOnlineGame() && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.countUsedExtraCard < NetworkController.Instance.currentGame.roundsCountToUseExtraCards)
             {
                Messenger.Broadcast<float>("OnExtraCardSelected", counter);
             }
@@ -55,11 +55,11 @@ public class RoundItemController : MonoBehaviour
          {
             Messenger.Broadcast("WSdeselectExtraCard");
          }
-         carousel.SelectItem(this);
+         carousel.SetFocusedCard(this);
       }
       else
       {
-         HUD.ShowTooltipForCard(cardController.card);
+         HUD.ShowInfoPopup(cardController.card);
       }
    }
 

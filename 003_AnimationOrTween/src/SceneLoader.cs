@@ -118,7 +118,7 @@ public class SceneLoader : MonoBehaviour
 
 	private void OnEnterGameSuccess()
 	{
-		sceneToLoad = GameController.GetLevelName();
+		sceneToLoad = GameController.GetLoadedMapScene();
 		onlineGameDataStatus = OnlineGameDataStatus.Success;
 
 		if (BlitzMatchListener.Instance != null)
@@ -451,14 +451,14 @@ public class SceneLoader : MonoBehaviour
 			shadow.SetActive(false);
 		}
 
-		loadingScreen.SetLoadingOpponent(false, false);
-		loadingScreen.SetNames(string.Empty, string.Empty);
-		loadingScreen.SetAvatars(0, 0, 0, 0);
-		loadingScreen.HideAvatars();
+		loadingScreen.SM_SetCrowns(false, false);
+		loadingScreen.SM_SetName(string.Empty, string.Empty);
+		loadingScreen.SM_SetAvatars(0, 0, 0, 0);
+		loadingScreen.SM_SwitchPlayersData(false, null);
 
 		// The closed event is withheld for online matches that did not reach Success, so listeners
 		// are told only about screens that led into a loaded scene.
-		if((GameController.IsOnline() && onlineGameDataStatus == OnlineGameDataStatus.Success) || !GameController.IsOnline())
+		if((GameController.IsOnlineGame() && onlineGameDataStatus == OnlineGameDataStatus.Success) || !GameController.IsOnlineGame())
 		{
 			Messenger.Broadcast("OnScreenLoadingClosed");
 		}
@@ -519,24 +519,24 @@ public class SceneLoader : MonoBehaviour
 
 		if (Instance.loadingScreen != null)
 		{
-			Instance.loadingScreen.SetOpponent(false, null);
-			Instance.loadingScreen.HideLoadingParticles(true);
-			Instance.loadingScreen.HideBackButton(false);
-			Instance.loadingScreen.HideLoadingInformationMessage(true);
+			Instance.loadingScreen.SM_SwitchPlayersData(false, null);
+			Instance.loadingScreen.OnSwitchLoadingAnimation(false);
+			Instance.loadingScreen.OnSwitchReturnLabel(true);
+			Instance.loadingScreen.OnSwitchEnterForm(false);
 
 			// Tutorials and challenges both show the icon stored by the last challenge, tutorial
 			// or pack message.
 			if (GameController.gameMode == GameMode.Tutorial && Instance.loadingScreen != null)
 			{
-				Instance.loadingScreen.SetChallengeIcon(Instance.challengeIcon);
+				Instance.loadingScreen.OnSetBottomLoadingImage(Instance.challengeIcon);
 			}
 			if (GameController.gameMode == GameMode.Challenge && Instance.loadingScreen != null)
 			{
-				Instance.loadingScreen.SetChallengeIcon(Instance.challengeIcon);
+				Instance.loadingScreen.OnSetBottomLoadingImage(Instance.challengeIcon);
 			}
 		}
 
-		sceneToLoad = GameController.GetLevelName();
+		sceneToLoad = GameController.GetLoadedMapScene();
 		Instance.StartCoroutine(Instance.LoadGameCoroutine());
 	}
 
@@ -594,41 +594,40 @@ public class SceneLoader : MonoBehaviour
 			return;
 		}
 
-		loadingScreen.SetQuoteText(Localization.Get("lbl_EnterInObverio"));
-		loadingScreen.SetOnlineAndUnlocked(false);
+		loadingScreen.OnSetBottomLabel(Localization.Get("lbl_EnterInObverio"));
+		loadingScreen.OnSwitchLoadingImage(false);
 
-		loadingScreen.SetOpponent(true, game);
-		loadingScreen.HideLoadingParticles(false);
-		loadingScreen.HideLoadingInformationMessage(false);
-		loadingScreen.HideBackButton(false);
+		loadingScreen.SM_SwitchPlayersData(true, game);
+		loadingScreen.OnSwitchLoadingAnimation(true);
+		loadingScreen.OnSwitchEnterForm(true);
+		loadingScreen.OnSwitchReturnLabel(true);
 
 		GameReference g = game;
 
-		loadingScreen.SetLoadingText(string.Empty);
-		loadingScreen.SetLoadingSubText(string.Empty);
+		loadingScreen.SM_SetTitle(string.Empty);
+		loadingScreen.SM_SetTitleBack(string.Empty);
 
 		// The local player is placed on the left when User is 1 and on the right otherwise, so
 		// names, avatars, badges and access flags swap sides together.
 		if (g.User == 1)
 		{
-			loadingScreen.SetNames(PlayerPrefsExt.GetString("username"), g.OpponentUser.Profile.name);
-			loadingScreen.SetAvatars(PlayerPrefsExt.GetInt("avatar_id"),PlayerPrefsExt.GetInt("color_host"), g.OpponentUser.Profile.avatarImage, g.OpponentUser.Profile.avatarId);
-			loadingScreen.SetLoadingOpponent(g.AccessType == 5, g.AccessType == 6);
-			loadingScreen.SetLevelBadges(g.levelBadgeIdOpponent, g.levelBadgeIdUser);
-			loadingScreen.SetLoadingTitle(g);
-			loadingScreen.SetTimeProgress(g);
+			loadingScreen.SM_SetName(PlayerPrefsExt.GetString("username"), g.OpponentUser.Profile.name);
+			loadingScreen.SM_SetAvatars(PlayerPrefsExt.GetInt("avatar_id"),PlayerPrefsExt.GetInt("color_host"), g.OpponentUser.Profile.avatarImage, g.OpponentUser.Profile.avatarId);
+			loadingScreen.SM_SetCrowns(g.AccessType == 5, g.AccessType == 6);
+			loadingScreen.SM_SetPlayersStats(g);
+			loadingScreen.SM_SetGameType(g);
+			loadingScreen.SM_SetTurn(g);
 		}
 		else
 		{
-			loadingScreen.SetNames(g.OpponentUser.Profile.name, PlayerPrefsExt.GetString("username"));
-			loadingScreen.SetAvatars(g.OpponentUser.Profile.avatarImage, g.OpponentUser.Profile.avatarId, PlayerPrefsExt.GetInt("avatar_id"),PlayerPrefsExt.GetInt("color_guest"));
-			loadingScreen.SetLoadingOpponent(g.AccessType == 6,g.AccessType == 5);
-			loadingScreen.SetLevelBadges(g.levelBadgeIdUser, g.levelBadgeIdOpponent);
-			loadingScreen.SetLoadingTitle(g);
-			loadingScreen.SetTimeProgress(g);
+			loadingScreen.SM_SetName(g.OpponentUser.Profile.name, PlayerPrefsExt.GetString("username"));
+			loadingScreen.SM_SetAvatars(g.OpponentUser.Profile.avatarImage, g.OpponentUser.Profile.avatarId, PlayerPrefsExt.GetInt("avatar_id"),PlayerPrefsExt.GetInt("color_guest"));
+			loadingScreen.SM_SetCrowns(g.AccessType == 6,g.AccessType == 5);
+			loadingScreen.SM_SetPlayersStats(g);
+			loadingScreen.SM_SetGameType(g);
+			loadingScreen.SM_SetTurn(g);
 		}
 
-		loadingScreen.SetPowerUpIcons(g);
 	}
 
 	/// <summary>
@@ -640,37 +639,37 @@ public class SceneLoader : MonoBehaviour
 
 		if (Instance.loadingScreen != null)
 		{
-			Instance.loadingScreen.SetOnlineAndUnlocked(false);
-			Instance.loadingScreen.SetOpponent(false, null);
-			Instance.loadingScreen.HideLoadingParticles(false);
-			Instance.loadingScreen.HideLoadingInformationMessage(true);
-			Instance.loadingScreen.HideBackButton(true);
+			Instance.loadingScreen.OnSwitchLoadingImage(false);
+			Instance.loadingScreen.SM_SwitchPlayersData(false, null);
+			Instance.loadingScreen.OnSwitchLoadingAnimation(true);
+			Instance.loadingScreen.OnSwitchEnterForm(false);
+			Instance.loadingScreen.OnSwitchReturnLabel(false);
 
-			Instance.loadingScreen.ShowMatchDetails(false);
-			Instance.loadingScreen.SetLoadingText(string.Empty);
-			Instance.loadingScreen.SetLoadingSubText(string.Empty);
+			Instance.loadingScreen.SM_SwitchPlayersData(false, null);
+			Instance.loadingScreen.SM_SetTitle(string.Empty);
+			Instance.loadingScreen.SM_SetTitleBack(string.Empty);
 
-			Instance.loadingScreen.SetQuoteText(Localization.Get("const_Loading"));
+			Instance.loadingScreen.OnSetBottomLabel(Localization.Get("const_Loading"));
 
 			if (GameController.gameMode == GameMode.Tutorial)
 			{
 				if (Instance.loadingScreen != null)
 				{
-					Instance.loadingScreen.SetCurrentModeIcon(challengeBackIcon);
-					Instance.loadingScreen.SetLoadingSubText(Localization.Get(challengeBackMode));
+					Instance.loadingScreen.OnSetBottomLoadingImage(challengeBackIcon);
+					Instance.loadingScreen.SM_SetTitleBack(Localization.Get(challengeBackMode));
 				}
 			}
 			else if (GameController.gameMode == GameMode.Online)
 			{
 				if (Instance.loadingScreen != null)
 				{
-					Instance.loadingScreen.SetCurrentModeIcon(onlineIcon);
+					Instance.loadingScreen.OnSetBottomLoadingImage(onlineIcon);
 					
 					// Arabic language or Arabic numerals turn on the online-and-unlocked layout
 					// for the online back screen.
 					if (GameSettings.instance.GetPreferredLanguageCode() == "ar" || GameSettings.instance.showArabicNumbers())
 					{
-						Instance.loadingScreen.SetOnlineAndUnlocked(true);
+						Instance.loadingScreen.OnSwitchLoadingImage(true);
 					}
 				}
 			}
@@ -678,8 +677,8 @@ public class SceneLoader : MonoBehaviour
 			{
 				if (Instance.loadingScreen != null)
 				{
-					Instance.loadingScreen.SetCurrentModeIcon(challengeBackIcon);
-					Instance.loadingScreen.SetLoadingSubText(Localization.Get(challengeBackMode));
+					Instance.loadingScreen.OnSetBottomLoadingImage(challengeBackIcon);
+					Instance.loadingScreen.SM_SetTitleBack(Localization.Get(challengeBackMode));
 				}
 			}
 		}
@@ -702,11 +701,11 @@ public class SceneLoader : MonoBehaviour
 
 		if (Instance.loadingScreen != null)
 		{
-			Instance.loadingScreen.SetOnlineAndUnlocked(false);
-			Instance.loadingScreen.SetOpponent(false, null);
-			Instance.loadingScreen.HideLoadingParticles(false);
-			Instance.loadingScreen.HideLoadingInformationMessage(true);
-			Instance.loadingScreen.HideBackButton(false);
+			Instance.loadingScreen.OnSwitchLoadingImage(false);
+			Instance.loadingScreen.SM_SwitchPlayersData(false, null);
+			Instance.loadingScreen.OnSwitchLoadingAnimation(true);
+			Instance.loadingScreen.OnSwitchEnterForm(false);
+			Instance.loadingScreen.OnSwitchReturnLabel(true);
 		}
 		
 		sceneToLoad = SCENE_WHEEL;
@@ -735,9 +734,9 @@ public class SceneLoader : MonoBehaviour
 	{
 		if (Instance.loadingScreen != null)
 		{
-			Instance.loadingScreen.SetLoadingText(Localization.Get(tutorial.mode));
-			loadingScreen.SetQuoteText(Localization.Get("lbl_EnterInObverio"));
-			challengeIcon = tutorial.onlineType.imageU;
+			Instance.loadingScreen.SM_SetTitle(Localization.Get(tutorial.mode));
+			loadingScreen.OnSetBottomLabel(Localization.Get("lbl_EnterInObverio"));
+			challengeIcon = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(tutorial.uid).icon;
 		}
 	}
 
@@ -745,9 +744,9 @@ public class SceneLoader : MonoBehaviour
 	{
 		if (Instance.loadingScreen != null)
 		{
-			Instance.loadingScreen.SetLoadingText(Localization.Get(challenge.mode));
-			loadingScreen.SetQuoteText(Localization.Get("lbl_EnterInObverio"));
-			challengeIcon = challenge.onlineType.imageU;
+			Instance.loadingScreen.SM_SetTitle(Localization.Get(challenge.mode));
+			loadingScreen.OnSetBottomLabel(Localization.Get("lbl_EnterInObverio"));
+			challengeIcon = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).icon;
 
 			ChallengePack cp = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid);
 
@@ -770,10 +769,10 @@ public class SceneLoader : MonoBehaviour
 	{
 		if (Instance.loadingScreen != null)
 		{
-			Instance.loadingScreen.SetLoadingText(Localization.Get(challenge.mode));
-			Instance.loadingScreen.SetQuoteText(Localization.Get("lbl_EnterInObverio"));
+			Instance.loadingScreen.SM_SetTitle(Localization.Get(challenge.mode));
+			Instance.loadingScreen.OnSetBottomLabel(Localization.Get("lbl_EnterInObverio"));
 
-			Instance.challengeIcon = challenge.onlineType.imageU;
+			Instance.challengeIcon = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).icon;
 
 			ChallengePack cp = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid);
 
@@ -782,7 +781,7 @@ public class SceneLoader : MonoBehaviour
 		}
 
 		// Any mission type other than Challenge is treated as a tutorial.
-		GameController.gameMode = challenge.type == TypeOfMission.Challenge ? GameMode.Challenge : GameMode.Tutorial;
+		GameController.gameMode = challenge.missionType == TypeOfMission.Challenge ? GameMode.Challenge : GameMode.Tutorial;
 		GameController.MapUID = challenge.uid;
 		LoadGame();
 	}

@@ -47,7 +47,7 @@ public class ScreenHelpPopup : MonoBehaviour
 				Destroy(go.GetComponent<UIPanel>());
 			}
 
-			go.GetComponent<UIDragPanelContents>().draggablePanel = list.transform.parent.GetComponent<UIDraggablePanel>();
+			go.GetComponent<UIDragScrollView>().scrollView = list.transform.parent.GetComponent<UIScrollView>();
 
 			// Items stack downward: with a 100-unit-tall item and offset 30, the next item is
 			// placed at y = -130. Bounds are measured after the text and parent are set.

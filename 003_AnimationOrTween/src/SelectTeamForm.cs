@@ -39,17 +39,17 @@ public class SelectTeamForm : MonoBehaviour
         int availableTeamCount = 0;
         for (int i = 0; i < teamCount; i++)
 		{
-			if (!ShopController.Instance.IsAvailableProd(TeamsConfig.Instance.configs[i].buyInventoryResource))
+			if (ShopController.Instance.GetProduct(TeamsConfig.Instance.configs[i].buyInventoryResource) == null)
 			    continue;
             GameObject freeTeamObject = (GameObject)Object.Instantiate(freeTeamPrefab);
             freeTeamObject.transform.parent = grid.transform;
             freeTeamObject.transform.localPosition = Vector3.zero;
-            freeTeamObject.GetComponent<FreeTeamPrefab>().Init(TeamsConfig.Instance.configs[i]);
+            freeTeamObject.GetComponent<FreeTeamPrefab>().InitTeam(TeamsConfig.Instance.configs[i]);
 			freeTeamObject.GetComponent<FreeTeamPrefab>().stf = this;
             freeTeams.Add(freeTeamObject);
 			// This check repeats the one above, so availableTeamCount always equals the number of
 			// created teams.
-			if (ShopController.Instance.IsAvailableProd(TeamsConfig.Instance.configs[i].buyInventoryResource))
+			if (ShopController.Instance.GetProduct(TeamsConfig.Instance.configs[i].buyInventoryResource) != null)
 			    availableTeamCount++;
 		}
         // The grid is shifted left by half its total width so the row is centred, for example 3
@@ -67,7 +67,7 @@ public class SelectTeamForm : MonoBehaviour
 			Destroy(teamDescriptor);
 		teamDescriptor = (GameObject)Instantiate((ResourcesHelper.Load("HUD/TeamDescriptionSmall",typeof(GameObject)) as GameObject));
 		TeamDescriptionPopup teamDescriptionPopup = teamDescriptor.GetComponent<TeamDescriptionPopup>();
-		teamDescriptionPopup.Init(config, false);
+		teamDescriptionPopup.SetConfig(config, false);
 		teamDescriptor.transform.parent = infoHolder.transform;
 		// The description is placed 350 units to the right inside the info holder before the popup
 		// width is fitted to it.

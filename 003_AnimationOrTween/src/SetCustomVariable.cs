@@ -17,7 +17,7 @@ public class SetCustomVariable : GameCommand
         onUpdated = callback;
     }
 
-    protected override void ProcessDo(Callback callback)
+    protected override void ExecuteInternal(Callback callback)
     {
         // Without a callback both do and undo only complete, changing nothing.
         if (onUpdated != null)
@@ -27,7 +27,7 @@ public class SetCustomVariable : GameCommand
         callback();
     }
 
-    protected override void ProcessUndo(Callback callback)
+    protected override void RevertInternal(Callback callback)
     {
         if (onUpdated != null)
         {

@@ -7,9 +7,9 @@ public class SetCustomVariables : UnitEventAction
 {
 	public ExpressionVariable[] variables;
 
-	protected override void Execute(BaseUnit unit)
+	protected override void Invoke(BaseUnit unit)
 	{
-		base.Execute (unit);
+		base.Invoke (unit);
 
 		if(variables != null && variables.Length > 0)
 		{
@@ -22,18 +22,17 @@ public class SetCustomVariables : UnitEventAction
 				if(GameController.gameMode == GameMode.Challenge ||
 				    GameController.gameMode == GameMode.Tutorial)
 				{
-					ExpressionEvaluation.ExpressionEval expressionEval = GameController.Instance.gameData2.expressionEval;
+					ExpressionEvaluation.ExpressionEval expressionEval = GameController.Instance.gameData2.gameEval;
 
 					SetCustomVariable command = new SetCustomVariable();
-					command.varName = variable.varName;
-					// Asks the evaluator whether this variable is evaluated when the command is
-					// queued rather than later.
-					command.evalWhenAddToQueue = expressionEval.IsVarOnEval(variable.varName);
-					command.propertyName = variable.GetVariable();
+					command.key = variable.varName;
+					// The value the variable has when the command is queued is what undo restores.
+					command.oldValue = expressionEval.GetVariable(variable.varName);
+					command.newValue = variable.GetVariable();
 					// The result is reported back through the evaluator's LogForValue.
-					command.SetReturnHandler(new Callback<string, object>(expressionEval.LogForValue));
+					command.SetOnUpdatedCallback(new Callback<string, object>(expressionEval.LogForValue));
 					
-					GameController.Instance.AddCommand(command);
+					GameController.Instance.PerformCommand(command);
 				}
 			}
 		}

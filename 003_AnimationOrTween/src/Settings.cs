@@ -36,7 +36,7 @@ public class Settings : MonoBehaviour
 			buttonResign.SetActive(false);
 		}
 
-		if (GameController.IsOnlineMode() && GameController.onlineGameMode == OnlineGameMode.Blitz)
+		if (GameController.IsOnlineGame() && GameController.onlineGameMode == OnlineGameMode.Blitz)
 			buttonLeaveGame.SetActive(false);
 	}
 
@@ -49,11 +49,11 @@ public class Settings : MonoBehaviour
 
 	void OnTurnStarting()
 	{
-		if (GameController.IsOnlineMode())
+		if (GameController.IsOnlineGame())
 		{
 			// Resign is offered only on turn index 0 while the game state is Easel; at any other
 			// time it is hidden.
-			if (GameController.Instance.CurrentGameState == GameState.Easel
+			if (GameController.Instance.CurrentGameState == GameState.Playing
 			    && NetworkController.Instance.currentGame.currentTurnIndex == 0)
 			{
 				buttonResign.SetActive(true);
@@ -70,7 +70,7 @@ public class Settings : MonoBehaviour
 	public void DisableReplayButton()
 	{
 		// Replay stays greyed out on turn index 0 and whenever the online mode is Blitz.
-		if (GameController.Instance.GetCurrentTurnIndex() == 0 || GameController.onlineGameMode == OnlineGameMode.Blitz)
+		if (GameController.Instance.CurrentTurnNumber() == 0 || GameController.onlineGameMode == OnlineGameMode.Blitz)
 		{
 			HideButton(buttonReplay.transform);
 		}
@@ -87,9 +87,9 @@ public class Settings : MonoBehaviour
 
 	void OnShowGameStateLabel()
 	{
-		if (GameController.IsOnlineMode())
+		if (GameController.IsOnlineGame())
 		{
-			if (GameController.Instance.CurrentGameState == GameState.Easel
+			if (GameController.Instance.CurrentGameState == GameState.Playing
 			    && NetworkController.Instance.currentGame.currentTurnIndex == 0)
 			{
 				buttonResign.SetActive(true);

@@ -70,7 +70,7 @@ public class SetupForm : MonoBehaviour
 		{
 			foreach (GameObject teamPrefab in teamPrefabsGo)
 			{
-				teamPrefab.GetComponent<TeamSetupPrefab>().ReactivateImages(grid.GetComponent<UICenterOnChild>());	
+				teamPrefab.GetComponent<TeamSetupPrefab>().SetJoystick(grid.GetComponent<UICenterOnChild>());	
 			}
 			return;
 		}
@@ -138,7 +138,7 @@ public class SetupForm : MonoBehaviour
 
 			// Only the first purchased team that matches the saved id (or any purchased team when
 			// none was saved) is selected. Locked teams are always shown unselected.
-			if (!found && ShopController.Instance.IsTeamPurchased(cTeams[i].productId))
+			if (!found && ShopController.Instance.AlreadyOwned(cTeams[i].productId))
 			{
 				if (teamId == -1 || teamId == cTeams[i].teamId)
 				{
@@ -159,7 +159,7 @@ public class SetupForm : MonoBehaviour
 			
 			teamPrefabsGo.Add(tpgo);
 			
-			if (ShopController.Instance.IsProductPurchased(cTeams[i].productId))
+			if (ShopController.Instance.AlreadyOwned(cTeams[i].productId))
 			{
 				countPurchased++;
 			}
@@ -279,7 +279,7 @@ public class SetupForm : MonoBehaviour
 		{
 			var teamConfig = TeamsConfig.Instance.teams[selectedGameObjectIndex];
 			
-			if (ShopController.Instance.IsTeamPurchased(teamConfig.productId))
+			if (ShopController.Instance.AlreadyOwned(teamConfig.productId))
 			{
 				currentTeamNameLabel.text = teamConfig.teamName.Localize();
 				uiToggle = teamPrefabsGo[selectedGameObjectIndex].GetComponent<UIToggle>();
@@ -504,9 +504,9 @@ public class SetupForm : MonoBehaviour
 			mat.mainTexture = avatarMine.mainTexture;
 			avatarMine.material = mat;
 		}
-		avatarMine.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(Team.TEAM_1));
+		avatarMine.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 
-		nicknameMine.text = NicknamesController.GetCurrentNickname();
+		nicknameMine.text = NicknamesController.GetMainPlayerNickname();
 		winsMine.text = PlayerPrefsExt.GetInt("games_won").ToString();
 		losesMine.text = PlayerPrefsExt.GetInt("games_lost").ToString();							
 		// Rank sprites are named "rank_small_" followed by the stored rank number, for example
@@ -522,7 +522,7 @@ public class SetupForm : MonoBehaviour
 			if (GameController.gameMode == GameMode.HotSeat)
 			{
 				avatarOpponent.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().avatarTexture;
-				avatarOpponent.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(Team.TEAM_2));
+				avatarOpponent.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_2));
 			}
 			else
 			{
@@ -582,13 +582,13 @@ public class SetupForm : MonoBehaviour
 	public void SM_NextGame()
 	{
 		// A locked current team never starts a game; the shop info for it opens instead.
-		if (ShopController.Instance.IsTeamPurchased(currentTeamConfig.productId))
+		if (ShopController.Instance.AlreadyOwned(currentTeamConfig.productId))
 		{
 			// HotSeat passes the team and the typed name to HotSeatController. Online games pass
 			// the team, mode and deck to GuiController.
 			if (GameController.gameMode == GameMode.HotSeat)
 			{
-				HotSeatController.Instance.SetTeams(currentTeamConfig.teamId);	
+				HotSeatController.Instance.SetTeamId(currentTeamConfig.teamId);	
 				HotSeatController.Instance.SetName(nickName.value);
 			}
 			else

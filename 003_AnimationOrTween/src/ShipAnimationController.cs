@@ -19,7 +19,7 @@ public class ShipAnimationController : MonoBehaviour {
 
     private void PlayAnim()
     {
-        InGameCamera.ChangeShipAnimation(animationName);
+        InGameCamera.StartShakeByIndex(animationName);
     }
 
      /// <summary>

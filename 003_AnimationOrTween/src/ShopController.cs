@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-using Cyvovan;
 
 public class ShopController : MonoBehaviour {
     public enum ProductIDs
@@ -288,7 +287,7 @@ public class ShopController : MonoBehaviour {
         // Only this store response code offers a restore; every other failure is just traced.
         if (response == 7)
         {
-            PopupStack.Instance.AddAlert("const_ProductAlreadyBought", "btn_Cancel", "const_Yes", null, RestorePurchases);
+            PopupStack.Instance.OnConfirmMessage("const_ProductAlreadyBought", "btn_Cancel", "const_Yes", null, RestorePurchases);
         }
         else
         {
@@ -354,7 +353,7 @@ public class ShopController : MonoBehaviour {
             // below assumes every queried SKU is in the catalogue, which holds while _existingSkus
             // is built from that same catalogue.
             Product prod = GetProduct(value.productId);
-            prod.price = value.price;
+            prod.priceText = value.price;
         });
 
         Messenger.Broadcast("OnProducts");
@@ -426,7 +425,7 @@ public class ShopController : MonoBehaviour {
     {
         // Drops profiles whose card id is unknown to ExtraCardsConfig, so the comparison and cache
         // only hold cards this client can show.
-        CardProfile[] profiles = Array.FindAll<CardProfile>(response.summary, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetByID(obj.card) != null; });
+        CardProfile[] profiles = Array.FindAll<CardProfile>(response.summary, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.card) != null; });
         
         allowedExtraCardsQuantity = response.allowedExtraCardsQuantity;
         Messenger.Broadcast<int>("OnUpdateAllowedCardsCount", allowedExtraCardsQuantity);
@@ -445,7 +444,7 @@ public class ShopController : MonoBehaviour {
     
     public void ParseSummary (CraftResponse response)
     {
-        CardProfile[] profiles = Array.FindAll<CardProfile>(response.summary, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetByID(obj.card) != null; });
+        CardProfile[] profiles = Array.FindAll<CardProfile>(response.summary, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.card) != null; });
 
         // Return if there are no changes
         if (!CheckAndRemember(profiles))
@@ -518,7 +517,7 @@ public class ShopController : MonoBehaviour {
         if(!string.IsNullOrEmpty(summary))
         {
             currentCards = MiniJsonExtensions.toArray<CardProfile>(MiniJsonExtensions.arrayListFromJson(summary));
-            currentCards = Array.FindAll<CardProfile>(currentCards, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetByID(obj.card) != null; });
+            currentCards = Array.FindAll<CardProfile>(currentCards, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.card) != null; });
         }
         Messenger.Broadcast("OnSummary");
     }
@@ -547,7 +546,7 @@ public class ShopController : MonoBehaviour {
     {
         foreach(Product prod in currentInventory.products)
         {
-            if(prod.id == id)
+            if(prod.productID == id)
                 return prod;
         }
         return null;
@@ -597,22 +596,22 @@ public class ShopController : MonoBehaviour {
     void OnRequestUSUProfileFinished (ShopResponse response)
     {
         string messsage = string.Empty;
-        switch (response.serverResponse)
+        switch (response.Code)
         {
-            case ResponseCodes.OK:
+            case CommonResponse.CODE_OK:
             {
                 OnPurchaseFinalized (response, ref messsage);
                 break;
             }
             default:
             {
-                DebugUtils.LogWarning (response.serverStatus);
-                Messenger.Broadcast<string>("OnError", response.serverStatus);
+                DebugUtils.LogWarning (response.Message);
+                Messenger.Broadcast<string>("OnError", response.Message);
                 break;
             }
         }
         if (!string.IsNullOrEmpty(messsage))
-            Messenger.Broadcast<string, int>("ShowMessage", messsage, response.errorId);
+            Messenger.Broadcast<string, int>("ShowMessage", messsage, response.errorCode);
     }
     
     /// <summary>
@@ -638,17 +637,17 @@ public class ShopController : MonoBehaviour {
     
     void OnRequestSummaryFinished (ShopResponse response)
     {
-        switch (response.serverResponse)
+        switch (response.Code)
         {
-            case ResponseCodes.OK:
+            case CommonResponse.CODE_OK:
             {
                 ParseSummary (response);
                 break;
             }
             default:
             {
-                DebugUtils.LogWarning (response.serverStatus);
-                Messenger.Broadcast<string>("OnError", response.serverStatus);
+                DebugUtils.LogWarning (response.Message);
+                Messenger.Broadcast<string>("OnError", response.Message);
                 break;
             }
         }
@@ -668,29 +667,29 @@ public class ShopController : MonoBehaviour {
     
     void OnRequestPingFinished (ShopResponse response)
     {
-        switch (response.serverResponse)
+        switch (response.Code)
         {
-            case ResponseCodes.OK:
+            case CommonResponse.CODE_OK:
             {
                 RequestUSUProfile();
                 RequestSummary();
                 Messenger.Broadcast("OnPingShopResponse");
                 break;
             }
-            case ResponseCodes.NOT_MODIFIED:
+            case CommonResponse.CODE_NOTMODIFIED:
             {
                 Messenger.Broadcast("OnPingShopResponse");
                 break;
             }
             default:
             {
-                DebugUtils.LogWarning (response.serverStatus);
-                Messenger.Broadcast<string>("OnError", response.serverStatus);
+                DebugUtils.LogWarning (response.Message);
+                Messenger.Broadcast<string>("OnError", response.Message);
                 break;
             }
         }
         // The blocker is cleared on every reply, including errors.
-        PopupStack.Instance.SetActiveBlockRequest(response.clearBlocker);
+        PopupStack.Instance.CloseBlockerForRequest(response.request);
     }
     
     /// <summary>
@@ -781,11 +780,11 @@ public class ShopController : MonoBehaviour {
 
     void OnDoSteamPurchaseCompleted (ShopResponse response)
     {
-        PopupStack.Instance.SetActiveBlockRequest(response.clearBlocker);
+        PopupStack.Instance.CloseBlockerForRequest(response.request);
 
-        if (response.serverResponse == ResponseCodes.INTERNAL_SERVER_ERROR)
+        if (response.Code == CommonResponse.CODE_SERVERERROR)
         {
-            Messenger.Broadcast<string, int>("ShowMessage", response.serverStatus, response.errorId);
+            Messenger.Broadcast<string, int>("ShowMessage", response.Message, response.errorCode);
         }
     }
     
@@ -821,7 +820,7 @@ public class ShopController : MonoBehaviour {
         request.AddParameter ("amount", (button.VIP ? 0 : button.Price) * button.Qty);
         request.AddParameter ("qty", button.Qty);
         request.AddParameter ("sku", button.SKU);
-        if (GameController.IsGameContextExist())
+        if (GameController.IsGame())
         {
             // Ties the purchase to the running game so the server can return an updated context.
             request.AddParameter ("details", 
@@ -840,9 +839,9 @@ public class ShopController : MonoBehaviour {
     void OnPurchaseFinalized(ShopResponse response)
     {
         string messsage = string.Empty;
-        switch (response.serverResponse)
+        switch (response.Code)
         {
-            case ResponseCodes.OK:
+            case CommonResponse.CODE_OK:
             {
                 Messenger.Broadcast<string>("OnTestLabel", "On Purchase -" + response.rewardProduct + "   " + response.updatedAt.ToString());
                 if(response.rewardAmount != 0 && !string.IsNullOrEmpty(response.rewardProduct))
@@ -851,7 +850,7 @@ public class ShopController : MonoBehaviour {
                 }   
                 
                 // just update game context is exist
-                if (GameController.IsGameContextExist() && (response.context != null))
+                if (GameController.IsGame() && (response.context != null))
                     NetworkController.Instance.currentGame.context = response.context;
 
                 OnPurchaseFinalized (response, ref messsage);
@@ -860,14 +859,14 @@ public class ShopController : MonoBehaviour {
                 CheckParties();
                 break;
             }
-            case ResponseCodes.PARTIAL_CONTENT:
+            case CommonResponse.CODE_PARTIALCONTENT:
             {
                 OnPurchaseFinalized (response, ref messsage);
                 break;
             }
             // The server also sends the current inventory with a conflict, so it is applied to
             // correct the stale local state.
-            case ResponseCodes.CONFLICT:
+            case CommonResponse.CODE_CONFLICT:
             {
                 messsage = "const_YouAlreadyOwnThis";
                 RequestInventory(response);
@@ -878,16 +877,16 @@ public class ShopController : MonoBehaviour {
                 if (response.activeBlockRequest > 0) {
                     DebugUtils.LogWarning("shop got negative server response while trying to finalize Google purchase");
                 }
-                DebugUtils.LogWarning (response.serverStatus);
-                messsage = response.serverStatus;
+                DebugUtils.LogWarning (response.Message);
+                messsage = response.Message;
                 break;
             }
         }
         // Always runs last so the blocker is cleared whatever the outcome, before any message is
         // shown.
-        PopupStack.Instance.SetActiveBlockRequest(response.clearBlocker);
+        PopupStack.Instance.CloseBlockerForRequest(response.request);
         if (!string.IsNullOrEmpty(messsage))
-            Messenger.Broadcast<string, int>("ShowMessage", messsage, response.errorId);
+            Messenger.Broadcast<string, int>("ShowMessage", messsage, response.errorCode);
     }
 
     //------------ Platform-specific Events ------------
@@ -904,10 +903,10 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     public void OnFBPurchasedFinishedHandler(ShopResponse response)
     {
-        int msgNumber = response.serverResponse;
+        int msgNumber = response.Code;
         switch (msgNumber)
         {
-            case ResponseCodes.OK: {
+            case CommonResponse.CODE_OK: {
                 if(!String.IsNullOrEmpty(response.rewardProduct))
                 {
                     string product = BaseProductConfig.GetTypeByID(response.rewardProduct);
@@ -916,7 +915,7 @@ public class ShopController : MonoBehaviour {
                         string message = String.Format(Localization.Get("const_YouHavePurchased"), Localization.Get(product));
                         if (!String.IsNullOrEmpty(message))
                         {
-                            Messenger.Broadcast<string, int>("ShowMessage", message, response.errorId);
+                            Messenger.Broadcast<string, int>("ShowMessage", message, response.errorCode);
                         }
                     }
                     else if (response.awardBoosters != null && response.awardBoosters.Length > 0)
@@ -933,7 +932,7 @@ public class ShopController : MonoBehaviour {
             }
             default:
             {
-                DebugUtils.LogWarning (response.serverStatus);
+                DebugUtils.LogWarning (response.Message);
                 break;
             }
         }
@@ -992,10 +991,10 @@ public class ShopController : MonoBehaviour {
     private void OnRequestSendPurchaseFinished (ShopResponse response)
     {
         string messsage = string.Empty;
-        switch (response.serverResponse)
+        switch (response.Code)
         {
-            case ResponseCodes.OK:
-            case ResponseCodes.PARTIAL_CONTENT:
+            case CommonResponse.CODE_OK:
+            case CommonResponse.CODE_PARTIALCONTENT:
             {
                 if (response.activeBlockRequest > 0) {
                     DebugUtils.Log("shop calling Google on positive server response");
@@ -1026,15 +1025,15 @@ public class ShopController : MonoBehaviour {
                 if (response.activeBlockRequest > 0) {
                     DebugUtils.Log("shop calling Google on negative server response");
                 }
-                DebugUtils.LogWarning (response.serverStatus);
-                messsage = response.serverStatus;
+                DebugUtils.LogWarning (response.Message);
+                messsage = response.Message;
                 break;
             }
         }
         // Runs on every reply path so the connecting blocker shown by the request is released.
-        PopupStack.Instance.SetActiveBlockRequest(response.clearBlocker);
+        PopupStack.Instance.CloseBlockerForRequest(response.request);
         if (!string.IsNullOrEmpty(messsage))
-            Messenger.Broadcast<string, int>("ShowMessage", messsage, response.errorId);
+            Messenger.Broadcast<string, int>("ShowMessage", messsage, response.errorCode);
     }
     
     /// <summary>
@@ -1101,7 +1100,7 @@ public class ShopController : MonoBehaviour {
         if (AllowPurchaseCurrencyStandard)
         {
             GameObject go = (GameObject)GameObject.Instantiate(bankContentPrefab);
-            PopupStack.Instance.Add(go);
+            PopupStack.Instance.OpenPopup(go);
         }
         else
         {

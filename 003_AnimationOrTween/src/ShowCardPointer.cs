@@ -10,13 +10,13 @@ public class ShowCardPointer : UnitEventAction
 	/// </summary>
 	public int cardUID;
 
-	protected override void Execute(BaseUnit unit)
+	protected override void Invoke(BaseUnit unit)
 	{
-		base.Execute (unit);
+		base.Invoke (unit);
 		
 		if(HUD.Instance != null)
 		{
-			HUD.Instance.ShowCardPointer(cardUID);
+			HUD.Instance.ShowArrowPointerToCarouselCard(cardUID);
 		}
 	}
 	

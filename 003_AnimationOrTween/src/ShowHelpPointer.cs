@@ -3,10 +3,10 @@ using UnityEngine;
 
 public class ShowHelpPointer : UnitEventAction
 {
-	protected override void Execute(BaseUnit unit)
+	protected override void Invoke(BaseUnit unit)
 	{
 		// Does nothing when no HUD instance exists.
-		base.Execute (unit);
+		base.Invoke (unit);
 
 		if(HUD.Instance != null)
 		{

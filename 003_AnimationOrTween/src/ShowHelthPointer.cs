@@ -10,14 +10,14 @@ public class ShowHelthPointer : UnitEventAction
 	/// </summary>
 	public Team team = Team.NONE;
 
-	protected override void Execute(BaseUnit unit)
+	protected override void Invoke(BaseUnit unit)
 	{
-		base.Execute (unit);
+		base.Invoke (unit);
 
 		// Skipped when no HUD instance exists.
 		if(HUD.Instance != null)
 		{
-			HUD.Instance.ShowHealthPointer(team);
+			HUD.Instance.UpdateMovementPointerForTeam(team);
 		}
 	}
 

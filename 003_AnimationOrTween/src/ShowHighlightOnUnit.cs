@@ -16,9 +16,9 @@ public class ShowHighlightOnUnit : UnitEventAction
 																	{"SuperPower", new Color32(112,248,243,255)}
 																};
 
-	protected override void Execute(BaseUnit unit)
+	protected override void Invoke(BaseUnit unit)
 	{
-		base.Execute (unit);
+		base.Invoke (unit);
 
 		// Reuses an existing highlighter, adding one only when the unit has none.
 		HighlightableObject highlighter = unit.gameObject.GetComponent<HighlightableObject>();

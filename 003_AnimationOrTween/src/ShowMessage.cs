@@ -10,9 +10,9 @@ public class ShowMessage : UnitEventAction
 	public string message;
 	public string color;
 
-    protected override void Execute(BaseUnit unit)
+    protected override void Invoke(BaseUnit unit)
     {
-        base.Execute(unit);
+        base.Invoke(unit);
 
 		// A null or empty message queues nothing, even when id, duration or color are set.
 		if(!String.IsNullOrEmpty(message))
@@ -23,7 +23,7 @@ public class ShowMessage : UnitEventAction
 			msg.duration = duration;
 			msg.color = color;
 
-			GameController.Instance.AddUiCommand(msg);
+			GameController.Instance.ShowTutorialMessage(msg);
 		}
     }
 

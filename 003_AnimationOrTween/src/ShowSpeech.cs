@@ -7,14 +7,14 @@ public class ShowSpeech : UnitEventAction
 {
 	public string message;
 
-	protected override void Execute(BaseUnit unit)
+	protected override void Invoke(BaseUnit unit)
 	{
-		base.Execute (unit);
+		base.Invoke (unit);
 
 		// Skipped when the message is empty or no HUD exists.
 		if(!String.IsNullOrEmpty(message) && HUD.Instance != null)
 		{
-			HUD.Instance.ShowHelp(message);
+			HUD.Instance.ShowSpeechBoard(message);
 		}
 	}
 

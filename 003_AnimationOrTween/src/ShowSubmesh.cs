@@ -7,12 +7,12 @@ public class ShowSubmesh : UnitEventAction
 {
     public string subName;
 
-    protected override void Execute(BaseUnit unit)
+    protected override void Invoke(BaseUnit unit)
     {
-        base.Execute(unit);
+        base.Invoke(unit);
 
         // Acts on whichever unit Execute passes, so the submesh toggles on each targeted unit.
-        unit.ToggleSubMesh(subName, true);
+        unit.AddEffect(subName, true);
     }
 
     public override void FromJson(Hashtable json)

@@ -3,15 +3,15 @@ using UnityEngine;
 
 public class ShowSubmitPointer : UnitEventAction
 {
-	protected override void Execute(BaseUnit unit)
+	protected override void Invoke(BaseUnit unit)
 	{
-		base.Execute (unit);
+		base.Invoke (unit);
 
 		// Shows both the submit and end-turn pointers, only when a HUD exists.
 		if(HUD.Instance != null)
 		{
 			HUD.Instance.ShowSubmitPointer();
-			HUD.Instance.ShowEndTurnPointer();
+			HUD.Instance.ScaleUpSubmitButton();
 		}
 	}
 }

@@ -6,13 +6,13 @@ public class ShowUndoPointer : UnitEventAction
 	/// <summary>
 	/// Does nothing when no HUD instance exists.
 	/// </summary>
-	protected override void Execute(BaseUnit unit)
+	protected override void Invoke(BaseUnit unit)
 	{
-		base.Execute (unit);
+		base.Invoke (unit);
 
 		if(HUD.Instance != null)
 		{
-			HUD.Instance.ShowUndoPointer();
+			HUD.Instance.EnableReplayControlsPointers();
 		}
 	}
 }

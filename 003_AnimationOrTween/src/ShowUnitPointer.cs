@@ -8,17 +8,16 @@ public class ShowUnitPointer : UnitEventAction
 	public int col;
 	public int row;
 
-    protected override void Execute(BaseUnit unit)
+    protected override void Invoke(BaseUnit unit)
     {
-        base.Execute(unit);
+        base.Invoke(unit);
 
-        // The pointer is spawned as a non-enemy unit placed on the tile at col, row.
+        // The pointer is spawned as a unit of the current team placed on the tile at col, row.
         CreateUnitCommand command = new CreateUnitCommand();
-        command.unitBundleName = "Tiles/TilePointer";
-        command.position = GridManager.Instance.Grid.GetTile(col, row);
-        command.isEnemy = false;
+        command.identifier = "Tiles/TilePointer";
+        command.tile = GridManager.Instance.Grid.GetCell(col, row);
 
-        GameController.Instance.AddCommand(command);
+        GameController.Instance.PerformCommand(command);
     }
 
     public override void FromJson(Hashtable json)

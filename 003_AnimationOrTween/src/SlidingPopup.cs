@@ -231,6 +231,14 @@ public class SlidingPopup : MonoBehaviour {
         if (Closed != null) Closed();
     }
 
+    /// <summary>
+    /// Sets the slide distance to the width of the panel's content, so the whole content slides in.
+    /// </summary>
+    public void MakeWidthFit()
+    {
+        width = NGUIMath.CalculateAbsoluteWidgetBounds(slidePanel.transform).size.x;
+    }
+
     void ActivatePopup()
     {
         this.colliderObject.SetActive(true);

@@ -165,6 +165,15 @@ public class SlidingPopupForStack : Popup {
 		PopupStack.Instance.Pop ();
 	}
 
+	/// <summary>
+	/// Sets the slide distance to the width of the panel's content (call it after the content is
+	/// parented), so the whole content slides in.
+	/// </summary>
+	public void CalculatePopupFrame()
+	{
+		width = NGUIMath.CalculateAbsoluteWidgetBounds(slidePanel.transform).size.x;
+	}
+
 	void ActivatePopup()
 	{
 	}

@@ -10,7 +10,7 @@ public class SpawnState : StateBase
     {
     }
 
-    public override string GetStateName()
+    public override string GetName()
     {
         return ToString();
     }
@@ -22,19 +22,19 @@ public class SpawnState : StateBase
         owner.animationController.PlayAnimation(AnimationType.SPAWN);
     }
 
-    public override void Exit(FiniteStateAutomaton machine)
+    public override void Leave(FiniteStateAutomaton machine)
     {
-        base.Exit(machine);
-        // Runs on every exit path, including being left early via OnLeave.
+        base.Leave(machine);
+        // Runs on every exit path, including being left early via OnInterrupted.
         if (onSpawnFinish != null)
         {
             onSpawnFinish();
         }
     }
 
-    public override void OnEnter(FiniteStateAutomaton machine)
+    public override void OnStart(FiniteStateAutomaton machine)
     {
-        base.OnEnter(machine);
+        base.OnStart(machine);
         BaseCharacter owner = (BaseCharacter) machine.Owner;
         if (owner.spawnSound != null && !GameController.Instance.SkipReplay)
         {
@@ -44,7 +44,7 @@ public class SpawnState : StateBase
         // both left out.
         if (owner.spawnTweenTime != 0f && !GameController.Instance.SkipReplay)
         {
-            BaseUnitTweener.Begin(owner, owner.spawnTweenTime, owner.spawnDelay, true);
+            BaseUnitTweener.Tween(owner, owner.spawnTweenTime, owner.spawnDelay, true);
             owner.GetComponent<BaseUnitTweener>().method = UITweener.Method.Linear;
             Utils.TryShowHealthBar(owner);
             // The health bar is shown only while the rise tween runs; the handler is added as
@@ -56,21 +56,21 @@ public class SpawnState : StateBase
         }
         if (!string.IsNullOrEmpty(owner.spawnEffect) && owner.gameObject.GetComponent<EffectsContainer>() != null)
         {
-            EffectData data = owner.gameObject.GetComponent<EffectsContainer>().getEffectDataByName(owner.spawnEffect);
+            EffectData data = owner.gameObject.GetComponent<EffectsContainer>().GetEffectByName(owner.spawnEffect);
             if (data != null)
             {
-                owner.EffectManager.AddEffect(data);
+                owner.EffectManager.StartEffect(data);
             }
         }
         // If the spawn animation is not playing right after entry (for example, a missing clip),
         // the state switches straight to idle instead of waiting forever.
         if (!owner.animationController.IsPlaying(AnimationType.SPAWN))
         {
-            machine.SwitchState(owner.stateIdle);
+            machine.ChangeState(owner.stateIdle);
         }
     }
 
-    public override StateResult OnRunning(FiniteStateAutomaton machine)
+    public override StateResult Run(FiniteStateAutomaton machine)
     {
         BaseCharacter owner = (BaseCharacter) machine.Owner;
         // This loop body returns on its first pass, so it acts as a plain if.
@@ -81,10 +81,10 @@ public class SpawnState : StateBase
         return new StateResult(StateResult.Code.RunNewState, owner.stateIdle);
     }
 
-    public override void OnLeave(FiniteStateAutomaton machine)
+    public override void OnInterrupted(FiniteStateAutomaton machine)
     {
         BaseCharacter owner = (BaseCharacter) machine.Owner;
-        machine.SwitchState(owner.stateIdle);
+        machine.ChangeState(owner.stateIdle);
     }
 
     public Callback onSpawnFinish;

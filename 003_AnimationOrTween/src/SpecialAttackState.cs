@@ -12,4 +12,27 @@ public class SpecialAttackState : AttackState
 
     protected bool finishOnTriggerFinal;
     public float finishDelay = 0.4f;
+
+    /// <summary>
+    /// True while the attack animation is in its hitting phase, between its ActiveSpecialAttack
+    /// and DeActiveSpecialAttack events (BaseCharacter.SpecialAttacks).
+    /// </summary>
+    public bool isHitting;
+    /// <summary>
+    /// Seconds the hitting phase lasts; a pull spreads its distance over it.
+    /// </summary>
+    public float hitDuration = 0.3f;
+    /// <summary>
+    /// Seconds a pull over one grid distance takes.
+    /// </summary>
+    protected float specialAttackSpeedPerMap;
+
+    /// <summary>
+    /// The special attack has reached its target: the hitting phase has begun.
+    /// </summary>
+    protected bool specialAttackSuccessfull
+    {
+        get { return isHitting; }
+        set { isHitting = value; }
+    }
 }

@@ -7,7 +7,7 @@ public class SpecialStompState : ApplicableState
 {
     public SpecialStompState()
     { }
-    public override string GetStateName()
+    public override string GetName()
     {
         return ToString();
     }
@@ -20,7 +20,7 @@ public class SpecialStompState : ApplicableState
         owner.animationController.PlayAnimation(AnimationType.SPECIALSTOMP);
     }
 
-    public override StateResult OnRunning(FiniteStateAutomaton machine)
+    public override StateResult Run(FiniteStateAutomaton machine)
     {
         BaseCharacter owner = (BaseCharacter) machine.Owner;
         if (owner.animationController.IsPlaying(AnimationType.SPECIALSTOMP))

@@ -9,6 +9,9 @@ public class SpyglassConfig : BaseProductConfig
 	[XmlElement("Icon")]
 	public string icon = string.Empty;
 
+	[XmlIgnore] public string id { get { return sku; } set { sku = value; } }
+	[XmlIgnore] public string name { get { return localizationKey; } }
+
 	// Product instance
 	public static SpyglassConfig Instance 
 	{

@@ -48,9 +48,9 @@ public class SpyglassDescriptionPopup : MonoBehaviour
 	/// </summary>
 	public void UpdateBuyButtonStatus()
 	{
-		Product product = ShopController.Instance.Product (productConfigAllGames.groupID);
+		Product product = ShopController.Instance.GetProduct(productConfigAllGames.groupID);
 		// Shown as owned if it has been bought or if its balance is exactly 1.
-		if (ShopController.Instance.HasBuyed (productConfigAllGames.groupID) || product.balance == 1) 
+		if (ShopController.Instance.AlreadyOwned(productConfigAllGames.groupID) || product.balance == 1) 
 		{
 			buttonBuyAllGames.gameObject.SetActive (false);
 			labelOwnedAllGames.gameObject.SetActive(true);
@@ -58,24 +58,24 @@ public class SpyglassDescriptionPopup : MonoBehaviour
 		} else {
 			buttonBuyAllGames.gameObject.SetActive (true);
 			buttonBuyAllGames.labelPrice.gameObject.SetActive (true);
-			buttonBuyAllGames.UpdateStatus (product, productConfigAllGames);
+			buttonBuyAllGames.InitFromProduct(product, productConfigAllGames);
 			labelOwnedAllGames.gameObject.SetActive(false);
 		}
 
 		// Only the two-product SetCard sets this, so the single-product form leaves the second row
 		// as it was.
 		if (productConfigOneGameOnly != null) {
-			product = ShopController.Instance.Product (productConfigOneGameOnly.groupID);
+			product = ShopController.Instance.GetProduct(productConfigOneGameOnly.groupID);
 			// Ownership here checks the all-games group ID, while the balance check uses the
 			// one-game product.
-			if (ShopController.Instance.HasBuyed (productConfigAllGames.groupID) || product.balance == 1) {
+			if (ShopController.Instance.AlreadyOwned(productConfigAllGames.groupID) || product.balance == 1) {
 				buttonBuyOneGameOnly.gameObject.SetActive (false);
 				labelOwnedOneGameOnly.gameObject.SetActive (true);
 				buttonBuyOneGameOnly.labelPrice.gameObject.SetActive (false);
 			} else {
 				buttonBuyOneGameOnly.gameObject.SetActive (true);
 				buttonBuyOneGameOnly.labelPrice.gameObject.SetActive (true);
-				buttonBuyOneGameOnly.UpdateStatus (product, productConfigOneGameOnly);
+				buttonBuyOneGameOnly.InitFromProduct(product, productConfigOneGameOnly);
 				labelOwnedOneGameOnly.gameObject.SetActive (false);
 			}
 		}

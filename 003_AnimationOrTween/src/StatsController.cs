@@ -53,7 +53,7 @@ public class StatsController : MonoBehaviour
         {
             // Nothing is counted while the grid is loading or during a multiplayer click, except
             // in RegisterChestOpen, which uses this flag to pick a branch instead.
-            return GridManager.Instance.Grid.IsLoading || GameController.Instance.IsMultiplayerClick();
+            return GridManager.Instance.Grid.IsLoading || GameController.Instance.IsReplaying();
         }
     }
 
@@ -75,7 +75,7 @@ public class StatsController : MonoBehaviour
         if (isInvalid)
             return;
 
-        if(unit is BaseCharacter && unit.IsPlayer(null))
+        if(unit is BaseCharacter && unit.IsAlly(null))
         {
 
             // The new value is read from the stored count, not a pending one. Two kills before the
@@ -201,7 +201,7 @@ public class StatsController : MonoBehaviour
         if (isInvalid)
             return;
 
-        if (ability.IsOffensive && ability.Source.IsPlayer(null))
+        if ((ability.abilityType == AbilityType.Attack || ability.abilityType == AbilityType.Special) && ability.unitOwner.IsAlly(null))
         {
             IntPropertyChangeCommand command = new IntPropertyChangeCommand();
             command.oldPropertyValue = counterIdDamageTarget;
@@ -211,7 +211,7 @@ public class StatsController : MonoBehaviour
 
             GameController.Instance.RegisterCommandToServer(command);
         }
-        else if (ability.ActionDescriptorName == "Bless")
+        else if (ability.name == "Bless")
         {
             IntPropertyChangeCommand command = new IntPropertyChangeCommand();
             command.oldPropertyValue = counterIdAttackMiss;
@@ -253,7 +253,7 @@ public class StatsController : MonoBehaviour
         if (isInvalid)
             return;
         
-        if(target.IsPlayer(null))
+        if(target.IsAlly(null))
         {
             // Only one command is built. When damageCalc is nonzero and the second condition
             // fails, it is still sent with no values or callback set.
@@ -374,7 +374,7 @@ public class StatsController : MonoBehaviour
         IntPropertyChangeCommand command;
         // When the isInvalid flag is set, any ally counts a win. Otherwise only the player does,
         // and the remaining allies fall through to chest or inclusion counting.
-        if ((isInvalid && characterTeam.IsAlly(null)) || (!isInvalid && characterTeam.IsPlayer(null)))
+        if ((isInvalid && characterTeam.IsAlly(null)) || (!isInvalid && characterTeam.IsAlly(null)))
         {
             command = new IntPropertyChangeCommand();
             command.oldPropertyValue = counterIdWin;

@@ -238,7 +238,7 @@ class SteamManager: MonoBehaviour
         if (pCallback.m_bAuthorized == 1)
         {
             // The user agreed to pay for the microtransactions
-            ShopController.Instance.FinalizeTransaction((uint)pCallback.m_unAppID, pCallback.m_ulOrderID.ToString());
+            ShopController.Instance.DoSteamPurchaseCompleted((uint)pCallback.m_unAppID, pCallback.m_ulOrderID.ToString());
         }
     }
 
@@ -257,6 +257,12 @@ class SteamManager: MonoBehaviour
         {
             _statsValid = true;
         }
+    }
+
+    /// <summary>The signed-in Steam user's id (what a merge sends).</summary>
+    public string GetSteamPlayerID()
+    {
+        return SteamUser.GetSteamID().ToString();
     }
 
     public string GetUserName()

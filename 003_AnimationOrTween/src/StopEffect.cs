@@ -7,9 +7,9 @@ public class StopEffect : UnitEventAction
 {
 	public string effectName;
 
-	protected override void Execute(BaseUnit unit)
+	protected override void Invoke(BaseUnit unit)
 	{
-		base.Execute(unit);
+		base.Invoke(unit);
 
 		// Stops the named effect only on the unit given; with Both it runs on each unit.
 		unit.EffectManager.StopEffect(effectName);

@@ -31,11 +31,11 @@ public class StoreAvatarsPrefab : MonoBehaviour
 	{
 		if(config != null)
 		{
-			product = ShopController.Instance.findProductWithSKU(config.sku);
+			product = ShopController.Instance.GetProduct(config.sku);
 			
 			if (product != null)
 			{
-				if(product.gotFromStore == 0 && !ShopController.Instance.isProductWithSKUPurchased(config.sku))
+				if(product.gotFromStore == 0 && !ShopController.Instance.AlreadyOwned(config.sku))
 				{	
 					// A product with any coin or crystal price, or marked free, is shown for sale;
 					// one with no price and not free is shown as a bonus.
@@ -56,7 +56,7 @@ public class StoreAvatarsPrefab : MonoBehaviour
 					}
 					else
 					{
-						labelPrice.hide();
+						labelPrice.gameObject.SetActive(false);
 						buttonBuy.SetActive(false);
 						// Buttons are activated only while the parent list is active in the
 						// hierarchy, so a hidden tab does not get live buttons.
@@ -96,7 +96,7 @@ public class StoreAvatarsPrefab : MonoBehaviour
 		if(!string.IsNullOrEmpty(config.icon))
 		{
 			// Icon is stored as "atlas:sprite"; a value without a colon throws on index 1.
-			icon.atlas = AtlasKeeper.Instance.getAtlasByName(config.icon.Split(':')[0]);
+			icon.atlas = AtlasKeeper.Instance.GetAtlas(config.icon.Split(':')[0]);
 			icon.spriteName = config.icon.Split(':')[1];
 		}
 	}
@@ -118,11 +118,11 @@ public class StoreAvatarsPrefab : MonoBehaviour
 	// Обновление UI в зависимости от признака покупки
 	public void UpdateUIWithProduct ()
 	{
-		labelPrice.setPrice(product);
+		labelPrice.UpdateData(product);
 		
-		if(ShopController.Instance.isProductWithSKUPurchased(config.sku))
+		if(ShopController.Instance.AlreadyOwned(config.sku))
 		{
-			labelPrice.hide();
+			labelPrice.gameObject.SetActive(false);
 			buttonBuy.SetActive(false);
 			buttonInfo.SetActive(transform.parent.gameObject.activeInHierarchy);
 			labelBonus.SetActive(false);
@@ -131,7 +131,7 @@ public class StoreAvatarsPrefab : MonoBehaviour
 		{
 			// The price label is hidden in both branches; only the buy and info buttons differ.
 			buttonBuy.SetActive(transform.parent.gameObject.activeInHierarchy);
-			labelPrice.hide();
+			labelPrice.gameObject.SetActive(false);
 			buttonInfo.SetActive(false);
 		}
 	}

@@ -33,7 +33,7 @@ public class StoreBoosterPrefab : MonoBehaviour
 	{
 		if(booster != null)
 		{
-			product = ShopController.Instance.findProductWithSKU(booster.sku);
+			product = ShopController.Instance.GetProduct(booster.sku);
 			
 			//if booster's sku available
 			if (product != null && product.gotFromStore != 1)
@@ -121,7 +121,7 @@ public class StoreBoosterPrefab : MonoBehaviour
 	public void UpdateUIWithProduct ()
 	{
 		// Buy button appears only while the parent list is active in the hierarchy.
-		labelPrice.setPrice(product);
+		labelPrice.UpdateData(product);
 
 		buttonBuy.SetActive(transform.parent.gameObject.activeInHierarchy);
 	}

@@ -8,13 +8,13 @@ public class StoreCameraStateCommand : GameCommand
     public Vector3 prevPosition;
     public Quaternion prevRotation;
     public Vector3 prevOrbitPoint;
-    protected override void ProcessDo(Callback callback)
+    protected override void ExecuteInternal(Callback callback)
     {
         InGameCamera.Instance.StoreCameraState(this);
         callback();
     }
 
-    protected override void ProcessUndo(Callback callback)
+    protected override void RevertInternal(Callback callback)
     {
         InGameCamera.Instance.RestoreCameraState(this);
         callback();

@@ -22,7 +22,7 @@ public class StoreColorsPrefab : MonoBehaviour
 	{
 		if(config != null)
 		{
-			product = ShopController.Instance.findProductWithSKU(config.sku);
+			product = ShopController.Instance.GetProduct(config.sku);
 			
 			if(product != null)
 			{
@@ -32,7 +32,7 @@ public class StoreColorsPrefab : MonoBehaviour
 					
 					// BuyButton must be on buttonBuy, or Init throws.
 					BuyButton buyButton = buttonBuy.GetComponent<BuyButton>();
-					buyButton.Init(product, config);
+					buyButton.InitFromProduct(product, config);
 				}
 				else if(product.status == 0)
 				{
@@ -40,7 +40,7 @@ public class StoreColorsPrefab : MonoBehaviour
 				}
 				else
 				{
-					labelPrice.hide();
+					labelPrice.gameObject.SetActive(false);
 					buttonBuy.SetActive(false);
 				}
 			}
@@ -93,23 +93,23 @@ public class StoreColorsPrefab : MonoBehaviour
 	
 	public void UpdateUIWithProduct ()
 	{
-		labelPrice.setPrice(product);
+		labelPrice.UpdateData(product);
 		
 		// Purchased colours unlock every palette button; otherwise all of them stay blocked until
 		// bought.
-		if(ShopController.Instance.isProductWithSKUPurchased(config.sku))
+		if(ShopController.Instance.AlreadyOwned(config.sku))
 		{
 			int buttonIndex = 0;
 			foreach(TeamColorButton button in hostColorSprites)
 			{
-				button.UnlockButton();
+				button.EnableCollider();
 				buttonIndex++;
 			}
 			
 			buttonIndex = 0;
 			foreach(TeamColorButton button in guestColorSprites)
 			{
-				button.UnlockButton();
+				button.EnableCollider();
 				buttonIndex++;
 			}
 			
@@ -121,21 +121,21 @@ public class StoreColorsPrefab : MonoBehaviour
 			buttonBuy.transform.parent.gameObject.SetActive(transform.parent.gameObject.activeInHierarchy);
 			if(transform.parent.gameObject.activeInHierarchy)
 			{
-				labelPrice.hide();
+				labelPrice.gameObject.SetActive(false);
 			}
 			
 			
 			int buttonIndex = 0;
 			foreach(TeamColorButton button in hostColorSprites)
 			{
-				button.BlockButton();
+				button.DisableCollider();
 				buttonIndex++;
 			}
 			
 			buttonIndex = 0;
 			foreach(TeamColorButton button in guestColorSprites)
 			{
-				button.BlockButton();
+				button.DisableCollider();
 				buttonIndex++;
 			}
 		}

@@ -34,9 +34,9 @@ public class StoreCurrencyPrefab : MonoBehaviour
 			// Free currency skus are looked up as they are only when the shop allows them; every
 			// other sku gets the platform suffix first.
 			if ((CRYSTALS_FREE_SKU == config.sku && ShopController.AllowFreeCrystals) || (COINS_FREE_SKU == config.sku && ShopController.AllowFreeCoins))
-				product = ShopController.Instance.findProductWithSKU(config.sku);
+				product = ShopController.Instance.GetProduct(config.sku);
 			else
-				product = ShopController.Instance.findProductWithSKU(config.sku + ShopController.skuSuffix);
+				product = ShopController.Instance.GetProduct(config.sku + ShopController.skuSuffix);
 			
 			if(product != null && product.gotFromStore == 0)
 			{
@@ -47,7 +47,7 @@ public class StoreCurrencyPrefab : MonoBehaviour
 				{
 					BuyButton buyButton = buttonBuy.GetComponent<BuyButton>();
 					
-					buyButton.Init(product, config);
+					buyButton.InitFromProduct(product, config);
 				}
 			}
 			else

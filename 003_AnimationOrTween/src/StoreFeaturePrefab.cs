@@ -27,11 +27,11 @@ public class StoreFeaturePrefab : MonoBehaviour
 		{
 			// Same visibility rules as avatars, but a product with no price and not free leaves
 			// the entry unchanged instead of showing a bonus.
-			product = ShopController.Instance.findProductWithSKU(config.sku);
+			product = ShopController.Instance.GetProduct(config.sku);
 			
 			if (product != null)
 			{
-				if(product.gotFromStore == 0 && !ShopController.Instance.isProductWithSKUPurchased(config.sku))
+				if(product.gotFromStore == 0 && !ShopController.Instance.AlreadyOwned(config.sku))
 				{	
 					if( (product.coins != 0 ) || (product.crystals != 0 ) || (product.free == 1 ))
 					{
@@ -46,7 +46,7 @@ public class StoreFeaturePrefab : MonoBehaviour
 					}
 					else
 					{
-						labelPrice.hide();
+						labelPrice.gameObject.SetActive(false);
 						buttonBuy.SetActive(false);
 						buttonInfo.SetActive(transform.parent.gameObject.activeInHierarchy);
 						labelOwned.SetActive(true);
@@ -81,14 +81,14 @@ public class StoreFeaturePrefab : MonoBehaviour
 			TeamColorsConfig tmpTeamColorConfig = config as TeamColorsConfig;
 			
 			// Icon is stored as "atlas:sprite"; a value without a colon throws on index 1.
-			icon.atlas = AtlasKeeper.Instance.getAtlasByName(tmpTeamColorConfig.icon.Split(':')[0]);
+			icon.atlas = AtlasKeeper.Instance.GetAtlas(tmpTeamColorConfig.icon.Split(':')[0]);
 			icon.spriteName = tmpTeamColorConfig.icon.Split(':')[1];
 		}
 		else if(config is SpyglassConfig)
 		{
 			SpyglassConfig tmpScopeConfig = config as SpyglassConfig;
 			
-			icon.atlas = AtlasKeeper.Instance.getAtlasByName(tmpScopeConfig.icon.Split(':')[0]);
+			icon.atlas = AtlasKeeper.Instance.GetAtlas(tmpScopeConfig.icon.Split(':')[0]);
 			icon.spriteName = tmpScopeConfig.icon.Split(':')[1];
 			icon.MakePixelPerfect();
 		}
@@ -113,11 +113,11 @@ public class StoreFeaturePrefab : MonoBehaviour
 	
 	public void UpdateUIWithProduct ()
 	{
-		labelPrice.setPrice(product);
+		labelPrice.UpdateData(product);
 		
-		if(ShopController.Instance.isProductWithSKUPurchased(config.sku))
+		if(ShopController.Instance.AlreadyOwned(config.sku))
 		{
-			labelPrice.hide();
+			labelPrice.gameObject.SetActive(false);
 			buttonBuy.SetActive(false);
 			buttonInfo.SetActive(transform.parent.gameObject.activeInHierarchy);
 		}
@@ -125,7 +125,7 @@ public class StoreFeaturePrefab : MonoBehaviour
 		{
 			// The price label is hidden whether or not the product is bought.
 			buttonBuy.SetActive(transform.parent.gameObject.activeInHierarchy);
-			labelPrice.hide();
+			labelPrice.gameObject.SetActive(false);
 			buttonInfo.SetActive(false);
 		}
 	}

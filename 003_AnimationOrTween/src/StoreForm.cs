@@ -151,7 +151,7 @@ public partial class StoreForm : MonoBehaviour
             GameObject newBoosterObject = Instantiate(ResourcesHelper.Load("HUD/StoreBoosterPrefab", typeof(GameObject)) as GameObject) as GameObject;
             newBoosterObject.transform.parent = gridBoosters.transform;
             newBoosterObject.transform.localPosition = Vector3.zero;
-            newBoosterObject.GetComponent<StoreBoosterPrefab>().Init(booster);
+            newBoosterObject.GetComponent<StoreBoosterPrefab>().Show(booster);
 
             gridBoostersHandle.Add(newBoosterObject);
         }
@@ -168,7 +168,7 @@ public partial class StoreForm : MonoBehaviour
             GameObject obj = Instantiate(ResourcesHelper.Load("HUD/StoreAvatarsPrefab", typeof(GameObject)) as GameObject) as GameObject;
             obj.transform.parent = gridAvatars.transform;
             obj.transform.localPosition = Vector3.zero;
-            obj.GetComponent<StoreAvatarsPrefab>().Init(AvatarsConfig.Instance.avatarList[i]);
+            obj.GetComponent<StoreAvatarsPrefab>().Show(AvatarsConfig.Instance.avatarList[i]);
 
             // Hack to be able to properly sort the objects in the grid.
             obj.name = (countAvatars > 10 ? countAvatars + i :  i).ToString() + obj.name;
@@ -186,13 +186,13 @@ public partial class StoreForm : MonoBehaviour
         GameObject obj = Instantiate(ResourcesHelper.Load("HUD/StoreFeaturePrefab", typeof(GameObject)) as GameObject) as GameObject;
         obj.transform.parent = gridFeatures.transform;
         obj.transform.localPosition = Vector3.zero;
-        obj.GetComponent<StoreFeaturePrefab>().Init(TeamColorsConfig.Instance);
+        obj.GetComponent<StoreFeaturePrefab>().Show(TeamColorsConfig.Instance);
         gridFeaturesHandle.Add(obj);
 
         obj = Instantiate(ResourcesHelper.Load("HUD/StoreFeaturePrefab", typeof(GameObject)) as GameObject) as GameObject;
         obj.transform.parent = gridFeatures.transform;
         obj.transform.localPosition = Vector3.zero;
-        obj.GetComponent<StoreFeaturePrefab>().Init(SpyglassConfig.Instance);
+        obj.GetComponent<StoreFeaturePrefab>().Show(SpyglassConfig.Instance);
         gridFeaturesHandle.Add(obj);
     }
 
@@ -250,7 +250,7 @@ public partial class StoreForm : MonoBehaviour
 
     public void SM_RestorePurchases()
     {
-        ShopController.Instance.ButtonShopRestorePurchases();
+        ShopController.Instance.RestorePurchases();
     }
 
     

@@ -26,7 +26,7 @@ public class StoreTeamPrefab : MonoBehaviour
 
         if(team != null)
         {
-            product = ShopController.Instance.GetProduct(team.uniqueId);
+            product = ShopController.Instance.GetProduct((ShopController.ProductIDs)team.uniqueId);
 
             if (product != null)
             {
@@ -40,7 +40,7 @@ public class StoreTeamPrefab : MonoBehaviour
                 }
                 else
                 {
-                    labelPrice.DoRealForceIdle();
+                    labelPrice.UpdatePriceIcon_CALL_ON_ENABLE();
                 
                     buttonBuy.SetActive(false);
                     // The info button is only enabled when the grid's parent is active in the
@@ -107,17 +107,17 @@ public class StoreTeamPrefab : MonoBehaviour
     /// </summary>
     public void DoButtonBuy()
     {
-        labelPrice.RealInit(product);
-        if (ShopController.Instance.IsOwner(team.uniqueId))
+        labelPrice.UpdateData(product);
+        if (ShopController.Instance.AlreadyOwned(product.sku))
         {
-            labelPrice.DoRealForceIdle();
+            labelPrice.UpdatePriceIcon_CALL_ON_ENABLE();
             buttonBuy.SetActive(false);           
             buttonInfo.SetActive(transform.parent.gameObject.activeInHierarchy);
         }
         else
         {
             buttonBuy.SetActive(transform.parent.gameObject.activeInHierarchy);
-            labelPrice.DoRealForceIdle();
+            labelPrice.UpdatePriceIcon_CALL_ON_ENABLE();
 
             buttonInfo.SetActive(false);
         }

@@ -44,7 +44,7 @@ public class SubMesh {
 				if (atOverlay) {
 					_controller.needRebuild = true;
 				} else {
-					_controller.RebuildComponents();
+					_controller.Rebuild();
 				}
 			}
 		}

@@ -83,7 +83,7 @@ public class SubMeshController : MonoBehaviour
 
     if (GameController.Instance != null)
     {
-      if (GameController.Instance.IsPlayingReplay() || GameController.Instance.SkipReplay)
+      if (GameController.Instance.IsReplaying() || GameController.Instance.SkipReplay)
       {
         needRebuild = true;
         return;
@@ -200,11 +200,11 @@ public class SubMeshController : MonoBehaviour
       {
         SubmeshChangeCommand command = new SubmeshChangeCommand();
 
-        command.owner = subMesh;
-        command.hideNeighbours = hideNeighbours;
-        command.operation = SubmeshChangeCommand.SubmeshOperation.HIDE;
+        command.submesh = subMesh;
+        command.enableShadow = hideNeighbours;
+        command.op = SubmeshChangeCommand.SubmeshOperation.HIDE;
 
-        GameController.Instance.AddCommand(command);
+        GameController.Instance.PerformCommand(command);
       }
     }
     else
@@ -223,12 +223,12 @@ public class SubMeshController : MonoBehaviour
       {
         SubmeshChangeCommand command = new SubmeshChangeCommand();
 
-        command.owner = subMesh;
+        command.submesh = subMesh;
         // The command has a single neighbour flag, used for both showing and hiding.
-        command.hideNeighbours = showNeighbours;
-        command.operation = SubmeshChangeCommand.SubmeshOperation.SHOW;
+        command.enableShadow = showNeighbours;
+        command.op = SubmeshChangeCommand.SubmeshOperation.SHOW;
 
-        GameController.Instance.AddCommand(command);
+        GameController.Instance.PerformCommand(command);
       }
     }
     else

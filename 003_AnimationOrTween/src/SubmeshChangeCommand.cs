@@ -15,34 +15,34 @@ public class SubmeshChangeCommand : GameCommand
     public bool enableShadow;
     public SubmeshOperation op;
 
-    protected override void ProcessDo(Callback callback)
+    protected override void ExecuteInternal(Callback callback)
     {
         // A null submesh is ignored but the callback still runs so the action chain continues.
         if (submesh != null)
         {
             if (op == SubmeshOperation.SHOW)
             {
-                submesh.Show(true, enableShadow);
+                submesh.SetEnabled(true, enableShadow);
             }
             else if (op == SubmeshOperation.HIDE)
             {
-                submesh.Show(false, enableShadow);
+                submesh.SetEnabled(false, enableShadow);
             }
         }
         callback();
     }
 
-    protected override void ProcessUndo(Callback callback)
+    protected override void RevertInternal(Callback callback)
     {
         if (submesh != null)
         {
             if (op == SubmeshOperation.HIDE)
             {
-                submesh.Show(true, enableShadow);
+                submesh.SetEnabled(true, enableShadow);
             }
             else if (op == SubmeshOperation.SHOW)
             {
-                submesh.Show(false, enableShadow);
+                submesh.SetEnabled(false, enableShadow);
             }
         }
         callback();

@@ -27,7 +27,7 @@ public class TeacherChallenges : MonoBehaviour {
 	{
 		// The challenge is sent before the popup is removed from the stack.
 		Messenger.Invoke<Challenge>("EnterChallenge", myChallenge);		
-		PopupStack.Instance.RemoveCurrentPopup();
+		PopupStack.Instance.OnClose();
 	}
 
 	private void OnDestroy()

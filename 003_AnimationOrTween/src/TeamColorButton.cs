@@ -17,7 +17,7 @@ public class TeamColorButton : MonoBehaviour {
 		set{
 			_teamColor = value;
 			colorSprite.color = _teamColor.teamColor;
-			gameObject.GetComponent<UICheckbox>().isChecked = (_teamColor.teamColorCode == PlayerPrefsExt.GetString("color_host") ||  _teamColor.teamColorCode == PlayerPrefsExt.GetString("color_guest"));
+			gameObject.GetComponent<UIToggle>().value = (_teamColor.teamColorCode == PlayerPrefsExt.GetString("color_host") ||  _teamColor.teamColorCode == PlayerPrefsExt.GetString("color_guest"));
 		}
 		get {
 			return _teamColor;

@@ -100,6 +100,79 @@ public class TeamConfig : BaseProductConfig
     [XmlElement("DefaultAvatarID")]
     public int DefaultAvatarID;
 
+    /// <summary>Localization key shown in code-built labels; resource folder of the team.</summary>
+    [XmlElement("ULocalizeCodeReference")]
+    public string ULocalizeCodeReference;
+    [XmlElement("ResourceLocation")]
+    public string ResourceLocation;
+
+    /// <summary>SKU of the leader card, sent last in a team setup.</summary>
+    [XmlElement("LeaderSlot")]
+    public string leader_slot;
+
+    /// <summary>For a quick-duel team: the Id of the team it is built from.</summary>
+    [XmlElement("SrcTeamId")]
+    public int srcTeamID;
+
+    [XmlElement("AvatarURL")]
+    public string AvatarURL;
+
+    /// <summary>Sprites and textures of the team in the match and the menus, and its default card SKU.</summary>
+    [XmlElement("CardBack")]
+    public string TeamCardBackName;
+    [XmlElement("CardType")]
+    public string cardTypeSprite;
+    [XmlElement("CardsButton")]
+    public string cardsButton;
+    [XmlElement("CardText")]
+    public string cardTextPath;
+    [XmlElement("Logo")]
+    public string TeamLogoSprite;
+    [XmlElement("GameAreaLabel")]
+    public string gameAreaLabelPath;
+    [XmlElement("DefaultCard")]
+    public string defaultCard;
+    /// <summary>0: this config stands for its product; TeamsConfig.GetConfig(ProductId) gives the full one.</summary>
+    [XmlElement("BaseProduct")]
+    public int BaseProduct;
+
+    public int ID { get { return Id; } }
+    public string SpriteName { get { return TeamLogoSprite; } }
+    public string cardBackSpritePath { get { return TeamCardBackName; } }
+
+    /// <summary>The banner prefab shown over the game area on the team's turn.</summary>
+    public GameObject gameAreaLabelPrefab
+    {
+        get { return ResourcesHelper.Load(gameAreaLabelPath, typeof(GameObject)) as GameObject; }
+    }
+
+    // The names other parts of the game use for the fields above.
+    public int teamId { get { return Id; } }
+    public int teamID { get { return Id; } }
+    public int uid { get { return Id; } }
+    public int uniqueId { get { return Id; } }
+    public int Avatar { get { return DefaultAvatarID; } }
+    public string ItemId { get { return sku; } }
+    public string PurchaseProductId { get { return sku; } }
+    public string buyInventoryResource { get { return sku; } }
+    public string name { get { return localizationKey; } }
+    public string teamName { get { return localizationKey; } }
+    public string nameRes { get { return localizationKey; } }
+    public string LocalizedName { get { return localizationKey; } }
+    public string NameLocalizationKey { get { return localizationKey; } }
+    public string description { get { return Description; } }
+    public string DescriptionLocalizationKey { get { return Description; } }
+    public string TeamBonusDescriptionKey { get { return TeamBonus; } }
+    public string iconName { get { return Icon; } }
+    public string resourcesPathIcon { get { return Icon; } }
+    public string SmallIconImage { get { return Icon; } }
+    public string pathLargeTeamLogo { get { return LargeIcon; } }
+    public string tabIconTextureName { get { return HUDIcon; } }
+    public string pictureRes { get { return StorePicture; } }
+    public string imageName { get { return StorePicture; } }
+    public string BackgroundImage { get { return StorePicture; } }
+    public string resourceFolderName { get { return Path; } }
+
     /// <summary>
     /// 单位信息列表
     /// </summary>
@@ -158,7 +231,7 @@ public class TeamConfig : BaseProductConfig
             envId = EnvironmentIds[UnityEngine.Random.Range(0, EnvironmentIds.Length)];
         }
 
-        return GameMapCacheManager.Instance.GetEnvironmentByUID(envId);
+        return GameMapCacheManager.Instance.getMapEnvById(envId);
     }
 
 

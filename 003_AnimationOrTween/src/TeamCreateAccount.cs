@@ -48,7 +48,7 @@ public class TeamCreateAccount : MonoBehaviour
     {
         if (centerOnChild != null && gameObject == centerOnChild.centeredObject)
         {
-            gameObject.GetComponent<UICheckbox>().isChecked = true;
+            gameObject.GetComponent<UIToggle>().value = true;
             Messenger.Broadcast<TeamConfig>("OnTeamChanged", team);
         }
     } 
@@ -91,7 +91,7 @@ public class TeamCreateAccount : MonoBehaviour
     public void HandleTeamProduct()
     {
 
-        Product product = ShopController.Instance.GetProduct(team.uniqueId);
+        Product product = ShopController.Instance.GetProduct((ShopController.ProductIDs)team.uniqueId);
 
         // Hidden when no product exists or when visible but not purchased.
         if (product == null || (product.visible == 1 && product.purchased == 0))

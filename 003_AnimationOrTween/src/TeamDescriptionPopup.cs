@@ -46,11 +46,11 @@ public class TeamDescriptionPopup : MonoBehaviour {
 			config = TeamsConfig.Instance.GetConfig(config.ProductId);
 		}
 		
-		Product product = ShopController.Instance.GetProductByItemId(config.ItemId);
+		Product product = ShopController.Instance.GetProduct(config.ItemId);
 		
 		// Either availability or Owned == 1 is enough to hide the buy button and show the owned
 		// label.
-		if (ShopController.Instance.ProductAvailability(config.ItemId) || product.Owned == 1)
+		if (ShopController.Instance.GetProduct(config.ItemId) != null || product.Owned == 1)
 		{
 			if (buttonBuy != null){
 				buttonBuy.gameObject.SetActive(false);
@@ -67,7 +67,7 @@ public class TeamDescriptionPopup : MonoBehaviour {
 			buttonBuy.gameObject.SetActive(true);
 			buttonBuy.labelPrice.gameObject.SetActive(true);
 			
-			buttonBuy.Init(product, config);
+			buttonBuy.InitFromProduct(product, config);
 			}
 			
 			if (labelOwned != null){
@@ -128,14 +128,14 @@ public class TeamDescriptionPopup : MonoBehaviour {
 			info.labelType.text = Localization.C(unit.TypeLocalizationKey);
 			info.labelDescription.text = Localization.C(unit.DescriptionLocalizationKey);
 			// AtlasList must read "atlas:sprite". A value without ':' throws at the [1] index.
-			info.icon.atlas = AtlasKeeper.Instance.Get(unit.AtlasList.Split(':')[0]);
+			info.icon.atlas = AtlasKeeper.Instance.GetAtlas(unit.AtlasList.Split(':')[0]);
 			info.icon.spriteName = unit.AtlasList.Split(':')[1];
 			
 			// The int overload of Random.Range excludes the upper bound, so the tilt is -5 to 4
 			// degrees.
 			info.icon.transform.Rotate(new Vector3(0, 0, Random.Range(-5, 5)));
 			
-			info.icon.material.SetColor("_TeamColor", TeamHelper.GetColor(team));
+			info.icon.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(team));
 			
 			y -= (NGUIMath.CalculateAbsoluteWidgetBounds(unitInfo.transform).size.y + offset);
 		}

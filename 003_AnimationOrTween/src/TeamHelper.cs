@@ -30,7 +30,7 @@ public class TeamHelper
   public static Color GetTeamColor(Team team)
   {
     // In online mode, any team other than our own takes its colour from the current network data.
-    if (GameController.OnlineMode() && GameController.Instance != null && GameController.Instance.OwnTeam != team)
+    if (GameController.IsOnlineGame() && GameController.Instance != null && GameController.Instance.OwnTeam != team)
     {
       if ((team == Team.TEAM_1) || (team == Team.TEAM_2))
       {
@@ -72,4 +72,63 @@ public class TeamHelper
     //default
     return Color.white;
 	}
+
+  /// <summary>The other side: TEAM_1 for TEAM_2 and back; NONE stays NONE.</summary>
+  public static Team GetInverseTeam(Team team)
+  {
+    if (team == Team.TEAM_1)
+      return Team.TEAM_2;
+    if (team == Team.TEAM_2)
+      return Team.TEAM_1;
+    return Team.NONE;
+  }
+
+  /// <summary>The team colour at half brightness (tint of the icons on the extra cards).</summary>
+  public static Color GetDarkColorFor(Team team)
+  {
+    Color color = GetTeamColor(team);
+    return new Color(color.r * 0.5f, color.g * 0.5f, color.b * 0.5f, color.a);
+  }
+
+  /// <summary>Short name of the team's config (the suffix of its deck sprites), empty when unknown.</summary>
+  public static string TeamToShortStringNotation(Team team)
+  {
+    TeamConfig config = TeamsConfig.Instance.GetTeamByUID(GetTeamId(team));
+    return config != null ? config.ShortName : string.Empty;
+  }
+  // Other names callers use for the team colour.
+  public static Color GetColor(Team team) { return GetTeamColor(team); }
+  public static Color GetColorByTeam(Team team) { return GetTeamColor(team); }
+  public static Color GetColorForTeam(Team team) { return GetTeamColor(team); }
+  public static Color GetColorById(Team team) { return GetTeamColor(team); }
+  public static Color GetTeamIDColor(Team team) { return GetTeamColor(team); }
+  public static Color TeamIdToColor(Team team) { return GetTeamColor(team); }
+
+  /// <summary>1 for the first player's team, 2 for the second, 0 for none.</summary>
+  public static int GetTeamNumber(Team team)
+  {
+    if (team == Team.TEAM_1)
+      return 1;
+    if (team == Team.TEAM_2)
+      return 2;
+    return 0;
+  }
+
+  /// <summary>Short name of the team's config (TeamsConfig.GetTeamConfigByName finds it again).</summary>
+  public static string GetTeamName(Team team)
+  {
+    return TeamToShortStringNotation(team);
+  }
+
+  /// <summary>Resource folder of a team (its config's Path, e.g. "Order"), under Teams/.</summary>
+  public static string GetFolderName(int teamId)
+  {
+    TeamConfig config = TeamsConfig.Instance.GetTeamById(teamId);
+    return config != null ? config.Path : string.Empty;
+  }
+
+  public static string GetFolderName(Team team)
+  {
+    return GetFolderName(GetTeamId(team));
+  }
 }

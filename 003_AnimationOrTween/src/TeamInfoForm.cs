@@ -59,7 +59,7 @@ public class TeamInfoForm : MonoBehaviour {
         }
         descriptions = Instantiate(((ResourcesHelper.Load("HUD/AvatarPackDescription", typeof(GameObject))) as GameObject)) as GameObject;
 
-        descriptions.GetComponent<AvatarPackDescriptionPopup>().SetConfig(productConfig);
+        descriptions.GetComponent<AvatarPackDescriptionPopup>().UpdateInfo(productConfig);
 
         descriptions.transform.parent = transform;
         descriptions.transform.localPosition = new Vector3(300, 0);
@@ -77,7 +77,7 @@ public class TeamInfoForm : MonoBehaviour {
         }
         descriptions = Instantiate(((ResourcesHelper.Load("HUD/BoosterPackDescription", typeof(GameObject))) as GameObject)) as GameObject;
 
-        descriptions.GetComponent<BoosterPackDescriptionPopup>().SetConfig(productConfig);
+        descriptions.GetComponent<BoosterPackDescriptionPopup>().SetObjects(productConfig);
 
         descriptions.transform.parent = transform;
         descriptions.transform.localPosition = new Vector3(150, 0);
@@ -95,7 +95,7 @@ public class TeamInfoForm : MonoBehaviour {
         }
         descriptions = Instantiate(((ResourcesHelper.Load("HUD/ColorsPackDescription", typeof(GameObject))) as GameObject)) as GameObject;
 
-        descriptions.GetComponent<ColorsPackDescriptionPopup>().SetConfig(productConfig);
+        descriptions.GetComponent<ColorsPackDescriptionPopup>().FillInfo(productConfig);
 
         descriptions.transform.parent = transform;
         descriptions.transform.localPosition = new Vector3(270, 0);
@@ -113,7 +113,7 @@ public class TeamInfoForm : MonoBehaviour {
         }
         descriptions = Instantiate(((ResourcesHelper.Load("HUD/SpyglassDescription", typeof(GameObject))) as GameObject)) as GameObject;
 
-        descriptions.GetComponent<SpyglassDescriptionPopup>().SetConfig(productConfig);
+        descriptions.GetComponent<SpyglassDescriptionPopup>().SetCard(productConfig);
 
         descriptions.transform.parent = transform;
         descriptions.transform.localPosition = new Vector3(270, 0);
@@ -149,6 +149,6 @@ public class TeamInfoForm : MonoBehaviour {
             DebugUtils.LogError("Unsupported Product Config type");
         }
 
-        slidingPopup.ShowPopUp();
+        slidingPopup.OpenPopup();
 	}
 }

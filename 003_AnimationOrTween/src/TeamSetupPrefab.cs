@@ -79,7 +79,7 @@ public class TeamSetupPrefab : MonoBehaviour
 
 	private void OnClick(){
         // Taps on teams not available in the shop are ignored.
-        if (!ShopController.Instance.ProductAvailability(team.ItemId))
+        if (ShopController.Instance.GetProduct(team.ItemId) == null)
             return;
 
         // The first tap only centers an entry. Tapping the already centered entry opens its info
@@ -103,7 +103,7 @@ public class TeamSetupPrefab : MonoBehaviour
 
 	public void CheckForAvailability()
 	{
-		Product product = ShopController.Instance.GetProductByItemId(team.ItemId);
+		Product product = ShopController.Instance.GetProduct(team.ItemId);
 		
 		//owned and not available
 		if(product == null ||product.Owned == 1 && product.Available == 0)

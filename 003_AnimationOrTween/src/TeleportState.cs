@@ -14,6 +14,16 @@ public class TeleportState : JsonInterface {
 	// Zone and Scene ID
 	public string ZoneID = string.Empty;
 	public string SceneID = string.Empty;
+
+	// Teleport of a unit (TeleportingState): effect prefabs shown at the start and at the end, and
+	// the timeline in seconds from the state's entry.
+	public string prefEffectTeleportStart;
+	public string prefEffectTeleportEnd;
+	public float effShortFlattenScale;
+	public float effWaitBeforeHide;
+	public float delayTeleport;
+	public float teleportEffectTime;
+	public float effWaitAfterHide;
 	
 	public TeleportState() 
 	{

@@ -23,7 +23,7 @@ public class TeleportingState : ApplicableState
     
     public TeleportingState() { }
 
-    public override string GetStateName()
+    public override string GetName()
     {
         return ToString();
     }
@@ -43,12 +43,12 @@ public class TeleportingState : ApplicableState
             EffectData data = new EffectData();
             data.name = "TeleportStart";
             data.prefabPath = parameters.prefEffectTeleportStart;
-            owner.EffectManager.AddEffect(data);
+            owner.EffectManager.StartEffect(data);
         }
         owner.animationController.PlayAnimation(AnimationType.IDLE);
     }
 
-    public override StateResult OnRunning(FiniteStateAutomaton machine)
+    public override StateResult Run(FiniteStateAutomaton machine)
     {
         BaseCharacter owner = (BaseCharacter) machine.Owner;
         // Skipping the replay drops all timed effects and places the unit on the target tile at
@@ -62,12 +62,12 @@ public class TeleportingState : ApplicableState
                 bse.isUp = true;
             }
 
-            BaseUnitTweener.tryHide(owner);
+            BaseUnitTweener.DestroyBaseUnitTweener(owner);
             owner.SetTileWithCoords(targetTile);
             return new StateResult(StateResult.Code.RunNewState, owner.stateIdle);
         }
-        // isT is cleared in OnStart and set in Enter, so a run with no Enter since the last
-        // OnStart exits to idle at once.
+        // isT is set in Enter and cleared in Leave, so a run with no Enter since the last
+        // Leave exits to idle at once.
         if (!isT)
         {
             return new StateResult(StateResult.Code.RunNewState, owner.stateIdle);
@@ -77,7 +77,7 @@ public class TeleportingState : ApplicableState
         if (Mathf.Abs(effectStartTime + parameters.effShortFlattenScale) <= Time.time && !playedShortFlattenScale)
         {
             playedShortFlattenScale = true;
-            BaseUnitTweener.Begin(owner, owner.spawnTweenTime, 0f, false, false);
+            BaseUnitTweener.Tween(owner, owner.spawnTweenTime, 0f, false, false);
             if (owner.gameObject.GetComponent<HighlightableObject>() != null)
             {
                 if (!owner.gameObject.GetComponent<HighlightableObject>().IsOclluder)
@@ -94,8 +94,8 @@ public class TeleportingState : ApplicableState
             Utils.TryShowHealthBar(owner);
             playedHide = true;
             // The old tile is told the unit is leaving before the position tween starts.
-            newTile.OnUnitMove(owner);
-            TweenPosition.Begin(owner.gameObject, parameters.delayTeleport, targetTile.GetSceneMeshCoordinates());
+            owner.GetTile().RemoveUnit(owner);
+            TweenPosition.Begin(owner.gameObject, parameters.delayTeleport, targetTile.GetPosition());
         }
         if (Mathf.Abs(effectStartTime + parameters.effWaitBeforeHide + parameters.delayTeleport) <= Time.time && !playedMoving)
         {
@@ -106,13 +106,13 @@ public class TeleportingState : ApplicableState
                 EffectData data1 = new EffectData();
                 data1.name = "TeleportEnd";
                 data1.prefabPath = parameters.prefEffectTeleportEnd;
-                owner.EffectManager.AddEffect(data1);
+                owner.EffectManager.StartEffect(data1);
             }
         }
         if (Mathf.Abs(effectStartTime + parameters.effWaitBeforeHide + parameters.delayTeleport + parameters.teleportEffectTime) <= Time.time && !playedUnHide)
         {
             playedUnHide = true;
-            BaseUnitTweener.Begin(owner, owner.spawnTweenTime, 0f, true);
+            BaseUnitTweener.Tween(owner, owner.spawnTweenTime, 0f, true);
             Utils.TryHideHealthBar(owner);
             if ((owner.gameObject.GetComponent<HighlightableObject>()) != null && m_bRestoreOccluder)
             {
@@ -129,26 +129,26 @@ public class TeleportingState : ApplicableState
         return StateResult.RUNNING;
     }
 
-    public override void Exit(FiniteStateAutomaton machine)
+    public override void Leave(FiniteStateAutomaton machine)
     {
-        base.Exit(machine);
+        base.Leave(machine);
+        isT = false;
     }
 
     public override void OnStart(FiniteStateAutomaton machine)
     {
-        isT = false;
         base.OnStart(machine);
     }
 
     /// <summary>
     /// Leaving early cancels any running position tween and snaps the unit onto the target tile.
     /// </summary>
-    public override void OnLeave(FiniteStateAutomaton machine)
+    public override void OnInterrupted(FiniteStateAutomaton machine)
     {
         BaseCharacter owner = (BaseCharacter) machine.Owner;
         GameObject.Destroy(owner.gameObject.GetComponent<TweenPosition>());
         owner.SetTileWithCoords(targetTile);
-        base.OnLeave(machine);
+        base.OnInterrupted(machine);
     }
 
 }

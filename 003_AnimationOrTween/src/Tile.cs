@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 
-public class Tile:GridObject, IHasNeighbours<Tile>
+public partial class Tile:GridObject, IHasNeighbours<Tile>
 {
     bool isAccessible = true;
     bool isDirty = false;
@@ -109,25 +109,25 @@ public class Tile:GridObject, IHasNeighbours<Tile>
     /// </summary>
     public Tile GetNeighbourTile(Point p)
     {
-        int axialX = p.x, y = p.y;
+        int axialX = p.X, y = p.Y;
 
         if (axialX == 0)
         {
-            axialX = p.y;
-            y = p.x;
+            axialX = p.Y;
+            y = p.X;
         }
         else if (axialX < 0)
         {
-            axialX = (grid.IsRowShifted(ax.y) ? -1 : 0);
+            axialX = (grid.IsInShiftedRow(ax.y) ? -1 : 0);
         }
         else if (axialX > 0)
         {
-            axialX = (grid.IsRowShifted(ax.y) ? 0 : 1);
+            axialX = (grid.IsInShiftedRow(ax.y) ? 0 : 1);
         }
 
-        // Returns whatever grid.GetTile gives for off-board points; LoadNeighbors and the line
+        // Returns whatever grid.GetCell gives for off-board points; LoadNeighbors and the line
         // walks treat null as "no tile".
-        return grid.GetTile(Point.Add(ax, new Point(axialX, y)));
+        return grid.GetCell(new Point(ax.x + axialX, ax.y + y));
     }
     public void LoadNeighbors(List<Tile> tiles)
     {
@@ -137,7 +137,8 @@ public class Tile:GridObject, IHasNeighbours<Tile>
         foreach (Point p in NeighboursFormat)
         {
             Tile t = GetNeighbourTile(p);
-            if (t != null)
+            // Tiles off the board (the disabled outer ring and zeroed tiles) are no neighbours.
+            if (t != null && t.Enabled)
             {
                 neighbours.Add(t);
             }
@@ -297,7 +298,7 @@ public class Tile:GridObject, IHasNeighbours<Tile>
     {
         if (grid != null)
         {
-            return grid.GetTilePosition(this);
+            return grid.GetPositionForTile(this);
         }
         return Vector3.zero;
     }

@@ -51,7 +51,7 @@ public class TileBehaviour : MonoBehaviour
             // setters do nothing without one.
             GameObject reticleObj = NGUITools.AddChild(gameObject, reticlePrefab);
             reticle = reticleObj.GetComponent<HUDReticle>();
-            reticle.CreateSkills();
+            reticle.HideReticles();
         }
     }
 
@@ -65,13 +65,13 @@ public class TileBehaviour : MonoBehaviour
     public void SetAttack()
     {
         if (reticle != null)
-            reticle.SetUp(AbilityType.Attack);
+            reticle.ShowReticle(AbilityType.Attack);
     }
 
     public void SetSpecial()
     {
         if (reticle != null)
-            reticle.SetUp(AbilityType.Special);
+            reticle.ShowReticle(AbilityType.Special);
     }
 
     public void SetPreview()
@@ -90,7 +90,7 @@ public class TileBehaviour : MonoBehaviour
         sprite.spriteName = defaultSprite;
         sprite.color = defaultColor;
         if (reticle != null)
-            reticle.CreateSkills();
+            reticle.HideReticles();
     }
 
     public void SetWait()

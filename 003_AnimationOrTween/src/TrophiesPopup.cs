@@ -22,7 +22,7 @@ public class TrophiesPopup : Popup
 
     void OnEnable()
     {
-        ShowPopup();
+        fireShowPopup();
     }
 
     void OnDisable()
@@ -39,7 +39,7 @@ public class TrophiesPopup : Popup
             trophPrefInstance.transform.parent = trophiesList.transform;
             // Zeroed so the grid, not the prefab's own offset, decides where each entry sits.
             trophPrefInstance.transform.localPosition = Vector3.zero;
-            trophPrefInstance.GetComponent<ProfileTrophy>().InitializeTrophyData(details[i]);
+            trophPrefInstance.GetComponent<ProfileTrophy>().InitData(details[i]);
             grids.Add(trophPrefInstance);
             
         }
@@ -78,7 +78,7 @@ public class TrophiesPopup : Popup
             GameObject trophPrefInstance = (GameObject) UnityEngine.Object.Instantiate(trophiePrefab);
             trophPrefInstance.transform.parent = trophiesList.transform;
             trophPrefInstance.transform.localPosition = Vector3.zero;
-            trophPrefInstance.GetComponent<ProfileTrophy>().InitializeTrophyData(details[i]);
+            trophPrefInstance.GetComponent<ProfileTrophy>().InitData(details[i]);
             grids.Add(trophPrefInstance);
         }
 

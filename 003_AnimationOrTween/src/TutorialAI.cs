@@ -128,23 +128,23 @@ public class TutorialAI : MonoBehaviour
 			
 			// The sub-turn index counts only actions with canBeDone set. For actions [doable, not
 			// doable, doable] and index 1, the loop below returns actions[2].
-			int i = GameController.Instance.CurrentTurn.CurrentSubTurnIndex;
-			if( GameController.Instance.IsStunned() )
+			int i = GameController.Instance.CurrentTurn.UndoableActionsCount;
+			if( GameController.Instance.IsBusy() )
 			{
 				// While stunned, the index is one lower. At sub-turn 0 this gives -1, and no
 				// action is returned.
 				i -= 1;	
 			}
 
-			int j = GameController.Instance.GetGameTurnIndex();
+			int j = GameController.Instance.CurrentTurnNumber();
 			
-			if( Utils.IsValueBetween(j, 0, gameData2.turns.Length-1) )
+			if( Utils.IsValueBetween(j, 0, gameData2.tutorialTurns.Length-1) )
 			{
 				// This bounds check uses the total action count, not the doable count. An index
 				// past the last doable action falls through to null.
-				if( Utils.IsValueBetween(i, 0, gameData2.turns[j].actions.Length-1) )
+				if( Utils.IsValueBetween(i, 0, gameData2.tutorialTurns[j].actions.Length-1) )
 				{
-					TutorialTurn tTurn = gameData2.turns[j];
+					TutorialTurn tTurn = gameData2.tutorialTurns[j];
 
 					TutorialAction currentAction = null;
 					int actionCountIterator = 0;
@@ -182,7 +182,7 @@ public class TutorialAI : MonoBehaviour
 
 	public bool CanUseAnyUnit
 	{
-		get { return ( CurrentAction != null && CurrentAction.actionUID == 1 && CurrentAction.srcPoint != null ); }
+		get { return ( CurrentAction != null && CurrentAction.actionUID == 1 && !object.ReferenceEquals(CurrentAction.srcPoint, null) ); }
 	}
 
 	public bool IsActing
@@ -192,17 +192,17 @@ public class TutorialAI : MonoBehaviour
 
 	public bool IsThisTheTileToUnity( Tile p_tile )
 	{
-		if( CurrentAction == null || CurrentAction.srcPoint == null )
+		if( CurrentAction == null || object.ReferenceEquals(CurrentAction.srcPoint, null) )
 			return false;
 
-		return ( Point.ArePointsEquivalent( CurrentAction.srcPoint, p_tile.position ) );
+		return ( Point.ArePointsEquivalent( CurrentAction.srcPoint, p_tile.PositionOnGrid ) );
 	}
 
 	public bool IsThisTheTileToGo( Tile p_tile )
 	{		
-		if( CurrentAction == null || CurrentAction.targetPoint == null )
+		if( CurrentAction == null || object.ReferenceEquals(CurrentAction.targetPoint, null) )
 			return false;
-		return ( Point.ArePointsEquivalent( CurrentAction.targetPoint, p_tile.position ) );
+		return ( Point.ArePointsEquivalent( CurrentAction.targetPoint, p_tile.PositionOnGrid ) );
 	}
 
 	public bool CanSwitchCards
@@ -242,8 +242,8 @@ public class TutorialAI : MonoBehaviour
 
 		// The current scripted action is hooked to this action's completion and cancel, so it can
 		// react to how the action ends.
-		p_action.OnComplete = new Callback<GameAction>(CurrentAction.HandleActionCompleted);
-		p_action.OnCancel = new Callback<GameAction>(CurrentAction.HandleActionCanceled);
+		p_action.onExecuted = new Callback<GameAction>(CurrentAction.HandleActionCompleted);
+		p_action.onCancel = new Callback<GameAction>(CurrentAction.HandleActionCanceled);
 		
 		CurrentAction.nbActionUse += 1;	
 	}
@@ -253,9 +253,9 @@ public class TutorialAI : MonoBehaviour
 		if( GameController.Instance.IsAITurn )
 			return;
 
-		int nextIndex = GameController.Instance.CurrentTurn.CurrentSubTurnIndex + 1;
-		int currentTurn = GameController.Instance.GetGameTurnIndex();
-		if( Utils.IsValueBetween(currentTurn, 0, gameData2.turns.Length-1) && Utils.IsValueBetween(nextIndex, 0, gameData2.turns[currentTurn].actions.Length-1) )
+		int nextIndex = GameController.Instance.CurrentTurn.UndoableActionsCount + 1;
+		int currentTurn = GameController.Instance.CurrentTurnNumber();
+		if( Utils.IsValueBetween(currentTurn, 0, gameData2.tutorialTurns.Length-1) && Utils.IsValueBetween(nextIndex, 0, gameData2.tutorialTurns[currentTurn].actions.Length-1) )
 		{	
 			// The bound is re-read on every pass, so each skipped action stretches the scan by
 			// one. With a sub-turn index of 0, nextIndex starts at 1; if action 0 has
@@ -263,15 +263,15 @@ public class TutorialAI : MonoBehaviour
 			// it at the last action.
 			for(int i = 0; i <= nextIndex; i += 1)
 			{
-				if( gameData2.turns[currentTurn].actions[i].actionTypeUID == 1 )
+				if( gameData2.tutorialTurns[currentTurn].actions[i].actionTypeUID == 1 )
 				{
-					nextIndex = Mathf.Clamp(nextIndex+1, 0, (gameData2.turns[currentTurn].actions.Length-1));
+					nextIndex = Mathf.Clamp(nextIndex+1, 0, (gameData2.tutorialTurns[currentTurn].actions.Length-1));
 				}
 			}
 
 			// This clears pointers that the following action may already have placed, before the
 			// cancel takes effect.
-			TutorialAction nextAction = gameData2.turns[currentTurn].actions[nextIndex];	
+			TutorialAction nextAction = gameData2.tutorialTurns[currentTurn].actions[nextIndex];	
 		
 			// Clear possible pointer
 			DestroySourceAndTargetPointer(nextAction.cardUID);
@@ -306,14 +306,14 @@ public class TutorialAI : MonoBehaviour
 		
 		// Deselecting the expected card re-runs the step so its pointers and messages are shown
 		// again.
-		if( GameController.Instance.IsAITurn == false && GameController.Instance.IsStunned() == false )
+		if( GameController.Instance.IsAITurn == false && GameController.Instance.IsBusy() == false )
 			ExecuteAICommands();
 	}
 	
 	// Called when a unit is selected
 	private void OnUnitSelected(BaseUnit p_unit)
 	{
-		if( GameController.Instance.IsAITurn == false && IsThisTheTileToUnity(p_unit.GetCurrentTile()) )
+		if( GameController.Instance.IsAITurn == false && IsThisTheTileToUnity(p_unit.GetTile()) )
 		{
 			// Selecting the expected unit moves the hint from the unit to its destination.
 			// Deselecting it restores the step.
@@ -323,7 +323,7 @@ public class TutorialAI : MonoBehaviour
 				DestroyDestinationPointer(CurrentAction.srcPoint);
 				ShowDestinationPointer(CurrentAction.targetPoint);				
 			}
-			else if( GameController.Instance.IsStunned() == false )
+			else if( GameController.Instance.IsBusy() == false )
 				ExecuteAICommands();
 		}
 	}	
@@ -397,7 +397,7 @@ public class TutorialAI : MonoBehaviour
 		UpdateContinueAction();
 		if( HUD.Instance != null )
 		{
-			HUD.Instance.HideMessageHelp();
+			HUD.Instance.TweenSpeechCallback();
 		}
 	}
 
@@ -419,7 +419,7 @@ public class TutorialAI : MonoBehaviour
 
 		if( GameController.Instance.IsAITurn )
 		{
-			HUD.HideMessage();
+			HUD.Instance.TweenSpeechCallback();
 		}
 	}
 
@@ -428,7 +428,7 @@ public class TutorialAI : MonoBehaviour
 	private void ExecuteAICommands()
 	{
 		// Not done at the same time
-		if (!isActing && GameController.Instance.CurrentGameState == GameController.GameState.PLAYING)	
+		if (!isActing && GameController.Instance.CurrentGameState == GameState.Playing)	
 		{
 			StartCoroutine(ExecuteAICmmdsRoutine());
 		}
@@ -437,7 +437,7 @@ public class TutorialAI : MonoBehaviour
 	private IEnumerator ExecuteAICmmdsRoutine()
 	{
 		// Wait while the current player is stunned
-		while ( GameController.Instance.IsStunned() )
+		while ( GameController.Instance.IsBusy() )
 			yield return null;
 
 		// Not done at the same time
@@ -500,20 +500,20 @@ public class TutorialAI : MonoBehaviour
 			GameAction gameAction = null;
 			if (CanUseAnyCard)
 			{
-				Card card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetCurrentCards(), CurrentAction.cardUID);
-				Tile targetTile = GridManager.Instance.Grid.GetTileAt(CurrentAction.targetPoint);
+				Card card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetDrawableCards(), CurrentAction.cardUID);
+				Tile targetTile = GridManager.Instance.Grid.GetCell(CurrentAction.targetPoint);
 				gameAction = new UseCardAction(card, targetTile);
 			}
 			else if (CanUseAnyUnit)
 			{
-				gameAction = new ApplyUnitAbilitiesAction(null, null);
-				gameAction.AddDefaultCommand(CurrentAction);
+				gameAction = new ApplyUnitAbilitiesAction(GridManager.Instance.Grid.GetCell(CurrentAction.srcPoint),
+					GridManager.Instance.Grid.GetCell(CurrentAction.targetPoint));
 			}
 			
 			if( gameAction != null )
 			{
-				GameController.Instance.ExecuteAction(gameAction);
-				gameAction.ApplyBehaviours();						
+				GameController.Instance.PerformAction(gameAction);
+				gameAction.Execute();						
 			}
 		}
 		else
@@ -531,21 +531,21 @@ public class TutorialAI : MonoBehaviour
 			}
 			else if( (CurrentAction != null) && (CurrentAction.actionUID == GameActionData.UNDO_ACTION_UID) )
 			{					
-				CurrentAction.ExecuteUIMessages();	
-				showNextMessageAction = new Callback(CurrentAction.HandleActionCompleted);
+				CurrentAction.ExecuteUIMessages(null);	
+				showNextMessageAction = () => CurrentAction.HandleActionCompleted(null);
 				CurrentAction.nbActionUse += 1;	
 			}
 			else if( (CurrentAction != null) && (CurrentAction.actionUID == GameActionData.SUBMIT_MESSAGE_UID) )
 			{
 				CheckSubmitMessageDeactivationPanel();
 
-				CurrentAction.ExecuteUIMessages();	
-				showNextMessageAction = new Callback(CurrentAction.HandleActionCompleted);
+				CurrentAction.ExecuteUIMessages(null);	
+				showNextMessageAction = () => CurrentAction.HandleActionCompleted(null);
 				CurrentAction.nbActionUse += 1;	
 			}
 			else if( (CurrentAction != null) && (CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID) )
 			{
-				CurrentAction.ExecuteUIMessages();	
+				CurrentAction.ExecuteUIMessages(null);	
 			}
 		}
 		isActing = false;
@@ -577,10 +577,10 @@ public class TutorialAI : MonoBehaviour
 		yield return new WaitForSeconds(1.0f);
 		// The game's own AI turn takes over only after the scripted actions run out or the current
 		// player has no aura stock left.
-		if (GameController.Instance.IsAITurn && GameController.Instance.IsStunned() == false )
+		if (GameController.Instance.IsAITurn && GameController.Instance.IsBusy() == false )
 		{
-			if( CurrentAction == null || GameController.Instance.CurrentPlayerAuraStockCount() == 0 )
-				GameController.Instance.ExecuteAITurn();
+			if( CurrentAction == null || GameController.Instance.GetMaxCountDoableActions() == 0 )
+				GameController.Instance.OnEndTurnClick();
 		}
 		isActing = false;
 	}
@@ -623,7 +623,7 @@ public class TutorialAI : MonoBehaviour
 			// message.
 			if ( (string.IsNullOrEmpty(p_message.tooltip) == false) && (HUD.Instance != null) ) 
 			{
-				HUD.Instance.ShowMessageHelp(p_message.tooltip);
+				HUD.Instance.ShowSpeechBoard(p_message.tooltip);
 				OnMessageDone(p_message);
 			}
 		}
@@ -633,7 +633,7 @@ public class TutorialAI : MonoBehaviour
 			// inactive, it is skipped and the chain moves on. SWITCHEREXTRA does the reverse.
 			if ( (string.IsNullOrEmpty(p_message.tooltip) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated ) 
 			{
-				HUD.Instance.ShowMessageHelp(p_message.tooltip);
+				HUD.Instance.ShowSpeechBoard(p_message.tooltip);
 
 				// Activate the switcher for this message
 				CheckCardSwitcherActivation();
@@ -654,7 +654,7 @@ public class TutorialAI : MonoBehaviour
 		{
 			if ( (string.IsNullOrEmpty(p_message.tooltip) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated == false )	
 			{
-				HUD.Instance.ShowMessageHelp(p_message.tooltip);
+				HUD.Instance.ShowSpeechBoard(p_message.tooltip);
 
 				// Activate the switcher for this message
 				CheckCardSwitcherActivation();
@@ -667,17 +667,17 @@ public class TutorialAI : MonoBehaviour
 				OnMessageDone(p_message);
 			}
 		}
-		else if( p_message.messageType == TutorialMessage.TutorialMessageType.POPUP )
+		else if( p_message.messageType == TutorialMessage.TutorialMessageType.MESSAGE )
 		{
 			// Popup messages advance when their delegate fires, not here.
 			p_message.onMessageDoneDelegate = OnMessageDone;
 
 			if( HUD.Instance != null )
 			{
-				HUD.Instance.HideMessageHelp();
+				HUD.Instance.TweenSpeechCallback();
 			}
 
-			GameController.Instance.ShowMessage(p_message);
+			GameController.Instance.ShowTutorialMessage(p_message);
 		}
 		else if( p_message.messageType == TutorialMessage.TutorialMessageType.HEALTHBARPOINTER )
 		{
@@ -685,12 +685,12 @@ public class TutorialAI : MonoBehaviour
 
 			if( HUD.Instance != null )
 			{
-				HUD.Instance.HideMessageHelp();
+				HUD.Instance.TweenSpeechCallback();
 			}
 
 			ShowHealthBarPointer();
 
-			GameController.Instance.ShowMessage(p_message);
+			GameController.Instance.ShowTutorialMessage(p_message);
 		}
 	}
 	
@@ -712,7 +712,7 @@ public class TutorialAI : MonoBehaviour
 		if( p_playerUIDToUse <= 0 )
 			return;
 		
-		HUD.Instance.ShowSourcePointer(p_playerUIDToUse);
+		HUD.Instance.ShowArrowPointerToCarouselCard(p_playerUIDToUse);
 	}
 
 	private void ShowDestinationPointer( Point p_point )
@@ -721,13 +721,12 @@ public class TutorialAI : MonoBehaviour
 			return;
 		
 		// The tile pointer is spawned through the command queue, so it may not exist yet when this
-		// returns. deactivateHUD is false so the HUD stays usable.
+		// returns.
 		CreateUnitCommand cmd = new CreateUnitCommand();
-		cmd.prefabPath = "Tiles/TilePointer";
-		cmd.position = GridManager.Instance.Grid.GetTileAt(p_point);
-		cmd.deactivateHUD = false;
+		cmd.identifier = "Tiles/TilePointer";
+		cmd.tile = GridManager.Instance.Grid.GetCell(p_point);
 		
-		GameController.Instance.AddCommand(cmd);
+		GameController.Instance.PerformCommand(cmd);
 	}
 
 	private void DestroySourceAndTargetPointer( int p_playerUIDToUse )
@@ -735,7 +734,7 @@ public class TutorialAI : MonoBehaviour
 		if( p_playerUIDToUse <= 0 )
 			return;
 		
-		HUD.Instance.HidePointer(p_playerUIDToUse);		
+		HUD.Instance.HideArrowPointeToCarouselCard(p_playerUIDToUse);		
 	}
 	
 	private void DestroyDestinationPointer( Point p_point )
@@ -744,7 +743,7 @@ public class TutorialAI : MonoBehaviour
 			return;
 
 		// Only UnitPointer objects are removed. Real units on the tile are left alone.
-		List<BaseUnit> _units = GridManager.Instance.Grid.GetTileAt(p_point).GetContent(UnitPointer.Predicate);
+		List<BaseUnit> _units = GridManager.Instance.Grid.GetCell(p_point).GetAllUnits(UnitPointer.Predicate);
 		foreach( BaseUnit obj in _units)
 		{
 			if( obj is UnitPointer )
@@ -759,7 +758,7 @@ public class TutorialAI : MonoBehaviour
 		if( object.ReferenceEquals(targetPoint, null) )
 			return result;
 		
-		List<BaseUnit> _units = GridManager.Instance.Grid.GetTileAt(targetPoint).GetContent(UnitPointer.Predicate);
+		List<BaseUnit> _units = GridManager.Instance.Grid.GetCell(targetPoint).GetAllUnits(UnitPointer.Predicate);
 
 		foreach( BaseUnit obj in _units)
 		{
@@ -775,40 +774,40 @@ public class TutorialAI : MonoBehaviour
 	private void CheckMessageHelp()
 	{
 		if (HUD.Instance != null)
-			HUD.Instance.CheckMessageHelp();
+			HUD.Instance.ShowHelpPointer();
 	}
 	
 	private void CheckExtraCardsPanelDeactivation()
 	{
 		if (HUD.Instance != null)
-			HUD.Instance.CheckExtraCardsPanelDeactivation();
+			HUD.Instance.ScaleDownSwitcherButton();
 	}
 	
 	private void CheckExtraCardsPanelActivation()
 	{
 		if (HUD.Instance != null)
-			HUD.Instance.CheckExtraCardsPanelActivation();
+			HUD.Instance.ScaleUpSwitcherButton();
 	}
 
 	private void CheckUnitHelpActivationPanel()
 	{
 		if (HUD.Instance != null)
-			HUD.Instance.CheckUnitHelpActivationPanel();
+			HUD.Instance.ShowHelpPointer();
 	}
 
 	private void CheckSubmitMessageDeactivationPanel()
 	{
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.CheckSubmitMessageDeactivationPanel();
-			HUD.Instance.CheckSubmitButtonActivation();
+			HUD.Instance.HideSubmitPointer();
+			HUD.Instance.ScaleUpSubmitButton();
 		}
 	}
 
 	private void CheckUnitHelpDeactivationPanel()
 	{
 		if (HUD.Instance != null)
-			HUD.Instance.CheckUnitHelpDeactivationPanel();
+			HUD.Instance.HideHelpPointer();
 	}
 
 	// The cards are switching
@@ -817,7 +816,7 @@ public class TutorialAI : MonoBehaviour
 		CanSwitchCards = true;
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.CheckSwitcherActivation();
+			HUD.Instance.ScaleUpSwitcherButton();
 			HUD.Instance.ShowSwitcherPointer();
 		}
 	}
@@ -828,7 +827,7 @@ public class TutorialAI : MonoBehaviour
 		CanSwitchCards = false;
 		if (HUD.Instance != null)
 		{
-			HUD.Instance.CheckSwitcherDeactivation();
+			HUD.Instance.ScaleDownSwitcherButton();
 			HUD.Instance.HideSwitcherPointer();
 		}
 	}
@@ -848,14 +847,14 @@ public class TutorialAI : MonoBehaviour
 	private void ShowHealthBarPointer()
 	{
 		if ( HUD.Instance != null )
-			HUD.Instance.ActivateEnemyPlayerHealthBarPointer(Team.TEAM_2);
+			HUD.Instance.UpdateMovementPointerForTeam(Team.TEAM_2);
 	}
 
 	private void HideHealthBarPointer()
 	{
 		if ( HUD.Instance != null )
 		{
-			HUD.Instance.HideEnemyPlayerHealthBarPointer(Team.TEAM_2);
+			HUD.Instance.DeactivateMvmntPointForTeam(Team.TEAM_2);
 		}
 	}
 
@@ -863,12 +862,12 @@ public class TutorialAI : MonoBehaviour
 	{
 		// Nothing runs until the welcome message is closed.
 		if( !welcomeMessageClosed ) return;
-		if( !Application.isPlaying || GameController.Instance.CurrentGameState != GameController.GameState.PLAYING ) return;
+		if( !Application.isPlaying || GameController.Instance.CurrentGameState != GameState.Playing ) return;
 
-		if( GameController.Instance.IsStunned() ) return;
+		if( GameController.Instance.IsBusy() ) return;
 		if( GameController.Instance.CurrentTurn == null ) return;
 
-		if( GameController.Instance.CanReplayLastTurn() )
+		if( GameController.Instance.GetMaxCountDoableActions() > 0 )
 		{	
 			// lastTeam starts as NONE, so the first playing frame always starts a step. After
 			// that, a step starts once per change of team.
@@ -877,7 +876,7 @@ public class TutorialAI : MonoBehaviour
 				lastTeam = GameController.Instance.CurrentTeam;
 				ExecuteAICommands();
 			}
-			else if( GameController.Instance.IsAITurn && GameController.Instance.IsStunned() == false && GameController.Instance.CanReplayLastTurn() )
+			else if( GameController.Instance.IsAITurn && GameController.Instance.IsBusy() == false && GameController.Instance.GetMaxCountDoableActions() > 0 )
 			{
 				// During the opponent's turn this is tried every frame. The isActing guard keeps
 				// it to one routine at a time.
@@ -886,7 +885,7 @@ public class TutorialAI : MonoBehaviour
 		}
 		else
 		{
-			if( GameController.Instance.IsAITurn && GameController.Instance.CurrentPlayerAuraStockCount() == 0 )
+			if( GameController.Instance.IsAITurn && GameController.Instance.GetMaxCountDoableActions() == 0 )
 			{
 				ExecuteAICmmdsPipe();
 			}
@@ -897,11 +896,11 @@ public class TutorialAI : MonoBehaviour
 	{
 		// Use counts are stored on the shared scripted data, not on this component, so they are
 		// zeroed when the tutorial starts.
-		for( int i = 0; i < gameData2.turns.Length; i+=1 )
+		for( int i = 0; i < gameData2.tutorialTurns.Length; i+=1 )
 		{
-			for( int j = 0; j < gameData2.turns[i].actions.Length; j+=1 )
+			for( int j = 0; j < gameData2.tutorialTurns[i].actions.Length; j+=1 )
 			{
-				gameData2.turns[i].actions[j].nbActionUse = 0;
+				gameData2.tutorialTurns[i].actions[j].nbActionUse = 0;
 			}
 
 		}
@@ -910,6 +909,6 @@ public class TutorialAI : MonoBehaviour
 	private void UseActivateHelpAction()
 	{
 		Messenger.Broadcast("OnDeActivateHelp");
-		CurrentAction.HandleActionCompleted();
+		CurrentAction.HandleActionCompleted(null);
 	}
 }

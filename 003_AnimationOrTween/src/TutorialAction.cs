@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using MiniJSON;
 
 public class TutorialAction : GameActionData
 {
@@ -10,6 +9,52 @@ public class TutorialAction : GameActionData
     public TutorialMessage[] PreMessages;               // 回合开始前
     public TutorialMessage[] UnitPreMessages;   // 单位执行前提示
     public TutorialMessage[] PostMessages;              // 回合结束后
+
+    /// <summary>How many times the player has started this action.</summary>
+    public int nbActionUse;
+    /// <summary>False: the scripted step is skipped (its action is not possible in this state).</summary>
+    public bool canBeDone = true;
+    /// <summary>UID of a UI action the step waits for (e.g. UNITINFO_ACTION_UID), 0 for none.</summary>
+    public int actionUIDWaiting;
+
+    // The scripted action is the game action it stands for: its UID and its source and target.
+    public int actionUID { get { return UID; } }
+    public int actionTypeUID { get { return UID; } }
+    public int uid { get { return UID; } }
+    public Point srcPoint { get { return from; } }
+    public Point targetPoint { get { return to; } }
+    public Point tilePosition { get { return to; } }
+    /// <summary>Messages that point the player at the target, shown before the step.</summary>
+    public TutorialMessage[] destinationHint { get { return PreMessages; } }
+    /// <summary>Messages shown while the player's action runs.</summary>
+    public TutorialMessage[] actionMessages { get { return UnitPreMessages; } }
+
+    /// <summary>The player's action for this step has started: its messages are shown.</summary>
+    public void ExecuteUIMessages(GameAction action)
+    {
+        ExecuteUIMessages();
+    }
+
+    public void ExecuteUIMessages()
+    {
+        TutorialAI.Instance.ShowMessages(UnitPreMessages);
+    }
+
+    public void HandleActionCompleted(GameAction action)
+    {
+        HandleActionCompleted();
+    }
+
+    public void HandleActionCompleted()
+    {
+        TutorialAI.Instance.ShowMessages(PostMessages);
+    }
+
+    /// <summary>A cancelled action does not count as a use of the step.</summary>
+    public void HandleActionCanceled(GameAction action)
+    {
+        nbActionUse -= 1;
+    }
 
     bool isInTurn;
     public bool IsInTurn
@@ -57,7 +102,7 @@ public class TutorialAction : GameActionData
     public void JudgeUnitPreMessages(GameAction action)
     {
         // Passes PostMessages, not UnitPreMessages, to the tutorial AI.
-        TutorialAI.Instance.JudgePreMessages(PostMessages);
+        TutorialAI.Instance.ShowMessages(PostMessages);
     }
 
     public void JudgePostMessages()
@@ -91,6 +136,8 @@ public class TutorialAction : GameActionData
         if (json.Contains("tam")) { PreMessages = ((ArrayList)json["tam"]).toArray<TutorialMessage>(); }
         if (json.Contains("taum")) { UnitPreMessages = ((ArrayList)json["taum"]).toArray<TutorialMessage>(); }
         if (json.Contains("tapm")) { PostMessages = ((ArrayList)json["tapm"]).toArray<TutorialMessage>(); }
+        if (json.Contains("canBeDone")) { canBeDone = (bool)json["canBeDone"]; }
+        if (json.Contains("actionUIDWaiting")) { actionUIDWaiting = (int)json["actionUIDWaiting"]; }
     }
 
     /// <summary>
@@ -104,5 +151,7 @@ public class TutorialAction : GameActionData
         json["tam"] = PreMessages;
         json["taum"] = UnitPreMessages;
         json["tapm"] = PostMessages;
+        json["canBeDone"] = canBeDone;
+        json["actionUIDWaiting"] = actionUIDWaiting;
     }
 }

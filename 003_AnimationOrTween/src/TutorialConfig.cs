@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using MiniJSON;
 
 /// <summary>
 /// Tutorial setup with short JSON keys: "u" team id, "n" team config name, "c" game data.
@@ -10,6 +9,14 @@ public class TutorialConfig : JsonInterface
     public int TeamId;
     public string TeamConfigName;
     public GameData2 gameData;
+    /// <summary>UID of the tutorial (its map UID); "uid" in the data.</summary>
+    public int uid;
+    /// <summary>Localization key of the loading screen title.</summary>
+    public string mode = string.Empty;
+
+    public GameData2 gameData2 { get { return gameData; } }
+    public int tutorialId { get { return uid; } }
+    public string displayNameId { get { return TeamConfigName; } }
 
     public override void FromJson(System.Collections.Hashtable json)
     {
@@ -17,6 +24,8 @@ public class TutorialConfig : JsonInterface
         if (json.Contains("n")) { TeamConfigName = (string)json["n"]; }
         // "c" must hold a JSON object; FromJson reads it back as GameData2.
         if (json.Contains("c")) { gameData = ((Hashtable)json["c"]).toObject<GameData2>(); }
+        if (json.Contains("uid")) { uid = (int)json["uid"]; }
+        if (json.Contains("mode")) { mode = (string)json["mode"]; }
     }
 
     public override void ToJsonObject(System.Collections.Hashtable json)
@@ -24,5 +33,7 @@ public class TutorialConfig : JsonInterface
         json["u"] = TeamId;
         json["n"] = TeamConfigName;
         json["c"] = gameData;
+        json["uid"] = uid;
+        json["mode"] = mode;
     }
 }

@@ -1,11 +1,12 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using MiniJSON;
 
 public class TutorialTurn : JsonInterface
 {
     public TutorialAction[] Actions;
+
+    public TutorialAction[] actions { get { return Actions; } }
 
     public override void FromJson(System.Collections.Hashtable json)
     {

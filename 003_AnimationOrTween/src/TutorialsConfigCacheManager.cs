@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class TutorialsConfigCacheManager
 {
-    private static TutorialsConfigCacheManager instance;
+    internal static TutorialsConfigCacheManager instance;
     public List<TutorialConfig> cache = new List<TutorialConfig>();
     private List<int> passedTutorialsTmp = new List<int>();
     public static TutorialsConfigCacheManager Instance
@@ -39,9 +39,9 @@ public class TutorialsConfigCacheManager
     public void Begin()
     {
         cache.Clear();
-        ResourcesHelper.CheckAndCreateInstance();
+        ResourcesHelper.UnloadUnused();
         // Replaces the list outright, so earlier references from getCache keep the old list.
-        cache = ResourcesHelper.LoadFromCacheFolder<TutorialConfig>("TutorialsCache");
+        cache = ResourcesHelper.LoadCachedModel<TutorialConfig>("TutorialsCache");
     }
     public void StoreTutorial(TutorialConfig tutorial)
     {
@@ -157,4 +157,9 @@ public class TutorialsConfigCacheManager
         }
         return false;
     }
+
+    // Names other screens use for the members above.
+    public static void Initialize() { CheckAndCreateInstance(); }
+    public bool IsTutorialAlreadyWon(int uid) { return IsTutorialPassed(uid); }
+    public void SetCompleted(int uid) { AddTutorialToPassed(uid); }
 }

@@ -11,10 +11,10 @@ public class UndoAction : UnitEventAction
 	/// </summary>
 	public int turnCount = GameSettings.Instance.likeCost;
 
-    protected override void Execute(BaseUnit unit)
+    protected override void Invoke(BaseUnit unit)
     {
         // Runs once per selected unit, so with Both the undo is requested twice.
-        GameController.Instance.UndoAction(turnCount);
+        GameController.Instance.UndoActions(turnCount);
     }
 
     public override void FromJson(Hashtable json)

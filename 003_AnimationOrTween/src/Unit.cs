@@ -8,6 +8,26 @@ using System.Collections.Generic;
 
 public class BaseUnitData : JsonInterface
 {
+	// Unit state that BaseUnit reads and writes; JSON keys are the member names.
+	public int health;
+	public int currentHealth = -1;
+	public bool preventLoss;
+	public bool isVisibleForOpponent = true;
+	public bool isPullable = true;
+	public bool isObstacle = true;
+	public bool isKnockbackable = true;
+	public bool isEmpty;
+	public bool immortal;
+	public bool ignoreTrigger;
+	public int healthLimit = int.MaxValue;
+	public bool canBeUpgraded = true;
+	public bool autoStomp;
+	public string identifier = "";
+	public int speedRotate;
+	public int attackerRank;
+	public int targetRank;
+	public bool applyAbilityParamsOnCreate;
+
 	//サーバー同期を取るためのUID
 	public int UID;
 	
@@ -78,6 +98,25 @@ public class BaseUnitData : JsonInterface
 	
 	public override void FromJson (Hashtable json)
 	{
+		if (json.Contains("health")) health = (int)json["health"];
+		if (json.Contains("currentHealth")) currentHealth = (int)json["currentHealth"];
+		if (json.Contains("preventLoss")) preventLoss = (bool)json["preventLoss"];
+		if (json.Contains("isVisibleForOpponent")) isVisibleForOpponent = (bool)json["isVisibleForOpponent"];
+		if (json.Contains("isPullable")) isPullable = (bool)json["isPullable"];
+		if (json.Contains("isObstacle")) isObstacle = (bool)json["isObstacle"];
+		if (json.Contains("isKnockbackable")) isKnockbackable = (bool)json["isKnockbackable"];
+		if (json.Contains("isEmpty")) isEmpty = (bool)json["isEmpty"];
+		if (json.Contains("immortal")) immortal = (bool)json["immortal"];
+		if (json.Contains("ignoreTrigger")) ignoreTrigger = (bool)json["ignoreTrigger"];
+		if (json.Contains("healthLimit")) healthLimit = (int)json["healthLimit"];
+		if (json.Contains("canBeUpgraded")) canBeUpgraded = (bool)json["canBeUpgraded"];
+		if (json.Contains("autoStomp")) autoStomp = (bool)json["autoStomp"];
+		if (json.Contains("identifier")) identifier = (string)json["identifier"];
+		if (json.Contains("speedRotate")) speedRotate = (int)json["speedRotate"];
+		if (json.Contains("attackerRank")) attackerRank = (int)json["attackerRank"];
+		if (json.Contains("targetRank")) targetRank = (int)json["targetRank"];
+		if (json.Contains("applyAbilityParamsOnCreate")) applyAbilityParamsOnCreate = (bool)json["applyAbilityParamsOnCreate"];
+
 		if(json.Contains("a")) UID						= (int)json["a"];				// シリアルナンバー(UID)
 		if(json.Contains("b")) isCriticalHit		= (bool)json["b"];				// クリティカルヒットしたか
 		if(json.Contains("c")) maxSp				= (int)json["c"];				// ＳＰ（エロゲージ）の最大値
@@ -114,6 +153,25 @@ public class BaseUnitData : JsonInterface
 	/// </summary>
 	public override void ToJsonObject (Hashtable json)
 	{
+		if (health != DEFAULT.health) json["health"] = health;
+		if (currentHealth != DEFAULT.currentHealth) json["currentHealth"] = currentHealth;
+		if (preventLoss != DEFAULT.preventLoss) json["preventLoss"] = preventLoss;
+		if (isVisibleForOpponent != DEFAULT.isVisibleForOpponent) json["isVisibleForOpponent"] = isVisibleForOpponent;
+		if (isPullable != DEFAULT.isPullable) json["isPullable"] = isPullable;
+		if (isObstacle != DEFAULT.isObstacle) json["isObstacle"] = isObstacle;
+		if (isKnockbackable != DEFAULT.isKnockbackable) json["isKnockbackable"] = isKnockbackable;
+		if (isEmpty != DEFAULT.isEmpty) json["isEmpty"] = isEmpty;
+		if (immortal != DEFAULT.immortal) json["immortal"] = immortal;
+		if (ignoreTrigger != DEFAULT.ignoreTrigger) json["ignoreTrigger"] = ignoreTrigger;
+		if (healthLimit != DEFAULT.healthLimit) json["healthLimit"] = healthLimit;
+		if (canBeUpgraded != DEFAULT.canBeUpgraded) json["canBeUpgraded"] = canBeUpgraded;
+		if (autoStomp != DEFAULT.autoStomp) json["autoStomp"] = autoStomp;
+		if (identifier != DEFAULT.identifier) json["identifier"] = identifier;
+		if (speedRotate != DEFAULT.speedRotate) json["speedRotate"] = speedRotate;
+		if (attackerRank != DEFAULT.attackerRank) json["attackerRank"] = attackerRank;
+		if (targetRank != DEFAULT.targetRank) json["targetRank"] = targetRank;
+		if (applyAbilityParamsOnCreate != DEFAULT.applyAbilityParamsOnCreate) json["applyAbilityParamsOnCreate"] = applyAbilityParamsOnCreate;
+
 		if(UID 						!= DEFAULT.UID)						{	json["a"]		= UID;						}
 		if(isCriticalHit		!= DEFAULT.isCriticalHit)			{	json["b"]		= isCriticalHit;			}
 		if(maxSp				!= DEFAULT.maxSp)				{	json["c"]		= maxSp;			}
@@ -147,19 +205,19 @@ public class BaseUnitData : JsonInterface
 
 /** Effectの計算に一時的に使用する修正値 **/
 public class ModifierData {
-	public int                      firstAddition;
-	public int                      secondAddition;
+	public int                      addAbsoluteBaseValue;
+	public int                      addPercentBaseValue;
 	/// <summary>
 	/// Rates start at 1 and additions at 0 so that an untouched modifier leaves a value unchanged
 	/// when applied.
 	/// </summary>
-	public double                   firstRate = 1f; 	//  1
-	public int                      thirdAddition; 	//  0
-	public int                      fourthAddition; 	//  0
-	public int                      fifthAddition; 	//  0
-	public double                   secondRate = 1f; 	//  1
-	public int                      sixthAddition; 	//  0
-	public bool                     flag; 	//  false
+	public double                   multiplyValue = 1f; 	//  1
+	public int                      addAbsoluteValue; 	//  0
+	public int                      addAbsoluteScaledBaseValue; 	//  0
+	public int                      addPercentScaledBaseValue; 	//  0
+	public double                   multiplyScaledValue = 1f; 	//  1
+	public int                      addAbsoluteScaledValue; 	//  0
+	public bool                     usedDecodedValues; 	//  false
 	public List<AbilityEffect> effects = new List<AbilityEffect>();
 	
 	/// <summary>
@@ -167,15 +225,15 @@ public class ModifierData {
 	/// object can be reused between calculations.
 	/// </summary>
 	public void Reset(){
-	    firstAddition = 0;      
-	    secondAddition = 0;      
-	    firstRate = 1f;    
-	    thirdAddition = 0;      
-	    fourthAddition = 0;      
-	    fifthAddition = 0;      
-	    secondRate = 1f;    
-	    sixthAddition = 0;      
-	    flag = false;  
+	    addAbsoluteBaseValue = 0;      
+	    addPercentBaseValue = 0;      
+	    multiplyValue = 1f;    
+	    addAbsoluteValue = 0;      
+	    addAbsoluteScaledBaseValue = 0;      
+	    addPercentScaledBaseValue = 0;      
+	    multiplyScaledValue = 1f;    
+	    addAbsoluteScaledValue = 0;      
+	    usedDecodedValues = false;  
 	    effects.Clear();
 	}
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Base for scripted unit actions; subclasses override Execute(BaseUnit) and extend
+/// Base for scripted unit actions; subclasses override Invoke(BaseUnit) and extend
 /// FromJson/ToJsonObject, calling base so the "at" key is kept.
 /// </summary>
 public class UnitEventAction : JsonInterface
@@ -23,12 +23,12 @@ public class UnitEventAction : JsonInterface
 		// unchecked.
 		if(actionTarget == ActionTarget.Both || actionTarget == ActionTarget.Action)
 		{
-			Execute(actionUnit);
+			Invoke(actionUnit);
 		}
 
 		if(actionTarget == ActionTarget.Both || actionTarget == ActionTarget.Target)
 		{
-			Execute(targetUnit);
+			Invoke(targetUnit);
 		}
 
 		// Cleared so the fields only hold units while one Execute call is in progress.
@@ -36,7 +36,7 @@ public class UnitEventAction : JsonInterface
 		this.targetUnit = null;
 	}
 
-	protected virtual void Execute(BaseUnit unit)
+	protected virtual void Invoke(BaseUnit unit)
 	{
 
 	}

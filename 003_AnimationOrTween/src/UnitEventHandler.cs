@@ -152,7 +152,7 @@ public class UnitEventHandler : JsonInterface
 
         // Global events carry no unit, so actions fire with null source and target.
         for (int i = 0; i < actions.Count; i++)
-            actions[i].Fire(null, null);
+            actions[i].Execute(null, null);
     }
 
 	void OnTurnSubmitInTutorial()
@@ -208,7 +208,7 @@ public class UnitEventHandler : JsonInterface
 
             // The event's unit supplies the base stats while the handler's own unit is passed
             // alongside it.
-            ExpressionEvalUtils.SetSourceUnitDefineFunction(_expressionEval, src.GetBaseStat(), _sourceUnit, 0);
+            ExpressionEvalUtils.SetSourceUnitDefineFunction(_expressionEval, src.GetUnitData(), _sourceUnit, 0);
             ExpressionEvalUtils.SetTargetUnitDefineFunction(_expressionEval, src, _sourceUnit);
 
             if (!_expressionEval.EvaluateRetrivalAsBool())
@@ -216,7 +216,7 @@ public class UnitEventHandler : JsonInterface
 		}
 
         for (int i = 0; i < actions.Count; i++)
-            actions[i].Fire(_sourceUnit, src);
+            actions[i].Execute(_sourceUnit, src);
 
         // After actions run, applied effects on both units are refreshed so changes made by the
         // actions take effect.
@@ -235,7 +235,7 @@ public class UnitEventHandler : JsonInterface
 
             // Here the target's base stats are used with the event's source unit passed alongside
             // it.
-            ExpressionEvalUtils.SetSourceUnitDefineFunction(_expressionEval, target.GetBaseStat(), src, 0);
+            ExpressionEvalUtils.SetSourceUnitDefineFunction(_expressionEval, target.GetUnitData(), src, 0);
             ExpressionEvalUtils.SetTargetUnitDefineFunction(_expressionEval, target, src);
 
             if (!_expressionEval.EvaluateRetrivalAsBool())
@@ -243,7 +243,7 @@ public class UnitEventHandler : JsonInterface
 		}
 
         for (int i = 0; i < actions.Count; i++)
-            actions[i].Fire(src, target);
+            actions[i].Execute(src, target);
 
         UpdateEffectActions( src, target );
     }

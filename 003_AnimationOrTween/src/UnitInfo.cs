@@ -64,6 +64,27 @@ public class UnitInfo : JsonInterface
 		return !string.IsNullOrEmpty(localizedName);
 	}
 
+	/// <summary>What the unit is on the field: "Unit", "ExtraUnit" (from an extra card) or a boost.</summary>
+	public string Role = "Unit";
+	/// <summary>Text the opponent sees when a card of this unit is played hidden.</summary>
+	public string invisibleCardUsingMessage = string.Empty;
+
+	// The names other parts of the game use for the keys above.
+	public string key { get { return name; } }
+	public string nameKey { get { return localizedName; } }
+	public string Name { get { return localizedName; } }
+	public string typeKey { get { return localizedClass; } }
+	public string type { get { return localizedClass; } }
+	public string Type { get { return localizedClass; } }
+	public string description { get { return localizedDescription; } }
+	public string Description { get { return localizedDescription; } }
+	public string ShortDescription { get { return localizedShortDescription; } }
+	public string cardImage { get { return mainImage; } }
+
+	public bool IsInfoExist(){
+		return HasLocalizedName();
+	}
+
 	public UnitInfo() {}
 	public override void FromJson (Hashtable json)
 	{
@@ -81,6 +102,8 @@ public class UnitInfo : JsonInterface
 		if(json.Contains("j")) waterPower 	= (int)json["j"];													//WET(H2O)動力 1:Deviser系 2:DIVN系
 		if(json.Contains("k")) gravityPower 	= (int)json["k"];
 		if(json.Contains("l")) groundPower 	= (int)json["l"];
+		if(json.Contains("Role")) Role = (string)json["Role"];
+		if(json.Contains("invisibleCardUsingMessage")) invisibleCardUsingMessage = (string)json["invisibleCardUsingMessage"];
 	}
 	public override void ToJsonObject (Hashtable json)
 	{
@@ -98,6 +121,8 @@ public class UnitInfo : JsonInterface
 		if(waterPower != DEFAULT.waterPower)						{	json["j"]	= waterPower;		}
 		if(gravityPower != DEFAULT.gravityPower)						{	json["k"]	= gravityPower;		}
 		if(groundPower != DEFAULT.groundPower)						{	json["l"]	= groundPower;		}
+		if(Role != DEFAULT.Role)						{	json["Role"]	= Role;		}
+		if(invisibleCardUsingMessage != DEFAULT.invisibleCardUsingMessage)	{	json["invisibleCardUsingMessage"]	= invisibleCardUsingMessage;		}
 	}
 	public override bool Equals (object o)
 	{

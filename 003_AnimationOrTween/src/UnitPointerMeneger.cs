@@ -33,7 +33,7 @@ public class UnitPointerMeneger
 
                 // The highlight effect is named "Pointer" so RemovePointer can find it by that
                 // name.
-                unit.EffectManager.CreateEffect(effectData);
+                unit.EffectManager.StartEffect(effectData);
             }
             _pointerObject = NGUITools.AddChild(HUDRoot.pointersOnUnitsContainer, ResourcesHelper.LoadFromResources("HUD/PointerOnUnitPrefab") as GameObject);
             _pointerObject.GetComponent<UIFollow2>().target = unit.BalloonTarget;
@@ -52,7 +52,7 @@ public class UnitPointerMeneger
     {
         // This removes the effect from the unit passed in, which should be the same unit given to
         // AddPointer.
-        unit.EffectManager.RemoveEffect("Pointer");
+        unit.EffectManager.StopEffect("Pointer");
         UnityEngine.Object.Destroy(_pointerObject);
 
         _created = false;

@@ -9,9 +9,9 @@ public class UnitSelection : UnitEventAction
     public string[] unitIdentifiers;
     public bool allowUnitSelection = true;
 
-    protected override void Fire(BaseUnit sourceUnit)
+    protected override void Invoke(BaseUnit sourceUnit)
     {
-        base.Fire(sourceUnit);
+        base.Invoke(sourceUnit);
 
         // These settings go straight to the single GameController, so the most recently fired
         // UnitSelection wins.

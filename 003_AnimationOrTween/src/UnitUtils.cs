@@ -5,7 +5,7 @@ public static class UnitUtils
 {
 	public static void DoForAllWithAbility( this List<BaseUnit> source, string name )
 	{
-		source.ForEach( c => { var ability = c.GetFirstAbilityWithName(name); if( ability != null ) c.DoForAllWithAbility( ability ); } );
+		source.ForEach( c => { var ability = c.GetAbilityByUIDFromBaseUnitData(name); if( ability != null ) ability.ApplyAbility( c, c, null ); } );
 	}
 }
 
@@ -20,7 +20,7 @@ public static class TileUtils
 		{
 			for( int j = 0; j < ranges.Count; j++ )
 			{
-				if( ranges[j].IsInRange( source[i] ) )
+				if( ranges[j].IsValidTarget( source[i] ) )
 				{
 					callback( source[i] );
 				}
@@ -32,7 +32,7 @@ public static class TileUtils
 	{
 		for( int i = 0; i < source.Count; i++ )
 		{
-			if( range.IsInRange( source[i] ) )
+			if( range.IsValidTarget( source[i] ) )
 			{
 				callback( source[i] );
 			}
@@ -43,17 +43,31 @@ public static class TileUtils
 	{
 		for( int i = 0; i < source.Count; i++ )
 		{
-			if( card.IsInRange( source[i] ) )
+			if( card.CanUseOnTile( source[i] ) )
 			{
 				callback( source[i] );
 			}
 		}
 	}
 
+	/// <summary>
+	/// The grid's name for DoForAllInRange: the callback gets each tile once per ability (or the
+	/// card) that can target it.
+	/// </summary>
+	public static void FilterTileByAbility( List<Tile> source, IList<Ability> abilities, Callback<Tile> callback )
+	{
+		source.DoForAllInRange( new List<Ability>( abilities ), callback );
+	}
+
+	public static void FilterTileByAbility( List<Tile> source, Card card, Callback<Tile> callback )
+	{
+		source.DoForAllInRange( card, callback );
+	}
+
 	public static BaseUnit HighestPriorityVisibleUnit( this Tile source )
 	{
 		// Only units that are visible now and allowed to be shown are counted.
-		var units = source.GetAllUnits().FindAll(c => c.IsVisibleNow && c.IsOkToShowUnit() );
+		var units = source.GetAllUnits().FindAll(c => c.IsVisibleNow && !c.IsMarkedAsRemoved );
 
 		BaseUnit res = null;
 		// Starting at -1 means a unit with priority 0 can still be picked. Units with a negative
@@ -76,11 +90,8 @@ public static class TileUtils
 
 public static class CardUtils
 {
-	public static void OnPlaced( this List<Card> list ) { list.ForEach( c => c.OnPlaced() ); }
 
-	public static void OnSelectedAsSoftMoveTarget( this List<Card> list ) { list.ForEach( c => c.OnSelectedAsSoftMoveTarget() ); }
 
-	public static void OnSelectedAsHardMoveTarget( this List<Card> list ) { list.ForEach( c => c.OnSelectedAsHardMoveTarget() ); }
 
 	/// <summary>
 	/// Returns the first card with a matching UID, or null if there is none.

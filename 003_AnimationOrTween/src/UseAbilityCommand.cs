@@ -5,12 +5,12 @@ using UnityEngine;
 /// </summary>
 public class UseAbilityCommand : GameCommand
 {
-    protected override void ProcessDo(Callback callback)
+    protected override void ExecuteInternal(Callback callback)
     {
         callback();
     }
 
-    protected override void ProcessUndo(Callback callback)
+    protected override void RevertInternal(Callback callback)
     {
         callback();
     }

@@ -24,7 +24,7 @@ public class MoveCardToDeckAction : GameAction
         if (IsReplay() && !GameController.Instance.SkipReplay)
         {
             Messenger.EventForTutorial("OnOpponentUseCardEvent");
-            HUD.Instance.StayMessagePopup(AnimationComplete);
+            HUD.Instance.SM_ShowCardSwapped(AnimationComplete);
         }
         else
         {
@@ -54,7 +54,7 @@ public class MoveCardToDeckAction : GameAction
     {
         return new GameActionData
         {
-            type = UID,
+            UID = UID,
             cardUID = card.GetUID()
         };
     }
@@ -67,17 +67,17 @@ public class MoveCardToDeckAction : GameAction
     {
         if (!IsReplay())
         {
-            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetAllCardsList(), actionData.cardUID);
+            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.cards, actionData.cardUID);
         }
         if (GameController.Instance.IsMyActionsReplay)
         {
-            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetHandCardsList(), actionData.cardUID);
+            card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetDrawableCards(), actionData.cardUID);
         }
     }
 
     private bool IsReplay()
     {
-        return GameController.Instance.IsReplay();
+        return GameController.Instance.IsReplaying();
     }
 }
 
@@ -106,18 +106,18 @@ public class UseCardAction:GameAction
             // message, and the ability runs after it closes.
             if ( !card.IsVisibleForOpponent || card.IsExtra )
             {
-                if ( GameController.Instance.IsReplay() && !GameController.Instance.SkipReplay && GameController.Instance.OwnTeam != GameController.Instance.CurrentTeam )
+                if ( GameController.Instance.IsReplaying() && !GameController.Instance.SkipReplay && GameController.Instance.OwnTeam != GameController.Instance.CurrentTeam )
                 {
-                    HUD.Instance.ShowInfoMsgWithCard(AfterShowMessage, card.info.cardImage, card.InvisibleCardUsingMessage);
+                    HUD.Instance.SM_ShowCardExtraUsing(AfterShowMessage, card.info.cardImage, card.InvisibleCardUsingMessage);
                 }
                 else
                 {
-                    card.ability.ActivateAbility(null, tile2, OnCancelCallback);
+                    card.ability.ApplyAbility(null, tile2, OnCancelCallback);
                 }
             }
             else
             {
-                card.ability.ActivateAbility(null, tile2, OnCancelCallback);
+                card.ability.ApplyAbility(null, tile2, OnCancelCallback);
             }
             if ( GameController.IsTimerBased() && GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.Instance.IsRealTimeReplaying )
             {
@@ -144,8 +144,7 @@ public class UseCardAction:GameAction
             }
             if ( GameController.Instance.IsMyActionsReplay )
             {
-                card.SetCurrentState( Card.CardState.USED );
-                card.SaveHealth();
+                card.setCardState( Card.CardState.USED );
             }
         }
         else if (card!= null)
@@ -164,7 +163,7 @@ public class UseCardAction:GameAction
     void OnCancelCallback()
     {
         isStarted = false;
-        StatsController.Instance.CardWasUsed(card);
+        StatsController.Instance.RegisterItemReceived(card);
     }
 
     public override void ActionFinished()
@@ -189,7 +188,7 @@ public class UseCardAction:GameAction
     {
         return new GameActionData
         {
-            type = UID,
+            UID = UID,
             cardUID = card.GetUID(),
             tile2 = tile2.GetUID()
         };
@@ -201,30 +200,30 @@ public class UseCardAction:GameAction
         // them; live play looks only in the deck.
         if ( GameController.Instance.IsRealTimeReplaying || GameController.Instance.IsMyActionsReplay )
         {
-            card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.GetHandCardsList(), actionData.cardUID );
+            card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.GetDrawableCards(), actionData.cardUID );
             if ( card == null )
             {
-                card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.GetDeckCardsList(), actionData.cardUID );
+                card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.GetCardsFromBase(), actionData.cardUID );
             }
             if ( card == null )
             {
-                card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.GetExtraCardsList(), actionData.cardUID );
+                card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.GetExtraBaseCards(), actionData.cardUID );
             }
         }
         else
         {
-            card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.GetDeckCardsList(), actionData.cardUID );
+            card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.GetCardsFromBase(), actionData.cardUID );
         }
         tile2 = GridManager.Instance.Grid.GetTile(actionData.tile2);
     }
 
     private bool IsReplay()
     {
-        return GameController.Instance.IsReplay();
+        return GameController.Instance.IsReplaying();
     }
 
     void AfterShowMessage()
     {
-        card.ability.ActivateAbility(null, tile2, OnCancelCallback);
+        card.ability.ApplyAbility(null, tile2, OnCancelCallback);
     }
 }

@@ -125,8 +125,8 @@ public class UserInfoPopup : MonoBehaviour
 			Debug.LogWarning("bad user");
 		}
 		
-		lableTeamName.text = Localization.Localize(TeamsConfig.Instance.GetTeamConfigByID(TeamHelper.GetPlayerByTeam(team)).nameTextKey);
-		var teamConfig = TeamsConfig.Instance.GetTeamConfigByID(TeamHelper.GetPlayerByTeam(team));
+		lableTeamName.text = Localization.Localize(TeamsConfig.Instance.GetTeamConfigByID(TeamHelper.GetTeamId(team)).nameTextKey);
+		var teamConfig = TeamsConfig.Instance.GetTeamConfigByID(TeamHelper.GetTeamId(team));
 		teamIcon.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.cardTextPath, typeof(Texture2D));
 		
 		ShowDailyQuestsButton();
@@ -154,7 +154,7 @@ public class UserInfoPopup : MonoBehaviour
 
 	public void ShowRoundNumber() {
 		// Turns are zero-based, so the label is one higher. Turn 0 shows round "1".
-		var turn = GameController.Instance.GetCurrentTurn() + 1;
+		var turn = GameController.Instance.CurrentTurnNumber() + 1;
 		labelRoundNumber.text = turn.ToString();
 	}
 
@@ -279,8 +279,8 @@ public class UserInfoPopup : MonoBehaviour
 
 	void ShowNickname()
 	{
-		var ownNick = NicknamesController.GetPlayer1Name();
-		var enemyNick = NicknamesController.GetPlayer2Name();
+		var ownNick = NicknamesController.GetMainPlayerNickname();
+		var enemyNick = NicknamesController.GetOtherPlayerNickname();
 		if (team == GameController.Instance.OwnTeam) {
 			labelNickName.text = ownNick;
 		} else {
@@ -303,11 +303,11 @@ public class UserInfoPopup : MonoBehaviour
 			
 			if(team == Team.TEAM_1) {			
 				avatar.mainTexture = AvatarsConfig.Instance.GetDefaultAvatar().cardImage;
-				avatar.material.SetColor("_TeamColor", TeamHelper.GetColorByPlayerTeam(Team.TEAM_1));
+				avatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 			}
 			else if(team == Team.TEAM_2) {			
 				avatar.mainTexture = (GameController.Instance.gameData2 != null && GameController.Instance.gameData2.user2_uid != -1) ? AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.user2_uid).cardImage : AvatarsConfig.Instance.GetDefaultAvatar().cardImage;
-				avatar.material.SetColor("_TeamColor", TeamHelper.GetColorByPlayerTeam(Team.TEAM_2));
+				avatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_2));
 			}	
 		}
 		else {
@@ -317,13 +317,13 @@ public class UserInfoPopup : MonoBehaviour
 			Texture avatarOpp = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.opponentAvatarUID).cardImage;
 			Texture avatarOwn = AvatarsConfig.Instance.GetDefaultAvatar().cardImage;
 			Color teamColorOpp =  TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.opponentTeamColorUID);
-			Color teamColorOwn =  TeamHelper.GetColorByPlayerTeam(GameController.Instance.OwnTeam);
+			Color teamColorOwn =  TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 			
 			if(team == Team.TEAM_1) {
 				// An opponent colour uid of 0 falls back to the colour of the team this popup
 				// shows.
 				if(NetworkController.Instance.Current.opponentTeamColorUID == 0)				
-					teamColorOpp =  TeamHelper.GetColorByPlayerTeam(Team.TEAM_1);
+					teamColorOpp =  TeamHelper.GetTeamColor(Team.TEAM_1);
 				
 				// IsSender decides which side the local player sits on. As sender, TEAM_1 is the
 				// own side; otherwise TEAM_1 is the opponent.
@@ -339,7 +339,7 @@ public class UserInfoPopup : MonoBehaviour
 			}
 			else if(team == Team.TEAM_2) {
 				if(NetworkController.Instance.Current.opponentTeamColorUID == 0)				
-					teamColorOpp =  TeamHelper.GetColorByPlayerTeam(Team.TEAM_2);
+					teamColorOpp =  TeamHelper.GetTeamColor(Team.TEAM_2);
 				
 				avatar.mainTexture = NetworkController.Instance.currentGame.IsSender ? avatarOpp : avatarOwn;
 				Color _color = NetworkController.Instance.currentGame.IsSender ? teamColorOpp : teamColorOwn;
@@ -358,9 +358,9 @@ public class UserInfoPopup : MonoBehaviour
 	{
 		// The own reserves are always viewable. The opponent's reserves need the spyglass purchase
 		// or a Spyglass token in the current game; otherwise the spyglass offer opens instead.
-		if (team == GameController.Instance.OwnTeam || ShopController.Instance.IsBought("misc.spyglass" + ShopController.skuSuffix) || NetworkController.Instance.currentGame.HasToken("token.Spyglass")) {
+		if (team == GameController.Instance.OwnTeam || ShopController.Instance.AlreadyOwned("misc.spyglass" + ShopController.skuSuffix) || NetworkController.Instance.currentGame.HasToken("token.Spyglass")) {
 			var reinforcementContentPrefab = UnityEngine.Object.Instantiate(ResourcesHelper.Load("HUD/ReinforcementContentPrefab", typeof(GameObject)) as GameObject) as GameObject;
-			reinforcementContentPrefab.GetComponentInChildren<ReinforcementContentPrefab>().Init(team);
+			reinforcementContentPrefab.GetComponentInChildren<ReinforcementContentPrefab>().Initialize(team);
 			
 			PopupStack.Instance.ShowNextPopup(reinforcementContentPrefab);
 		}
@@ -388,12 +388,12 @@ public class UserInfoPopup : MonoBehaviour
 			popup.width = 800f;
 			
 			var reinforcementDescription = UnityEngine.Object.Instantiate(ResourcesHelper.Load("HUD/SpyglassDescriptionSpecial", typeof(GameObject)) as GameObject) as GameObject;
-			reinforcementDescription.GetComponent<SpyglassDescriptionPopup>().Show(spyglassInfo2, spyglassInfo);
+			reinforcementDescription.GetComponent<SpyglassDescriptionPopup>().SetCard(spyglassInfo2, spyglassInfo);
 			
 			reinforcementDescription.transform.parent = popup.slidePanel.transform;
 			reinforcementDescription.transform.localPosition = new Vector3(270f, 0f, -1f);
 			
-			popup.AppearTween();
+			popup.HM_DisplayPopup();
 			
 			PopupStack.Instance.ShowNextPopup(p);
 		}
@@ -414,7 +414,7 @@ public class UserInfoPopup : MonoBehaviour
 		
 		var teamInfo = UnityEngine.Object.Instantiate(ResourcesHelper.Load("HUD/TeamDescription", typeof(GameObject)) as GameObject) as GameObject;
 		teamInfo.GetComponent<TeamDescriptionPopup>().team = team;
-		teamInfo.GetComponent<TeamDescriptionPopup>().Show(TeamsConfig.Instance.GetTeamConfigByID(TeamHelper.GetPlayerByTeam(team)));
+		teamInfo.GetComponent<TeamDescriptionPopup>().SetConfig(TeamsConfig.Instance.GetTeamConfigByID(TeamHelper.GetTeamId(team)));
 		teamInfo.transform.parent = popup.slidePanel.transform;
 		teamInfo.transform.localPosition = new Vector3(330f, 0f, -1f);
 		
@@ -425,7 +425,7 @@ public class UserInfoPopup : MonoBehaviour
 			p2.depth = 1;
 		}
 		
-		popup.AppearTween();		
+		popup.HM_DisplayPopup();		
 		PopupStack.Instance.ShowNextPopup(p);
 	}
 	
@@ -536,7 +536,7 @@ public class UserInfoPopup : MonoBehaviour
 		friendInfo.transform.FindChild("Buttons").FindChild("AcceptFriend").gameObject.GetComponent<UIButtonMessage>().target = friendInfo;
 		friendInfo.transform.FindChild("Buttons").FindChild("DeclineFriend").gameObject.GetComponent<UIButtonMessage>().target = friendInfo;
 		
-		friendDescriptionScript.SetUser(u);
+		friendDescriptionScript.SetupDescription(u);
 		
 		friendDescriptionScript.onAccept = () =>
 		{	
@@ -560,7 +560,7 @@ public class UserInfoPopup : MonoBehaviour
 		friendInfo.transform.parent = popup.slidePanel.transform;
 		friendInfo.transform.localPosition = new Vector3(0f, 0f, 0f);
 		
-		popup.AppearTween();
+		popup.HM_DisplayPopup();
 		
 		PopupStack.Instance.ShowNextPopup(p);
 	}

@@ -22,6 +22,12 @@ static public class Utils
 	}
 	static int s_staticRandomOffset = 0;
 
+	/// <summary>A value between value and max (both included), e.g. 80 and 100 gives 80..100.</summary>
+	static public int ApplyNoise(int value, int max)
+	{
+		return UnityEngine.Random.Range(value, max + 1);
+	}
+
 	/// <summary>
 	/// Waits frameDelay rendered frames, then calls methodName every repeatRate seconds starting at
 	/// once. A frameDelay of zero or less starts on the first coroutine step.
@@ -53,6 +59,43 @@ static public class Utils
 	static public bool isInRange( this int a, int b, int c )
 	{
 		return ( a >= b && a <= c );
+	}
+
+	static public bool InRange( this int a, int b, int c )
+	{
+		return a.isInRange( b, c );
+	}
+
+	static public bool IsValueBetween( this int a, int b, int c )
+	{
+		return a.isInRange( b, c );
+	}
+
+	static public bool inBounds( this int a, int b, int c )
+	{
+		return a.isInRange( b, c );
+	}
+
+	/// <summary>
+	/// An angle in degrees brought into 0..359, e.g. -60 gives 300 and 420 gives 60.
+	/// </summary>
+	static public int GetAnglePositive( int angle )
+	{
+		angle %= 360;
+		return angle < 0 ? angle + 360 : angle;
+	}
+
+	/// <summary>Shows the unit's health bar, if it has one.</summary>
+	static public void TryShowHealthBar( BaseUnit unit )
+	{
+		foreach (HUDHealthbar bar in unit.GetComponentsInChildren<HUDHealthbar>(true))
+			bar.gameObject.SetActive(true);
+	}
+
+	static public void TryHideHealthBar( BaseUnit unit )
+	{
+		foreach (HUDHealthbar bar in unit.GetComponentsInChildren<HUDHealthbar>(true))
+			bar.gameObject.SetActive(false);
 	}
 
 	static public float getIntAsPercentFloat( this int a )
@@ -139,6 +182,17 @@ static public class Utils
 	/// <summary>
 	/// Takes a unix timestamp and convert the int into a DateTime.
 	/// </summary>
+	/// <summary>Unix seconds as a UTC DateTime.</summary>
+	static public DateTime ConvertSecondsToDateTime(int seconds)
+	{
+		return new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc).AddSeconds(seconds);
+	}
+
+	static public DateTime UtcTimestampToLocalTime(int seconds)
+	{
+		return seconds.toDateTime();
+	}
+
 	static public DateTime toDateTime(this int timeStamp)
     {
         // The timestamp is read as seconds from the Unix epoch in UTC and returned in local time.

@@ -42,7 +42,17 @@ public class WalkState : StateBase
 
     public Callback onStart;
 
-    public override string GetStateName()
+    /// <summary>
+    /// Runs once when the walk ends (arrived, or left early and snapped onto the tile).
+    /// </summary>
+    public Callback onReachedTileCallback;
+
+    /// <summary>
+    /// When set, reaching the destination is recorded as an undoable tile change.
+    /// </summary>
+    public bool save = true;
+
+    public override string GetName()
     {
         return ToString();
     }
@@ -55,13 +65,13 @@ public class WalkState : StateBase
         owner.animationController.PlayAnimation(AnimationType.WALK);
     }
 
-    public override StateResult OnRunning(FiniteStateAutomaton machine)
+    public override StateResult Run(FiniteStateAutomaton machine)
     {
         
         BaseCharacter owner = (BaseCharacter) machine.Owner;
         if (GameController.Instance.SkipReplay)
         {
-            owner.SetTileWithCoords(_hexTo);
+            owner.SetTileWithCoords(_hexTo, save);
             return new StateResult(StateResult.Code.RunNewState, owner.stateIdle);
         }
         if (isPathDirty)
@@ -75,7 +85,7 @@ public class WalkState : StateBase
         // A factor of 0 means time is up; the owner is snapped onto the destination tile.
         if (IsPathNotValid())
         {
-            owner.SetTileWithCoords(_hexTo);
+            owner.SetTileWithCoords(_hexTo, save);
             return new StateResult(StateResult.Code.RunNewState, owner.stateIdle);
         }
         float time = Time.time;
@@ -118,12 +128,12 @@ public class WalkState : StateBase
         Path<Tile> path;
         if (!this.noPathFind)
         {
-            path = PathFinder.FindPathWithAccepts(start, this._hexTo);
+            path = PathFinder.FindPath(start, this._hexTo);
         }
         else
         {
             path = new Path<Tile>(start);
-            path = path.AddPath(this._hexTo, 0);
+            path = path.AddStep(this._hexTo, 0);
         }
         if (path != null)
         {
@@ -134,7 +144,7 @@ public class WalkState : StateBase
                 // Without pathfinding, duration is straight-line distance over gridScale times
                 // tween. With pathfinding it is steps over tween, e.g. 4 tiles at tween 2 take 1.5
                 // seconds.
-                destinationTime = startTime + (start.GetOffsetedCords(0.5f, 0.5f, 0.5f) - this._hexTo.GetOffsetedCords(0.5f, 0.5f, 0.5f)).magnitude / (GridManager.Instance.Grid.gridScale * tween);
+                destinationTime = startTime + (start.GetPosition() - this._hexTo.GetPosition()).magnitude / (GridManager.Instance.Grid.FullCellDistance * tween);
             } else {
                 destinationTime = startTime + ((float)(list.Count - 1)) / tween;
             }
@@ -145,7 +155,7 @@ public class WalkState : StateBase
                 _curve.Add(Vector3.zero);
                 for (int i = 0; i < list.Count; i++)
                 {
-                    this._curve.Add(list[i].GetSceneMeshCoordinates());
+                    this._curve.Add(list[i].GetPosition());
                 }
                 _curve.Add(Vector3.zero);
                 // The end phantoms mirror their neighbours so the curve passes through the first
@@ -164,11 +174,17 @@ public class WalkState : StateBase
         isPathDirty = false;
     }
 
-    public override void Exit(FiniteStateAutomaton machine)
+    public override void Leave(FiniteStateAutomaton machine)
     {
-        base.Exit(machine);
+        base.Leave(machine);
         _hexTo = null;
         _curve.Release();
+        if (onReachedTileCallback != null)
+        {
+            Callback reached = onReachedTileCallback;
+            onReachedTileCallback = null;
+            reached();
+        }
     }
 
     public override void OnStart(FiniteStateAutomaton machine)
@@ -191,11 +207,11 @@ public class WalkState : StateBase
         return _curve[_curve.size - 3];
     }
 
-    public override void OnLeave(FiniteStateAutomaton machine)
+    public override void OnInterrupted(FiniteStateAutomaton machine)
     {
         BaseCharacter owner = (BaseCharacter) machine.Owner;
-        owner.SetTileWithCoords(_hexTo);
-        machine.SwitchState(owner.stateIdle);
+        owner.SetTileWithCoords(_hexTo, save);
+        machine.ChangeState(owner.stateIdle);
     }
 
 }

@@ -12,4 +12,15 @@ public static class WebSocketConfig
     public static readonly bool SSLEnabled = true;
     public static readonly int SSLPort = 843;
     public static readonly int DefaultPort = 5288;
+
+    /// <summary>
+    /// The push channel is used; its server comes from the "ws" reply, or from the values below when
+    /// that reply is not OK.
+    /// </summary>
+    public static bool online = true;
+    public static bool USE_WEBSOCKETS = true;
+    public static readonly string server_name = socketHost;
+    public static readonly string server_ip = socketHost;
+    public static readonly int port = DefaultPort;
+    public static readonly int secure_port = SSLPort;
 }

@@ -40,6 +40,11 @@ public class WebSocketController : MonoBehaviour
         return instance != null && instance.xmppConn != null && instance.xmppConn.Authenticated;
     }
 
+    public static bool IsWSAvailable()
+    {
+        return IsOpen();
+    }
+
     void Awake()
     {
         if (instance == null)
@@ -543,7 +548,7 @@ public class WebSocketController : MonoBehaviour
         xmppConn = null;
     }
     
-    private void SendTurn(string toUserId, string mls_text)
+    internal void SendTurn(string toUserId, string mls_text)
     {
         try
         {
@@ -684,7 +689,7 @@ public class WebSocketController : MonoBehaviour
                             break;
                         case "notify":
 
-                            if (GameController.Instance.CurrentGameState == GameState.Normal)
+                            if (GameController.Instance.CurrentGameState == GameState.Playing)
                             {
                                 string notification = parts[1];
                                 char[] delimiterOne = new char[] { '|' };

@@ -6,7 +6,7 @@ public class WinState : StateBase
     {
     }
 
-    public override string GetStateName()
+    public override string GetName()
     {
         return ToString();
     }
@@ -31,12 +31,12 @@ public class WinState : StateBase
     /// <summary>
     /// Never ends on its own; it only leaves when another state is switched in.
     /// </summary>
-    public override StateResult OnRunning(FiniteStateAutomaton machine)
+    public override StateResult Run(FiniteStateAutomaton machine)
     {
         return StateResult.RUNNING;
     }
 
-    public override void OnLeave(FiniteStateAutomaton machine)
+    public override void OnInterrupted(FiniteStateAutomaton machine)
     {
     }
 }

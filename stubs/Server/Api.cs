@@ -70,7 +70,7 @@ namespace StandInServer
 			["elo/scoreboard"] = c => Scoreboard(c, "general"), ["elo/scoreboard/friends"] = c => Scoreboard(c, "friends"),
 			["elo/scoreboard/weekly"] = c => Scoreboard(c, "weekly"), ["elo/rank"] = Ranks,
 			["achievement/index"] = Trophies, ["achievement/update"] = UpdateAchievements, ["quests"] = Quests,
-			["mission/complete"] = MissionComplete, ["notification"] = News,
+			["mission/complete"] = MissionComplete, ["notification"] = News, ["notification/close"] = CloseNews,
 			["shop/purchase"] = Purchase, ["shop/craft"] = Craft, ["shop/wheel"] = Wheel, ["shop/tapjoyunseen"] = Tapjoy,
 			["shop/googleorder"] = UnverifiedReceipt, ["shop/googleconsume"] = UnverifiedReceipt, ["shop/steam/finalize"] = UnverifiedReceipt,
 			["shop/steam/init"] = SteamInit,
@@ -175,7 +175,9 @@ namespace StandInServer
 
 		static Json Info(Call call)
 		{
-			Account user = State.Find(call.Int("userID") != 0 ? call.Int("userID") : call.Int("userId"));
+			// userID 0 is the player's own profile; a profile may also be asked by username.
+			int id = call.Int("userID") != 0 ? call.Int("userID") : call.Int("userId");
+			Account user = !string.IsNullOrEmpty(call.Text("username")) ? State.ByName(call.Text("username").Trim()) : id == 0 ? call.User : State.Find(id);
 			if (user == null)
 				return View.Status(404, 0, "error_OpponentNotFound");
 			return View.Status(200).With(View.User(user, call.User.Id));
@@ -186,13 +188,15 @@ namespace StandInServer
 			Account me = call.User;
 			Json reply = View.Status(200).With(new Json
 			{
-				["totalTurnGames"] = View.GamesOf(me).Count(g => View.StatusOf(g, me.Id) == View.ORDER),
+				["totalTurnGames"] = View.GamesOf(me).Count(g => View.MyTurn(g, me.Id)),
 				["totalPendingFriends"] = State.Friendships.Count(f => f.To == me.Id && !f.Accepted),
 				["news"] = View.News(me), ["secret"] = me.Notices.Count > 0 ? me.Notices.Max(n => n.Id).ToString() : "0",
+				["gs"] = View.GamesOf(me).Count(g => View.MyTurn(g, me.Id)), ["fd"] = State.Friendships.Count(f => f.To == me.Id && !f.Accepted),
+				["br"] = View.News(me), ["ns"] = me.Notices.Count > 0 ? me.Notices.Max(n => n.Id) : 0,
 			});
 			Game blitz = ActiveBlitz(me);
 			if (blitz != null)
-				reply["blitz"] = View.Reference(blitz, me.Id);
+				reply["blitz"] = reply["bm"] = View.Reference(blitz, me.Id);
 			return reply;
 		}
 
@@ -293,9 +297,10 @@ namespace StandInServer
 			Json reply = View.Status(200).With(View.Reference(game, me.Id));
 			reply["status"] = reply["result"] = 200;
 			reply["defender"] = reply["name"];
-			// A queued game that is not blitz shows the "queued" popup, which the client opens for gameId 0.
+			// A queued game that is not blitz shows the "queued" popup, which the client opens for gameId 0
+			// (LobbyResponse reads the id from "g", else "i").
 			if (game.Phase == Phase.Queued && !blitz)
-				reply["gameId"] = 0;
+				reply["gameId"] = reply["g"] = reply["i"] = 0;
 			return reply;
 		}
 
@@ -303,7 +308,8 @@ namespace StandInServer
 		{
 			var game = new Game { Id = State.NextGameId(), Host = me.Id, Mover = me.Id, Blitz = blitz, Quick = quick, Ranked = ranked, Phase = Phase.Queued, Created = State.Now, Updated = State.Now };
 			StoreSetup(game, me.Id, call);
-			game.Map = game.SideOf(me.Id).SetupTurnData;
+			// The host's gameData is the match's map (MapHelper.GetDefaultMapString on the client).
+			game.Map = game.SideOf(me.Id).GameData;
 			State.Games[game.Id] = game;
 			me.GamesStarted++;
 			return game;
@@ -316,6 +322,9 @@ namespace StandInServer
 			side.GameData = call.Text("gameData") ?? "";
 			side.TeamSetup = call.Text("teamSetup") ?? "[]";
 			side.SetupTurnData = call.Text("turnData") ?? "";
+			// turnData is the player's starting hand (GameController.CreateHandStringFromServerResponse).
+			if (!string.IsNullOrEmpty(side.SetupTurnData))
+				side.Hand = side.SetupTurnData;
 		}
 
 		// Both teams are in: the host moves first. A blitz host learns it through the push channel:
@@ -563,7 +572,8 @@ namespace StandInServer
 		// The host withdraws a blitz game that has not started.
 		static Json BlitzCancel(Call call)
 		{
-			Game game = GameOf(call);
+			// gameId 0: the player's own waiting blitz, whichever it is.
+			Game game = call.Int("gameId") == 0 ? ActiveBlitz(call.User) : GameOf(call);
 			if (game == null || !game.Blitz || game.Host != call.User.Id || (game.Phase != Phase.Queued && game.Phase != Phase.Invited))
 				return View.Status(404, 0, "error_GameNotFound");
 			game.Phase = Phase.Canceled;
@@ -689,7 +699,7 @@ namespace StandInServer
 			int rank = State.Rank(call.User);
 			return View.Status(200).With(new Json
 			{
-				["ls"] = State.Rewards.Ranks, ["z"] = rank, ["levelRanks"] = State.Rewards.Ranks, ["rank"] = rank, ["elo"] = call.User.Elo, ["updatedAt"] = State.RanksVersion,
+				["ls"] = State.Rewards.Ranks, ["z"] = State.RanksVersion, ["levelRanks"] = State.Rewards.Ranks, ["rank"] = rank, ["elo"] = call.User.Elo, ["updatedAt"] = State.RanksVersion,
 			});
 		}
 
@@ -850,6 +860,13 @@ namespace StandInServer
 			});
 		}
 
+		// A news item the player has read (Request.CloseNews): it is not listed again.
+		static Json CloseNews(Call call)
+		{
+			call.User.Notices.RemoveAll(n => n.Id == call.Int("id"));
+			return View.Status(200);
+		}
+
 		static Json News(Call call)
 		{
 			List<Json> list = View.News(call.User);
@@ -862,7 +879,7 @@ namespace StandInServer
 			const string host = "xmpp.chatserver.example";
 			return View.Status(200).With(new Json
 			{
-				["server_name"] = host, ["server_ip"] = host, ["port"] = 443, ["secure_port"] = 443, ["host"] = host, ["sv"] = "1",
+				["server_name"] = host, ["server_ip"] = host, ["port"] = 443, ["secure_port"] = 443, ["host"] = host, ["sv"] = "1", ["it"] = 443, ["policy"] = 443,
 				["socketURL"] = "wss://" + host + ":443/ws", ["path"] = "/ws",
 			});
 		}

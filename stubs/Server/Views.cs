@@ -15,8 +15,14 @@ namespace StandInServer
 	/// </summary>
 	public static class View
 	{
-		// MatchManager.GameStatus as the lobby lists it for one player.
-		public const int LOBBY = 0, INVITATION = 1, REMATCH_INVITATION = 2, ORDER = 3, ATTACK = 4, VICTORY = 5, DEFEAT = 6, DRAW = 7, DROP = 8;
+		// Constants.GameStatus (the client's lobby status) as the lobby lists a game for one player.
+		public const int WAITING_FOR_OPPONENT = 0, INVITED_BY_OPPONENT = 1, PLAYER1_INVITED = 2, STORED = 3, PLAYER1WON = 4, PLAYER2WON = 5, DECLINED = 6, REVOKED = 7;
+
+		/// <summary>A running game where it is the viewer's turn (GameReference "rd").</summary>
+		public static bool MyTurn(Game g, int viewer)
+		{
+			return g.Phase == Phase.Active && g.Mover == viewer;
+		}
 
 		public static Json Status(int status, int error = 0, string message = "")
 		{
@@ -95,11 +101,12 @@ namespace StandInServer
 		{
 			switch (g.Phase)
 			{
-				case Phase.Queued: return LOBBY;
-				case Phase.Invited: return INVITATION;
-				case Phase.Active: return g.Mover == viewer ? ORDER : ATTACK;
-				case Phase.Finished: return g.Winner == 0 ? DRAW : g.Winner == viewer ? VICTORY : DEFEAT;
-				default: return DROP;
+				case Phase.Queued: return WAITING_FOR_OPPONENT;
+				case Phase.Invited: return g.Host == viewer ? PLAYER1_INVITED : INVITED_BY_OPPONENT;
+				case Phase.Active: return STORED;
+				case Phase.Finished: return g.Winner == viewer ? PLAYER1WON : PLAYER2WON;
+				case Phase.Declined: return DECLINED;
+				default: return REVOKED;
 			}
 		}
 
@@ -127,20 +134,25 @@ namespace StandInServer
 			return new Json
 			{
 				["i"] = g.Id, ["u"] = opponent != null ? opponent.Id : 0, ["ca"] = g.Created, ["z"] = g.Updated, ["si"] = state, ["st"] = g.Turn,
-				["t"] = g.Blitz ? 1 : 0, ["bm"] = g.Blitz ? 1 : 0, ["rd"] = status == ORDER ? 1 : 0, ["qm"] = g.Quick ? 1 : 0,
+				["t"] = g.Blitz ? 1 : 0, ["bm"] = g.Blitz ? 1 : 0, ["rd"] = MyTurn(g, viewer) ? 1 : 0, ["qm"] = g.Quick ? 1 : 0,
 				["id"] = g.Id, ["gameId"] = g.Id, ["GameID"] = g.Id, ["gameReferenceUID"] = g.Id, ["serverId"] = 1,
 				["status"] = status, ["GameStatus"] = status, ["state"] = state, ["hasLogs"] = g.Unseen.Contains(viewer),
 				["gameType"] = g.Blitz ? 1 : 0, ["GameType"] = g.Blitz ? 1 : 0, ["isBlitz"] = g.Blitz, ["quick"] = g.Quick ? 1 : 0,
 				["ranked"] = g.Ranked ? 1 : 0, ["isRanked"] = g.Ranked, ["IsRanked"] = g.Ranked,
 				["isChallenge"] = g.Phase == Phase.Invited || (g.Phase == Phase.Queued && g.Blitz), ["queued"] = g.Phase == Phase.Queued ? 1 : 0,
-				["opponentAccepted"] = g.GuestAccepted, ["turnNumber"] = g.Turn, ["turn"] = g.Turn, ["winner"] = g.Winner, ["LastPlayer"] = g.Mover,
+				["opponentAccepted"] = g.GuestAccepted, ["turnNumber"] = g.Turn, ["turn"] = g.Turn, ["winner"] = g.Winner, ["LastPlayer"] = g.Phase == Phase.Active && g.Mover != viewer ? 1 : 0,
 				["team"] = g.SideOf(viewer).TeamId, ["name"] = opponent != null ? opponent.Username : "", ["MyOpponent"] = opponent != null ? opponent.Username : "",
 				["toPlayer"] = toPlayer, ["opponent"] = toPlayer,
 				["blitzTimeLimit"] = turnTime, ["DeckConfig"] = new Json { ["TurnTime"] = turnTime },
 				["cameraPosition"] = new Json { ["playerData"] = new Json { ["waitingForOpponentTeam"] = waitingForOpponentTeam ? 1 : 0 } },
+				["waitingForOpponentTeam"] = waitingForOpponentTeam ? 1 : 0, ["d"] = new Json { ["o"] = toPlayer },
+				["opponentTeam"] = g.Guest != 0 ? g.SideOf(g.Other(viewer)).TeamId : 0, ["iAmCreator"] = viewer == g.Host,
 				["gameCallback"] = 0, ["waitingGA"] = 0,
 			};
 		}
+
+		// The match protocol's version (GameResponse.version): the client turns the extra cards on from 5233.
+		public const int GameVersion = 5233;
 
 		/// <summary>A GameResponse for one player: game/index, the poll, blitz/confirm, the submit replies, the "game" push.</summary>
 		public static Json Game(Game g, int viewer, int status = 200)
@@ -158,7 +170,7 @@ namespace StandInServer
 				["teamId"] = mine.TeamId, ["myTeamId"] = mine.TeamId, ["opponentTeamId"] = theirs.TeamId, ["myTeam"] = mine.TeamId, ["opponentTeam"] = theirs.TeamId,
 				["hostTurnData"] = g.SideOf(g.Host).SetupTurnData, ["guestTurnData"] = g.Guest != 0 ? g.SideOf(g.Guest).SetupTurnData : "",
 				["myGameData"] = mine.GameData, ["opponentGameData"] = theirs.GameData, ["myTeamSetup"] = mine.TeamSetup, ["opponentTeamSetup"] = theirs.TeamSetup,
-				["number"] = g.Turn, ["world"] = g.Turn, ["worldUpdate"] = g.Revision, ["effects"] = "", ["version"] = g.Revision,
+				["number"] = g.Turn, ["world"] = g.Turn, ["worldUpdate"] = g.Revision, ["effects"] = "", ["version"] = GameVersion,
 				["turnTime"] = g.Blitz ? State.Rewards.BlitzTurnTime : State.Rewards.TurnTime,
 				["playerPerGame"] = 0, ["playerPerTurn"] = 0, ["opponentPerGame"] = 0, ["opponentPerTurn"] = 0,
 			});
@@ -185,11 +197,11 @@ namespace StandInServer
 		public static Json Lobby(Account a, bool readyOnly)
 		{
 			List<Game> games = GamesOf(a);
-			List<Json> rows = games.Where(g => !readyOnly || StatusOf(g, a.Id) == ORDER).Select(g => Reference(g, a.Id)).ToList();
+			List<Json> rows = games.Where(g => !readyOnly || MyTurn(g, a.Id)).Select(g => Reference(g, a.Id)).ToList();
 			return Status(200).With(new Json
 			{
 				["isComplexUpdate"] = !readyOnly, ["updatedAt"] = a.LobbyVersion, ["z"] = a.LobbyVersion,
-				["games"] = rows, ["gs"] = rows, ["yourTurnGamesCount"] = games.Count(g => StatusOf(g, a.Id) == ORDER),
+				["games"] = rows, ["gs"] = rows, ["yourTurnGamesCount"] = games.Count(g => MyTurn(g, a.Id)), ["tt"] = games.Count(g => MyTurn(g, a.Id)),
 			});
 		}
 
@@ -198,7 +210,7 @@ namespace StandInServer
 		{
 			List<Json> list = State.Friendships.Where(f => f.From == a.Id || f.To == a.Id)
 				.Select(f => State.Find(f.From == a.Id ? f.To : f.From)).Where(u => u != null).Select(u => User(u, a.Id)).ToList();
-			return Status(200).With(new Json { ["updateAt"] = a.FriendsVersion, ["updatedAt"] = a.FriendsVersion, ["list"] = list, ["us"] = list });
+			return Status(200).With(new Json { ["updateAt"] = a.FriendsVersion, ["updatedAt"] = a.FriendsVersion, ["z"] = a.FriendsVersion, ["list"] = list, ["us"] = list });
 		}
 
 		public static List<Json> Summary(Account a)
@@ -225,7 +237,7 @@ namespace StandInServer
 			List<Json> summary = a != null ? Summary(a) : new List<Json>();
 			return Status(status, error, message).With(new Json
 			{
-				["pd"] = products, ["t"] = balance, ["sm"] = summary, ["ug"] = products.Count,
+				["pd"] = products, ["t"] = balance, ["sm"] = summary, ["ug"] = State.Catalogue.AllowedExtraCards,
 				["products"] = products, ["balance"] = balance, ["updatedAt"] = updatedAt, ["summary"] = summary,
 				["allowedExtraCardsQuantity"] = State.Catalogue.AllowedExtraCards,
 				["rewardProduct"] = "", ["rewardAmount"] = 0, ["clearBlocker"] = true, ["activeBlockRequest"] = 0,

@@ -13,7 +13,6 @@ namespace UnityEngine {
 		public bool orthographic;
 		public float depth;
 		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
 		// The first enabled camera tagged "MainCamera" on an active object.
@@ -21,7 +20,7 @@ namespace UnityEngine {
 			get {
 				foreach (Object o in FindObjectsOfType(typeof(Camera))) {
 					Camera c = (Camera)o;
-					if (c.enabled && c.CompareTag("MainCamera")) return c;
+					if (c.enabled && c.tag == "MainCamera") return c;
 				}
 				return null;
 			}
@@ -60,20 +59,14 @@ namespace UnityEngine {
 	}
 
 	public class AudioListener : Behaviour {
-		public static float volume = 1f;
 	}
 
 	public abstract class Renderer : Component {
-		Material[] materialList = new Material[] { new Material(Shader.Find("Diffuse")) };
+		[SerializeField] Material[] materialList = new Material[] { new Material(Shader.Find("Diffuse")) };
 		bool instanced;
 
 		public bool enabled = true;
-		public bool castShadows;
-		public bool receiveShadows;
-		public int sortingOrder;
 
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		// Reading material(s) gives this renderer its own copies, as in Unity.
 		public Material material {
@@ -93,11 +86,6 @@ namespace UnityEngine {
 			set { materialList = (Material[])value.Clone(); instanced = true; }
 		}
 
-		public Material sharedMaterial {
-			get { return materialList.Length > 0 ? materialList[0] : null; }
-			set { materialList = new Material[] { value }; }
-		}
-
 		public Material[] sharedMaterials {
 			get { return (Material[])materialList.Clone(); }
 			set { materialList = (Material[])value.Clone(); }
@@ -114,16 +102,9 @@ namespace UnityEngine {
 		public Color color = Color.white;
 	}
 
-	public class MeshFilter : Component {
-		public Mesh mesh = new Mesh();
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
-	}
-
 	public abstract class Collider : Component {
 		public bool enabled = true;
 		public bool isTrigger;
-
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 
 	public class BoxCollider : Collider {
@@ -131,15 +112,7 @@ namespace UnityEngine {
 		public Vector3 center = Vector3.zero;
 	}
 
-	public class SphereCollider : Collider {
-		public float radius = 0.5f;
-		public Vector3 center = Vector3.zero;
-	}
-
 	public class Rigidbody : Component {
-		public bool isKinematic;
-		public bool useGravity = true;
-		public Vector3 velocity;
 
 		public Quaternion rotation {
 			get { return transform.rotation; }
@@ -152,7 +125,6 @@ namespace UnityEngine {
 		}
 
 		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-		public void MovePosition(Vector3 pos) { transform.position = pos; }
 	}
 
 	public class AudioSource : Behaviour {
@@ -171,22 +143,15 @@ namespace UnityEngine {
 		}
 
 		public void Play() { playStart = Time.realtimeSinceStartup; }
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { playStart = -1f; }
-		public void Pause() { playStart = -1f; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
 	public class AnimationClip : Object {
 		public float length = 1f;
 		public WrapMode wrapMode;
-		public float frameRate = 30f;
 	}
 
 	public struct Keyframe {
@@ -196,7 +161,6 @@ namespace UnityEngine {
 		public float outTangent;
 
 		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
 	[Serializable]
@@ -208,10 +172,6 @@ namespace UnityEngine {
 
 		public int length { get { return keys.Length; } }
 		public Keyframe this[int index] { get { return keys[index]; } }
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) {
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
 
 		// Hermite interpolation between the surrounding keys, clamped at the ends.
 		public float Evaluate(float time) {
@@ -240,37 +200,53 @@ namespace UnityEngine {
 		}
 	}
 
+	[Serializable]
 	public class AnimationState {
-		float playStart;
-		float timeWhenStopped;
+		float startTime;
+		float storedTime;
+		float speedValue = 1f;
+		bool playing;
 
 		public string name;
 		public AnimationClip clip;
 		public int layer;
 		public float weight = 1f;
-		public float speed = 1f;
 		public WrapMode wrapMode;
-		public AnimationBlendMode blendMode;
-		internal bool playing;
 
+		// A Once/Clamp/Default state stops by itself at the clip's end, its time back at 0.
 		public bool enabled {
-			get { return playing; }
+			get {
+				bool ends = wrapMode == WrapMode.Once || wrapMode == WrapMode.Default;
+				if (playing && ends && time >= length) {
+					playing = false;
+					storedTime = 0f;
+				}
+				return playing;
+			}
 			set {
-				if (value == playing) return;
-				if (value) playStart = Time.time - timeWhenStopped / Math.Max(speed, 1e-6f);
-				else timeWhenStopped = time;
+				float t = time;
 				playing = value;
+				time = t;
 			}
 		}
 
 		public float length { get { return clip == null ? 0f : clip.length; } }
 
+		public float speed {
+			get { return speedValue; }
+			set {
+				float t = time;
+				speedValue = value;
+				time = t;
+			}
+		}
+
 		// Playing time follows the game clock while enabled.
 		public float time {
-			get { return playing ? (Time.time - playStart) * speed : timeWhenStopped; }
+			get { return playing && speedValue != 0f ? (Time.time - startTime) * speedValue : storedTime; }
 			set {
-				timeWhenStopped = value;
-				playStart = Time.time - value / Math.Max(speed, 1e-6f);
+				storedTime = value;
+				startTime = speedValue == 0f ? Time.time : Time.time - value / speedValue;
 			}
 		}
 
@@ -278,8 +254,6 @@ namespace UnityEngine {
 			get { return length > 0f ? time / length : 0f; }
 			set { time = value * length; }
 		}
-
-		internal bool Running { get { return playing && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever || time < length); } }
 	}
 
 	public class AnimationEvent {
@@ -293,12 +267,11 @@ namespace UnityEngine {
 	}
 
 	public class Animation : Behaviour, IEnumerable {
-		readonly List<AnimationState> states = new List<AnimationState>();
+		[SerializeField] List<AnimationState> states = new List<AnimationState>();
 
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
-		public bool animatePhysics;
 
 		public AnimationState this[string name] {
 			get {
@@ -308,8 +281,6 @@ namespace UnityEngine {
 		}
 
 		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
-
-		public int GetClipCount() { return states.Count; }
 
 		public AnimationClip GetClip(string name) {
 			AnimationState s = this[name];
@@ -329,14 +300,14 @@ namespace UnityEngine {
 
 		public bool isPlaying {
 			get {
-				foreach (AnimationState s in states) if (s.Running) return true;
+				foreach (AnimationState s in states) if (s.enabled) return true;
 				return false;
 			}
 		}
 
 		public bool IsPlaying(string name) {
 			AnimationState s = this[name];
-			return s != null && s.Running;
+			return s != null && s.enabled;
 		}
 
 		public bool Play() { return clip != null ? Play(clip.name) : states.Count > 0 && Play(states[0].name); }
@@ -364,11 +335,6 @@ namespace UnityEngine {
 			return this[animation];
 		}
 
-		public AnimationState PlayQueued(string animation) { return CrossFadeQueued(animation, 0f); }
-		public void Blend(string animation, float targetWeight, float fadeLength) {
-			AnimationState s = this[animation];
-			if (s != null) { s.enabled = true; s.weight = targetWeight; }
-		}
 
 		public void Stop() { foreach (AnimationState s in states) s.enabled = false; }
 
@@ -377,7 +343,6 @@ namespace UnityEngine {
 			if (s != null) s.enabled = false;
 		}
 
-		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
 		public void Sample() { }
 	}
 
@@ -398,10 +363,7 @@ namespace UnityEngine {
 		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) ? (float)v : 0f; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public void SetTrigger(string name) { parameters[name] = true; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-		public void Play(string stateName) { }
 	}
 
 	// Plays for `duration` seconds of game time (forever when looping).
@@ -412,24 +374,13 @@ namespace UnityEngine {
 		public bool loop;
 		public bool playOnAwake = true;
 		public Color startColor = Color.white;
-		public float startSize = 1f;
 		public float startLifetime = 1f;
-		public float startSpeed = 1f;
-		public float playbackSpeed = 1f;
-		public bool enableEmission = true;
-		public int particleCount { get { return 0; } }
 
 		public bool isPlaying { get { return playStart >= 0f && (loop || Time.time - playStart < duration); } }
-		public bool isStopped { get { return !isPlaying; } }
 
 		public void Play() { playStart = Time.time; }
-		public void Play(bool withChildren) { Play(); }
 		public void Stop() { playStart = -1f; }
-		public void Stop(bool withChildren) { Stop(); }
 		public void Clear() { }
-		public void Clear(bool withChildren) { }
 		public bool IsAlive() { return isPlaying; }
-		public bool IsAlive(bool withChildren) { return isPlaying; }
-		public void Simulate(float t) { }
 	}
 }

@@ -17,10 +17,6 @@ namespace UnityEngine {
 
 		public GameObject(string name) : this(name, false) { Runtime.Register(this); }
 
-		public GameObject(string name, params Type[] components) : this(name) {
-			foreach (Type t in components) AddComponent(t);
-		}
-
 		internal GameObject(string name, bool unused) {
 			this.name = name;
 			Attach(new Transform());
@@ -41,7 +37,6 @@ namespace UnityEngine {
 			set { tagName = value; }
 		}
 
-		public bool CompareTag(string tag) { return tagName == tag; }
 		public bool activeSelf { get { return activeSelfFlag; } }
 
 		public bool activeInHierarchy {
@@ -64,11 +59,6 @@ namespace UnityEngine {
 			Runtime.ChangeActivation(this, delegate { activeSelfFlag = value; });
 		}
 
-		public void SetActiveRecursively(bool state) {
-			foreach (Transform t in transform.children.ToArray()) t.gameObject.SetActiveRecursively(state);
-			SetActive(state);
-		}
-
 		public static GameObject Find(string name) {
 			foreach (GameObject go in Runtime.SceneObjects()) {
 				if (!go.activeInHierarchy) continue;
@@ -84,18 +74,10 @@ namespace UnityEngine {
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag) {
-			GameObject[] found = FindGameObjectsWithTag(tag);
-			return found.Length > 0 ? found[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag) {
-			List<GameObject> found = new List<GameObject>();
+		public static GameObject FindWithTag(string tag) {
 			foreach (GameObject go in Runtime.SceneObjects())
-				if (go.tagName == tag && go.activeInHierarchy) found.Add(go);
-			return found.ToArray();
+				if (go.tagName == tag && go.activeInHierarchy) return go;
+			return null;
 		}
 
 		// Components.
@@ -123,19 +105,6 @@ namespace UnityEngine {
 			return default(T);
 		}
 
-		public Component GetComponent(string type) {
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-
-		public Component[] GetComponents(Type type) {
-			List<Component> found = new List<Component>();
-			foreach (Component c in components)
-				if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
-			return found.ToArray();
-		}
-
 		public T[] GetComponents<T>() {
 			List<T> found = new List<T>();
 			foreach (Component c in components)
@@ -143,30 +112,13 @@ namespace UnityEngine {
 			return found.ToArray();
 		}
 
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-		public T GetComponentInChildren<T>(bool includeInactive) {
-			T[] found = Collect<T>(includeInactive, true);
+		public T GetComponentInChildren<T>() {
+			T[] found = Collect<T>(false, true);
 			return found.Length > 0 ? found[0] : default(T);
-		}
-
-		public Component GetComponentInChildren(Type type) {
-			foreach (Component c in GetComponentsInChildren<Component>(false))
-				if (type.IsInstanceOfType(c)) return c;
-			return null;
 		}
 
 		public T[] GetComponentsInChildren<T>() { return Collect<T>(false, false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(includeInactive, false); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
-			List<Component> found = new List<Component>();
-			foreach (Component c in Collect<Component>(includeInactive, false))
-				if (type.IsInstanceOfType(c)) found.Add(c);
-			return found.ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 
 		T[] Collect<T>(bool includeInactive, bool firstOnly) {
 			List<T> found = new List<T>();
@@ -196,15 +148,6 @@ namespace UnityEngine {
 			}
 			return default(T);
 		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive) {
-			List<T> found = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents<T>());
-			return found.ToArray();
-		}
-
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
 
 		// Messages: by name, on every MonoBehaviour of the object, any visibility.
 		public void SendMessage(string methodName) { Messages.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
@@ -246,23 +189,13 @@ namespace UnityEngine {
 			set { owner.tag = value; }
 		}
 
-		public bool CompareTag(string tag) { return owner.CompareTag(tag); }
-
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return owner.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return owner.GetComponentsInChildren(type, includeInactive); }
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>() { return owner.GetComponentsInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return owner.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
@@ -299,7 +232,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return enabledFlag && owner != null && owner.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour {
@@ -307,12 +239,9 @@ namespace UnityEngine {
 		[NonSerialized] internal bool started;
 		[NonSerialized] internal bool enableCalled;
 
-		public bool useGUILayout { get; set; }
-
 		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
 		public Coroutine StartCoroutine(string methodName, object value) {
@@ -334,16 +263,15 @@ namespace UnityEngine {
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Invokes.Cancel(this, null); }
 		public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
-		public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
 		public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
 	}
 
 	// SendMessage, BroadcastMessage and SendMessageUpwards.
 	static class Messages {
-		static readonly Dictionary<string, MethodInfo[]> cache = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> cache = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
 
 		internal static MethodInfo[] Methods(Type type, string name) {
-			string key = type.AssemblyQualifiedName + ":" + name;
+			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
 			MethodInfo[] found;
 			lock (cache) {
 				if (cache.TryGetValue(key, out found)) return found;
@@ -385,8 +313,10 @@ namespace UnityEngine {
 			return true;
 		}
 
+		// Inactive objects get no messages, disabled scripts do (as in Unity).
 		static bool SendTo(GameObject go, string name, object value, bool hasValue) {
 			bool received = false;
+			if (!go.activeInHierarchy) return false;
 			foreach (Component c in go.components.ToArray()) {
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb == null || mb.destroyed) continue;
@@ -409,8 +339,7 @@ namespace UnityEngine {
 
 		internal static void Broadcast(GameObject go, string name, object value, bool hasValue, SendMessageOptions options) {
 			bool received = false;
-			foreach (GameObject target in Subtree(go))
-				if (target.activeInHierarchy && !target.destroyed) received |= SendTo(target, name, value, hasValue);
+			foreach (GameObject target in Subtree(go)) received |= SendTo(target, name, value, hasValue);
 			Report(go, name, received, options);
 		}
 

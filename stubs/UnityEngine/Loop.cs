@@ -142,7 +142,7 @@ namespace UnityEngine {
 			if (w is Coroutine) return ((Coroutine)w).done;
 			if (w is WWW) return ((WWW)w).isDone;
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
-			if (w is WaitForSeconds) return Runtime.frame > c.waitFrame && Time.time >= c.resumeTime;
+			if (w is WaitForSeconds) return Runtime.frame > c.waitFrame && Time.time + 1e-5f >= c.resumeTime;
 			return Runtime.frame > c.waitFrame;
 		}
 
@@ -190,7 +190,7 @@ namespace UnityEngine {
 			foreach (Invocation i in pending.ToArray()) {
 				if (i.cancelled) continue;
 				if (i.owner.destroyed) { i.cancelled = true; continue; }
-				if (Time.time < i.due || Runtime.frame <= i.frame) continue;
+				if (Time.time + 1e-5f < i.due || Runtime.frame <= i.frame) continue;
 				i.frame = Runtime.frame;
 				if (i.rate >= 0f) i.due += i.rate; else i.cancelled = true;
 				MethodInfo method = null;
@@ -234,8 +234,14 @@ namespace UnityEngine {
 			else objects.Add(go);
 		}
 
-		internal static int ObjectCount { get { return objects.Count; } }
-		internal static GameObject ObjectAt(int index) { return objects[index]; }
+		// Moving objects between a prefab asset and the scene.
+		internal static void SetAsset(GameObject go, bool asset) {
+			foreach (GameObject g in Messages.Subtree(go)) {
+				g.isAsset = asset;
+				if (asset) objects.Remove(g);
+				else if (!objects.Contains(g)) objects.Add(g);
+			}
+		}
 
 		internal static GameObject[] SceneObjects() {
 			objects.RemoveAll(go => go.destroyed);
@@ -343,7 +349,7 @@ namespace UnityEngine {
 
 		static bool IsPendingDestroy(MonoBehaviour script) {
 			foreach (KeyValuePair<Object, float> p in pendingDestroy)
-				if (p.Value <= Time.time && ((object)p.Key == script || (object)p.Key == script.owner)) return true;
+				if (p.Value <= Time.time + 1e-5f && ((object)p.Key == script || (object)p.Key == script.owner)) return true;
 			return false;
 		}
 
@@ -456,9 +462,9 @@ namespace UnityEngine {
 
 		static void RunDestroys() {
 			while (true) {
-				KeyValuePair<Object, float>[] due = pendingDestroy.FindAll(p => p.Value <= Time.time).ToArray();
+				KeyValuePair<Object, float>[] due = pendingDestroy.FindAll(p => p.Value <= Time.time + 1e-5f).ToArray();
 				if (due.Length == 0) return;
-				pendingDestroy.RemoveAll(p => p.Value <= Time.time);
+				pendingDestroy.RemoveAll(p => p.Value <= Time.time + 1e-5f);
 				foreach (KeyValuePair<Object, float> p in due) DestroyNow(p.Key);
 			}
 		}

@@ -10,14 +10,8 @@ namespace UnityEngine {
 		public static Vector3 acceleration { get { return Vector3.zero; } }
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
-		public static bool anyKey { get { return false; } }
-		public static bool anyKeyDown { get { return false; } }
-		public static bool multiTouchEnabled { get; set; }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
 		public static float GetAxis(string axisName) { return 0f; }
@@ -30,14 +24,12 @@ namespace UnityEngine {
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
 	public struct Resolution {
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public static class Screen {
@@ -46,17 +38,14 @@ namespace UnityEngine {
 		public static bool fullScreen { get; set; }
 		public static bool showCursor { get; set; }
 		public static int sleepTimeout { get; set; }
-		public static float dpi { get { return 96f; } }
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static Resolution[] resolutions { get { return GetResolution; } }
 
 		public static Resolution[] GetResolution {
 			get {
 				return new Resolution[] {
-					new Resolution { width = 1024, height = 768, refreshRate = 60 },
-					new Resolution { width = 1280, height = 720, refreshRate = 60 },
-					new Resolution { width = 1366, height = 768, refreshRate = 60 },
-					new Resolution { width = 1920, height = 1080, refreshRate = 60 }
+					new Resolution { width = 1024, height = 768 },
+					new Resolution { width = 1280, height = 720 },
+					new Resolution { width = 1366, height = 768 },
+					new Resolution { width = 1920, height = 1080 }
 				};
 			}
 		}
@@ -81,8 +70,6 @@ namespace UnityEngine {
 
 	public static class SystemInfo {
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
-		public static string deviceModel { get { return "PC"; } }
 		public static string deviceName { get { return Environment.MachineName; } }
 	}
 
@@ -108,16 +95,7 @@ namespace UnityEngine {
 			return names.Count - 1;
 		}
 
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : string.Empty; }
 		public static implicit operator int(LayerMask mask) { return mask.value; }
-	}
-
-	public struct Ray {
-		public Vector3 origin;
-		public Vector3 direction;
-
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	public struct RaycastHit {
@@ -142,9 +120,6 @@ namespace UnityEngine {
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 
 	public enum RuntimePlatform {
 		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
@@ -181,9 +156,6 @@ namespace UnityEngine {
 	public sealed class ExecuteInEditMode : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class DisallowMultipleComponent : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute {
 		public AddComponentMenu(string menuName) { }
 		public AddComponentMenu(string menuName, int order) { }
@@ -205,6 +177,13 @@ namespace UnityEngine {
 		public ContextMenu(string itemName) { }
 	}
 
+	// Unity 4 Flash-export markers.
+	[AttributeUsage(AttributeTargets.All)]
+	public sealed class NotRenamedAttribute : Attribute { }
+
+	[AttributeUsage(AttributeTargets.All)]
+	public sealed class NotConvertedAttribute : Attribute { }
+
 	public class PropertyAttribute : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field)]
@@ -224,17 +203,6 @@ namespace UnityEngine {
 		public TooltipAttribute(string tooltip) { }
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class MultilineAttribute : PropertyAttribute {
-		public MultilineAttribute() { }
-		public MultilineAttribute(int lines) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class TextAreaAttribute : PropertyAttribute {
-		public TextAreaAttribute() { }
-		public TextAreaAttribute(int minLines, int maxLines) { }
-	}
 
 	public static class Social {
 		static readonly SocialPlatforms.LocalUser user = new SocialPlatforms.LocalUser();

@@ -8,7 +8,7 @@ using System.Threading;
 namespace UnityEngine {
 	public class Object {
 		static int lastInstanceId;
-		readonly int instanceId = Interlocked.Increment(ref lastInstanceId);
+		int instanceId = Interlocked.Increment(ref lastInstanceId);
 		string objectName = string.Empty;
 		internal bool destroyed;
 
@@ -18,6 +18,7 @@ namespace UnityEngine {
 		}
 
 		public int GetInstanceID() { return instanceId; }
+		internal void NewInstanceId() { instanceId = Interlocked.Increment(ref lastInstanceId); }
 
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 
@@ -32,20 +33,18 @@ namespace UnityEngine {
 
 		public override bool Equals(object other) {
 			Object o = other as Object;
-			if (other != null && o == null) return false;
+			if (other != null && (object)o == null) return false;
 			return this == o;
 		}
 
 		public override int GetHashCode() { return instanceId; }
-		public override string ToString() { return objectName + " (" + GetType().FullName + ")"; }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, Quaternion.identity); }
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			return Cloner.Clone(original, position, rotation);
 		}
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, Quaternion.identity); }
 
 		// Takes effect at the end of the frame (or after t seconds of game time).
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -56,7 +55,6 @@ namespace UnityEngine {
 		}
 
 		public static void DestroyImmediate(Object obj) { Runtime.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Runtime.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target as GameObject;
@@ -68,8 +66,6 @@ namespace UnityEngine {
 			Object[] found = FindObjectsOfType(type);
 			return found.Length > 0 ? found[0] : null;
 		}
-
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
 		// Active scene objects and their components only, as in Unity.
 		public static Object[] FindObjectsOfType(Type type) {
@@ -99,7 +95,8 @@ namespace UnityEngine {
 			GameObject sourceObject = original as GameObject;
 			if (sourceObject == null && original is Component) sourceObject = ((Component)original).gameObject;
 			if (sourceObject == null) {
-				Object copy = (Object)MemberwiseCopy(original);
+				Object copy = original is Material ? new Material((Material)original) : (Object)MemberwiseCopy(original);
+				copy.NewInstanceId();
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
@@ -172,7 +169,9 @@ namespace UnityEngine {
 			if (type.IsArray) return type.GetArrayRank() == 1 && IsSerializableType(type.GetElementType());
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(type.GetGenericArguments()[0]);
 			if (type.IsValueType) return type.Namespace == "UnityEngine" || type.IsSerializable;
-			return type.IsSerializable && !type.IsGenericType && !type.IsAbstract && type.Assembly != typeof(object).Assembly;
+			string assembly = type.Assembly.GetName().Name;
+			bool library = assembly.StartsWith("System") || assembly == "mscorlib" || assembly == "netstandard";
+			return type.IsSerializable && !type.IsGenericType && !type.IsAbstract && !library;
 		}
 
 		static void CopyFields(Object source, Object target, Dictionary<Object, Object> map) {

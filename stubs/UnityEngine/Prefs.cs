@@ -25,6 +25,14 @@ namespace UnityEngine.Internal {
 	}
 }
 
+namespace UnityEngine.Internal {
+	public static class Logs {
+		// Called for every Debug.Log* (and every exception a script throws into the engine), besides the
+		// game's own Application.RegisterLogCallback handler: lets the Player and tests watch the log.
+		public static Application.LogCallback Listener;
+	}
+}
+
 namespace UnityEngine {
 	public static class Debug {
 		public static void Log(object message) { Write(LogType.Log, message); }
@@ -35,11 +43,6 @@ namespace UnityEngine {
 		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
 		public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
-		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void Break() { }
 
 		static void Write(LogType type, object message) {
 			string condition;
@@ -50,14 +53,16 @@ namespace UnityEngine {
 				stackTrace = exception.StackTrace ?? string.Empty;
 			} else {
 				condition = message == null ? "Null" : message.ToString();
-				if (Application.logCallback != null || Application.logCallbackThreaded != null) stackTrace = new StackTrace(2, false).ToString();
+				if (Application.logCallback != null || Application.logCallbackThreaded != null || Internal.Logs.Listener != null) stackTrace = new StackTrace(2, false).ToString();
 			}
 			string prefix = type == LogType.Log ? string.Empty : "[" + type + "] ";
 			lock (Console.Out) {
 				Console.WriteLine(prefix + condition);
 				if (exception != null) Console.WriteLine(stackTrace);
 			}
-			LogCallback handler = Application.logCallback;
+			Application.LogCallback handler = Internal.Logs.Listener;
+			if (handler != null) handler(condition, stackTrace, type);
+			handler = Application.logCallback;
 			if (handler != null) handler(condition, stackTrace, type);
 			handler = Application.logCallbackThreaded;
 			if (handler != null) handler(condition, stackTrace, type);

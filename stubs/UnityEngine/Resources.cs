@@ -74,14 +74,15 @@ namespace UnityEngine {
 			return Assets.Blank(type, Path.GetFileName(path));
 		}
 
+		// Any file whose path below a root, without extension, matches (ignoring case, as Unity does).
 		static TextAsset LoadText(string path) {
 			foreach (string root in ResourceFolders.Roots) {
-				string full = Path.Combine(root, path);
-				string dir = Path.GetDirectoryName(full);
-				if (!Directory.Exists(dir)) continue;
-				foreach (string file in Directory.GetFiles(dir, Path.GetFileName(full) + ".*")) {
-					if (file.EndsWith(".meta") || Path.GetFileNameWithoutExtension(file) != Path.GetFileName(full)) continue;
-					return TextAsset.FromFile(file);
+				if (!Directory.Exists(root)) continue;
+				foreach (string file in Directory.EnumerateFiles(root, "*", SearchOption.AllDirectories)) {
+					if (file.EndsWith(".meta")) continue;
+					string relative = Path.GetRelativePath(root, file).Replace('\\', '/');
+					if (string.Equals(relative.Substring(0, relative.Length - Path.GetExtension(relative).Length), path, StringComparison.OrdinalIgnoreCase))
+						return TextAsset.FromFile(file);
 				}
 			}
 			return null;
@@ -148,8 +149,6 @@ namespace UnityEngine {
 
 		public virtual int width { get { return widthValue; } set { widthValue = value; } }
 		public virtual int height { get { return heightValue; } set { heightValue = value; } }
-		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; }
 	}
 
 	public class Texture2D : Texture {
@@ -189,7 +188,6 @@ namespace UnityEngine {
 			heightValue = height;
 		}
 
-		public void Apply() { }
 	}
 
 	public class Shader : Object {
@@ -216,7 +214,6 @@ namespace UnityEngine {
 			name = source.name;
 			renderQueue = source.renderQueue;
 			mainTextureOffset = source.mainTextureOffset;
-			mainTextureScale = source.mainTextureScale;
 			foreach (KeyValuePair<string, Color> p in source.colors) colors[p.Key] = p.Value;
 			foreach (KeyValuePair<string, float> p in source.floats) floats[p.Key] = p.Value;
 			foreach (KeyValuePair<string, Texture> p in source.textures) textures[p.Key] = p.Value;
@@ -225,7 +222,6 @@ namespace UnityEngine {
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; }
 		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; }
 
 		public Color color {
 			get { return GetColor("_Color"); }

@@ -13,6 +13,11 @@ namespace UnityEngine.Internal {
 		// It runs inside Build, so Awake/OnEnable come after it returns, with placeholders filled in, as in Unity.
 		public static Action<string> Builder;
 
+		// All root objects of the scene, active or not (for the Player's paths and screen listing).
+		public static GameObject[] Roots() {
+			return Array.FindAll(Runtime.SceneObjects(), go => go.transform.parent == null);
+		}
+
 		// Scene names in build order: gives Application.loadedLevel and the OnLevelWasLoaded(int) argument.
 		public static List<string> BuildOrder = new List<string>();
 
@@ -40,16 +45,12 @@ namespace UnityEngine.Internal {
 		// Runs `build` (which creates scene objects) with Awake/OnEnable held back; then fills the
 		// placeholders of the new objects and runs their Awake/OnEnable. For scene objects built outside Load.
 		public static void Build(Action build) {
-			int before = Runtime.ObjectCount;
+			HashSet<GameObject> before = new HashSet<GameObject>(Runtime.SceneObjects());
 			Runtime.deferDepth++;
 			try {
 				build();
-				List<GameObject> roots = new List<GameObject>();
-				for (int i = before; i < Runtime.ObjectCount; i++) {
-					GameObject go = Runtime.ObjectAt(i);
-					if (!go.destroyed && go.transform.parent == null) roots.Add(go);
-				}
-				foreach (GameObject root in roots) Placeholders.Fill(root);
+				foreach (GameObject go in Runtime.SceneObjects())
+					if (!before.Contains(go) && go.transform.parent == null) Placeholders.Fill(go);
 			} finally {
 				Runtime.deferDepth--;
 			}
@@ -60,7 +61,7 @@ namespace UnityEngine.Internal {
 	public static class Prefabs {
 		// Set by the Player: Resources path (as the code passes it, e.g. "HUD/CardInfoPopup") -> builder of the prefab.
 		// Resources.Load builds each prefab once (through Create) and returns the same asset afterwards.
-		public static Dictionary<string, Func<GameObject>> Table = new Dictionary<string, Func<GameObject>>();
+		public static Dictionary<string, Func<GameObject>> Table = new Dictionary<string, Func<GameObject>>(StringComparer.OrdinalIgnoreCase);
 
 		// Builds a prefab asset: objects created inside are not in the scene and get no Awake/Start/Update;
 		// placeholders are filled. Instantiate of the result gives live copies.
@@ -97,11 +98,12 @@ namespace UnityEngine.Internal {
 		public static void Fill(GameObject root) { Fill(root, 0); }
 
 		static void Fill(GameObject go, int depth) {
+			Transform[] children = go.transform.children.ToArray();
 			foreach (Component c in go.components.ToArray()) {
 				MonoBehaviour script = c as MonoBehaviour;
 				if (script != null) FillFields(script, depth);
 			}
-			foreach (Transform child in go.transform.children.ToArray()) Fill(child.gameObject, depth);
+			foreach (Transform child in children) Fill(child.gameObject, depth);
 		}
 
 		static void FillFields(MonoBehaviour script, int depth) {
@@ -139,19 +141,14 @@ namespace UnityEngine.Internal {
 }
 
 namespace UnityEngine {
-	public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
 	public class AsyncOperation : YieldInstruction {
 		static readonly List<KeyValuePair<AsyncOperation, string>> pendingLoads = new List<KeyValuePair<AsyncOperation, string>>();
 
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; }
 
 		internal static AsyncOperation LoadLater(string level) {
 			AsyncOperation op = new AsyncOperation();
-			op.allowSceneActivation = true;
 			pendingLoads.Add(new KeyValuePair<AsyncOperation, string>(op, level));
 			return op;
 		}
@@ -170,6 +167,8 @@ namespace UnityEngine {
 	}
 
 	public static class Application {
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
 		internal static LogCallback logCallback;
 		internal static LogCallback logCallbackThreaded;
 
@@ -179,10 +178,8 @@ namespace UnityEngine {
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isWebPlayer { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static string absoluteURL { get { return string.Empty; } }
-		public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data"); } }
-		public static string persistentDataPath { get { return Path.GetTempPath(); } }
+		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar); } }
 		public static int targetFrameRate { get; set; }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }

@@ -31,7 +31,7 @@ namespace UnityEngine {
 				if (parentTransform != null) parentTransform.children.Remove(this);
 				parentTransform = newParent;
 				if (newParent != null) newParent.children.Add(this);
-				gameObject.isAsset = newParent != null && newParent.gameObject.isAsset;
+				if (newParent != null && newParent.gameObject.isAsset != gameObject.isAsset) Runtime.SetAsset(gameObject, newParent.gameObject.isAsset);
 			});
 			if (worldPositionStays) {
 				position = worldPosition;
@@ -54,16 +54,6 @@ namespace UnityEngine {
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
-		public bool IsChildOf(Transform parent) {
-			for (Transform t = this; t != null; t = t.parentTransform)
-				if (t == parent) return true;
-			return false;
-		}
-
-		public void DetachChildren() {
-			foreach (Transform child in children.ToArray()) child.parent = null;
-		}
 
 		// A name, or a path of names separated by '/', below this transform (inactive children included).
 		public Transform Find(string name) {
@@ -131,7 +121,6 @@ namespace UnityEngine {
 		public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
 
 		public Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
 		public Vector3 InverseTransformPoint(Vector3 point) {
 			Vector3 local = Quaternion.Inverse(rotation) * (point - position);
@@ -139,12 +128,9 @@ namespace UnityEngine {
 			return new Vector3(Divide(local.x, s.x), Divide(local.y, s.y), Divide(local.z, s.z));
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
 		public void Rotate(Vector3 eulerAngles) { localRotationValue = localRotationValue * Quaternion.Euler(eulerAngles); }
 		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
-
-		public void Translate(Vector3 translation) { position += rotation * translation; }
 
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 

@@ -43,8 +43,9 @@ namespace UnityEngine.Internal {
 }
 
 namespace UnityEngine {
+	// Redirects are not followed, so no address outside the mapping is reached.
 	public sealed class WWW : IDisposable {
-		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, AllowAutoRedirect = true });
+		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, AllowAutoRedirect = false });
 		static readonly List<WWW> inFlight = new List<WWW>();
 
 		readonly Task<HttpResponseMessage> request;
@@ -126,7 +127,6 @@ namespace UnityEngine {
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? string.Empty); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s ?? string.Empty); }
 
 		// Called by the player loop at the start of every frame: waits for the requests in flight (up to
 		// PlayerLoop.WebTimeout real seconds after each started) and marks them done.

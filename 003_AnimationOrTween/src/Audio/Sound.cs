@@ -10,6 +10,7 @@ namespace Audio
 		protected bool		_IsLocal;
 		protected float		_Volume;
 		protected bool		_IsBGM;
+		protected bool		_IsLooped;
 		
 		// Sound() : default constructor
 		public Sound()
@@ -53,6 +54,7 @@ namespace Audio
 			_Volume		= sound._Volume;
 			_IsLocal	= sound._IsLocal;
 			_IsBGM 		= sound._IsBGM;
+			_IsLooped	= sound._IsLooped;
 			return this;
 		}
 		
@@ -63,6 +65,7 @@ namespace Audio
 			_Volume = 1.0f;
 			_IsLocal = false;
 			_IsBGM = false;
+			_IsLooped = false;
 		}
 		
 		// Resource
@@ -99,6 +102,19 @@ namespace Audio
 			set { _IsBGM = value; }
 		}
 		
+		// IsLooped : the sound repeats until its object is destroyed
+		public bool isLooped
+		{
+			get { return _IsLooped; }
+			set { _IsLooped = value; }
+		}
+
+		public bool loop
+		{
+			get { return _IsLooped; }
+			set { _IsLooped = value; }
+		}
+
 		// Operator - Convert object to audio clip	
 		public static AudioClip operator ~ (Sound sound)
 		{

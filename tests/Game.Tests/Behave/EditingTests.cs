@@ -2,7 +2,7 @@ using Behave.NewAssets;
 using Xunit;
 using Action = Behave.NewAssets.Action;
 
-namespace Game.Tests.Behave
+namespace Game.Tests
 {
 	public class EditingTests
 	{
@@ -19,9 +19,9 @@ namespace Game.Tests.Behave
 		public void FormNewTreeMovesTheSubtreeAndLeavesAReference()
 		{
 			Tree tree = NewTree(out Selector root);
-			Sequence branch = new Sequence(tree) { Position = new Point(120, 300) };
+			Sequence branch = new Sequence(tree) { Position = new Behave.NewAssets.Point(120, 300) };
 			new Connection(root, branch);
-			Action leaf = new Action(tree) { Name = "Leaf", Position = new Point(150, 400) };
+			Action leaf = new Action(tree) { Name = "Leaf", Position = new Behave.NewAssets.Point(150, 400) };
 			new Connection(branch, leaf);
 
 			Tree formed = Component.FormNewTree(branch);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Behave.Runtime;
 using Xunit;
 
-namespace Game.Tests.Behave
+namespace Game.Tests
 {
 	public class EnemyTreeTests
 	{

@@ -4,7 +4,7 @@ using Behave.NewAssets;
 using Xunit;
 using Action = Behave.NewAssets.Action;
 
-namespace Game.Tests.Behave
+namespace Game.Tests
 {
 	public class LibraryTests
 	{

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The speech balloon over a unit; BaseUnit shows and hides its GameObject.
+/// </summary>
+public class BalloonFiller : MonoBehaviour {
+}

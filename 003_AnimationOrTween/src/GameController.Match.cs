@@ -1,0 +1,371 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// GameController members that the match's other parts call (commands, units, HUD, AI).
+/// </summary>
+public partial class GameController
+{
+	/// <summary>
+	/// How a card came to the player: from the deck or as an extra card.
+	/// </summary>
+	public enum GainType
+	{
+		Deck,
+		Extra
+	}
+
+	#region Mode checks
+
+	/// <summary>
+	/// True while the match scene runs.
+	/// </summary>
+	public static bool IsGame() {
+		return _instance != null;
+	}
+
+	/// <summary>
+	/// The scene was opened without a game mode (e.g. straight from the editor).
+	/// </summary>
+	public static bool IsStandAlone {
+		get { return gameMode == GameMode.None; }
+	}
+
+	/// <summary>
+	/// An online match is being played (abilities then check their turn limits against the
+	/// server's turn number).
+	/// </summary>
+	public static bool IsPlaying() {
+		return IsOnlineGame() && _instance != null && _instance.CurrentGameState == GameState.Playing;
+	}
+
+	public static bool IsChallengeMode {
+		get { return gameMode == GameMode.Challenge; }
+	}
+
+	public static bool TutorialEnabledInGame() {
+		return gameMode == GameMode.Tutorial;
+	}
+
+	public static bool IsSinglePlayerGameMode() {
+		return gameMode == GameMode.Challenge || gameMode == GameMode.Tutorial;
+	}
+
+	public static bool IsLocalGame() {
+		return !IsOnlineGame();
+	}
+
+	/// <summary>
+	/// An online game of the local player (there is no spectating).
+	/// </summary>
+	public static bool IsOwnGame() {
+		return IsOnlineGame();
+	}
+
+	/// <summary>
+	/// Turns go to the game's server (online games); local games submit at once.
+	/// </summary>
+	public static bool UseServerTurnSubmission() {
+		return IsOnlineGame();
+	}
+
+	public static bool IsTimerBased() {
+		return IsOnlineGame() && onlineGameMode == OnlineGameMode.Blitz;
+	}
+
+	public static bool EnableBlitz() {
+		return true;
+	}
+
+	/// <summary>
+	/// An online match that is not a ranked blitz match.
+	/// </summary>
+	public static bool FriendlyMatchMaking() {
+		return IsOnlineGame() && onlineGameMode != OnlineGameMode.Blitz;
+	}
+
+	/// <summary>
+	/// The match scene was entered again to go on with a live (blitz) match.
+	/// </summary>
+	public static bool WasResumed() {
+		return IsTimerBased() && _instance != null && _instance._isRealTimeReplay;
+	}
+
+	public static bool IsInReplayMode {
+		get { return _instance != null && _instance.IsReplaying(); }
+	}
+
+	public static bool IsEmptyReplayList {
+		get { return _instance == null || _instance.blitzReplayActions.Count == 0; }
+	}
+
+	/// <summary>
+	/// Facebook sign-in is not available here: never signed in.
+	/// </summary>
+	public static bool IsConnectedToFacebook() {
+		return false;
+	}
+
+	public static bool IsCraftCardPanelActive() {
+		return false;
+	}
+
+	public static bool ReektMode() {
+		return false;
+	}
+
+	/// <summary>
+	/// While turns are replayed with the replay skipped, the game logic runs without animation.
+	/// </summary>
+	public static bool IsReplayingCachedLogic() {
+		return _instance != null && _instance.isCachedGameLogic;
+	}
+
+	public bool isCachedGameLogic {
+		get { return _isReplaying && SkipReplay; }
+	}
+
+	#endregion
+
+	#region Match state
+
+	public bool IsGameOver() {
+		return CurrentGameState == GameState.Won || CurrentGameState == GameState.Lost;
+	}
+
+	public bool IsGameFinished() {
+		return IsGameOver();
+	}
+
+	public bool CheckEndGame() {
+		return IsGameOver();
+	}
+
+	public bool IsFighting() {
+		return CurrentGameState == GameState.Playing;
+	}
+
+	public int numberOfActionPerformedOrPlayingThisTurn {
+		get { return GetDoableCount(); }
+	}
+
+	public int GetActionPointsLeft() {
+		return GetMaxCountDoableActions();
+	}
+
+	/// <summary>
+	/// Rounds played: both sides taking one turn makes a round; 0 at the start.
+	/// </summary>
+	public int GetRoundCounter() {
+		return Mathf.Max(CurrentTurnNumber(), 0) / 2;
+	}
+
+	/// <summary>
+	/// Turns stored for this match (the turns that can be reverted).
+	/// </summary>
+	public int GetCurrentCarouselEntryCount() {
+		return undoActions.Count;
+	}
+
+	/// <summary>
+	/// Nothing has been done this turn yet.
+	/// </summary>
+	public bool CheckForApplyModification() {
+		return GetDoableCount() == 0;
+	}
+
+	/// <summary>
+	/// Cards in hand that have not been used this turn.
+	/// </summary>
+	public bool AreThereCardsInDeckIdle() {
+		return CurrentDeck != null && CurrentDeck.GetDrawableCards().Count > 0;
+	}
+
+	/// <summary>
+	/// The actions of the replayed turn are still running.
+	/// </summary>
+	public bool ActionsFromCurrentCommand() {
+		return _isReplaying && _currentTurn != null && _currentTurn.LastUndoableAction != null && _currentTurn.LastUndoableAction.executing;
+	}
+
+	/// <summary>
+	/// The AI still has units to act with and actions left this turn; 0 ends its turn.
+	/// </summary>
+	public int GetRemainingUnitCount() {
+		if(GetMaxCountDoableActions() <= 0)
+			return 0;
+		return BaseUnit.GetAllUnits().FindAll(unit => unit.team == CurrentTeam && unit.IsAlive && unit is BaseCharacter).Count;
+	}
+
+	public string GetCurrentStateName() {
+		return _fsa.GetCurrentStateName();
+	}
+
+	public bool CanBeDragged() {
+		return AllowCardSelection && !IsBusy();
+	}
+
+	#endregion
+
+	/// <summary>
+	/// Online games can be continued from the match scene (next game, rematch).
+	/// </summary>
+	public static bool CanPlayGames() {
+		return IsOnlineGame();
+	}
+
+	// Obfuscated names kept as CharacterAnimation calls them: undoing (animations jump to their
+	// end) and the game paused.
+	public bool c68e48af779915e65e8760678fbc8611b() {
+		return IsUndoing();
+	}
+
+	public static bool ca120d6f878a62cec7f0508c1ef34a0db() {
+		return IsGamePause();
+	}
+
+	#region HUD queries
+
+	private bool _isTurnAutoSubmitted;
+
+	/// <summary>
+	/// The scene is ready: the match runs and the grid has finished loading.
+	/// </summary>
+	public static bool IsLoaded() {
+		return _instance != null && GridManager.Instance != null && !GridManager.Instance.Grid.IsLoading;
+	}
+
+	/// <summary>
+	/// No turn of this match was submitted automatically (blitz time-out).
+	/// </summary>
+	public bool AllTurnsSentManually() {
+		return !_isTurnAutoSubmitted;
+	}
+
+	/// <summary>
+	/// The opening rounds option applies to online matches.
+	/// </summary>
+	public bool FirstTurnsOptions() {
+		return IsOnlineGame();
+	}
+
+	/// <summary>
+	/// Starts the current round again: the turn is reverted.
+	/// </summary>
+	public void DoRebeginRound() {
+		RequestRevertTurn();
+	}
+
+	/// <summary>
+	/// Lets the AI side finish its turn after the game was decided.
+	/// </summary>
+	public void ContinueToEnemyTurn() {
+		if(IsAITurn)
+			OnEndTurnClick();
+	}
+
+	/// <summary>
+	/// An online match whose state is being fetched again from the server.
+	/// </summary>
+	public bool IsInterruptedGame() {
+		return IsOnlineGame() && _isCheckingCurrentGame;
+	}
+
+	/// <summary>
+	/// A blitz match that waits for the opponent's moves.
+	/// </summary>
+	public bool HasOpponentConnectionProblem() {
+		return IsTimerBased() && _isWaitingBlitzMoves;
+	}
+
+	public bool IsRealTimeGameLoadingFinished() {
+		return !_isWaitingBlitzMoves;
+	}
+
+	public int GetCountOfCommandPoints() {
+		return GetMaxCountDoableActions();
+	}
+
+	/// <summary>
+	/// The next online game is known and can be loaded.
+	/// </summary>
+	public bool NeedToCreateNewGame() {
+		return _nextGameReference != null;
+	}
+
+	public bool IsRightMove() {
+		return IsMyTurn();
+	}
+
+	public bool IsWaitingForNewGame() {
+		return _isCheckingCurrentGame;
+	}
+
+	/// <summary>
+	/// The turn reached in a tutorial (0 outside tutorials).
+	/// </summary>
+	public int FTUEIndex {
+		get { return gameMode == GameMode.Tutorial ? numberCurrentTurn : 0; }
+	}
+
+	/// <summary>
+	/// Hot seat: the next player has taken the device; the turn starts.
+	/// </summary>
+	public void StartCheckForNewCommand() {
+		StartTurn();
+	}
+
+	/// <summary>
+	/// Submits the turn (the finished game's last turn included).
+	/// </summary>
+	public void SimpleSend() {
+		OnEndTurnClick();
+	}
+
+	/// <summary>
+	/// Records the challenge's result (goals, stars, progress).
+	/// </summary>
+	public void SendChallengeScore() {
+		CheckTutorialGoals();
+	}
+
+	/// <summary>
+	/// A card of the opponent was revealed: the card views refresh.
+	/// </summary>
+	public void SendCardUsageUpdate(CardView view) {
+		Messenger.Broadcast("OnCardsInHandChanged");
+	}
+
+	/// <summary>
+	/// A card is selected, so the trash (discard) can take it.
+	/// </summary>
+	public bool TrashSelected() {
+		return SelectedCard != null && !IsBusy();
+	}
+
+	public void SwitchMouseTilesHighlightingOff() {
+		MassUnselectedTiles();
+	}
+
+	/// <summary>
+	/// The player is submitting the turn.
+	/// </summary>
+	public bool IsPassing() {
+		return IsGameSubmiting();
+	}
+
+	#endregion
+
+	/// <summary>
+	/// The name the achievements and statistics counters use to run their counter commands
+	/// (see PerformCommand).
+	/// </summary>
+	public void AddCommandToStep(GameCommand command) {
+		PerformCommand(command);
+	}
+
+	public void RegisterCommandToServer(GameCommand command) {
+		PerformCommand(command);
+	}
+}

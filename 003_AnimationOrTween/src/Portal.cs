@@ -1,0 +1,7 @@
+
+/// <summary>
+/// A portal on the field.
+/// </summary>
+public class Portal : BaseUnit
+{
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+
+/// <summary>
+/// The shop grids: each grid is built the first time it is needed; later calls refresh the
+/// entries from the current products (boosters are rebuilt each time).
+/// </summary>
+public partial class StoreForm
+{
+	private void UpdateTeamsGrid()
+	{
+		if (gridTeamsHandle.size == 0)
+		{
+			HandleTeamsGrid();
+			return;
+		}
+		foreach (GameObject team in gridTeamsHandle)
+		{
+			team.GetComponent<StoreTeamPrefab>().Init();
+		}
+		gridTeams.repositionNow = true;
+	}
+
+	private void UpdateBoostersGrid()
+	{
+		HandleBoostersGrid();
+	}
+
+	private void UpdateAvatarsGrid()
+	{
+		if (gridAvatarsHandle.size == 0)
+		{
+			HandleAvatarsGrid();
+		}
+		else
+		{
+			foreach (GameObject avatar in gridAvatarsHandle)
+			{
+				avatar.GetComponent<StoreAvatarsPrefab>().UpdateUIWithProduct();
+			}
+		}
+		gridAvatars.repositionNow = true;
+	}
+
+	private void UpdateFeaturesGrid()
+	{
+		if (gridFeaturesHandle.size == 0)
+		{
+			HandleFeaturesGrid();
+		}
+		else
+		{
+			foreach (GameObject feature in gridFeaturesHandle)
+			{
+				feature.GetComponent<StoreFeaturePrefab>().UpdateUIWithProduct();
+			}
+		}
+		gridFeatures.repositionNow = true;
+	}
+}
