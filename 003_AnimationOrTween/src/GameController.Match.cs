@@ -190,12 +190,15 @@ public partial class GameController
 	}
 
 	/// <summary>
-	/// The AI still has units to act with and actions left this turn; 0 ends its turn.
+	/// Units of the side to play that can still act (an ability of theirs can target some tile),
+	/// while actions are left this turn; 0 ends the AI's turn.
 	/// </summary>
 	public int GetRemainingUnitCount() {
-		if(GetMaxCountDoableActions() <= 0)
+		if(GetMaxCountDoableActions() <= 0 || GridManager.Instance == null)
 			return 0;
-		return BaseUnit.GetAllUnits().FindAll(unit => unit.team == CurrentTeam && unit.IsAlive && unit is BaseCharacter).Count;
+		List<Tile> tiles = GridManager.Instance.Grid.GetCells();
+		return BaseUnit.GetAllUnits().FindAll(unit => unit.team == CurrentTeam && unit.IsAlive && !unit.IsMarkedAsRemoved
+			&& !(unit is VictoryUnit) && tiles.Exists(tile => tile.Enabled && unit.CanExecuteAbilities(tile))).Count;
 	}
 
 	public string GetCurrentStateName() {

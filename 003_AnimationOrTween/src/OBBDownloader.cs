@@ -31,7 +31,7 @@ public class OBBDownloader : MonoBehaviour {
 			Destroy(gameObject);
         }
 		
-		// Loading starts true; on non-Android or missing storage it is never cleared.
+		// Loading starts true; Start clears it once the OBB is there, or at once off Android.
 		IsLoading = true;
 	}
 	
@@ -65,6 +65,10 @@ public class OBBDownloader : MonoBehaviour {
 				print("OBB exist");
 				IsLoading = false;
 			}
+		}
+		else
+		{
+			IsLoading = false;
 		}
 	}
 }

@@ -90,8 +90,8 @@ namespace UnityEngine.Internal {
 	// (public or [SerializeField], not static) on the scripts below `root` gets: for GameObject or component
 	// types, a blank child GameObject named after the field (with that component); for assets (clip, texture,
 	// material, font, ...), a blank asset. Null arrays/lists become empty and null strings "", as Unity's
-	// deserialization leaves them. Only the game's scripts are filled (in the outside libraries' scripts a
-	// null reference usually means "use the default").
+	// deserialization leaves them. In the outside libraries' scripts only the assets are filled (there a
+	// null reference to an object usually means "use the default").
 	public static class Placeholders {
 		const int MaxDepth = 3;
 
@@ -108,11 +108,12 @@ namespace UnityEngine.Internal {
 
 		static void FillFields(MonoBehaviour script, int depth) {
 			string assembly = script.GetType().Assembly.GetName().Name;
-			if (assembly == "UnityEngine" || assembly == "Plugins") return;
+			if (assembly == "UnityEngine") return;
 			foreach (FieldInfo f in Cloner.SerializedFields(script.GetType(), typeof(MonoBehaviour))) {
 				if (f.Name.StartsWith("<")) continue;
 				object value = f.GetValue(script);
 				Type type = f.FieldType;
+				if (assembly == "Plugins" && (!typeof(Object).IsAssignableFrom(type) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) continue;
 				if (value is Object ? (Object)value != null : value != null) continue;
 				if (type == typeof(string)) f.SetValue(script, string.Empty);
 				else if (type.IsArray) f.SetValue(script, Array.CreateInstance(type.GetElementType(), 0));
