@@ -362,7 +362,7 @@ public partial class ChallengeForm : MonoBehaviour
 		}
 		
 		// A false result only logs. No popup is shown to the player.
-		if (!NetworkController.Instance.GetNicknameCheckAvailable(this.username)) {
+		if (!NetworkController.Instance.OnSearchFriend(this.username)) {
 			DebugUtils.Log("server connection failed");
 		}
 		

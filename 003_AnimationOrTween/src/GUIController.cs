@@ -1015,7 +1015,7 @@ public class GUIController : MonoBehaviour
 
     public void ShowExtraCardsForm()
     {
-        ShopController.Instance.RequestSummary();
+        ShopController.Instance.RequestPing();
         ChangeView(ViewType.ExtraCards, true);
     }
 
@@ -1023,7 +1023,7 @@ public class GUIController : MonoBehaviour
     {
         if (!ShowLoginForm())
         {
-            ShopController.Instance.RequestSummary();
+            ShopController.Instance.RequestPing();
             ChangeView(ViewType.PowerCards, true);
             KontagentEventTracker.Instance.sendEventMessage("ViewPowerCards", new object[] { Platform.name });
             UpdateUserData();
@@ -1228,7 +1228,7 @@ public class GUIController : MonoBehaviour
             if (viewPath.Peek().viewType != ViewType.Profile)
             {
                 NetworkController.Instance.SendFetch();
-                ShopController.Instance.RequestSummary();
+                ShopController.Instance.RequestPing();
                 ChangeView(ViewType.Profile, true);
                 UpdateUserData();
             }
@@ -1255,12 +1255,12 @@ public class GUIController : MonoBehaviour
         // ping response choose Setup or SelectTeam.
         if (this.isAnyTeamBought())
         {
-            ShopController.Instance.RequestSummary();
+            ShopController.Instance.RequestPing();
             ChangeView(ViewType.Setup, true);
         }
         else
         {
-            ShopController.Instance.RequestSummary();
+            ShopController.Instance.RequestPing();
 
             this.waitForShopPing = true;
         }
@@ -1272,13 +1272,13 @@ public class GUIController : MonoBehaviour
 
         if (this.isAnyTeamBought())
         {
-            ShopController.Instance.RequestSummary();
+            ShopController.Instance.RequestPing();
             ChangeView(ViewType.Setup, true);
             Messenger.Broadcast("OnSetupFormShow");
         }
         else
         {
-            ShopController.Instance.RequestSummary();
+            ShopController.Instance.RequestPing();
 
             this.waitForShopPing = true;
         }
@@ -1472,7 +1472,7 @@ public class GUIController : MonoBehaviour
             PopupStack.Instance.ShowPopUp(popup, callback, null, null);
         }
 
-        ShopController.Instance.RequestSummary();
+        ShopController.Instance.RequestPing();
     }
 
     void OnBlitzPingWait(int time)
@@ -1693,7 +1693,7 @@ public class GUIController : MonoBehaviour
         if (!ShowLoginForm())
         {
             ChangeView(ViewType.Shop, true);
-            ShopController.Instance.RequestSummary();
+            ShopController.Instance.RequestPing();
         }
     }
 

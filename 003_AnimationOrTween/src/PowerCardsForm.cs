@@ -39,7 +39,7 @@ public class PowerCardsForm : MonoBehaviour
 
     void OnProducts()
     {
-        ShopController.Instance.RequestUSUProfile();
+        ShopController.Instance.RequestSummary();
     }
 
     void InitCardsForm()

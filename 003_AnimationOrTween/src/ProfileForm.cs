@@ -142,7 +142,7 @@ public partial class ProfileForm : MonoBehaviour
 
 	void OnProducts()
 	{
-		ShopController.Instance.RequestUSUProfile();
+		ShopController.Instance.RequestSummary();
 	}
 
 
