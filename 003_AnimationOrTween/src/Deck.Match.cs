@@ -18,11 +18,12 @@ public partial class Deck
 	}
 
 	/// <summary>
-	/// A deck for a scripted game (tutorial, challenge); its cards are loaded by the caller.
+	/// A deck for a scripted game (tutorial, challenge): the player's team base deck, whose cards
+	/// are the templates the caller loads the game's cards from (GameData2.CreateNewDeck).
 	/// </summary>
 	public static Deck CreateNewDeck(int initialActions)
 	{
-		return CreateEmptyDeck(GameController.TeamId1);
+		return CreateBaseDeck(GameController.TeamId1);
 	}
 
 	/// <summary>

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The shop grids: each grid is built the first time it is needed; later calls refresh the
-/// entries from the current products (boosters are rebuilt each time).
+/// The shop grids: each grid is built the first time it is needed; later calls show the entries
+/// again from the current products, with their visibility rules (boosters are rebuilt each time).
 /// </summary>
 public partial class StoreForm
 {
@@ -35,7 +35,7 @@ public partial class StoreForm
 		{
 			foreach (GameObject avatar in gridAvatarsHandle)
 			{
-				avatar.GetComponent<StoreAvatarsPrefab>().UpdateUIWithProduct();
+				avatar.GetComponent<StoreAvatarsPrefab>().Show();
 			}
 		}
 		gridAvatars.repositionNow = true;
@@ -51,7 +51,7 @@ public partial class StoreForm
 		{
 			foreach (GameObject feature in gridFeaturesHandle)
 			{
-				feature.GetComponent<StoreFeaturePrefab>().UpdateUIWithProduct();
+				feature.GetComponent<StoreFeaturePrefab>().Show();
 			}
 		}
 		gridFeatures.repositionNow = true;

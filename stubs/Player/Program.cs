@@ -63,7 +63,10 @@ namespace StandInPlayer
 		/// <summary>Runs one typed line, then lets the game run on.</summary>
 		public static void Tap(string line)
 		{
-			string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			// A path with spaces in it is written in double quotes: click "Grid/Hex - (2, 3)".
+			string[] words = line.Trim().StartsWith("click \"") || line.Trim().StartsWith("send \"") || line.Trim().StartsWith("type \"")
+				? QuotedPath(line.Trim())
+				: line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) { return; }
 			switch (words[0])
 			{
@@ -88,6 +91,14 @@ namespace StandInPlayer
 					throw new ArgumentException("unknown tap: " + words[0]);
 			}
 			PlayerLoop.RunSeconds(SettleSeconds);
+		}
+
+		static string[] QuotedPath(string line)
+		{
+			int open = line.IndexOf('"'), close = line.IndexOf('"', open + 1);
+			string rest = line.Substring(close + 1).Trim();
+			string path = line.Substring(open + 1, close - open - 1);
+			return rest.Length > 0 ? new[] { line.Substring(0, open).Trim(), path, rest } : new[] { line.Substring(0, open).Trim(), path };
 		}
 
 		/// <summary>The active object at a path such as "GUI/viewLogin/Submit" (the first object of that name, path or not).</summary>

@@ -95,6 +95,9 @@ namespace UnityEngine.Internal {
 	public static class Placeholders {
 		const int MaxDepth = 3;
 
+		// Fields ("Type.field") that the scenes leave empty, because the code sets them at run time: not filled.
+		public static HashSet<string> Skip = new HashSet<string>();
+
 		public static void Fill(GameObject root) { Fill(root, 0); }
 
 		static void Fill(GameObject go, int depth) {
@@ -110,7 +113,7 @@ namespace UnityEngine.Internal {
 			string assembly = script.GetType().Assembly.GetName().Name;
 			if (assembly == "UnityEngine") return;
 			foreach (FieldInfo f in Cloner.SerializedFields(script.GetType(), typeof(MonoBehaviour))) {
-				if (f.Name.StartsWith("<")) continue;
+				if (f.Name.StartsWith("<") || Skip.Contains(f.DeclaringType.Name + "." + f.Name)) continue;
 				object value = f.GetValue(script);
 				Type type = f.FieldType;
 				if (assembly == "Plugins" && (!typeof(Object).IsAssignableFrom(type) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) continue;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
@@ -9,8 +8,8 @@ using UnityEngine.Internal;
 namespace Game.Tests
 {
 	/// <summary>
-	/// A fresh start for a test: the engine's loop and PlayerPrefs emptied, and when asked the server
-	/// stand-in on 127.0.0.1 (GAME_HOSTS set as the Player sets it) and the Player's first scene.
+	/// A fresh start for a test: the engine's loop and PlayerPrefs emptied; when asked, the server stand-in
+	/// on 127.0.0.1 (GAME_HOSTS set as the Player sets it) and the Player's scenes up to the main menu.
 	/// </summary>
 	public sealed class Play : IDisposable
 	{
@@ -27,7 +26,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_HOSTS", StandInPlayer.Program.Hosts(port));
 		}
 
-		/// <summary>Loads the data caches as the intro does.</summary>
+		/// <summary>Loads the data caches as the intro does; the tutorials and missions afresh (a logout empties them).</summary>
 		public static void LoadCaches()
 		{
 			AbilityCacheManager.Initialize();
@@ -36,6 +35,8 @@ namespace Game.Tests
 			GameMapCacheManager.Initialize();
 			ChallengesConfigCacheManager.Initialize();
 			TutorialsConfigCacheManager.Initialize();
+			TutorialsConfigCacheManager.Instance.Begin();
+			ChallengesConfigCacheManager.Instance.Restore();
 		}
 
 		/// <summary>An object with the component as a scene or prefab gives it: serialized fields filled before Awake.</summary>
@@ -53,27 +54,12 @@ namespace Game.Tests
 			PlayerLoop.RunSeconds(5f);
 		}
 
-		/// <summary>
-		/// The Player's main menu with the scene data its table does not give yet (needs/tests-found.txt):
-		/// the request blocker is a Popup, and the forms' references to the menu point at the menu's GUIController.
-		/// </summary>
+		/// <summary>The Player's main menu, with an empty menu history (GlobalController keeps it across scenes).</summary>
 		public GUIController MainMenu()
 		{
-			// The menu history outlives scenes (GlobalController): a test starts without one.
 			GlobalController.Instance.viewPath.Clear();
 			ToMainMenu();
-			GameObject blocker = PopupStack.Instance.blocker;
-			if (blocker.GetComponent<Popup>() == null) { blocker.AddComponent<Popup>(); }
-			GUIController gui = GameObject.Find("GUI").GetComponent<GUIController>();
-			foreach (MonoBehaviour form in gui.GetComponentsInChildren<MonoBehaviour>(true))
-			{
-				foreach (FieldInfo field in form.GetType().GetFields())
-				{
-					if (field.FieldType == typeof(GUIController)) { field.SetValue(form, gui); }
-					else if (field.FieldType == typeof(GameObject) && field.Name == "GUIController") { field.SetValue(form, gui.gameObject); }
-				}
-			}
-			return gui;
+			return GameObject.Find("GUI").GetComponent<GUIController>();
 		}
 
 		public void Dispose()

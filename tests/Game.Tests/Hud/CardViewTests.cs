@@ -8,14 +8,14 @@ namespace Game.Tests
 	{
 		readonly Play play = new Play();
 
-		public void Dispose()
-		{
-			play.Dispose();
-		}
-
 		public CardViewTests()
 		{
 			Play.LoadCaches();
+		}
+
+		public void Dispose()
+		{
+			play.Dispose();
 		}
 
 		[Fact]

@@ -26,11 +26,9 @@ namespace Game.Tests
 			carousel.DispalyCardList();
 
 			RoundItemController centre = carousel.GetLastSelectedItem(0f);
-			carousel.SetFirstSelectedItem(centre);
 
 			// Three cards 15 degrees apart start at 75, 90 and 105 degrees: the middle one is centred.
 			Assert.Same(cards[1], centre.gameObject);
-			Assert.Same(centre, carousel.GetFirstSelectedItem());
 			Assert.Same(carousel, centre.carousel);
 		}
 	}

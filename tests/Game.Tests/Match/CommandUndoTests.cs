@@ -3,6 +3,8 @@ using Xunit;
 
 namespace Game.Tests
 {
+	// Undo, which every match action rests on: each command gives back what it changed, and an action
+	// undoes its commands newest first.
 	public class CommandUndoTests
 	{
 		[Fact]

@@ -3,6 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
+	// The expression language of victory conditions, ability targets and tutorial scripts.
 	public class ExpressionEvalTests
 	{
 		static ExpressionEval Eval(string code)

@@ -3,6 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
+	// Moves and ranges on the hex board: neighbours, distances, and paths around closed tiles.
 	public class PathFinderTests
 	{
 		// A 5 x 5 board: even rows hold x 0..4, odd rows (shifted half a tile right) x 0..3.

@@ -14,8 +14,7 @@ namespace Game.Tests
 
 		public TutorialScriptActionTests()
 		{
-			ChallengesConfigCacheManager.Init();
-			TutorialsConfigCacheManager.Initialize();
+			Play.LoadCaches();
 			GameController.gameMode = GameMode.Tutorial;
 			GameController.MapUID = 100;
 			controller = new GameObject("GameController").AddComponent<GameController>();

@@ -6,7 +6,7 @@ namespace Game.Tests
 {
 	// The menu jobs through the Player's main scene and the server stand-in: J3 (a menu button opens its
 	// view, Back returns), J1 (sign up: the session is kept and a nickname is asked for), J5 (a new player's lobby),
-	// J6 (finding a player by nickname), J11 (buying a team with coins), J16 (the daily quests).
+	// J6 (finding a player by nickname), J11 (buying a team with coins), J14 (leaderboards), J16 (the daily quests).
 	public class MenuJobsTests
 	{
 		static void SignUp(string email)
@@ -144,6 +144,24 @@ namespace Game.Tests
 				string shown = profile.timerForDailyQuest.label.text;
 				PlayerLoop.RunSeconds(2f);
 				Assert.NotEqual(shown, profile.timerForDailyQuest.label.text);
+			}
+		}
+
+		[Fact]
+		public void TheLeaderboardListsTheNewPlayer()
+		{
+			using (Play play = new Play(true))
+			{
+				GUIController gui = play.MainMenu();
+				SignUp("jo@example.com", "jo");
+
+				Program.Tap("send GUI SM_ShowLeaderboards");
+				PlayerLoop.RunSeconds(3f);
+
+				LeaderboardsForm board = gui.viewLeaderboards.GetComponent<LeaderboardsForm>();
+				Assert.Equal(ViewType.Leaderboards, gui.viewPath.Peek().type);
+				Assert.Equal(1, board.leaderboardGrid.transform.childCount);
+				Assert.Contains("\"jo\"", Program.Screen());
 			}
 		}
 	}

@@ -1,10 +1,9 @@
 using UnityEngine;
-using UnityEngine.Internal;
 using Xunit;
 
 namespace Game.Tests
 {
-	// J19: the settings panel's music and sound switches show the saved options and write them back.
+	// J19: the settings panel's music switch shows the saved option and writes it back.
 	public class SettingsPanelTests
 	{
 		[Fact]
@@ -17,7 +16,7 @@ namespace Game.Tests
 			// As the panel's data wires it: the switch reports to the panel's SM_PlayMusic.
 			settings.buttonMusic.eventReceiver = settings.gameObject;
 			settings.buttonMusic.functionName = "SM_PlayMusic";
-			PlayerLoop.RunFrame();
+			UnityEngine.Internal.PlayerLoop.RunFrame();
 			Assert.True(settings.buttonMusic.isChecked);
 
 			settings.buttonMusic.gameObject.SendMessage("OnClick");
