@@ -10,8 +10,9 @@ public class AvatarPack : BaseProductConfig
 	[XmlElement("UID")]
 	public int uid;
 
-	[XmlElement("ProductCode")]
-	public string product_code = string.Empty;
+	/// <summary>The shop product of the pack: its SKU.</summary>
+	[XmlIgnore]
+	public string product_code { get { return sku; } }
 
 	[XmlElement("ConfigId")]
 	public string config_id = string.Empty;

@@ -46,6 +46,7 @@ public class LobbyResponse : CommonResponse
     public int serverId;
     public int grf;
     public int queued;
+    public int team;
     public string background_asset;
     public string profile_asset;
     public string overlay_asset;
@@ -97,6 +98,9 @@ public class LobbyResponse : CommonResponse
 
         if(json.Contains("tt")) 
             tt = (int) json["tt"];
+
+        if (json.Contains("team"))
+            team = (int)json["team"];
 
         // The server sends these flags as integers. Only exactly 1 counts as true, so 2 reads as
         // false.

@@ -258,6 +258,7 @@ public partial class NetworkController : MonoBehaviour
                 matchReference.serverId = response.serverId;
                 matchReference.grf = response.grf;
                 matchReference.queued = response.queued;
+                matchReference.team = response.team;
                 matchReference.message = response.message;
                 matchReference.displayMessage = response.displayMessage;
                 matchReference.worldUpdateMessage = response.worldUpdateMessage;

@@ -113,7 +113,7 @@ public static class ResourcesHelper
    {
       if (texture != null)
       {
-         texture.mainTexture = Load(path) as Texture2D;
+         texture.mainTexture = Load(path, typeof(Texture2D)) as Texture2D;
       }
    }
 

@@ -11,7 +11,7 @@ public class RotateState : ApplicableState {
     private float idleSelectTime = 0f;
 
     /// <summary>
-    /// Turn speed for the fallback turn that runs after the rotate animation ends.
+    /// Turn speed for the fallback turn of a character that has no rotate animation.
     /// </summary>
     public float DegreesPerSec = 270f;
 
@@ -33,10 +33,10 @@ public class RotateState : ApplicableState {
         ((BaseCharacter) fsaOwner.Owner).animationController.PlayAnimation (AnimationType.ROTATE);
     }
 
-    public override void FixedUpdate (FiniteStateAutomaton fsaOwner) {
-        base.FixedUpdate (fsaOwner);
+    public override void OnStart (FiniteStateAutomaton fsaOwner) {
+        base.OnStart (fsaOwner);
         BaseCharacter character = (BaseCharacter) fsaOwner.Owner;
-        if (!character.animationController.IsPlaying(AnimationType.ROTATE))
+        if (!character.animationController.HasAnimation(AnimationType.ROTATE))
         {
             // During a skipped replay the fallback turn never starts, and Run goes straight to
             // queueing the final rotation.

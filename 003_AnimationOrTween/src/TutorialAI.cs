@@ -129,10 +129,10 @@ public class TutorialAI : MonoBehaviour
 			// The sub-turn index counts only actions with canBeDone set. For actions [doable, not
 			// doable, doable] and index 1, the loop below returns actions[2].
 			int i = GameController.Instance.CurrentTurn.UndoableActionsCount;
-			if( GameController.Instance.IsBusy() )
+			if( GameController.Instance.IsActionAnimationPlaying() )
 			{
-				// While stunned, the index is one lower. At sub-turn 0 this gives -1, and no
-				// action is returned.
+				// While an action plays, it is already counted, so the index is one lower. At
+				// sub-turn 0 this gives -1, and no action is returned.
 				i -= 1;	
 			}
 

@@ -934,12 +934,24 @@ namespace StandInServer
 			if (!string.IsNullOrEmpty(txnId))
 				me.Transactions.Add(txnId);
 			me.Balance -= cost;
+			List<string> opened = new List<string>();
 			if (product.Type == "balance")
 				me.Balance += product.Amount * qty;
+			else if (product.Type == "booster")
+			{
+				// A booster opens at once into cards drawn from the catalogue (Amount a pack, else 3).
+				List<Product> cards = State.Catalogue.Products.Where(p => p.Type == "card").ToList();
+				for (int i = 0; i < (product.Amount > 0 ? product.Amount : 3) * qty; i++)
+					opened.Add(cards[Random.Shared.Next(cards.Count)].Sku);
+				foreach (string sku in opened)
+					State.Give(me, sku, 1);
+			}
 			else
 				State.Give(me, product.Sku, product.Consumable ? qty : 1);
 			me.ShopVersion = State.Tick();
 			Json reply = View.Shop(me);
+			if (opened.Count > 0)
+				reply["awardBoosters"] = opened;
 			reply["rewardProduct"] = product.Sku;
 			reply["rewardAmount"] = qty;
 			return reply;

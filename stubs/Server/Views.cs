@@ -227,10 +227,10 @@ namespace StandInServer
 		{
 			List<Json> products = State.Catalogue.Products.Select(p => new Json
 			{
-				["i"] = p.Id, ["pc"] = p.Price, ["k"] = p.Sku, ["ss"] = 1, ["q"] = State.Owned(a, p), ["fr"] = p.Price == 0 && p.Money == 0 ? 1 : 0,
-				["ep"] = p.Money, ["md"] = p.Money > 0 ? 1 : 0, ["rt"] = "", ["ty"] = p.Type, ["tl"] = p.Name ?? p.Sku, ["sb"] = "", ["im"] = "", ["ds"] = "", ["bd"] = 0, ["uq"] = 0,
+				["i"] = p.Id, ["pc"] = p.Price, ["k"] = p.Sku, ["ss"] = State.Owned(a, p) > 0 ? 1 : 0, ["q"] = State.Owned(a, p), ["fr"] = p.Price == 0 && p.Money == 0 ? 1 : 0,
+				["ep"] = p.Money, ["md"] = p.Money > 0 ? 1 : 0, ["rt"] = "", ["ty"] = p.Type, ["tl"] = p.Name ?? p.Sku, ["sb"] = "", ["im"] = "", ["ds"] = p.Type, ["bd"] = 0, ["uq"] = 0,
 				["id"] = p.Id, ["sku"] = p.Sku, ["type"] = p.Type, ["price"] = p.Price, ["priceDollars"] = p.Money,
-				["cntAvailable"] = State.Owned(a, p), ["cntDefault"] = p.Default, ["isConsumable"] = p.Consumable,
+				["cntAvailable"] = State.Owned(a, p), ["cardSlots"] = State.Owned(a, p), ["cntDefault"] = p.Default, ["isConsumable"] = p.Consumable,
 			}).ToList();
 			int balance = a != null ? a.Balance : 0;
 			int updatedAt = a != null ? a.ShopVersion : State.Catalogue.UpdatedAt;

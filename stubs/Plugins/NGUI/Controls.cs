@@ -64,6 +64,12 @@ public class UICamera : MonoBehaviour
 	// handler turned the click off; clickTime is the time of that click (for double-click checks).
 	public static void Click (GameObject go)
 	{
+		// The tap lands on the collider under it: the object's own, else its nearest parent's (a board's tile
+		// has none, the board has); the hit point is where the object is.
+		Collider hit = null;
+		for (Transform t = go.transform; hit == null && t != null; t = t.parent) hit = t.GetComponent<Collider>();
+		lastHit = new RaycastHit { point = go.transform.position, collider = hit };
+		if (hit != null) go = hit.gameObject;
 		if (currentTouch == null) currentTouch = new MouseOrTouch();
 		MouseOrTouch touch = currentTouch;
 		touch.current = go;
