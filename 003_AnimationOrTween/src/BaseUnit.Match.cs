@@ -12,7 +12,7 @@ public partial class BaseUnit
 
 	/// <summary>
 	/// Offers every (target, attacker) pair of units on the field to select, which keeps the best
-	/// pair in target and attacker.
+	/// pair in target and attacker. A dead unit (it stays on its tile until resurrected) is no target.
 	/// </summary>
 	public static void GetAttackerAndTarget(AttackerAndTargetSelector select, ref BaseUnit target, ref BaseUnit attacker)
 	{
@@ -21,7 +21,7 @@ public partial class BaseUnit
 		{
 			foreach (BaseUnit candidateAttacker in units)
 			{
-				if (!candidateTarget.IsMarkedAsRemoved && !candidateAttacker.IsMarkedAsRemoved)
+				if (candidateTarget.IsAlive && !candidateTarget.IsMarkedAsRemoved && !candidateAttacker.IsMarkedAsRemoved)
 					select(ref target, candidateTarget, ref attacker, candidateAttacker);
 			}
 		}
@@ -136,6 +136,10 @@ public partial class BaseUnit
 					case AbilityEffectType.MoveRangeModifier:
 					case AbilityEffectType.AttackRangeModifier:
 						unit.PrepareModifierParams(effect);
+						break;
+					default:
+						// Damage, move and teleport effects set the base values (Speed is the move range).
+						unit.PrepareBaseParams(effect);
 						break;
 				}
 			}

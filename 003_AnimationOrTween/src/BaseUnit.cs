@@ -729,9 +729,9 @@ public partial class BaseUnit : BaseMessenger
 		{
 			if (type == item.abilityType)
 			{
-				// When isFly is true, abilities that fly are skipped. The loop therefore yields
-				// the largest range among abilities that do not fly.
-				if (!isFly || !item.skipPath)
+				// When isFly is true, only abilities that fly (skip the path) count, so a unit
+				// that only walks has a FlyRange of 0.
+				if (!isFly || item.skipPath)
 					maxRange = Mathf.Max(maxRange, item.rangeMax);
 			}
 		});

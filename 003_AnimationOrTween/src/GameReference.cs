@@ -171,7 +171,7 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 			PreferencesResponse profile = toPlayer;
 			return new Opponent {
 				player = new OpponentPlayer { id = userId },
-				rank = new OpponentRank { name = profile.Name, elo = profile.elo, level = profile.level, wins = profile.wins, losses = profile.losses },
+				rank = new OpponentRank { name = profile.rank.ToString(), elo = profile.elo, level = profile.level, wins = profile.wins, losses = profile.losses },
 				socialUser = new OpponentSocialUser { uid = profile.facebookId },
 			};
 		}

@@ -474,6 +474,8 @@ public partial class NetworkController : MonoBehaviour
             case 200:
                 {
                     Messenger.Broadcast<TrophiesResponse>("OnTrophies", response);
+                    UserController.Instance.userTrophies.trophies = response.Trophies;
+                    Messenger.Broadcast("OnTrophiesLoaded");
                 }
                 break;
 

@@ -995,7 +995,7 @@ public partial class NetworkController : MonoBehaviour
 
 	public void ConnectingToSServer(string blockerMessage)
 	{
-		IM_Connect(blockerMessage);
+		Trophies(blockerMessage);
 	}
 
 	public void SignUp(LoginForm form)

@@ -145,7 +145,7 @@ public class ShopController : MonoBehaviour {
 
     public ProductsData currentInventory = null;
     
-    public CardProfile[] currentCards = null;
+    public CardProfile[] currentCards = new CardProfile[0];
     public List<Product> cards = null; // for shop
     
     private void OnEnable()

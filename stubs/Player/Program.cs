@@ -1,7 +1,7 @@
 // Stand-in for the Unity player: starts the server stand-in (unless GAME_HOSTS already points elsewhere on
 // this machine), builds the first scene, runs frames on the engine's clock and reads the user's taps as
 // typed lines on standard input (the device stand-in):
-//   send PATH METHOD [ARG]   what a button's message does: SendMessage(METHOD[, ARG]) on the object at PATH
+//   send PATH METHOD [ARG]   what a button's message does: SendMessage(METHOD[, ARG]) on the object at PATH (true/false: a toggle's state)
 //   click PATH               a tap on the object at PATH (press, release, OnClick, as the UI camera delivers it)
 //   type PATH TEXT           types TEXT into the input field at PATH
 //   wait SECONDS             runs the game for SECONDS of simulated time
@@ -72,7 +72,7 @@ namespace StandInPlayer
 			{
 				case "send":
 					string[] message = words[2].Split(new[] { ' ' }, 2);
-					if (message.Length > 1) { Find(words[1]).SendMessage(message[0], message[1]); }
+					if (message.Length > 1) { Find(words[1]).SendMessage(message[0], message[1] == "true" || message[1] == "false" ? (object)(message[1] == "true") : message[1]); }
 					else { Find(words[1]).SendMessage(message[0]); }
 					break;
 				case "click":

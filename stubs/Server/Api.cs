@@ -52,12 +52,12 @@ namespace StandInServer
 			["user/connect"] = Connect, ["user/signup"] = SignUp, ["user/login"] = Login, ["user/relogin"] = Relogin,
 			["user/facebook"] = SocialLogin, ["user/facebooksso"] = SocialLogin, ["user/kongregate"] = SocialLogin, ["user/steam"] = SocialLogin,
 			["shop/index"] = ShopIndex, ["shop/ping"] = ShopPing, ["shop/cards"] = ShopCards,
-			["mission/rewards"] = MissionRewards, ["ws"] = SocketConfig, ["report/error"] = ReportError,
+			["mission/rewards"] = MissionRewards, ["ws"] = SocketConfig, ["report/error"] = ReportError, ["user/logout"] = Logout,
 		};
 
 		static readonly Dictionary<string, Func<Call, Json>> session = new Dictionary<string, Func<Call, Json>>
 		{
-			["user/logout"] = Logout, ["user/name"] = Name, ["user/preferences"] = Preferences, ["user/update"] = Update,
+			["user/name"] = Name, ["user/preferences"] = Preferences, ["user/update"] = Update,
 			["user/info"] = Info, ["user/pending"] = Pending, ["user/validatelogin"] = ValidateLogin, ["user/merge"] = Merge,
 			["lobby/index"] = LobbyIndex, ["lobby/setup"] = Setup, ["lobby/challenge"] = Challenge, ["lobby/cancel"] = Cancel,
 			["lobby/search"] = Search, ["lobby/removefriend"] = RemoveFriend,
@@ -134,9 +134,11 @@ namespace StandInServer
 			return View.AuthError(403, 10132, "error_AuthFailure");
 		}
 
+		// The client drops its token before it posts (NetworkController.LogOut): a token that comes is ended.
 		static Json Logout(Call call)
 		{
-			State.Tokens.Remove(call.Token);
+			if (call.Token != null)
+				State.Tokens.Remove(call.Token);
 			return View.Status(200);
 		}
 

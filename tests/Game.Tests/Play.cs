@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
@@ -20,10 +21,26 @@ namespace Game.Tests
 			PlayerLoop.Reset();
 			Prefs.File = Path.Combine(Path.GetTempPath(), "game-tests-prefs.txt");
 			Prefs.Reset();
+			StartSession();
 			if (!online) { return; }
 			int port = StandInPlayer.Program.FreePort();
 			server = StandInServer.Program.Start(port);
 			Environment.SetEnvironmentVariable("GAME_HOSTS", StandInPlayer.Program.Hosts(port));
+		}
+
+		/// <summary>
+		/// The session as a new process has it: NetworkController keeps sign-in and connection in statics,
+		/// which outlive the engine's objects (without this a test could pass on an earlier test's sign-in).
+		/// </summary>
+		static void StartSession()
+		{
+			object[] values = { "_ID", "", "_IsConnected", false, "_IsAuthenticated", false, "_IsComplete", false, "loginSource", "", "_IsReloginPending", false, "_isManualLogout", false };
+			for (int i = 0; i < values.Length; i += 2)
+			{
+				FieldInfo field = typeof(NetworkController).GetField((string)values[i], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+				if (field == null) { throw new MissingFieldException("NetworkController", (string)values[i]); }
+				field.SetValue(null, values[i + 1]);
+			}
 		}
 
 		/// <summary>Loads the data caches as the intro does; the tutorials and missions afresh (a logout empties them).</summary>

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json;
+using StandInPlayer;
+using UnityEngine;
+using UnityEngine.Internal;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Jobs 5-8 and 20 (shared/JOBS.md) typed into the Player's main scene, against the server stand-in.
+	public class OnlineJobsTests
+	{
+		// Job 5: the free team chosen on the select-team screen sets up an online game that the server queues.
+		[Fact]
+		public void ChoosingTheFreeTeamSetsUpAQueuedOnlineGame()
+		{
+			using (Play play = new Play(true))
+			{
+				GUIController gui = play.MainMenu();
+				Menu.SignUp("kim");
+
+				Program.Tap("send GUI SM_ShowSetupForm");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Equal(ViewType.SelectTeam, gui.viewPath.Peek().type);
+				Menu.PlayWithTheFreeTeam();
+
+				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("GameQueued(Clone)") != null, 10f));
+				Assert.Equal(TeamsConfig.Instance.configs[0].teamId, gui.GetCurrentTeamId());
+			}
+		}
+
+		// Job 6: a friend's challenge waits in the lobby; declining it takes it off.
+		[Fact]
+		public void DecliningAChallengeTakesItOffTheLobby()
+		{
+			using (Play play = new Play(true))
+			{
+				GUIController gui = play.MainMenu();
+				Menu.Challenge("max", "lou");
+
+				Menu.Enter("viewLogin", "lou@example.com", null);
+				Program.Tap("send GUI SM_ShowLobby");
+				PlayerLoop.RunSeconds(3f);
+				Assert.Equal(1, Menu.Games());
+				Assert.Contains("\"max\"", Program.Screen());
+
+				Program.Tap("send \"GUI/viewLobby/grid/LobbyGame(Clone)\" SM_PlayGame");
+				Program.Tap("send \"AcceptOrDecline(Clone)\" SM_OnDecline");
+				PlayerLoop.RunSeconds(2f);
+				Program.Tap("send GUI/viewLobby SM_ButtonResfreshClicked");
+				Assert.True(PlayerLoop.RunUntil(() => Menu.Games() == 0, 10f));
+				Assert.Equal(ViewType.Lobby, gui.viewPath.Peek().type);
+			}
+		}
+
+		// Job 6, the empty branch: a new player's lobby lists no games and offers the first one.
+		[Fact]
+		public void ANewPlayersLobbyHasNoGamesAndOffersTheFirst()
+		{
+			using (Play play = new Play(true))
+			{
+				GUIController gui = play.MainMenu();
+				Menu.SignUp("bob");
+
+				Program.Tap("send GUI SM_ShowLobby");
+				PlayerLoop.RunSeconds(3f);
+
+				LobbyForm lobby = gui.viewLobby.GetComponent<LobbyForm>();
+				Assert.Equal(ViewType.Lobby, gui.viewPath.Peek().type);
+				Assert.Equal(0, Menu.Games());
+				Assert.True(lobby.startFirstGame.activeSelf);
+				Assert.False(lobby.gamesList.activeSelf);
+			}
+		}
+
+		// Job 7: a player found by nickname is asked to be a friend; the other accepts on the friends screen.
+		[Fact]
+		public void AFriendRequestAcceptedMakesBothFriends()
+		{
+			using (Play play = new Play(true))
+			{
+				GUIController gui = play.MainMenu();
+				Menu.SignUp("ned");
+				Menu.LogOut();
+				Menu.SignUp("oda");
+				Menu.Find("ned");
+				Assert.True(gui.viewChallenge.GetComponent<ChallengeForm>().slidingPopup.isOpened);
+				Program.Tap("send GUI/viewChallenge SM_AddToFriend");
+				PlayerLoop.RunSeconds(2f);
+				Menu.LogOut();
+
+				Menu.Enter("viewLogin", "ned@example.com", null);
+				Program.Tap("send GUI SM_ShowChallengeForm");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Single(NetworkController.Instance.currentFriendsRequsted);
+				Program.Tap("send \"GUI/viewChallenge/gridRequestedFriends/ChallengeFriend(Clone)\" SM_OnChallenge");
+				Program.Tap("send GUI/viewChallenge SM_AcceptFriend");
+				Assert.True(PlayerLoop.RunUntil(() => NetworkController.Instance.currentFriends.Count == 1, 10f));
+				Assert.Equal("oda", NetworkController.Instance.currentFriends[0].NickName);
+				Assert.Empty(NetworkController.Instance.currentFriendsRequsted);
+			}
+		}
+
+		static string Post(HttpClient http, string path, Dictionary<string, string> fields)
+		{
+			return http.PostAsync(path, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
+		}
+
+		// Job 8: a queued blitz is paired when another player (a second device posting to the server) asks
+		// for one, and the server's push asks the player to confirm the battle.
+		[Fact]
+		public void AQueuedBlitzIsPairedAndThePlayerAskedToConfirm()
+		{
+			using (Play play = new Play(true))
+			{
+				GUIController gui = play.MainMenu();
+				Menu.SignUp("pam");
+
+				Program.Tap("send GUI SM_PlayBlitz");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Equal(ViewType.Blitz, gui.viewPath.Peek().type);
+				Program.Tap("send GUI SM_ButtonNewBlitz");
+				PlayerLoop.RunSeconds(2f);
+				Menu.PlayWithTheFreeTeam();
+				Assert.Equal(OnlineGameMode.Blitz, GUIController.onlineGameMode);
+				Assert.Null(GameObject.Find("BlitzConfirmation(Clone)"));
+
+				string host = Environment.GetEnvironmentVariable("GAME_HOSTS").Split(',')[0].Split('=')[1];
+				using (HttpClient http = new HttpClient { BaseAddress = new Uri(host + "/public/") })
+				{
+					string signUp = Post(http, "user/signup", new Dictionary<string, string> { ["email"] = "rex@example.com", ["password"] = "secret" });
+					string token = JsonDocument.Parse(signUp).RootElement.GetProperty("authtoken").GetString();
+					Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["is_blitz"] = "1", ["teamId"] = TeamsConfig.Instance.configs[0].teamId.ToString() });
+				}
+				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("BlitzConfirmation(Clone)") != null, 10f));
+			}
+		}
+
+		// Job 20: a challenge from another player is a notification; the news button lists it in its popup.
+		[Fact]
+		public void TheNewsPopupListsAChallengeNotice()
+		{
+			using (Play play = new Play(true))
+			{
+				play.MainMenu();
+				Menu.Challenge("cid", "bea");
+
+				Menu.Enter("viewLogin", "bea@example.com", null);
+				Program.Tap("send GUI/News SM_ShowNews");
+				PlayerLoop.RunSeconds(2f);
+
+				News news = Program.Find("GUI/News").GetComponent<News>();
+				Assert.True(news.slidingPopup.isOpened);
+				Assert.Equal(1, news.newsPopup.GetComponent<NewsPopup>().grid.transform.childCount);
+			}
+		}
+	}
+}
