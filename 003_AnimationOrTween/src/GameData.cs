@@ -92,6 +92,14 @@ public class GameData : JsonInterface
 
         if (json.Contains("m"))
             map = ((Hashtable)json["m"]).toObject<Map>();
+        if (json.Contains("fp"))
+            isFirstPlayer = (bool)json["fp"];
+        if (json.Contains("mid"))
+            mapID = (int)json["mid"];
+        if (json.Contains("c1"))
+            cardsIDFirstPlayer = ((ArrayList)json["c1"]).asArray<int>();
+        if (json.Contains("c2"))
+            cardsIDSecondPlayer = ((ArrayList)json["c2"]).asArray<int>();
     }
 
     public override void ToJsonObject(Hashtable json)
@@ -117,13 +125,5 @@ public class GameData : JsonInterface
         json["mid"] = mapID;
         json["c1"] = cardsIDFirstPlayer;
         json["c2"] = cardsIDSecondPlayer;
-        if (json.Contains("fp"))
-            isFirstPlayer = (bool)json["fp"];
-        if (json.Contains("mid"))
-            mapID = (int)json["mid"];
-        if (json.Contains("c1"))
-            cardsIDFirstPlayer = ((ArrayList)json["c1"]).asArray<int>();
-        if (json.Contains("c2"))
-            cardsIDSecondPlayer = ((ArrayList)json["c2"]).asArray<int>();
     }
 }

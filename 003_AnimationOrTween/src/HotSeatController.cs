@@ -57,11 +57,29 @@ public class HotSeatController : MonoBehaviour
     TeamConfig teamConfigFromID = TeamsConfig.Instance.GetTeamConfigFromID(this.currentHotSeatData.teamFirstPlayer);
     // Reset here so that a later setup begins with the first player again.
     this.currentHotSeatUserCounter = 0;
-    this.currentHotSeatData.mapID = MapHelper.GetRandomMapID(teamConfigFromID);
+    // The new game is built before it is saved, as the match loads it from the save: a default map
+    // of the first player's team and each player's team deck.
+    this.currentHotSeatData.map = MapHelper.GetDefaultMap(teamConfigFromID);
+    this.currentHotSeatData.mapID = this.currentHotSeatData.map.mapEnvUID;
+    this.currentHotSeatData.myHand = NewHand(this.currentHotSeatData.teamFirstPlayer);
+    this.currentHotSeatData.opponentHand = NewHand(this.currentHotSeatData.teamSeconPlayer);
     this.currentHotSeatData.avatarIDFirstP = AvatarsConfig.Instance.DefaultAvatarId().Id;
     this.currentHotSeatData.avatarIDSecondP = AvatarsConfig.Instance.DefaultAvatarId().Id;
     GameController.SaveHotSeatGameData(this.currentHotSeatData);
     SceneLoader.LoadGame();
+  }
+
+  /// <summary>
+  /// A player's starting hand: the cards of the team's base deck.
+  /// </summary>
+  private static Hand NewHand(int teamId)
+  {
+    Hand hand = new Hand();
+    Deck deck = Deck.CreateBaseDeck(teamId);
+    hand.deck = deck != null ? deck.SaveToDeckDataJson() : new DeckDataJson();
+    if (deck != null)
+      deck.Destroy();
+    return hand;
   }
 
   public void SetTeamId(int teamID)

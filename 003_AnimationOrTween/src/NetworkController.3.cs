@@ -254,6 +254,8 @@ public partial class NetworkController : MonoBehaviour
                 GameReference matchReference = new GameReference();
                 matchReference.gameId = response.gameId;
                 matchReference.name = response.defender;
+                // The opponent's id, as the lobby's references carry it (the chat tells the authors apart by it).
+                if (response.d != null && response.d.opponent != null) matchReference.userId = response.d.opponent.userId;
                 matchReference.state = response.state;
                 matchReference.serverId = response.serverId;
                 matchReference.grf = response.grf;

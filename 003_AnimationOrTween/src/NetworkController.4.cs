@@ -750,6 +750,8 @@ public partial class NetworkController : MonoBehaviour
                         Messenger.Broadcast("OnLevelUpdated", newLevel);
                     }
                 }
+                // The level each later answer is compared with.
+                PlayerPrefsExt.SetInt("level", response.level);
 
                 UpdateTutorialStateProgress(response);
 

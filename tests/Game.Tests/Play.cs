@@ -30,10 +30,13 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The session as a new process has it: NetworkController keeps sign-in and connection in statics,
-		/// which outlive the engine's objects (without this a test could pass on an earlier test's sign-in).
+		/// which outlive the engine's objects (without this a test could pass on an earlier test's sign-in),
+		/// and a logout empties the tutorial and mission caches (needs/tests-found.txt).
 		/// </summary>
 		static void StartSession()
 		{
+			if (TutorialsConfigCacheManager.Instance != null) { TutorialsConfigCacheManager.Instance.Begin(); }
+			if (ChallengesConfigCacheManager.Instance != null) { ChallengesConfigCacheManager.Instance.Restore(); }
 			object[] values = { "_ID", "", "_IsConnected", false, "_IsAuthenticated", false, "_IsComplete", false, "loginSource", "", "_IsReloginPending", false, "_isManualLogout", false };
 			for (int i = 0; i < values.Length; i += 2)
 			{
@@ -43,7 +46,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Loads the data caches as the intro does; the tutorials and missions afresh (a logout empties them).</summary>
+		/// <summary>Loads the data caches as the intro does.</summary>
 		public static void LoadCaches()
 		{
 			AbilityCacheManager.Initialize();
@@ -52,8 +55,6 @@ namespace Game.Tests
 			GameMapCacheManager.Initialize();
 			ChallengesConfigCacheManager.Initialize();
 			TutorialsConfigCacheManager.Initialize();
-			TutorialsConfigCacheManager.Instance.Begin();
-			ChallengesConfigCacheManager.Instance.Restore();
 		}
 
 		/// <summary>An object with the component as a scene or prefab gives it: serialized fields filled before Awake.</summary>
