@@ -91,9 +91,10 @@ public class Map : JsonInterface
         {
             lastUID = (int)json["lu"];
         }
-        if (json.Contains("td"))
+        if (json.Contains("td") && json["td"] != null)
         {
-            // "td" stores the action history as a JSON array of GameActionData entries.
+            // "td" stores the action history as a JSON array of GameActionData entries; a saved
+            // null (no action yet) stays null, so a new game is started rather than replayed.
             history = ((System.Collections.ArrayList)json["td"]).toList<GameActionData>();
         }
         if (json.Contains("gd"))

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Jobs 2-4 (shared/JOBS.md) typed into the Player's main scene, against the server stand-in.
+	// Jobs 1-4 (shared/JOBS.md) typed into the Player's main scene, against the server stand-in.
 	public class AccountJobsTests
 	{
 		// Job 2: signing up keeps the session and asks for a nickname.
@@ -45,7 +45,7 @@ namespace Game.Tests
 			}
 		}
 
-		// Job 4: a menu button opens its view, Back returns to the one before.
+		// Jobs 1 and 4: the start ends on the home screen; a menu button opens its view, Back returns to the one before.
 		[Fact]
 		public void AMenuButtonOpensItsViewAndBackReturnsToSplash()
 		{

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Jobs 5-8 and 20 (shared/JOBS.md) typed into the Player's main scene, against the server stand-in.
+	// Jobs 5-8, 20 and 22 (shared/JOBS.md) typed into the Player's main scene, against the server stand-in.
 	public class OnlineJobsTests
 	{
 		// Job 5: the free team chosen on the select-team screen sets up an online game that the server queues.
@@ -103,6 +103,16 @@ namespace Game.Tests
 			}
 		}
 
+		// Another player's device: posts straight to the server stand-in and returns its session token.
+		static HttpClient OtherDevice(string path, string email, out string token)
+		{
+			string host = Environment.GetEnvironmentVariable("GAME_HOSTS").Split(',')[0].Split('=')[1];
+			HttpClient http = new HttpClient { BaseAddress = new Uri(host + "/public/") };
+			string reply = Post(http, path, new Dictionary<string, string> { ["email"] = email, ["password"] = "secret" });
+			token = JsonDocument.Parse(reply).RootElement.GetProperty("authtoken").GetString();
+			return http;
+		}
+
 		static string Post(HttpClient http, string path, Dictionary<string, string> fields)
 		{
 			return http.PostAsync(path, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
@@ -127,11 +137,9 @@ namespace Game.Tests
 				Assert.Equal(OnlineGameMode.Blitz, GUIController.onlineGameMode);
 				Assert.Null(GameObject.Find("BlitzConfirmation(Clone)"));
 
-				string host = Environment.GetEnvironmentVariable("GAME_HOSTS").Split(',')[0].Split('=')[1];
-				using (HttpClient http = new HttpClient { BaseAddress = new Uri(host + "/public/") })
+				string token;
+				using (HttpClient http = OtherDevice("user/signup", "rex@example.com", out token))
 				{
-					string signUp = Post(http, "user/signup", new Dictionary<string, string> { ["email"] = "rex@example.com", ["password"] = "secret" });
-					string token = JsonDocument.Parse(signUp).RootElement.GetProperty("authtoken").GetString();
 					Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["is_blitz"] = "1", ["teamId"] = TeamsConfig.Instance.configs[0].teamId.ToString() });
 				}
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("BlitzConfirmation(Clone)") != null, 10f));
@@ -154,6 +162,42 @@ namespace Game.Tests
 				News news = Program.Find("GUI/News").GetComponent<News>();
 				Assert.True(news.slidingPopup.isOpened);
 				Assert.Equal(1, news.newsPopup.GetComponent<NewsPopup>().grid.transform.childCount);
+			}
+		}
+
+		// Job 22: in an accepted online match, the opponent's chat message (from a second device) raises the
+		// unread count through the push, and opening the chat reads it with its author's name.
+		[Fact]
+		public void AChatMessageFromTheOpponentIsReadInTheMatch()
+		{
+			using (Play play = new Play(true))
+			{
+				play.MainMenu();
+				Menu.Challenge("max", "lou");
+				Menu.Enter("viewLogin", "lou@example.com", null);
+				Program.Tap("send GUI SM_ShowLobby");
+				PlayerLoop.RunSeconds(3f);
+				Program.Tap("send \"GUI/viewLobby/grid/LobbyGame(Clone)\" SM_PlayGame");
+				Program.Tap("send \"AcceptOrDecline(Clone)\" SM_OnAccepted");
+				PlayerLoop.RunSeconds(2f);
+				Menu.PlayWithTheFreeTeam();
+				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("HUD(Clone)/chat") != null, 10f));
+				ChatMessageReader chat = Program.Find("HUD(Clone)/chat").GetComponent<ChatMessageReader>();
+
+				string token;
+				using (HttpClient http = OtherDevice("user/login", "max@example.com", out token))
+				{
+					Post(http, "message/send", new Dictionary<string, string> { ["authtoken"] = token, ["gameId"] = NetworkController.Instance.Current.id.ToString(), ["message"] = "good luck" });
+				}
+				Assert.True(PlayerLoop.RunUntil(() => chat.countMessagesToRead == 1, 10f));
+
+				Program.Tap("send HUD(Clone)/chat set_IsActiv true");
+				Program.Tap("click HUD(Clone)/chat");
+				Assert.True(PlayerLoop.RunUntil(() => chat.containerForMessage.transform.childCount == 1, 10f));
+				MessagePrefabsController message = chat.containerForMessage.transform.GetChild(0).GetComponent<MessagePrefabsController>();
+				Assert.Equal("good luck", message.TextMessage);
+				Assert.Equal("max - ", message.Nick);
+				Assert.Equal(0, chat.countMessagesToRead);
 			}
 		}
 	}
