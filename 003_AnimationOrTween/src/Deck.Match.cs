@@ -8,7 +8,8 @@ using System.Collections.Generic;
 public partial class Deck
 {
 	/// <summary>
-	/// A deck with no cards for the team (cards are added or loaded afterwards).
+	/// A deck with no cards for the team (cards are added afterwards). Saved hands load into the team's
+	/// base deck instead (CreateBaseDeck), whose cards they pick by uid.
 	/// </summary>
 	public static Deck CreateEmptyDeck(int teamId)
 	{

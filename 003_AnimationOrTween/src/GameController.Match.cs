@@ -26,10 +26,10 @@ public partial class GameController
 	}
 
 	/// <summary>
-	/// The scene was opened without a game mode (e.g. straight from the editor).
+	/// An online game: its board stands on its own map, not on a scripted or default config (GridManager.Start).
 	/// </summary>
 	public static bool IsStandAlone {
-		get { return gameMode == GameMode.None; }
+		get { return gameMode == GameMode.Online; }
 	}
 
 	/// <summary>

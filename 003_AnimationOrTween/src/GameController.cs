@@ -2460,7 +2460,7 @@ public partial class GameController : MonoBehaviour {
 
 	#region Decks and game data
 	public static Deck CreateDeckFromServerResponse(int teamID, List<Card> cards) {
-		Deck deck = Deck.CreateEmptyDeck(teamID);
+		Deck deck = Deck.CreateBaseDeck(teamID);
 		deck.cards.AddRange(cards);
 		deck.FillHandFromDeck(true);
 		return deck;
@@ -2475,7 +2475,7 @@ public partial class GameController : MonoBehaviour {
 	}
 
 	public static Hand CreateHandFromServerResponse(int teamID, List<Card> cards) {
-		Deck deck = Deck.CreateEmptyDeck(teamID);
+		Deck deck = Deck.CreateBaseDeck(teamID);
 		deck.cards.AddRange(cards);
 		deck.FillHandFromDeck(true);
 
@@ -2556,12 +2556,12 @@ public partial class GameController : MonoBehaviour {
 			// keepLoadedDecks keeps this player's deck, but the opponent's deck is always rebuilt
 			// from the server hand.
 			if(!keepLoadedDecks) {
-				deck1 = Deck.CreateEmptyDeck(TeamId1);
+				deck1 = Deck.CreateBaseDeck(TeamId1);
 				deck1.LoadFromDeckDataJson(myHand.handCards);
 			}
 			AddExtraCards(deck1, false);
 
-			deck2 = Deck.CreateEmptyDeck(TeamId2);
+			deck2 = Deck.CreateBaseDeck(TeamId2);
 			deck2.LoadFromDeckDataJson(opponentHand.handCards);
 			AddExtraCards(deck2, true);
 		} else {
@@ -2576,12 +2576,12 @@ public partial class GameController : MonoBehaviour {
 				TeamId2 = game.myTeamId;
 			}
 
-			deck1 = Deck.CreateEmptyDeck(TeamId1);
+			deck1 = Deck.CreateBaseDeck(TeamId1);
 			deck1.LoadFromDeckDataJson(opponentHand.handCards);
 			AddExtraCards(deck1, true);
 
 			if(!keepLoadedDecks) {
-				deck2 = Deck.CreateEmptyDeck(TeamId2);
+				deck2 = Deck.CreateBaseDeck(TeamId2);
 				deck2.LoadFromDeckDataJson(myHand.handCards);
 			}
 			AddExtraCards(deck2, false);
@@ -2632,9 +2632,9 @@ public partial class GameController : MonoBehaviour {
 		TeamId2 = gameData.teamId2;
 		numberCurrentTurn = gameData.turnNumber;
 
-		deck1 = Deck.CreateEmptyDeck(TeamId1);
+		deck1 = Deck.CreateBaseDeck(TeamId1);
 		deck1.LoadFromDeckDataJson(gameData.hand1.handCards);
-		deck2 = Deck.CreateEmptyDeck(TeamId2);
+		deck2 = Deck.CreateBaseDeck(TeamId2);
 		deck2.LoadFromDeckDataJson(gameData.hand2.handCards);
 
 		CurrentMap = gameData.map;

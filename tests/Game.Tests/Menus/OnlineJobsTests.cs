@@ -75,6 +75,47 @@ namespace Game.Tests
 			}
 		}
 
+		// Job 6, unseen games: a queued game that a second device joins and resigns is won unseen; the lobby's
+		// banner shows it, and clearing it takes it off for good (also after a refresh).
+		[Fact]
+		public void ClearingAnUnseenWonGameTakesItsBannerOff()
+		{
+			using (Play play = new Play(true))
+			{
+				GUIController gui = play.MainMenu();
+				Menu.SignUp("kim");
+				Program.Tap("send GUI SM_ShowSetupForm");
+				PlayerLoop.RunSeconds(2f);
+				Menu.PlayWithTheFreeTeam();
+				PopupStack.Instance.CloseAll();
+				string token;
+				using (HttpClient http = OtherDevice("user/signup", "rex@example.com", out token))
+				{
+					Post(http, "user/name", new Dictionary<string, string> { ["authtoken"] = token, ["username"] = "rex" });
+					string game = JsonDocument.Parse(Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["teamId"] = TeamsConfig.Instance.configs[0].teamId.ToString() }))
+						.RootElement.GetProperty("gameId").ToString();
+					Post(http, "lobby/cancel", new Dictionary<string, string> { ["authtoken"] = token, ["gameId"] = game });
+				}
+
+				Program.Tap("send GUI SM_ShowLobby");
+				PlayerLoop.RunSeconds(3f);
+				LobbyForm lobby = gui.viewLobby.GetComponent<LobbyForm>();
+				Assert.Equal(1, NetworkController.Instance.unseenGames.Count);
+				Assert.True(lobby.unseenGameLabel.activeSelf);
+				LobbyUnseenGame banner = lobby.unseenGameLabel.GetComponent<LobbyUnseenGame>();
+				Assert.Equal("rex", banner.labelName.text);
+				Assert.Equal("const_YouHaveRecentlyWon", banner.infoLabel.text);
+
+				Program.Tap("send GUI/viewLobby/unseenGameLabel SM_ClearUnseen");
+				PlayerLoop.RunSeconds(2f);
+				Assert.False(lobby.unseenGameLabel.activeSelf);
+				Program.Tap("send GUI/viewLobby SM_ButtonResfreshClicked");
+				PlayerLoop.RunSeconds(3f);
+				Assert.Equal(0, NetworkController.Instance.unseenGames.Count);
+				Assert.False(lobby.unseenGameLabel.activeSelf);
+			}
+		}
+
 		// Job 7: a player found by nickname is asked to be a friend; the other accepts on the friends screen.
 		[Fact]
 		public void AFriendRequestAcceptedMakesBothFriends()
@@ -99,6 +140,48 @@ namespace Game.Tests
 				Program.Tap("send GUI/viewChallenge SM_AcceptFriend");
 				Assert.True(PlayerLoop.RunUntil(() => NetworkController.Instance.currentFriends.Count == 1, 10f));
 				Assert.Equal("oda", NetworkController.Instance.currentFriends[0].NickName);
+				Assert.Empty(NetworkController.Instance.currentFriendsRequsted);
+			}
+		}
+
+		// Job 7, decline and remove: of two friend requests one is declined and one accepted, then that friend
+		// is removed after confirming: both lists stay empty, also when the friends screen is opened again.
+		[Fact]
+		public void ADeclinedRequestAndARemovedFriendLeaveNoFriends()
+		{
+			using (Play play = new Play(true))
+			{
+				play.MainMenu();
+				Menu.SignUp("ned");
+				Menu.LogOut();
+				foreach (string asking in new[] { "oda", "pia" })
+				{
+					Menu.SignUp(asking);
+					Menu.Find("ned");
+					Program.Tap("send GUI/viewChallenge SM_AddToFriend");
+					PlayerLoop.RunSeconds(2f);
+					Menu.LogOut();
+				}
+
+				Menu.Enter("viewLogin", "ned@example.com", null);
+				Program.Tap("send GUI SM_ShowChallengeForm");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Equal(2, NetworkController.Instance.currentFriendsRequsted.Count);
+				Program.Tap("send \"GUI/viewChallenge/gridRequestedFriends/ChallengeFriend(Clone)\" SM_OnChallenge");
+				Program.Tap("send GUI/viewChallenge SM_DeclineFriend");
+				Assert.True(PlayerLoop.RunUntil(() => NetworkController.Instance.currentFriendsRequsted.Count == 1, 10f));
+				Assert.Empty(NetworkController.Instance.currentFriends);
+				Program.Tap("send \"GUI/viewChallenge/gridRequestedFriends/ChallengeFriend(Clone)\" SM_OnChallenge");
+				Program.Tap("send GUI/viewChallenge SM_AcceptFriend");
+				Assert.True(PlayerLoop.RunUntil(() => NetworkController.Instance.currentFriends.Count == 1, 10f));
+
+				Program.Tap("send \"GUI/viewChallenge/scroll/grid/ChallengeFriend(Clone)\" SM_OnChallenge");
+				Program.Tap("send GUI/viewChallenge SM_Unfriend");
+				Program.Tap("send Confirm(Clone) SM_OnYes");
+				Assert.True(PlayerLoop.RunUntil(() => NetworkController.Instance.currentFriends.Count == 0, 10f));
+				Program.Tap("send GUI SM_ShowChallengeForm");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Empty(NetworkController.Instance.currentFriends);
 				Assert.Empty(NetworkController.Instance.currentFriendsRequsted);
 			}
 		}
