@@ -16,14 +16,7 @@ namespace Game.Tests
 			using (Play play = new Play(true))
 			{
 				play.MainMenu();
-				Menu.Challenge("max", "lou");
-				Menu.Enter("viewLogin", "lou@example.com", null);
-				Program.Tap("send GUI SM_ShowLobby");
-				PlayerLoop.RunSeconds(3f);
-				Program.Tap("send \"GUI/viewLobby/grid/LobbyGame(Clone)\" SM_PlayGame");
-				Program.Tap("send \"AcceptOrDecline(Clone)\" SM_OnAccepted");
-				PlayerLoop.RunSeconds(2f);
-				Menu.PlayWithTheFreeTeam();
+				Menu.AcceptChallenge("max", "lou");
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("HUD(Clone)") != null, 20f));
 				PlayerLoop.RunSeconds(3f);
 

@@ -77,6 +77,19 @@ namespace Game.Tests
 			LogOut();
 		}
 
+		/// <summary>The challenged player logs in, opens the challenge from the lobby, accepts it and plays the free team.</summary>
+		public static void AcceptChallenge(string challenger, string challenged)
+		{
+			Challenge(challenger, challenged);
+			Enter("viewLogin", challenged + "@example.com", null);
+			Program.Tap("send GUI SM_ShowLobby");
+			PlayerLoop.RunSeconds(3f);
+			Program.Tap("send \"GUI/viewLobby/grid/LobbyGame(Clone)\" SM_PlayGame");
+			Program.Tap("send \"AcceptOrDecline(Clone)\" SM_OnAccepted");
+			PlayerLoop.RunSeconds(2f);
+			PlayWithTheFreeTeam();
+		}
+
 		/// <summary>Buys the shop's first booster pack with coins, through the shop's cards tab.</summary>
 		public static void BuyABooster()
 		{
