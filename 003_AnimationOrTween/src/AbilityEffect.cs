@@ -77,18 +77,26 @@ public class AbilityEffect : JsonInterface
 	/// </summary>
 	public bool IsValidTarget(Tile tile)
 	{
-		if (unitOwner == null || tile == null)
+		if (tile == null)
 			return false;
 		BaseUnit target = UnitOn(tile);
-		if (effectType == AbilityEffectType.Move || effectType == AbilityEffectType.Teleport)
+		if (effectType == AbilityEffectType.CreateUnit)
 			return target == null;
+		if (effectType == AbilityEffectType.Move || effectType == AbilityEffectType.Teleport)
+			return unitOwner != null && target == null;
 		if (target == null)
 			return false;
 		if (IsDamage)
-			return target.IsAlive && target.team != unitOwner.team;
+			return target.IsAlive && target.team != OwnTeam;
 		if (effectType == AbilityEffectType.HealthModifier)
-			return target.team == unitOwner.team;
+			return target.team == OwnTeam;
 		return true;
+	}
+
+	/// <summary>The team the effect acts for: its unit's, or for a card played from the hand, the team whose turn it is.</summary>
+	Team OwnTeam
+	{
+		get { return unitOwner != null ? unitOwner.team : GameController.Instance.CurrentTeam; }
 	}
 
 	/// <summary>
@@ -98,6 +106,11 @@ public class AbilityEffect : JsonInterface
 	public void ApplyAbility(Tile tile, Callback onApplied)
 	{
 		BaseUnit owner = unitOwner;
+		if (owner == null)
+		{
+			ApplyFromHand(tile, UnitOn(tile), onApplied);
+			return;
+		}
 		Callback done = delegate {
 			owner.PlayAnimationEnd(this);
 			onApplied();
@@ -141,6 +154,44 @@ public class AbilityEffect : JsonInterface
 				done();
 				break;
 		}
+	}
+
+	/// <summary>
+	/// A card played from the hand has no unit: a unit card places its unit for the team whose turn it
+	/// is (done once the unit has appeared), damage and heals act on the tile's unit directly.
+	/// </summary>
+	void ApplyFromHand(Tile tile, BaseUnit target, Callback onApplied)
+	{
+		switch (effectType)
+		{
+			case AbilityEffectType.CreateUnit:
+				CreateUnitCommand command = new CreateUnitCommand();
+				string path = BaseUnitCacheManager.Instance.GetUnitWithId(value.Value).contractAddress;
+				command.identifier = path.Replace("TeamUnit/", "Teams/" + TeamHelper.GetFolderName(GameController.Instance.CurrentTeam) + "/");
+				command.tile = tile;
+				command.OnComplete = onApplied;
+				GameController.Instance.PerformCommand(command);
+				return;
+			case AbilityEffectType.PhysicalDamage:
+			case AbilityEffectType.SpecialPhysicalDamage:
+				if (target != null)
+					target.DoAttack(null, value.Clone());
+				break;
+			case AbilityEffectType.MagicalDamage:
+			case AbilityEffectType.SpecialMagicalDamage:
+				if (target != null)
+					target.DoMagicalAttack(null, value.Clone());
+				break;
+			case AbilityEffectType.HealthModifier:
+				if (target != null)
+					target.ChangeAbilityHealthBase(operation, value.Clone());
+				break;
+			case AbilityEffectType.AddAbility:
+				if (target != null && abilityToAdd != null)
+					target.AddAbilityHandler(abilityToAdd.Clone());
+				break;
+		}
+		onApplied();
 	}
 
 	public override void FromJson(Hashtable json)

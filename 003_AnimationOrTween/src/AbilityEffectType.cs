@@ -16,5 +16,7 @@ public enum AbilityEffectType
 	PhysicalDamageModifier,
 	MagicalDamageModifier,
 	PhysicalDefenceModifier,
-	MagicalDefenceModifier
+	MagicalDefenceModifier,
+	/// <summary>A unit card: its unit (value: the base unit's UID) joins the team on the tile.</summary>
+	CreateUnit
 }

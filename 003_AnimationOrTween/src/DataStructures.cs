@@ -66,12 +66,13 @@ public class HexGridItemData : JsonInterface
 	public static readonly HexGridItemData DEFAULT = new HexGridItemData();
 	
 	/// <summary>
-	/// Deep copy: each AbilityData is cloned, so the copy's ability list can be changed without
-	/// affecting this one.
+	/// Deep copy: every field (the unit state too), and each AbilityData is cloned, so the copy's
+	/// ability list can be changed without affecting this one.
 	/// </summary>
 	public HexGridItemData Clone()
 	{
-		HexGridItemData clone = new HexGridItemData();
+		HexGridItemData clone = (HexGridItemData)MemberwiseClone();
+		clone.abilities = new List<AbilityData>();
 		clone.spellId = spellId;
 		clone.location = location;
 		clone.instanceID = instanceID;

@@ -76,14 +76,6 @@ public partial class Deck
 	}
 
 	/// <summary>
-	/// The uids of the deck's cards, in order.
-	/// </summary>
-	public int[] GetCardsIds()
-	{
-		return cards.ConvertAll(card => card.GetUID()).ToArray();
-	}
-
-	/// <summary>
 	/// The cards in the given state: used or not, extra or not.
 	/// </summary>
 	public List<Card> GetSelectedCards(bool used, bool extra)

@@ -174,7 +174,7 @@ public class FiniteStateAutomaton
     /// </summary>
     bool m_was_run;
 
-    StateBase m_queuedState;
+    System.Collections.Generic.Queue<StateBase> m_queuedStates = new System.Collections.Generic.Queue<StateBase>();
 
     object m_owner;
 
@@ -316,11 +316,9 @@ public class FiniteStateAutomaton
     {
         // A queued state replaces the current one first. Each call then runs one Run of the
         // current state and applies at most one transition.
-        if (m_queuedState != null)
+        if (m_queuedStates.Count > 0)
         {
-            StateBase queued = m_queuedState;
-            m_queuedState = null;
-            ChangeState(queued);
+            ChangeState(m_queuedStates.Dequeue());
         }
         if (m_currentState != null)
         {
@@ -331,12 +329,12 @@ public class FiniteStateAutomaton
     }
 
     /// <summary>
-    /// Queues a state; it replaces the current one at the next Update. A later call before that
-    /// Update wins.
+    /// Queues a state; the queued states replace the current one in turn, one at each Update (a unit
+    /// spawned before its Start plays the spawn before the idle state that Start queues).
     /// </summary>
     public void QueueState(StateBase state)
     {
-        m_queuedState = state;
+        m_queuedStates.Enqueue(state);
     }
 
     /// <summary>
@@ -344,7 +342,7 @@ public class FiniteStateAutomaton
     /// </summary>
     public bool isStateChanged
     {
-        get { return m_queuedState != null || m_currentState == null; }
+        get { return m_queuedStates.Count > 0 || m_currentState == null; }
     }
 
     /// <summary>

@@ -313,10 +313,18 @@ public partial class GameController
 	}
 
 	/// <summary>
-	/// Hot seat: the next player has taken the device; the turn starts.
+	/// Hot seat: the next player has taken the device. Once the submitted turn has been saved (the
+	/// submission waits behind the paused black screen), the game loads again from the save, as a
+	/// later run does: the next player sees that turn replayed, then plays.
 	/// </summary>
 	public void StartCheckForNewCommand() {
-		StartTurn();
+		StartCoroutine(LoadNextTurn());
+	}
+
+	private IEnumerator LoadNextTurn() {
+		while(IsGameSubmiting())
+			yield return null;
+		SceneLoader.LoadGame();
 	}
 
 	/// <summary>

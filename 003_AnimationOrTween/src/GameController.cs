@@ -1367,7 +1367,7 @@ public partial class GameController : MonoBehaviour {
 		if(!_isRealTimeReplay && !_isMyActionsReplay) {
 			_currentTurn.InitializeActionsQueueFromReceivedData(CurrentMap.history);
 
-			GameActionData[] actionsData = NetworkController.Instance.currentGame.actionsData;
+			GameActionData[] actionsData = IsOnlineGame() ? NetworkController.Instance.currentGame.actionsData : null;
 			if (actionsData != null && actionsData.Length > 0) {
 				SkipReplay = true;
 				blitzReplayActions.AddRange(actionsData.ToList());

@@ -76,11 +76,11 @@ public class GameSubmitState : StateBase
                 this.currentMapBackup.history = gameController.CurrentTurn.GetActionsDataForSendingToServer();
                 if (gameController.CurrentTeam == Team.TEAM_1)
                 {
-                    HotSeatController.Instance.currentHotSeatData.deckTouch1.cardIds = gameController.CurrentDeck.GetCardsIds();
+                    HotSeatController.Instance.currentHotSeatData.deckTouch1.handCards = gameController.CurrentDeck.SaveToDeckDataJson();
                 }
                 else if (gameController.CurrentTeam == Team.TEAM_2)
                 {
-                    HotSeatController.Instance.currentHotSeatData.deckTouch2.cardIds = gameController.CurrentDeck.GetCardsIds();
+                    HotSeatController.Instance.currentHotSeatData.deckTouch2.handCards = gameController.CurrentDeck.SaveToDeckDataJson();
                 }
                 // Saved as the next turn's number, so loading resumes with the other player.
                 HotSeatController.Instance.currentHotSeatData.currentTurnNumber = GameController.Instance.numberCurrentTurn + 1;

@@ -520,7 +520,7 @@ public partial class HUD : MonoBehaviour {
     public void SM_ClickOnBlackScreen() {
         GameController.Instance.IsPause = false;
         BlackScreen.SetActive(false);
-        IM_RefreshSlots(false);
+        GameController.Instance.StartCheckForNewCommand();
     }
 
     public void EnableReplayControlsPointers() {

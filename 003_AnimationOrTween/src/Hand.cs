@@ -5,8 +5,6 @@ using System;
 public class Hand : JsonInterface
 {
     public DeckDataJson deck;
-    /// <summary>UIDs of the cards (what a submitted turn sends as the player's hand).</summary>
-    public int[] cardIds;
 
     public DeckDataJson handCards
     {
@@ -29,13 +27,10 @@ public class Hand : JsonInterface
         // A missing "d" leaves deck null.
         if(json.Contains("d"))
         deck = ((Hashtable)json["d"]).toObject<DeckDataJson>();
-        if(json.Contains("i"))
-        cardIds = ((ArrayList)json["i"]).asArray<int>();
     }
 
     public override void ToJsonObject(Hashtable json)
     {
         json["d"] = deck;
-        json["i"] = cardIds;
     }
 }

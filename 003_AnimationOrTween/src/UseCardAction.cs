@@ -213,6 +213,11 @@ public class UseCardAction:GameAction
         else
         {
             card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.GetCardsFromBase(), actionData.cardUID );
+            // A replayed turn's deck was saved after that turn, so the card it played is already used.
+            if ( card == null && IsReplay() )
+            {
+                card = CardUtils.GetWithUID( GameController.Instance.CurrentDeck.cards, actionData.cardUID );
+            }
         }
         tile2 = GridManager.Instance.Grid.GetTile(actionData.tile2);
     }

@@ -68,6 +68,7 @@ namespace UnityEngine {
 			time = 0f;
 			realtimeSinceStartup = 0f;
 			frameCount = 0;
+			Internal.Mouse.ReleasedFrame = -1;
 			renderedFrameCount = 0;
 			levelLoadTime = 0f;
 			timeScale = 1f;

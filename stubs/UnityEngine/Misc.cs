@@ -3,8 +3,21 @@
 using System;
 using System.Collections.Generic;
 
+namespace UnityEngine.Internal {
+	// A tap's release: Input.GetMouseButtonUp(button) is true until the next frame runs.
+	public static class Mouse {
+		internal static int ReleasedButton = -1, ReleasedFrame = -1;
+
+		public static void Release(int button) {
+			ReleasedButton = button;
+			ReleasedFrame = Time.frameCount;
+		}
+	}
+}
+
 namespace UnityEngine {
-	// No device is attached: nothing is pressed or touched.
+	// No device is attached: nothing is touched; a mouse button reads released only while a tap the Player
+	// delivers (UnityEngine.Internal.Mouse.Release) is being handled.
 	public static class Input {
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static Vector3 acceleration { get { return Vector3.zero; } }
@@ -13,7 +26,7 @@ namespace UnityEngine {
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return Internal.Mouse.ReleasedButton == button && Internal.Mouse.ReleasedFrame == Time.frameCount; }
 		public static float GetAxis(string axisName) { return 0f; }
 	}
 

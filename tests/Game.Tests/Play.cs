@@ -31,10 +31,14 @@ namespace Game.Tests
 		/// <summary>
 		/// The session as a new process has it: NetworkController keeps sign-in and connection in statics,
 		/// which outlive the engine's objects (without this a test could pass on an earlier test's sign-in),
-		/// and a logout empties the tutorial and mission caches (needs/tests-found.txt).
+		/// a logout empties the tutorial and mission caches (needs/tests-found.txt), the game's mode is a static,
+		/// and the UI camera's last touch keeps the time of an earlier test's tap (a new tap would count as too soon).
 		/// </summary>
 		static void StartSession()
 		{
+			GameController.gameMode = GameMode.None;
+			GameController.onlineGameMode = OnlineGameMode.None;
+			UICamera.currentTouch = null;
 			if (TutorialsConfigCacheManager.Instance != null) { TutorialsConfigCacheManager.Instance.Begin(); }
 			if (ChallengesConfigCacheManager.Instance != null) { ChallengesConfigCacheManager.Instance.Restore(); }
 			object[] values = { "_ID", "", "_IsConnected", false, "_IsAuthenticated", false, "_IsComplete", false, "loginSource", "", "_IsReloginPending", false, "_isManualLogout", false };

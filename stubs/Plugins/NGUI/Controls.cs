@@ -78,6 +78,7 @@ public class UICamera : MonoBehaviour
 		touch.dragStarted = false;
 		touch.clickNotification = ClickNotification.Always;
 		Notify(go, "OnPress", true);
+		UnityEngine.Internal.Mouse.Release(0);
 		Notify(go, "OnPress", false);
 		if (touch.clickNotification != ClickNotification.None)
 		{

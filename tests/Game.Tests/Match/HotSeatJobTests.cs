@@ -1,0 +1,73 @@
+using System.Linq;
+using StandInPlayer;
+using UnityEngine;
+using UnityEngine.Internal;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Job 10 as the Player's taps: two players on one device take turns, each placing a unit from the hand;
+	// the black screen hands the device over, the next player sees the turn replayed, and a later run goes on
+	// with the saved game.
+	public class HotSeatJobTests
+	{
+		/// <summary>The player whose turn it is places the first card's unit, submits, and hands the device over: the match loads again.</summary>
+		static void PlaceAUnitAndSubmit(string tile)
+		{
+			GameController game = GameController.Instance;
+			Program.Tap("click \"HUD(Clone)/slot1/CardView(Clone)\"");
+			Program.Tap("click \"" + tile + "\"");
+			PlayerLoop.RunSeconds(2f);
+			Program.Tap("send HUD(Clone) SM_SubmitTurn");
+			Program.Tap("send Confirm(Clone) SM_OnYes");
+			Program.Tap("send HUD(Clone) SM_ClickOnBlackScreen");
+			Assert.True(PlayerLoop.RunUntil(() => GameController.Instance != game, 10f));
+		}
+
+		static bool TurnOf(Team team)
+		{
+			GameController game = GameController.Instance;
+			// A loaded match has begun its turn once it has a turn to undo and replays no longer.
+			return game != null && game.UndoStackSize() > 0 && !game.IsReplaying() && game.CurrentTeam == team && GameObject.Find("HUD(Clone)/slot2/CardView(Clone)") != null;
+		}
+
+		static string Units()
+		{
+			return string.Join(",", BaseUnit.GetAllUnits().Where(unit => unit.team != Team.NONE).Select(unit => unit.name.Replace("(Clone)", "") + "/" + unit.team).OrderBy(name => name));
+		}
+
+		[Fact]
+		public void TwoPlayersTakeTurnsOnOneDeviceAndTheGameIsSaved()
+		{
+			using (Play play = new Play(true))
+			{
+				play.MainMenu();
+				Menu.SignUp("ann");
+				Program.Tap("send GUI SM_SetHotSeatMode");
+				PlayerLoop.RunSeconds(2f);
+				Menu.PlayWithTheFreeTeam();
+				Menu.PlayWithTheFreeTeam();
+				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_1), 30f));
+				Assert.Equal("Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
+
+				PlaceAUnitAndSubmit("Hex - (1, 2)");
+				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_2), 30f));
+				Assert.Equal("Knight/TEAM_1,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
+				Assert.Equal(3, GameController.Instance.CurrentDeck.GetDrawableCards().Count);
+
+				PlaceAUnitAndSubmit("Hex - (5, 1)"); // a free tile on either of the default maps
+				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_1), 30f));
+				Assert.Equal("Knight/TEAM_1,Knight/TEAM_2,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
+				Assert.DoesNotContain(101, GameController.Instance.CurrentDeck.GetDrawableCards().Select(card => card.GetUID()));
+
+				// A later run: the hot-seat menu offers the saved game, and it goes on with the first player.
+				PlayerLoop.Reset();
+				play.MainMenu();
+				Program.Tap("send GUI SM_SetHotSeatMode");
+				Program.Tap("send GUI/viewHotSeat SM_ContinueGame");
+				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_1), 30f));
+				Assert.Equal("Knight/TEAM_1,Knight/TEAM_2,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
+			}
+		}
+	}
+}
