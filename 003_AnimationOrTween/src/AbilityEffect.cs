@@ -137,7 +137,7 @@ public class AbilityEffect : JsonInterface
 				unitOwner.ExecuteSpecialAttack(targets, AttackType.Magical, done);
 				break;
 			case AbilityEffectType.Move:
-				unitOwner.MoveToTile(tile, false, done);
+				unitOwner.MoveToTile(tile, true, done);
 				break;
 			case AbilityEffectType.Teleport:
 				unitOwner.TeleportToTile(tile, done, new TeleportState());

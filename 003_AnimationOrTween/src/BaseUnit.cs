@@ -1705,7 +1705,7 @@ public partial class BaseUnit : BaseMessenger
 		GameController.Instance.PerformCommand(changeCommand);
 	}
 
-	public virtual void MoveToTile(Tile tile, bool ignoreTrigger, Callback callback)
+	public virtual void MoveToTile(Tile tile, bool save, Callback callback)
 	{
 		Tile oldTile = GetTile();
 		OnFacingFinalTileInternal(this, oldTile, tile);

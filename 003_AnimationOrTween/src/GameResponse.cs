@@ -336,11 +336,11 @@ public class GameResponse : CommonResponse
 
     public class LastMove { public int timerShift; }
 
-    // More names the match reads: the turn ("ct"), the actions ("as"), the players' extra cards
+    // More names the match reads: the turn ("ct"), this player's turn ("mn", 0 while the opponent moves), the actions ("as"), the players' extra cards
     // ("pp"/"op"), the trophies won ("pr"), the tokens ("pk"), the teams.
     public int Version { get { return version; } }
     public int currentTurn { get { return ct; } }
-    public int myTurnNumber { get { return ct; } }
+    public int myTurnNumber { get { return mn; } }
     public GameActionData[] actionsData { get { return As; } }
     public CardProfile[] myExtraCards { get { return pp_cards; } }
     public CardProfile[] opponentExtraCards { get { return op_cards; } }

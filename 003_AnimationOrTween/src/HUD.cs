@@ -506,9 +506,8 @@ public partial class HUD : MonoBehaviour {
 	}
 
 	void InitiateReinforsmentButtons () {
-		// Hidden until Start knows the game mode (OnOfflineMode).
-		reinforcment1Button.transform.parent.gameObject.SetActive (false);
-		reinforcment2Button.transform.parent.gameObject.SetActive (false);
+		// Nothing to set up before Start: OnOfflineMode shows or hides the buttons once the game mode is
+		// known (UpdateReinforcementButtons reaches their ControllInfo, which an inactive parent would hide).
 	}
 
 	void InitializeTurnSounds () {

@@ -140,7 +140,7 @@ namespace StandInServer
 				["gameType"] = g.Blitz ? 1 : 0, ["GameType"] = g.Blitz ? 1 : 0, ["isBlitz"] = g.Blitz, ["quick"] = g.Quick ? 1 : 0,
 				["ranked"] = g.Ranked ? 1 : 0, ["isRanked"] = g.Ranked, ["IsRanked"] = g.Ranked,
 				["isChallenge"] = g.Phase == Phase.Invited || (g.Phase == Phase.Queued && g.Blitz), ["queued"] = g.Phase == Phase.Queued ? 1 : 0,
-				["opponentAccepted"] = g.GuestAccepted, ["turnNumber"] = g.Turn, ["turn"] = g.Turn, ["winner"] = g.Winner, ["LastPlayer"] = g.Phase == Phase.Active && g.Mover != viewer ? 1 : 0,
+				["opponentAccepted"] = g.GuestAccepted, ["turnNumber"] = g.Turn, ["turn"] = g.Turn, ["winner"] = g.Phase != Phase.Finished ? 0 : g.Winner == viewer ? 1 : -1, ["LastPlayer"] = g.Phase == Phase.Active && g.Mover != viewer ? 1 : 0,
 				["team"] = g.SideOf(viewer).TeamId, ["name"] = opponent != null ? opponent.Username : "", ["MyOpponent"] = opponent != null ? opponent.Username : "",
 				["toPlayer"] = toPlayer, ["opponent"] = toPlayer,
 				["blitzTimeLimit"] = turnTime, ["DeckConfig"] = new Json { ["TurnTime"] = turnTime },
@@ -163,7 +163,7 @@ namespace StandInServer
 			{
 				["c"] = status, ["status"] = status, ["result"] = status, ["code"] = status,
 				["gd"] = g.Map, ["td"] = actions, ["ph"] = mine.Hand, ["oh"] = theirs.Hand, ["ps"] = mine.Stats, ["os"] = theirs.Stats,
-				["ct"] = g.Turn, ["mn"] = g.Turn, ["y"] = g.Revision,
+				["ct"] = g.Turn, ["mn"] = MyTurn(g, viewer) ? g.Turn : 0, ["y"] = g.Revision,
 				["mapJSON"] = g.Map, ["actions"] = actions, ["turnData"] = actions, ["myHand"] = mine.Hand, ["opponentHand"] = theirs.Hand, ["oppHand"] = theirs.Hand,
 				["stats"] = mine.Stats, ["oppStats"] = theirs.Stats, ["myExtraCards"] = mine.Extra, ["opponentExtraCards"] = theirs.Extra,
 				["isFirstPlayer"] = viewer == g.Host, ["IsFirstPlayer"] = viewer == g.Host, ["iAmCreator"] = viewer == g.Host,

@@ -46,8 +46,9 @@ public abstract class UITweener : MonoBehaviour
 
 	protected virtual void Update ()
 	{
-		float delta = Time.deltaTime;
-		float time = Time.time;
+		// A tween that ignores the time scale runs on while the game is paused (Time.timeScale 0).
+		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+		float time = ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
 
 		if (!mStarted)
 		{

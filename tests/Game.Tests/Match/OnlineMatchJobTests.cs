@@ -6,12 +6,44 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Job 9 from the lobby, as the Player's taps: a challenge from another player is accepted with the free
-	// team, and the online match opens on the game's own map with the player's starting hand dealt.
+	// Job 9 as the Player's taps, two players on one server: the accepted challenge opens on the game's own map
+	// with the hand dealt; the challenger places a unit from a card, moves it, undoes the move, moves again and
+	// submits; the other player sees that turn replayed, places a unit, attacks with it, then resigns and loses.
 	public class OnlineMatchJobTests
 	{
+		static string Units()
+		{
+			return string.Join(",", BaseUnit.GetAllUnits().Where(unit => unit.team != Team.NONE).Select(unit => unit.name.Replace("(Clone)", "") + "/" + unit.team + "@" + unit.GetTile()).OrderBy(name => name));
+		}
+
+		static void Leave()
+		{
+			Program.Tap("click HUD(Clone)/pausePopup/settings/buttonLeaveGame");
+			if (GameObject.Find("Confirm(Clone)") != null) { Program.Tap("send Confirm(Clone) SM_OnYes"); }
+			Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("GUI") != null, 20f));
+			PlayerLoop.RunSeconds(2f);
+			PopupStack.Instance.CloseAll();
+		}
+
+		static void OpenTheGame(string nickname)
+		{
+			Menu.LogOut();
+			Menu.Enter("viewLogin", nickname + "@example.com", null);
+			Program.Tap("send GUI SM_ShowLobby");
+			PlayerLoop.RunSeconds(3f);
+			Program.Tap("send \"GUI/viewLobby/grid/LobbyGame(Clone)\" SM_PlayGame");
+			Assert.True(PlayerLoop.RunUntil(() => GameController.Instance != null && GameController.IsMyTurn() && GameController.Instance.UndoStackSize() > 0 && !GameController.Instance.IsReplaying(), 20f));
+			PlayerLoop.RunSeconds(1f);
+		}
+
+		static void Tap(params string[] tiles)
+		{
+			foreach (string tile in tiles) { Program.Tap("click \"Hex - " + tile + "\""); }
+			PlayerLoop.RunSeconds(3f);
+		}
+
 		[Fact]
-		public void AnAcceptedChallengeOpensTheMatchWithBoardAndHand()
+		public void PlayersTakeTurnsMoveUndoAttackAndResign()
 		{
 			using (Play play = new Play(true))
 			{
@@ -19,13 +51,42 @@ namespace Game.Tests
 				Menu.AcceptChallenge("max", "lou");
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("HUD(Clone)") != null, 20f));
 				PlayerLoop.RunSeconds(3f);
-
 				GameController game = GameController.Instance;
 				Assert.Equal(GameMode.Online, GameController.gameMode);
 				Assert.Equal(GameState.Playing, game.CurrentGameState);
-				Assert.True(GameObject.Find("HexContainer").transform.childCount > 0);
-				Assert.Equal(4, BaseUnit.GetAllUnits().Count); // the map's two strongholds and two rocks
+				Assert.False(GameController.IsMyTurn()); // the challenger moves first
+				Assert.StartsWith("Stronghold/TEAM_1@(0, 2),Stronghold/TEAM_2@", Units());
 				Assert.Equal(new[] { 101, 102, 103 }, game.CurrentDeck.GetDrawableCards().Select(card => card.GetUID()).OrderBy(uid => uid));
+				Leave();
+
+				OpenTheGame("max");
+				Program.Tap("click \"HUD(Clone)/slot1/CardView(Clone)\"");
+				Tap("(1, 2)");
+				Assert.Contains("Knight/TEAM_1@(1, 2)", Units());
+				Tap("(1, 2)", "(2, 2)");
+				Assert.Contains("Knight/TEAM_1@(2, 2)", Units());
+				Program.Tap("click HUD(Clone)/undoButton/buttonUndo");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Contains("Knight/TEAM_1@(1, 2)", Units());
+				Tap("(1, 2)", "(2, 2)");
+				Program.Tap("send HUD(Clone) SM_SubmitTurn");
+				Program.Tap("send Confirm(Clone) SM_OnYes");
+				Assert.True(PlayerLoop.RunUntil(() => GameController.Instance.UndoStackSize() > 0 && !GameController.Instance.IsGameSubmiting(), 10f));
+				Leave();
+
+				OpenTheGame("lou");
+				Assert.Contains("Knight/TEAM_1@(2, 2)", Units()); // the opponent's turn, replayed
+				Program.Tap("click \"HUD(Clone)/slot1/CardView(Clone)\"");
+				Tap("(3, 2)");
+				BaseUnit knight = BaseUnit.GetAllUnits().First(unit => unit.team == Team.TEAM_1 && unit.name.StartsWith("Knight"));
+				int health = knight.CurrentHealth;
+				Tap("(3, 2)", "(2, 2)");
+				Assert.True(knight.CurrentHealth < health);
+
+				Program.Tap("send HUD(Clone) SM_ShowPausePopup");
+				Program.Tap("click HUD(Clone)/pausePopup/settings/buttonResign");
+				Program.Tap("send Confirm(Clone) SM_OnYes");
+				Assert.True(PlayerLoop.RunUntil(() => GameController.Instance.CurrentGameState == GameState.Lost && !GameController.Instance.IsGameSubmiting(), 10f));
 			}
 		}
 	}
