@@ -8,7 +8,8 @@ namespace Game.Tests
 {
 	// Job 9 as the Player's taps, two players on one server: the accepted challenge opens on the game's own map
 	// with the hand dealt; the challenger places a unit from a card, moves it, undoes the move, moves again and
-	// submits; the other player sees that turn replayed, places a unit, attacks with it, then resigns and loses.
+	// submits; the other player sees that turn replayed, places a unit, attacks with it, then resigns and loses;
+	// the challenger opens the finished game and has won.
 	public class OnlineMatchJobTests
 	{
 		static string Units()
@@ -25,6 +26,7 @@ namespace Game.Tests
 			PopupStack.Instance.CloseAll();
 		}
 
+		/// <summary>The other player logs in and opens the game from the lobby; it shows once the last turn has been replayed.</summary>
 		static void OpenTheGame(string nickname)
 		{
 			Menu.LogOut();
@@ -32,7 +34,7 @@ namespace Game.Tests
 			Program.Tap("send GUI SM_ShowLobby");
 			PlayerLoop.RunSeconds(3f);
 			Program.Tap("send \"GUI/viewLobby/grid/LobbyGame(Clone)\" SM_PlayGame");
-			Assert.True(PlayerLoop.RunUntil(() => GameController.Instance != null && GameController.IsMyTurn() && GameController.Instance.UndoStackSize() > 0 && !GameController.Instance.IsReplaying(), 20f));
+			Assert.True(PlayerLoop.RunUntil(() => GameController.Instance != null && GameController.Instance.UndoStackSize() > 0 && !GameController.Instance.IsReplaying(), 20f));
 			PlayerLoop.RunSeconds(1f);
 		}
 
@@ -43,7 +45,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PlayersTakeTurnsMoveUndoAttackAndResign()
+		public void PlayersTakeTurnsMoveUndoAttackAndResignAndTheOtherWins()
 		{
 			using (Play play = new Play(true))
 			{
@@ -87,6 +89,10 @@ namespace Game.Tests
 				Program.Tap("click HUD(Clone)/pausePopup/settings/buttonResign");
 				Program.Tap("send Confirm(Clone) SM_OnYes");
 				Assert.True(PlayerLoop.RunUntil(() => GameController.Instance.CurrentGameState == GameState.Lost && !GameController.Instance.IsGameSubmiting(), 10f));
+				Leave();
+				OpenTheGame("max");
+				Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
+				Assert.NotNull(GameObject.Find("SubmitVictory(Clone)"));
 			}
 		}
 	}
