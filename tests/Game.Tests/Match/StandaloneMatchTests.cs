@@ -72,6 +72,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACardFromTheHandActsOnTheTileItself()
+		{
+			BaseUnit knight = Unit(1, 2, Own);
+			BaseUnit orc = Unit(2, 2, Other);
+			Ability thunderbolt = new Ability { expression = "true", directView = false };
+			thunderbolt.effects.Add(new AbilityEffect { effectType = AbilityEffectType.MagicalDamage, value = new ApplicationValue { Value = 4 } });
+			Ability regeneration = new Ability { expression = "true", directView = false };
+			regeneration.effects.Add(new AbilityEffect { effectType = AbilityEffectType.HealthModifier, value = new ApplicationValue { Value = 3 } });
+			AbilityEffect deploy = new AbilityEffect { effectType = AbilityEffectType.CreateUnit, value = new ApplicationValue { Value = 11 } };
+			bool done = false;
+
+			thunderbolt.Init();
+			thunderbolt.ApplyAbility(null, orc.GetTile(), () => done = true);
+			Assert.True(done);
+			Assert.Equal(6, orc.CurrentHealth);
+			regeneration.Init();
+			regeneration.ApplyAbility(null, orc.GetTile(), null);
+			Assert.Equal(9, orc.CurrentHealth);
+			// Damage goes only to the other team; a unit card only onto an empty tile.
+			Assert.False(thunderbolt.effects[0].IsValidTarget(knight.GetTile()));
+			Assert.True(thunderbolt.effects[0].IsValidTarget(orc.GetTile()));
+			Assert.False(deploy.IsValidTarget(orc.GetTile()));
+			Assert.True(deploy.IsValidTarget(grid.GetCell(3, 3)));
+		}
+
+		[Fact]
 		public void UndoingTheLastActionGivesBackTheDamage()
 		{
 			BaseUnit knight = Unit(1, 2, Own);

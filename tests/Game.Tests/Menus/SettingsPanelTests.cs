@@ -1,28 +1,33 @@
-using UnityEngine;
+using StandInPlayer;
+using UnityEngine.Internal;
 using Xunit;
 
 namespace Game.Tests
 {
-	// J19: the settings panel's music switch shows the saved option and writes it back.
+	// Job 21 as the Player's taps: the main menu's settings panel shows the saved options, and its switches write them back.
 	public class SettingsPanelTests
 	{
 		[Fact]
-		public void TheMusicSwitchShowsAndFlipsTheMuteOption()
+		public void TheSwitchesShowAndFlipTheSavedOptions()
 		{
-			using Play play = new Play();
-			GameSettings.Instance.SetBool(GameSettings.Options.MUSIC_MUTE, false);
-			Settings settings = null;
-			UnityEngine.Internal.Scenes.Build(() => { settings = new GameObject("Settings").AddComponent<Settings>(); });
-			// As the panel's data wires it: the switch reports to the panel's SM_PlayMusic.
-			settings.buttonMusic.eventReceiver = settings.gameObject;
-			settings.buttonMusic.functionName = "SM_PlayMusic";
-			UnityEngine.Internal.PlayerLoop.RunFrame();
-			Assert.True(settings.buttonMusic.isChecked);
+			using (Play play = new Play())
+			{
+				GameSettings.Instance.SetBool(GameSettings.Options.MUSIC_MUTE, true);
+				play.MainMenu();
+				Program.Tap("send GUI/viewSplash SM_ShowSettings");
+				string panel = "GUI/viewSplash/settings/slidePanel/panel/";
+				Assert.False(Program.Find(panel + "buttonMusic").GetComponent<ToggleCheckbox>().isChecked);
+				Assert.True(Program.Find(panel + "buttonSound").GetComponent<ToggleCheckbox>().isChecked);
+				bool accept = GameSettings.Instance.AcceptBlitzMove;
 
-			settings.buttonMusic.gameObject.SendMessage("OnClick");
+				Program.Tap("click " + panel + "buttonMusic");
+				Program.Tap("click " + panel + "buttonSound");
+				Program.Tap("click " + panel + "buttonAccept");
 
-			Assert.False(settings.buttonMusic.isChecked);
-			Assert.True(GameSettings.Instance.GetBool(GameSettings.Options.MUSIC_MUTE));
+				Assert.False(GameSettings.Instance.GetBool(GameSettings.Options.MUSIC_MUTE));
+				Assert.True(GameSettings.Instance.GetBool(GameSettings.Options.SOUND_MUTE));
+				Assert.Equal(!accept, GameSettings.Instance.AcceptBlitzMove);
+			}
 		}
 	}
 }
