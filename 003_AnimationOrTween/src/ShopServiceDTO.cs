@@ -116,7 +116,8 @@ public class Product : JsonInterface
     public int crystals;
     public int cardSlots;
     public int rating_price { get { return crystals; } }
-    public int priceVIP { get { return crystals; } }
+    /// <summary>The real-money price (a VIP purchase goes to the store).</summary>
+    public double priceVIP { get { return priceDollars; } }
     /// <summary>1 when the product is sold for real money.</summary>
     public int cash_price { get { return priceDollars > 0 ? 1 : 0; } }
     public int price { get { return bonesCost; } }

@@ -924,7 +924,7 @@ namespace StandInServer
 			string txnId = call.Text("txnId");
 			if (product == null)
 				return View.Shop(me, 404, 0, "error_ProductNotFound");
-			if (product.Money > 0 || product.Price <= 0)
+			if (product.Price <= 0)
 				return View.Shop(me, 403, 0, "error_PurchaseNotVerified");
 			if (!product.Consumable && (State.Owned(me, product) > 0 || product.Default > 0))
 				return View.Shop(me, 409, 0, "const_YouAlreadyOwnThis");

@@ -90,8 +90,8 @@ namespace Game.Tests
 			PlayWithTheFreeTeam();
 		}
 
-		/// <summary>Buys the shop's first booster pack with coins, through the shop's cards tab.</summary>
-		public static void BuyABooster()
+		/// <summary>Buys the shop's first booster pack through the shop's cards tab: with coins, or with real money (the confirmation's second choice).</summary>
+		public static void BuyABooster(bool withMoney = false)
 		{
 			Program.Tap("send GUI SM_ShowShop");
 			PlayerLoop.RunSeconds(2f);
@@ -99,8 +99,8 @@ namespace Game.Tests
 			PlayerLoop.RunSeconds(2f);
 			Program.Tap("send \"GUI/viewShop/gridBoosters/StoreBooster(Clone)\" SM_ButtonBuyClicked");
 			Program.Tap("click \"GUI/TeamInfo/BoosterPackDescription(Clone)/buttonBuy\"");
-			Program.Tap("send \"PurchaseConfirmation(Clone)\" SM_Choice1");
-			Assert.True(PlayerLoop.RunUntil(() => GUIController.Instance.viewPath.Peek().type == ViewType.BoosterPurchased, 10f));
+			Program.Tap("send \"PurchaseConfirmation(Clone)\" " + (withMoney ? "SM_Choice2" : "SM_Choice1"));
+			Assert.True(PlayerLoop.RunUntil(() => withMoney || GUIController.Instance.viewPath.Peek().type == ViewType.BoosterPurchased, 10f));
 		}
 
 		public static int Games()

@@ -35,6 +35,30 @@ namespace Game.Tests
 			}
 		}
 
+		// Job 13: real money goes to the store, whose stand-in answers unpaid: the pack is not bought and no coins are spent.
+		[Fact]
+		public void ABoosterPaidWithMoneyIsNotBoughtUnpaid()
+		{
+			using (Play play = new Play(true))
+			{
+				GUIController gui = play.MainMenu();
+				Menu.SignUp("uma");
+				int balance = ShopController.Instance.currentInventory.balance;
+				System.Text.StringBuilder log = new System.Text.StringBuilder();
+				Logs.Listener = (text, stackTrace, type) => log.AppendLine(text);
+				try
+				{
+					Menu.BuyABooster(true);
+					PlayerLoop.RunSeconds(2f);
+				}
+				finally { Logs.Listener = null; }
+
+				Assert.Contains("purchaseFailedEvent", log.ToString()); // the shop's answer to the store's refusal
+				Assert.Equal(balance, ShopController.Instance.currentInventory.balance);
+				Assert.NotEqual(ViewType.BoosterPurchased, gui.viewPath.Peek().type);
+			}
+		}
+
 		// Job 14: three cards put in the crafting slots are crafted into one.
 		[Fact]
 		public void ThreeCardsAreCraftedIntoOne()
