@@ -3,9 +3,12 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public class HexGridItemData : JsonInterface
+/// <summary>
+/// The state of a unit that BaseUnit reads and writes, kept alike by a unit's data (BaseUnitData) and a grid
+/// item's (HexGridItemData). JSON keys are the member names; a value equal to the class's DEFAULT is left out.
+/// </summary>
+public abstract class UnitStateData : JsonInterface
 {
-	// Unit state that BaseUnit reads and writes; JSON keys are the member names.
 	public int health;
 	public int currentHealth = -1;
 	public bool preventLoss;
@@ -19,6 +22,49 @@ public class HexGridItemData : JsonInterface
 	public int healthLimit = int.MaxValue;
 	public bool canBeUpgraded = true;
 	public bool autoStomp;
+
+	protected UnitStateData() { }
+
+	protected UnitStateData(Hashtable json) : base(json) { }
+
+	protected void ReadState(Hashtable json)
+	{
+		if (json.Contains("health")) health = (int)json["health"];
+		if (json.Contains("currentHealth")) currentHealth = (int)json["currentHealth"];
+		if (json.Contains("preventLoss")) preventLoss = (bool)json["preventLoss"];
+		if (json.Contains("isVisibleForOpponent")) isVisibleForOpponent = (bool)json["isVisibleForOpponent"];
+		if (json.Contains("isPullable")) isPullable = (bool)json["isPullable"];
+		if (json.Contains("isObstacle")) isObstacle = (bool)json["isObstacle"];
+		if (json.Contains("isKnockbackable")) isKnockbackable = (bool)json["isKnockbackable"];
+		if (json.Contains("isEmpty")) isEmpty = (bool)json["isEmpty"];
+		if (json.Contains("immortal")) immortal = (bool)json["immortal"];
+		if (json.Contains("ignoreTrigger")) ignoreTrigger = (bool)json["ignoreTrigger"];
+		if (json.Contains("healthLimit")) healthLimit = (int)json["healthLimit"];
+		if (json.Contains("canBeUpgraded")) canBeUpgraded = (bool)json["canBeUpgraded"];
+		if (json.Contains("autoStomp")) autoStomp = (bool)json["autoStomp"];
+	}
+
+	protected void WriteState(Hashtable json, UnitStateData defaults)
+	{
+		if (health != defaults.health) json["health"] = health;
+		if (currentHealth != defaults.currentHealth) json["currentHealth"] = currentHealth;
+		if (preventLoss != defaults.preventLoss) json["preventLoss"] = preventLoss;
+		if (isVisibleForOpponent != defaults.isVisibleForOpponent) json["isVisibleForOpponent"] = isVisibleForOpponent;
+		if (isPullable != defaults.isPullable) json["isPullable"] = isPullable;
+		if (isObstacle != defaults.isObstacle) json["isObstacle"] = isObstacle;
+		if (isKnockbackable != defaults.isKnockbackable) json["isKnockbackable"] = isKnockbackable;
+		if (isEmpty != defaults.isEmpty) json["isEmpty"] = isEmpty;
+		if (immortal != defaults.immortal) json["immortal"] = immortal;
+		if (ignoreTrigger != defaults.ignoreTrigger) json["ignoreTrigger"] = ignoreTrigger;
+		if (healthLimit != defaults.healthLimit) json["healthLimit"] = healthLimit;
+		if (canBeUpgraded != defaults.canBeUpgraded) json["canBeUpgraded"] = canBeUpgraded;
+		if (autoStomp != defaults.autoStomp) json["autoStomp"] = autoStomp;
+	}
+}
+
+public class HexGridItemData : UnitStateData
+{
+	// More of the unit's state: JSON keys are the member names.
 	public int UID;
 	public int unitUID;
 	public int tileInfo = -1;
@@ -106,19 +152,7 @@ public class HexGridItemData : JsonInterface
 	/// </summary>
 	public override void FromJson(Hashtable json)
 	{
-		if (json.Contains("health")) health = (int)json["health"];
-		if (json.Contains("currentHealth")) currentHealth = (int)json["currentHealth"];
-		if (json.Contains("preventLoss")) preventLoss = (bool)json["preventLoss"];
-		if (json.Contains("isVisibleForOpponent")) isVisibleForOpponent = (bool)json["isVisibleForOpponent"];
-		if (json.Contains("isPullable")) isPullable = (bool)json["isPullable"];
-		if (json.Contains("isObstacle")) isObstacle = (bool)json["isObstacle"];
-		if (json.Contains("isKnockbackable")) isKnockbackable = (bool)json["isKnockbackable"];
-		if (json.Contains("isEmpty")) isEmpty = (bool)json["isEmpty"];
-		if (json.Contains("immortal")) immortal = (bool)json["immortal"];
-		if (json.Contains("ignoreTrigger")) ignoreTrigger = (bool)json["ignoreTrigger"];
-		if (json.Contains("healthLimit")) healthLimit = (int)json["healthLimit"];
-		if (json.Contains("canBeUpgraded")) canBeUpgraded = (bool)json["canBeUpgraded"];
-		if (json.Contains("autoStomp")) autoStomp = (bool)json["autoStomp"];
+		ReadState(json);
 		if (json.Contains("UID")) UID = (int)json["UID"];
 		if (json.Contains("unitUID")) unitUID = (int)json["unitUID"];
 		if (json.Contains("tileInfo")) tileInfo = (int)json["tileInfo"];
@@ -210,19 +244,7 @@ public class HexGridItemData : JsonInterface
 	
 	public override void ToJsonObject(Hashtable json)
 	{
-		if (health != DEFAULT.health) json["health"] = health;
-		if (currentHealth != DEFAULT.currentHealth) json["currentHealth"] = currentHealth;
-		if (preventLoss != DEFAULT.preventLoss) json["preventLoss"] = preventLoss;
-		if (isVisibleForOpponent != DEFAULT.isVisibleForOpponent) json["isVisibleForOpponent"] = isVisibleForOpponent;
-		if (isPullable != DEFAULT.isPullable) json["isPullable"] = isPullable;
-		if (isObstacle != DEFAULT.isObstacle) json["isObstacle"] = isObstacle;
-		if (isKnockbackable != DEFAULT.isKnockbackable) json["isKnockbackable"] = isKnockbackable;
-		if (isEmpty != DEFAULT.isEmpty) json["isEmpty"] = isEmpty;
-		if (immortal != DEFAULT.immortal) json["immortal"] = immortal;
-		if (ignoreTrigger != DEFAULT.ignoreTrigger) json["ignoreTrigger"] = ignoreTrigger;
-		if (healthLimit != DEFAULT.healthLimit) json["healthLimit"] = healthLimit;
-		if (canBeUpgraded != DEFAULT.canBeUpgraded) json["canBeUpgraded"] = canBeUpgraded;
-		if (autoStomp != DEFAULT.autoStomp) json["autoStomp"] = autoStomp;
+		WriteState(json, DEFAULT);
 		if (UID != DEFAULT.UID) json["UID"] = UID;
 		if (unitUID != DEFAULT.unitUID) json["unitUID"] = unitUID;
 		if (tileInfo != DEFAULT.tileInfo) json["tileInfo"] = tileInfo;

@@ -6,22 +6,9 @@ using System.Collections.Generic;
 /// 背景、ファイルパス	
 /// </summary>
 
-public class BaseUnitData : JsonInterface
+public class BaseUnitData : UnitStateData
 {
-	// Unit state that BaseUnit reads and writes; JSON keys are the member names.
-	public int health;
-	public int currentHealth = -1;
-	public bool preventLoss;
-	public bool isVisibleForOpponent = true;
-	public bool isPullable = true;
-	public bool isObstacle = true;
-	public bool isKnockbackable = true;
-	public bool isEmpty;
-	public bool immortal;
-	public bool ignoreTrigger;
-	public int healthLimit = int.MaxValue;
-	public bool canBeUpgraded = true;
-	public bool autoStomp;
+	// More of the unit's state: JSON keys are the member names.
 	public string identifier = "";
 	public int speedRotate;
 	public int attackerRank;
@@ -98,19 +85,7 @@ public class BaseUnitData : JsonInterface
 	
 	public override void FromJson (Hashtable json)
 	{
-		if (json.Contains("health")) health = (int)json["health"];
-		if (json.Contains("currentHealth")) currentHealth = (int)json["currentHealth"];
-		if (json.Contains("preventLoss")) preventLoss = (bool)json["preventLoss"];
-		if (json.Contains("isVisibleForOpponent")) isVisibleForOpponent = (bool)json["isVisibleForOpponent"];
-		if (json.Contains("isPullable")) isPullable = (bool)json["isPullable"];
-		if (json.Contains("isObstacle")) isObstacle = (bool)json["isObstacle"];
-		if (json.Contains("isKnockbackable")) isKnockbackable = (bool)json["isKnockbackable"];
-		if (json.Contains("isEmpty")) isEmpty = (bool)json["isEmpty"];
-		if (json.Contains("immortal")) immortal = (bool)json["immortal"];
-		if (json.Contains("ignoreTrigger")) ignoreTrigger = (bool)json["ignoreTrigger"];
-		if (json.Contains("healthLimit")) healthLimit = (int)json["healthLimit"];
-		if (json.Contains("canBeUpgraded")) canBeUpgraded = (bool)json["canBeUpgraded"];
-		if (json.Contains("autoStomp")) autoStomp = (bool)json["autoStomp"];
+		ReadState(json);
 		if (json.Contains("identifier")) identifier = (string)json["identifier"];
 		if (json.Contains("speedRotate")) speedRotate = (int)json["speedRotate"];
 		if (json.Contains("attackerRank")) attackerRank = (int)json["attackerRank"];
@@ -153,19 +128,7 @@ public class BaseUnitData : JsonInterface
 	/// </summary>
 	public override void ToJsonObject (Hashtable json)
 	{
-		if (health != DEFAULT.health) json["health"] = health;
-		if (currentHealth != DEFAULT.currentHealth) json["currentHealth"] = currentHealth;
-		if (preventLoss != DEFAULT.preventLoss) json["preventLoss"] = preventLoss;
-		if (isVisibleForOpponent != DEFAULT.isVisibleForOpponent) json["isVisibleForOpponent"] = isVisibleForOpponent;
-		if (isPullable != DEFAULT.isPullable) json["isPullable"] = isPullable;
-		if (isObstacle != DEFAULT.isObstacle) json["isObstacle"] = isObstacle;
-		if (isKnockbackable != DEFAULT.isKnockbackable) json["isKnockbackable"] = isKnockbackable;
-		if (isEmpty != DEFAULT.isEmpty) json["isEmpty"] = isEmpty;
-		if (immortal != DEFAULT.immortal) json["immortal"] = immortal;
-		if (ignoreTrigger != DEFAULT.ignoreTrigger) json["ignoreTrigger"] = ignoreTrigger;
-		if (healthLimit != DEFAULT.healthLimit) json["healthLimit"] = healthLimit;
-		if (canBeUpgraded != DEFAULT.canBeUpgraded) json["canBeUpgraded"] = canBeUpgraded;
-		if (autoStomp != DEFAULT.autoStomp) json["autoStomp"] = autoStomp;
+		WriteState(json, DEFAULT);
 		if (identifier != DEFAULT.identifier) json["identifier"] = identifier;
 		if (speedRotate != DEFAULT.speedRotate) json["speedRotate"] = speedRotate;
 		if (attackerRank != DEFAULT.attackerRank) json["attackerRank"] = attackerRank;
