@@ -240,20 +240,6 @@ public partial class GameController
 	}
 
 	/// <summary>
-	/// No turn of this match was submitted automatically (blitz time-out).
-	/// </summary>
-	public bool AllTurnsSentManually() {
-		return !_isTurnAutoSubmitted;
-	}
-
-	/// <summary>
-	/// The opening rounds option applies to online matches.
-	/// </summary>
-	public bool FirstTurnsOptions() {
-		return IsOnlineGame();
-	}
-
-	/// <summary>
 	/// Starts the current round again: the turn is reverted.
 	/// </summary>
 	public void DoRebeginRound() {
@@ -275,17 +261,6 @@ public partial class GameController
 		return IsOnlineGame() && _isCheckingCurrentGame;
 	}
 
-	/// <summary>
-	/// A blitz match that waits for the opponent's moves.
-	/// </summary>
-	public bool HasOpponentConnectionProblem() {
-		return IsTimerBased() && _isWaitingBlitzMoves;
-	}
-
-	public bool IsRealTimeGameLoadingFinished() {
-		return !_isWaitingBlitzMoves;
-	}
-
 	public int GetCountOfCommandPoints() {
 		return GetMaxCountDoableActions();
 	}
@@ -299,17 +274,6 @@ public partial class GameController
 
 	public bool IsRightMove() {
 		return IsMyTurn();
-	}
-
-	public bool IsWaitingForNewGame() {
-		return _isCheckingCurrentGame;
-	}
-
-	/// <summary>
-	/// The turn reached in a tutorial (0 outside tutorials).
-	/// </summary>
-	public int FTUEIndex {
-		get { return gameMode == GameMode.Tutorial ? numberCurrentTurn : 0; }
 	}
 
 	/// <summary>
