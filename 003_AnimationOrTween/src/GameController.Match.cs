@@ -230,8 +230,6 @@ public partial class GameController
 
 	#region HUD queries
 
-	private bool _isTurnAutoSubmitted;
-
 	/// <summary>
 	/// The scene is ready: the match runs and the grid has finished loading.
 	/// </summary>

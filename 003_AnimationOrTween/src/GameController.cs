@@ -2726,8 +2726,6 @@ public partial class GameController : MonoBehaviour {
 		if(!IsOnlineGame() || onlineGameMode != OnlineGameMode.Blitz)
 			yield break;
 
-		_isTurnAutoSubmitted = true;
-
 		while(!CanPerformTurn()) {
 			if(_isReplaying)
 				SkipReplay = true;
