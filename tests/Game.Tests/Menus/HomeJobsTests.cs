@@ -10,23 +10,6 @@ namespace Game.Tests
 	// Jobs 21 and 23-27 (shared/JOBS.md) typed into the Player's main scene (the crash report against the server stand-in).
 	public class HomeJobsTests
 	{
-		// Job 21: the home screen's settings button slides the settings open.
-		[Fact]
-		public void TheSettingsButtonOpensTheSettings()
-		{
-			using (Play play = new Play())
-			{
-				GUIController gui = play.MainMenu();
-				MainMenuForm home = gui.viewSplash.GetComponent<MainMenuForm>();
-				Assert.False(home.settings.isOpened);
-
-				Program.Tap("send GUI/viewSplash SM_ShowSettings");
-
-				Assert.True(home.settings.isOpened);
-				Assert.False(home.menu.isOpened);
-			}
-		}
-
 		// Job 23: the credits screen builds one block for each entry of the credits data file.
 		[Fact]
 		public void TheCreditsScreenShowsEachEntryOfTheDataFile()

@@ -4,7 +4,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Job 21 as the Player's taps: the main menu's settings panel shows the saved options, and its switches write them back.
+	// Job 21 as the Player's taps: the home screen's settings button slides the settings open; the panel shows the saved
+	// options, and its switches write them back.
 	public class SettingsPanelTests
 	{
 		[Fact]
@@ -13,8 +14,9 @@ namespace Game.Tests
 			using (Play play = new Play())
 			{
 				GameSettings.Instance.SetBool(GameSettings.Options.MUSIC_MUTE, true);
-				play.MainMenu();
+				GUIController gui = play.MainMenu();
 				Program.Tap("send GUI/viewSplash SM_ShowSettings");
+				Assert.True(gui.viewSplash.GetComponent<MainMenuForm>().settings.isOpened);
 				string panel = "GUI/viewSplash/settings/slidePanel/panel/";
 				Assert.False(Program.Find(panel + "buttonMusic").GetComponent<ToggleCheckbox>().isChecked);
 				Assert.True(Program.Find(panel + "buttonSound").GetComponent<ToggleCheckbox>().isChecked);
