@@ -107,8 +107,12 @@ public partial class GameController
 		return false;
 	}
 
+	/// <summary>
+	/// The hand's card panel is up (HUD.PlayerHandAppear shows it once the hand is dealt): from it a selected card
+	/// can be put back into the deck.
+	/// </summary>
 	public static bool IsCraftCardPanelActive() {
-		return false;
+		return HUD.Instance != null && HUD.Instance.cardsPanel != null && HUD.Instance.cardsPanel.activeInHierarchy;
 	}
 
 	public static bool ReektMode() {

@@ -166,6 +166,8 @@ namespace StandInServer
 				["ct"] = g.Turn, ["mn"] = MyTurn(g, viewer) ? g.Turn : 0, ["y"] = g.Revision,
 				["mapJSON"] = g.Map, ["actions"] = actions, ["turnData"] = actions, ["myHand"] = mine.Hand, ["opponentHand"] = theirs.Hand, ["oppHand"] = theirs.Hand,
 				["stats"] = mine.Stats, ["oppStats"] = theirs.Stats, ["myExtraCards"] = mine.Extra, ["opponentExtraCards"] = theirs.Extra,
+				// The extra cards each side holds in the match: the cards the account owns.
+				["pp"] = Summary(State.Find(viewer)), ["op"] = State.Find(g.Other(viewer)) != null ? Summary(State.Find(g.Other(viewer))) : new List<Json>(),
 				["isFirstPlayer"] = viewer == g.Host, ["IsFirstPlayer"] = viewer == g.Host, ["iAmCreator"] = viewer == g.Host,
 				["teamId"] = mine.TeamId, ["myTeamId"] = mine.TeamId, ["opponentTeamId"] = theirs.TeamId, ["myTeam"] = mine.TeamId, ["opponentTeam"] = theirs.TeamId,
 				["hostTurnData"] = g.SideOf(g.Host).SetupTurnData, ["guestTurnData"] = g.Guest != 0 ? g.SideOf(g.Guest).SetupTurnData : "",

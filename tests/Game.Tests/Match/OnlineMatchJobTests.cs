@@ -7,8 +7,8 @@ using Xunit;
 namespace Game.Tests
 {
 	// Job 9 as the Player's taps, two players on one server: the accepted challenge opens on the game's own map
-	// with the hand dealt; the challenger places a unit from a card, moves it, undoes the move, moves again and
-	// submits; the other player sees that turn replayed, places a unit, attacks with it, then resigns and loses;
+	// with the hand dealt; the challenger places a unit from a card, moves it, undoes the move, moves again,
+	// discards a card and submits; the other player sees that turn replayed, places a unit, attacks with it, then resigns and loses;
 	// the challenger opens the finished game and has won.
 	public class OnlineMatchJobTests
 	{
@@ -50,7 +50,7 @@ namespace Game.Tests
 			using (Play play = new Play(true))
 			{
 				play.MainMenu();
-				Menu.AcceptChallenge("max", "lou");
+				Menu.AcceptChallenge("max", "lou", true);
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("HUD(Clone)") != null, 20f));
 				PlayerLoop.RunSeconds(3f);
 				GameController game = GameController.Instance;
@@ -71,8 +71,13 @@ namespace Game.Tests
 				PlayerLoop.RunSeconds(2f);
 				Assert.Contains("Knight/TEAM_1@(1, 2)", Units());
 				Tap("(1, 2)", "(2, 2)");
-				Program.Tap("send HUD(Clone) SM_SubmitTurn");
-				Program.Tap("send Confirm(Clone) SM_OnYes");
+				// Discard: a selected card goes back into the deck through the deck switcher (the booster's extra cards show it).
+				Card discarded = GameController.Instance.CurrentDeck.GetDrawableCards().First(card => !card.IsExtra);
+				Program.Tap("click \"HUD(Clone)/slot2/CardView(Clone)\"");
+				Program.Tap("click HUD(Clone)/switcherButton");
+				PlayerLoop.RunSeconds(2f);
+				Assert.True(discarded.IsInDeck);
+				Program.Tap("send HUD(Clone) SM_SubmitTurn"); // all three action points spent: no question asked
 				Assert.True(PlayerLoop.RunUntil(() => GameController.Instance.UndoStackSize() > 0 && !GameController.Instance.IsGameSubmiting(), 10f));
 				Leave();
 

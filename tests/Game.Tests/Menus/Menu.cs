@@ -64,12 +64,13 @@ namespace Game.Tests
 			PlayerLoop.RunSeconds(2f);
 		}
 
-		/// <summary>Two new players; the challenger challenges the other with the free team, then logs out.</summary>
-		public static void Challenge(string challenger, string challenged)
+		/// <summary>Two new players; the challenger (with a booster's extra cards, if asked) challenges the other with the free team, then logs out.</summary>
+		public static void Challenge(string challenger, string challenged, bool booster = false)
 		{
 			SignUp(challenged);
 			LogOut();
 			SignUp(challenger);
+			if (booster) { BuyABooster(); }
 			Find(challenged);
 			Program.Tap("send GUI/viewChallenge SM_CreateGame");
 			PlayerLoop.RunSeconds(2f);
@@ -78,9 +79,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>The challenged player logs in, opens the challenge from the lobby, accepts it and plays the free team.</summary>
-		public static void AcceptChallenge(string challenger, string challenged)
+		public static void AcceptChallenge(string challenger, string challenged, bool booster = false)
 		{
-			Challenge(challenger, challenged);
+			Challenge(challenger, challenged, booster);
 			Enter("viewLogin", challenged + "@example.com", null);
 			Program.Tap("send GUI SM_ShowLobby");
 			PlayerLoop.RunSeconds(3f);
