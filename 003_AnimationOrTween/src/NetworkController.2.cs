@@ -325,8 +325,10 @@ public partial class NetworkController : MonoBehaviour
 
 		Instance.FacebookName = string.Empty;
 
-		TutorialsConfigCacheManager.Instance.Clear();
-		ChallengesConfigCacheManager.Instance.Clear();
+		// The next account starts from the game's own tutorial and mission data again (cleared only, the
+		// caches would stay empty for the rest of the session: nothing else loads them after the intro).
+		TutorialsConfigCacheManager.Instance.Begin();
+		ChallengesConfigCacheManager.Instance.Restore();
 		
 		IsProfileDirty = false;
 		// Resetting to 0 makes the next lobby fetch request a full list.

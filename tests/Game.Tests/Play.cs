@@ -31,7 +31,7 @@ namespace Game.Tests
 		/// <summary>
 		/// The session as a new process has it: NetworkController keeps sign-in and connection in statics,
 		/// which outlive the engine's objects (without this a test could pass on an earlier test's sign-in),
-		/// a logout empties the tutorial and mission caches (needs/tests-found.txt), the game's mode is a static,
+		/// the tutorial and mission caches are loaded afresh, the game's mode is a static,
 		/// and the UI camera's last touch keeps the time of an earlier test's tap (a new tap would count as too soon).
 		/// </summary>
 		static void StartSession()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Job 11 from the start, as the Player's taps: a signed-up player opens the missions, the first
+	// Job 11 from the start, as the Player's taps: after another account's logout, a signed-up player opens the missions, the first
 	// pack, and enters its second mission (the skirmish) through the mentor popup. The enemy is played
 	// by AISimple ticking the Behave tree: after the player's turn it attacks the knight and walks its
 	// orc around the dead knight towards the archer, then gives the turn back. The archer kills the orc:
@@ -35,6 +35,9 @@ namespace Game.Tests
 			using (Play play = new Play(true))
 			{
 				play.ToMainMenu();
+				// Another account signed up and logged out before: its logout leaves the next one the missions.
+				Menu.SignUp("Other");
+				Menu.LogOut();
 				Menu.SignUp("Skirmisher");
 				ChallengesConfigCacheManager.Instance.SetCompleted(100, 2); // the tutorial (job 12, won on turn 2: 2 stars) is behind the player
 				Program.Tap("send GUI SM_ShowMissionsPack");
