@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One effect of an ability ("p" in the ability's JSON): what it does to the target tile (damage,
-/// heal, move, teleport, add an ability) or which stat of its unit it modifies, and by how much.
+/// heal, move, teleport, add an ability, place a unit card's unit) or which stat of its unit it
+/// modifies, and by how much.
 /// JSON keys are the member names; a missing key keeps the default of DEFAULT.
 /// </summary>
 public class AbilityEffect : JsonInterface
