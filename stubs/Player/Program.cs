@@ -101,10 +101,28 @@ namespace StandInPlayer
 			return rest.Length > 0 ? new[] { line.Substring(0, open).Trim(), path, rest } : new[] { line.Substring(0, open).Trim(), path };
 		}
 
-		/// <summary>The active object at a path such as "GUI/viewLogin/Submit" (the first object of that name, path or not).</summary>
+		/// <summary>The active object at a path such as "GUI/viewLogin/Submit" (the first object of that name, path or not);
+		/// a segment NAME#N is the Nth (1-based) child named NAME, in the order `screen` lists them.</summary>
 		public static GameObject Find(string path)
 		{
-			GameObject found = GameObject.Find(path);
+			int hash = path.IndexOf('#'), cut = hash < 0 ? -1 : path.LastIndexOf('/', hash);
+			GameObject found = GameObject.Find(hash < 0 ? path : path.Substring(0, Math.Max(cut, 0)));
+			if (hash >= 0 && found != null)
+			{
+				Transform t = found.transform;
+				foreach (string part in path.Substring(cut + 1).Split('/'))
+				{
+					string[] named = part.Split('#');
+					int n = named.Length > 1 ? int.Parse(named[1]) : 1;
+					Transform next = null;
+					for (int i = 0; i < t.childCount && next == null; i++)
+					{
+						if (t.GetChild(i).name == named[0] && --n == 0) { next = t.GetChild(i); }
+					}
+					if ((t = next) == null) { break; }
+				}
+				found = t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+			}
 			if (found == null) { throw new ArgumentException("no active object at " + path); }
 			return found;
 		}
