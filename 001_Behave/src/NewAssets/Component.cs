@@ -272,8 +272,8 @@ namespace Behave.NewAssets
 		public static Component Copy(Assets.Component original, Dictionary<Assets.Tree, Tree> treeMapping, Tree destinationTree)
 		{
 			// Maps the older type to the class with the same name in this namespace, looked up in
-			// the calling assembly.
-			return (Component)(Assembly.GetCallingAssembly().GetType("Behave.NewAssets." + original.GetType().Name).GetConstructor(new Type[] { original.GetType(), treeMapping.GetType(), typeof(Tree) }).Invoke(new object[] { original, treeMapping, destinationTree }));
+			// the assembly of this class.
+			return (Component)(typeof(Component).Assembly.GetType("Behave.NewAssets." + original.GetType().Name).GetConstructor(new Type[] { original.GetType(), treeMapping.GetType(), typeof(Tree) }).Invoke(new object[] { original, treeMapping, destinationTree }));
 		}
 
 		/// <summary>

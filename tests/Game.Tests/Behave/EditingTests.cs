@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Behave.NewAssets;
 using Xunit;
 using Action = Behave.NewAssets.Action;
@@ -78,7 +79,9 @@ namespace Game.Tests
 			Assert.NotSame(leaf, leafCopy);
 			Assert.False(copy.Output[0].Enabled);
 			Assert.Same(leafCopy, leafCopy.Parameters[0].Component);
-			Assert.Equal(4, tree.Components.Count);
+			Action converted = Assert.IsType<Action>(Component.Copy(new Behave.Assets.Action { Name = "Old" }, new Dictionary<Behave.Assets.Tree, Tree>(), tree));
+			Assert.Equal("Old", converted.Name);
+			Assert.Equal(5, tree.Components.Count);
 		}
 
 		[Fact]
