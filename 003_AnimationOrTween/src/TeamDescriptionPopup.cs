@@ -50,7 +50,7 @@ public class TeamDescriptionPopup : MonoBehaviour {
 		
 		// Either availability or Owned == 1 is enough to hide the buy button and show the owned
 		// label.
-		if (ShopController.Instance.GetProduct(config.ItemId) != null || product.Owned == 1)
+		if (ShopController.Instance.AlreadyOwned(config.ItemId) || product.Owned == 1)
 		{
 			if (buttonBuy != null){
 				buttonBuy.gameObject.SetActive(false);
