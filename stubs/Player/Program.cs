@@ -5,7 +5,7 @@
 //   click PATH               a tap on the object at PATH (press, release, OnClick, as the UI camera delivers it)
 //   type PATH TEXT           types TEXT into the input field at PATH
 //   wait SECONDS             runs the game for SECONDS of simulated time
-//   screen                   prints the active objects and their label texts (the renderer stand-in)
+//   screen                   prints the active objects and the texts their labels draw (the renderer stand-in)
 //   quit
 using System;
 using System.Globalization;
@@ -127,7 +127,7 @@ namespace StandInPlayer
 			return found;
 		}
 
-		/// <summary>The active objects, one a line, indented by depth, with the text of their labels.</summary>
+		/// <summary>The active objects, one a line, indented by depth, with the text their labels draw (shaped right-to-left in Arabic).</summary>
 		public static string Screen()
 		{
 			System.Text.StringBuilder screen = new System.Text.StringBuilder();
@@ -143,7 +143,7 @@ namespace StandInPlayer
 			if (!t.gameObject.activeInHierarchy) { return; }
 			UILabel label = t.GetComponent<UILabel>();
 			screen.Append(new string(' ', 2 * depth)).Append(t.name);
-			if (label != null) { screen.Append(" \"").Append(label.text).Append('"'); }
+			if (label != null) { screen.Append(" \"").Append(label.processedText).Append('"'); }
 			screen.AppendLine();
 			for (int i = 0; i < t.childCount; i++) { Print(t.GetChild(i), depth + 1, screen); }
 		}
