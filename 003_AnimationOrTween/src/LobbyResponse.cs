@@ -41,6 +41,7 @@ public class LobbyResponse : CommonResponse
 
     // Read by their long names: whether the list is whole, and the setup reply's extras.
     public bool isComplexUpdate;
+    public bool isChallenge;
     public string defender;
     public int state;
     public int serverId;
@@ -121,6 +122,9 @@ public class LobbyResponse : CommonResponse
 
         if (json.Contains("isComplexUpdate"))
             isComplexUpdate = (bool)json["isComplexUpdate"];
+
+        if (json.Contains("isChallenge"))
+            isChallenge = (bool)json["isChallenge"];
 
         if (json.Contains("defender"))
             defender = (string)json["defender"];

@@ -256,6 +256,8 @@ public partial class NetworkController : MonoBehaviour
                 matchReference.name = response.defender;
                 // The opponent's id, as the lobby's references carry it (the chat tells the authors apart by it).
                 if (response.d != null && response.d.opponent != null) matchReference.userId = response.d.opponent.userId;
+                matchReference.gameDetails = response.d;
+                matchReference.isChallenge = response.isChallenge;
                 matchReference.state = response.state;
                 matchReference.serverId = response.serverId;
                 matchReference.grf = response.grf;
