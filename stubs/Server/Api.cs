@@ -196,8 +196,9 @@ namespace StandInServer
 				["gs"] = View.GamesOf(me).Count(g => View.MyTurn(g, me.Id)), ["fd"] = State.Friendships.Count(f => f.To == me.Id && !f.Accepted),
 				["br"] = View.News(me), ["ns"] = me.Notices.Count > 0 ? me.Notices.Max(n => n.Id) : 0,
 			});
+			// A blitz battle already running, which the client offers to continue.
 			Game blitz = ActiveBlitz(me);
-			if (blitz != null)
+			if (blitz != null && blitz.Phase == Phase.Active)
 				reply["blitz"] = reply["bm"] = View.Reference(blitz, me.Id);
 			return reply;
 		}
@@ -571,11 +572,13 @@ namespace StandInServer
 			return View.Status(200).With(new Json { ["blitz"] = blitz });
 		}
 
-		// The host withdraws a blitz game that has not started.
+		// The host withdraws a blitz game that has not started; the invited player's cancel declines it.
 		static Json BlitzCancel(Call call)
 		{
 			// gameId 0: the player's own waiting blitz, whichever it is.
 			Game game = call.Int("gameId") == 0 ? ActiveBlitz(call.User) : GameOf(call);
+			if (game != null && game.Guest == call.User.Id && game.Phase == Phase.Invited)
+				return BlitzReject(call);
 			if (game == null || !game.Blitz || game.Host != call.User.Id || (game.Phase != Phase.Queued && game.Phase != Phase.Invited))
 				return View.Status(404, 0, "error_GameNotFound");
 			game.Phase = Phase.Canceled;

@@ -130,7 +130,8 @@ namespace StandInServer
 			Account opponent = State.Find(g.Other(viewer));
 			Json toPlayer = opponent != null ? User(opponent, viewer) : new Json { ["playerId"] = 0, ["id"] = 0, ["userId"] = 0 };
 			int status = StatusOf(g, viewer), state = StateOf(g, viewer), turnTime = g.Blitz ? State.Rewards.BlitzTurnTime : State.Rewards.TurnTime;
-			bool waitingForOpponentTeam = g.Phase != Phase.Active && g.Phase != Phase.Finished;
+			// The opponent's team once it is in (0 while waiting for it), as the blitz screens read it.
+			int opponentTeam = g.Guest != 0 ? g.SideOf(g.Other(viewer)).TeamId : 0;
 			return new Json
 			{
 				["i"] = g.Id, ["u"] = opponent != null ? opponent.Id : 0, ["ca"] = g.Created, ["z"] = g.Updated, ["si"] = state, ["st"] = g.Turn,
@@ -139,14 +140,14 @@ namespace StandInServer
 				["status"] = status, ["GameStatus"] = status, ["state"] = state, ["hasLogs"] = g.Unseen.Contains(viewer),
 				["gameType"] = g.Blitz ? 1 : 0, ["GameType"] = g.Blitz ? 1 : 0, ["isBlitz"] = g.Blitz, ["quick"] = g.Quick ? 1 : 0,
 				["ranked"] = g.Ranked ? 1 : 0, ["isRanked"] = g.Ranked, ["IsRanked"] = g.Ranked,
-				["isChallenge"] = g.Phase == Phase.Invited || (g.Phase == Phase.Queued && g.Blitz), ["queued"] = g.Phase == Phase.Queued ? 1 : 0,
+				["isChallenge"] = g.Blitz && (g.Phase == Phase.Invited || g.Phase == Phase.Queued), ["queued"] = g.Phase == Phase.Queued ? 1 : 0,
 				["opponentAccepted"] = g.GuestAccepted, ["turnNumber"] = g.Turn, ["turn"] = g.Turn, ["winner"] = g.Phase != Phase.Finished ? 0 : g.Winner == viewer ? 1 : -1, ["LastPlayer"] = g.Phase == Phase.Active && g.Mover != viewer ? 1 : 0,
 				["team"] = g.SideOf(viewer).TeamId, ["name"] = opponent != null ? opponent.Username : "", ["MyOpponent"] = opponent != null ? opponent.Username : "",
 				["toPlayer"] = toPlayer, ["opponent"] = toPlayer,
 				["blitzTimeLimit"] = turnTime, ["DeckConfig"] = new Json { ["TurnTime"] = turnTime },
-				["cameraPosition"] = new Json { ["playerData"] = new Json { ["waitingForOpponentTeam"] = waitingForOpponentTeam ? 1 : 0 } },
-				["waitingForOpponentTeam"] = waitingForOpponentTeam ? 1 : 0, ["d"] = new Json { ["o"] = toPlayer },
-				["opponentTeam"] = g.Guest != 0 ? g.SideOf(g.Other(viewer)).TeamId : 0, ["iAmCreator"] = viewer == g.Host,
+				["cameraPosition"] = new Json { ["playerData"] = new Json { ["waitingForOpponentTeam"] = opponentTeam } },
+				["waitingForOpponentTeam"] = opponentTeam, ["d"] = new Json { ["o"] = toPlayer },
+				["opponentTeam"] = opponentTeam, ["iAmCreator"] = viewer == g.Host,
 				["gameCallback"] = 0, ["waitingGA"] = 0,
 			};
 		}

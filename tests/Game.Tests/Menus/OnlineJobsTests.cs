@@ -201,10 +201,11 @@ namespace Game.Tests
 			return http.PostAsync(path, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
 		}
 
-		// Job 8: a queued blitz is paired when another player (a second device posting to the server) asks
-		// for one, and the server's push asks the player to confirm the battle.
+		// Job 8: a queued blitz shows the random-opponent popup; once that has run out, the server pairs it when
+		// another player (a second device posting to the server) asks for one, the push asks the player to
+		// confirm the battle, and Yes opens the match.
 		[Fact]
-		public void AQueuedBlitzIsPairedAndThePlayerAskedToConfirm()
+		public void AQueuedBlitzIsPairedConfirmedAndOpened()
 		{
 			using (Play play = new Play(true))
 			{
@@ -218,6 +219,8 @@ namespace Game.Tests
 				PlayerLoop.RunSeconds(2f);
 				Menu.PlayWithTheFreeTeam();
 				Assert.Equal(OnlineGameMode.Blitz, GUIController.onlineGameMode);
+				Assert.NotNull(GameObject.Find("BlitzRandomHasBeenMade(Clone)"));
+				PlayerLoop.RunSeconds(GameSettings.challengeHasBeenMadeScreenLifetimeSecs);
 				Assert.Null(GameObject.Find("BlitzConfirmation(Clone)"));
 
 				string token;
@@ -226,6 +229,36 @@ namespace Game.Tests
 					Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["is_blitz"] = "1", ["teamId"] = TeamsConfig.Instance.configs[0].teamId.ToString() });
 				}
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("BlitzConfirmation(Clone)") != null, 10f));
+				Program.Tap("send BlitzConfirmation(Clone) SM_OnYes");
+				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("HUD(Clone)") != null, 10f));
+			}
+		}
+
+		// Job 8, a friend's blitz: the challenge-made popup names the friend, whose decline (the invited
+		// device's cancel) tells the challenger.
+		[Fact]
+		public void ADeclinedBlitzChallengeTellsTheChallenger()
+		{
+			using (Play play = new Play(true))
+			{
+				play.MainMenu();
+				string token;
+				using (HttpClient http = OtherDevice("user/signup", "rex@example.com", out token))
+				{
+					Post(http, "user/name", new Dictionary<string, string> { ["authtoken"] = token, ["username"] = "rex" });
+					Menu.SignUp("pam");
+					Menu.Find("rex");
+					Program.Tap("send GUI/viewChallenge SM_CreateBlitzGame");
+					PlayerLoop.RunSeconds(2f);
+					Menu.PlayWithTheFreeTeam();
+					Assert.Equal("rex", Program.Find("BlitzChallengeHasBeenMade(Clone)").GetComponent<BlitzChallengeHasBeenMadePopup>().nicknameOpponent.text);
+
+					string game = JsonDocument.Parse(Post(http, "blitz/index", new Dictionary<string, string> { ["authtoken"] = token }))
+						.RootElement.GetProperty("blitz").GetProperty("id").ToString();
+					Assert.Contains("\"c\":200", Post(http, "blitz/cancel", new Dictionary<string, string> { ["authtoken"] = token, ["gameId"] = game }));
+				}
+				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("Message(Clone)") != null, 10f));
+				Assert.Equal("error_OpponentCancelTheGame", Program.Find("Message(Clone)").GetComponent<UILabel>().text);
 			}
 		}
 
