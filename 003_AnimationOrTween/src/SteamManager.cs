@@ -223,13 +223,13 @@ class SteamManager: MonoBehaviour
 
             // The ticket is sent as a hex string with no dashes, for example bytes 0A FF become
             // "0AFF".
-            NetworkController.Instance.Login(SteamUser.GetSteamID().ToString(), BitConverter.ToString(m_Ticket).Replace("-", string.Empty));
+            NetworkController.Instance.login_Steam(SteamUser.GetSteamID().ToString(), BitConverter.ToString(m_Ticket).Replace("-", string.Empty));
         }
     }
 
     public void RequestResponse()
     {
-        NetworkController.Instance.Login(SteamUser.GetSteamID().ToString(), GetAccessKey());
+        NetworkController.Instance.login_Steam(SteamUser.GetSteamID().ToString(), GetAccessKey());
     }
 
     private void OnMicroTxnAuthorizationResponse(MicroTxnAuthorizationResponse_t pCallback)
