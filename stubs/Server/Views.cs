@@ -93,7 +93,10 @@ namespace StandInServer
 		{
 			Json reply = Status(status, error, message);
 			reply["code"] = error;
-			reply["authToken"] = "";
+			// Only an ended session (401) tells the client to drop its stored token: a refused sign-in,
+			// a wrong password or a taken name leaves a signed-in player signed in.
+			if (status == 401)
+				reply["authToken"] = "";
 			return reply;
 		}
 
