@@ -23,9 +23,10 @@ namespace Game.Tests
 			}
 		}
 
-		// Job 3: Facebook is not signed in (the sign-in stand-in), and a refused merge keeps the account.
+		// Job 3: Facebook is not signed in (the sign-in stand-in), a refused Kongregate sign-in keeps the session,
+		// and the merge popup's No keeps the account.
 		[Fact]
-		public void FacebookIsNotSignedInAndAMergeRefusedKeepsTheAccount()
+		public void RefusedSignInsAndARefusedMergeKeepTheAccount()
 		{
 			using (Play play = new Play(true))
 			{
@@ -36,9 +37,22 @@ namespace Game.Tests
 				Assert.False(NetworkController.IsAuthenticated);
 				Assert.Equal(ViewType.Login, gui.viewPath.Peek().type);
 
-				Menu.Enter("viewSignup", "dot@example.com", null);
+				Menu.SignUp("dot");
+				Menu.LogOut();
+				Menu.SignUp("eli");
 				int userId = PlayerPrefsExt.GetInt("user_id");
-				Messenger.Broadcast("MergeFalse");
+				string token = PlayerPrefsExt.GetString("authtoken");
+				Program.Tap("send GUI SM_kgLogin {\"user_id\":\"5\",\"oauth_token\":\"x\"}");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Equal(token, PlayerPrefsExt.GetString("authtoken"));
+
+				Program.Tap("send GUI ShowMergeForm");
+				Assert.Equal("Merge accounts", gui.screenNameLabel.text);
+				Menu.Type("GUI/viewMerge/Email", "dot@example.com");
+				Menu.Type("GUI/viewMerge/Password", "secret");
+				Program.Tap("send GUI/viewMerge SM_OnSubmit");
+				PlayerLoop.RunSeconds(2f);
+				Program.Tap("click MergeAccounts(Clone)/buttonNo");
 				PlayerLoop.RunSeconds(2f);
 				Assert.True(NetworkController.IsAuthenticated);
 				Assert.Equal(userId, PlayerPrefsExt.GetInt("user_id"));
