@@ -1797,6 +1797,12 @@ public class GUIController : MonoBehaviour
         {
             inviteMsg = inviteMsg + " " + string.Format(Localization.Localize("const_FBInviteMsgUsername"), friendName);
         }
+
+        var parameters = new Dictionary<string, string>();
+        parameters.Add("title", Localization.Get("const_InviteFriend"));
+        parameters.Add("method", "apprequests");
+        parameters.Add("message", inviteMsg);
+        FacebookAndroid.showDialog("apprequests", parameters);
     }
 
     void ShowEarnedDiamonds(int countCrystals)
