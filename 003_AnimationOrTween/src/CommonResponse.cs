@@ -266,6 +266,9 @@ public class CommonResponse : JsonInterface {
 
         if ( json.Contains( "v" ) ) {
             this.AppVersion = ( string ) json["v"];
+            if ( new System.Version( this.AppVersion ) > new System.Version( Version.MAIN, Version.MINOR, Version.Revision ) ) {
+                Messenger.Broadcast( "ShowNewVersionAvailablePopup" );
+            }
         }
         
         if ( json.Contains( "e" ) ) {

@@ -93,6 +93,8 @@ namespace StandInServer
 		public static List<Friendship> Friendships;
 		public static List<string> Reports;
 		public static int RanksVersion;
+		// The game's current version, sent with every reply ("v"): GAME_APP_VERSION, else 1.0.
+		public static string AppVersion;
 		static int clock, nextAccount, nextGame, nextLine, nextNotice;
 
 		public static void Load(string folder)
@@ -107,6 +109,7 @@ namespace StandInServer
 				Games = new Dictionary<int, Game>();
 				Friendships = new List<Friendship>();
 				Reports = new List<string>();
+				AppVersion = Environment.GetEnvironmentVariable("GAME_APP_VERSION") ?? "1.0";
 				clock = Catalogue.UpdatedAt;
 				RanksVersion = Tick();
 			}

@@ -31,6 +31,7 @@ namespace StandInServer
 				["c"] = status, ["status"] = status, ["result"] = status, ["code"] = status, ["serverResponse"] = status,
 				["e"] = error, ["error_code"] = error, ["errorCode"] = error, ["errorId"] = error, ["displayMessage"] = error, ["contents"] = error,
 				["m"] = message, ["error"] = message, ["message"] = message, ["serverStatus"] = message, ["worldUpdateMessage"] = message, ["data"] = message,
+				["v"] = State.AppVersion,
 			};
 		}
 

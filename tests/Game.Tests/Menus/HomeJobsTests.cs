@@ -10,6 +10,17 @@ namespace Game.Tests
 	// Jobs 21 and 23-27 (shared/JOBS.md) typed into the Player's main scene (the crash report against the server stand-in).
 	public class HomeJobsTests
 	{
+		/// <summary>What a tap prints (the device stand-in prints what it opens).</summary>
+		static string Printed(string tap)
+		{
+			TextWriter console = Console.Out;
+			StringWriter printed = new StringWriter();
+			Console.SetOut(printed);
+			try { Program.Tap(tap); }
+			finally { Console.SetOut(console); }
+			return printed.ToString();
+		}
+
 		// Job 23: the credits screen builds one block for each entry of the credits data file.
 		[Fact]
 		public void TheCreditsScreenShowsEachEntryOfTheDataFile()
@@ -33,13 +44,7 @@ namespace Game.Tests
 			using (Play play = new Play())
 			{
 				play.MainMenu();
-				TextWriter console = Console.Out;
-				StringWriter opened = new StringWriter();
-				Console.SetOut(opened);
-				try { Program.Tap("send GUI SM_OpenHelpPage"); }
-				finally { Console.SetOut(console); }
-
-				Assert.Matches(@"\[Application.OpenURL\] http\S*/guide/\?lang=", opened.ToString());
+				Assert.Matches(@"\[Application.OpenURL\] http\S*/guide/\?lang=", Printed("send GUI SM_OpenHelpPage"));
 			}
 		}
 
@@ -59,6 +64,39 @@ namespace Game.Tests
 				DateTime next = DateTime.Parse(PlayerPrefsExt.GetString("NextReviewTime"));
 				Assert.True(next > DateTime.Now.AddDays(364));
 			}
+		}
+
+		// Job 26: the invite button hands its message on to Facebook's request dialog (the stand-in: not signed in).
+		[Fact]
+		public void TheInviteGoesToFacebooksRequestDialog()
+		{
+			using (Play play = new Play())
+			{
+				play.MainMenu();
+				Assert.Contains("FacebookAndroid.showDialog apprequests", Printed("send GUI SM_OnInvite"));
+			}
+		}
+
+		// Job 26: a reply from a server whose version is newer than the build's (here the next run's sign-in) opens the
+		// new-version popup; the same version opens none.
+		[Theory]
+		[InlineData("1.1", true)]
+		[InlineData("1.0", false)]
+		public void ANewerServerVersionOpensTheNewVersionPopup(string version, bool popup)
+		{
+			Environment.SetEnvironmentVariable("GAME_APP_VERSION", version);
+			try
+			{
+				using (Play play = new Play(true))
+				{
+					play.MainMenu();
+					Menu.SignUp("val");
+					PlayerLoop.Reset();
+					play.MainMenu();
+					Assert.Equal(popup, GameObject.Find("NewVersion(Clone)") != null);
+				}
+			}
+			finally { Environment.SetEnvironmentVariable("GAME_APP_VERSION", null); }
 		}
 
 		// Job 27: an exception in the game shows the crash popup, and its report reaches the server.
