@@ -17,6 +17,7 @@ public class Settings : MonoBehaviour
 		Messenger.AddListener("OnTurnStarting", OnTurnStarting);
 		Messenger.AddListener("ShowGameStateLabel", OnShowGameStateLabel);
 		Messenger.AddListener<GameSubmitState.SubmitStatus>("OnTurnSubmited", OnTurnSubmited);
+		Messenger.AddListener<string>("SM_ButtonLanguageClicked", SM_ButtonLanguageClicked);
 
 		//set the check boxes on the buttons
 		buttonMusic.isChecked = !GameSettings.Instance.GetBool(GameSettings.Options.MUSIC_MUTE);
@@ -45,6 +46,7 @@ public class Settings : MonoBehaviour
 		Messenger.RemoveListener("OnTurnStarting", OnTurnStarting);
 		Messenger.RemoveListener("ShowGameStateLabel", OnShowGameStateLabel);
 		Messenger.RemoveListener<GameSubmitState.SubmitStatus>("OnTurnSubmited", OnTurnSubmited);
+		Messenger.RemoveListener<string>("SM_ButtonLanguageClicked", SM_ButtonLanguageClicked);
 	}
 
 	void OnTurnStarting()
@@ -118,6 +120,12 @@ public class Settings : MonoBehaviour
 	public void SM_ShowAcceptMoveBlitz(bool state)
 	{
 		GameSettings.Instance.AcceptBlitzMove = state;
+	}
+
+	public void SM_ButtonLanguageClicked(string language)
+	{
+		GameSettings.Instance.SetStringOption(GameSettings.Options.LANGUAGE, language);
+		Messenger.Broadcast<string>("OnLanguageChanged", language);
 	}
 
 	void HideButton(Transform _buttonTransform)

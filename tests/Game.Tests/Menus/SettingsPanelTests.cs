@@ -4,14 +4,15 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Job 21 as the Player's taps: the home screen's settings button slides the settings open; the panel shows the saved
-	// options, and its switches write them back.
+	// Jobs 21 and 28 as the Player's taps: the home screen's settings button slides the settings open; the panel shows the
+	// saved options, and its switches write them back. In Arabic a nickname is drawn shaped right to left and the credits
+	// open; the choice holds in a later run, and English is picked back.
 	public class SettingsPanelTests
 	{
 		[Fact]
-		public void TheSwitchesShowAndFlipTheSavedOptions()
+		public void TheSwitchesAndTheLanguageShowAndStoreTheSavedOptions()
 		{
-			using (Play play = new Play())
+			using (Play play = new Play(true))
 			{
 				GameSettings.Instance.SetBool(GameSettings.Options.MUSIC_MUTE, true);
 				GUIController gui = play.MainMenu();
@@ -29,6 +30,23 @@ namespace Game.Tests
 				Assert.False(GameSettings.Instance.GetBool(GameSettings.Options.MUSIC_MUTE));
 				Assert.True(GameSettings.Instance.GetBool(GameSettings.Options.SOUND_MUTE));
 				Assert.Equal(!accept, GameSettings.Instance.AcceptBlitzMove);
+
+				Menu.Enter("viewSignup", "ali@example.com", "Ali \u0633\u0644\u0627\u0645");
+				Program.Tap("send " + panel + "languageAr SM_OnActivate true");
+				PlayerLoop.Reset();
+				gui = play.MainMenu();
+				Program.Tap("send GUI SM_ShowProfile");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Contains("\"\uFEE1\uFEFC\uFEB3 Ali\"", Program.Screen());
+				Program.Tap("send GUI SM_ShowCreditsForm");
+				PlayerLoop.RunSeconds(1f);
+				Assert.Equal(CreditsConfig.Instance.GetBlocks().Count, gui.viewCredits.GetComponent<CreditsForm>().panel.transform.childCount);
+
+				Program.Tap("send GUI SM_OnBack");
+				Program.Tap("send GUI SM_OnBack");
+				PlayerLoop.RunSeconds(1f);
+				Program.Tap("send " + panel + "languageEn SM_OnActivate true");
+				Assert.Equal("en", Localization.instance.currentLanguage);
 			}
 		}
 	}
