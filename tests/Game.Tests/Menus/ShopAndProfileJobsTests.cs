@@ -212,7 +212,8 @@ namespace Game.Tests
 			}
 		}
 
-		// Job 25: the wheel button loads the wheel's scene; the day's spin pays, a second one is refused.
+		// Job 25: the wheel button loads the wheel's screen; the day's spin pays its prize (the top bar's coins change by it),
+		// a second one shows the server's refusal, and back returns to the menu.
 		[Fact]
 		public void TheDaysSpinPaysOnce()
 		{
@@ -220,20 +221,23 @@ namespace Game.Tests
 			{
 				play.MainMenu();
 				Menu.SignUp("amy");
+				string coins = "GUI/topBar/labelCoins";
+				int before = int.Parse(Program.Find(coins).GetComponent<UILabel>().text);
 				Program.Tap("send GUI SM_Wheel");
 				Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "WheelOfFortune", 10f));
 
-				WheelResponse spin = null;
-				Callback<WheelResponse> spun = response => spin = response;
-				Messenger.AddListener<WheelResponse>("OnWheelSpin", spun);
-				NetworkController.Instance.SpinWheelInfo();
-				Assert.True(PlayerLoop.RunUntil(() => spin != null, 10f));
-				Assert.Equal(200, spin.Code);
-				spin = null;
-				NetworkController.Instance.SpinWheelInfo();
+				Program.Tap("send Wheel SM_Spin");
 				PlayerLoop.RunSeconds(2f);
-				Messenger.RemoveListener<WheelResponse>("OnWheelSpin", spun);
-				Assert.True(spin == null || spin.Code != 200);
+				int prize = int.Parse(Program.Find("Wheel/prize").GetComponent<UILabel>().text);
+				Assert.NotEqual(0, prize);
+				Program.Tap("send Wheel SM_Spin");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Contains("\"error_WheelNotAvailable\"", Program.Screen());
+
+				Program.Tap("send Wheel SM_OnBack");
+				Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "Main", 10f));
+				PlayerLoop.RunSeconds(3f);
+				Assert.Equal(before + prize, int.Parse(Program.Find(coins).GetComponent<UILabel>().text));
 			}
 		}
 	}
