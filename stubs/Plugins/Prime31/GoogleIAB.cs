@@ -1,4 +1,4 @@
-// Replaces the Prime31 Google Play billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo): billing is unavailable, nothing is paid.
+// Replaces the Prime31 Google Play billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo): a store that works and holds nothing paid.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,33 +27,34 @@ public class GoogleSkuInfo
 }
 
 /// <summary>
-/// No billing service on this machine: init reports billing not supported, queries and purchases
-/// fail. Only GoogleIABManager.TestCompletePurchase (for tests) makes a purchase, which can then be consumed.
+/// A working store where nothing is paid: init reports billing supported, a purchase ends unpaid (the buyer
+/// does not pay), an inventory query (also a restore's) answers with the purchases owned and no store prices.
+/// Only GoogleIABManager.TestCompletePurchase (for tests) makes a purchase, which can then be consumed.
 /// </summary>
 public static class GoogleIAB
 {
-	internal const int BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE = 3;
+	internal const int BILLING_RESPONSE_RESULT_USER_CANCELED = 1;
 
 	internal static readonly List<GooglePurchase> ownedPurchases = new List<GooglePurchase>();
 
 	public static void init(string publicKey)
 	{
-		Debug.Log("GoogleIAB.init: billing service unavailable");
-		GoogleIABManager.RaiseBillingNotSupported("Billing service unavailable on device.");
+		Debug.Log("GoogleIAB.init: billing supported");
+		GoogleIABManager.RaiseBillingSupported();
 	}
 
 	public static void unbindService() { Debug.Log("GoogleIAB.unbindService"); }
 
 	public static void queryInventory(string[] skus)
 	{
-		Debug.Log("GoogleIAB.queryInventory " + string.Join(",", skus) + ": billing service unavailable");
-		GoogleIABManager.RaiseQueryInventoryFailed("Billing service unavailable on device.");
+		Debug.Log("GoogleIAB.queryInventory " + string.Join(",", skus) + ": " + ownedPurchases.Count + " purchase(s) owned");
+		GoogleIABManager.RaiseQueryInventorySucceeded(new List<GooglePurchase>(ownedPurchases), new List<GoogleSkuInfo>());
 	}
 
 	public static void purchaseProduct(string sku, string developerPayload)
 	{
-		Debug.Log("GoogleIAB.purchaseProduct " + sku + ": billing service unavailable, not paid");
-		GoogleIABManager.RaisePurchaseFailed("Billing service unavailable on device.", BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE);
+		Debug.Log("GoogleIAB.purchaseProduct " + sku + ": not paid");
+		GoogleIABManager.RaisePurchaseFailed("User canceled.", BILLING_RESPONSE_RESULT_USER_CANCELED);
 	}
 
 	public static void consumeProduct(string sku)
@@ -114,8 +115,8 @@ public class GoogleIABManager : MonoBehaviour
 		return purchase;
 	}
 
-	internal static void RaiseBillingNotSupported(string error) { if (billingNotSupportedEvent != null) billingNotSupportedEvent(error); }
-	internal static void RaiseQueryInventoryFailed(string error) { if (queryInventoryFailedEvent != null) queryInventoryFailedEvent(error); }
+	internal static void RaiseBillingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
+	internal static void RaiseQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases, skus); }
 	internal static void RaisePurchaseFailed(string error, int response) { if (purchaseFailedEvent != null) purchaseFailedEvent(error, response); }
 	internal static void RaiseConsumePurchaseSucceeded(GooglePurchase purchase) { if (consumePurchaseSucceededEvent != null) consumePurchaseSucceededEvent(purchase); }
 	internal static void RaiseConsumePurchaseFailed(string error) { if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(error); }
