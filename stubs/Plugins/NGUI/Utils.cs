@@ -103,8 +103,9 @@ public class BetterList<T> : IEnumerable<T>
 
 /// <summary>
 /// A callback kept in a list (onFinished, onChange, onClick): a delegate, or a target and a method
-/// name as a scene would store it.
+/// name as a scene would store it (serialized, as a prefab's lists are copied into its clones).
 /// </summary>
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback ();
