@@ -54,11 +54,12 @@ public class ChangeAvatarPopup : MonoBehaviour
 		int curAvatarUID = AvatarsConfig.Instance.GetCurrentAvatar().uid;
 
 		List<AvatarPack> avatarPack = AvatarsConfig.Instance.GetUserAvatarsByUID();
-		// Packs the shop does not list are left out, even if the user has them.
-		List<AvatarPack> availAvatarPacks = avatarPack.FindAll(item => ShopController.Instance.GetProduct(item.product_code) != null);
+		// Packs the shop does not list are left out, even if the user has them; the free pack (no SKU) is everyone's.
+		System.Predicate<AvatarPack> owned = item => item.product_code == string.Empty || ShopController.Instance.AlreadyOwned(item.product_code);
+		List<AvatarPack> availAvatarPacks = avatarPack.FindAll(item => item.product_code == string.Empty || ShopController.Instance.GetProduct(item.product_code) != null);
 
-		// Comparing y to x puts purchased packs first; bool ordering puts true after false.
-		availAvatarPacks.Sort((x, y) => ShopController.Instance.AlreadyOwned(y.product_code).CompareTo(ShopController.Instance.AlreadyOwned(x.product_code)));
+		// Comparing y to x puts owned packs first; bool ordering puts true after false.
+		availAvatarPacks.Sort((x, y) => owned(y).CompareTo(owned(x)));
 
 		for (int i = 0; i < availAvatarPacks.Count; i++)
 		{
@@ -76,7 +77,7 @@ public class ChangeAvatarPopup : MonoBehaviour
 				{
 					avatar.GetComponent<UIToggle>().startsActive = true;
 				}
-				if (ShopController.Instance.AlreadyOwned(tempAvatar.product_code))
+				if (owned(tempAvatar))
 					avatar.GetComponent<AvatarProfileButton>().enable();
 				else
 					avatar.GetComponent<AvatarProfileButton>().disable();
