@@ -404,7 +404,7 @@ public partial class CraftCardsForm : MonoBehaviour
 
 			// Cards of the ExcludeRarity rarity, "rare" by default, are shown but cannot be used
 			// for crafting; an empty value excludes none.
-			if (!string.IsNullOrEmpty(ExcludeRarity) && cardScript.GetProduct().ProductType == ExcludeRarity)
+			if (!string.IsNullOrEmpty(ExcludeRarity) && cardProfiles[i].rarity == ExcludeRarity)
 				cardScript.SetColorToNarmal();
 
 			_cardsInFormList.Add(card);

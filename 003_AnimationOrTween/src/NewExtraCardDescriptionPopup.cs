@@ -53,14 +53,14 @@ public class NewExtraCardDescriptionPopup : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Unknown products and unmatched product types leave the rarity sprite and label unchanged.
+	/// Cards missing from the player's card summary and unmatched rarities leave the rarity sprite and label unchanged.
 	/// </summary>
 	private void LoadRarityIcon()
 	{
-		if (ShopController.Instance.GetProduct(imageName) == null)
+		if (ShopController.Instance.GetCardStats(imageName) == null)
 			return;
-		string imagePassName=ShopController.Instance.GetProduct(imageName).ProductType;
-		// The product types map as rare to elite, seldom to master, and common to essential.
+		string imagePassName=ShopController.Instance.GetCardStats(imageName).rarity;
+		// The rarities map as rare to elite, seldom to master, and common to essential.
 		if (imagePassName=="rare") {
 			raritySprite.spriteName=u_rare;
 			rarityLabel.text=Localization.Get("card.rarity.elite.title");

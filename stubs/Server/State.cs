@@ -62,7 +62,7 @@ namespace StandInServer
 	public class Notice { public int Id; public long Time; public string Text; }
 
 	// data/products.json
-	public class Product { public int Id, Price, Amount, Default; public string Sku, Name, Type; public double Money; public bool Consumable; }
+	public class Product { public int Id, Price, Amount, Default; public string Sku, Name, Type, Rarity; public double Money; public bool Consumable; }
 	public class Catalogue { public int UpdatedAt, StartBalance, AllowedExtraCards, QuickExtraCards; public List<Product> Products; }
 
 	// data/rewards.json

@@ -224,7 +224,7 @@ namespace StandInServer
 		{
 			return State.Catalogue.Products.Where(p => p.Type == "card" && State.Owned(a, p) > 0).Select(p => new Json
 			{
-				["k"] = p.Sku, ["av"] = State.Owned(a, p), ["rv"] = 0, ["rt"] = "",
+				["k"] = p.Sku, ["av"] = State.Owned(a, p), ["rv"] = 0, ["rt"] = "", ["rarity"] = p.Rarity,
 				["card"] = p.Sku, ["amount"] = State.Owned(a, p), ["winsCount"] = 0, ["recoveryLevel"] = 0, ["enhancementLevel"] = 0,
 			}).ToList();
 		}
