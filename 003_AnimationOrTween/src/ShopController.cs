@@ -601,6 +601,8 @@ public class ShopController : MonoBehaviour {
             case CommonResponse.CODE_OK:
             {
                 OnPurchaseFinalized (response, ref messsage);
+                // The profile (asked for at sign-in) carries the player's cards too.
+                ParseSummary (response);
                 break;
             }
             default:
