@@ -237,6 +237,7 @@ public partial class NetworkController : MonoBehaviour
 
 				IsComplete = true;
 				OnProfileUpdating();
+				GetUserProfile(0, string.Empty, null, true);
 
 				// Tapjoy actions fire only when the name is accepted, marking the account as
 				// finished.

@@ -182,7 +182,7 @@ namespace StandInServer
 			Account user = !string.IsNullOrEmpty(call.Text("username")) ? State.ByName(call.Text("username").Trim()) : id == 0 ? call.User : State.Find(id);
 			if (user == null)
 				return View.Status(404, 0, "error_OpponentNotFound");
-			return View.Status(200).With(View.User(user, call.User.Id));
+			return View.Status(200).With(View.User(user, call.User.Id)).With(View.Progress(user));
 		}
 
 		static Json Pending(Call call)

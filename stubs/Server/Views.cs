@@ -68,15 +68,20 @@ namespace StandInServer
 			};
 		}
 
+		/// <summary>The experience in all, the experience of the next level and the experience within the current level.</summary>
+		public static Json Progress(Account a)
+		{
+			int level = State.Level(a);
+			return new Json { ["currentLevel"] = a.Experience, ["nextLevel"] = level * 100, ["cl2"] = a.Experience - (level - 1) * 100 };
+		}
+
 		/// <summary>The player's own preferences (user/preferences, user/update, and inside the auth replies).</summary>
 		public static Json Preferences(Account a, int status = 200)
 		{
-			int level = State.Level(a);
-			return Status(status).With(User(a, 0)).With(new Json
+			return Status(status).With(User(a, 0)).With(Progress(a)).With(new Json
 			{
 				["compaign"] = a.Campaign, ["tutorialProgress"] = a.TutorialProgress, ["updateAt"] = a.Version, ["updatedAt"] = a.Version, ["z"] = a.Version,
 				["gold"] = a.Balance, ["balance"] = a.Balance, ["bc"] = a.Balance, ["email"] = a.Email,
-				["currentLevel"] = a.Experience, ["nextLevel"] = level * 100, ["cl2"] = a.Experience - (level - 1) * 100,
 				["gamesStarted"] = a.GamesStarted, ["adFree"] = 0, ["adsDisabled"] = 0, ["cardsPerGame"] = State.Catalogue.AllowedExtraCards,
 			});
 		}
