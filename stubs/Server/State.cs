@@ -59,7 +59,8 @@ namespace StandInServer
 
 	public class ChatLine { public int Id, Author; public long Time; public string Text; }
 	public class Friendship { public int From, To; public bool Accepted; }
-	public class Notice { public int Id; public long Time; public string Text; }
+	// A notice is shown for a day after it is made.
+	public class Notice { public const long Lifetime = 86400; public int Id; public long Time; public string Text; }
 
 	// data/products.json
 	public class Product { public int Id, Price, Amount, Default; public string Sku, Name, Type, Rarity; public double Money; public bool Consumable; }

@@ -284,7 +284,7 @@ namespace StandInServer
 		{
 			return a.Notices.OrderByDescending(n => n.Id).Select(n => new Json
 			{
-				["i"] = n.Id, ["m"] = n.Text, ["br"] = 0, ["ag"] = 0, ["un"] = 1, ["an"] = "", ["im"] = "", ["z"] = n.Time,
+				["i"] = n.Id, ["m"] = n.Text, ["br"] = 0, ["ag"] = 0, ["un"] = 1, ["an"] = "", ["im"] = "", ["z"] = n.Time + Notice.Lifetime,
 				["id"] = n.Id, ["message"] = n.Text, ["createDate"] = n.Time,
 			}).ToList();
 		}
