@@ -71,8 +71,8 @@ public partial class NetworkController : MonoBehaviour
 					PlayerPrefsExt.Save();
 
 
-					// An account without a username is incomplete; the profile is fetched only
-					// once a name exists.
+					// An account without a username is incomplete; the profile and the day's quests
+					// are fetched only once a name exists.
 					IsComplete = !string.IsNullOrEmpty(response.username);
 
 					UnblockUI(response.appBlockerID);
@@ -81,6 +81,7 @@ public partial class NetworkController : MonoBehaviour
 
 					if (IsComplete) {
 						GetUserProfile(0, string.Empty, null, true);
+						DailyQuests(0, string.Empty, null, true);
 					}
 					Messenger.Broadcast("ShowBlitzHint");
 					Messenger.Broadcast("ShowTutorialPopup");

@@ -86,7 +86,14 @@ namespace StandInServer
 				return null;
 			if (call.User == null)
 				return View.AuthError(401, 10105, "error_Relogin");
-			return handler(call);
+			Json reply = handler(call);
+			// Quests done since the player's last request: any reply may carry them.
+			if (call.User.QuestsToTell.Count > 0)
+			{
+				reply["dn"] = call.User.QuestsToTell.ToList();
+				call.User.QuestsToTell.Clear();
+			}
+			return reply;
 		}
 
 		#region user
@@ -772,21 +779,29 @@ namespace StandInServer
 				{
 					me.Balance += quest.Gold;
 					me.Experience += quest.Exp;
+					me.QuestsToTell.Add(QuestView(me, quest));
 				}
+		}
+
+		/// <summary>A DailyQuest with the player's progress today.</summary>
+		static Json QuestView(Account me, Quest q)
+		{
+			int progress = Math.Min(QuestProgress(me, q), q.Goal);
+			return new Json
+			{
+				["i"] = q.Id, ["tl"] = q.Title, ["ds"] = q.Description, ["im"] = q.Image, ["pg"] = progress, ["b"] = q.Goal,
+				["rw"] = new Json { ["bc"] = q.Gold, ["ex"] = q.Exp },
+				["questId"] = q.Id, ["title"] = q.Title, ["name"] = q.Title, ["description"] = q.Description, ["icon"] = q.Image,
+				["onToday"] = progress, ["currentPoints"] = progress,
+				["gradeQuest"] = q.Goal, ["maxPoints"] = q.Goal, ["reward"] = new Json { ["balance"] = q.Gold, ["points"] = q.Exp },
+			};
 		}
 
 		static Json Quests(Call call)
 		{
 			int day = int.Parse(DateTime.UtcNow.ToString("yyyyMMdd"));
 			int secondsLeft = (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds;
-			List<Json> list = State.Rewards.Quests.Select(q => new Json
-			{
-				["i"] = q.Id, ["tl"] = q.Title, ["ds"] = q.Description, ["im"] = q.Image, ["pg"] = Math.Min(QuestProgress(call.User, q), q.Goal), ["b"] = q.Goal,
-				["rw"] = new Json { ["bc"] = q.Gold, ["ex"] = q.Exp },
-				["questId"] = q.Id, ["title"] = q.Title, ["name"] = q.Title, ["description"] = q.Description, ["icon"] = q.Image,
-				["onToday"] = Math.Min(QuestProgress(call.User, q), q.Goal), ["currentPoints"] = Math.Min(QuestProgress(call.User, q), q.Goal),
-				["gradeQuest"] = q.Goal, ["maxPoints"] = q.Goal, ["reward"] = new Json { ["balance"] = q.Gold, ["points"] = q.Exp },
-			}).ToList();
+			List<Json> list = State.Rewards.Quests.Select(q => QuestView(call.User, q)).ToList();
 			return View.Status(200).With(new Json
 			{
 				["dq"] = list, ["t"] = day, ["z"] = secondsLeft, ["quests"] = list, ["dailyQuests"] = list, ["updatedAt"] = day, ["expireTime"] = secondsLeft,

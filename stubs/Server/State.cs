@@ -22,6 +22,8 @@ namespace StandInServer
 		public HashSet<string> Trophies = new HashSet<string>();
 		public HashSet<string> Transactions = new HashSet<string>();
 		public HashSet<string> QuestsDone = new HashSet<string>();
+		// Quests done that the client has not been told of yet (its next reply carries them as "dn").
+		public List<Dictionary<string, object>> QuestsToTell = new List<Dictionary<string, object>>();
 		public List<Notice> Notices = new List<Notice>();
 		public DateTime LastSpin = DateTime.MinValue;
 		public int Spins, PendingMerge;
