@@ -9,7 +9,7 @@ namespace Game.Tests
 	// Job 9 as the Player's taps, two players on one server: the accepted challenge opens on the game's own map
 	// with the hand dealt; the challenger places a unit from a card, moves it, undoes the move, moves again,
 	// discards a card and submits; the other player sees that turn replayed, places a unit, attacks with it, then resigns and loses;
-	// the challenger opens the finished game and has won.
+	// the challenger, told of the day's quest done, opens the finished game and has won.
 	public class OnlineMatchJobTests
 	{
 		static string Units()
@@ -29,8 +29,18 @@ namespace Game.Tests
 		/// <summary>The other player logs in and opens the game from the lobby; it shows once the last turn has been replayed.</summary>
 		static void OpenTheGame(string nickname)
 		{
+			LogIn(nickname);
+			OpenFromTheLobby();
+		}
+
+		static void LogIn(string nickname)
+		{
 			Menu.LogOut();
 			Menu.Enter("viewLogin", nickname + "@example.com", null);
+		}
+
+		static void OpenFromTheLobby()
+		{
 			Program.Tap("send GUI SM_ShowLobby");
 			PlayerLoop.RunSeconds(3f);
 			Program.Tap("send \"GUI/viewLobby/grid/LobbyGame(Clone)\" SM_PlayGame");
@@ -95,7 +105,10 @@ namespace Game.Tests
 				Program.Tap("send Confirm(Clone) SM_OnYes");
 				Assert.True(PlayerLoop.RunUntil(() => GameController.Instance.CurrentGameState == GameState.Lost && !GameController.Instance.IsGameSubmiting(), 10f));
 				Leave();
-				OpenTheGame("max");
+				// Job 18: the won game completes the day's quest to win one; the server tells of it in its next reply.
+				LogIn("max");
+				Assert.NotNull(GameObject.Find("GUI/DailyQuestsCompleted(Clone)"));
+				OpenFromTheLobby();
 				Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
 				Assert.NotNull(GameObject.Find("SubmitVictory(Clone)"));
 			}

@@ -14,8 +14,8 @@ namespace Game.Tests
 			Program.Tap("type " + path + " " + text);
 		}
 
-		/// <summary>Signs up (form viewSignup) or logs in (viewLogin); with a nickname, picks it when asked.</summary>
-		public static void Enter(string form, string email, string nickname)
+		/// <summary>Signs up (form viewSignup) or logs in (viewLogin); with a nickname, picks it when asked; then closes the popups, unless told not to.</summary>
+		public static void Enter(string form, string email, string nickname, bool closePopups = true)
 		{
 			Program.Tap("send GUI " + (form == "viewSignup" ? "SM_ShowSignUpForm" : "SM_ShowLoginForm"));
 			Type("GUI/" + form + "/Email", email);
@@ -29,7 +29,7 @@ namespace Game.Tests
 				Program.Tap("send GUI/viewName SM_OnSubmit");
 				Assert.True(PlayerLoop.RunUntil(() => NetworkController.IsComplete, 10f));
 			}
-			PopupStack.Instance.CloseAll();
+			if (closePopups) { PopupStack.Instance.CloseAll(); }
 		}
 
 		public static void SignUp(string nickname)

@@ -16,7 +16,18 @@ namespace Game.Tests
 			return owned;
 		}
 
-		// Job 13: a booster pack bought with coins through the shop costs its price and opens its three cards.
+		/// <summary>What the game logs while the taps run (each line: its type, then its text).</summary>
+		static string Logged(System.Action taps)
+		{
+			System.Text.StringBuilder log = new System.Text.StringBuilder();
+			Logs.Listener = (text, stackTrace, type) => log.AppendLine(type + " " + text);
+			try { taps(); }
+			finally { Logs.Listener = null; }
+			return log.ToString();
+		}
+
+		// Job 13: a booster pack bought with coins through the shop costs its price and opens its three cards, unpacked with a tap;
+		// the free-coins tab asks for a video, which the ad stand-in never has.
 		[Fact]
 		public void ABoosterBoughtWithCoinsOpensItsCards()
 		{
@@ -32,10 +43,20 @@ namespace Game.Tests
 				BoosterPurchased opened = gui.viewBoosterPackPurchased.GetComponent<BoosterPurchased>();
 				Assert.Equal(balance - price, ShopController.Instance.currentInventory.balance);
 				Assert.Equal(3, opened.tableForSlots.transform.childCount);
+				string log = Logged(() => { Program.Tap("send GUI/viewBoosterPackPurchased SM_UnpackBooster"); PlayerLoop.RunSeconds(4f); });
+				Assert.True(opened.unpackTab.activeSelf);
+				Assert.DoesNotContain("Exception", log);
+
+				Program.Tap("send GUI SM_ShowShop");
+				Program.Tap("send GUI/viewShop SM_ShowTabFreeCoins");
+				Program.Tap("send GUI/viewShop/tabFreeCoins/buttonVideo SM_ShowTapJoyVideo");
+				PlayerLoop.RunSeconds(1f);
+				Assert.Contains("const_VideoIsNotAvailable", Program.Screen());
 			}
 		}
 
-		// Job 13: real money goes to the store, whose stand-in answers unpaid: the pack is not bought and no coins are spent.
+		// Job 13: real money goes to the store, whose stand-in answers unpaid: the pack is not bought and no coins are spent;
+		// a restore asks the store, which holds no purchase, and says so.
 		[Fact]
 		public void ABoosterPaidWithMoneyIsNotBoughtUnpaid()
 		{
@@ -44,22 +65,20 @@ namespace Game.Tests
 				GUIController gui = play.MainMenu();
 				Menu.SignUp("uma");
 				int balance = ShopController.Instance.currentInventory.balance;
-				System.Text.StringBuilder log = new System.Text.StringBuilder();
-				Logs.Listener = (text, stackTrace, type) => log.AppendLine(text);
-				try
-				{
-					Menu.BuyABooster(true);
-					PlayerLoop.RunSeconds(2f);
-				}
-				finally { Logs.Listener = null; }
+				string log = Logged(() => { Menu.BuyABooster(true); PlayerLoop.RunSeconds(2f); });
 
-				Assert.Contains("purchaseFailedEvent", log.ToString()); // the shop's answer to the store's refusal
+				Assert.Contains("purchaseFailedEvent", log); // the shop's answer to the store's refusal
 				Assert.Equal(balance, ShopController.Instance.currentInventory.balance);
 				Assert.NotEqual(ViewType.BoosterPurchased, gui.viewPath.Peek().type);
+
+				Program.Tap("send GUI/viewShop SM_RestorePurchases");
+				PlayerLoop.RunSeconds(1f);
+				Assert.Contains("const_RestorePurchases", Program.Screen());
 			}
 		}
 
-		// Job 14: three cards put in the crafting slots are crafted into one.
+		// Job 14: the craft screen, opened first after a login, lists the cards of three boosters; three cards that are not rare
+		// (a rare one takes no tap) are crafted into one; the collection shows each card held.
 		[Fact]
 		public void ThreeCardsAreCraftedIntoOne()
 		{
@@ -67,16 +86,16 @@ namespace Game.Tests
 			{
 				GUIController gui = play.MainMenu();
 				Menu.SignUp("vic");
-				Menu.BuyABooster();
-				// The card summary, as the set-up's extra-cards screen asks for it.
-				ShopController.Instance.RequestSummary();
-				Assert.True(PlayerLoop.RunUntil(() => ShopController.Instance.currentCards != null && CardsOwned() == 3, 10f));
+				for (int i = 0; i < 3; i++) { Menu.BuyABooster(); } // drawn at random: nine cards hold three that are not rare
+				Menu.LogOut();
+				Menu.Enter("viewLogin", "vic@example.com", null);
 
 				Program.Tap("send GUI SM_ShowCraftCardsForm");
+				Assert.Equal(9, CardsOwned());
 				CraftCardsForm craft = gui.viewCraftCards.GetComponent<CraftCardsForm>();
 				// A tap on each card row in turn until every slot holds a card.
 				foreach (CraftCardPrefab row in craft.GetComponentsInChildren<CraftCardPrefab>())
-					for (int i = 0; i < row.amount; i++)
+					for (int i = 0; i < row.amount && craft.GetFreeSlot() != null; i++)
 					{
 						row.SM_CardClicked();
 						PlayerLoop.RunSeconds(0.5f);
@@ -84,19 +103,44 @@ namespace Game.Tests
 				Assert.Null(craft.GetFreeSlot());
 
 				Program.Tap("send GUI/viewCraftCards SM_CraftCard");
-				Assert.True(PlayerLoop.RunUntil(() => CardsOwned() == 1, 10f));
+				Assert.True(PlayerLoop.RunUntil(() => CardsOwned() == 7, 10f));
+
+				Program.Tap("send GUI SM_ShowPowerCardsForm");
+				PlayerLoop.RunSeconds(2f);
+				PowerCardsForm collection = gui.viewPowerCards.GetComponent<PowerCardsForm>();
+				Assert.True(collection.enoughCardsObject.activeSelf);
+				Assert.Equal(ShopController.Instance.currentCards.Length, collection.gridCards.GetComponentsInChildren<CardPrefab>().Length);
 			}
 		}
 
-		// Job 15: team colours bought and picked on the profile are saved and sent to the server.
+		// Job 15: right after sign-up the profile shows the player's rating and experience; an avatar of a pack bought in the shop
+		// and team colours bought and picked on the profile are saved and sent to the server.
 		[Fact]
-		public void PickedTeamColoursAreSavedAndSent()
+		public void PickedAvatarAndTeamColoursAreSavedAndSent()
 		{
 			using (Play play = new Play(true))
 			{
-				play.MainMenu();
+				GUIController gui = play.MainMenu();
 				Menu.SignUp("wyn");
 				Program.Tap("send GUI SM_ShowProfile");
+				ProfileForm profile = gui.viewProfile.GetComponent<ProfileForm>();
+				Assert.Equal("1000", profile.skillRatingLabel.text);
+				Assert.Equal("0 / 100", profile.XPScoresLabel.text);
+
+				Program.Tap("send GUI SM_ShowShop");
+				Program.Tap("send GUI/viewShop SM_ShowTabAvatars");
+				Program.Tap("send \"GUI/viewShop/gridAvatars/2StoreAvatars(Clone)\" SM_ButtonBuyClicked");
+				Program.Tap("click \"GUI/TeamInfo/AvatarPackDescription(Clone)/buttonBuy\"");
+				Program.Tap("send \"PurchaseConfirmation(Clone)\" SM_Choice1");
+				Assert.True(PlayerLoop.RunUntil(() => ShopController.Instance.AlreadyOwned("avatars.pack2.gp"), 10f));
+				Program.Tap("send GUI SM_ShowProfile");
+				Program.Tap("send GUI/viewProfile SM_ShowChangeAvatarPopup");
+				// The free pack's two avatars, then the bought pack's.
+				Program.Tap("click \"ChangeAvatar(Clone)/grid/AvatarProfileButton(Clone)#3\"");
+				Program.Tap("send \"ChangeAvatar(Clone)\" OnAcceptChangesEvent");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Equal(5, PlayerPrefsExt.GetInt("avatar_id"));
+
 				Program.Tap("send GUI/viewProfile SM_ShowChangeColorPopup");
 				Program.Tap("click \"GUI/TeamInfo/ColorsPackDescription(Clone)/buttonBuy\"");
 				Program.Tap("send \"PurchaseConfirmation(Clone)\" SM_Choice1");
@@ -173,7 +217,7 @@ namespace Game.Tests
 			}
 		}
 
-		// Job 18: the profile's daily-quests tab shows the quests and counts down to the next ones.
+		// Job 18: the profile's daily-quests tab shows the quests and counts down to the next ones; it opens again as well.
 		[Fact]
 		public void TheDailyQuestsTabShowsTheQuestsAndTheTimeToTheNextOnes()
 		{
@@ -192,6 +236,11 @@ namespace Game.Tests
 				string shown = profile.timerForDailyQuest.label.text;
 				PlayerLoop.RunSeconds(2f);
 				Assert.NotEqual(shown, profile.timerForDailyQuest.label.text);
+
+				Program.Tap("send GUI/viewProfile SM_ShowTabProfile");
+				string log = Logged(() => { Program.Tap("send GUI/viewProfile SM_ShowTabDailyTabs"); PlayerLoop.RunSeconds(2f); });
+				Assert.DoesNotContain("Exception", log);
+				Assert.Equal(2, profile.dailyQuestsList.transform.childCount);
 			}
 		}
 
@@ -203,10 +252,9 @@ namespace Game.Tests
 			{
 				GUIController gui = play.MainMenu();
 				Menu.SignUp("zoe");
+				Menu.LogOut();
+				Menu.Enter("viewLogin", "zoe@example.com", null, false);
 				Assert.Equal(ViewType.Splash, gui.viewPath.Peek().type);
-
-				// The sign-in's quests request (nothing in the menus asks for it on its own).
-				NetworkController.Instance.DailyQuests(0, string.Empty, null, true);
 				Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType(typeof(DailyQuestsPopup)) != null, 10f));
 				Assert.NotEqual(string.Empty, ((DailyQuestsPopup)Object.FindObjectOfType(typeof(DailyQuestsPopup))).progress.text);
 			}
