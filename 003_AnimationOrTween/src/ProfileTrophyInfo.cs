@@ -44,13 +44,13 @@ public class ProfileTrophyInfo : Popup
 
     public void RefreshProgress()
     {
-        // Progress is shown only for locked trophies with some count left.
-        if (trophy.state == 0 && trophy.left > 0)
+        // Progress is shown only for locked trophies with some progress made.
+        if (trophy.state == 0 && trophy.progress > 0)
         {
             progress.parent.gameObject.SetActive(true);
 
             // total_count must not be zero, or the decimal division throws.
-            decimal percentage = ((decimal)trophy.left) / ((decimal)trophy.total_count);
+            decimal percentage = ((decimal)trophy.progress) / ((decimal)trophy.total_count);
             // A locked trophy never shows 100%: e.g. 10 of 10 gives 0.99, shown as 99%.
             if (percentage >= 1) // prevent to say user complete trophy when trophy state = 0
             {

@@ -739,7 +739,6 @@ public class TrophyDetails : JsonInterface
     public int currentScore { get { return progress; } }
     public int maxScore { get { return ProgressPoints; } }
     public int total_count { get { return ProgressPoints; } }
-    public int left { get { return ProgressPoints - progress; } }
     public Reward[] GetRewards() { return asRewardArray(); }
     /// <summary>
     /// String Code for you to identify this trophy
@@ -842,6 +841,10 @@ public class TrophyDetails : JsonInterface
         if(json.Contains("c"))
         {
             code = (string)json["c"];
+        }
+        if(json.Contains("tl"))
+        {
+            title = (string)json["tl"];
         }
         if(json.Contains("st"))
         {

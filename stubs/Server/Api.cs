@@ -501,7 +501,7 @@ namespace StandInServer
 			mine.Stats = NonEmpty(call.Text("playerStats"), mine.Stats);
 			theirs.Stats = NonEmpty(call.Text("opponentStats"), theirs.Stats);
 			mine.Extra = NonEmpty(call.Text("playerExtra"), mine.Extra);
-			AddCounters(me, call.Text("playerCounters"));
+			mine.Trophies = AddCounters(me, call.Text("playerCounters"), mine.Counters);
 			game.Turn++;
 			game.Revision++;
 			int victory = call.Int("victory");
@@ -551,7 +551,7 @@ namespace StandInServer
 			side.EloDelta = eloDelta;
 			side.ExpDelta = outcome.Exp;
 			CheckQuests(player);
-			CheckAchievements(player);
+			side.Trophies.AddRange(CheckAchievements(player));
 			player.Version = State.Tick();
 			player.ShopVersion = State.Tick();
 			Push.Send(player.Id, "prefs", View.Preferences(player));
@@ -715,26 +715,37 @@ namespace StandInServer
 			});
 		}
 
-		static void AddCounters(Account me, string countersJson)
+		/// <summary>
+		/// The client reports each counter's count so far (in a game: since the game began): the account's total
+		/// grows by what a count rises over the one reported before (in the game, or outside a game the total
+		/// itself). Returns the trophies this grants.
+		/// </summary>
+		static List<string> AddCounters(Account me, string countersJson, Dictionary<string, int> reported)
 		{
 			if (View.Parse(countersJson, null) is JsonObject counters)
 				foreach (KeyValuePair<string, JsonNode> pair in counters)
 				{
-					int value;
-					if (pair.Value != null && int.TryParse(pair.Value.ToString(), out value))
-						me.Counters[pair.Key] = Math.Max(State.Counter(me, pair.Key), value);
+					int value, before = reported.GetValueOrDefault(pair.Key);
+					if (pair.Value != null && int.TryParse(pair.Value.ToString(), out value) && value > before)
+					{
+						me.Counters[pair.Key] = State.Counter(me, pair.Key) + value - before;
+						reported[pair.Key] = value;
+					}
 				}
-			CheckAchievements(me);
+			return CheckAchievements(me);
 		}
 
-		static void CheckAchievements(Account me)
+		static List<string> CheckAchievements(Account me)
 		{
+			var granted = new List<string>();
 			foreach (Achievement achievement in State.Rewards.Achievements)
 				if (State.Counter(me, achievement.Counter) >= achievement.Goal && me.Trophies.Add(achievement.Code))
 				{
+					granted.Add(achievement.Code);
 					me.Balance += achievement.Gold;
 					me.Version = State.Tick();
 				}
+			return granted;
 		}
 
 		static Json Trophies(Call call)
@@ -742,7 +753,7 @@ namespace StandInServer
 			Account me = call.User;
 			List<Json> list = State.Rewards.Achievements.Select(a => new Json
 			{
-				["c"] = a.Code, ["st"] = me.Trophies.Contains(a.Code) ? 1 : 0, ["pg"] = Math.Min(State.Counter(me, a.Counter), a.Goal), ["b"] = a.Goal, ["rw"] = "{}",
+				["c"] = a.Code, ["tl"] = a.Title, ["st"] = me.Trophies.Contains(a.Code) ? 1 : 0, ["pg"] = Math.Min(State.Counter(me, a.Counter), a.Goal), ["b"] = a.Goal, ["rw"] = "{}",
 				["code"] = a.Code, ["uid"] = a.Code, ["state"] = me.Trophies.Contains(a.Code) ? 1 : 0, ["Completed"] = me.Trophies.Contains(a.Code) ? 1 : 0,
 				["progress"] = State.Counter(me, a.Counter), ["gold"] = a.Gold,
 			}).ToList();
@@ -754,12 +765,12 @@ namespace StandInServer
 		{
 			Account me = call.User;
 			int before = me.Trophies.Count;
-			AddCounters(me, call.Text("playerCounters"));
+			AddCounters(me, call.Text("playerCounters"), me.Counters);
 			var loose = new JsonObject();
 			foreach (KeyValuePair<string, string> field in call.Fields)
 				if (field.Key.All(char.IsDigit) && int.TryParse(field.Value, out int value))
 					loose[field.Key] = value;
-			AddCounters(me, loose.ToJsonString());
+			AddCounters(me, loose.ToJsonString(), me.Counters);
 			if (me.Trophies.Count != before)
 				Push.Send(me.Id, "prefs", View.Preferences(me));
 			return View.Status(200).With(new Json { ["trophies"] = me.Trophies.ToList() });

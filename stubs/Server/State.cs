@@ -34,6 +34,9 @@ namespace StandInServer
 		public const string EmptyHand = "{\"d\":{\"c\":[]}}";
 		public int TeamId, LastRead, GoldReward, EloDelta, ExpDelta;
 		public string GameData = "", TeamSetup = "[]", SetupTurnData = "", Hand = EmptyHand, Stats = "{}", Extra = "[]";
+		// The achievement counters the player reported in this game, and the trophies the player's last turn granted.
+		public Dictionary<string, int> Counters = new Dictionary<string, int>();
+		public List<string> Trophies = new List<string>();
 	}
 
 	public class Game
@@ -72,7 +75,7 @@ namespace StandInServer
 	public class Outcome { public int Gold, Exp; }
 	public class Prize { public int Gold; public string Sku; }
 	public class Quest { public int Id, Goal, Gold, Exp; public string Title, Description, Image, Counter; }
-	public class Achievement { public string Code, Counter; public int Goal, Gold; }
+	public class Achievement { public string Code, Title, Counter; public int Goal, Gold; }
 	public class Rewards
 	{
 		public int TurnTime, BlitzTurnTime;

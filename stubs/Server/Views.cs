@@ -186,17 +186,21 @@ namespace StandInServer
 				["turnTime"] = g.Blitz ? State.Rewards.BlitzTurnTime : State.Rewards.TurnTime,
 				["playerPerGame"] = 0, ["playerPerTurn"] = 0, ["opponentPerGame"] = 0, ["opponentPerTurn"] = 0,
 			});
+			var reward = new Json();
 			if (g.Phase == Phase.Finished)
 			{
 				Account me = State.Find(viewer);
 				int level = me != null ? State.Level(me) : 1;
-				reply["pr"] = JsonSerializer.Serialize(new Json
-				{
-					["rw"] = new Json { ["bc"] = mine.GoldReward },
-					["eo"] = new Json { ["eo"] = me != null ? me.Elo : 0, ["dt"] = mine.EloDelta, ["rk"] = me != null ? State.Rank(me) : 0, ["lr"] = 0 },
-					["ex"] = new Json { ["ex"] = me != null ? me.Experience : 0, ["dt"] = mine.ExpDelta, ["ul"] = level, ["nl"] = level * 100 },
-				});
+				reward["rw"] = new Json { ["bc"] = mine.GoldReward };
+				reward["eo"] = new Json { ["eo"] = me != null ? me.Elo : 0, ["dt"] = mine.EloDelta, ["rk"] = me != null ? State.Rank(me) : 0, ["lr"] = 0 };
+				reward["ex"] = new Json { ["ex"] = me != null ? me.Experience : 0, ["dt"] = mine.ExpDelta, ["ul"] = level, ["nl"] = level * 100 };
 			}
+			// The trophies the player's last turn (and the game's end) granted, each with the counter it was granted for:
+			// the client keeps the game as it entered it and shows them once its next turn is sent.
+			if (mine.Trophies.Count > 0)
+				reward["a"] = mine.Trophies.ToDictionary(code => code, code => State.Rewards.Achievements.First(a => a.Code == code).Counter);
+			if (reward.Count > 0)
+				reply["pr"] = JsonSerializer.Serialize(reward);
 			return reply;
 		}
 

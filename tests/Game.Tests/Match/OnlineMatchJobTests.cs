@@ -17,7 +17,7 @@ namespace Game.Tests
 			return string.Join(",", BaseUnit.GetAllUnits().Where(unit => unit.team != Team.NONE).Select(unit => unit.name.Replace("(Clone)", "") + "/" + unit.team + "@" + unit.GetTile()).OrderBy(name => name));
 		}
 
-		static void Leave()
+		internal static void Leave()
 		{
 			Program.Tap("click HUD(Clone)/pausePopup/settings/buttonLeaveGame");
 			if (GameObject.Find("Confirm(Clone)") != null) { Program.Tap("send Confirm(Clone) SM_OnYes"); }
@@ -27,7 +27,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>The other player logs in and opens the game from the lobby; it shows once the last turn has been replayed.</summary>
-		static void OpenTheGame(string nickname)
+		internal static void OpenTheGame(string nickname)
 		{
 			LogIn(nickname);
 			OpenFromTheLobby();

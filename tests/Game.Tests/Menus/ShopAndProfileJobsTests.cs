@@ -199,21 +199,57 @@ namespace Game.Tests
 			}
 		}
 
-		// Job 17: the profile's trophies tab lists one row for each of the player's trophies on the server.
+		/// <summary>The player places the first card of the hand on the tile and sends the turn.</summary>
+		static void PlayATurn(string tile)
+		{
+			Program.Tap("click \"HUD(Clone)/slot1/CardView(Clone)\"");
+			Program.Tap("click \"Hex - " + tile + "\"");
+			PlayerLoop.RunSeconds(3f);
+			Program.Tap("send HUD(Clone) SM_SubmitTurn");
+			Program.Tap("send Confirm(Clone) SM_OnYes"); // action points left unused
+			Assert.True(PlayerLoop.RunUntil(() => !GameController.Instance.IsGameSubmiting(), 10f));
+		}
+
+		// Job 17: the trophies tab lists the player's trophies on the server. A turn's counters reach the server,
+		// which grants the first game's trophy: the player's next turn shows it with its title, and the tab then
+		// shows each trophy's true progress.
 		[Fact]
-		public void TheTrophiesTabListsTheServersTrophies()
+		public void ATurnsCountersGrantATrophyShownWithItsTitleAndProgress()
 		{
 			using (Play play = new Play(true))
 			{
-				GUIController gui = play.MainMenu();
-				Menu.SignUp("yul");
+				play.MainMenu();
+				Menu.AcceptChallenge("yul", "zoe");
+				OnlineMatchJobTests.Leave();
+				Menu.LogOut();
+				Menu.Enter("viewLogin", "yul@example.com", null);
 				Program.Tap("send GUI SM_ShowProfile");
 				Program.Tap("send GUI/viewProfile SM_ShowTabTrophies");
 				PlayerLoop.RunSeconds(2f);
-
 				int trophies = UserController.Instance.userTrophies.trophies.Length;
 				Assert.True(trophies > 0);
-				Assert.Equal(trophies, gui.viewProfile.GetComponent<ProfileForm>().trophiesList.transform.childCount);
+				Assert.Equal(trophies, GUIController.Instance.viewProfile.GetComponent<ProfileForm>().trophiesList.transform.childCount);
+
+				OnlineMatchJobTests.OpenTheGame("yul");
+				PlayATurn("(1, 2)");
+				OnlineMatchJobTests.Leave();
+				OnlineMatchJobTests.OpenTheGame("zoe");
+				PlayATurn("(3, 2)");
+				OnlineMatchJobTests.Leave();
+				OnlineMatchJobTests.OpenTheGame("yul");
+				PlayATurn("(1, 1)");
+				Assert.Equal("First battle", GameObject.Find("ProfileTrophyInfo(Clone)").GetComponent<ProfileTrophyInfo>().title.text);
+				OnlineMatchJobTests.Leave();
+
+				Program.Tap("send GUI SM_ShowProfile");
+				Program.Tap("send GUI/viewProfile SM_ShowTabTrophies");
+				PlayerLoop.RunSeconds(2f);
+				Assert.True(UserController.Instance.HasAchievment("first.game"));
+				ProfileTrophy veteran = System.Array.Find(GUIController.Instance.viewProfile.GetComponentsInChildren<ProfileTrophy>(), row => row.Tropy.code == "veteran");
+				veteran.SendMessage("SM_ShowTrophyDetails"); // the row's tap
+				ProfileTrophyInfo info = GameObject.Find("ProfileTrophyInfo(Clone)").GetComponent<ProfileTrophyInfo>();
+				Assert.Equal("Veteran", info.title.text);
+				Assert.Equal("20%", info.progressLabel.text); // one game of five
 			}
 		}
 
