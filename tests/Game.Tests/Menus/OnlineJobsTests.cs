@@ -229,8 +229,16 @@ namespace Game.Tests
 					Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["is_blitz"] = "1", ["teamId"] = TeamsConfig.Instance.configs[0].teamId.ToString() });
 				}
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("BlitzConfirmation(Clone)") != null, 10f));
-				Program.Tap("send BlitzConfirmation(Clone) SM_OnYes");
-				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("HUD(Clone)") != null, 10f));
+				System.Text.StringBuilder exceptions = new System.Text.StringBuilder();
+				Logs.Listener = (text, stackTrace, type) => { if (type == LogType.Exception) { exceptions.AppendLine(text + stackTrace); } };
+				try
+				{
+					Program.Tap("send BlitzConfirmation(Clone) SM_OnYes");
+					Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("HUD(Clone)") != null, 10f));
+					Assert.True(PlayerLoop.RunUntil(() => GameController.Instance.UndoStackSize() > 0 && !HUD.IsInputLocked, 20f)); // the turn's banners have run
+				}
+				finally { Logs.Listener = null; }
+				Assert.Equal("", exceptions.ToString()); // the match is entered without an exception
 			}
 		}
 
@@ -282,7 +290,8 @@ namespace Game.Tests
 		}
 
 		// Job 22: in an accepted online match, the opponent's chat message (from a second device) raises the
-		// unread count through the push, and opening the chat reads it with its author's name.
+		// unread count through the push, and opening the chat reads it with its author's name. Then the opponent's
+		// name opens the player's info popup, whose reinforcements offer the spyglass for all games or for this one.
 		[Fact]
 		public void AChatMessageFromTheOpponentIsReadInTheMatch()
 		{
@@ -307,6 +316,12 @@ namespace Game.Tests
 				Assert.Equal("good luck", message.TextMessage);
 				Assert.Equal("max - ", message.Nick);
 				Assert.Equal(0, chat.countMessagesToRead);
+
+				Program.Tap("send HUD(Clone) " + (GameController.Instance.OwnTeam == Team.TEAM_1 ? "SM_Team2LabelClicked" : "SM_Team1LabelClicked"));
+				Assert.Equal("UserInfo(Clone)", PopupStack.CurrentPopup.name);
+				Program.Tap("send UserInfo(Clone) SM_ShowReinforcements");
+				SpyglassDescriptionPopup spyglass = (SpyglassDescriptionPopup)UnityEngine.Object.FindObjectOfType(typeof(SpyglassDescriptionPopup));
+				Assert.Equal(ShopController.Instance.GetProduct("token.Spyglass").price.ToString(), spyglass.buttonBuyOneGameOnly.labelPrice.labelCommon.text);
 			}
 		}
 	}
