@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using StandInPlayer;
@@ -12,9 +13,10 @@ namespace Game.Tests
 	// Jobs 5-8, 20 and 22 (shared/JOBS.md) typed into the Player's main scene, against the server stand-in.
 	public class OnlineJobsTests
 	{
-		// Job 5: the free team chosen on the select-team screen sets up an online game that the server queues.
+		// Job 5: the free team chosen on the select-team screen sets up an online game that the server queues;
+		// with a team bought, the set-up screen sets up a ranked standard game with it.
 		[Fact]
-		public void ChoosingTheFreeTeamSetsUpAQueuedOnlineGame()
+		public void ChoosingTheFreeTeamOrABoughtOneSetsUpAQueuedOnlineGame()
 		{
 			using (Play play = new Play(true))
 			{
@@ -28,6 +30,27 @@ namespace Game.Tests
 
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("GameQueued(Clone)") != null, 10f));
 				Assert.Equal(TeamsConfig.Instance.configs[0].teamId, gui.GetCurrentTeamId());
+				PopupStack.Instance.CloseAll();
+
+				Program.Tap("send GUI SM_ShowShop");
+				Program.Tap("send GUI/viewShop SM_ShowTabTeams");
+				Program.Tap("send \"GUI/viewShop/gridTeams/StoreTeam(Clone)#2\" SM_ButtonBuyClicked");
+				Program.Tap("click \"GUI/TeamInfo/TeamDescription(Clone)/buttonBuy\"");
+				Program.Tap("send \"PurchaseConfirmation(Clone)\" SM_Choice1");
+				PlayerLoop.RunSeconds(2f);
+				Program.Tap("send GUI SM_ShowSetupForm");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Equal(ViewType.Setup, gui.viewPath.Peek().type);
+				Program.Tap("click \"GUI/viewSetup/grid/TeamSetup(Clone)#2\"");
+				Program.Tap("click GUI/viewSetup/rankedToggle");
+				Program.Tap("click GUI/viewSetup/standardToggle");
+				Program.Tap("send GUI/viewSetup SM_NextGame");
+				Program.Tap("send GUI/viewExtraCards SM_PlayGame");
+				Program.Tap("send GUI SM_ShowLobby");
+				Assert.True(PlayerLoop.RunUntil(() => Menu.Games() == 2, 10f));
+				GameReference game = NetworkController.Instance.currentGames.ToArray().Concat(NetworkController.Instance.waitingGames.ToArray()).First(g => g.team == TeamsConfig.Instance.configs[1].teamId);
+				Assert.True(game.isRanked);
+				Assert.False(game.isQuickmatch);
 			}
 		}
 
