@@ -76,8 +76,8 @@ public class GridManager : MonoBehaviour {
 			Map map = GameController.Instance.CurrentMap;
 			// A map-supplied config takes priority; in that case the victory units are left as
 			// they are.
-			if(GameController.gameMode == GameMode.HotSeat && map.gridData != null) {
-				// A saved hot-seat game goes on from the board at the start of its last turn.
+			if(map.gridData != null) {
+				// A saved game goes on from the board at the start of its last turn.
 				_hexGrid.LoadConfig(map.gridData);
 			} else if(map.OptionalGridConfig != null) {
 				_hexGrid.LoadConfig(map.OptionalGridConfig);
