@@ -321,11 +321,14 @@ public class Card : MonoBehaviour
 		// The earlier state is captured before being overwritten, so OnCardUsed fires on the first
 		// use only, except for extra cards, which fire on every use.
 		bool alreadyInUse = cardState == CardState.USED;
-		cardState = CardState.USED;
 
         // The action is queued and started before the achievement and OnCardUsed handlers run.
         GameAction action = new UseCardAction(this, tile); // make sure that action will be before game event (for example SkillPointsChange)
         GameController.Instance.PerformAction(action);
+        // The card is marked used by one of the action's commands, so undoing the action gives it back.
+        PropertyChangeCommand<CardState> used = new PropertyChangeCommand<CardState> { from = cardState, to = CardState.USED };
+        used.OnApplyChange += setCardState;
+        action.RunCommand(used);
         action.Execute();
         AchievementsController.Instance.RegisterEndMovementEvent(this);
 
