@@ -493,8 +493,9 @@ public partial class HUD : MonoBehaviour {
 
     public void ExtraRecalcComplex()
     {
-        // Existing items are destroyed first, then every card is reset, so the carousel is rebuilt
-        // from fresh counters each time.
+        // Existing items are destroyed first (their cards let go of them), then every card is reset,
+        // so the carousel is rebuilt from fresh counters each time.
+        RefreshExtraCards(false);
         carousel.ClearCarousel();
         Card[] actionCards = GameController.Instance.CurrentDeck.cards.FindAll(card => card.InEditedDeck && card.GainType == GameController.GainType.Extra && !card.DiffDeck).ToArray();
         int count = actionCards.Length;

@@ -279,6 +279,7 @@ public partial class HUD : MonoBehaviour {
 	/// </summary>
 	void OnEnable () {
 		Messenger.AddListener ("OnTurnStart", OnTurnStart);
+		Messenger.AddListener ("OnTurnStart", OnRoundChanged);
 		Messenger.AddListener ("OnCardsInHandChanged", OnCardsInHandChanged);
 		Messenger.AddListener ("OnCardsInDeckChanged", OnCardsInDeckChanged);
 		Messenger.AddListener<Card,Tile> ("OnCardUsed", OnCardUsed);
@@ -346,6 +347,7 @@ public partial class HUD : MonoBehaviour {
     /// </summary>
     void OnDisable () {
 		Messenger.RemoveListener ("OnTurnStart", OnTurnStart);
+		Messenger.RemoveListener ("OnTurnStart", OnRoundChanged);
 		Messenger.RemoveListener ("OnCardsInHandChanged", OnCardsInHandChanged);
 		Messenger.RemoveListener<Card,Tile> ("OnCardUsed", OnCardUsed);
 		Messenger.RemoveListener ("OnUndoCard", OnUndoCard);

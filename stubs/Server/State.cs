@@ -69,7 +69,7 @@ namespace StandInServer
 
 	// data/products.json
 	public class Product { public int Id, Price, Amount, Default; public string Sku, Name, Type, Rarity; public double Money; public bool Consumable; }
-	public class Catalogue { public int UpdatedAt, StartBalance, AllowedExtraCards, QuickExtraCards; public List<Product> Products; }
+	public class Catalogue { public int UpdatedAt, StartBalance, AllowedExtraCards, QuickExtraCards, ExtraCardsPerTurn; public List<Product> Products; }
 
 	// data/rewards.json
 	public class Outcome { public int Gold, Exp; }

@@ -179,12 +179,15 @@ namespace StandInServer
 				// The extra cards each side holds in the match: the cards the account owns.
 				["pp"] = Summary(State.Find(viewer)), ["op"] = State.Find(g.Other(viewer)) != null ? Summary(State.Find(g.Other(viewer))) : new List<Json>(),
 				["isFirstPlayer"] = viewer == g.Host, ["IsFirstPlayer"] = viewer == g.Host, ["iAmCreator"] = viewer == g.Host,
+				// The guest's HUD shows the board from the host's side: its own name goes on the second team's label.
+				["isInvertedMirror"] = viewer != g.Host,
 				["teamId"] = mine.TeamId, ["myTeamId"] = mine.TeamId, ["opponentTeamId"] = theirs.TeamId, ["myTeam"] = mine.TeamId, ["opponentTeam"] = theirs.TeamId,
 				["hostTurnData"] = g.SideOf(g.Host).SetupTurnData, ["guestTurnData"] = g.Guest != 0 ? g.SideOf(g.Guest).SetupTurnData : "",
 				["myGameData"] = mine.GameData, ["opponentGameData"] = theirs.GameData, ["myTeamSetup"] = mine.TeamSetup, ["opponentTeamSetup"] = theirs.TeamSetup,
 				["number"] = g.Turn, ["world"] = g.Turn, ["worldUpdate"] = g.Revision, ["effects"] = "", ["version"] = GameVersion,
 				["turnTime"] = g.Blitz ? State.Rewards.BlitzTurnTime : State.Rewards.TurnTime,
 				["playerPerGame"] = 0, ["playerPerTurn"] = 0, ["opponentPerGame"] = 0, ["opponentPerTurn"] = 0,
+				["allowedExtraCardPerTurn"] = State.Catalogue.ExtraCardsPerTurn, ["maxUseCount"] = State.Catalogue.ExtraCardsPerTurn,
 			});
 			var reward = new Json();
 			if (g.Phase == Phase.Finished)
