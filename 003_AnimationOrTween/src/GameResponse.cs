@@ -485,6 +485,8 @@ public class GameResponse : CommonResponse
 
         if (json.Contains("isFirstPlayer"))
             isFirstPlayer = (bool)json["isFirstPlayer"];
+        if (json.Contains("isInvertedMirror"))
+            isInvertedMirror = (bool)json["isInvertedMirror"];
         if (json.Contains("myTeamId"))
             myTeamId = (int)json["myTeamId"];
         if (json.Contains("opponentTeamId"))

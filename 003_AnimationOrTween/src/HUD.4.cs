@@ -11,8 +11,8 @@ public partial class HUD : MonoBehaviour
 
         if (GameController.gameMode == GameMode.Online)
         {
-            // In an inverted mirror game the local player is shown on the team 1 side, so the two
-            // nicknames swap places.
+            // In an inverted mirror game (the guest's) the local player is shown on the team 2 side,
+            // so the two nicknames swap places.
             team1Label.text = NetworkController.Instance.currentGame.isInvertedMirror ? opponentsNick : myNick;
             team2Label.text = NetworkController.Instance.currentGame.isInvertedMirror ? myNick : opponentsNick;
         }
