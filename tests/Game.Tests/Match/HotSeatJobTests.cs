@@ -6,9 +6,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Job 10 as the Player's taps: two players on one device take turns, each placing a unit from the hand;
-	// the black screen hands the device over, the next player sees the turn replayed, and a later run goes on
-	// with the saved game.
+	// Job 10 as the Player's taps: two players on one device take turns, each placing a unit from the hand
+	// (a card played and undone first is back in the hand); the black screen hands the device over, the next
+	// player sees the turn replayed, and a later run goes on with the saved game.
 	public class HotSeatJobTests
 	{
 		/// <summary>The player whose turn it is places the first card's unit, submits, and hands the device over: the match loads again.</summary>
@@ -49,6 +49,13 @@ namespace Game.Tests
 				Menu.PlayWithTheFreeTeam();
 				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_1), 30f));
 				Assert.Equal("Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
+				Program.Tap("click \"HUD(Clone)/slot3/CardView(Clone)\"");
+				Program.Tap("click \"Hex - (1, 2)\"");
+				PlayerLoop.RunSeconds(2f);
+				Program.Tap("click HUD(Clone)/undoButton/buttonUndo");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Equal("Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
+				Assert.NotNull(GameObject.Find("HUD(Clone)/slot3/CardView(Clone)"));
 
 				PlaceAUnitAndSubmit("Hex - (1, 2)");
 				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_2), 30f));
@@ -58,7 +65,7 @@ namespace Game.Tests
 				PlaceAUnitAndSubmit("Hex - (5, 1)"); // a free tile on either of the default maps
 				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_1), 30f));
 				Assert.Equal("Knight/TEAM_1,Knight/TEAM_2,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
-				Assert.DoesNotContain(101, GameController.Instance.CurrentDeck.GetDrawableCards().Select(card => card.GetUID()));
+				Assert.Equal(new[] { 102, 103 }, GameController.Instance.CurrentDeck.GetDrawableCards().Select(card => card.GetUID()).OrderBy(uid => uid)); // the undone card was saved in the hand
 
 				// A later run: the hot-seat menu offers the saved game, and it goes on with the first player.
 				PlayerLoop.Reset();

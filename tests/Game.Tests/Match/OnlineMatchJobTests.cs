@@ -7,14 +7,21 @@ using Xunit;
 namespace Game.Tests
 {
 	// Job 9 as the Player's taps, two players on one server: the accepted challenge opens on the game's own map
-	// with the hand dealt; the challenger places a unit from a card, moves it, undoes the move, moves again,
-	// discards a card and submits; the other player sees that turn replayed, places a unit, attacks with it, then resigns and loses;
+	// with the hand dealt; the challenger (the power-card panel holding the booster's cards) places a unit from a card,
+	// moves it, undoes the move, moves again, discards a card and submits; the other player (names on the right sides)
+	// sees that turn replayed, places a unit, attacks with it and submits; the challenger's third turn goes on from that
+	// board, a card played and undone is back in the hand; the other player resigns and loses;
 	// the challenger, told of the day's quest done, opens the finished game and has won.
 	public class OnlineMatchJobTests
 	{
 		static string Units()
 		{
 			return string.Join(",", BaseUnit.GetAllUnits().Where(unit => unit.team != Team.NONE).Select(unit => unit.name.Replace("(Clone)", "") + "/" + unit.team + "@" + unit.GetTile()).OrderBy(name => name));
+		}
+
+		static string Hand()
+		{
+			return string.Join(",", GameController.Instance.CurrentDeck.GetDrawableCards().Select(card => card.GetUID()).OrderBy(uid => uid));
 		}
 
 		internal static void Leave()
@@ -54,6 +61,14 @@ namespace Game.Tests
 			PlayerLoop.RunSeconds(3f);
 		}
 
+		static void Submit()
+		{
+			Program.Tap("send HUD(Clone) SM_SubmitTurn");
+			if (GameObject.Find("Confirm(Clone)") != null) { Program.Tap("send Confirm(Clone) SM_OnYes"); } // action points left: asked
+			Assert.True(PlayerLoop.RunUntil(() => GameController.Instance.UndoStackSize() > 0 && !GameController.Instance.IsGameSubmiting(), 10f));
+			Leave();
+		}
+
 		[Fact]
 		public void PlayersTakeTurnsMoveUndoAttackAndResignAndTheOtherWins()
 		{
@@ -72,6 +87,7 @@ namespace Game.Tests
 				Leave();
 
 				OpenTheGame("max");
+				Assert.NotNull(GameObject.Find("HUD(Clone)/extraCards/anchor/carousel/ExtraCard(Clone)")); // the power cards, on one's own turn
 				Program.Tap("click \"HUD(Clone)/slot1/CardView(Clone)\"");
 				Tap("(1, 2)");
 				Assert.Contains("Knight/TEAM_1@(1, 2)", Units());
@@ -87,19 +103,36 @@ namespace Game.Tests
 				Program.Tap("click HUD(Clone)/switcherButton");
 				PlayerLoop.RunSeconds(2f);
 				Assert.True(discarded.IsInDeck);
-				Program.Tap("send HUD(Clone) SM_SubmitTurn"); // all three action points spent: no question asked
-				Assert.True(PlayerLoop.RunUntil(() => GameController.Instance.UndoStackSize() > 0 && !GameController.Instance.IsGameSubmiting(), 10f));
-				Leave();
+				Submit();
 
 				OpenTheGame("lou");
 				Assert.Contains("Knight/TEAM_1@(2, 2)", Units()); // the opponent's turn, replayed
+				Assert.Equal("max / lou", HUD.Instance.team1Label.text + " / " + HUD.Instance.team2Label.text);
 				Program.Tap("click \"HUD(Clone)/slot1/CardView(Clone)\"");
 				Tap("(3, 2)");
 				BaseUnit knight = BaseUnit.GetAllUnits().First(unit => unit.team == Team.TEAM_1 && unit.name.StartsWith("Knight"));
 				int health = knight.CurrentHealth;
 				Tap("(3, 2)", "(2, 2)");
 				Assert.True(knight.CurrentHealth < health);
+				health = knight.CurrentHealth;
+				Submit();
 
+				// The third turn goes on from the board the second left; a card played and undone is back in the hand.
+				OpenTheGame("max");
+				Assert.Equal(health, BaseUnit.GetAllUnits().Single(unit => unit.team == Team.TEAM_1 && unit.name.StartsWith("Knight")).CurrentHealth);
+				Assert.Contains("Knight/TEAM_1@(2, 2),Knight/TEAM_2@(3, 2)", Units());
+				string hand = Hand();
+				Program.Tap("click \"HUD(Clone)/slot1/CardView(Clone)\"");
+				Tap("(1, 2)");
+				Assert.NotEqual(hand, Hand());
+				Program.Tap("click HUD(Clone)/undoButton/buttonUndo");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Equal(hand, Hand());
+				Assert.NotNull(GameObject.Find("HUD(Clone)/slot1/CardView(Clone)"));
+				Tap("(2, 2)", "(3, 2)"); // a turn needs one action
+				Submit();
+
+				OpenTheGame("lou");
 				Program.Tap("send HUD(Clone) SM_ShowPausePopup");
 				Program.Tap("click HUD(Clone)/pausePopup/settings/buttonResign");
 				Program.Tap("send Confirm(Clone) SM_OnYes");
@@ -110,6 +143,7 @@ namespace Game.Tests
 				Assert.NotNull(GameObject.Find("GUI/DailyQuestsCompleted(Clone)"));
 				OpenFromTheLobby();
 				Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
+				Assert.Equal(hand, Hand()); // the sent turn kept the undone card in the hand
 				Assert.NotNull(GameObject.Find("SubmitVictory(Clone)"));
 			}
 		}
