@@ -58,6 +58,7 @@ namespace Game.Tests
 			hud.currentTeamColorSprite = Child<UISprite>(hudObject, "currentTeamColorSprite");
 			hud.cardsCounterLabel = Child<UILabel>(hudObject, "cardsCounterLabel");
 			hud.deck = Child(hudObject, "deck");
+			hud.carousel = Child<Carousel>(hudObject, "carousel");
 			hudObject.SetActive(true);
 		}
 
