@@ -458,7 +458,7 @@ public class ShopController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Compares card, wins, recovery and enhancement levels; any other field change is ignored.
+    /// Compares card, copies held, wins, recovery and enhancement levels; any other field change is ignored.
     /// </summary>
     bool CheckAndRemember(CardProfile[] ProfilesToCheck)
     {
@@ -478,6 +478,7 @@ public class ShopController : MonoBehaviour {
             for (int index = 0; index < iLenthProperty; index++)
             {
                 if (ProfilesToCheck[index].card != currentCards[index].card ||
+                    ProfilesToCheck[index].amount != currentCards[index].amount ||
                     ProfilesToCheck[index].winsCount != currentCards[index].winsCount ||
                     ProfilesToCheck[index].recoveryLevel != currentCards[index].recoveryLevel ||
                     ProfilesToCheck[index].enhancementLevel != currentCards[index].enhancementLevel)
