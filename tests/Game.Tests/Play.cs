@@ -31,7 +31,8 @@ namespace Game.Tests
 		/// <summary>
 		/// The session as a new process has it: NetworkController keeps sign-in and connection in statics,
 		/// which outlive the engine's objects (without this a test could pass on an earlier test's sign-in),
-		/// the tutorial and mission caches are loaded afresh, the game's mode is a static,
+		/// the tutorial and mission caches are loaded afresh, the game's mode is a static, so is the HUD's replay-animation flag
+		/// (a match left during its turn banners keeps it set, and the next match would wait for its replay forever),
 		/// and the UI camera's last touch keeps the time of an earlier test's tap (a new tap would count as too soon).
 		/// </summary>
 		static void StartSession()
@@ -39,6 +40,7 @@ namespace Game.Tests
 			GameController.gameMode = GameMode.None;
 			GameController.onlineGameMode = OnlineGameMode.None;
 			UICamera.currentTouch = null;
+			typeof(HUD).GetProperty("IsReplayAnimationPlaying").GetSetMethod(true).Invoke(null, new object[] { false });
 			if (TutorialsConfigCacheManager.Instance != null) { TutorialsConfigCacheManager.Instance.Begin(); }
 			if (ChallengesConfigCacheManager.Instance != null) { ChallengesConfigCacheManager.Instance.Restore(); }
 			object[] values = { "_ID", "", "_IsConnected", false, "_IsAuthenticated", false, "_IsComplete", false, "loginSource", "", "_IsReloginPending", false, "_isManualLogout", false };
