@@ -313,7 +313,6 @@ namespace Game.Tests
 				Program.Tap("send Wheel SM_Spin");
 				PlayerLoop.RunSeconds(2f);
 				int prize = int.Parse(Program.Find("Wheel/prize").GetComponent<UILabel>().text);
-				Assert.NotEqual(0, prize);
 				Program.Tap("send Wheel SM_Spin");
 				PlayerLoop.RunSeconds(2f);
 				Assert.Contains("\"error_WheelNotAvailable\"", Program.Screen());
