@@ -12,8 +12,10 @@ public class UnitInfoPopup : MonoBehaviour {
 
 	public void SetUnitInfo(BaseUnit unit) {
 		SetCardInitInfo(unit.info);
-		if (labelHealth != null)
+		if (labelHealth != null) {
+			labelHealth.gameObject.SetActive(true);
 			labelHealth.text = unit.CurrentHealth + "/" + unit.MaxHealth;
+		}
 	}
 
 	public void SetCardInfo(Card card) {
