@@ -130,6 +130,9 @@ namespace Game.Tests
 				Assert.Equal(hand, Hand());
 				Assert.NotNull(GameObject.Find("HUD(Clone)/slot1/CardView(Clone)"));
 				Tap("(2, 2)", "(3, 2)"); // a turn needs one action
+				Program.Tap("click HUD(Clone)/switcherButton"); // the power cards: one is picked (what it does depends on the booster)
+				Program.Tap("click \"HUD(Clone)/extraCards/anchor/carousel/ExtraCard(Clone)\"");
+				Assert.True(GameController.Instance.SelectedCard.IsExtra);
 				Submit();
 
 				OpenTheGame("lou");
