@@ -750,8 +750,9 @@ public class ChallengesConfigCacheManager
     // The last challenge of a pack is its treasure mission (it earns no stars); its chest opens once
     // the pack is completed.
     public bool IsTreasureMission(int challengeUid) { ChallengePack pack = FindPackByChallengeUID(challengeUid); return pack != null && pack.challenges[pack.challenges.Count - 1].UId == challengeUid; }
-    public bool IsComebackComping(int challengeUid) { return IsComebackComping(challengeUid, false); }
-    public bool IsComebackComping(int challengeUid, bool celebrateCurrentCompleted) { ChallengePack pack = FindPackByChallengeUID(challengeUid); return pack != null && IsChallengePackCompleted(pack.UId, true, celebrateCurrentCompleted); }
+    // The pack's chest can be claimed: the missions before it are completed and the chest is not claimed yet.
+    public bool IsComebackComping(int packUid) { return IsComebackComping(packUid, false); }
+    public bool IsComebackComping(int packUid, bool celebrateCurrentCompleted) { ChallengePack pack = GetChallengePackByUID(packUid); return IsChallengePackCompleted(packUid, false, celebrateCurrentCompleted) && !passedChallenges.ContainsKey(pack.challenges[pack.challenges.Count - 1].UId.ToString()); }
     public bool HasFirstChallengesBeenCompleted(int challengeUid) { return HasPackChallengeBeenCompleted(challengeUid, 0); }
     public bool HasSecondChallengesBeenCompleted(int challengeUid) { return HasPackChallengeBeenCompleted(challengeUid, 1); }
     public bool HasLastChallengesBeenCompleted() { Challenge last = GetLastChallenge(); return last != null && IsChallengePassed(last.UId); }

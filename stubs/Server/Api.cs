@@ -177,7 +177,8 @@ namespace StandInServer
 			if (call.Text("colorGuest") != null) me.ColorGuest = call.Int("colorGuest");
 			if (call.Text("avatarId") != null) me.AvatarId = call.Int("avatarId");
 			if (!string.IsNullOrEmpty(call.Text("tutorialProgress"))) me.TutorialProgress = call.Text("tutorialProgress");
-			if (!string.IsNullOrEmpty(call.Text("compaign"))) me.Campaign = MergeCampaign(me.Campaign, call.Text("compaign"));
+			// The profile's sync (NetworkController.SyncProfile) is what reports a mission won: its stars are paid here.
+			if (!string.IsNullOrEmpty(call.Text("compaign"))) PayCampaign(me, call.Text("compaign"));
 			me.Version = State.Tick();
 			return View.Preferences(me);
 		}
@@ -858,36 +859,46 @@ namespace StandInServer
 		{
 			JsonObject merged = Campaign(current), more = Campaign(incoming);
 			foreach (string id in more.Select(pair => pair.Key).ToList())
-				if (Stars(more, id) > Stars(merged, id))
+				if (merged[id] == null || Stars(more, id) > Stars(merged, id))
 					merged[id] = Stars(more, id).ToString();
 			return merged.ToJsonString();
 		}
 
-		/// <summary>compaign = {"challengeId":"stars"}: pays the stars not yet paid, from rewards.json.</summary>
-		static Json MissionComplete(Call call)
+		/// <summary>
+		/// Merges a campaign report {"challengeId":"stars"} into the account's and pays, from rewards.json, what it
+		/// newly reaches: each star not yet paid, and "0" (a chest's claim) when the challenge is first reported.
+		/// </summary>
+		static int[] PayCampaign(Account me, string report)
 		{
-			Account me = call.User;
-			JsonObject before = Campaign(me.Campaign), done = Campaign(call.Text("compaign"));
+			JsonObject before = Campaign(me.Campaign), done = Campaign(report);
 			int gold = 0, energy = 0;
 			foreach (string id in done.Select(pair => pair.Key))
 			{
 				Dictionary<string, Dictionary<string, int>> rewards;
 				if (State.Rewards.Challenges.TryGetValue(id, out rewards))
-					for (int star = Stars(before, id) + 1; star <= Math.Min(Stars(done, id), 3); star++)
+					for (int star = before[id] != null ? Stars(before, id) + 1 : 0; star <= Math.Min(Stars(done, id), 3); star++)
 						if (rewards.TryGetValue(star.ToString(), out Dictionary<string, int> reward))
 						{
 							gold += reward.GetValueOrDefault("c");
 							energy += reward.GetValueOrDefault("e");
 						}
 			}
-			me.Campaign = MergeCampaign(me.Campaign, call.Text("compaign"));
+			me.Campaign = MergeCampaign(me.Campaign, report);
 			me.Balance += gold;
 			me.Version = State.Tick();
 			if (gold > 0)
 				Push.Send(me.Id, "prefs", View.Preferences(me));
+			return new[] { gold, energy };
+		}
+
+		// A claimed chest (status 0) or a mission's stars.
+		static Json MissionComplete(Call call)
+		{
+			Account me = call.User;
+			int[] paid = PayCampaign(me, call.Text("compaign"));
 			return View.Status(200).With(new Json
 			{
-				["bc"] = gold, ["ex"] = energy, ["rw"] = new List<Json>(), ["coins"] = gold, ["cards"] = new List<Json>(), ["balance"] = me.Balance, ["compaign"] = me.Campaign,
+				["bc"] = paid[0], ["ex"] = paid[1], ["rw"] = new List<Json>(), ["coins"] = paid[0], ["cards"] = new List<Json>(), ["balance"] = me.Balance, ["compaign"] = me.Campaign,
 			});
 		}
 

@@ -9,7 +9,9 @@ namespace Game.Tests
 	// pack, and enters its second mission (the skirmish) through the mentor popup. The enemy is played
 	// by AISimple ticking the Behave tree: after the player's turn it attacks the knight and walks its
 	// orc around the dead knight towards the archer, then gives the turn back. The archer kills the orc:
-	// the mission is won with its stars and its reward shown, and the player leaves to the menu.
+	// the mission is won with its stars and its reward shown, and the player leaves to the menu, where the top bar
+	// shows the server's balance with that reward. The third mission (the ambush) opens next; once it is won, the
+	// pack's last entry, its chest, is claimed on the map and pays through the server.
 	public class MissionJobTests
 	{
 		static T Find<T>() where T : Object
@@ -40,6 +42,10 @@ namespace Game.Tests
 				Menu.LogOut();
 				Menu.SignUp("Skirmisher");
 				ChallengesConfigCacheManager.Instance.SetCompleted(100, 2); // the tutorial (job 12, won on turn 2: 2 stars) is behind the player
+				Program.Tap("send GUI SM_ShowLobby"); // a menu step syncs the profile: the tutorial's stars are paid
+				PlayerLoop.RunSeconds(2f);
+				UILabel coins = GameObject.Find("GUI/topBar").GetComponent<LabelMoneyController>().labelCoins;
+				int balance = int.Parse(coins.text);
 				Program.Tap("send GUI SM_ShowMissionsPack");
 				Program.Tap("send ChallengePack(Clone) SM_ButtonClicked");
 				PlayerLoop.RunSeconds(3f);
@@ -66,9 +72,34 @@ namespace Game.Tests
 				Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
 				Assert.True(ChallengesConfigCacheManager.Instance.GetChallengeStars(101) > 0);
 				Program.Tap("send HUD(Clone) SM_SubmitTurn");
-				Assert.NotEqual("0", Find<VictoryScreenChallenges>().labelGold.text);
+				string gold = Find<VictoryScreenChallenges>().labelGold.text;
+				Assert.NotEqual("0", gold);
 				Program.Tap("send VictoryChallenges(Clone) SM_ClosePopup");
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("GUI") != null, 20f));
+				coins = GameObject.Find("GUI/topBar").GetComponent<LabelMoneyController>().labelCoins;
+				Assert.True(PlayerLoop.RunUntil(() => coins.text == (balance + int.Parse(gold)).ToString(), 10f)); // the server paid what the popup showed
+
+				// The third mission (the ambush) opens from the map's next-mission button; the player leaves it.
+				Assert.True(PlayerLoop.RunUntil(() => !SceneLoader.Instance.IsLoading, 10f)); // the loading curtains have opened
+				PopupStack.Instance.CloseAll();
+				Program.Tap("send GUI/viewSubChallenges SM_LoadNextMission");
+				Program.Tap("click TeacherButtons(Clone)/Right/ButtonNext");
+				Assert.True(PlayerLoop.RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentGameState == GameState.Playing, 20f));
+				Assert.Equal(102, GameController.MapUID);
+				Program.Tap("click HUD(Clone)/pausePopup/settings/buttonLeaveGame");
+				if (GameObject.Find("Confirm(Clone)") != null) { Program.Tap("send Confirm(Clone) SM_OnYes"); }
+				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("GUI") != null, 20f));
+
+				// Once it is won, the pack's chest opens on the map: its claim pays through the server and the reward shows.
+				Assert.True(PlayerLoop.RunUntil(() => !SceneLoader.Instance.IsLoading, 10f));
+				ChallengesConfigCacheManager.Instance.SetCompleted(102, 1);
+				PopupStack.Instance.CloseAll();
+				Program.Tap("send GUI/viewSubChallenges SM_LoadNextMission");
+				Program.Tap("send MissionMapReward(Clone) SM_ClaimReward");
+				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("Reward(Clone)") != null, 10f));
+				string chest = GameObject.Find("Reward(Clone)").GetComponent<RewardPopupController>().description.text;
+				coins = GameObject.Find("GUI/topBar").GetComponent<LabelMoneyController>().labelCoins;
+				Assert.True(PlayerLoop.RunUntil(() => coins.text == (balance + int.Parse(gold) + int.Parse(chest)).ToString(), 10f));
 			}
 		}
 	}
