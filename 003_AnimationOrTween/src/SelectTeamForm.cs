@@ -81,6 +81,9 @@ public class SelectTeamForm : MonoBehaviour
 	}
 	public void OnChooseFreeTeam (TeamConfig config)
 	{
+		// In hot seat the team is the current player's, as SetupForm.SM_NextGame passes it.
+		if (GameController.gameMode == GameMode.HotSeat)
+			HotSeatController.Instance.SetTeamId(config.teamId);
 		GUIController.Instance.SetCurrentTeamId(config.teamId);
         GUIController.Instance.SetCurrentDeckType(DeckType.Free);
         GUIController.Instance.ShowExtraCardsForm();

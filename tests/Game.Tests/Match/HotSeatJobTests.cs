@@ -6,8 +6,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Job 10 as the Player's taps: two players on one device take turns, each placing a unit from the hand
-	// (a card played and undone first is back in the hand); the black screen hands the device over, the next
+	// Job 10 as the Player's taps: two players on one device, each with a team of their own, take turns, each placing a unit
+	// from the hand (a card played and undone first is back in the hand); the black screen hands the device over, the next
 	// player sees the turn replayed, and a later run goes on with the saved game.
 	public class HotSeatJobTests
 	{
@@ -46,7 +46,7 @@ namespace Game.Tests
 				Program.Tap("send GUI SM_SetHotSeatMode");
 				PlayerLoop.RunSeconds(2f);
 				Menu.PlayWithTheFreeTeam();
-				Menu.PlayWithTheFreeTeam();
+				Menu.PlayWithTheFreeTeam("FreeTeam(Clone)#2"); // the second player takes the other team
 				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_1), 30f));
 				Assert.Equal("Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
 				Program.Tap("click \"HUD(Clone)/slot3/CardView(Clone)\"");
@@ -64,7 +64,7 @@ namespace Game.Tests
 
 				PlaceAUnitAndSubmit("Hex - (5, 1)"); // a free tile on either of the default maps
 				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_1), 30f));
-				Assert.Equal("Knight/TEAM_1,Knight/TEAM_2,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
+				Assert.Equal("Knight/TEAM_1,Orc/TEAM_2,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
 				Assert.Equal(new[] { 102, 103 }, GameController.Instance.CurrentDeck.GetDrawableCards().Select(card => card.GetUID()).OrderBy(uid => uid)); // the undone card was saved in the hand
 
 				// A later run: the hot-seat menu offers the saved game, and it goes on with the first player.
@@ -73,7 +73,7 @@ namespace Game.Tests
 				Program.Tap("send GUI SM_SetHotSeatMode");
 				Program.Tap("send GUI/viewHotSeat SM_ContinueGame");
 				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_1), 30f));
-				Assert.Equal("Knight/TEAM_1,Knight/TEAM_2,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
+				Assert.Equal("Knight/TEAM_1,Orc/TEAM_2,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
 			}
 		}
 	}

@@ -44,10 +44,10 @@ namespace Game.Tests
 			PopupStack.Instance.CloseAll();
 		}
 
-		/// <summary>On the select-team screen: the free team, then the extra-cards screen's Play.</summary>
-		public static void PlayWithTheFreeTeam()
+		/// <summary>On the select-team screen: a free team (the first row, or the row given as NAME#N), then the extra-cards screen's Play.</summary>
+		public static void PlayWithTheFreeTeam(string row = "FreeTeam(Clone)")
 		{
-			Program.Tap("send \"GUI/viewSelectTeam/grid/FreeTeam(Clone)\" SM_ShowInfo");
+			Program.Tap("send \"GUI/viewSelectTeam/grid/" + row + "\" SM_ShowInfo");
 			Program.Tap("send \"GUI/viewSelectTeam/infoHolder/TeamDescriptionSmall(Clone)\" SM_ChooseTeam");
 			PlayerLoop.RunSeconds(2f);
 			Assert.Equal(ViewType.ExtraCards, GUIController.Instance.viewPath.Peek().type);
