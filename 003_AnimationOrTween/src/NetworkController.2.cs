@@ -71,8 +71,8 @@ public partial class NetworkController : MonoBehaviour
 					PlayerPrefsExt.Save();
 
 
-					// An account without a username is incomplete; the profile and the day's quests
-					// are fetched only once a name exists.
+					// An account without a username is incomplete; the profile, the day's quests and
+					// the trophies are fetched only once a name exists.
 					IsComplete = !string.IsNullOrEmpty(response.username);
 
 					UnblockUI(response.appBlockerID);
@@ -82,6 +82,7 @@ public partial class NetworkController : MonoBehaviour
 					if (IsComplete) {
 						GetUserProfile(0, string.Empty, null, true);
 						DailyQuests(0, string.Empty, null, true);
+						Trophies();
 					}
 					Messenger.Broadcast("ShowBlitzHint");
 					Messenger.Broadcast("ShowTutorialPopup");

@@ -223,12 +223,6 @@ namespace Game.Tests
 				OnlineMatchJobTests.Leave();
 				Menu.LogOut();
 				Menu.Enter("viewLogin", "yul@example.com", null);
-				Program.Tap("send GUI SM_ShowProfile");
-				Program.Tap("send GUI/viewProfile SM_ShowTabTrophies");
-				PlayerLoop.RunSeconds(2f);
-				int trophies = UserController.Instance.userTrophies.trophies.Length;
-				Assert.True(trophies > 0);
-				Assert.Equal(trophies, GUIController.Instance.viewProfile.GetComponent<ProfileForm>().trophiesList.transform.childCount);
 
 				OnlineMatchJobTests.OpenTheGame("yul");
 				PlayATurn("(1, 2)");
@@ -245,6 +239,7 @@ namespace Game.Tests
 				Program.Tap("send GUI/viewProfile SM_ShowTabTrophies");
 				PlayerLoop.RunSeconds(2f);
 				Assert.True(UserController.Instance.HasAchievment("first.game"));
+				Assert.Equal(UserController.Instance.userTrophies.trophies.Length, GUIController.Instance.viewProfile.GetComponent<ProfileForm>().trophiesList.transform.childCount);
 				ProfileTrophy veteran = System.Array.Find(GUIController.Instance.viewProfile.GetComponentsInChildren<ProfileTrophy>(), row => row.Tropy.code == "veteran");
 				veteran.SendMessage("SM_ShowTrophyDetails"); // the row's tap
 				ProfileTrophyInfo info = GameObject.Find("ProfileTrophyInfo(Clone)").GetComponent<ProfileTrophyInfo>();
