@@ -188,6 +188,8 @@ namespace StandInServer
 				["turnTime"] = g.Blitz ? State.Rewards.BlitzTurnTime : State.Rewards.TurnTime,
 				["playerPerGame"] = 0, ["playerPerTurn"] = 0, ["opponentPerGame"] = 0, ["opponentPerTurn"] = 0,
 				["allowedExtraCardPerTurn"] = State.Catalogue.ExtraCardsPerTurn, ["maxUseCount"] = State.Catalogue.ExtraCardsPerTurn,
+				// Extra cards are on in every match (0 would block the power-card tray for the whole game).
+				["extraCardsTime"] = 1,
 			});
 			var reward = new Json();
 			if (g.Phase == Phase.Finished)

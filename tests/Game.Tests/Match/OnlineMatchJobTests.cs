@@ -88,6 +88,7 @@ namespace Game.Tests
 
 				OpenTheGame("max");
 				Assert.NotNull(GameObject.Find("HUD(Clone)/extraCards/anchor/carousel/ExtraCard(Clone)")); // the power cards, on one's own turn
+				Assert.Equal("lbl_BlockExtraCardsOnTurn", HUD.Instance.extraCardBlocker.text); // not blocked for the whole game
 				Program.Tap("click \"HUD(Clone)/slot1/CardView(Clone)\"");
 				Tap("(1, 2)");
 				Assert.Contains("Knight/TEAM_1@(1, 2)", Units());
