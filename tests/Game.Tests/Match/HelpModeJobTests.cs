@@ -40,7 +40,8 @@ namespace Game.Tests
 				Assert.Equal(Localization.Get("help_user_reinforcement"), page.labelName.text);
 				PopupStack.Instance.CloseAll();
 				Program.Tap("click \"" + Balloons + "Units/helpBalloonOrdinary(Clone)/New Game Object\"");
-				Assert.NotNull(Object.FindObjectOfType(typeof(UnitInfoPopup)));
+				UnitInfoPopup info = (UnitInfoPopup)Object.FindObjectOfType(typeof(UnitInfoPopup));
+				Assert.Contains(info.labelName.text + ": " + info.labelType.text, new[] { "Stronghold: Building", "Rock: Obstacle" });
 				PopupStack.Instance.CloseAll();
 
 				Program.Tap("click HUD(Clone)/helpButton");
