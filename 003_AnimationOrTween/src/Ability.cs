@@ -400,7 +400,7 @@ public class Ability : JsonInterface {
 		if(unitOwner != effects[0].unitOwner)
 			return false;
 		// While the game is not playing, the turn limits are ignored.
-		if(!GameController.IsPlaying() || Utils.InRange (NetworkController.Instance.currentGame.currentTurn, turnMin, turnMax)) {
+		if(!GameController.IsPlaying() || Utils.InRange (NetworkController.Instance.currentGame.ct, turnMin, turnMax)) {
 			// Range stays at int.MaxValue whenever the distance check below is skipped, which is
 			// the case for trigger abilities, when calculating an application, or when there is no
 			// owner.

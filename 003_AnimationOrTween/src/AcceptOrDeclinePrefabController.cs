@@ -40,7 +40,7 @@ public class AcceptOrDeclinePrefabController : MonoBehaviour
 
 		SendMessage ("SM_ClosePopup");
 		// A joined game is rejected as a game, otherwise the challenge is rejected as a client.
-		if (temp_reference.joined) {
+		if (temp_reference.opponentAccepted) {
 			NetworkController.Instance.GameReject (temp_reference);
 		} else {
 			NetworkController.Instance.ClientReject (temp_reference);
@@ -50,7 +50,7 @@ public class AcceptOrDeclinePrefabController : MonoBehaviour
 	{
 
 		SendMessage ("SM_ClosePopup");
-		if (temp_reference.joined) {
+		if (temp_reference.opponentAccepted) {
 			NetworkController.Instance.GameReject (temp_reference);
 		} else {
 			NetworkController.Instance.ClientReject (temp_reference);

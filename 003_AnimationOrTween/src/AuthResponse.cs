@@ -17,13 +17,6 @@ public class AuthResponse : PreferencesResponse
 
 	public AuthResponse() { }
 
-	public new int code { get { return errorCode; } }
-
-	// user/connect names the session token this way.
-	public string authtoken { get { return authToken; } }
-
-	public int adsDisabled { get { return adFree; } }
-
 	public override void FromJson(Hashtable json)
 	{
 		base.FromJson(json);

@@ -30,10 +30,10 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 
 		// A server id of 0 means a random opponent: it gets avatar UID -1, no team color and the
 		// random-opponent name.
-		if (gameBlitzRef.serverIDOpponent == 0) {
+		if (gameBlitzRef.userId == 0) {
 			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (-1).textureBlitzLobby;
 		} else {
-			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (gameBlitzRef.avatarID).textureBlitzLobby;
+			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (gameBlitzRef.toPlayer.availableItem).textureBlitzLobby;
 		}
 		if (avatarOpponent.material == null) {
 			Material newMaterial = new Material (avatarOpponent.shader);
@@ -41,8 +41,8 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 			avatarOpponent.material = newMaterial;
 		}
 
-		if (gameBlitzRef.serverIDOpponent != 0) {
-			Color teamColor = TeamColorsConfig.Instance.GetTeamColorByUID (gameBlitzRef.teamColorIDOpponent);
+		if (gameBlitzRef.userId != 0) {
+			Color teamColor = TeamColorsConfig.Instance.GetTeamColorByUID (gameBlitzRef.toPlayer.Cash);
 			// White from the UID lookup is treated as no color, so the default second-team color
 			// is used.
 			if (teamColor != Color.white) {
@@ -52,12 +52,12 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 			}
 		}
 
-		nicknameOpponent.text = gameBlitzRef.serverIDOpponent == 0 ? Localization.Localize (EnemyRandom) : gameBlitzRef.playerNickOpponent;
+		nicknameOpponent.text = gameBlitzRef.userId == 0 ? Localization.Localize (EnemyRandom) : gameBlitzRef.name;
 		nicknameMy.text = PlayerPrefsExt.GetString ("username");
 		title.text = Localization.Localize (EnemyTitleStringID);
 
 		// The description takes the opponent nickname even when the shown name is the
 		// random-opponent label.
-		description.text = string.Format (Localization.Localize (EnemyDescriptionStringID), gameBlitzRef.playerNickOpponent);
+		description.text = string.Format (Localization.Localize (EnemyDescriptionStringID), gameBlitzRef.name);
 	}
 }

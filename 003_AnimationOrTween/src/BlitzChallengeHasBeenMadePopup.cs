@@ -58,10 +58,10 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 
 		timerBackground.color = TeamHelper.GetTeamColor(Team.TEAM_1);
 
-		if(gameBlitzRef.serverIDOpponent == 0){
+		if(gameBlitzRef.userId == 0){
 			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).textureBlitzLobby;
 		}else{
-			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameBlitzRef.avatarID).textureBlitzLobby;
+			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameBlitzRef.toPlayer.availableItem).textureBlitzLobby;
 		}
 		if (avatarOpponent.material == null)
 		{
@@ -69,8 +69,8 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			newMaterial.mainTexture = avatarOpponent.mainTexture;
 			avatarOpponent.material = newMaterial;
 		}
-		if(gameBlitzRef.serverIDOpponent != 0){
-			Color teamColor = TeamColorsConfig.Instance.GetTeamColorByUID(gameBlitzRef.teamColorIDOpponent);
+		if(gameBlitzRef.userId != 0){
+			Color teamColor = TeamColorsConfig.Instance.GetTeamColorByUID(gameBlitzRef.toPlayer.Cash);
 			if(teamColor != Color.white){
 				avatarOpponent.material.SetColor("_TeamColor", teamColor);
 			}else{
@@ -78,12 +78,12 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			}
 		}
 
-		nicknameOpponent.text = gameBlitzRef.serverIDOpponent == 0 ? Localization.Localize(EnemyRandom) : gameBlitzRef.playerNickOpponent; 
+		nicknameOpponent.text = gameBlitzRef.userId == 0 ? Localization.Localize(EnemyRandom) : gameBlitzRef.name; 
 		nicknameMy.text = PlayerPrefsExt.GetString("username");
 
 		title.text = Localization.Localize (EnemyTitleStringID);
 		
-		description.text = string.Format (Localization.Localize (EnemyDescriptionStringIDHasBeenMade), gameBlitzRef.playerNickOpponent);
+		description.text = string.Format (Localization.Localize (EnemyDescriptionStringIDHasBeenMade), gameBlitzRef.name);
 
 		// Initial waiting state: only withdraw is shown; try-again, close and the versus icons
 		// stay hidden until a result arrives.
@@ -115,7 +115,7 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			confirmPopup.onChoice1 = TryAgain;
 
 			title.text = Localization.Localize(EnemyTitleStringIDExpired);
-			description.text = string.Format (Localization.Localize (EnemyDescriptionStringIDExpired), gameBlitzRef.playerNickOpponent);
+			description.text = string.Format (Localization.Localize (EnemyDescriptionStringIDExpired), gameBlitzRef.name);
 			FinalPopupSetup(false);
 
 		} else if (blitzstatus == -1) {
@@ -127,7 +127,7 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			confirmPopup.onChoice1 = null;
 
 			title.text = Localization.Localize(EnemyTitleStringIDDeclined);
-			description.text = string.Format (Localization.Localize (EnemyDescriptionStringIDDeclined), gameBlitzRef.playerNickOpponent);
+			description.text = string.Format (Localization.Localize (EnemyDescriptionStringIDDeclined), gameBlitzRef.name);
 			FinalPopupSetup(false);
 
 			burronTryAgain.SetActive(false);
@@ -145,7 +145,7 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 		confirmPopup.onChoice1 = () => NetworkController.Instance.TryAgainBlitz(agameBlitzRef); 
 		title.text = Localization.Localize(EnemyTitleStringID);
 		// The text uses the stored reference's nickname, not the one just received.
-		description.text = string.Format (Localization.Localize (EnemyDescriptionStringIDHasBeenMade), gameBlitzRef.playerNickOpponent);
+		description.text = string.Format (Localization.Localize (EnemyDescriptionStringIDHasBeenMade), gameBlitzRef.name);
 		FinalPopupSetup(true);
 
 		// Lifetime is set last, after callbacks and layout are in place.

@@ -62,7 +62,7 @@ public class BlitzConfirmationPopup : MonoBehaviour
 				}
 				this.avatarMy.material.SetColor ("_TeamColor", TeamHelper.GetColor (Team.TEAM_2));
 				// No team colour is set on the random opponent's avatar.
-				if (this.gameReference.MmrForBlizz == 0) {
+				if (this.gameReference.userId == 0) {
 						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (-1).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material2 = new Material (this.avatarOpponent.shader);
@@ -70,14 +70,14 @@ public class BlitzConfirmationPopup : MonoBehaviour
 								this.avatarOpponent.material = material2;
 						}
 				} else {
-						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (this.gameReference.Avatar).SpriteLoader;
+						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (this.gameReference.toPlayer.availableItem).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material3 = new Material (this.avatarOpponent.shader);
 								material3.mainTexture = this.avatarOpponent.mainTexture;
 								this.avatarOpponent.material = material3;
 						}
-						if (this.gameReference.MmrForBlizz != 0) {
-								Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID (this.gameReference.LvlTeamColor);
+						if (this.gameReference.userId != 0) {
+								Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID (this.gameReference.toPlayer.Cash);
 								// White is treated as "no colour for this UID", so the base
 								// gradient is used instead.
 								if (teamColorByUID != Color.white) {
@@ -87,10 +87,10 @@ public class BlitzConfirmationPopup : MonoBehaviour
 								}
 						}
 				}
-				this.nicknameOpponent.text = (this.gameReference.MmrForBlizz != 0) ? this.gameReference.ReceiverName : Localization.Localize (this.RANDOM_OPPONENT);
+				this.nicknameOpponent.text = (this.gameReference.userId != 0) ? this.gameReference.name : Localization.Localize (this.RANDOM_OPPONENT);
 				this.nicknameMy.text = PlayerPrefsExt.GetString ("username");
 				// Title and description are optional on this prefab, hence the null checks.
-				if (this.gameReference.MmrForBlizz == 0) {
+				if (this.gameReference.userId == 0) {
 						if (this.title != null) {
 								this.title.text = Localization.Localize (this.TITLE_KEY);
 						}
@@ -104,10 +104,10 @@ public class BlitzConfirmationPopup : MonoBehaviour
 						if (this.description != null) {
 								// The challenge description is a format string that takes the
 								// opponent name as {0}.
-								this.description.text = string.Format (Localization.Localize (this.BLITZ_CHALLENGE_CONFIRM_DESC_KEY), this.gameReference.ReceiverName);
+								this.description.text = string.Format (Localization.Localize (this.BLITZ_CHALLENGE_CONFIRM_DESC_KEY), this.gameReference.name);
 						}
 				}
-				this.versusIconsSwitcher.IsRanked = this.gameReference.Ranked;
-				this.gameTypeIndicator.Configure(this.gameReference.isQuickGame, this.gameReference.Ranked);
+				this.versusIconsSwitcher.IsRanked = this.gameReference.isRanked;
+				this.gameTypeIndicator.Configure(this.gameReference.isQuickmatch, this.gameReference.isRanked);
 		}
 }

@@ -138,9 +138,9 @@ public class BlitzForm : MonoBehaviour
 
 	private void ShowWaitingBlitz()
 	{
-		myTeamWaiting.spriteName = TeamsConfig.Instance.GetTeamFromTeamId(_gameReference.sendedTeamId).TeamLogoSprite;
+		myTeamWaiting.spriteName = TeamsConfig.Instance.GetTeamFromTeamId(_gameReference.team).TeamLogoSprite;
 		
-		labelCreateAt.text = string.Format(Localization.Get (createdLabelKey), StringFormatter.FormatTime(_gameReference.createTime));
+		labelCreateAt.text = string.Format(Localization.Get (createdLabelKey), StringFormatter.FormatTime(_gameReference.lastGameTime));
 
 		versusIconsSwitcher.IsRanked = _gameReference.isRanked;
 		if (_gameReference.DeckConfig != null)
@@ -151,7 +151,7 @@ public class BlitzForm : MonoBehaviour
 			BlitzWaitingDescriptionLabel.text = string.Format(Localization.Get (BlitzWaitingDescriptionKey), GameSettings.blitzTurnTime);
 		}
 
-		gameTypeIndicator.Configure(_gameReference.isQuickGame, _gameReference.isRanked);
+		gameTypeIndicator.Configure(_gameReference.isQuickmatch, _gameReference.isRanked);
 	}
 
 	private void OnPreferences()

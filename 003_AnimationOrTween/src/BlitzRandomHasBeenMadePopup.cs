@@ -44,7 +44,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 				// TEAM_1 and the opponent's fallback is TEAM_2.
 				this.avatarMy.material.SetColor ("_TeamColor", TeamHelper.GetColor (Team.TEAM_1));
 				this.timerBackground.color = TeamHelper.GetColor (Team.TEAM_1);
-				if (this.gameReference.MmrForBlizz == 0) {
+				if (this.gameReference.userId == 0) {
 						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (-1).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material2 = new Material (this.avatarOpponent.shader);
@@ -52,14 +52,14 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 								this.avatarOpponent.material = material2;
 						}
 				} else {
-						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (this.gameReference.Avatar).SpriteLoader;
+						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (this.gameReference.toPlayer.availableItem).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material3 = new Material (this.avatarOpponent.shader);
 								material3.mainTexture = this.avatarOpponent.mainTexture;
 								this.avatarOpponent.material = material3;
 						}
-						if (this.gameReference.MmrForBlizz != 0) {
-								Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID (this.gameReference.LvlTeamColor);
+						if (this.gameReference.userId != 0) {
+								Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID (this.gameReference.toPlayer.Cash);
 								if (teamColorByUID != Color.white) {
 										this.avatarOpponent.material.SetColor ("_TeamColor", teamColorByUID);
 								} else {
@@ -67,10 +67,10 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 								}
 						}
 				}
-				this.nicknameOpponent.text = (this.gameReference.MmrForBlizz != 0) ? this.gameReference.ReceiverName : Localization.Localize (this.RANDOM_OPPONENT);
+				this.nicknameOpponent.text = (this.gameReference.userId != 0) ? this.gameReference.name : Localization.Localize (this.RANDOM_OPPONENT);
 				this.nicknameMy.text = PlayerPrefsExt.GetString ("username");
 				this.title.text = Localization.Localize (this.RANDOM_OPPONENT_SEARCH_TITLE_KEY);
-				this.description.text = string.Format (Localization.Localize (this.RANDOM_OPPONENT_SEARCH_DESC_KEY), this.gameReference.ReceiverName);
+				this.description.text = string.Format (Localization.Localize (this.RANDOM_OPPONENT_SEARCH_DESC_KEY), this.gameReference.name);
 				this.buttonQueue.SetActive (false);
 				this.versusIconsSwitcher.gameObject.SetActive (false);
 				this.buttonCancel.SetActive (true);
@@ -83,10 +83,10 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 				// expired-state buttons. onChoice2 cancels the game on the server.
 				component.onCancel = new Callback (this.ChangeButtons);
 				component.onChoice2 = new Callback (this.OnBlitzCancelEvent);
-				// Only DeckUID 61000 shows the raw GameStatus in the status label.
+				// Only DeckUID 61000 shows the raw status in the status label.
 				if (this.gameReference.DeckUID == 61000) {
 						this.statusBlitzTestLabel.gameObject.SetActive (true);
-						this.statusBlitzTestLabel.text = this.gameReference.GameStatus.ToString();
+						this.statusBlitzTestLabel.text = this.gameReference.status.ToString();
 				}
 		}
 
@@ -101,7 +101,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 				UILabel componentInChildren = this.buttonQueue.GetComponentInChildren<UILabel> ();
 				componentInChildren.text = ((!this.gameReference.MaxAchivedRank) ? Localization.Localize (this.BUTTON_QUEUE) : Localization.Localize (this.BUTTON_TRYAGAIN));
 				this.versusIconsSwitcher.gameObject.SetActive (true);
-				this.versusIconsSwitcher.IsRanked = this.gameReference.Ranked;
+				this.versusIconsSwitcher.IsRanked = this.gameReference.isRanked;
 				this.timer.SetActive (false);
 				this.buttonCancel.SetActive (true);
 				this.buttonCancel.transform.localPosition = new Vector3 (-200f, 0f, 0f);

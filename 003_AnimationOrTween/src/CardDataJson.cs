@@ -8,13 +8,6 @@ public class CardDataJson : JsonInterface
     /// <summary>A deck entry's saved card state (Deck keeps id + cardData per card).</summary>
     public CardDataJson cardData;
 
-    /// <summary>The card's UID (what the "u" number holds in a deck).</summary>
-    public int id
-    {
-        get { return updateNumber; }
-        set { updateNumber = value; }
-    }
-
 	public CardDataJson()
 	{
 

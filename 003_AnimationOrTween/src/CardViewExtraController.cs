@@ -119,7 +119,7 @@ public class CardViewExtraController : MonoBehaviour {
 		// ignored once the turn's extra-card limit is used up or the game version is below 5233.
 		if (GameController.FriendlyMatchMaking() &&
 		    (GameController.Instance.countUsedExtraCard >= NetworkController.Instance.currentGame.allowedExtraCardPerTurn || 
-		     NetworkController.Instance.currentGame.Version < 5233) || 
+		     NetworkController.Instance.currentGame.version < 5233) || 
 		    Counter == 0) {
 			return;
 		}

@@ -197,7 +197,7 @@ public partial class ChallengeForm : MonoBehaviour
 		// The confirm callback is attached to the second button ("const_Yes"). "const_No" gets
 		// null and just dismisses.
 		PopupStack.Instance.OnConfirmMessage(
-			String.Format(Localization.Get("const_WishToRemoveFriend"), selectedFriend.NickName),
+			String.Format(Localization.Get("const_WishToRemoveFriend"), selectedFriend.Name),
 			"const_No", "const_Yes",
 			null,
 			new Callback(ConfirmedUnfriend)

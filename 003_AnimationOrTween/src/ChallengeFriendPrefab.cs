@@ -13,8 +13,8 @@ public class ChallengeFriendPrefab : MonoBehaviour {
 	
 	public void FillInfo(PreferencesResponse preferences) {
 		this.preferences = preferences;
-		nickName.text = preferences.nickname;
-		avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(preferences.avatarid).avatarLarge;	
+		nickName.text = preferences.Name;
+		avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(preferences.availableItem).avatarLarge;	
 		
 		if (avatar.material == null)
 		{
@@ -25,16 +25,16 @@ public class ChallengeFriendPrefab : MonoBehaviour {
 		}
 
 		// A teamid of 0 gets the TEAM_2 colour.
-		if (preferences.teamid != 0){
-			avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(preferences.teamid));
+		if (preferences.Cash != 0){
+			avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(preferences.Cash));
 		}else{
 			avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamByUID(Team.TEAM_2).color);
 		}
 
-		blitzAvailableCheckmark.SetActive(preferences.isBlitzAvailable);
+		blitzAvailableCheckmark.SetActive(preferences.blitz);
 		
 		// The sprite name follows the rank, e.g. rank 4 gives "rank_small_4".
-		rank.spriteName = "rank_small_" + preferences.rank.ToString();
+		rank.spriteName = "rank_small_" + preferences.gameScore.ToString();
 	}
 	
 	public void SM_OnChallenge() {
@@ -42,6 +42,6 @@ public class ChallengeFriendPrefab : MonoBehaviour {
 	}
 
 	public void OnShowUserProfilePopupEvent(){
-		NetworkController.Instance.GetUserProfile(preferences.username);
+		NetworkController.Instance.GetUserProfile(preferences.Name);
 	}
 }

@@ -559,7 +559,7 @@ public class ChallengesConfigCacheManager
     /// </summary>
     void StoreChallengesRewardsToCache(ChallengesRewardsResponse response)
     {
-        if (response == null || response.challenges == null)
+        if (response == null || response.rewards == null)
         {
             return;
         }
@@ -570,7 +570,7 @@ public class ChallengesConfigCacheManager
             {
                 for (int i = 0; i < challenge.challengeRewards.rewards.Length; i++)
                 {
-                    ChallengeRewards reward = response.challenges.rewards.Find(cr => cr.id == challenge.UId);
+                    ChallengeRewards reward = response.rewards.rewards.Find(cr => cr.id == challenge.UId);
                     if(reward != null)
                         challenge.challengeRewards.rewards[i] = reward.rewards[i];
                 }

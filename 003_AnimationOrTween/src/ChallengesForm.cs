@@ -544,7 +544,7 @@ public partial class ChallengesForm : MonoBehaviour {
 
     private void OnMissionsComplited(MissionsCompletedResponse data)
     {
-        StartCoroutine(DoComplited(data.cards, data.coins));
+        StartCoroutine(DoComplited(data.rw, data.bc));
     }
 
     private GameObject ShowCoinsReward(int value, Callback Close)

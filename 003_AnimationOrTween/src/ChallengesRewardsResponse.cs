@@ -59,9 +59,6 @@ public class ChallengeRewardFull : JsonInterface {
 public class ChallengesRewardsResponse : CommonResponse {
     public ChallengeRewardFull rewards;
 
-    // The name the challenges cache reads: the rewards per challenge ("rw").
-    public ChallengeRewardFull challenges { get { return rewards; } }
-
     public override void FromJson( Hashtable json ) {
         base.FromJson( json );
 

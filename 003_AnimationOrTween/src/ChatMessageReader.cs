@@ -136,7 +136,7 @@ public class ChatMessageReader : MonoBehaviour {
         if (NetworkController.Instance.Current != null)
         {
             // Responses for any other game, or when there is no current game, are ignored.
-            if (response.indexGame != NetworkController.Instance.Current.id) {
+            if (response.g != NetworkController.Instance.Current.challengeId1) {
 				return;
 			}
 		}
@@ -149,7 +149,7 @@ public class ChatMessageReader : MonoBehaviour {
 
             // Messages are deduplicated by id, because the server may return ones this reader has
             // already shown.
-            if (listAllMesagges.Find(item => item.id == s.id) == null)
+            if (listAllMesagges.Find(item => item.uid == s.uid) == null)
             {
 
 				listAllMesagges.Add(s);
@@ -178,7 +178,7 @@ public class ChatMessageReader : MonoBehaviour {
             }
         }
 
-		ChatMessageReader.time = response.timeForChatReason;
+		ChatMessageReader.time = response.t;
 		
 		#region Сообщения выводим не на главном экранчике
         if (listAllMesagges.Count > 0)
@@ -197,15 +197,15 @@ public class ChatMessageReader : MonoBehaviour {
             for (int i = listNewMessages.Count - 1; i >= 0; i--)
             {
 
-                string nickhost = NetworkController.Instance.Current.hostName;
+                string nickhost = NetworkController.Instance.Current.name;
 				string nickguest = PlayerPrefsExt.GetString("username");
                 GameObject prefabMessage;
                 // Whether this client is the co-player host decides which side counts as host.
                 // Because of that, the nick and prefab pairing is swapped between the two
                 // branches.
-                if (!NetworkController.Instance.currentGame.IsCoPlayerHost)
+                if (!NetworkController.Instance.currentGame.isFirstPlayer)
                 {
-                    if (NetworkController.Instance.Current.SourceUID == listNewMessages[i].AuthorUID)
+                    if (NetworkController.Instance.Current.userId == listNewMessages[i].rc)
                     {
 						prefabMessage = Instantiate(hostMessagePrefab) as GameObject;
 						prefabMessage.transform.parent = containerForMessage.transform;
@@ -272,7 +272,7 @@ public class ChatMessageReader : MonoBehaviour {
 				}
                 else
                 {
-                    if (NetworkController.Instance.Current.SourceUID != listNewMessages[i].AuthorUID)
+                    if (NetworkController.Instance.Current.userId != listNewMessages[i].rc)
                     {
 						prefabMessage = Instantiate(hostMessagePrefab) as GameObject;
 						prefabMessage.transform.parent = containerForMessage.transform;
@@ -330,9 +330,9 @@ public class ChatMessageReader : MonoBehaviour {
 
 
 
-				prefabMessage.name = listNewMessages[i].id.ToString() + prefabMessage.name;
-				prefabMessage.GetComponent<MessagePrefabsController>().TextMessage  = listNewMessages[i].text;
-				prefabMessage.GetComponent<MessagePrefabsController>().TimeMessage = listNewMessages[i].date;
+				prefabMessage.name = listNewMessages[i].uid.ToString() + prefabMessage.name;
+				prefabMessage.GetComponent<MessagePrefabsController>().TextMessage  = listNewMessages[i].l;
+				prefabMessage.GetComponent<MessagePrefabsController>().TimeMessage = listNewMessages[i].expires;
 				// The table is repositioned after each add. Its onReposition callback scrolls the
 				// view to the bottom.
 				prefabMessage.transform.localPosition = Vector3.zero;
@@ -387,7 +387,7 @@ public class ChatMessageReader : MonoBehaviour {
         if (NetworkController.Instance.Current != null)
         {
             // An empty ping passes this check and then resets the unread count below.
-            if (response.ping.Length > 0 && Convert.ToInt32(response.ping[0].indexGame) != NetworkController.Instance.Current.id)
+            if (response.ping.Length > 0 && Convert.ToInt32(response.ping[0].g) != NetworkController.Instance.Current.challengeId1)
             {
 				return;
 			} 
@@ -398,11 +398,11 @@ public class ChatMessageReader : MonoBehaviour {
 		}
 
 		if(response.ping.Length>0){
-			if(response.ping[0].countMessagesForCoPlayer>0){
+			if(response.ping[0].n>0){
 						// When the chat is closed, the server's count replaces the local one. When
 						// it is open, the messages are fetched instead.
 						if (!isActiv) {
-						countMessagesToRead = response.ping[0].countMessagesForCoPlayer;
+						countMessagesToRead = response.ping[0].n;
 						Messenger.Invoke<int>("OnReadMessages", countMessagesToRead);
 				}
 				if (isActiv) {	

@@ -79,20 +79,6 @@ public class CommonResponse : JsonInterface {
     // The names the handlers read for the values above: the status ("c"), the game error number
     // ("e"), the message ("m") and the request the reply belongs to.
     public int status { get { return this.Code; } set { this.Code = value; } }
-    public int result { get { return this.Code; } set { this.Code = value; } }
-    public int displayMessage { get { return this.errorCode; } }
-    public int error_code { get { return this.errorCode; } }
-    public int contents { get { return this.errorCode; } }
-    public int facebookMergeResponseCode { get { return this.errorCode; } }
-    public int ShowCode { get { return this.errorCode; } }
-    public string error { get { return this.Message; } }
-    public string worldUpdateMessage { get { return this.Message; } }
-    public string exceptionMessage { get { return this.Message; } }
-    public string data { get { return this.Message; } }
-    public Request Request { get { return this.request; } }
-    public Request requestUUID { get { return this.request; } }
-    public Request appBlockerID { get { return this.request; } }
-    public Request caller { get { return this.request; } }
 
     public CommonResponse( Hashtable data ) : base( data ) { }
 

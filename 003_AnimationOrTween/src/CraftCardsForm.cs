@@ -141,7 +141,7 @@ public partial class CraftCardsForm : MonoBehaviour
 	/// </summary>
 	public void SM_Crafted(CraftResponse response)
 	{
-		_craftedCardType = response.CardName;
+		_craftedCardType = response.key;
 		int samenameNameConnter = 1;
 
 		foreach (UnityEngine.GameObject slot in slots)

@@ -14,11 +14,6 @@ public class CraftResponse : CommonResponse {
     /// </summary>
     public CardProfile[] cardProfiles;
 
-    // The names the handlers read: the crafted card's key ("k") and the player's cards ("sm").
-    public string card { get { return this.key; } }
-    public CardProfile[] summary { get { return this.cardProfiles; } }
-    public string CardName { get { return this.key; } }
-
     /// <summary>
     /// Base fields are read first, so a "dn" entry in a craft response is also handled.
     /// </summary>

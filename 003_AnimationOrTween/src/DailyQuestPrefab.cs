@@ -14,16 +14,16 @@ public class DailyQuestPrefab : MonoBehaviour
     public void Init(DailyQuest quest)
     {
 
-        title.text = quest.Title;
-        description.text = quest.Description;
+        title.text = quest.title;
+        description.text = quest.description;
 
-        // Any step count at or past RequireStep counts as completed.
-        if (quest.CurrentStep < quest.RequireStep)
+        // Any step count at or past goal counts as completed.
+        if (quest.progress < quest.goal)
         {
             progress.gameObject.SetActive(true);
             isCompleated.SetActive(false);
             background.color = new Color32(255, 255, 255, 255);
-            progress.text = quest.CurrentStep.ToString() + "/" + quest.RequireStep.ToString();
+            progress.text = quest.progress.ToString() + "/" + quest.goal.ToString();
         }
         else
         {
@@ -35,10 +35,10 @@ public class DailyQuestPrefab : MonoBehaviour
         }
             
 
-        elo.text = quest.Reward.Elo.ToString();
-        coins.text = quest.Reward.Coins.ToString();
+        elo.text = quest.Reward.points.ToString();
+        coins.text = quest.Reward.balance.ToString();
 
         //Icon
-        ResourcesHelper.LoadTexture(icon, quest.icon);
+        ResourcesHelper.LoadTexture(icon, quest.image);
     }
 }

@@ -7,10 +7,6 @@ public class DailyReward : JsonInterface {
 	public int balance;
 	public int points;
 
-	// The names the quest row reads: the experience ("ex") and the coins ("bc").
-	public int Elo { get { return points; } }
-	public int Coins { get { return balance; } }
-
 	public override void FromJson( Hashtable json ) {
 		if ( json.Contains( "bc" ) ) {
 			this.balance = (int)json["bc"];
@@ -34,15 +30,6 @@ public class DailyQuest : JsonInterface {
     public string image;
     public int progress;
     public int goal;
-    // The names the quest screens read: today's progress ("pg") and the goal ("b"), the title,
-    // description, image and reward.
-    public int onToday { get { return progress; } }
-    public int gradeQuest { get { return goal; } }
-    public int CurrentStep { get { return progress; } }
-    public int RequireStep { get { return goal; } }
-    public string Title { get { return title; } }
-    public string Description { get { return description; } }
-    public string icon { get { return image; } }
     public DailyReward Reward { get { return reward ?? new DailyReward(); } }
     /// <summary>
     /// Null when the quest JSON has no "rw" entry.
@@ -110,8 +97,6 @@ public class DailyQuestsResponse : CommonResponse {
 	// The names the handlers read: the quests ("dq"), the server's time that the next request
 	// sends back ("t") and the seconds until the quests expire ("z").
 	public DailyQuest[] dailyQuests { get { return quests ?? new DailyQuest[0]; } }
-	public int serverTime { get { return seed; } }
-	public int expireTime { get { return timeToUpdate; } }
 
 	/// <summary>
 	/// Initializes a new instance of the <see cref="DailyQuestsResponse"/> class.

@@ -314,13 +314,13 @@ public partial class Deck : MonoBehaviour
 		DeckDataJson deckData = new DeckDataJson();
 		if(cards.Count>0)
 		{
-			deckData.cards = new CardDataJson[cards.Count];
+			deckData.cardsData = new CardDataJson[cards.Count];
 			for(int i = 0; i < cards.Count; i++)
 			{
 				CardDataJson c = new CardDataJson();
-				c.id 		= cards[i].GetUID();
+				c.updateNumber 		= cards[i].GetUID();
 				c.cardData 	= cards[i].SaveToCardJson();
-				deckData.cards[i] = c;
+				deckData.cardsData[i] = c;
 			}
 		}
 		return deckData;
@@ -334,7 +334,7 @@ public partial class Deck : MonoBehaviour
 	public void LoadFromDeckDataJson( DeckDataJson deckIn, Callback<Card, int> callback )
 	{
 		// A null or empty save leaves the current deck untouched.
-		if( deckIn != null && deckIn.cards != null && deckIn.cards.Length > 0 )
+		if( deckIn != null && deckIn.cardsData != null && deckIn.cardsData.Length > 0 )
 		{
 			// In challenge and tutorial modes, each saved entry gets a fresh instance and the
 			// template is kept in tmp, so one UID can load any number of times. In other modes
@@ -347,9 +347,9 @@ public partial class Deck : MonoBehaviour
 			tmp.AddRange(cards);
 			cards.Clear();
 
-			for( int i = 0; i < deckIn.cards.Length; i++ )
+			for( int i = 0; i < deckIn.cardsData.Length; i++ )
 			{
-				Card card = CardUtils.GetWithUID(tmp, deckIn.cards[i].id);
+				Card card = CardUtils.GetWithUID(tmp, deckIn.cardsData[i].updateNumber);
 				if(card != null)
 				{
 					if(isNoLimit)
@@ -358,7 +358,7 @@ public partial class Deck : MonoBehaviour
 						card = tmpGO.GetComponent<Card>();
 						card.deck = this;
 					}
-					card.LoadFromCardJson(deckIn.cards[i].cardData);
+					card.LoadFromCardJson(deckIn.cardsData[i].cardData);
 					cards.Add(card);
 					if(callback != null)
 					{
@@ -374,13 +374,13 @@ public partial class Deck : MonoBehaviour
 				{
 					// UIDs not in the current deck are looked up among extra cards and always
 					// instantiated.
-					card = ExtraCardsConfig.Instance.GetCardByUID(deckIn.cards[i].id);
+					card = ExtraCardsConfig.Instance.GetCardByUID(deckIn.cardsData[i].updateNumber);
 					if(card != null)
 					{
 						GameObject tmpGO = (GameObject)Instantiate(card.gameObject);
 						card = tmpGO.GetComponent<Card>();
 						card.deck = this;
-						card.LoadFromCardJson(deckIn.cards[i].cardData);
+						card.LoadFromCardJson(deckIn.cardsData[i].cardData);
 						cards.Add(card);
 						if(callback != null)
 						{
@@ -389,7 +389,7 @@ public partial class Deck : MonoBehaviour
 					}
 					else
 					{
-						DebugUtils.LogError("Could not find card with UID: "+deckIn.cards[i].id);
+						DebugUtils.LogError("Could not find card with UID: "+deckIn.cardsData[i].updateNumber);
 					}
 				}
 			}

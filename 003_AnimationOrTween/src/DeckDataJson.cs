@@ -5,12 +5,6 @@ public class DeckDataJson : JsonInterface
 {
     public CardDataJson[] cardsData = null;
 
-    public CardDataJson[] cards
-    {
-        get { return cardsData; }
-        set { cardsData = value; }
-    }
-
     public DeckDataJson()
     {
 

@@ -168,7 +168,7 @@ public class ExtraCardsScreen : MonoBehaviour
 			{
             	// Only an accepted challenge that carries blitz data goes back to the blitz check;
             	// anything else reopens the blitz screen.
-            	if (guiController.accepted != null && guiController.accepted.blitz != null)
+            	if (guiController.accepted != null && guiController.accepted.blitzTimers != null)
 				{
 					NetworkController.Instance.CheckBlitzGame (guiController.accepted);
 				}

@@ -46,7 +46,7 @@ public class FacebookFriendPrefab : MonoBehaviour
 	{
 		this.user = user;
 		
-		if(user.ingameFriend != null) nickName.text = user.first_name +" ("+user.ingameFriend.username + ")";
+		if(user.ingameFriend != null) nickName.text = user.first_name +" ("+user.ingameFriend.Name + ")";
 		else nickName.text = (user.name.Length <= maxUsernameLength) ? user.name: user.first_name;
 
 		

@@ -24,18 +24,18 @@ public class FriendDescription : MonoBehaviour
     public void SetupDescription(PreferencesResponse user)
     {
         requestStateLabel.text = string.Empty;
-        // An isFriendly value of 0 also counts as a friend, even when isFriend is not 1.
-        bool isFriend = user.isFriend == 1 || user.isFriendly == 0;
-        // Status 2, isFriendly 3 or isFriend 2 each mean a reply is pending, and accept and
+        // An isFriendly value of 0 also counts as a friend, even when accept is not 1.
+        bool isFriend = user.accept == 1 || user.isFriendly == 0;
+        // Status 2, isFriendly 3 or accept 2 each mean a reply is pending, and accept and
         // decline are shown.
-        bool isWaitingResponse = user.status == 2 || user.isFriendly == 3 || user.isFriend == 2;
+        bool isWaitingResponse = user.status == 2 || user.isFriendly == 3 || user.accept == 2;
         // isFriendly 1 marks a request from this user; add is hidden and the have-request text is
         // shown instead.
         bool isRequester = user.isFriendly == 1;
 
-        nickName.text = user.username;
+        nickName.text = user.Name;
 		buttonUnfriend.SetActive(isFriend && true);
-        avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(user.avatarId).texture;
+        avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(user.availableItem).texture;
         // A material is only created when none is set, so the team colour below has one to write
         // to.
         if (avatar.material == null)
@@ -45,15 +45,15 @@ public class FriendDescription : MonoBehaviour
             avatar.material = mat;
         }
         // A team colour of zero falls back to the TEAM_2 colour.
-        if (user.teamColor != 0)
+        if (user.Cash != 0)
         {
-            avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(user.teamColor));
+            avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(user.Cash));
         } else avatar.material.SetColor("_TeamColor", (Color)TeamColorsConfig.Instance.GetTeamColorByTeam(Team.TEAM_2).color);
 
-        rankName.text = Localization.Get("rank.name_" + user.rank);
+        rankName.text = Localization.Get("rank.name_" + user.gameScore);
         // The rank number picks both the localisation key and the texture path, e.g. rank 5 loads
         // "Ranks/rank_5".
-        rank.mainTexture = ResourcesHelper.LoadTexture("Ranks/rank_" + user.rank) as Texture2D;
+        rank.mainTexture = ResourcesHelper.LoadTexture("Ranks/rank_" + user.gameScore) as Texture2D;
 
         if (rank.material == null)
         {

@@ -463,7 +463,7 @@ public class GUIController : MonoBehaviour
 
 
             // A player id of 0 is treated as no rematch user; the rematch user is consumed once.
-            if (rematchUser != null && rematchUser.playerId != 0)
+            if (rematchUser != null && rematchUser.Id != 0)
             {
                 challengedUser = rematchUser;
                 rematchUser = null;
@@ -1131,7 +1131,7 @@ public class GUIController : MonoBehaviour
     {
         // State 2 means the blitz battle is starting: the confirmation popup has no lifetime limit
         // and its choice opens Setup in Blitz mode, while cancel closes it and cancels the game.
-        if (gr.state == 2)
+        if (gr.gameState == 2)
         {
             // battle we're in is start now
             if (viewPath.Count == 1 && viewPath.Peek().viewType == ViewType.Splash)
@@ -1158,7 +1158,7 @@ public class GUIController : MonoBehaviour
                 {
                     // Player id is zeroed before Setup opens, so the later OnSetup treats this as
                     // a random challenge rather than a named one.
-                    challengedUser.playerId = 0; // cause of uncorrect work of OnSetup event
+                    challengedUser.Id = 0; // cause of uncorrect work of OnSetup event
                 }
                 SM_ShowSetupForm(OnlineGameMode.Blitz);
             };
@@ -1167,7 +1167,7 @@ public class GUIController : MonoBehaviour
 
             PopupStack.Instance.ShowPopUp(popupBlitzConfirmation);
         }
-        else if (gr.toPlayer.playerId != 0 && gr.state != 1 && !SceneLoader.Instance.IsLoading)
+        else if (gr.toPlayer.Id != 0 && gr.gameState != 1 && !SceneLoader.Instance.IsLoading)
         {
             SceneLoader.LoadOnlineGame(gr);
         }
@@ -1211,7 +1211,7 @@ public class GUIController : MonoBehaviour
 
         if (challengedUser != null)
         {
-            challengedUser.playerId = 0; // cause of uncorrect work of OnSetup event
+            challengedUser.Id = 0; // cause of uncorrect work of OnSetup event
         }
 
         SM_ShowSetupForm(OnlineGameMode.Blitz);
@@ -1389,8 +1389,8 @@ public class GUIController : MonoBehaviour
 
         // Non-challenge games with a server id above 0, or challenges at state 3 or higher, enter
         // directly; other challenges show a made popup, and the rest show the queued popup.
-        if (Game.gameId > 0 && !Game.isChallenge ||
-            Game.state >= 3 && Game.isChallenge)
+        if (Game.challengeId1 > 0 && !Game.isChallenge ||
+            Game.gameState >= 3 && Game.isChallenge)
         {
             EnterGame(Game);
         }
@@ -1406,7 +1406,7 @@ public class GUIController : MonoBehaviour
 			}
 
             // Show 'Your challenge has been made' popup
-            if (Game.toPlayer.playerId != 0)
+            if (Game.toPlayer.Id != 0)
             {                
                 // Only one named blitz popup exists at a time; a second OnSetup while it is held
                 // shows nothing new.
@@ -1583,7 +1583,7 @@ public class GUIController : MonoBehaviour
     {
         // States: 2 offers accept or decline, 1 shows the unchallenge popup, 3 to 6 load the game,
         // 7 canceled, 8 declined, everything else opponent not found.
-        if (Game.state == 2)
+        if (Game.gameState == 2)
         {
             accepted = Game;
             challengedUser = Game.toPlayer;
@@ -1593,14 +1593,14 @@ public class GUIController : MonoBehaviour
             {
                 if (challengedUser != null)
                 {
-                    challengedUser.playerId = 0; // cause of uncorrect work of OnSetup event
+                    challengedUser.Id = 0; // cause of uncorrect work of OnSetup event
                 }
                 SM_ShowSetupForm();
             }), Game);
-            popup.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = Game.toPlayer.nickName;
+            popup.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = Game.toPlayer.Name;
 
             UITexture textureAvatar = popup.GetComponentInChildren<UITexture>();
-            textureAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(Game.title).texture;
+            textureAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(Game.toPlayer.availableItem).texture;
 
             if (textureAvatar.material == null)
             {
@@ -1623,14 +1623,14 @@ public class GUIController : MonoBehaviour
             }
             PopupStack.Instance.ShowPopUp(popup, false, Vector3.zero);
         }
-        else if (Game.state == 1)
+        else if (Game.gameState == 1)
         {
             GameObject popup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/UnChalengePopup", typeof(GameObject)) as GameObject);
             popup.GetComponent<AcceptOrDeclinePrefabController>().SetNickName(Game);
-            popup.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = Game.toPlayer.nickName;
+            popup.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = Game.toPlayer.Name;
 
             UITexture textureAvatar = popup.GetComponentInChildren<UITexture>();
-            textureAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(Game.title).texture;
+            textureAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(Game.toPlayer.availableItem).texture;
 
             if (textureAvatar.material == null)
             {
@@ -1652,15 +1652,15 @@ public class GUIController : MonoBehaviour
 
             PopupStack.Instance.ShowPopUp(popup, false, Vector3.zero);
         }
-        else if (Game.state > 1 && Game.state < 7)
+        else if (Game.gameState > 1 && Game.gameState < 7)
         {
             SceneLoader.LoadOnlineGame(Game);
         }
-        else if (Game.state == 7)
+        else if (Game.gameState == 7)
         {
             PopupStack.Instance.ShowAlertPopup("const_GameWasCanceled");
         }
-        else if (Game.state == 8)
+        else if (Game.gameState == 8)
         {
             PopupStack.Instance.ShowAlertPopup("const_GameWasDeclined");
         }

@@ -445,7 +445,7 @@ public partial class GameController : MonoBehaviour {
 		if(IsOnlineGame()) {
 			// While the opponent's turn is queued behind this player's replay, the server turn
 			// number is already one ahead, so it is reported one lower.
-			return _isOpponentTurnPending ? NetworkController.Instance.currentGame.turnNumber - 1 : NetworkController.Instance.currentGame.turnNumber;
+			return _isOpponentTurnPending ? NetworkController.Instance.currentGame.ct - 1 : NetworkController.Instance.currentGame.ct;
 		} else if(gameMode == GameMode.HotSeat || gameMode == GameMode.Challenge || gameMode == GameMode.Tutorial) {
 			return numberCurrentTurn;
 		}
@@ -594,7 +594,7 @@ public partial class GameController : MonoBehaviour {
 				sceneName = crntChal.gameData2.mapScene;
 			}
 		} else if(gameMode == GameMode.Online || IsOnlineGame()) {
-			Map map = MiniJsonExtensions.toObject<Map>(NetworkController.Instance.currentGame.mapJSON);
+			Map map = MiniJsonExtensions.toObject<Map>(NetworkController.Instance.currentGame.gd);
 			int mapGroupUID = map != null ? map.mapGroupUID : 0;
 			int mapUID = map != null ? map.mapUID : 0;
 			MapEnvironment environment = GameMapCacheManager.Instance.GetMapGroupByUID(mapGroupUID).GetMapByUID(mapUID);
@@ -1187,7 +1187,7 @@ public partial class GameController : MonoBehaviour {
 
 				Messenger.Broadcast<GameSubmitState.SubmitStatus>("OnTurnSubmited", submitStatus);
 
-				if(crntGame.achievements.Length > 0) {
+				if(crntGame.trophyDetails.Length > 0) {
 					// Only a finished game's trophy popup also closes the current popup.
 					if(crntGame.winner != 0) {
 						Messenger.Broadcast<Callback>("OnTrophiesEarned", new Callback(() => PopupStack.Instance.PopPopup()));
@@ -1300,7 +1300,7 @@ public partial class GameController : MonoBehaviour {
 				HUD.ShowReplayAnimation();
 			}
 
-			GameActionData[] actionsData = NetworkController.Instance.currentGame.actionsData;
+			GameActionData[] actionsData = NetworkController.Instance.currentGame.As;
 			// Server-held actions from this player's unfinished blitz turn are queued, so
 			// OnReplayFinished replays them.
 			if(!_isRealTimeReplay && !_isMyActionsReplay && actionsData != null && actionsData.Length > 0)
@@ -1367,7 +1367,7 @@ public partial class GameController : MonoBehaviour {
 		if(!_isRealTimeReplay && !_isMyActionsReplay) {
 			_currentTurn.InitializeActionsQueueFromReceivedData(CurrentMap.history);
 
-			GameActionData[] actionsData = IsOnlineGame() ? NetworkController.Instance.currentGame.actionsData : null;
+			GameActionData[] actionsData = IsOnlineGame() ? NetworkController.Instance.currentGame.As : null;
 			if (actionsData != null && actionsData.Length > 0) {
 				SkipReplay = true;
 				blitzReplayActions.AddRange(actionsData.ToList());
@@ -1566,7 +1566,7 @@ public partial class GameController : MonoBehaviour {
 	private bool IsOpponentTurnReplay() {
 		if(!IsOnlineGame()) return true;
 
-		int turnNumber = NetworkController.Instance.currentGame.turnNumber;
+		int turnNumber = NetworkController.Instance.currentGame.ct;
 		bool isFirstPlayer = NetworkController.Instance.currentGame.isFirstPlayer;
 		if(_isOpponentTurnPending)
 			isFirstPlayer = !isFirstPlayer;
@@ -1635,7 +1635,7 @@ public partial class GameController : MonoBehaviour {
 
 		_nextGameReference = NetworkController.Instance.GetUnansweredRematchChallenge();
 		// A rematch pointing at the current game is not offered as the next game.
-		if(_nextGameReference != null && _nextGameReference.id == NetworkController.Instance.currentID)
+		if(_nextGameReference != null && _nextGameReference.challengeId1 == NetworkController.Instance.currentID)
 			_nextGameReference = null;
 
 		if(_nextGameReference != null && IsInvoking("IM_CheckGameList"))
@@ -1657,7 +1657,7 @@ public partial class GameController : MonoBehaviour {
 	/// </summary>
 	private void OnEnterGame() {
 		GameResponse currentGame = NetworkController.Instance.currentGame;
-		if (currentGame.turnNumber == _localGameData.turnNumber && currentGame.winner != _localGameData.winner) {
+		if (currentGame.ct == _localGameData.turnNumber && currentGame.winner != _localGameData.winner) {
 			if(!_isRealTimeReplay && _localGameData.myTurnNumber == 0) {
 				RequestRevertTurn();
 			} else if (_localGameData.myTurnNumber == 0) {
@@ -2303,7 +2303,7 @@ public partial class GameController : MonoBehaviour {
 	}
 
 	public static bool IsMyTurn() {
-		if(IsOnlineGame() && NetworkController.Instance.currentGame.myTurnNumber == 0)
+		if(IsOnlineGame() && NetworkController.Instance.currentGame.mn == 0)
 			return false;
 
 		return true;
@@ -2492,7 +2492,7 @@ public partial class GameController : MonoBehaviour {
 		if(network == null || network.currentGame == null)
 			return;
 
-		var profiles = isOpponent ? network.currentGame.opponentExtraCards : network.currentGame.myExtraCards;
+		var profiles = isOpponent ? network.currentGame.op_cards : network.currentGame.pp_cards;
 		if(profiles == null)
 			return;
 
@@ -2538,8 +2538,8 @@ public partial class GameController : MonoBehaviour {
 			return;
 		}
 
-		Hand myHand = MiniJsonExtensions.toObject<Hand>(game.myHand);
-		Hand opponentHand = MiniJsonExtensions.toObject<Hand>(game.opponentHand);
+		Hand myHand = MiniJsonExtensions.toObject<Hand>(game.ph);
+		Hand opponentHand = MiniJsonExtensions.toObject<Hand>(game.oh);
 
 		if(game.isFirstPlayer) {
 			_currentTeam = Team.TEAM_1;
@@ -2588,10 +2588,10 @@ public partial class GameController : MonoBehaviour {
 		}
 
 		// The saved map with actions is preferred over the bare starting map.
-		if(!string.IsNullOrEmpty(game.actions))
-			CurrentMap = MiniJsonExtensions.toObject<Map>(game.actions);
+		if(!string.IsNullOrEmpty(game.td))
+			CurrentMap = MiniJsonExtensions.toObject<Map>(game.td);
 		else
-			CurrentMap = MiniJsonExtensions.toObject<Map>(game.mapJSON);
+			CurrentMap = MiniJsonExtensions.toObject<Map>(game.gd);
 
 		BaseUnit.lastUID = CurrentMap.lastUID;
 
@@ -2601,10 +2601,10 @@ public partial class GameController : MonoBehaviour {
 
 		// During real-time replay the turn's stats are added onto the registered counters instead
 		// of replacing them.
-		if(!string.IsNullOrEmpty(game.stats) && !_isRealTimeReplay) {
-			StatsController.registeredEvents = MiniJsonExtensions.hashtableFromJson(game.stats);
-		} else if(!string.IsNullOrEmpty(game.stats) && _isRealTimeReplay) {
-			Hashtable stats = MiniJsonExtensions.hashtableFromJson(game.stats);
+		if(!string.IsNullOrEmpty(game.ps_spawn_ids) && !_isRealTimeReplay) {
+			StatsController.registeredEvents = MiniJsonExtensions.hashtableFromJson(game.ps_spawn_ids);
+		} else if(!string.IsNullOrEmpty(game.ps_spawn_ids) && _isRealTimeReplay) {
+			Hashtable stats = MiniJsonExtensions.hashtableFromJson(game.ps_spawn_ids);
 			foreach(DictionaryEntry entry in stats) {
 				if(StatsController.registeredEvents.ContainsKey(entry.Key))
 					StatsController.registeredEvents[entry.Key] = (int)StatsController.registeredEvents[entry.Key] + (int)entry.Value;
@@ -2628,14 +2628,14 @@ public partial class GameController : MonoBehaviour {
 	}
 
 	private void Load(GameData gameData) {
-		TeamId1 = gameData.teamId1;
-		TeamId2 = gameData.teamId2;
-		numberCurrentTurn = gameData.turnNumber;
+		TeamId1 = gameData.player1Team;
+		TeamId2 = gameData.player2Team;
+		numberCurrentTurn = gameData.state;
 
 		deck1 = Deck.CreateBaseDeck(TeamId1);
-		deck1.LoadFromDeckDataJson(gameData.hand1.handCards);
+		deck1.LoadFromDeckDataJson(gameData.myHand.handCards);
 		deck2 = Deck.CreateBaseDeck(TeamId2);
-		deck2.LoadFromDeckDataJson(gameData.hand2.handCards);
+		deck2.LoadFromDeckDataJson(gameData.opponentHand.handCards);
 
 		CurrentMap = gameData.map;
 		BaseUnit.lastUID = CurrentMap.lastUID;
@@ -2740,7 +2740,7 @@ public partial class GameController : MonoBehaviour {
 	}
 
 	private void OnTurnSubmitedForGameFinishedListener() {
-		if(NetworkController.Instance.currentGame.turnNumber == _localGameData.turnNumber && NetworkController.Instance.Current.isFinished) {
+		if(NetworkController.Instance.currentGame.ct == _localGameData.turnNumber && NetworkController.Instance.Current.isFinished) {
 			RequestRevertTurn();
 		} else {
 			_isSurrendering = false;
@@ -2794,10 +2794,10 @@ public partial class GameController : MonoBehaviour {
 		if(actionsData.Count > 0) {
 			Request request = NetworkController.Instance.CreateRequest();
 			request.Reset();
-			request.AddField("turnNumber", NetworkController.Instance.currentGame.myTurnNumber);
+			request.AddField("turnNumber", NetworkController.Instance.currentGame.mn);
 			request.AddField("moveNumber", actionsData.Count);
 			request.AddField("moveData", actionsData[actionsData.Count - 1].ToJsonString());
-			request.AddField("gameId", NetworkController.Instance.Current.id);
+			request.AddField("gameId", NetworkController.Instance.Current.challengeId1);
 			NetworkController.Instance.SendRequest(request);
 		}
 	}
@@ -2812,9 +2812,9 @@ public partial class GameController : MonoBehaviour {
 
 		// Only the next consecutive action number is accepted, apart from action UID 4. A gap
 		// triggers a full reload of blitz moves.
-		if(response.actionNumber - _lastKnownActionsCount == 1 || response.gameAction.UID == 4) {
-			_lastKnownActionsCount = response.actionNumber;
-			blitzReplayActions.Add(response.gameAction);
+		if(response.mn - _lastKnownActionsCount == 1 || response.mv.UID == 4) {
+			_lastKnownActionsCount = response.mn;
+			blitzReplayActions.Add(response.mv);
 		} else {
 			Debug.LogWarning("something wrong with actions");
 			NetworkController.Instance.LoadBlitzMoves(new Callback(RequestBlitzMoves));
@@ -2857,7 +2857,7 @@ public partial class GameController : MonoBehaviour {
 
 		if(_lastKnownActionsCount == response.actionNum) return;
 
-		GameActionData[] actionsData = response.actionsData;
+		GameActionData[] actionsData = response.As;
 		if(actionsData == null || actionsData.Length == 0) return;
 
 		// When the server's count equals the array length, new actions start at the known count;
@@ -2888,7 +2888,7 @@ public partial class GameController : MonoBehaviour {
 		int questCount = 0;
 		foreach(DailyQuest quest in response.dailyQuests) {
 			// Only quests not yet completed today trigger the popup.
-			if(quest.onToday < quest.gradeQuest)
+			if(quest.progress < quest.goal)
 				questCount++;
 		}
 		if(questCount == 0) return;

@@ -26,26 +26,6 @@ public class GameData : JsonInterface
     public int[] cardsIDFirstPlayer;
     public int[] cardsIDSecondPlayer;
 
-    // The names the hot seat code uses for the fields above.
-    public int teamFirstPlayer { get { return player1Team; } set { player1Team = value; } }
-    public int teamSeconPlayer { get { return player2Team; } set { player2Team = value; } }
-    public int teamId1 { get { return player1Team; } }
-    public int teamId2 { get { return player2Team; } }
-    public string nicknameFirstP { get { return gameName; } set { gameName = value; } }
-    public string nicknameSecondP { get { return opponentName; } set { opponentName = value; } }
-    public string firstPlayerNickname { get { return gameName; } }
-    public string secondPlayerNickname { get { return opponentName; } }
-    public int avatarIDFirstP { get { return myID; } set { myID = value; } }
-    public int avatarIDSecondP { get { return opponentID; } set { opponentID = value; } }
-    public int turnNumber { get { return state; } }
-    public int currentTurnNumber { get { return state; } set { state = value; } }
-    public bool team { get { return isFirstPlayer; } set { isFirstPlayer = value; } }
-    public Hand hand1 { get { return myHand; } }
-    public Hand hand2 { get { return opponentHand; } }
-    public Hand deckTouch1 { get { return myHand; } }
-    public Hand deckTouch2 { get { return opponentHand; } }
-    public Map currentMap { get { return map; } set { map = value; } }
-
     public GameData() : base()
     {
     }

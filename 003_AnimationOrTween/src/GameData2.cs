@@ -168,11 +168,11 @@ public class GameData2 : JsonInterface {
                 cards.AddRange(tempCards);
             }
 
-            deckData.cards = new CardDataJson[cards.Count];
+            deckData.cardsData = new CardDataJson[cards.Count];
             for (int i = 0; i < cards.Count; ++i) {
 				// The first cardsInHand cards start in hand and the rest in the deck; for example,
 				// with 3 in hand and 5 cards, indexes 0-2 are IN_HAND and 3-4 are IN_DECK.
-				deckData.cards[i] = new CardDataJson(cards[i].UID, i < GameSettings.Instance.cardsInHand ? Card.CardState.IN_HAND : Card.CardState.IN_DECK);
+				deckData.cardsData[i] = new CardDataJson(cards[i].UID, i < GameSettings.Instance.cardsInHand ? Card.CardState.IN_HAND : Card.CardState.IN_DECK);
             }
 
             // The index is the card's position in the combined list, so deck cards come first and

@@ -37,7 +37,7 @@ public class GameQueuedPopup : MonoBehaviour
             avatarMy.material = _material;
         }
         avatarMy.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
-        avatarOpponent.mainTexture      = AvatarsConfig.Instance.GetAvatarByUID(m_GameReference.opponentAvatarUID).avatarTextureFullPower;
+        avatarOpponent.mainTexture      = AvatarsConfig.Instance.GetAvatarByUID(m_GameReference.toPlayer.availableItem).avatarTextureFullPower;
         if (avatarOpponent.material == null)
         {
             Material _material  = new Material(avatarOpponent.shader);
@@ -47,7 +47,7 @@ public class GameQueuedPopup : MonoBehaviour
 
         // White from the colour lookup is treated as "no usable colour", and the opponent then
         // falls back to the TEAM_2 versus colour.
-        Color _teamColor    = TeamColorsConfig.Instance.GetTeamColorByUID(m_GameReference.opponentTeamColorUID);
+        Color _teamColor    = TeamColorsConfig.Instance.GetTeamColorByUID(m_GameReference.toPlayer.Cash);
         if (_teamColor != Color.white)
         {
             avatarOpponent.material.SetColor("_TeamColor", _teamColor);
@@ -76,7 +76,7 @@ public class GameQueuedPopup : MonoBehaviour
             description.                text = string.Format(Localization.Get(m_WaitingToAccept), m_GameReference.opponentName);
         }
 
-        versusIconsSwitcher.IsRanked = m_GameReference.isRandomGame;
+        versusIconsSwitcher.IsRanked = m_GameReference.isRanked;
 
     }
 }

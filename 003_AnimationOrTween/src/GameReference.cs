@@ -90,7 +90,7 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 	public int serverLevel
 	{
 		// These accessors throw if gameDetails or its setup or opponent was never received.
-		get { return gameDetails.opponent.buildLevel; }
+		get { return gameDetails.opponent.upgradelevel; }
 	}
 	// game details
 	public int d_SET_GameWaitTime
@@ -103,15 +103,15 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 	}
 	public string d_OPP_FirstName
 	{
-		get { return gameDetails.opponent.first; }
+		get { return gameDetails.opponent.Name; }
 	}
 	public int d_OPP_Picture
 	{
-		get { return gameDetails.opponent.pictureId; }
+		get { return gameDetails.opponent.availableItem; }
 	}
 	public int d_OPP_UserID
 	{
-		get { return gameDetails.opponent.userId; }
+		get { return gameDetails.opponent.Id; }
 	}
 	
 	// Read by their long names: the lobby status (Constants.GameStatus), the server, the match flags.
@@ -154,15 +154,6 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 	public DisposeSettings disposeSettings;
 	public GamePreferences preferences = new GamePreferences();
 
-	// The names the handlers read for the values above: the game's id is "i", its state "si", its
-	// type "t" (1: blitz), the opponent's id "u" and the opponent's profile "d"/"o".
-	public int id { get { return challengeId1; } set { challengeId1 = value; } }
-	public int gameId { get { return challengeId1; } set { challengeId1 = value; } }
-	public int gameReferenceUID { get { return challengeId1; } }
-	public int state { get { return gameState; } set { gameState = value; } }
-	public int gameType { get { return challengeType; } }
-	public int SourceUID { get { return userId; } }
-	public string hostName { get { return name; } }
 	public PreferencesResponse toPlayer { get { return gameDetails != null && gameDetails.opponent != null ? gameDetails.opponent : new PreferencesResponse(); } }
 	public TurnSettings DeckConfig { get { return new TurnSettings { TurnTime = blitzTimeLimit, FirstPriorityTime = blitzTimeLimit, FallbackTime = blitzTimeLimit }; } }
 	public CameraPosition cameraPosition { get { return new CameraPosition { playerData = new WaitingState { waitingForOpponentTeam = waitingForOpponentTeam } }; } }
@@ -171,7 +162,7 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 			PreferencesResponse profile = toPlayer;
 			return new Opponent {
 				player = new OpponentPlayer { id = userId },
-				rank = new OpponentRank { name = profile.rank.ToString(), elo = profile.elo, level = profile.level, wins = profile.wins, losses = profile.losses },
+				rank = new OpponentRank { name = profile.gameScore.ToString(), elo = profile.eo, level = profile.upgradelevel, wins = profile.matchmadeRank, losses = profile.gemcount },
 				socialUser = new OpponentSocialUser { uid = profile.facebookId },
 			};
 		}
@@ -194,54 +185,17 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 	public class OpponentAccount { public OpponentProfile Profile; }
 	public class BlitzPing { public PreferencesResponse preferencesResponse; }
 
-	// More names the screens read for the values above.
-	public int GameID { get { return challengeId1; } }
-	public int GameStatus { get { return status; } }
 	public bool isFinished { get { return status >= (int)Constants.GameStatus.PLAYER1WON; } }
-	public int currentTurn { get { return challengeId2; } }
 	public bool isBlitz { get { return challengeType == 1; } }
-	public BlitzTimers blitz { get { return blitzTimers; } }
-	public bool isQuickGame { get { return isQuickmatch; } }
-	public bool IsRanked { get { return isRanked; } }
-	public bool Ranked { get { return isRanked; } }
-	public bool ranked { get { return isRanked; } }
-	public bool rankedGame { get { return isRanked; } }
-	public bool isRandomGame { get { return isRanked; } }
-	public bool joined { get { return opponentAccepted; } }
-	public DateTime CreateDate { get { return lastGameTime; } }
-	public DateTime createTime { get { return lastGameTime; } }
-	public DateTime DatePlayed { get { return challengeStartTime; } }
-	public int MyAvatarUID { get { return team; } }
-	public int sendedTeamId { get { return team; } }
-	public int OpponentTeamUID { get { return opponentTeam; } }
 	// 1 when this player created the game (and sits on the host side), else 2.
 	public int User { get { return iAmCreator ? 1 : 2; } }
 	public int opponentId { get { return iAmCreator ? 1 : 2; } }
 	// The opponent: id "u", name "name", profile "d"/"o" (avatar, colour).
-	public int serverIDOpponent { get { return userId; } }
-	public int MmrForBlizz { get { return userId; } }
-	public string ReceiverName { get { return name; } }
-	public string OpponentAvatarName { get { return name; } }
 	public string opponentName { get { return name ?? string.Empty; } }
-	public string opponentNickname { get { return name; } }
-	public string playerNickOpponent { get { return name; } }
-	public int Avatar { get { return toPlayer.avatarId; } }
-	public int avatarID { get { return toPlayer.avatarId; } }
-	public int avatarUID { get { return toPlayer.avatarId; } }
-	public int opponentAvatarUID { get { return toPlayer.avatarId; } }
-	public int OpponentAvatarUID { get { return toPlayer.avatarId; } }
-	public int OpponentAvatarID { get { return toPlayer.avatarId; } }
-	public int MyOldAvatarUID { get { return toPlayer.avatarId; } }
-	public int title { get { return toPlayer.avatarId; } }
-	public int LvlTeamColor { get { return toPlayer.colorHost; } }
-	public int OpponentTeamColor { get { return toPlayer.colorHost; } }
-	public int teamColorIDOpponent { get { return toPlayer.colorHost; } }
-	public int opponentTeamColorUID { get { return toPlayer.colorHost; } }
-	public int teamColorUID { get { return toPlayer.colorHost; } }
-	public int avatar { get { return toPlayer.colorHost; } }
-	public int color { get { return toPlayer.colorHost; } }
-	public OpponentRecord MyOpponent { get { return new OpponentRecord { Avatar = new OpponentAvatar { Name = name, UID = toPlayer.avatarId } }; } }
-	public OpponentAccount OpponentUser { get { return new OpponentAccount { Profile = new OpponentProfile { name = name, avatarImage = toPlayer.avatarId, avatarId = toPlayer.colorHost } }; } }
+	public int OpponentAvatarUID { get { return toPlayer.availableItem; } }
+	public int avatar { get { return toPlayer.Cash; } }
+	public OpponentRecord MyOpponent { get { return new OpponentRecord { Avatar = new OpponentAvatar { Name = name, UID = toPlayer.availableItem } }; } }
+	public OpponentAccount OpponentUser { get { return new OpponentAccount { Profile = new OpponentProfile { name = name, avatarImage = toPlayer.availableItem, avatarId = toPlayer.Cash } }; } }
 	public BlitzPing pingResponce { get { return new BlitzPing { preferencesResponse = toPlayer }; } }
 
 	public GameReference() { }

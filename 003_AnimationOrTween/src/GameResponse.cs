@@ -229,7 +229,7 @@ public class GameResponse : CommonResponse
     {
        get
        {
-            return _pr != null && _pr.pp != null ? _pr.pp : new ArrayList();
+            return _pr != null && _pr.playerPoints != null ? _pr.playerPoints : new ArrayList();
        }
     }
 
@@ -237,7 +237,7 @@ public class GameResponse : CommonResponse
     {
        get
        {
-            return _pr != null && _pr.op != null ? _pr.op : new ArrayList();
+            return _pr != null && _pr.opponentPoints != null ? _pr.opponentPoints : new ArrayList();
        }
     }
 
@@ -245,7 +245,7 @@ public class GameResponse : CommonResponse
     {
        get
        {
-            return _pr != null && _pr.e != null ? _pr.e : new RewardElo();
+            return _pr != null && _pr.rewardElo != null ? _pr.rewardElo : new RewardElo();
        }
     }
 
@@ -253,7 +253,7 @@ public class GameResponse : CommonResponse
     {
        get
        {
-           return _pr != null && _pr.x != null ? _pr.x : new RewardExpirience();
+           return _pr != null && _pr.rewardExperience != null ? _pr.rewardExperience : new RewardExpirience();
        }
     }
 
@@ -269,16 +269,16 @@ public class GameResponse : CommonResponse
        		if (_trophyDetails == null)
 	        {
 	            var details = new BetterList<TrophyDetails>(); 
-				if (_pr != null && _pr.tr != null)
+				if (_pr != null && _pr.awards != null)
 				{
-					foreach(string id in ((IDictionary)_pr.tr).Keys)
+					foreach(string id in ((IDictionary)_pr.awards).Keys)
 	                {
 	                    TrophyDetails detail = UserController.Instance.GetTrophyById(id);
 	                    // Ids that UserController cannot resolve are skipped, so the array can be
 	                    // shorter than the reward's trophy list.
 	                    if(detail != null)
 	                    {
-	                    	detail.source = (string)_pr.tr[id];
+	                    	detail.source = (string)_pr.awards[id];
 	                    	detail.count = 1;
 	                        details.Add(detail);
 	                    }
@@ -335,40 +335,6 @@ public class GameResponse : CommonResponse
     public LastMove lastMove = new LastMove();
 
     public class LastMove { public int timerShift; }
-
-    // More names the match reads: the turn ("ct"), this player's turn ("mn", 0 while the opponent moves), the actions ("as"), the players' extra cards
-    // ("pp"/"op"), the trophies won ("pr"), the tokens ("pk"), the teams.
-    public int Version { get { return version; } }
-    public int currentTurn { get { return ct; } }
-    public int myTurnNumber { get { return mn; } }
-    public GameActionData[] actionsData { get { return As; } }
-    public CardProfile[] myExtraCards { get { return pp_cards; } }
-    public CardProfile[] opponentExtraCards { get { return op_cards; } }
-    public TrophyDetails[] trophies { get { return trophyDetails; } }
-    public TrophyDetails[] achievements { get { return trophyDetails; } }
-    public int myTeam { get { return myTeamId; } }
-    public int opponentTeam { get { return opponentTeamId; } }
-    public bool isTeam0 { get { return isFirstPlayer; } }
-    public bool HasToken(string key) { return isCardDrop(key); }
-    public bool HasMojika(string key) { return isCardDrop(key); }
-
-    // The names the handlers read for the values above: the map "gd", the actions "td", the hands
-    // "ph"/"oh", the stats "ps"/"os", the turn "ct" (also the match's world) and its revision "y".
-    public string mapJSON { get { return gd; } }
-    public string actions { get { return td; } }
-    public string myHand { get { return ph; } }
-    public string opponentHand { get { return oh; } }
-    public string oppHand { get { return oh; } }
-    public string stats { get { return ps_spawn_ids; } }
-    public string oppStats { get { return os_spawn_ids; } }
-    public int turnNumber { get { return ct; } }
-    public int number { get { return ct; } set { ct = value; } }
-    public int world { get { return ct; } set { ct = value; } }
-    public int worldUpdate { get { return i; } set { i = value; } }
-    public int teamId { get { return myTeamId; } }
-    public bool IsFirstPlayer { get { return isFirstPlayer; } }
-    public bool IsCoPlayerHost { get { return isFirstPlayer; } }
-    public bool iAmCreator { get { return isFirstPlayer; } }
 
     public GameResponse()
 	{

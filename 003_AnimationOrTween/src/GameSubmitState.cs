@@ -76,17 +76,17 @@ public class GameSubmitState : StateBase
                 this.currentMapBackup.history = gameController.CurrentTurn.GetActionsDataForSendingToServer();
                 if (gameController.CurrentTeam == Team.TEAM_1)
                 {
-                    HotSeatController.Instance.currentHotSeatData.deckTouch1.handCards = gameController.CurrentDeck.SaveToDeckDataJson();
+                    HotSeatController.Instance.currentHotSeatData.myHand.handCards = gameController.CurrentDeck.SaveToDeckDataJson();
                 }
                 else if (gameController.CurrentTeam == Team.TEAM_2)
                 {
-                    HotSeatController.Instance.currentHotSeatData.deckTouch2.handCards = gameController.CurrentDeck.SaveToDeckDataJson();
+                    HotSeatController.Instance.currentHotSeatData.opponentHand.handCards = gameController.CurrentDeck.SaveToDeckDataJson();
                 }
                 // Saved as the next turn's number, so loading resumes with the other player.
-                HotSeatController.Instance.currentHotSeatData.currentTurnNumber = GameController.Instance.numberCurrentTurn + 1;
+                HotSeatController.Instance.currentHotSeatData.state = GameController.Instance.numberCurrentTurn + 1;
                 // Saved as true when TEAM_1 just played, false otherwise.
-                HotSeatController.Instance.currentHotSeatData.team = gameController.CurrentTeam != Team.TEAM_1;
-                HotSeatController.Instance.currentHotSeatData.currentMap = this.currentMapBackup;
+                HotSeatController.Instance.currentHotSeatData.isFirstPlayer = gameController.CurrentTeam != Team.TEAM_1;
+                HotSeatController.Instance.currentHotSeatData.map = this.currentMapBackup;
                 // The whole hot-seat record is serialized under one key, and Save flushes it so it
                 // survives a restart.
                 PlayerPrefsExt.SetString("HSGD", MiniJSON.jsonEncode(HotSeatController.Instance.currentHotSeatData));
@@ -96,7 +96,7 @@ public class GameSubmitState : StateBase
         }
         GameResponse currentGame = NetworkController.Instance.currentGame;
         Request request = NetworkController.Instance.CreateRequest();
-        request.addProperty("turnNumber", currentGame.number);
+        request.addProperty("turnNumber", currentGame.ct);
         if (gameController.CanPerformTurn() && !GameController.IsSinglePlayerGameMode())
         {
             this.currentMapBackup.gridHash = GridManager.Instance.Grid.GetHash();
@@ -114,9 +114,9 @@ public class GameSubmitState : StateBase
         request.addProperty("playerExtra", MiniJSON.jsonEncode(gameController.CurrentTurn.GetExtraCardsSKUUsedInThisTurn()));
         request.addProperty("opponentExtra", "[]");
         request.addProperty("playerHand", MiniJSON.jsonEncode(hand));
-        request.addProperty("opponentHand", currentGame.oppHand);
+        request.addProperty("opponentHand", currentGame.oh);
         request.addProperty("playerStats", MiniJSON.jsonEncode(StatsController.registeredEvents));
-        request.addProperty("opponentStats", currentGame.oppStats);
+        request.addProperty("opponentStats", currentGame.os_spawn_ids);
         // Result is encoded as -1 lost, 1 won, 0 still in play.
         switch (gameController.CurrentGameState)
         {
@@ -196,7 +196,7 @@ public class GameSubmitState : StateBase
         this.submitStatus = SubmitStatus.Success;
         // Cleared after a successful submit, and the stats sent are cleared so they are not sent a
         // second time.
-        NetworkController.Instance.currentGame.number = 0;
+        NetworkController.Instance.currentGame.ct = 0;
         if (StatsController.registeredEvents != null)
         {
             StatsController.registeredEvents.Clear();

@@ -54,16 +54,16 @@ public partial class HUD : MonoBehaviour
         }
         else if (NetworkController.Instance.currentGame != null)
         {
-            Texture opponentsTexture = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.OpponentAvatarID).AvatarTexture;
+            Texture opponentsTexture = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem).AvatarTexture;
             Texture mascotTexture = AvatarsConfig.Instance.GetCurrentAvatar().AvatarTexture;
 
-            Color avatar1Color = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.OpponentTeamColor);
+            Color avatar1Color = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.Cash);
             Color avatar2Color = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 
             if (avatar1 != null)
             {
                 //0 - mascot, we need to set it to team color
-                if (NetworkController.Instance.Current.OpponentTeamColor == 0)
+                if (NetworkController.Instance.Current.toPlayer.Cash == 0)
                     avatar1Color = TeamHelper.GetTeamColor(Team.TEAM_1);
 
                 // With an inverted mirror, the left avatar shows the local player and takes the
@@ -81,7 +81,7 @@ public partial class HUD : MonoBehaviour
             if (avatar2 != null)
             {
                 //0 - mascot, we need to set it to team color
-                if (NetworkController.Instance.Current.OpponentTeamColor == 0)
+                if (NetworkController.Instance.Current.toPlayer.Cash == 0)
                     avatar1Color = TeamHelper.GetTeamColor(Team.TEAM_2);
 
                 avatar2.mainTexture = NetworkController.Instance.currentGame.isInvertedMirror ? opponentsTexture : mascotTexture;
@@ -181,7 +181,7 @@ public partial class HUD : MonoBehaviour
         // shown instead.
         if (team == GameController.Instance.OwnTeam
             || ShopController.Instance.AlreadyOwned("misc.spyglass" + ShopController.skuSuffix)
-            || NetworkController.Instance.currentGame.HasMojika("token.Spyglass"))
+            || NetworkController.Instance.currentGame.isCardDrop("token.Spyglass"))
         {
             GameObject clone = (GameObject)GameObject.Instantiate(((GameObject)ResourcesHelper.GetResourceByPath("HUD/ReinforcementContentPrefab", typeof(GameObject))));
             ReinforcementContentPrefab reinforcement = clone.GetComponentInChildren<ReinforcementContentPrefab>();

@@ -457,21 +457,21 @@ public partial class HUD : MonoBehaviour {
 			if (Input.GetKeyDown(KeyCode.S)) {
 				// S and R are swapped for the second player, and so are O and P. Each key
 				// therefore opens the same side from the player's point of view.
-				if (GameController.IsOwnGame() && !NetworkController.Instance.currentGame.IsFirstPlayer) {
+				if (GameController.IsOwnGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
 					OnShowTeam1ReinforsmentEvent();
 				} else {
 					OnShowTeam2ReinforsmentEvent();
 				}
 			}
             if(Input.GetKeyDown(KeyCode.R)) {
-                if(GameController.IsOwnGame() && !NetworkController.Instance.currentGame.IsFirstPlayer) {
+                if(GameController.IsOwnGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
                     OnShowTeam2ReinforsmentEvent();
                 } else {
                     OnShowTeam1ReinforsmentEvent();
                 }
             }
             if(Input.GetKeyDown(KeyCode.O)) {
-				if (GameController.IsOwnGame() && !NetworkController.Instance.currentGame.IsFirstPlayer) {
+				if (GameController.IsOwnGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
 					ShowInfo(Team.TEAM_1, team1Label.transform.position);
 				} else {
 					ShowInfo(Team.TEAM_2, team2Label.transform.position);
@@ -486,7 +486,7 @@ public partial class HUD : MonoBehaviour {
             }
 
 			if(Input.GetKeyDown(KeyCode.P)) {
-				if (GameController.IsOwnGame() && !NetworkController.Instance.currentGame.IsFirstPlayer) {
+				if (GameController.IsOwnGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
 					ShowInfo(Team.TEAM_2, team2Label.transform.position);
 				} else {
 					ShowInfo(Team.TEAM_1, team1Label.transform.position);

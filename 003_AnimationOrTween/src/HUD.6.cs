@@ -182,7 +182,7 @@ public partial class HUD : MonoBehaviour
     {
         // More than one trophy uses the list popup. Otherwise trophies[0] is read, so this
         // overload needs at least one trophy.
-        if (NetworkController.Instance.currentGame.trophies.Length > 1)
+        if (NetworkController.Instance.currentGame.trophyDetails.Length > 1)
         {
             GameObject trophiesGO = (GameObject)Instantiate(trophiesPopup);
             trophiesGO.GetComponentInChildren<TrophiesPopup>().onCancel = cancelHandler;
@@ -194,15 +194,15 @@ public partial class HUD : MonoBehaviour
         {
             GameObject trophiesGO = (GameObject)Instantiate(oneTrophyPopup);
             trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().onCancel = cancelHandler;
-            trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().InitData(NetworkController.Instance.currentGame.trophies[0]);
+            trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().InitData(NetworkController.Instance.currentGame.trophyDetails[0]);
             trophiesGO.GetComponent<Popup>().onCancel = cancelHandler;
             PopupStack.Instance.PushPopup(trophiesGO);
         }
 
         // Logs one ClaimReward event for each trophy, whichever popup was shown.
-        foreach (TrophyDetails td in NetworkController.Instance.currentGame.trophies)
+        foreach (TrophyDetails td in NetworkController.Instance.currentGame.trophyDetails)
         {
-           KontagentEventTracker.Instance.SendEvent("ClaimReward",new object[] {td.trophyID});
+           KontagentEventTracker.Instance.SendEvent("ClaimReward",new object[] {td.code});
         }
     }
 
@@ -212,16 +212,16 @@ public partial class HUD : MonoBehaviour
             return;
 
 		// Unlike the public overload, this one shows nothing when the trophy list is empty.
-		if (game.trophies.Length > 1)
+		if (game.trophyDetails.Length > 1)
         {
             GameObject trophiesGO = (GameObject)Instantiate(trophiesPopup);
-            trophiesGO.GetComponentInChildren<TrophiesPopup>().ReplenishTrophies(game.trophies);
+            trophiesGO.GetComponentInChildren<TrophiesPopup>().ReplenishTrophies(game.trophyDetails);
             PopupStack.Instance.PushPopup(trophiesGO);
         }
-        else if (game.trophies.Length == 1)
+        else if (game.trophyDetails.Length == 1)
         {
 			GameObject trophiesGO = (GameObject)Instantiate(oneTrophyPopup);
-            trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().InitData(game.trophies[0]);
+            trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().InitData(game.trophyDetails[0]);
             PopupStack.Instance.PushPopup(trophiesGO);
         }
     }
@@ -358,14 +358,14 @@ public partial class HUD : MonoBehaviour
         {
             // The creator and the other player get swapped icons and help configs, so each button
             // keeps the same meaning from either seat.
-            reinforcment1Button.spriteName = NetworkController.Instance.currentGame.iAmCreator ? "ea_button_icon_view_cards" : "ea_button_icon_spyglass2";
-            reinforcment2Button.spriteName = NetworkController.Instance.currentGame.iAmCreator ? "ea_button_icon_spyglass2" : "ea_button_icon_view_cards";
+            reinforcment1Button.spriteName = NetworkController.Instance.currentGame.isFirstPlayer ? "ea_button_icon_view_cards" : "ea_button_icon_spyglass2";
+            reinforcment2Button.spriteName = NetworkController.Instance.currentGame.isFirstPlayer ? "ea_button_icon_spyglass2" : "ea_button_icon_view_cards";
 
             reinforcment1Button.MakePixelPerfect();
             reinforcment2Button.MakePixelPerfect();
 
-            reinforcment1Button.GetComponentInParent<ControllInfo>().controlConfig = NetworkController.Instance.currentGame.iAmCreator ? userReinforsmentHelp : spyglassReinforsmentHelp;
-            reinforcment2Button.GetComponentInParent<ControllInfo>().controlConfig = NetworkController.Instance.currentGame.iAmCreator ? spyglassReinforsmentHelp : userReinforsmentHelp;
+            reinforcment1Button.GetComponentInParent<ControllInfo>().controlConfig = NetworkController.Instance.currentGame.isFirstPlayer ? userReinforsmentHelp : spyglassReinforsmentHelp;
+            reinforcment2Button.GetComponentInParent<ControllInfo>().controlConfig = NetworkController.Instance.currentGame.isFirstPlayer ? spyglassReinforsmentHelp : userReinforsmentHelp;
         }
 
         reinforcment1Button.transform.parent.gameObject.SetActive(state);

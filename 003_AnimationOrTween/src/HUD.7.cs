@@ -121,7 +121,7 @@ public partial class HUD : MonoBehaviour
     public void ShowBlitzTimerForSpectator()
     {
         c8c78424f2d72f3674843294662e6dabf = true;
-        bool isTeam0 = NetworkController.Instance.currentGame.isTeam0;
+        bool isTeam0 = NetworkController.Instance.currentGame.isFirstPlayer;
         ClockLeft.SetActive (!isTeam0);
         ClockRight.SetActive (isTeam0);
         ReplayCameraSprite.SetActive(true);
@@ -142,7 +142,7 @@ public partial class HUD : MonoBehaviour
         TimerRight.GetComponent<UIWidget>().alpha = 1;
         TimerLeft.GetComponent<UIWidget>().alpha = 1;
         
-        if(NetworkController.Instance.currentGame.isTeam0)
+        if(NetworkController.Instance.currentGame.isFirstPlayer)
         {
             TimerLeft.GetComponentInChildren<UILabel>().text = answer;
             TimerRight.transform.localScale = Vector3.zero;
@@ -196,7 +196,7 @@ public partial class HUD : MonoBehaviour
 		}
 		cea52ca5e20eb37fd2fae293dceb2481b = randIndex;
 		
-		if(NetworkController.Instance.currentGame.isTeam0)
+		if(NetworkController.Instance.currentGame.isFirstPlayer)
 		{
 			TimerRight.SetActive(true);
 			TimerRight.GetComponent<UIWidget>().alpha = 1;
@@ -229,7 +229,7 @@ public partial class HUD : MonoBehaviour
 		if(GameController.onlineGameMode != OnlineGameMode.Blitz) 
 			return;
 		
-		if(NetworkController.Instance.currentGame.isTeam0)
+		if(NetworkController.Instance.currentGame.isFirstPlayer)
 		{
 			TweenAlpha tween = TweenAlpha.Begin(TimerRight,0.2f,0.0f);
 			EventDelegate.Add(tween.onFinished, 

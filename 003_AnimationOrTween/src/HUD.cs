@@ -652,7 +652,7 @@ public partial class HUD : MonoBehaviour {
 		if (friends == null || currentOpponentData == null)
 			return;
 		foreach (PreferencesResponse friend in friends) {
-			if (friend != null && friend.uid == currentOpponentData.uid)
+			if (friend != null && friend.Id == currentOpponentData.Id)
 				CurrentOpponentData = friend;
 		}
 	}

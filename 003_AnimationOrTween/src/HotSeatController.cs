@@ -54,17 +54,17 @@ public class HotSeatController : MonoBehaviour
   private void StartGame()
   {
     // The random map is picked only from the first player's team config.
-    TeamConfig teamConfigFromID = TeamsConfig.Instance.GetTeamConfigFromID(this.currentHotSeatData.teamFirstPlayer);
+    TeamConfig teamConfigFromID = TeamsConfig.Instance.GetTeamConfigFromID(this.currentHotSeatData.player1Team);
     // Reset here so that a later setup begins with the first player again.
     this.currentHotSeatUserCounter = 0;
     // The new game is built before it is saved, as the match loads it from the save: a default map
     // of the first player's team and each player's team deck.
     this.currentHotSeatData.map = MapHelper.GetDefaultMap(teamConfigFromID);
     this.currentHotSeatData.mapID = this.currentHotSeatData.map.mapEnvUID;
-    this.currentHotSeatData.myHand = NewHand(this.currentHotSeatData.teamFirstPlayer);
-    this.currentHotSeatData.opponentHand = NewHand(this.currentHotSeatData.teamSeconPlayer);
-    this.currentHotSeatData.avatarIDFirstP = AvatarsConfig.Instance.DefaultAvatarId().Id;
-    this.currentHotSeatData.avatarIDSecondP = AvatarsConfig.Instance.DefaultAvatarId().Id;
+    this.currentHotSeatData.myHand = NewHand(this.currentHotSeatData.player1Team);
+    this.currentHotSeatData.opponentHand = NewHand(this.currentHotSeatData.player2Team);
+    this.currentHotSeatData.myID = AvatarsConfig.Instance.DefaultAvatarId().Id;
+    this.currentHotSeatData.opponentID = AvatarsConfig.Instance.DefaultAvatarId().Id;
     GameController.SaveHotSeatGameData(this.currentHotSeatData);
     SceneLoader.LoadGame();
   }
@@ -85,22 +85,22 @@ public class HotSeatController : MonoBehaviour
   public void SetTeamId(int teamID)
   {
     if (this.currentHotSeatUserCounter == 0)
-      this.currentHotSeatData.teamFirstPlayer = teamID;
+      this.currentHotSeatData.player1Team = teamID;
     else if (this.currentHotSeatUserCounter >= 1)
-      this.currentHotSeatData.teamSeconPlayer = teamID;
+      this.currentHotSeatData.player2Team = teamID;
   }
 
   public void SetName(string nickname)
   {
     if (this.currentHotSeatUserCounter >= 1)
-      this.currentHotSeatData.nicknameSecondP = nickname;
+      this.currentHotSeatData.opponentName = nickname;
     else
-      this.currentHotSeatData.nicknameFirstP = nickname;
+      this.currentHotSeatData.gameName = nickname;
   }
 
   public string GetCurrentName()
   {
-    return this.currentHotSeatUserCounter >= 1 ? this.currentHotSeatData.nicknameSecondP : this.currentHotSeatData.nicknameFirstP;
+    return this.currentHotSeatUserCounter >= 1 ? this.currentHotSeatData.opponentName : this.currentHotSeatData.gameName;
   }
 
   public void SetupSingleton()

@@ -26,12 +26,6 @@ public class IndexResponse : CommonResponse
             }
         }
 
-        // The names the chat reads: the message's id ("i"), its author ("rc"), text ("m") and time ("ca").
-        public int id { get { return uid; } }
-        public int AuthorUID { get { return rc; } }
-        public string text { get { return l; } }
-        public DateTime date { get { return expires; } }
-
         public mas()
         {
         }
@@ -68,10 +62,7 @@ public class IndexResponse : CommonResponse
     public int t;
     public int g;
 
-    // The names the chat reads: the game ("g"), its messages ("ms") and the time of the last one ("t").
-    public int indexGame { get { return g; } }
     public mas[] messages { get { return ms ?? new mas[0]; } }
-    public int timeForChatReason { get { return t; } }
 
     public IndexResponse()
 	{

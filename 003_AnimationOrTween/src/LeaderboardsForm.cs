@@ -53,10 +53,10 @@ public class LeaderboardsForm : MonoBehaviour {
 	}
 	void OnScoreboard(ScoreboardResponse response, ScoreboardType scoreboardType){
 		//first we are updating player's own score
-		if(response.CurrentUserScore!=null){
+		if(response.userdata!=null){
 			// This reads the score from NetworkController rather than from the response argument,
 			// and assumes both are the same.
-			myScoresLabel.InitData(NetworkController.Instance.currentScoreboard.CurrentUserScore);
+			myScoresLabel.InitData(NetworkController.Instance.currentScoreboard.userdata);
 		}
 		items1.Clear();
 		items1.AddRange(response.Scores);
@@ -87,8 +87,8 @@ public class LeaderboardsForm : MonoBehaviour {
 		PlayerPrefsExt.SetString("lastupdate_leaderboards_"+scoreboardType,DateTime.Now.ToString());
 		// Each scoreboard type has its own keys, so the three tabs are cached separately.
 		PlayerPrefsExt.SetString("leaderboards_cashe_"+scoreboardType,new System.Collections.ArrayList(items1).toJson());
-		if(response.CurrentUserScore!=null){
-			PlayerPrefsExt.SetString("my_leaderboards_cashe_" + scoreboardType, response.CurrentUserScore.ToJsonString());
+		if(response.userdata!=null){
+			PlayerPrefsExt.SetString("my_leaderboards_cashe_" + scoreboardType, response.userdata.ToJsonString());
 		}
 		PlayerPrefsExt.Save();
 	}

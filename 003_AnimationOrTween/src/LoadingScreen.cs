@@ -222,7 +222,7 @@ public class LoadingScreen : MonoBehaviour
 			this.playersData.SetActive(isActive);
 			if (isActive && m_ultimateGame != null)
 			{
-				this.versusIconsSwitcher.IsRanked = m_ultimateGame.rankedGame;
+				this.versusIconsSwitcher.IsRanked = m_ultimateGame.isRanked;
 			}
 		}
 	}
@@ -290,19 +290,19 @@ public class LoadingScreen : MonoBehaviour
 	public void SM_SetTurn(GameReference gr)
 	{
 		UILabel turnLabel = this.LabelTurn;
-		int num = gr.currentTurn;
-		// Challenge values 5 and 6 show currentTurn unchanged; every other value shows currentTurn
+		int num = gr.challengeId2;
+		// Challenge values 5 and 6 show challengeId2 unchanged; every other value shows challengeId2
 		// + 1, so stored turn 0 reads as "1".
 		if (gr.challenge != 6 && gr.challenge != 5)
 		{
-			num = gr.currentTurn + 1;
+			num = gr.challengeId2 + 1;
 		}
 		turnLabel.text = num.ToString();
 	}
 
 	public void SM_SetGameType(GameReference gr)
 	{
-		this.gameTypeIndicator.Configure(gr.isQuickGame, gr.rankedGame);
+		this.gameTypeIndicator.Configure(gr.isQuickmatch, gr.isRanked);
 	}
 
 	public void SM_SetPlayersStats(GameReference gr)

@@ -48,9 +48,9 @@ public class LobbyGame : MonoBehaviour {
 		UpdateNumberOfCrowns();
 		UpdateIcons();
 		
-		labelGameId.text = game.GameID.ToString();
+		labelGameId.text = game.challengeId1.ToString();
 		
-		versusIconsSwitcher.IsRanked = game.IsRanked;
+		versusIconsSwitcher.IsRanked = game.isRanked;
 
 		// Drops any UIPanel on the row so it is drawn by the list's panel and not a panel of its
 		// own.
@@ -59,7 +59,7 @@ public class LobbyGame : MonoBehaviour {
 			Destroy(GetComponent<UIPanel>());
 		}
 
-        gameTypeIndicator.Configure(game.isQuickGame, game.IsRanked);
+        gameTypeIndicator.Configure(game.isQuickmatch, game.isRanked);
 	}
 
     public void UpdateNumberOfCrowns()
@@ -70,17 +70,17 @@ public class LobbyGame : MonoBehaviour {
         opponentCrown.gameObject.SetActive(false);
         iconWaiting.gameObject.SetActive(false);
         // PLAYER1WON is treated as the local player's win and PLAYER2WON as the opponent's.
-        if (game.GameStatus == (int) Constants.GameStatus.PLAYER1WON)
+        if (game.status == (int) Constants.GameStatus.PLAYER1WON)
         {
             myCrown.gameObject.SetActive(true);
         }
-        else if (game.GameStatus == (int) Constants.GameStatus.PLAYER2WON)
+        else if (game.status == (int) Constants.GameStatus.PLAYER2WON)
         {
             opponentCrown.gameObject.SetActive(true);
         }
-        else if (game.GameStatus == (int) Constants.GameStatus.WAITING_FOR_OPPONENT 
-            || game.GameStatus == (int) Constants.GameStatus.INVITED_BY_OPPONENT 
-            || game.GameStatus == (int) Constants.GameStatus.STORED)
+        else if (game.status == (int) Constants.GameStatus.WAITING_FOR_OPPONENT 
+            || game.status == (int) Constants.GameStatus.INVITED_BY_OPPONENT 
+            || game.status == (int) Constants.GameStatus.STORED)
 	    {
 	        iconWaiting.gameObject.SetActive(true);
 	    }
@@ -95,13 +95,13 @@ public class LobbyGame : MonoBehaviour {
 	private void UpdateIcons()
 	{
 		// A zero UID or one not found in the team config falls back to the random sprite.
-		if (game.MyAvatarUID == 0 || TeamsConfig.Instance.GetTeamByUID(game.MyAvatarUID) == null)
+		if (game.team == 0 || TeamsConfig.Instance.GetTeamByUID(game.team) == null)
 		{
 			iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = "random-120x160";
 		}
 		else
 		{
-			iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetTeamByUID(game.MyAvatarUID).SpriteName;
+			iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetTeamByUID(game.team).SpriteName;
 		}
 
 		if (game.OpponentAvatarUID == 0 || TeamsConfig.Instance.GetTeamByUID(game.OpponentAvatarUID) == null)
@@ -122,18 +122,18 @@ public class LobbyGame : MonoBehaviour {
 	
 	public void UpdateCreatedAt()
 	{
-		labelCreateAt.text = string.Format(Localization.Get(createdYourTurnKey), StringFormatter.GetTimeAgo(game.CreateDate));
+		labelCreateAt.text = string.Format(Localization.Get(createdYourTurnKey), StringFormatter.GetTimeAgo(game.lastGameTime));
 	}
 
 	public void UpdateLastUpdateAt()
 	{
 		
-		switch (game.GameStatus){
+		switch (game.status){
 		case (int)Constants.GameStatus.PLAYER1WON:
-			labelUpdateAt.text = string.Format(Localization.Get(wonKey), StringFormatter.GetTimeAgo(game.DatePlayed));
+			labelUpdateAt.text = string.Format(Localization.Get(wonKey), StringFormatter.GetTimeAgo(game.challengeStartTime));
 			break;
 		case (int)Constants.GameStatus.PLAYER2WON:
-			labelUpdateAt.text = string.Format(Localization.Get(lostKey), StringFormatter.GetTimeAgo(game.DatePlayed));
+			labelUpdateAt.text = string.Format(Localization.Get(lostKey), StringFormatter.GetTimeAgo(game.challengeStartTime));
 			break;
 		case (int)Constants.GameStatus.INVITED_BY_OPPONENT:
 			labelUpdateAt.text = Localization.Get("const_ChallengeNotAccepted");
@@ -148,38 +148,38 @@ public class LobbyGame : MonoBehaviour {
                 // there is important difference. It should depend on who revoke it
                 if (game.LastPlayer == 1) // current game info provide me: 'LastPlayer == 1' as indicator that current player made this action
 				{
-				    labelUpdateAt.text = string.Format(Localization.Get("const_YouRevokedGame"), StringFormatter.GetTimeAgo(game.DatePlayed));
+				    labelUpdateAt.text = string.Format(Localization.Get("const_YouRevokedGame"), StringFormatter.GetTimeAgo(game.challengeStartTime));
 				}
 				else
 				{
-                    labelUpdateAt.text = string.Format(Localization.Get("const_RevokedGame"), game.MyOpponent.Avatar.Name, StringFormatter.GetTimeAgo(game.DatePlayed));
+                    labelUpdateAt.text = string.Format(Localization.Get("const_RevokedGame"), game.MyOpponent.Avatar.Name, StringFormatter.GetTimeAgo(game.challengeStartTime));
                 }
 			break;
 		case (int)Constants.GameStatus.DECLINED:
                 // there is important difference. It should depend on who declined it
                 if (game.LastPlayer == 1)
 				{
-                    labelUpdateAt.text = string.Format(Localization.Get("const_DeclinedGame"), game.MyOpponent.Avatar.Name, StringFormatter.GetTimeAgo(game.DatePlayed));
+                    labelUpdateAt.text = string.Format(Localization.Get("const_DeclinedGame"), game.MyOpponent.Avatar.Name, StringFormatter.GetTimeAgo(game.challengeStartTime));
 				}
 				else
 				{
-				    labelUpdateAt.text = string.Format(Localization.Get("const_YouDeclinedGame"), StringFormatter.GetTimeAgo(game.DatePlayed));
+				    labelUpdateAt.text = string.Format(Localization.Get("const_YouDeclinedGame"), StringFormatter.GetTimeAgo(game.challengeStartTime));
 				}
 			break;
         // Any other status shows the time of the last move.
         default:
-            labelUpdateAt.text = string.Format(Localization.Get("const_LastMove"), StringFormatter.GetTimeAgo(game.DatePlayed));
+            labelUpdateAt.text = string.Format(Localization.Get("const_LastMove"), StringFormatter.GetTimeAgo(game.challengeStartTime));
 		    break;
 		}
 	}
 
 	public void UpdateName()
 	{
-		labelName.text = game.OpponentAvatarName;
+		labelName.text = game.name;
 
 		// A game still waiting for an opponent has no known opponent name, so a placeholder is
 		// shown.
-		if (game.GameStatus == (int)Constants.GameStatus.WAITING_FOR_OPPONENT)
+		if (game.status == (int)Constants.GameStatus.WAITING_FOR_OPPONENT)
 		{
 			labelName.text = Localization.Get("const_Unknown");
 		}
@@ -187,8 +187,8 @@ public class LobbyGame : MonoBehaviour {
 	
 	public void UpdateOpponentAvatar()
 	{
-		// The avatar is looked up by MyOldAvatarUID, not by an opponent field.
-		opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.MyOldAvatarUID).SpriteLoader;
+		// The avatar is looked up by toPlayer.availableItem, not by an opponent field.
+		opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.toPlayer.availableItem).SpriteLoader;
 		// A material is created only when none is set, so the team color below is set on a
 		// material owned by this widget.
 		if (opponentAvatar.material == null)
@@ -197,9 +197,9 @@ public class LobbyGame : MonoBehaviour {
 			opponentAvatar.material.mainTexture = opponentAvatar.mainTexture;
 		}
 
-        if (game.OpponentTeamUID != 0)
+        if (game.opponentTeam != 0)
         {
-            opponentAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(game.OpponentTeamUID));
+            opponentAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(game.opponentTeam));
         }
         else
         {

@@ -55,9 +55,6 @@ public class LobbyResponse : CommonResponse
     // The names the handlers read for the values above: the games "gs", the game's id "g", the
     // list's version "z" and the count of games waiting for this player "tt".
     public GameReference[] games { get { return gs ?? new GameReference[0]; } }
-    public int gameId { get { return g; } }
-    public int updatedAt { get { return z; } }
-    public int yourTurnGamesCount { get { return tt; } }
 
     public LobbyResponse()
     {
@@ -157,10 +154,6 @@ public class MissionsCompletedResponse : CommonResponse
     public int bc;
     public int ex;
     public System.Collections.Generic.List<MissionReward> rw = new System.Collections.Generic.List<MissionReward>();
-
-    // The names the challenges screen reads: the cards won ("rw") and the gold ("bc").
-    public System.Collections.Generic.List<MissionReward> cards { get { return rw; } }
-    public int coins { get { return bc; } }
 
     public MissionsCompletedResponse()
     {

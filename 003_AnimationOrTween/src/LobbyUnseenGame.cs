@@ -31,13 +31,13 @@ public class LobbyUnseenGame : MonoBehaviour
         UpdateIndicator();
         // A loss sets the lost text; wins, declines and revokes all show the won text. Any other
         // status leaves the label unchanged.
-        if (game.GameStatus == (int) Constants.GameStatus.PLAYER2WON)
+        if (game.status == (int) Constants.GameStatus.PLAYER2WON)
         {
             infoLabel.text = Localization.Get(lostKey);
         }
-        if (game.GameStatus == (int) Constants.GameStatus.PLAYER1WON ||
-            game.GameStatus == (int) Constants.GameStatus.DECLINED ||
-            game.GameStatus == (int) Constants.GameStatus.REVOKED)
+        if (game.status == (int) Constants.GameStatus.PLAYER1WON ||
+            game.status == (int) Constants.GameStatus.DECLINED ||
+            game.status == (int) Constants.GameStatus.REVOKED)
         {
             infoLabel.text = Localization.Get(wonKey);
         }
@@ -47,7 +47,7 @@ public class LobbyUnseenGame : MonoBehaviour
             Destroy(GetComponent<UIPanel>());
         }
 
-        versusIconsSwitcher.IsRanked = game.IsRanked;
+        versusIconsSwitcher.IsRanked = game.isRanked;
     }
 
     public void UpdateIndicator()
@@ -63,9 +63,9 @@ public class LobbyUnseenGame : MonoBehaviour
 
     public void UpdateName()
     {
-        labelName.text = game.OpponentAvatarName;
+        labelName.text = game.name;
 
-        if (game.GameStatus == (int) Constants.GameStatus.WAITING_FOR_OPPONENT)
+        if (game.status == (int) Constants.GameStatus.WAITING_FOR_OPPONENT)
         {
             labelName.text = Localization.Get("const_Unknown");
         }
@@ -73,16 +73,16 @@ public class LobbyUnseenGame : MonoBehaviour
 
     public void UpdateOpponentAvatar()
     {
-        opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.MyOldAvatarUID).SpriteLoader;
+        opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.toPlayer.availableItem).SpriteLoader;
         if (opponentAvatar.material == null)
         {
             opponentAvatar.material = new Material(opponentAvatar.shader);
             opponentAvatar.material.mainTexture = opponentAvatar.mainTexture;
         }
 
-        if (game.OpponentTeamUID != 0)
+        if (game.opponentTeam != 0)
         {
-            opponentAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(game.OpponentTeamUID));
+            opponentAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(game.opponentTeam));
         }
         else
         {

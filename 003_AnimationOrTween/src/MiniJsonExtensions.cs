@@ -93,11 +93,6 @@ public static class MiniJsonExtensions
 		return Convert.ToInt32(json[key], CultureInfo.InvariantCulture);
 	}
 
-	public static int GetInt(this Hashtable json, string key)
-	{
-		return GetInt32(json, key);
-	}
-
 	public static string GetString(this Hashtable json, string key)
 	{
 		return json[key] as string;

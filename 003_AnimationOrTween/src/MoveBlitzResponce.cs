@@ -14,10 +14,6 @@ public class MoveBlitzResponce : CommonResponse {
 
 	public GameActionData mv;
 
-	// The names the match reads: the move's number ("mn") and the move ("mv").
-	public int actionNumber { get { return mn; } }
-	public GameActionData gameAction { get { return mv; } }
-
 	public MoveBlitzResponce ()
 	{
     }

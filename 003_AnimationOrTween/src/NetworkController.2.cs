@@ -21,12 +21,12 @@ public partial class NetworkController : MonoBehaviour
 		
 		bool cancel = false;
 		string reportMessage = string.Empty;
-		switch (response.result) {
+		switch (response.Code) {
 			case 200:
 				// Merge data means the credentials belong to another account; the UI is unblocked
 				// and a merge popup is shown instead of logging in.
 				if (response.mergeData != null)	{
-					UnblockUI(response.appBlockerID);
+					UnblockUI(response.request);
 					string email = ((Hashtable)response.mergeData[_enemy])[_email].ToString();
 					// The address is taken from the _enemy entry, falling back to _host when that
 					// one is empty.
@@ -42,10 +42,10 @@ public partial class NetworkController : MonoBehaviour
 					int id = PlayerPrefsExt.GetInt("user_id", 0);
 					// A different stored user id means another account signed in, so the previous
 					// user's local data is wiped before the new values are written.
-					if (id != 0 && id != response.userId) {
+					if (id != 0 && id != response.Id) {
 						LogOutLight();
 					}
-					Messenger.Broadcast<int, bool>("OnBalance", response.balance, false);
+					Messenger.Broadcast<int, bool>("OnBalance", response.BoostersCount, false);
 					ConnectionFailed = false;
 
 					IsAuthenticated = true;
@@ -55,9 +55,9 @@ public partial class NetworkController : MonoBehaviour
 						IsConnected = true;
 					}
 
-					PlayerPrefsExt.SetInt("user_id", response.userId);
-					PlayerPrefsExt.SetString("username", response.username);
-					PlayerPrefsExt.SetInt("ads_disable", response.adsDisabled);
+					PlayerPrefsExt.SetInt("user_id", response.Id);
+					PlayerPrefsExt.SetString("username", response.Name);
+					PlayerPrefsExt.SetInt("ads_disable", response.adFree);
 					if (Platform.isKongregate()) {
 						KongregateController.proposedName = response.suggestName;
 					}
@@ -73,9 +73,9 @@ public partial class NetworkController : MonoBehaviour
 
 					// An account without a username is incomplete; the profile, the day's quests and
 					// the trophies are fetched only once a name exists.
-					IsComplete = !string.IsNullOrEmpty(response.username);
+					IsComplete = !string.IsNullOrEmpty(response.Name);
 
-					UnblockUI(response.appBlockerID);
+					UnblockUI(response.request);
 
 					OnPreferences(response, true);
 
@@ -92,7 +92,7 @@ public partial class NetworkController : MonoBehaviour
 				return;
 			
 			case 403:
-				reportMessage = response.error;
+				reportMessage = response.Message;
 				Messenger.Broadcast("OnLoginFailure");
 				Messenger.Broadcast("OnPluginFBLogout");
 				break;
@@ -100,8 +100,8 @@ public partial class NetworkController : MonoBehaviour
 			case 406:
 				// This code keeps the pending social id and data alive (cancel = true) so
 				// BeginNewGame can use them after the user confirms creating a new account.
-				if (response.code == 10148) {
-					UnblockUI(response.appBlockerID, reportMessage, response.code);
+				if (response.errorCode == 10148) {
+					UnblockUI(response.request, reportMessage, response.errorCode);
 
 					cancel = true;
 					PopupStack.Instance.OpenTwoButtons(null, string.Format(Localization.Localize("const_NewUserCreateConfirmMsg"), _facebookIdTry), null, null, new Callback(PopupStack.Instance.CloseTwoButtons), new Callback(BeginNewGame), false);
@@ -119,7 +119,7 @@ public partial class NetworkController : MonoBehaviour
 			default:
 				Messenger.Broadcast("OnLoginFailure");
 				Messenger.Broadcast("OnPluginFBLogout");
-				reportMessage = response.error;
+				reportMessage = response.Message;
 				break;
 		}
 
@@ -128,7 +128,7 @@ public partial class NetworkController : MonoBehaviour
 			_facebookIdTry = null;
 			_facebookDataTry = null;
 
-			UnblockUI(response.appBlockerID, reportMessage, response.code);
+			UnblockUI(response.request, reportMessage, response.errorCode);
 		}
 
 		Messenger.Broadcast("AppUnblocked");
@@ -160,10 +160,10 @@ public partial class NetworkController : MonoBehaviour
 	
 	private void OnMerged(AuthResponse response) {
 		string reportMessage = string.Empty;
-		switch (response.result) {
+		switch (response.Code) {
 			case 200:
 				if (response.mergeData != null) {
-					UnblockUI(response.appBlockerID);
+					UnblockUI(response.request);
 					// Unlike onAccount, there is no fallback to the _host email here.
 					MergeEmail = ((Hashtable)response.mergeData[_enemy])[_email].ToString();
 					Messenger.Broadcast("ShowMergePopup");
@@ -177,11 +177,11 @@ public partial class NetworkController : MonoBehaviour
 			case 403:
 			case 500:
 			default:
-				reportMessage = response.error;
+				reportMessage = response.Message;
 				break;
 		}
 		
-		UnblockUI(response.appBlockerID, reportMessage, response.code);
+		UnblockUI(response.request, reportMessage, response.errorCode);
 	}
 	
 	public void SignIn(LoginForm form) {
@@ -231,10 +231,10 @@ public partial class NetworkController : MonoBehaviour
 	/// </summary>
 	private void OnNameValidation(AuthResponse response) {
 		string reportMessage = string.Empty;
-		switch (response.result) {
+		switch (response.Code) {
 			case 200:
-				PlayerPrefsExt.SetString("username", response.username);
-				PlayerPrefsExt.SetInt("ads_disable", response.adsDisabled);
+				PlayerPrefsExt.SetString("username", response.Name);
+				PlayerPrefsExt.SetInt("ads_disable", response.adFree);
 				PlayerPrefsExt.Save();
 
 				IsComplete = true;
@@ -254,18 +254,18 @@ public partial class NetworkController : MonoBehaviour
 
 				break;
 			case 300:
-				UnblockUI(response.appBlockerID);
+				UnblockUI(response.request);
 				Messenger.Broadcast<int>("OnFound", response.count);
 				return;
 			case 409:
 				reportMessage = "error_UsernameIsInUse";
 				break;
 			default:
-				reportMessage = response.error;
+				reportMessage = response.Message;
 				break;
 		}
 		
-		UnblockUI(response.appBlockerID, reportMessage, response.code);
+		UnblockUI(response.request, reportMessage, response.errorCode);
 	}
 	
 	public bool AuthorizeWithFacebook(string facebookId, string oauthToken, string facebookData) {
@@ -382,13 +382,13 @@ public partial class NetworkController : MonoBehaviour
 	}
 	
 	private void onLogOut(AuthResponse response) {
-		switch (response.result) {
+		switch (response.Code) {
 			case 200:
 				break;
 			
 			case 500:
 			default:
-				DebugUtils.LogEventAndConsole(response.error);
+				DebugUtils.LogEventAndConsole(response.Message);
 				break;
 		}
 	}
@@ -461,7 +461,7 @@ public partial class NetworkController : MonoBehaviour
 	
 	private void OnGamesList(LobbyResponse response) {
 		string reportMessage = string.Empty;
-		switch (response.result) {
+		switch (response.Code) {
 			case 200:
 				// -1 means no ready games; it becomes 0 once any ORDER game is found.
 				_readyGamesCount = -1;
@@ -475,7 +475,7 @@ public partial class NetworkController : MonoBehaviour
 					currentGames.Clear();
 					waitingGames.Clear();
 					finishedGames.Clear();
-					_lobbyUpdated = response.updatedAt;
+					_lobbyUpdated = response.z;
 				}
 				
 				foreach (GameReference game in response.games) {
@@ -504,7 +504,7 @@ public partial class NetworkController : MonoBehaviour
 							if (game.hasLogs) {
 								// A finished game with logs counts as unseen unless it is the game
 								// currently open in a running GameController.
-								if (game.id != currentID || GameController.Instance == null) {
+								if (game.challengeId1 != currentID || GameController.Instance == null) {
 									unseenGames.Add(game);
 								}
 							}
@@ -512,7 +512,7 @@ public partial class NetworkController : MonoBehaviour
 							break;
 					}
 				}
-				TotalCountYourTurnGames = response.yourTurnGamesCount;
+				TotalCountYourTurnGames = response.tt;
 				Messenger.Broadcast<GameReference[]>("OnGamesList",  response.games);
 				Messenger.Broadcast<bool>("OnBuildGamesList", response.isComplexUpdate);
 				break;
@@ -523,15 +523,15 @@ public partial class NetworkController : MonoBehaviour
 				break;
 			
 			default:
-				reportMessage = response.error;
+				reportMessage = response.Message;
 				break;
 		}
-		UnblockUI(response.appBlockerID, reportMessage, response.code);
+		UnblockUI(response.request, reportMessage, response.code);
 	}
 	
 	public int currentID {
 		get {
-			return _gameCurrent.id;
+			return _gameCurrent.challengeId1;
 		}
 	}
 
@@ -561,12 +561,12 @@ public partial class NetworkController : MonoBehaviour
 	
 	public bool EnterGame(GameReference game) {
 		_gameCurrentLight = game;
-		return EnterGame(_BATTLE_PATH, game.id, null);
+		return EnterGame(_BATTLE_PATH, game.challengeId1, null);
 	}
 
 	public bool EnterGame(GameReference game, Callback callback) {
 		_gameCurrentLight = game;
-		return EnterGame(_BATTLE_PATH, game.id, callback);
+		return EnterGame(_BATTLE_PATH, game.challengeId1, callback);
 	}
 	
 	private bool EnterGame(string path, int gameID, Callback callback) {
@@ -580,9 +580,9 @@ public partial class NetworkController : MonoBehaviour
 		request.Add("userId", PlayerPrefsExt.GetInt("user_id"));
 		request.Add("gameId", gameID);
 		string url = path;
-		// An accepted blitz game (gameType 1) still at status 0 goes to the blitz confirm endpoint
+		// An accepted blitz game (challengeType 1) still at status 0 goes to the blitz confirm endpoint
 		// instead of the normal battle path.
-		if (_gameCurrentLight != null && _gameCurrentLight.gameType == 1 && _gameCurrentLight.opponentAccepted && _gameCurrentLight.status == 0) {
+		if (_gameCurrentLight != null && _gameCurrentLight.challengeType == 1 && _gameCurrentLight.opponentAccepted && _gameCurrentLight.status == 0) {
 			url = _baseUrl + METHOD_BLITZ_CONFIRM;
 		}
 		

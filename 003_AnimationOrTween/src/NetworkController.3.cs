@@ -23,14 +23,14 @@ public partial class NetworkController : MonoBehaviour
                 c19cf21b5cefa30155c5f2529382037ec.opponent_last_moved_by = PlayerPrefsExt.GetString("user_id");
 
                 unseenGames.Remove(c19cf21b5cefa30155c5f2529382037ec);
-                UnblockUI(response.requestUUID);
+                UnblockUI(response.request);
                 Messenger.Broadcast("OnEnterGame");
                 IsEnteringGame = false;
                 return;
 
             case 404: // Wrong game
-                Messenger.Broadcast("OnError", response.worldUpdateMessage);
-                error = response.worldUpdateMessage;
+                Messenger.Broadcast("OnError", response.Message);
+                error = response.Message;
 
                 Messenger.Broadcast("OnEnterGameFail");
                 break;
@@ -46,24 +46,24 @@ public partial class NetworkController : MonoBehaviour
             case 500: // Internal server error
             default:
                 Messenger.Broadcast("OnError", "error_InternalServerError");
-                error = response.worldUpdateMessage;
+                error = response.Message;
 
                 Messenger.Broadcast("OnEnterGameFail");
                 break;
         }
 
-        UnblockUI(response.requestUUID, error, response.displayMessage);
+        UnblockUI(response.request, error, response.errorCode);
         IsEnteringGame = false;
     }
 
     private void OnEnterInCurrentGame(GameResponse response)
     {
         // Ignore the response when no game is open, when a 200 carries the same world and
-        // worldUpdate already held (nothing new to show), or when a 200 belongs to a different
+        // i already held (nothing new to show), or when a 200 belongs to a different
         // team than the open game. Only changed or non-200 results reach GameBecameReady.
         if (currentGame == null ||
-            (response.status == 200 && response.world == currentGame.world && response.worldUpdate == currentGame.worldUpdate) ||
-            (response.status == 200 && currentGame.teamId != response.teamId))
+            (response.status == 200 && response.ct == currentGame.ct && response.i == currentGame.i) ||
+            (response.status == 200 && currentGame.myTeamId != response.myTeamId))
             return;
 
         Messenger.Broadcast("CurrentGameChecked", response);
@@ -77,7 +77,7 @@ public partial class NetworkController : MonoBehaviour
 
     public bool IsTargetCurrent(GameReference targetRef)
     {
-        return c19cf21b5cefa30155c5f2529382037ec.gameId == targetRef.gameId && c19cf21b5cefa30155c5f2529382037ec.serverId == targetRef.serverId;
+        return c19cf21b5cefa30155c5f2529382037ec.challengeId1 == targetRef.challengeId1 && c19cf21b5cefa30155c5f2529382037ec.serverId == targetRef.serverId;
     }
 
     #region CLEANUP
@@ -89,7 +89,7 @@ public partial class NetworkController : MonoBehaviour
         c16c146d41794b45014dd2f35d30299e2 = req;
         req.Clear();
         req.SetField("userId", PlayerPrefsExt.GetString("user_id"));
-        req.SetField("gameId", targetRef.gameId);
+        req.SetField("gameId", targetRef.challengeId1);
 
         req.Post<GameResponse>(
             BASE_URL + METHOD_CLEANUP_UNSEEN,
@@ -116,11 +116,11 @@ public partial class NetworkController : MonoBehaviour
             case 500: // Internal server error
             default:
                 Messenger.Broadcast("OnError", "error_InternalServerError");
-                error = response.worldUpdateMessage;
+                error = response.Message;
                 break;
         }
 
-        UnblockUI(response.requestUUID, error, response.displayMessage);
+        UnblockUI(response.request, error, response.errorCode);
     }
 
     #endregion
@@ -160,11 +160,11 @@ public partial class NetworkController : MonoBehaviour
 
             default:
                 DebugUtils.Log(response.status);
-                error = response.worldUpdateMessage;
+                error = response.Message;
                 break;
         }
 
-        UnblockUI(response.requestUUID, error, response.displayMessage);
+        UnblockUI(response.request, error, response.errorCode);
     }
 
     public bool MakeSetupCall(
@@ -214,7 +214,7 @@ public partial class NetworkController : MonoBehaviour
         c16c146d41794b45014dd2f35d30299e2 = req;
         req.Clear();
 
-        req.SetField("gameId", matchRef.gameId);
+        req.SetField("gameId", matchRef.challengeId1);
         req.SetField("serverId", matchRef.serverId);
         // For a quick duel the encoded team comes from the source team (srcTeamID), while teamId
         // and teamSetup still use the selected team.
@@ -229,7 +229,7 @@ public partial class NetworkController : MonoBehaviour
         // takes shouldRemoveAddedGamesFromList as it stands.
         if (request != null)
         {
-            req.SetField("challengedId", request.targetId);
+            req.SetField("challengedId", request.Id);
             req.SetField("addToList", shouldRemoveAddedGamesFromList);
         }
         if (mode == OnlineGameMode.Blitz)
@@ -252,20 +252,20 @@ public partial class NetworkController : MonoBehaviour
         {
             case 200:
                 GameReference matchReference = new GameReference();
-                matchReference.gameId = response.gameId;
+                matchReference.challengeId1 = response.g;
                 matchReference.name = response.defender;
                 // The opponent's id, as the lobby's references carry it (the chat tells the authors apart by it).
-                if (response.d != null && response.d.opponent != null) matchReference.userId = response.d.opponent.userId;
+                if (response.d != null && response.d.opponent != null) matchReference.userId = response.d.opponent.Id;
                 matchReference.gameDetails = response.d;
                 matchReference.isChallenge = response.isChallenge;
-                matchReference.state = response.state;
+                matchReference.gameState = response.state;
                 matchReference.serverId = response.serverId;
                 matchReference.grf = response.grf;
                 matchReference.queued = response.queued;
                 matchReference.team = response.team;
                 matchReference.message = response.message;
-                matchReference.displayMessage = response.displayMessage;
-                matchReference.worldUpdateMessage = response.worldUpdateMessage;
+                matchReference.displayMessage = response.errorCode;
+                matchReference.worldUpdateMessage = response.Message;
                 matchReference.background_asset = response.background_asset;
                 matchReference.profile_asset = response.profile_asset;
                 matchReference.overlay_asset = response.overlay_asset;
@@ -273,23 +273,23 @@ public partial class NetworkController : MonoBehaviour
                 // The pending request field is cleared only on a successful setup.
                 c16c146d41794b45014dd2f35d30299e2 = null;
 
-                UnblockUI(response.requestUUID);
+                UnblockUI(response.request);
                 Messenger.Broadcast("OnSetup", matchReference);
                 break;
 
             case 406:
-                // displayMessage 10369 unblocks with OnSetupRejected as an extra callback. Any
+                // errorCode 10369 unblocks with OnSetupRejected as an extra callback. Any
                 // other 406 shows the server message only.
-                if (response.displayMessage == 10369)
-                    UnblockUI(response.requestUUID, response.worldUpdateMessage, OnSetupRejected, response.displayMessage);
+                if (response.errorCode == 10369)
+                    UnblockUI(response.request, response.Message, OnSetupRejected, response.errorCode);
                 else
-                    UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                    UnblockUI(response.request, response.Message, response.errorCode);
                 break;
 
             case 500: // Internal server error
             default:
                 DebugUtils.Log(response.status);
-                UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                UnblockUI(response.request, response.Message, response.errorCode);
                 break;
         }
     }
@@ -306,7 +306,7 @@ public partial class NetworkController : MonoBehaviour
         ced4804c3c85759bfbc090bf59d468335 = req;
         req.Clear();
 
-        req.SetField("gameId", targetRef.gameId);
+        req.SetField("gameId", targetRef.challengeId1);
         req.SetField("serverId", targetRef.serverId);
 
         // The cancel result is handled by OnGamesList, so the response is treated as a lobby list.
@@ -334,7 +334,7 @@ public partial class NetworkController : MonoBehaviour
         ced4804c3c85759bfbc090bf59d468335 = req;
         req.Clear();
 
-        req.SetField("gameId", targetRef.gameId);
+        req.SetField("gameId", targetRef.challengeId1);
 
         // onComplete runs after the success handler for any status the server returns, but not
         // when the request itself fails through cleanupFail.
@@ -357,13 +357,13 @@ public partial class NetworkController : MonoBehaviour
         switch (response.status)
         {
             case 200:
-                UnblockUI(response.requestUUID);
+                UnblockUI(response.request);
                 Messenger.Broadcast("OnBlitzCanceled");
                 break;
             case 500: // Internal server error
             default:
                 DebugUtils.Log(response.status);
-                UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                UnblockUI(response.request, response.Message, response.errorCode);
                 break;
         }
     }
@@ -381,7 +381,7 @@ public partial class NetworkController : MonoBehaviour
         Request req = this.gameObject.AddComponent<Request>();
 
         req.Clear();
-        req.SetField("gameId", targetRef.gameId);
+        req.SetField("gameId", targetRef.challengeId1);
 
         req.Post<BlitzPingResponse>(
             BASE_URL + METHOD_BLITZ_ACCEPT,
@@ -396,13 +396,13 @@ public partial class NetworkController : MonoBehaviour
         switch (response.status)
         {
             case 200:
-                UnblockUI(response.requestUUID);
+                UnblockUI(response.request);
                 Messenger.Broadcast("OnBlitzAcceppted");
                 break;
             case 500: // Internal server error
             default:
                 DebugUtils.Log(response.status);
-                UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                UnblockUI(response.request, response.Message, response.errorCode);
                 break;
         }
     }
@@ -416,7 +416,7 @@ public partial class NetworkController : MonoBehaviour
         Request req = this.gameObject.AddComponent<Request>();
 
         req.Clear();
-        req.SetField("gameId", targetRef.gameId);
+        req.SetField("gameId", targetRef.challengeId1);
 
         req.Post<BlitzIndexResponse>(
             BASE_URL + METHOD_BLITZ_PING,
@@ -447,7 +447,7 @@ public partial class NetworkController : MonoBehaviour
             case 500: // Internal server error
             default:
                 DebugUtils.Log(response.status);
-                UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                UnblockUI(response.request, response.Message, response.errorCode);
                 break;
         }
     }
@@ -488,7 +488,7 @@ public partial class NetworkController : MonoBehaviour
         switch (response.status)
         {
             case 200: // Success
-                UnblockUI(response.requestUUID);
+                UnblockUI(response.request);
                 // Remember where the submitted game sat in readyGames before removing it, so the
                 // next ready game can be picked from the same spot.
                 c5cf8fb6cc1daa71c615dce1356679ecb = readyGames.IndexOf(c19cf21b5cefa30155c5f2529382037ec);
@@ -500,16 +500,16 @@ public partial class NetworkController : MonoBehaviour
                     c5cf8fb6cc1daa71c615dce1356679ecb = -1;
                 if (c5cf8fb6cc1daa71c615dce1356679ecb == readyGames.Count)
                     c5cf8fb6cc1daa71c615dce1356679ecb = 0;
-                currentGame.world = response.world;
+                currentGame.ct = response.ct;
                 currentGame.effects = response.effects;
-                currentGame.worldUpdate = response.worldUpdate;
+                currentGame.i = response.i;
                 SubmittedTurnSuccessfull();
                 Messenger.Broadcast("OnTurnSubmitSuccess");
                 break;
 
             case 206:
                 //Success but game is over
-                UnblockUI(response.requestUUID);
+                UnblockUI(response.request);
                 // On a finished game the whole response replaces currentGame, whereas a normal 200
                 // copies only world, effects and worldUpdate.
                 currentGame = response;
@@ -517,7 +517,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
 
             case 406:
-                UnblockUI(response.requestUUID);
+                UnblockUI(response.request);
                 Messenger.Broadcast("OnTurnSubmitedNotAcceptable");
                 // A rejected turn triggers a reload of the current game after the broadcast.
                 EnterGame(Current);
@@ -526,7 +526,7 @@ public partial class NetworkController : MonoBehaviour
             case 401: // Invalid session?
             case 500: // Internal server error
             default:
-                UnblockUI(response.requestUUID, response.worldUpdateMessage, response.displayMessage);
+                UnblockUI(response.request, response.Message, response.errorCode);
                 Messenger.Broadcast("OnTurnSubmitFail");
                 break;
         }

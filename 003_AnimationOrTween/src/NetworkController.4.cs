@@ -26,7 +26,7 @@ public partial class NetworkController : MonoBehaviour
             {
                 string error = string.Empty;
 
-                switch (r.result)
+                switch (r.Code)
                 {
                     case 200:
 
@@ -39,11 +39,11 @@ public partial class NetworkController : MonoBehaviour
                         error = "error_OpponentNotFound";
                         break;
                     default:
-                        error = r.error;
+                        error = r.Message;
                         break;
                 }
 
-                UnblockUI(r.request, error, r.error_code);
+                UnblockUI(r.request, error, r.errorCode);
             }, Request_OnFailure);
 
         return true;
@@ -67,7 +67,7 @@ public partial class NetworkController : MonoBehaviour
             {
                 string error = string.Empty;
 
-                switch (r.result)
+                switch (r.Code)
                 {
                     case 200:
 
@@ -78,12 +78,12 @@ public partial class NetworkController : MonoBehaviour
                         error = "error_OpponentNotFound";
                         break;
                     default:
-                        error = r.error;
+                        error = r.Message;
                         break;
 
                 }
 
-                UnblockUI(r.request, error, r.error_code);
+                UnblockUI(r.request, error, r.errorCode);
             }, Request_OnFailure);
 
         return true;
@@ -97,13 +97,13 @@ public partial class NetworkController : MonoBehaviour
 
         request.ClearSessionArguements();
 
-        request.AddArguement("userId", player.playerId);
+        request.AddArguement("userId", player.Id);
 
         request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_ADD, (r) =>
         {
             string error = string.Empty;
 
-            switch (r.result)
+            switch (r.Code)
             {
                 case 200:
                     // Frees the search slot so a new search can start, then refreshes the list
@@ -113,12 +113,12 @@ public partial class NetworkController : MonoBehaviour
 
                     break;
                 default:
-                    error = r.error;
+                    error = r.Message;
                     break;
 
             }
 
-            UnblockUI(r.request, error, r.error_code);
+            UnblockUI(r.request, error, r.errorCode);
         }, Request_OnFailure);
 
         return true;
@@ -182,7 +182,7 @@ public partial class NetworkController : MonoBehaviour
         {
             string error = string.Empty;
 
-            switch (r.result)
+            switch (r.Code)
             {
                 case 200:
 
@@ -192,12 +192,12 @@ public partial class NetworkController : MonoBehaviour
 
                     break;
                 default:
-                    error = r.error;
+                    error = r.Message;
                     break;
 
             }
 
-            UnblockUI(r.request, error, r.error_code);
+            UnblockUI(r.request, error, r.errorCode);
         }, Request_OnFailure);
 
         return true;
@@ -222,7 +222,7 @@ public partial class NetworkController : MonoBehaviour
         {
             string error = string.Empty;
 
-            switch (r.result)
+            switch (r.Code)
             {
                 case 200:
 
@@ -232,12 +232,12 @@ public partial class NetworkController : MonoBehaviour
 
                     break;
                 default:
-                    error = r.error;
+                    error = r.Message;
                     break;
 
             }
 
-            UnblockUI(r.request, error, r.error_code);
+            UnblockUI(r.request, error, r.errorCode);
         }, Request_OnFailure);
 
         return true;
@@ -262,7 +262,7 @@ public partial class NetworkController : MonoBehaviour
     {
         string error = string.Empty;
 
-        switch (r.result)
+        switch (r.Code)
         {
             case 200:
 
@@ -273,12 +273,12 @@ public partial class NetworkController : MonoBehaviour
                 error = "error_OpponentNotFound";
                 break;
             default:
-                error = r.error;
+                error = r.Message;
                 break;
 
         }
 
-        UnblockUI(r.request, error, r.error_code);
+        UnblockUI(r.request, error, r.errorCode);
     }
 
     public void login_Steam(string id, string oauthToken)
@@ -301,12 +301,12 @@ public partial class NetworkController : MonoBehaviour
     {
         string error = string.Empty;
 
-        switch (r.result)
+        switch (r.Code)
         {
             // A 200 replaces both lists outright. An entry can land in both when accept is 1 and
             // requested is 2.
             case 200:
-                cbb21193b54bcf86d7de895c2811d61dd = r.updateAt;
+                cbb21193b54bcf86d7de895c2811d61dd = r.Zeni;
                 currentFriends.Clear();
                 currentFriendsRequsted.Clear();
                 foreach (var z in r.list)
@@ -334,11 +334,11 @@ public partial class NetworkController : MonoBehaviour
 
                 break;
             default:
-                error = r.error;
+                error = r.Message;
                 break;
         }
 
-        UnblockUI(r.request, error, r.error_code);
+        UnblockUI(r.request, error, r.errorCode);
     }
 
     /// <summary>
@@ -349,10 +349,10 @@ public partial class NetworkController : MonoBehaviour
     {
         string error = string.Empty;
 
-        switch (r.result)
+        switch (r.Code)
         {
             case 200:
-                cbb21193b54bcf86d7de895c2811d61dd = r.updateAt;
+                cbb21193b54bcf86d7de895c2811d61dd = r.Zeni;
                 currentFriends.Clear();
                 foreach (var z in r.list)
                 {
@@ -368,11 +368,11 @@ public partial class NetworkController : MonoBehaviour
 
                 break;
             default:
-                error = r.error;
+                error = r.Message;
                 break;
         }
 
-        UnblockUI(r.request, error, r.error_code);
+        UnblockUI(r.request, error, r.errorCode);
     }
 
     public bool DeleteLobbyFriend(int playerId)
@@ -458,7 +458,7 @@ public partial class NetworkController : MonoBehaviour
         request.AddArguement("userId", PlayerPrefsExt.GetInt("user_id"));
         request.AddArguement("gameId", currentID);
         // currentGame must be non-null here, or this line throws.
-        request.AddArguement("turnNumber", currentGame.turnNumber);
+        request.AddArguement("turnNumber", currentGame.ct);
 
         request.PostSession<GameResponse>(c7fe7b9c4d078f5e4c24754acdec49a10,
             OnEnterInCurrentGame, (c) =>
@@ -476,7 +476,7 @@ public partial class NetworkController : MonoBehaviour
         request.ClearSessionArguements();
         request.AddArguement("userId", PlayerPrefsExt.GetInt("user_id"));
         request.AddArguement("gameId", currentID);
-        request.AddArguement("turnNumber", currentGame.turnNumber);
+        request.AddArguement("turnNumber", currentGame.ct);
 
         // Also claims the poll slot, which stops HideLogo from polling during a turn-ready
         // request.
@@ -520,12 +520,12 @@ public partial class NetworkController : MonoBehaviour
 
         request.PostSession<PreferencesResponse>(BASE_URL + METHOD_UPDATE, (r) =>
         {
-            switch (r.result)
+            switch (r.Code)
             {
                 case 200:
                     IsProfileDirty = false;
                     UpdateTutorialStateProgress(r);
-                    Messenger.Broadcast("OnBalance", r.gold, true);
+                    Messenger.Broadcast("OnBalance", r.BoostersCount, true);
                     break;
 
                 // 401 and 418 are ignored quietly here and need no assert, presumably handled
@@ -578,7 +578,7 @@ public partial class NetworkController : MonoBehaviour
         // Unblocks before dispatch, so the UI is released whatever the result code.
         UnblockUI(r.request);
 
-        switch (r.result)
+        switch (r.Code)
         {
             case 200:
 
@@ -647,7 +647,7 @@ public partial class NetworkController : MonoBehaviour
     /// </summary>
     void OnPreferences(PreferencesResponse response, bool isLogin)
     {
-        switch (response.result)
+        switch (response.Code)
         {
             case 200:
 
@@ -656,9 +656,9 @@ public partial class NetworkController : MonoBehaviour
                 // SyncProfile pushes them up instead.
                 if (PlayerPrefsExt.GetString("updated_at") == string.Empty)
                 {
-                    PlayerPrefsExt.SetInt("avatar_id", response.avatarId);
-                    PlayerPrefsExt.SetInt("color_host", response.colorHost);
-                    PlayerPrefsExt.SetInt("color_guest", response.colorGuest);
+                    PlayerPrefsExt.SetInt("avatar_id", response.availableItem);
+                    PlayerPrefsExt.SetInt("color_host", response.Cash);
+                    PlayerPrefsExt.SetInt("color_guest", response.realCash);
 
                     var stringTutorial = PlayerPrefsExt.GetString("Passed Challenges");
 
@@ -743,7 +743,7 @@ public partial class NetworkController : MonoBehaviour
                 if (!isLogin)
                 {
                     int oldLevel = PlayerPrefsExt.GetInt("level");
-                    int newLevel = response.level;
+                    int newLevel = response.upgradelevel;
 
                     if (newLevel > oldLevel)
                     {
@@ -751,15 +751,15 @@ public partial class NetworkController : MonoBehaviour
                     }
                 }
                 // The level each later answer is compared with.
-                PlayerPrefsExt.SetInt("level", response.level);
+                PlayerPrefsExt.SetInt("level", response.upgradelevel);
 
                 UpdateTutorialStateProgress(response);
 
                 // Stored as the "updatedAt" argument of the next SendPreferences. While it is 0 or
                 // less the argument is left out.
-                c24df368112b9a37f71d28e3f13d03c43 = response.updateAt;
+                c24df368112b9a37f71d28e3f13d03c43 = response.Zeni;
 
-                Messenger.Broadcast("OnBalance", response.gold, true);
+                Messenger.Broadcast("OnBalance", response.BoostersCount, true);
                 Messenger.Broadcast("OnPreferences");
                 // A sync queued earlier runs only after fresh preferences are applied, so the
                 // local values it sends already include the server merge. The flag is cleared so
@@ -775,17 +775,17 @@ public partial class NetworkController : MonoBehaviour
             case 304:
 
                 int userElo = PlayerPrefsExt.GetInt("elo");
-                int responseElo = response.elo;
+                int responseElo = response.eo;
 
                 // Uses the response rank as the default. With no stored rank, only an elo
                 // difference can trigger the update below.
-                int userRank = PlayerPrefsExt.GetInt("rank", response.rank);
-                int responseRank = response.rank;
+                int userRank = PlayerPrefsExt.GetInt("rank", response.gameScore);
+                int responseRank = response.gameScore;
 
                 if (userElo != responseElo || userRank != responseRank)
                 {
-                    PlayerPrefsExt.SetInt("elo", response.elo);
-                    PlayerPrefsExt.SetInt("rank", response.rank);
+                    PlayerPrefsExt.SetInt("elo", response.eo);
+                    PlayerPrefsExt.SetInt("rank", response.gameScore);
                     // Cached leaderboards depend on elo, so every ScoreboardType cache and
                     // timestamp is dropped. A rank-only change keeps them.
                     if (userElo != responseElo)

@@ -14,16 +14,16 @@ public partial class NetworkController : MonoBehaviour
     /// </summary>
     void SavePreferences(PreferencesResponse pr)
     {
-        PlayerPrefsExt.SetInt("rank", pr.rank);
-        PlayerPrefsExt.SetInt("games_won", pr.wins);
-        PlayerPrefsExt.SetInt("games_lost", pr.losses);
+        PlayerPrefsExt.SetInt("rank", pr.gameScore);
+        PlayerPrefsExt.SetInt("games_won", pr.matchmadeRank);
+        PlayerPrefsExt.SetInt("games_lost", pr.gemcount);
         PlayerPrefsExt.SetInt("ads_disable", pr.adFree);
-        PlayerPrefsExt.SetInt("level", pr.level);
+        PlayerPrefsExt.SetInt("level", pr.upgradelevel);
         PlayerPrefsExt.SetInt("next_level", pr.nextLevel);
         PlayerPrefsExt.SetInt("current_level", pr.currentLevel);
         // The stored key "progress_level" takes the value of cl2, not currentLevel.
         PlayerPrefsExt.SetInt("progress_level", pr.cl2);
-        PlayerPrefsExt.SetInt("elo", pr.elo);
+        PlayerPrefsExt.SetInt("elo", pr.eo);
         PlayerPrefsExt.SetInt("cards_per_game_count", pr.cardsPerGame);
         PlayerPrefsExt.SetInt("iap", pr.iap);
         PlayerPrefsExt.SetInt("games_started", pr.gamesStarted);
@@ -190,12 +190,12 @@ public partial class NetworkController : MonoBehaviour
     void auth_fb_response(AuthResponse response)
     {
         string cleanReason = string.Empty;
-        switch (response.code)
+        switch (response.errorCode)
         {
             case 200:
                 {
 
-                    UnblockUI(response.caller);
+                    UnblockUI(response.request);
 
                     // An existing user signing in through SSO gets the merge form, prefilled with
                     // the email the server returned, instead of being signed in directly.
@@ -224,19 +224,19 @@ public partial class NetworkController : MonoBehaviour
             case 409:
                 // For a 409, the overlay is released and the plugin signs out only when the merge
                 // code is 10175. With any other merge code the overlay stays blocked.
-                if (response.facebookMergeResponseCode == 10175)
+                if (response.errorCode == 10175)
                 {
-                    cleanReason = response.exceptionMessage;
-                    UnblockUI(response.caller, cleanReason,
-                        response.facebookMergeResponseCode);
+                    cleanReason = response.Message;
+                    UnblockUI(response.request, cleanReason,
+                        response.errorCode);
                     Messenger.Broadcast("OnPluginFBLogout");
                 }
                 break;
             default:
                 {
 
-                    cleanReason = response.exceptionMessage;
-                    UnblockUI(response.caller, cleanReason);
+                    cleanReason = response.Message;
+                    UnblockUI(response.request, cleanReason);
                     DebugUtils.LogError(response);
                     Messenger.Broadcast("OnPluginFBLogout");
                 }
@@ -277,7 +277,7 @@ public partial class NetworkController : MonoBehaviour
     }
     void Postbuffin(IndexResponse result)
     {
-        UnblockUI(result.caller);
+        UnblockUI(result.request);
         if (result.code == 200)
         {
 
@@ -301,7 +301,7 @@ public partial class NetworkController : MonoBehaviour
     }
     void GenericResponse(IndexResponse result)
     {
-        UnblockUI(result.caller);
+        UnblockUI(result.request);
         if (result.code == 200)
         {
 
@@ -387,13 +387,13 @@ public partial class NetworkController : MonoBehaviour
                 break;
 
             default:
-                cleanReason = response.exceptionMessage;
+                cleanReason = response.Message;
                 break;
         }
 
         // The overlay is always released, with the error text only when the code is not 200.
-        UnblockUI(response.caller, cleanReason,
-            response.facebookMergeResponseCode);
+        UnblockUI(response.request, cleanReason,
+            response.errorCode);
 
 
 
@@ -433,7 +433,7 @@ public partial class NetworkController : MonoBehaviour
                 {
 
                     currentRanks = response;
-                    Messenger.Broadcast<int>("OnRanks", response.updatedAt);
+                    Messenger.Broadcast<int>("OnRanks", response.upgradeRank);
 
                 }
                 break;
@@ -443,12 +443,12 @@ public partial class NetworkController : MonoBehaviour
 
                 break;
             default:
-                cleanReason = response.exceptionMessage;
+                cleanReason = response.Message;
                 break;
         }
 
-        UnblockUI(response.caller, cleanReason,
-            response.facebookMergeResponseCode);
+        UnblockUI(response.request, cleanReason,
+            response.errorCode);
 
     }
     public void Trophies()
@@ -480,12 +480,12 @@ public partial class NetworkController : MonoBehaviour
                 break;
 
             default:
-                cleanReason = response.exceptionMessage;
+                cleanReason = response.Message;
                 break;
         }
 
-        UnblockUI(response.caller, cleanReason,
-            response.facebookMergeResponseCode);
+        UnblockUI(response.request, cleanReason,
+            response.errorCode);
 
     }
     public void DailyQuests(int updatedAt, string reason, Callback success)
@@ -528,12 +528,12 @@ public partial class NetworkController : MonoBehaviour
                 break;
 
             default:
-                cleanReason = dqq.exceptionMessage;
+                cleanReason = dqq.Message;
                 break;
         }
 
-        UnblockUI(dqq.caller, cleanReason,
-            dqq.facebookMergeResponseCode);
+        UnblockUI(dqq.request, cleanReason,
+            dqq.errorCode);
     }
     void DailyQuestsLoginResponse(DailyQuestsResponse dqq)
     {
@@ -549,11 +549,11 @@ public partial class NetworkController : MonoBehaviour
                 break;
 
             default:
-                cleanReason = dqq.exceptionMessage;
+                cleanReason = dqq.Message;
                 break;
         }
 
-        UnblockUI(dqq.caller, cleanReason,
-            dqq.facebookMergeResponseCode);
+        UnblockUI(dqq.request, cleanReason,
+            dqq.errorCode);
     }
 }

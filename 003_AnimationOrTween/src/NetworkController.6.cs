@@ -206,7 +206,7 @@ public partial class NetworkController : MonoBehaviour
 		case 200:
 			// A 200 reply whose card is not in ExtraCardsConfig is shown as a failed craft, and no
 			// card is added.
-			if( ExtraCardsConfig.Instance.GetByID(response.card) == null )
+			if( ExtraCardsConfig.Instance.GetByID(response.key) == null )
 			{
 				_toast = "error_CraftFailed";
 				
@@ -222,13 +222,13 @@ public partial class NetworkController : MonoBehaviour
 			}
 			break;
 		case 500:
-			_toast = response.data;
+			_toast = response.Message;
 			
 			// On 500 the response contents go to the unblock call along with the toast text.
-			UnblockUI(response.request, _toast, response.contents);
+			UnblockUI(response.request, _toast, response.errorCode);
 			break;
 		default:
-			_toast = response.data;
+			_toast = response.Message;
 			
 			UnblockUI(response.request, _toast);
 			break;
@@ -268,9 +268,9 @@ public partial class NetworkController : MonoBehaviour
 			Messenger.Broadcast<GameReference>("OnBlitzIndexNotModified", response.blitz);
 			break;
 		default:
-			_toast = response.data;
+			_toast = response.Message;
 			
-			UnblockUI(response.request, _toast, response.contents);
+			UnblockUI(response.request, _toast, response.errorCode);
 			break;
 		}
 	}
@@ -295,9 +295,9 @@ public partial class NetworkController : MonoBehaviour
 			
 			break;
 		default:
-			_toast = response.data;
+			_toast = response.Message;
 			
-			UnblockUI(response.request, _toast, response.contents);
+			UnblockUI(response.request, _toast, response.errorCode);
 			break;
 		}
 	}
@@ -343,7 +343,7 @@ public partial class NetworkController : MonoBehaviour
 		// menu.
 		if( SceneLoader.IsGameLoaded() )
 		{
-			builder.AppendLine("-ID:" + ce73f94744427d5c896984c8d4ade0bed.Current.id);
+			builder.AppendLine("-ID:" + ce73f94744427d5c896984c8d4ade0bed.Current.challengeId1);
 			builder.AppendLine("-Turn:" + ce73f94744427d5c896984c8d4ade0bed.Current.challengeId2);
 			builder.AppendLine("-Mode:" + GameController.gameMode.ToString());
 			builder.AppendLine("-Online Mode:" + GameController.onlineGameMode.ToString());
@@ -460,20 +460,20 @@ public partial class NetworkController : MonoBehaviour
 		if(response.status == 200)
 		{
 			// The counters are set before the broadcast so that listeners read the new values.
-			Instance.TotalCountYourTurnGames = response.totalTurnGames;
-			Instance.TotalCountYourFriendRequests = response.totalPendingFriends;
+			Instance.TotalCountYourTurnGames = response.isFightActive;
+			Instance.TotalCountYourFriendRequests = response.placeholder;
 			
 			// The secret is passed in to read the news, and only after that is it handed to
 			// NotificationReadSecretKey.
-			Instance.TotalCountYourNotifications = News.Instance.DeserializeNews(response.news, response.secret);
-			News.Instance.NotificationReadSecretKey(response.secret);
+			Instance.TotalCountYourNotifications = News.Instance.DeserializeNews(response.news, response.packId);
+			News.Instance.NotificationReadSecretKey(response.packId);
 			
 			Messenger.Broadcast("OnIndicatorsUpdate");
 			
 			// The active-blitz event is sent only when the reply includes a blitz.
-			if( response.blitz != null )
+			if( response.guildFightData != null )
 			{
-				Messenger.Broadcast<GameReference>("OnUserHasActiveBlitz", response.blitz);
+				Messenger.Broadcast<GameReference>("OnUserHasActiveBlitz", response.guildFightData);
 			}
 		}
 	}

@@ -587,9 +587,9 @@ public partial class NetworkController : MonoBehaviour
 	private void OnConnectionSuccess(AuthResponse iResponse)
 	{
 		// An empty authtoken removes the stored value, so a stale token is never reused.
-		if (!string.IsNullOrEmpty(iResponse.authtoken))
+		if (!string.IsNullOrEmpty(iResponse.authToken))
 		{
-			PlayerPrefsExt.SetString("authtoken", iResponse.authtoken);
+			PlayerPrefsExt.SetString("authtoken", iResponse.authToken);
 		}
 		else
 		{
@@ -617,14 +617,14 @@ public partial class NetworkController : MonoBehaviour
 					// preferences polling is left as it is. The external page script takes over
 					// the sign-in.
 					_IsAuthenticated = false;
-					UnblockUI(iResponse.Request);	
+					UnblockUI(iResponse.request);	
 					Application.ExternalCall("fbConnect", new object[]{true});	
 					return;
 				}
 				else if (Platform.IsKongregate() && !Application.isEditor)
 				{
 					_IsAuthenticated = false;
-					UnblockUI(iResponse.Request);
+					UnblockUI(iResponse.request);
 					Application.ExternalCall("kgConnect", new object[]{true});
 					return;
 				}
@@ -637,7 +637,7 @@ public partial class NetworkController : MonoBehaviour
 					// relogin.
 					if (!IsAuthenticated)
 					{
-						UnblockUI(iResponse.Request);
+						UnblockUI(iResponse.request);
 						Messenger.Broadcast("ShowTutorialPopup");
 						return;
 					}
@@ -655,9 +655,9 @@ public partial class NetworkController : MonoBehaviour
 				break;
 		}
 		
-		// ShowCode is passed through as the message code. networkMessage stays empty for the
+		// errorCode is passed through as the message code. networkMessage stays empty for the
 		// handled codes, so those cases unblock without a popup.
-		UnblockUI(iResponse.Request, networkMessage, iResponse.ShowCode);
+		UnblockUI(iResponse.request, networkMessage, iResponse.errorCode);
 	}
 
 	public void Login(LoginForm form)
@@ -1091,7 +1091,7 @@ public partial class NetworkController : MonoBehaviour
 		request.AddParam("userID", userId);
 		request.Post<PreferencesResponse>(BASE_URL + METHOD_USER_INFO, delegate(PreferencesResponse response) {
 			UnblockUI(response.request);
-			if (response.result == 200 && saveOwn && userId == 0)
+			if (response.Code == 200 && saveOwn && userId == 0)
 				SavePreferences(response);
 			if (onLoaded != null)
 				onLoaded();
@@ -1137,7 +1137,7 @@ public partial class NetworkController : MonoBehaviour
 
 	public void GetUserStatsByIDAsync(PreferencesResponse player)
 	{
-		OnShowPlayerProfile(player.playerId);
+		OnShowPlayerProfile(player.Id);
 	}
 
 	public void ShowPopupProfileByUID(int userId)
@@ -1243,7 +1243,7 @@ public partial class NetworkController : MonoBehaviour
 		c16c146d41794b45014dd2f35d30299e2 = request;
 		request.AddArguement("userId", PlayerPrefsExt.GetInt("user_id"));
 		request.AddArguement("gameId", currentID);
-		request.AddArguement("turnNumber", currentGame.turnNumber);
+		request.AddArguement("turnNumber", currentGame.ct);
 		request.PostSession<GameResponse>(c7fe7b9c4d078f5e4c24754acdec49a10, delegate(GameResponse response) {
 			UnblockUI(response.request);
 			OnEnterInCurrentGame(response);
@@ -1345,7 +1345,7 @@ public partial class NetworkController : MonoBehaviour
 
 	public void DeclineBlitzGame(GameReference game)
 	{
-		RejectBlitz(game.gameId);
+		RejectBlitz(game.challengeId1);
 	}
 
 	public void SendRecuseBlitzMatch(int gameId)

@@ -8,7 +8,7 @@ public class NicknamesController : MonoBehaviour
 	{
 		// Challenge and Tutorial show a localized "you" instead of the stored username.
 		if (GameController.gameMode == GameMode.HotSeat)
-			return HotSeatController.Instance.currentHotSeatData.firstPlayerNickname;
+			return HotSeatController.Instance.currentHotSeatData.gameName;
 		else if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
 			return Localization.Localize ("const_You");
 		else
@@ -20,9 +20,9 @@ public class NicknamesController : MonoBehaviour
 		// Online uses the opponent name only while a game exists; otherwise it falls through to
 		// the generic enemy label.
 		if (GameController.gameMode == GameMode.Online && NetworkController.Instance.currentGame != null)
-			return NetworkController.Instance.Current.opponentNickname;
+			return NetworkController.Instance.Current.name;
 		else if (GameController.gameMode == GameMode.HotSeat)
-			return HotSeatController.Instance.currentHotSeatData.secondPlayerNickname;
+			return HotSeatController.Instance.currentHotSeatData.opponentName;
 		else
 			return Localization.Localize ("const_Enemy");
 	}

@@ -31,8 +31,8 @@ public class OnlineGameData
 	public void CopyMultiplayer()
 	{
 		opponentID = NetworkController.Instance.currentID;
-		opponentTeam = NetworkController.Instance.currentGame.opponentTeam;
-		myTeam = NetworkController.Instance.currentGame.myTeam;
+		opponentTeam = NetworkController.Instance.currentGame.opponentTeamId;
+		myTeam = NetworkController.Instance.currentGame.myTeamId;
 		version = NetworkController.Instance.currentGame.version;
 		isServerChange = false;
 	}
@@ -44,7 +44,7 @@ public class OnlineGameData
 	public bool IsGameChanged()
 	{
 		return GameController.IsOnlineGame()
-			&& (NetworkController.Instance.currentGame.opponentTeam - opponentTeam > 1
+			&& (NetworkController.Instance.currentGame.opponentTeamId - opponentTeam > 1
 				|| GameController.onlineGameMode == OnlineGameMode.Blitz && IsOverTimeout());
 	}
 
@@ -60,10 +60,10 @@ public class OnlineGameData
 	{
 		CopyMultiplayer();
 		GameResponse game = NetworkController.Instance.currentGame;
-		turnNumber = game.turnNumber;
-		myTurnNumber = game.myTurnNumber;
+		turnNumber = game.ct;
+		myTurnNumber = game.mn;
 		winner = game.winner;
-		currentPlayer = game.myTurnNumber != 0 ? NetworkController.Instance.currentID : -1;
+		currentPlayer = game.mn != 0 ? NetworkController.Instance.currentID : -1;
 		needRefresh = false;
 	}
 

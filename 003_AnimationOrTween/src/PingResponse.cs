@@ -11,10 +11,6 @@ public class PingResponse : CommonResponse
         public string g;
         public int n;
 
-        // The names the chat reads: the game ("g") and the count of unread messages ("cn").
-        public string indexGame { get { return g; } }
-        public int countMessagesForCoPlayer { get { return n; } }
-
         public masPing()
         {}
 

@@ -21,19 +21,19 @@ public class PlayerProfileInfo : MonoBehaviour
     {
         this.profile = profile;
 
-        username.text = this.profile.first_name ?? string.Empty;
-        elo.text = this.profile.score_ranked.ToString();
-        level.text = this.profile.level.ToString();
+        username.text = this.profile.Name ?? string.Empty;
+        elo.text = this.profile.eo.ToString();
+        level.text = this.profile.upgradelevel.ToString();
         if (rankName != null)
         {
-            rankName.text = Localization.Localize("rank.name_" + this.profile.score_ranked_rank);
+            rankName.text = Localization.Localize("rank.name_" + this.profile.gameScore);
         }
 
         if (rankBigSprite != null)
         {
             // The rank number picks the texture, so every rank value sent needs a matching
             // "Ranks/rank_N" asset.
-            rankBigSprite.mainTexture = ResourcesHelper.GetAtlasTexture("Ranks/rank_" + this.profile.score_ranked_rank) as Texture2D;
+            rankBigSprite.mainTexture = ResourcesHelper.GetAtlasTexture("Ranks/rank_" + this.profile.gameScore) as Texture2D;
             // A material is made only when none is set, so an assigned shared material is kept and
             // reused.
             if (rankBigSprite.material == null)
@@ -44,10 +44,10 @@ public class PlayerProfileInfo : MonoBehaviour
             }
         }
 
-        wins.text = this.profile.total_wins.ToString();
-        looses.text = this.profile.total_loses.ToString();
+        wins.text = this.profile.matchmadeRank.ToString();
+        looses.text = this.profile.gemcount.ToString();
 
-        avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.profile.avatar_id).icon;
+        avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.profile.availableItem).icon;
         if (avatar.material == null)
         {
             Material material = new Material(avatar.shader);
@@ -56,9 +56,9 @@ public class PlayerProfileInfo : MonoBehaviour
         }
         // A team id of 0 means no team was chosen, so the avatar falls back to the first team's
         // colour.
-        if (this.profile.ea_team_id != 0)
+        if (this.profile.Cash != 0)
         {
-            avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(this.profile.ea_team_id));
+            avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(this.profile.Cash));
         }
         else
         {

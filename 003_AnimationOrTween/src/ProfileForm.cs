@@ -250,8 +250,8 @@ public partial class ProfileForm : MonoBehaviour
 		buttonDailyQuests.startEvent=false;
 		buttonDailyQuests.isChecked = true;
 		buttonDailyQuests.startEvent=true;
-		lastUpdateDailyQuest = dailyQuestData.serverTime;
-		timerForDailyQuest.StartTime = dailyQuestData.expireTime;
+		lastUpdateDailyQuest = dailyQuestData.seed;
+		timerForDailyQuest.StartTime = dailyQuestData.timeToUpdate;
 		// When the timer runs out, quests are requested again, which restarts this cycle.
 		timerForDailyQuest.timeoutCallback = SM_ShowTabDailyTabs;
 		if (dailyQuestData.status == 200){

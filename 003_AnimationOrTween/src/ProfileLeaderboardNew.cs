@@ -17,10 +17,10 @@ public class ProfileLeaderboardNew : MonoBehaviour
         this.profile = profile;
 
         // Rank 0 marks a player outside the ranking, so only "#" is shown.
-        position.text = this.profile.rank == 0 ? "#" : this.profile.rank.ToString();
-        username.text = this.profile.first_name ?? string.Empty;
-        elo.text = this.profile.score_ranked.ToString();
-        level.text = this.profile.level.ToString();
+        position.text = this.profile.Rank == 0 ? "#" : this.profile.Rank.ToString();
+        username.text = this.profile.Name ?? string.Empty;
+        elo.text = this.profile.eo.ToString();
+        level.text = this.profile.levels.ToString();
         if (rankName != null)
         {
             rankName.text = Localization.Localize("rank.name_" + this.profile.score_ranked_rank);

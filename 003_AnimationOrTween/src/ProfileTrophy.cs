@@ -44,7 +44,7 @@ public class ProfileTrophy : MonoBehaviour
             titleLabel.text = Localization.Localize(titleSecret);
         }else
         {
-            titleLabel.text = Localization.Localize(trophy.locTitle);
+            titleLabel.text = Localization.Localize(trophy.title);
         }
     }
     
@@ -55,18 +55,18 @@ public class ProfileTrophy : MonoBehaviour
     {
         // The trophy is fetched again by uid so the state shown is the controller's current one,
         // not the copy passed in.
-        trophy = UserController.Instance.GetTropyDetailsById(trophy.uid);
+        trophy = UserController.Instance.GetTropyDetailsById(trophy.code);
         trophyState = trophy.state;
         // State 0 is locked and gray, 1 earned and in colour, 2 secret with a placeholder icon;
         // other values leave the icon unchanged.
         switch (trophyState)
         {
             case 0:
-                ResourcesHelper.LoadTextureAsuncAndAddToTransfrom(iconTexture, trophy.icon);
+                ResourcesHelper.LoadTextureAsuncAndAddToTransfrom(iconTexture, trophy.image);
                 iconTexture.shader = grayScaleShader;
                 break;
             case 1:
-                ResourcesHelper.LoadTextureAsuncAndAddToTransfrom(iconTexture, trophy.icon);
+                ResourcesHelper.LoadTextureAsuncAndAddToTransfrom(iconTexture, trophy.image);
                 iconTexture.shader = normalShader;
                 break;
             case 2:

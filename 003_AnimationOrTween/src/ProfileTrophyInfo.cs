@@ -49,8 +49,8 @@ public class ProfileTrophyInfo : Popup
         {
             progress.parent.gameObject.SetActive(true);
 
-            // total_count must not be zero, or the decimal division throws.
-            decimal percentage = ((decimal)trophy.progress) / ((decimal)trophy.total_count);
+            // ProgressPoints must not be zero, or the decimal division throws.
+            decimal percentage = ((decimal)trophy.progress) / ((decimal)trophy.ProgressPoints);
             // A locked trophy never shows 100%: e.g. 10 of 10 gives 0.99, shown as 99%.
             if (percentage >= 1) // prevent to say user complete trophy when trophy state = 0
             {
@@ -75,11 +75,11 @@ public class ProfileTrophyInfo : Popup
         switch (trophy.state)
         {
             case 0:
-                ResourcesHelper.LoadTextureAsuncAndAddToTransfrom(iconTexture, trophy.icon);
+                ResourcesHelper.LoadTextureAsuncAndAddToTransfrom(iconTexture, trophy.image);
                 iconTexture.shader = grayScaleShader;
                 break;
             case 1:
-                ResourcesHelper.LoadTextureAsuncAndAddToTransfrom(iconTexture, trophy.icon);
+                ResourcesHelper.LoadTextureAsuncAndAddToTransfrom(iconTexture, trophy.image);
                 iconTexture.shader = normalShader;
                 break;
             case 2:
@@ -94,11 +94,11 @@ public class ProfileTrophyInfo : Popup
 
     public void RefreshRewards()
     {
-        if (trophy.GetRewards() == null)
+        if (trophy.asRewardArray() == null)
         {
             return;
         }
-        Reward[] rewards = trophy.GetRewards();
+        Reward[] rewards = trophy.asRewardArray();
         // This empty object is created only to give the variable a value, and each reward replaces
         // it.
         GameObject prefab = new GameObject();
@@ -108,27 +108,27 @@ public class ProfileTrophyInfo : Popup
             // Counted before the skip, so names follow the reward's index, e.g. "reward3" even
             // when the second was skipped.
             rewardIterator++;
-            if (reward.card == null)
+            if (reward.rewardItem == null)
             {
                 continue;
             }
-            if (reward.card.productID == ShopController.ProductIDs.BalanceOneCoin)
+            if (reward.rewardItem.productID == ShopController.ProductIDs.BalanceOneCoin)
             {
 
                 prefab = (GameObject)Instantiate(rewardCurrency);
 
                 prefab.transform.Find("Icon").GetComponent<UISprite>().spriteName = "ea_coins_pack1";
-                prefab.GetComponentInChildren<UILabel>().text = reward.count.ToString();
+                prefab.GetComponentInChildren<UILabel>().text = reward.Amount.ToString();
 
                 prefab.transform.parent = grid.transform;
                 prefab.transform.localPosition = Vector3.zero;
                 prefab.name = "reward" + rewardIterator;
             }
-            else if (reward.card.productID == ShopController.ProductIDs.BalanceOneCrystal)
+            else if (reward.rewardItem.productID == ShopController.ProductIDs.BalanceOneCrystal)
             {
                 prefab = (GameObject)Instantiate(rewardCurrency);
                 prefab.transform.Find("Icon").GetComponent<UISprite>().spriteName = "ea_crystals_pack1";
-                prefab.GetComponentInChildren<UILabel>().text = reward.count.ToString();
+                prefab.GetComponentInChildren<UILabel>().text = reward.Amount.ToString();
                 prefab.transform.parent = grid.transform;
                 prefab.transform.localPosition = Vector3.zero;
                 prefab.name = "reward" + rewardIterator;
@@ -138,7 +138,7 @@ public class ProfileTrophyInfo : Popup
 
                 // The id is looked up first as an extra card, then as an avatar; a match for
                 // neither shows nothing.
-                string id = reward.card.sku;
+                string id = reward.rewardItem.sku;
                 //check if extra card
                 ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(id);
                 if (extraCardConfig != null)
@@ -149,9 +149,9 @@ public class ProfileTrophyInfo : Popup
 
                     string quantity = string.Empty;
                     // A count suffix is added only above one, e.g. 3 gives " x3".
-                    if (reward.count > 1)
+                    if (reward.Amount > 1)
                     {
-                        quantity = " x" + reward.count;
+                        quantity = " x" + reward.Amount;
                     }
                     prefab.GetComponentInChildren<UILabel>().text = Localization.Localize(extraCardConfig.locTitle) + quantity;
 
@@ -170,9 +170,9 @@ public class ProfileTrophyInfo : Popup
                         prefab.transform.Find("Icon").GetComponent<UISprite>().spriteName = avatar.icon.Split(':')[1];
 
                         string quantity = string.Empty;
-                        if (reward.count > 1)
+                        if (reward.Amount > 1)
                         {
-                            quantity = " x" + reward.count;
+                            quantity = " x" + reward.Amount;
                         }
                         prefab.GetComponentInChildren<UILabel>().text = Localization.Localize(avatar.locTitle) + quantity;
 
@@ -198,7 +198,7 @@ public class ProfileTrophyInfo : Popup
         }
         else
         {
-            title.text = Localization.Localize(trophy.locTitle);
+            title.text = Localization.Localize(trophy.title);
             description.text = Localization.Localize(trophy.description);
         }
     }

@@ -84,8 +84,8 @@ public class RankColumn : MonoBehaviour
 
    public void ChangeRange()
    {
-      int[] rankCollection = NetworkController.Instance.currentRanks.rankRange;
-      // Bounds come from neighbouring entries: rankMin is rankRange[rankID - 1] and rankMax is
+      int[] rankCollection = NetworkController.Instance.currentRanks.levelRanks;
+      // Bounds come from neighbouring entries: rankMin is levelRanks[rankID - 1] and rankMax is
       // rankRange[rankID], and out-of-range indexes give 0. With rankRange {0, 100, 250} and
       // rankID 1, the range is 0 to 100.
       rankMin = rankID - 1 < 0 || rankID - 1 >= rankCollection.Length ? 0 : rankCollection[rankID - 1];

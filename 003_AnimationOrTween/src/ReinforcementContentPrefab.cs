@@ -339,13 +339,13 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 				return;
 			}
 			
-			var opponentInfo = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatarUID);
+			var opponentInfo = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem);
 			var myInfo = AvatarsConfig.Instance.CurrentPlayerInfo_1(); 
-			var opponentColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.teamColorUID);
+			var opponentColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.Cash);
 			var myColor = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 			if (team == Team.TEAM_1)
 			{
-				if(NetworkController.Instance.Current.teamColorUID == 0)
+				if(NetworkController.Instance.Current.toPlayer.Cash == 0)
 					opponentColor = TeamHelper.GetTeamColor(Team.TEAM_1);
 				mainTexture = NetworkController.Instance.currentGame.hasFlag ? myInfo.avatarTexture : opponentInfo.avatarTexture;
 				var teamColor = NetworkController.Instance.currentGame.hasFlag ? myColor : opponentColor;
@@ -353,7 +353,7 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 			}
 			else if (team == Team.TEAM_2)
 			{
-				if(NetworkController.Instance.Current.teamColorUID == 0)
+				if(NetworkController.Instance.Current.toPlayer.Cash == 0)
 					opponentColor = TeamHelper.GetTeamColor(Team.TEAM_2);
 				mainTexture = NetworkController.Instance.currentGame.hasFlag ? opponentInfo.avatarTexture : myInfo.avatarTexture;
 				var teamColor = NetworkController.Instance.currentGame.hasFlag ? opponentColor : myColor;

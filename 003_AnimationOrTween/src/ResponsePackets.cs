@@ -73,49 +73,8 @@ public class PreferencesResponse : CommonResponse
     public bool blitz;
     public string facebookId;
 
-    // The names the handlers read for the values above.
-    public int playerId { get { return Id; } set { Id = value; } }
-    public int userId { get { return Id; } }
-    public int uid { get { return Id; } }
-    public int targetId { get { return Id; } }
-    public string username { get { return Name; } }
-    public string nickname { get { return Name; } }
-    public string NickName { get { return Name; } }
-    public string nickName { get { return Name; } }
     public string c059fc586a93445623241be9997284236 { get { return Name; } }
-    public string first_name { get { return Name; } }
-    public string first { get { return Name; } }
-    public int rank { get { return gameScore; } }
-    public int score_ranked_rank { get { return gameScore; } }
-    public int wins { get { return matchmadeRank; } }
-    public int gamesWon { get { return matchmadeRank; } }
-    public int total_wins { get { return matchmadeRank; } }
-    public int losses { get { return gemcount; } }
-    public int gamesLost { get { return gemcount; } }
-    public int total_loses { get { return gemcount; } }
-    public int avatarId { get { return availableItem; } }
-    public int avatar_id { get { return availableItem; } }
-    public int avatarid { get { return availableItem; } }
-    public int avatarUid { get { return availableItem; } }
-    public int pictureId { get { return availableItem; } }
-    public int colorHost { get { return Cash; } }
-    public int teamColor { get { return Cash; } }
-    public int teamid { get { return Cash; } }
-    public int ea_team_id { get { return Cash; } }
-    public int colorSchemeUid { get { return Cash; } }
-    public int colorGuest { get { return realCash; } }
-    public int elo { get { return eo; } }
-    public int score_ranked { get { return eo; } }
-    public int level { get { return upgradelevel; } }
-    public int buildLevel { get { return upgradelevel; } }
-    public int gold { get { return BoostersCount; } }
-    public int balance { get { return BoostersCount; } }
-    public int updateAt { get { return Zeni; } }
     public PreferencesResponse[] list { get { return Users ?? new PreferencesResponse[0]; } }
-    public int isFriend { get { return accept; } }
-    public int friendRequest { get { return requested; } }
-    public bool isBlitzAvailable { get { return blitz; } }
-    public string fbId { get { return facebookId; } }
 
     public PreferencesResponse() { }
     public PreferencesResponse(Hashtable json) : base(json) { }
@@ -299,8 +258,6 @@ public class RanksResponse : CommonResponse
     public int[] levelRanks = null;
     public int upgradeRank = 0;
     // The ranks' version ("z"), sent back as updatedAt.
-    public int updatedAt { get { return upgradeRank; } }
-    public int[] rankRange { get { return levelRanks; } }
     public RanksResponse() : base() { }
     public override void FromJson(Hashtable json)
     {
@@ -337,13 +294,7 @@ public class UserScoreboard : JsonInterface
     // Read by its long name: the player's rank class (the rank's name and badge).
     public int score_ranked_rank;
 
-    // The names the leaderboard rows read: the position ("rk"), the name ("n"), the elo ("eo"), the
-    // level ("ul") and the player, as a profile to open ("u").
-    public int rank { get { return Rank; } }
-    public string first_name { get { return Name; } }
-    public int score_ranked { get { return eo; } }
-    public int level { get { return levels; } }
-    public PreferencesResponse src_prefs { get { return new PreferencesResponse { playerId = id }; } }
+    public PreferencesResponse src_prefs { get { return new PreferencesResponse { Id = id }; } }
     public UserScoreboard() { }
     public UserScoreboard(Hashtable json) : base(json) { }
     public override void FromJson(Hashtable json)
@@ -398,8 +349,6 @@ public class ScoreboardResponse : CommonResponse
 {
     public UserScoreboard userdata;
     public UserScoreboard[] playerlist;
-    // The names the leaderboard reads: the player's own row ("ur") and the rows ("ls").
-    public UserScoreboard CurrentUserScore { get { return userdata; } }
     public UserScoreboard[] Scores { get { return playerlist ?? new UserScoreboard[0]; } }
     public ScoreboardResponse() : base() { }
     public override void FromJson(Hashtable json)
@@ -508,16 +457,7 @@ public class ShopResponse : CommonResponse
     public int activeBlockRequest;
     public bool clearBlocker;
 
-    // The names the shop reads for the values above: the status ("c"), message ("m") and error
-    // number ("e"), the products ("pd"), the balance ("t"), the player's cards ("sm") and the extra
-    // cards a match allows ("ug").
-    public int serverResponse { get { return Code; } }
-    public string serverStatus { get { return Message; } }
-    public int errorId { get { return errorCode; } }
-    public Product[] products { get { return shopInfos; } }
-    public int balance { get { return CashAvailable; } }
     public CardProfile[] summary { get { return cards ?? new CardProfile[0]; } }
-    public int allowedExtraCardsQuantity { get { return numProducts; } }
 
     public ShopResponse() : base() { }
     public ShopResponse(Hashtable json) : base(json) { }
@@ -649,12 +589,6 @@ public class SocketConfigResponse : CommonResponse
     public string Host;
     public int InteractionToken;
     public int Policy = 0;
-    // The names the push channel's setup reads: the XMPP host ("host"), its port ("it") and the
-    // secure port ("policy").
-    public string server_name { get { return Host; } }
-    public string server_ip { get { return Host; } }
-    public int port { get { return InteractionToken; } }
-    public int secure_port { get { return Policy; } }
     public SocketConfigResponse() : base() { }
     public override void FromJson(Hashtable json)
     {
@@ -692,9 +626,6 @@ public class Reward : JsonInterface
     /// Amount that you need to earn this object 
     /// </summary>
     public int Amount;
-    // The names the trophy screen reads: the product won and how many.
-    public Product card { get { return rewardItem; } }
-    public int count { get { return Amount; } }
     public Reward() { }
     /// <summary>
     /// Deserializes into a Reward Objecdt
@@ -728,18 +659,6 @@ public class TrophyDetails : JsonInterface
     public int statistic;
     public bool accessAvailable = true;
 
-    // The names the screens read for the values below: the code, title and image, the state
-    // (1: completed), the progress and the progress needed.
-    public string trophyID { get { return code; } }
-    public string uid { get { return code; } }
-    public string Name { get { return code; } }
-    public string locTitle { get { return title; } }
-    public string icon { get { return image; } }
-    public int Completed { get { return state; } }
-    public int currentScore { get { return progress; } }
-    public int maxScore { get { return ProgressPoints; } }
-    public int total_count { get { return ProgressPoints; } }
-    public Reward[] GetRewards() { return asRewardArray(); }
     /// <summary>
     /// String Code for you to identify this trophy
     /// </summary>
@@ -915,13 +834,7 @@ public class UserPendingResponse : CommonResponse
     public int packId = 0;
     public GameReference guildFightData = null;
     public System.Collections.ArrayList availablePacks = null;
-    // The names the handler reads: the games waiting for this player ("gs"), the friend requests
-    // ("fd"), the player's running blitz ("bm"), the news ("br") and their read key ("ns").
-    public int totalTurnGames { get { return isFightActive; } }
-    public int totalPendingFriends { get { return placeholder; } }
-    public GameReference blitz { get { return guildFightData; } }
     public ArrayList news { get { return availablePacks ?? new ArrayList(); } }
-    public int secret { get { return packId; } }
     public UserPendingResponse() : base() { }
     public override void FromJson(Hashtable json)
     {

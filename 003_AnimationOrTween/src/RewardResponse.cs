@@ -185,13 +185,6 @@ public class PlayerReward : JsonInterface {
     public string m;
     public DailyLootbox dl;
 
-    // The names the game response reads for the sections above.
-    public System.Collections.ArrayList pp { get { return playerPoints; } }
-    public System.Collections.ArrayList op { get { return opponentPoints; } }
-    public RewardElo e { get { return rewardElo; } }
-    public RewardExpirience x { get { return rewardExperience; } }
-    public System.Collections.Hashtable tr { get { return awards; } }
-
     public class DailyLootbox : JsonInterface {
         public int c;
         public override void FromJson( Hashtable json ) {

@@ -190,33 +190,33 @@ public class SetupForm : MonoBehaviour
 		// the unused options sit at alpha 0.3.
 		if (GuiController.accepted != null && GuiController.accepted.whiteUserUID != null)
 		{
-			casualToggle.value = !GuiController.accepted.ranked;
-			rankedToggle.value = GuiController.accepted.ranked;
-			quickToggle.value = GuiController.accepted.isQuickGame;
-			standardToggle.value = !GuiController.accepted.isQuickGame;
+			casualToggle.value = !GuiController.accepted.isRanked;
+			rankedToggle.value = GuiController.accepted.isRanked;
+			quickToggle.value = GuiController.accepted.isQuickmatch;
+			standardToggle.value = !GuiController.accepted.isQuickmatch;
 
-			ChangeToggleStatus(quickToggle.transform, GuiController.accepted.isQuickGame);
-			ChangeToggleStatus(standardToggle.transform, !GuiController.accepted.isQuickGame);
+			ChangeToggleStatus(quickToggle.transform, GuiController.accepted.isQuickmatch);
+			ChangeToggleStatus(standardToggle.transform, !GuiController.accepted.isQuickmatch);
 
-			ChangeToggleStatus(casualToggle.transform, !GuiController.accepted.ranked);
-			ChangeToggleStatus(rankedToggle.transform, GuiController.accepted.ranked);
+			ChangeToggleStatus(casualToggle.transform, !GuiController.accepted.isRanked);
+			ChangeToggleStatus(rankedToggle.transform, GuiController.accepted.isRanked);
 			
-			rankedToggle.transform.FindChild("Bg").gameObject.SetActive(GuiController.accepted.ranked);
-			casualToggle.transform.FindChild("Bg").gameObject.SetActive(!GuiController.accepted.ranked);
+			rankedToggle.transform.FindChild("Bg").gameObject.SetActive(GuiController.accepted.isRanked);
+			casualToggle.transform.FindChild("Bg").gameObject.SetActive(!GuiController.accepted.isRanked);
 
-			quickToggle.transform.FindChild("Bg").gameObject.SetActive(GuiController.accepted.isQuickGame);
-			standardToggle.transform.FindChild("Bg").gameObject.SetActive(!GuiController.accepted.isQuickGame);
+			quickToggle.transform.FindChild("Bg").gameObject.SetActive(GuiController.accepted.isQuickmatch);
+			standardToggle.transform.FindChild("Bg").gameObject.SetActive(!GuiController.accepted.isQuickmatch);
 			
-			rankedLabel.color = GuiController.accepted.ranked ? new Color(1f, 0.934f, 0.738f) : new Color(1, 1, 1, .3f);	
-			casualLabel.color = !GuiController.accepted.ranked ? new Color(1f, 0.934f, 0.738f) : new Color(1, 1, 1, .3f);
+			rankedLabel.color = GuiController.accepted.isRanked ? new Color(1f, 0.934f, 0.738f) : new Color(1, 1, 1, .3f);	
+			casualLabel.color = !GuiController.accepted.isRanked ? new Color(1f, 0.934f, 0.738f) : new Color(1, 1, 1, .3f);
 
-			quickLabel.color = GuiController.accepted.isQuickGame ? new Color(1f, 0.934f, 0.738f) : new Color(1, 1, 1, .3f);
-			standardLabel.color = !GuiController.accepted.isQuickGame ? new Color(1f, 0.934f, 0.738f) : new Color(1, 1, 1, .3f);
+			quickLabel.color = GuiController.accepted.isQuickmatch ? new Color(1f, 0.934f, 0.738f) : new Color(1, 1, 1, .3f);
+			standardLabel.color = !GuiController.accepted.isQuickmatch ? new Color(1f, 0.934f, 0.738f) : new Color(1, 1, 1, .3f);
 
 			// The typeDeck and typeGame fields are set here so the challenge's settings are what
 			// SM_NextGame sends and what OnDisable saves.
-			typeDeck = GuiController.accepted.isQuickGame ? 1 : 0;
-			typeGame = GuiController.accepted.ranked ? 1 : 0;
+			typeDeck = GuiController.accepted.isQuickmatch ? 1 : 0;
+			typeGame = GuiController.accepted.isRanked ? 1 : 0;
 		}
 		else
 		{
@@ -540,8 +540,8 @@ public class SetupForm : MonoBehaviour
 		}
 		else
 		{
-			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(wantToPlayUser.avatarUid).avatarTexture;
-			var enemyColor = TeamColorsConfig.Instance.GetTeamColorByUID(wantToPlayUser.colorSchemeUid);
+			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(wantToPlayUser.availableItem).avatarTexture;
+			var enemyColor = TeamColorsConfig.Instance.GetTeamColorByUID(wantToPlayUser.Cash);
 
 			if (avatarOpponent.material == null)
 			{
@@ -562,10 +562,10 @@ public class SetupForm : MonoBehaviour
 			}
 
 			opponentStatsContainer.SetActive(true);
-			nicknameOpponent.text = wantToPlayUser.nickname;
-			winsOpponent.text = wantToPlayUser.gamesWon.ToString();
-			losesOpponent.text = wantToPlayUser.gamesLost.ToString();
-			rankOpponent.spriteName = "rank_small_" + wantToPlayUser.rank;
+			nicknameOpponent.text = wantToPlayUser.Name;
+			winsOpponent.text = wantToPlayUser.matchmadeRank.ToString();
+			losesOpponent.text = wantToPlayUser.gemcount.ToString();
+			rankOpponent.spriteName = "rank_small_" + wantToPlayUser.gameScore;
 		}
 	}
 

@@ -398,14 +398,14 @@ public class ShopController : MonoBehaviour {
     private void RequestInventory (ShopResponse response)
     {
         currentInventory.updatedAt  = response.updatedAt;
-        currentInventory.products   = response.products;
+        currentInventory.products   = response.shopInfos;
         
         // cards keeps only card-type products, matched by the enum name as a string.
         cards = new List<Product>(currentInventory.products).FindAll(delegate(Product obj) { return obj.type == ShopController.ProductType.card.ToString(); });
         
-        OnBalance(response.balance, false);
+        OnBalance(response.CashAvailable, false);
         
-        InitProducts (response.balance,true);
+        InitProducts (response.CashAvailable,true);
     }
 
     /// <summary>
@@ -427,7 +427,7 @@ public class ShopController : MonoBehaviour {
         // only hold cards this client can show.
         CardProfile[] profiles = Array.FindAll<CardProfile>(response.summary, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.card) != null; });
         
-        allowedExtraCardsQuantity = response.allowedExtraCardsQuantity;
+        allowedExtraCardsQuantity = response.numProducts;
         Messenger.Broadcast<int>("OnUpdateAllowedCardsCount", allowedExtraCardsQuantity);
 
         // Skips the cache write and the "OnSummary" broadcast when nothing changed. The
@@ -444,7 +444,7 @@ public class ShopController : MonoBehaviour {
     
     public void ParseSummary (CraftResponse response)
     {
-        CardProfile[] profiles = Array.FindAll<CardProfile>(response.summary, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.card) != null; });
+        CardProfile[] profiles = Array.FindAll<CardProfile>(response.cardProfiles, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.card) != null; });
 
         // Return if there are no changes
         if (!CheckAndRemember(profiles))

@@ -61,7 +61,7 @@ public class SocialController : MonoBehaviour {
 	
 	public void CallUdateAchievements(Callback callback)
 	{
-		ReportAchievemntProgress(NetworkController.Instance.currentGame.trophies);
+		ReportAchievemntProgress(NetworkController.Instance.currentGame.trophyDetails);
 	}
 		
 	// This function gets called when the inital authentication is complete.
@@ -95,9 +95,9 @@ public class SocialController : MonoBehaviour {
 		{
 			// Skips trophies whose score has not changed since the last report, which avoids
 			// repeated network calls.
-			if(achievementsTemp.Contains(td.trophyID) && (int)achievementsTemp[td.trophyID] == td.currentScore)continue;
+			if(achievementsTemp.Contains(td.code) && (int)achievementsTemp[td.code] == td.progress)continue;
 
-			achievementsTemp[td.trophyID] = td.currentScore;
+			achievementsTemp[td.code] = td.progress;
 			
 			// Progress is a percentage from 0 to 100.
 			double progress = UpdateProgress(td);
@@ -108,7 +108,7 @@ public class SocialController : MonoBehaviour {
 						else
 							Debug.Log ("Failed to report achievement");
 					});
-			Social.ReportProgress(td.trophyID,progress, cheackReportCallback);
+			Social.ReportProgress(td.code,progress, cheackReportCallback);
 			
 
 		}
@@ -126,7 +126,7 @@ public class SocialController : MonoBehaviour {
 	{
 		// A score of 7 out of 10 gives 0.7, reported as 70. A score of 10 or more out of 10 is
 		// capped at 0.99, reported as 99. Fractions below 0.99 are rounded up, so 0.701 gives 71.
-		float preProgressTemp = (float)trophy.currentScore / (float)trophy.maxScore;
+		float preProgressTemp = (float)trophy.progress / (float)trophy.ProgressPoints;
 		
 		float preProgress = (preProgressTemp >= 1)? 0.99f: preProgressTemp;
 		

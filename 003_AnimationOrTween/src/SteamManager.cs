@@ -150,7 +150,7 @@ class SteamManager: MonoBehaviour
 
     private static bool CheckTrophy(TrophyDetails trophy)
     {
-        return trophy.Completed == 1;
+        return trophy.state == 1;
     }
 
     private void OnDestroy()
@@ -209,7 +209,7 @@ class SteamManager: MonoBehaviour
         {
             foreach (var item in trophies)
             {
-                SteamUserStats.SetAchievement(item.Name);
+                SteamUserStats.SetAchievement(item.code);
             }
             SteamUserStats.StoreStats();
         }

@@ -31,7 +31,7 @@ public class TrophiesPopup : Popup
 
     public void ReplenishTrophies()
     {
-        TrophyDetails[] details = NetworkController.Instance.currentGame.trophies;
+        TrophyDetails[] details = NetworkController.Instance.currentGame.trophyDetails;
 
         for (int i=0; i<details.Length; ++i)
         {

@@ -119,7 +119,7 @@ public class UserInfoPopup : MonoBehaviour
 		// tolerates that here; FriendRequestUpdate dereferences u when Facebook is connected and
 		// the team is not the own one.
 		if(u!=null) {
-			Debug.Log(u.fbId+" "+u.uid);
+			Debug.Log(u.facebookId+" "+u.Id);
 		}
 		else {
 			Debug.LogWarning("bad user");
@@ -314,15 +314,15 @@ public class UserInfoPopup : MonoBehaviour
 			//network mode			
 			if(NetworkController.Instance.currentGame == null) return;
 			
-			Texture avatarOpp = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.opponentAvatarUID).cardImage;
+			Texture avatarOpp = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem).cardImage;
 			Texture avatarOwn = AvatarsConfig.Instance.GetDefaultAvatar().cardImage;
-			Color teamColorOpp =  TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.opponentTeamColorUID);
+			Color teamColorOpp =  TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.Cash);
 			Color teamColorOwn =  TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 			
 			if(team == Team.TEAM_1) {
 				// An opponent colour uid of 0 falls back to the colour of the team this popup
 				// shows.
-				if(NetworkController.Instance.Current.opponentTeamColorUID == 0)				
+				if(NetworkController.Instance.Current.toPlayer.Cash == 0)				
 					teamColorOpp =  TeamHelper.GetTeamColor(Team.TEAM_1);
 				
 				// IsSender decides which side the local player sits on. As sender, TEAM_1 is the
@@ -338,7 +338,7 @@ public class UserInfoPopup : MonoBehaviour
 				avatar.material.SetColor("_TeamColor", _color);
 			}
 			else if(team == Team.TEAM_2) {
-				if(NetworkController.Instance.Current.opponentTeamColorUID == 0)				
+				if(NetworkController.Instance.Current.toPlayer.Cash == 0)				
 					teamColorOpp =  TeamHelper.GetTeamColor(Team.TEAM_2);
 				
 				avatar.mainTexture = NetworkController.Instance.currentGame.IsSender ? avatarOpp : avatarOwn;
@@ -358,7 +358,7 @@ public class UserInfoPopup : MonoBehaviour
 	{
 		// The own reserves are always viewable. The opponent's reserves need the spyglass purchase
 		// or a Spyglass token in the current game; otherwise the spyglass offer opens instead.
-		if (team == GameController.Instance.OwnTeam || ShopController.Instance.AlreadyOwned("misc.spyglass" + ShopController.skuSuffix) || NetworkController.Instance.currentGame.HasToken("token.Spyglass")) {
+		if (team == GameController.Instance.OwnTeam || ShopController.Instance.AlreadyOwned("misc.spyglass" + ShopController.skuSuffix) || NetworkController.Instance.currentGame.isCardDrop("token.Spyglass")) {
 			var reinforcementContentPrefab = UnityEngine.Object.Instantiate(ResourcesHelper.Load("HUD/ReinforcementContentPrefab", typeof(GameObject)) as GameObject) as GameObject;
 			reinforcementContentPrefab.GetComponentInChildren<ReinforcementContentPrefab>().Initialize(team);
 			
@@ -450,19 +450,19 @@ public class UserInfoPopup : MonoBehaviour
 		visibleTab = tabPlayerProfile;
 		this.u = shownUserPreferenceResponse;
 		
-		elo.text = shownUserPreferenceResponse.elo.ToString();
-		level.text = shownUserPreferenceResponse.level.ToString();
+		elo.text = shownUserPreferenceResponse.eo.ToString();
+		level.text = shownUserPreferenceResponse.upgradelevel.ToString();
 		// The rank label and sprite are optional in the prefab, so each is filled only if
 		// assigned.
 		if (rankName != null) {
-			rankName.text = Localization.Localize("rank.name_" + shownUserPreferenceResponse.rank.ToString());
+			rankName.text = Localization.Localize("rank.name_" + shownUserPreferenceResponse.gameScore.ToString());
 		}
 		if (rankBigSprite != null) {
-			rankBigSprite.spriteName = "rank_" + shownUserPreferenceResponse.rank.ToString();
+			rankBigSprite.spriteName = "rank_" + shownUserPreferenceResponse.gameScore.ToString();
 		}
 		
-		wins.text = shownUserPreferenceResponse.gamesWon.ToString();
-		looses.text = shownUserPreferenceResponse.gamesLost.ToString();
+		wins.text = shownUserPreferenceResponse.matchmadeRank.ToString();
+		looses.text = shownUserPreferenceResponse.gemcount.ToString();
 	}
 	
 	void getLocalPlayerStats()
@@ -487,17 +487,17 @@ public class UserInfoPopup : MonoBehaviour
 			FriendRequestButton.SetActive(false);
 			FriendRequestSentLabel.SetActive(false);
 		} else if (GameController.IsConnectedToFacebook()) {
-			// friendRequest 2 shows an indicator of 1 and the button. 0 shows the button, 3 shows
+			// requested 2 shows an indicator of 1 and the button. 0 shows the button, 3 shows
 			// the "sent" label, and 1 hides both. Any other value leaves the previous state as it
 			// was.
-			FriendRequestIndicator.LablelValue = ((int)u.friendRequest == 2) ? (int)1 : 0;
-			if ((int)u.friendRequest == 0 || (int)u.friendRequest == 2) {
+			FriendRequestIndicator.LablelValue = ((int)u.requested == 2) ? (int)1 : 0;
+			if ((int)u.requested == 0 || (int)u.requested == 2) {
 				FriendRequestButton.SetActive(true);
 				FriendRequestSentLabel.SetActive(false);
-			} else if ((int)u.friendRequest == 3) {
+			} else if ((int)u.requested == 3) {
 				FriendRequestButton.SetActive(false);
 				FriendRequestSentLabel.SetActive(true);
-			} else if ((int)u.friendRequest == 1) {
+			} else if ((int)u.requested == 1) {
 				FriendRequestButton.SetActive(false);
 				FriendRequestSentLabel.SetActive(false);
 			}
@@ -512,9 +512,9 @@ public class UserInfoPopup : MonoBehaviour
 	
 	public void SM_SendFriendRequest()
 	{
-		// When friendRequest is 2, the button opens the accept/decline description instead of
+		// When requested is 2, the button opens the accept/decline description instead of
 		// sending a new request.
-		if ((int)u.friendRequest != 2) {
+		if ((int)u.requested != 2) {
 			NetworkController.Instance.SendFriendRequest(u);
 		} else  {
 			SM_FriendRequestDescription();
@@ -540,7 +540,7 @@ public class UserInfoPopup : MonoBehaviour
 		
 		friendDescriptionScript.onAccept = () =>
 		{	
-			NetworkController.Instance.AcceptFriendRequest(u.uid,
+			NetworkController.Instance.AcceptFriendRequest(u.Id,
 				delegate {
 					// The stack is cleared twice after accept or decline, once for each level that
 					// was pushed.
@@ -550,7 +550,7 @@ public class UserInfoPopup : MonoBehaviour
 		};
 		friendDescriptionScript.onDecline = () =>
 		{
-			NetworkController.Instance.RejectFriendRequest(u.uid,
+			NetworkController.Instance.RejectFriendRequest(u.Id,
 				delegate {
 					PopupStack.Instance.ClearStack();
 					PopupStack.Instance.ClearStack();

@@ -461,10 +461,10 @@ public class WebSocketController : MonoBehaviour
     {
         if (response.code == 200)
         {
-            led_server_name = response.server_name;
-            led_server_ip = response.server_ip;
-            led_port = response.port;
-            led_secure_port = response.secure_port;
+            led_server_name = response.Host;
+            led_server_ip = response.Host;
+            led_port = response.InteractionToken;
+            led_secure_port = response.Policy;
         }
         else
         { 

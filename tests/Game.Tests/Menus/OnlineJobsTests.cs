@@ -162,7 +162,7 @@ namespace Game.Tests
 				Program.Tap("send \"GUI/viewChallenge/gridRequestedFriends/ChallengeFriend(Clone)\" SM_OnChallenge");
 				Program.Tap("send GUI/viewChallenge SM_AcceptFriend");
 				Assert.True(PlayerLoop.RunUntil(() => NetworkController.Instance.currentFriends.Count == 1, 10f));
-				Assert.Equal("oda", NetworkController.Instance.currentFriends[0].NickName);
+				Assert.Equal("oda", NetworkController.Instance.currentFriends[0].Name);
 				Assert.Empty(NetworkController.Instance.currentFriendsRequsted);
 			}
 		}
@@ -328,7 +328,7 @@ namespace Game.Tests
 				string token;
 				using (HttpClient http = OtherDevice("user/login", "max@example.com", out token))
 				{
-					Post(http, "message/send", new Dictionary<string, string> { ["authtoken"] = token, ["gameId"] = NetworkController.Instance.Current.id.ToString(), ["message"] = "good luck" });
+					Post(http, "message/send", new Dictionary<string, string> { ["authtoken"] = token, ["gameId"] = NetworkController.Instance.Current.challengeId1.ToString(), ["message"] = "good luck" });
 				}
 				Assert.True(PlayerLoop.RunUntil(() => chat.countMessagesToRead == 1, 10f));
 

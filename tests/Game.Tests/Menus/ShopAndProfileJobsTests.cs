@@ -190,7 +190,7 @@ namespace Game.Tests
 				Program.Tap("send GUI SM_ShowRanks");
 				PlayerLoop.RunSeconds(3f);
 
-				int[] limits = NetworkController.Instance.currentRanks.rankRange;
+				int[] limits = NetworkController.Instance.currentRanks.levelRanks;
 				RanksForm ranks = gui.viewRanks.GetComponent<RanksForm>();
 				Assert.Equal(ViewType.Ranks, gui.viewPath.Peek().type);
 				Assert.True(limits.Length > 2);

@@ -50,9 +50,9 @@ namespace Game.Tests
 			AuthResponse reply = Post<AuthResponse>(NetworkController.METHOD_LOGIN, out failed, "email", "nobody@example.com", "password", "wrong");
 
 			Assert.Null((object)failed);
-			Assert.Equal(403, reply.result);
-			Assert.Equal(10148, reply.code);
-			Assert.Equal("error_IncorrectEmailPassword", reply.error);
+			Assert.Equal(403, reply.Code);
+			Assert.Equal(10148, reply.errorCode);
+			Assert.Equal("error_IncorrectEmailPassword", reply.Message);
 			Assert.NotNull((object)reply.request);
 		}
 
@@ -89,9 +89,9 @@ namespace Game.Tests
 			Assert.Equal(200, setup.status);
 			Assert.True(lobby.isComplexUpdate);
 			GameReference game = Assert.Single(lobby.games);
-			Assert.Equal(setup.gameId, game.gameId);
+			Assert.Equal(setup.g, game.challengeId1);
 			Assert.Equal((int)Constants.GameStatus.WAITING_FOR_OPPONENT, game.status);
-			Assert.Equal(1, game.gameType);
+			Assert.Equal(1, game.challengeType);
 		}
 
 		[Fact]
@@ -100,9 +100,9 @@ namespace Game.Tests
 			CommonResponse reply = new CommonResponse();
 			reply.FromJson(new Hashtable { { "c", 406 }, { "e", 10262 }, { "m", "text" } });
 
-			Assert.Equal(new[] { 406, 406, 406 }, new[] { reply.status, reply.result, reply.code });
-			Assert.Equal(new[] { 10262, 10262 }, new[] { reply.displayMessage, reply.contents });
-			Assert.Equal("error_InvalidTurn", reply.worldUpdateMessage);
+			Assert.Equal(new[] { 406, 406, 406 }, new[] { reply.status, reply.Code, reply.code });
+			Assert.Equal(new[] { 10262, 10262 }, new[] { reply.errorCode, reply.errorCode });
+			Assert.Equal("error_InvalidTurn", reply.Message);
 		}
 	}
 }
