@@ -33,12 +33,6 @@ public class Avatar
 	private Texture iconTexture;
 
 	[XmlIgnore]
-	public int avatar_uid
-	{
-		get { return uid; }
-	}
-
-	[XmlIgnore]
 	public Texture SpriteLoader
 	{
 		get
@@ -63,22 +57,4 @@ public class Avatar
 			return iconTexture;
 		}
 	}
-
-	// The names other parts of the game use for the avatar's picture, its icon and its UID.
-	[XmlIgnore] public Texture picture { get { return SpriteLoader; } }
-	[XmlIgnore] public Texture texture { get { return SpriteLoader; } }
-	[XmlIgnore] public Texture sprite { get { return SpriteLoader; } }
-	[XmlIgnore] public Texture avatarTexture { get { return SpriteLoader; } }
-	[XmlIgnore] public Texture AvatarTexture { get { return SpriteLoader; } }
-	[XmlIgnore] public Texture avatarTextureFullPower { get { return SpriteLoader; } }
-	[XmlIgnore] public Texture avatarLarge { get { return SpriteLoader; } }
-	[XmlIgnore] public Texture cardImage { get { return SpriteLoader; } }
-	[XmlIgnore] public Texture spriteComponent { get { return SpriteLoader; } }
-	[XmlIgnore] public Texture textureBlitzLobby { get { return SpriteLoader; } }
-	[XmlIgnore] public Texture textureSmallAvatar { get { return icon; } }
-	[XmlIgnore] public Texture thumbnail { get { return icon; } }
-	[XmlIgnore] public Texture offline { get { return icon; } }
-	[XmlIgnore] public Texture _icon { get { return icon; } }
-	[XmlIgnore] public int unlockId { get { return uid; } }
-	[XmlIgnore] public int Id { get { return uid; } }
 }

@@ -10,7 +10,7 @@ public class AvatarButton : MonoBehaviour {
 		set {
 			_avatar = value;
 			// The setter looks up _avatar.uid, so a null avatar throws here.
-			avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(_avatar.uid).picture;
+			avatarSprite.mainTexture = AvatarsConfig.instance.GetAvatarByUID(_avatar.uid).SpriteLoader;
 			
 			//crate new material with Default shader, because this versions has no team color changer
 			if(avatarSprite.material == null) {
@@ -35,11 +35,11 @@ public class AvatarButton : MonoBehaviour {
 		if(_isOnline)
 		{
 			// The offline texture is used when _isOnline is true.
-			avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(_avatar.uid).offline;
+			avatarSprite.mainTexture = AvatarsConfig.instance.GetAvatarByUID(_avatar.uid).icon;
 		}
 		else
 		{
-			avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(_avatar.uid).picture;
+			avatarSprite.mainTexture = AvatarsConfig.instance.GetAvatarByUID(_avatar.uid).SpriteLoader;
 		}
 		
 		//crate new material with Default shader, because this versions has no team color changer

@@ -10,10 +10,6 @@ public class AvatarPack : BaseProductConfig
 	[XmlElement("UID")]
 	public int uid;
 
-	/// <summary>The shop product of the pack: its SKU.</summary>
-	[XmlIgnore]
-	public string product_code { get { return sku; } }
-
 	[XmlElement("ConfigId")]
 	public string config_id = string.Empty;
 
@@ -28,16 +24,4 @@ public class AvatarPack : BaseProductConfig
 
 	[XmlArray("Avatars"), XmlArrayItem("Avatar")]
 	public List<Avatar> avatars = new List<Avatar>();
-
-	[XmlIgnore]
-	public string name
-	{
-		get { return localizationKey; }
-	}
-
-	[XmlIgnore]
-	public string locTitle
-	{
-		get { return title; }
-	}
 }

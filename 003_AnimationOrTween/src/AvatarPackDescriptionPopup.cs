@@ -51,14 +51,14 @@ public class AvatarPackDescriptionPopup : MonoBehaviour
 			labelOwned.gameObject.SetActive(true);
 			buttonBuy.labelPrice.gameObject.SetActive(false);
 		}
-		else if( productInfo.coin_price != 0 || productInfo.rating_price != 0 || productInfo.item_price == 1 )
+		else if( productInfo.bonesCost != 0 || productInfo.crystals != 0 || productInfo.isFree == 1 )
 		{
 			buttonBuy.gameObject.SetActive(true);
 			buttonBuy.labelPrice.gameObject.SetActive(true);
 			buttonBuy.InitFromProduct( productInfo, avatarPack );
 			labelOwned.gameObject.SetActive(false);
 		}
-		else if( productInfo.coin_price == 0 && productInfo.rating_price == 0 && productInfo.item_price == 0 )
+		else if( productInfo.bonesCost == 0 && productInfo.crystals == 0 && productInfo.isFree == 0 )
 		{
 			buttonBuy.gameObject.SetActive(false);
 			labelOwned.gameObject.SetActive(false);
@@ -70,7 +70,7 @@ public class AvatarPackDescriptionPopup : MonoBehaviour
 	public void UpdateInfo( AvatarPack pack )
 	{
 		avatarPack = pack;
-		labelName.text = Localization.Localize(pack.name);
+		labelName.text = Localization.Localize(pack.localizationKey);
 		labelDescription.text = Localization.Localize(pack.description);
 		// Button size depends on the total count: 5 or more uses small buttons in two rows, 2 to 4
 		// middle, 1 large. An empty pack adds nothing.

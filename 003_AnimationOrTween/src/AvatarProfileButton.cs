@@ -12,9 +12,9 @@ public class AvatarProfileButton : MonoBehaviour
 		avatar = newAvatar;
 
 		if( big )
-			avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID( avatar.avatar_uid ).textureBlitzLobby;
+			avatarSprite.mainTexture = AvatarsConfig.instance.GetAvatarByUID( avatar.uid ).SpriteLoader;
 		else
-			avatarSprite.mainTexture = AvatarsConfig.Instance.GetAvatarByUID( avatar.avatar_uid ).textureSmallAvatar;
+			avatarSprite.mainTexture = AvatarsConfig.instance.GetAvatarByUID( avatar.uid ).icon;
 	
 		// A material is created only when none is assigned, so the team color set next has
 		// something to write to; later calls reuse it.
@@ -28,7 +28,7 @@ public class AvatarProfileButton : MonoBehaviour
 		avatarSprite.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 
 		// The checkbox is ticked only for the avatar currently selected.
-		gameObject.GetComponent<UIToggle>().value = (avatar.avatar_uid == AvatarsConfig.Instance.GetCurrentAvatar().avatar_uid);
+		gameObject.GetComponent<UIToggle>().value = (avatar.uid == AvatarsConfig.instance.GetCurrentAvatar().uid);
 
 	}
 
@@ -82,7 +82,7 @@ public class AvatarProfileButton : MonoBehaviour
 		// unchecked.
 		if( UIToggle.current.gameObject == gameObject && UIToggle.current.value )
 		{
-			Messenger.Broadcast<int>("ChangeBigAvatar", avatar.avatar_uid);
+			Messenger.Broadcast<int>("ChangeBigAvatar", avatar.uid);
 		}
 	}
 }

@@ -23,15 +23,10 @@ public class AvatarsConfig
 					_instance = serializer.Deserialize(reader) as AvatarsConfig;
 				}
 				foreach (AvatarPack pack in _instance.avatarList)
-					BaseProductConfig.configs[pack.sku] = pack.localizationKey;
+					BaseProductConfig._localizationKeyPool[pack.sku] = pack.localizationKey;
 			}
 			return _instance;
 		}
-	}
-
-	public static AvatarsConfig Instance
-	{
-		get { return instance; }
 	}
 
 	private static AvatarsConfig _instance;
@@ -58,21 +53,10 @@ public class AvatarsConfig
 		return avatars.Find(item => item.uid == defaultAvatarUID);
 	}
 
-	public Avatar DefaultAvatar() { return GetDefaultAvatar(); }
-	public Avatar DefaultAvatarId() { return GetDefaultAvatar(); }
-
 	public Avatar GetCurrentAvatar()
 	{
 		return GetAvatarByUID(PlayerPrefsExt.GetInt("avatar_id", defaultAvatarUID));
 	}
-
-	public Avatar GetMyAvatar() { return GetCurrentAvatar(); }
-	public Avatar GetCurrent() { return GetCurrentAvatar(); }
-	public Avatar GetSelectedAvatar() { return GetCurrentAvatar(); }
-	public Avatar GetActiveAvatarRecord() { return GetCurrentAvatar(); }
-	public Avatar GetMyAvatarInfo() { return GetCurrentAvatar(); }
-	public Avatar CurrentPlayerInfo_1() { return GetCurrentAvatar(); }
-	public Avatar GetCurrentPlayerAvatarConfig() { return GetCurrentAvatar(); }
 
 	/// <summary>UID of the pack holding the player's avatar.</summary>
 	public int GetCurrentAvatarPack()

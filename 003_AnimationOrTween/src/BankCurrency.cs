@@ -13,14 +13,14 @@ public class BankCurrency : MonoBehaviour
 			{
 				// Coin packs look up their config by store id, other currencies by SKU; both use
 				// the button's SKU.
-				button.gameObject.GetComponent<StoreCurrencyPrefab>().Show( CurrencyPacksConfig.Instance.GetConfigByStoreId(button.SKU) );
+				button.gameObject.GetComponent<StoreCurrencyPrefab>().Show( CurrencyPacksConfig.Instance.GetCurrencyPackById(button.SKU) );
 			}
 		}
 		else
 		{
 			foreach( BuyButton button in buttons )
 			{
-				button.gameObject.GetComponent<StoreCurrencyPrefab>().Show( CurrencyPacksConfig.Instance.GetConfigBySKU(button.SKU) );
+				button.gameObject.GetComponent<StoreCurrencyPrefab>().Show( CurrencyPacksConfig.Instance.GetCrystalPackById(button.SKU) );
 			}
 		}
 	}

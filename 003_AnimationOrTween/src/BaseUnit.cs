@@ -1441,7 +1441,7 @@ public partial class BaseUnit : BaseMessenger
 		if (data.currentHealth >= 0)
 			CurrentHealth = data.currentHealth;
 
-		if (force || data.info.key != defaultData.info.key)
+		if (force || data.info.name != defaultData.info.name)
 		{
 			info = data.info;
 		}
@@ -1821,7 +1821,7 @@ public partial class BaseUnit : BaseMessenger
 
 	public bool HasInfo()
 	{
-		return info != null && info.IsInfoExist();
+		return info != null && info.HasLocalizedName();
 	}
 
 	#endregion

@@ -20,20 +20,20 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 	public void UpdateInfo (GameReference gb)
 	{
 		gameBlitzRef = gb;
-		avatarMy.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar ().textureBlitzLobby;
+		avatarMy.mainTexture = AvatarsConfig.instance.GetCurrentAvatar ().SpriteLoader;
 		if (avatarMy.material == null) {
 			Material newMaterial = new Material (avatarMy.shader);
 			newMaterial.mainTexture = avatarMy.mainTexture;
 			avatarMy.material = newMaterial;
 		}
-		avatarMy.material.SetColor ("_TeamColor", TeamHelper.GetTeamIDColor (Team.TEAM_1));		
+		avatarMy.material.SetColor ("_TeamColor", TeamHelper.GetTeamColor (Team.TEAM_1));		
 
 		// A server id of 0 means a random opponent: it gets avatar UID -1, no team color and the
 		// random-opponent name.
 		if (gameBlitzRef.userId == 0) {
-			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (-1).textureBlitzLobby;
+			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID (-1).SpriteLoader;
 		} else {
-			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (gameBlitzRef.toPlayer.availableItem).textureBlitzLobby;
+			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID (gameBlitzRef.toPlayer.availableItem).SpriteLoader;
 		}
 		if (avatarOpponent.material == null) {
 			Material newMaterial = new Material (avatarOpponent.shader);
@@ -48,7 +48,7 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 			if (teamColor != Color.white) {
 				avatarOpponent.material.SetColor ("_TeamColor", teamColor);
 			} else {
-				avatarOpponent.material.SetColor ("_TeamColor", TeamColorsConfig.Instance.GetTeamColorColorByConfigType (Team.TEAM_2).team2Color);
+				avatarOpponent.material.SetColor ("_TeamColor", TeamColorsConfig.Instance.GetTeamColor (Team.TEAM_2).team2Color);
 			}
 		}
 

@@ -47,7 +47,7 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 	public void UpdateInfo(GameReference gb)
 	{
 		gameBlitzRef = gb;
-		avatarMy.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().textureBlitzLobby;
+		avatarMy.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
 		if (avatarMy.material == null)
 		{
 			Material newMaterial = new Material(avatarMy.shader);
@@ -59,9 +59,9 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 		timerBackground.color = TeamHelper.GetTeamColor(Team.TEAM_1);
 
 		if(gameBlitzRef.userId == 0){
-			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).textureBlitzLobby;
+			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(-1).SpriteLoader;
 		}else{
-			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(gameBlitzRef.toPlayer.availableItem).textureBlitzLobby;
+			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(gameBlitzRef.toPlayer.availableItem).SpriteLoader;
 		}
 		if (avatarOpponent.material == null)
 		{
@@ -74,7 +74,7 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			if(teamColor != Color.white){
 				avatarOpponent.material.SetColor("_TeamColor", teamColor);
 			}else{
-				avatarOpponent.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorColorByConfigType(Team.TEAM_2).team2Color);
+				avatarOpponent.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).team2Color);
 			}
 		}
 

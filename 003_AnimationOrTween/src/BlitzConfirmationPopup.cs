@@ -52,7 +52,7 @@ public class BlitzConfirmationPopup : MonoBehaviour
 		public void SetObjects (GameReference gr)
 		{
 				this.gameReference = gr;
-				this.avatarMy.mainTexture = AvatarsConfig.Instance.GetMyAvatar ().SpriteLoader;
+				this.avatarMy.mainTexture = AvatarsConfig.instance.GetCurrentAvatar ().SpriteLoader;
 				// A material is created only when the texture has none, so that "_TeamColor" can
 				// be set on it below.
 				if (this.avatarMy.material == null) {
@@ -60,17 +60,17 @@ public class BlitzConfirmationPopup : MonoBehaviour
 						material.mainTexture = this.avatarMy.mainTexture;
 						this.avatarMy.material = material;
 				}
-				this.avatarMy.material.SetColor ("_TeamColor", TeamHelper.GetColor (Team.TEAM_2));
+				this.avatarMy.material.SetColor ("_TeamColor", TeamHelper.GetTeamColor (Team.TEAM_2));
 				// No team colour is set on the random opponent's avatar.
 				if (this.gameReference.userId == 0) {
-						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (-1).SpriteLoader;
+						this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID (-1).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material2 = new Material (this.avatarOpponent.shader);
 								material2.mainTexture = this.avatarOpponent.mainTexture;
 								this.avatarOpponent.material = material2;
 						}
 				} else {
-						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (this.gameReference.toPlayer.availableItem).SpriteLoader;
+						this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID (this.gameReference.toPlayer.availableItem).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material3 = new Material (this.avatarOpponent.shader);
 								material3.mainTexture = this.avatarOpponent.mainTexture;
@@ -83,7 +83,7 @@ public class BlitzConfirmationPopup : MonoBehaviour
 								if (teamColorByUID != Color.white) {
 										this.avatarOpponent.material.SetColor ("_TeamColor", teamColorByUID);
 								} else {
-										this.avatarOpponent.material.SetColor ("_TeamColor", TeamColorsConfig.Instance.GetBase (Team.TEAM_1).BottomGradientTeam);
+										this.avatarOpponent.material.SetColor ("_TeamColor", TeamColorsConfig.Instance.GetTeamColor (Team.TEAM_1).BottomGradientTeam);
 								}
 						}
 				}

@@ -138,7 +138,7 @@ public class BlitzForm : MonoBehaviour
 
 	private void ShowWaitingBlitz()
 	{
-		myTeamWaiting.spriteName = TeamsConfig.Instance.GetTeamFromTeamId(_gameReference.team).TeamLogoSprite;
+		myTeamWaiting.spriteName = TeamsConfig.Instance.GetTeamByTeamId(_gameReference.team).TeamLogoSprite;
 		
 		labelCreateAt.text = string.Format(Localization.Get (createdLabelKey), StringFormatter.FormatTime(_gameReference.lastGameTime));
 
@@ -156,7 +156,7 @@ public class BlitzForm : MonoBehaviour
 
 	private void OnPreferences()
 	{
-		myAvatar.mainTexture = AvatarsConfig.Instance.GetCurrentPlayerAvatarConfig().avatarTexture;
+		myAvatar.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
 		// A material is built only when none exists, so the team colour is set on one material
 		// kept across preference updates.
 		if(myAvatar.material == null)

@@ -34,7 +34,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 		public void SetObjects (GameReference gr)
 		{
 				this.gameReference = gr;
-				this.avatarMy.mainTexture = AvatarsConfig.Instance.GetMyAvatar ().SpriteLoader;
+				this.avatarMy.mainTexture = AvatarsConfig.instance.GetCurrentAvatar ().SpriteLoader;
 				if (this.avatarMy.material == null) {
 						Material material = new Material (this.avatarMy.shader);
 						material.mainTexture = this.avatarMy.mainTexture;
@@ -42,17 +42,17 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 				}
 				// Team colours are the reverse of BlitzConfirmationPopup: here the player is
 				// TEAM_1 and the opponent's fallback is TEAM_2.
-				this.avatarMy.material.SetColor ("_TeamColor", TeamHelper.GetColor (Team.TEAM_1));
-				this.timerBackground.color = TeamHelper.GetColor (Team.TEAM_1);
+				this.avatarMy.material.SetColor ("_TeamColor", TeamHelper.GetTeamColor (Team.TEAM_1));
+				this.timerBackground.color = TeamHelper.GetTeamColor (Team.TEAM_1);
 				if (this.gameReference.userId == 0) {
-						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (-1).SpriteLoader;
+						this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID (-1).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material2 = new Material (this.avatarOpponent.shader);
 								material2.mainTexture = this.avatarOpponent.mainTexture;
 								this.avatarOpponent.material = material2;
 						}
 				} else {
-						this.avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID (this.gameReference.toPlayer.availableItem).SpriteLoader;
+						this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID (this.gameReference.toPlayer.availableItem).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material3 = new Material (this.avatarOpponent.shader);
 								material3.mainTexture = this.avatarOpponent.mainTexture;
@@ -63,7 +63,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 								if (teamColorByUID != Color.white) {
 										this.avatarOpponent.material.SetColor ("_TeamColor", teamColorByUID);
 								} else {
-										this.avatarOpponent.material.SetColor ("_TeamColor", TeamColorsConfig.Instance.GetBase (Team.TEAM_2).BottomGradientTeam);
+										this.avatarOpponent.material.SetColor ("_TeamColor", TeamColorsConfig.Instance.GetTeamColor (Team.TEAM_2).BottomGradientTeam);
 								}
 						}
 				}

@@ -60,9 +60,9 @@ public class BoosterPackDescriptionPopup : MonoBehaviour
 								}
 						}
 				});
-				this.labelDescription.text = this.boosterPackConfig.Description;
-				this.labelType.text = this.boosterPackConfig.Type;
-				this.labelName.text = this.boosterPackConfig.Name;
+				this.labelDescription.text = this.boosterPackConfig.description;
+				this.labelType.text = this.boosterPackConfig.type;
+				this.labelName.text = this.boosterPackConfig.localizationKey;
 				this.UpdateButton ();
 		}
 
@@ -70,7 +70,7 @@ public class BoosterPackDescriptionPopup : MonoBehaviour
 		{
 				// The product may not be loaded yet; the later "OnProducts" call redraws the
 				// button.
-				Product loadedProduct = ShopController.Instance.GetProduct(this.boosterPackConfig.ProductGipUID);
+				Product loadedProduct = ShopController.Instance.GetProduct(this.boosterPackConfig.productUID);
 				this.buttonBuy.InitFromProduct(loadedProduct, this.boosterPackConfig);
 		}
 }

@@ -13,17 +13,8 @@ public class BoosterPackConfig: BaseProductConfig
 	/// <summary>SKUs of the cards the pack gives (the cards a purchase opened, once bought).</summary>
 	public string[] extraCards = new string[0];
 
-	public string productIdentifier { get { return sku; } set { sku = value; } }
-	public string ProductGipUID { get { return productUID; } }
-	public string Name { get { return localizationKey; } }
-	public string Description { get { return description; } }
-	public string Type { get { return type; } }
-	public string[] possibleOpenings { get { return extraCards; } set { extraCards = value; } }
 	/// <summary>The pack's picture (first of its images) in its bundle.</summary>
 	public string Icon { get { return images != null && images.Length > 0 ? images[0] : string.Empty; } }
-	public string url { get { return Icon; } }
-	public string packIconUrl { get { return Icon; } }
-	public string imageName { get { return Icon; } }
 }
 
 public class BoosterPacksConfig
@@ -52,11 +43,11 @@ public class BoosterPacksConfig
 
 		foreach (Product prod in p) {
 			BoosterPackConfig cfg = new BoosterPackConfig();
-			cfg.productIdentifier = prod.productIdentifier;
-			cfg.localizedPrice = prod.localizedPrice;
-			cfg.productUID = prod.productUID;
+			cfg.sku = prod.sku;
+			cfg.localizedPrice = prod.priceText;
+			cfg.productUID = prod.sku;
 			cfg.priceInRealMoney = prod.priceInRealmoney;
-			cfg.localizedMoneyPrice = prod.localizedMoneyPrice;
+			cfg.localizedMoneyPrice = prod.priceText;
 			cfg.bundleUID = prod.bundleUID;
 			cfg.localizationKey = prod.title;
 			cfg.description = prod.description;
@@ -71,10 +62,6 @@ public class BoosterPacksConfig
 		return products.Count;
 	}
 
-	public int GetProductsCount() { return GetProductCount(); }
-	public List<BoosterPackConfig> BoosterPackList() { return GetProducts(); }
-	public BoosterPackConfig GetByID(string productIdentifier) { return GetProductWithIdentifier(productIdentifier); }
-	
 	public List<BoosterPackConfig> GetProducts()
 	{
 		return products;
@@ -87,7 +74,7 @@ public class BoosterPacksConfig
 	{
 		for (int i=0; i < products.Count; i++)
 		{
-			if (products[i].productIdentifier == productIdentifier)
+			if (products[i].sku == productIdentifier)
 			{
 				return products[i];
 			}

@@ -85,7 +85,7 @@ public class BoosterPurchased : MonoBehaviour
 		int index = 0;
 		for(int i = 0; i < config.extraCards.Length; i ++)
 		{
-			ExtraCardConfig card = ExtraCardsConfig.Instance.GetConfig(config.extraCards[i]);
+			ExtraCardConfig card = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(config.extraCards[i]);
 			if(card != null)
 			{
 				GameObject go = Instantiate(cardViewObject) as GameObject;
@@ -222,10 +222,10 @@ public class BoosterPurchased : MonoBehaviour
 	public void SetConfigData(BoosterPackConfig config)
 	{
         this.config = config;
-        namePack.text = config.title;
+        namePack.text = config.localizationKey;
         // When showInstantly is set the icon appears at full alpha with no spinner fade; otherwise
         // the icon fades in and the spinner fades out.
-        BundleManager.Instance.LoadTexture2DInUrl(config.bundleUID, config.packIconUrl, typeof(Texture2D), (content, showInstantly) => {
+        BundleManager.Instance.LoadTexture2DInUrl(config.bundleUID, config.Icon, typeof(Texture2D), (content, showInstantly) => {
             Texture2D texture = content as Texture2D;
 			if (texture != null) {
 				boosterIcon.mainTexture = texture;
@@ -263,7 +263,7 @@ public class BoosterPurchased : MonoBehaviour
 		// index.
 		for(int i = 0; i < config.extraCards.Length; i ++)
 		{
-			if(ExtraCardsConfig.Instance.GetConfig(config.extraCards[i]) != null)
+			if(ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(config.extraCards[i]) != null)
 			{
 				GameObject go = Instantiate(cardSlotPrefab) as GameObject;
 				go.transform.parent = tableForSlots.transform;

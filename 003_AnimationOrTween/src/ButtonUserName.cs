@@ -9,7 +9,7 @@ public class ButtonUserName : MonoBehaviour
 	{
 		// Tints the first child sprite with the team colour once at start; changing team later has
 		// no effect.
-		gameObject.GetComponentInChildren<UISprite> ().color = TeamHelper.GetColorByTeam (team);
+		gameObject.GetComponentInChildren<UISprite> ().color = TeamHelper.GetTeamColor (team);
 	}
 	
 	// Update is called once per frame

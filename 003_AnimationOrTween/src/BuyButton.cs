@@ -88,7 +88,7 @@ public class BuyButton : MonoBehaviour
     {
         // The coin cost scales with the quantity, e.g. Price 50 and qty 3 needs at least 150
         // coins, otherwise the deficit message is sent instead of buying.
-        if (Price * qty > ShopController.Instance.currentInventory.currentCoins)
+        if (Price * qty > ShopController.Instance.currentInventory.balance)
         {
             //show deficite popup
             Messenger.Broadcast("OnCoinsDeficite", this);
@@ -132,10 +132,10 @@ public class BuyButton : MonoBehaviour
     public void InitFromProduct(Product product)
     {
         sourceProduct = product;
-        Mode = (Methods)product.modalityPlayment;
+        Mode = (Methods)product.mode;
         SKU = product.sku;
-        Price = product.price;
-        PriceVIP = product.priceVIP;
+        Price = product.bonesCost;
+        PriceVIP = product.priceDollars;
         HandlePricingLabel();
     }
 

@@ -18,7 +18,7 @@ public class CardPrefab : MonoBehaviour
 
         _cardProfile = c;
 
-        ExtraCardConfig config = ExtraCardsConfig.Instance.GetCardConfigByType(_cardProfile.type);
+        ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(_cardProfile.sku);
 
         if (sprite != null)
         {
@@ -32,12 +32,12 @@ public class CardPrefab : MonoBehaviour
         {
             // Both Init overloads require the type to exist in ExtraCardsConfig, because config is
             // used unchecked.
-            indicatorAvailable.LablelValue = _cardProfile.numAvailable;
+            indicatorAvailable.LablelValue = _cardProfile.amountValue;
         }
 
         if (indicatorInUse != null)
         {
-            indicatorInUse.LablelValue = _cardProfile.numUsingNow;
+            indicatorInUse.LablelValue = _cardProfile.inUse;
         }
     }
 
@@ -48,7 +48,7 @@ public class CardPrefab : MonoBehaviour
 
         _sku = cardType;
 
-        ExtraCardConfig config = ExtraCardsConfig.Instance.GetCardConfigByType(cardType);
+        ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(cardType);
 
         if (sprite != null)
         {
@@ -60,7 +60,7 @@ public class CardPrefab : MonoBehaviour
     public bool IsInUse()
     {
         // Only valid after Init(CardProfile). Via Init(string) the profile is null.
-        return _cardProfile.numAvailable > 0;
+        return _cardProfile.amountValue > 0;
     }
 
     public bool IsCommon()
@@ -83,8 +83,8 @@ public class CardPrefab : MonoBehaviour
     {
         // Uses the profile's type, so this needs Init(CardProfile). SM_ShowCardInfoBySku covers
         // cards set up by sku.
-        Messenger.Broadcast<string>("ShowExtraCardInfoPopup", _cardProfile.type);
-        KontagentEventTracker.Instance.SendEvent("PowerCardsClick", _cardProfile.type);
+        Messenger.Broadcast<string>("ShowExtraCardInfoPopup", _cardProfile.sku);
+        KontagentEventTracker.Instance.SendEvent("PowerCardsClick", _cardProfile.sku);
     }
 
     public void SM_ShowCardInfoBySku()

@@ -55,7 +55,7 @@ public class CardSwappedController : MonoBehaviour {
 		if (!UseSpecialInfo) {
 			TeamConfig teamConfig = TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
 
-			cardTexture.material.mainTexture = ResourcesHelper.GetResource(teamConfig.pathLargeTeamLogo, typeof(Texture)) as Texture;
+			cardTexture.material.mainTexture = ResourcesHelper.GetResource(teamConfig.LargeIcon, typeof(Texture)) as Texture;
 		}
 		else {
 			cardTexture.material.mainTexture = ResourcesHelper.GetResource(PathTexture, typeof(Texture)) as Texture;

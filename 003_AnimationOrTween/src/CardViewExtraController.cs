@@ -34,7 +34,7 @@ public class CardViewExtraController : MonoBehaviour {
 	
 	public void FillInfo()
 	{
-		ExtraCardConfig config = ExtraCardsConfig.Instance.GetCardBySKU(sku);
+		ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(sku);
 		card = ExtraCardsConfig.Instance.GetCardByUID(config.uid);
 
 		if (card != null) {
@@ -177,8 +177,8 @@ public class CardViewExtraController : MonoBehaviour {
 		infoPopup.transform.localScale = new Vector3 (0.0001f, 0.0001f, 0.0001f);
 
 		// The name carries the remaining count in brackets, e.g. "Name (3)".
-		labelName.text = Localization.Localize(card.info.nameKey) + "[FFEEBC] (" + Counter + ")[-]";
-		labelType.text = Localization.Localize(card.info.typeKey);
+		labelName.text = Localization.Localize(card.info.localizedName) + "[FFEEBC] (" + Counter + ")[-]";
+		labelType.text = Localization.Localize(card.info.localizedClass);
 
 		// Si el tooltip tenia un tween previo, quiero que vuelva a su lugar original
 		// antes de hacer el tween nuevo.

@@ -41,7 +41,7 @@ public partial class CardsUsageForm : MonoBehaviour
     {
         ClearRecords();
         // Only cards with at least one copy owned or equipped are listed.
-        var cards = Array.FindAll(ShopController.Instance.currentCards, card => card.countOwn + card.countEquiped > 0);
+        var cards = Array.FindAll(ShopController.Instance.currentCards, card => card.amountValue + card.inUse > 0);
         foreach (var card in cards)
         {
             var cardInfo_go = (GameObject)Instantiate(cardInfoPrefab);
@@ -62,7 +62,7 @@ public partial class CardsUsageForm : MonoBehaviour
     {
         // The same filter as in CreateRecord decides between the empty and the owned view, so both
         // must stay in step.
-        var cards = Array.FindAll(ShopController.Instance.currentCards, card => card.countOwn + card.countEquiped > 0);
+        var cards = Array.FindAll(ShopController.Instance.currentCards, card => card.amountValue + card.inUse > 0);
         if (cards == null || cards.Length == 0)
         {
             cardsEmpty.SetActive(true);

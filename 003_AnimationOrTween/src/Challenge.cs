@@ -52,7 +52,6 @@ public class Challenge : JsonInterface
 		Other
 	}
 	public ChallengeTypeKind ChallengeType { get { return Number == 1 ? ChallengeTypeKind.First : ChallengeTypeKind.Other; } }
-	public string title { get { return name; } }
 
 	/// <summary>Teacher challenges are played with the mentor's team and always give 3 stars.</summary>
 	public enum Type
@@ -62,15 +61,6 @@ public class Challenge : JsonInterface
 	}
 	public Type type = Type.Normal;
 
-	public int UId { get { return uid; } }
-	public int ChallengeUid { get { return uid; } }
-	public int ChallengeID { get { return uid; } }
-	public string Name { get { return name; } }
-	public string nameKey { get { return name; } }
-	public GameData2 gameData2 { get { return config; } }
-	public ChallengeReward challengeRewards { get { return challengeReward; } }
-	/// <summary>Where the challenge sits on the mission map.</summary>
-	public Point position { get { return point; } }
 	/// <summary>
 	/// A non-empty override from the record wins; otherwise the value comes from the pack that
 	/// holds this challenge uid.

@@ -14,7 +14,7 @@ public class ChallengeFriendPrefab : MonoBehaviour {
 	public void FillInfo(PreferencesResponse preferences) {
 		this.preferences = preferences;
 		nickName.text = preferences.Name;
-		avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(preferences.availableItem).avatarLarge;	
+		avatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(preferences.availableItem).SpriteLoader;	
 		
 		if (avatar.material == null)
 		{
@@ -28,7 +28,7 @@ public class ChallengeFriendPrefab : MonoBehaviour {
 		if (preferences.Cash != 0){
 			avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(preferences.Cash));
 		}else{
-			avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamByUID(Team.TEAM_2).color);
+			avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).color);
 		}
 
 		blitzAvailableCheckmark.SetActive(preferences.blitz);

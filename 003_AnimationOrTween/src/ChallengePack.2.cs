@@ -30,12 +30,6 @@ public class ChallengePack : JsonInterface
 	public string _BigImageName = string.Empty;
 	public string IconName = string.Empty;
 
-	public int UId { get { return uid; } }
-	public int ChallengeUid { get { return uid; } }
-	public string nameKey { get { return name; } }
-	public string texture { get { return thumbnailUrl; } }
-	public string pathIconTexture { get { return thumbnailUrl; } }
-
 	/// <summary>UIDs of the pack's challenges, in order.</summary>
 	public List<int> challengesUIDS
 	{

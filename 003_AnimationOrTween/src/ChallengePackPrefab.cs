@@ -20,7 +20,7 @@ public class ChallengePackPrefab : MonoBehaviour {
 	public void FillInfo(ChallengePack challengePack) {
 		this.challengePack = challengePack;
 		ResourcesHelper.UnloadTexture (iconTexture);
-		ResourcesHelper.LoadTexture (iconTexture, challengePack.pathIconTexture);
+		ResourcesHelper.LoadTexture (iconTexture, challengePack.thumbnailUrl);
 
 		iconTexture.width = withOfTexture;
 		// Keeps the aspect ratio at a fixed width: a 640x400 source at width 320 becomes 200 high.
@@ -32,17 +32,17 @@ public class ChallengePackPrefab : MonoBehaviour {
 	public void FillInfo () {
 		FillLabelChest ();
 
-		name.gameObject.GetComponentInChildren<UILocalize> ().key = challengePack.nameKey;
+		name.gameObject.GetComponentInChildren<UILocalize> ().key = challengePack.name;
 		name.gameObject.GetComponentInChildren<UILocalize> ().Localize();
 	}
 
 	private void FillLabelChest() {
 
-		int numStars = ChallengesConfigCacheManager.Instance.GetNumStars(challengePack.uid);
-		int wonStars = ChallengesConfigCacheManager.Instance.GetNumWonStars(challengePack.uid);
+		int numStars = ChallengesConfigCacheManager.Instance.CalculateNumberOfPossibleStarsInPack(challengePack.uid);
+		int wonStars = ChallengesConfigCacheManager.Instance.CalculateCollectedStarsForPack(challengePack.uid);
 		progressStars.text = wonStars + "/" + numStars;
 		// The chest sprite shows open when the cache reports a claimable chest for this pack.
-		chestSprite.spriteName = ChallengesConfigCacheManager.Instance.HasClaimedChestAvalible(challengePack.uid, true, true)?"treasure_chest_mission_open":"treasure_chest_mission";
+		chestSprite.spriteName = ChallengesConfigCacheManager.Instance.IsChallengePackCompleted(challengePack.uid, true, true)?"treasure_chest_mission_open":"treasure_chest_mission";
 	}
 
 	void FillCompletedBar() {

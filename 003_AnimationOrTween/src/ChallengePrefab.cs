@@ -12,7 +12,7 @@ public class ChallengePrefab : MonoBehaviour {
 
 	public void FillInfo (Challenge challenge) {
 		this.challenge = challenge;
-		name.text = Localization.Localize(challenge.nameKey);
+		name.text = Localization.Localize(challenge.name);
 		FillInfo ();
 	}
 
@@ -25,7 +25,7 @@ public class ChallengePrefab : MonoBehaviour {
 	}
 
 	public void SM_ButtonClicked() {
-		if (ChallengesConfigCacheManager.Instance.IsChallengeEnabled(challenge.uid)) 
+		if (ChallengesConfigCacheManager.Instance.IsChallengeAvailable(challenge.uid)) 
 		{
 			Messenger.Broadcast<Challenge>("EnterChallenge", challenge);
 		}else{

@@ -67,7 +67,7 @@ public class ChallengesConfigCacheManager
             ChallengePack pack = iconCache[i];
             for (int j = 0; j < pack.challenges.Count; j++)
             {
-                if (pack.challenges[j].UId == uid)
+                if (pack.challenges[j].uid == uid)
                 {
                     return pack.challenges[j];
                 }
@@ -98,7 +98,7 @@ public class ChallengesConfigCacheManager
         for (int i = 0; i < iconCache.Count; i++)
         {
             ChallengePack pack = iconCache[i];
-            if (pack.UId == uid)
+            if (pack.uid == uid)
             {
                 return pack;
             }
@@ -115,7 +115,7 @@ public class ChallengesConfigCacheManager
     {
         ChallengePack pack = GetChallengePackByUID(packUid);
 
-        if (uid < pack.challenges[pack.challenges.Count - 1].UId)
+        if (uid < pack.challenges[pack.challenges.Count - 1].uid)
         {
             return false;
         }
@@ -135,7 +135,7 @@ public class ChallengesConfigCacheManager
             if (challenge.Number > maxChallenge)
             {
                 maxChallenge = challenge.Number;
-                biggestChallengeUId = challenge.UId;                
+                biggestChallengeUId = challenge.uid;                
             }
         }        
         return uid == biggestChallengeUId;
@@ -169,9 +169,9 @@ public class ChallengesConfigCacheManager
         {
             for (int i = 0; i < pack.challenges.Count; i++)
             {
-                if (pack.challenges[i].UId == currentChallenge)
+                if (pack.challenges[i].uid == currentChallenge)
                 {
-                    return pack.challenges[i + 1].UId;
+                    return pack.challenges[i + 1].uid;
                 }
             }
         }
@@ -190,9 +190,9 @@ public class ChallengesConfigCacheManager
         {
             for (int i = 0; i < pack.challenges.Count; i++)
             {
-                if (pack.challenges[i].UId == currentChallenge)
+                if (pack.challenges[i].uid == currentChallenge)
                 {
-                    requestedChallengePackUid = pack.UId;
+                    requestedChallengePackUid = pack.uid;
                 }
             }
         }        
@@ -209,10 +209,10 @@ public class ChallengesConfigCacheManager
 
         foreach (Challenge challenge in GetChallengePackByUID(packUid).challenges)
         {
-            if (IsChallengeAvailable(challenge.UId) && challenge.Number > maxChallenge)
+            if (IsChallengeAvailable(challenge.uid) && challenge.Number > maxChallenge)
             {
                 maxChallenge = challenge.Number;
-                nextChallengeUid = challenge.UId;
+                nextChallengeUid = challenge.uid;
             }
         }
 
@@ -260,7 +260,7 @@ public class ChallengesConfigCacheManager
         ChallengePack pack = FindPackByChallengeUID(challengeId);
         // Counted before the new result is stored, so it can be compared with the count afterwards
         // to spot the moment a pack crosses its half-way mark.
-        int currentPackUnlockedChallenges = GetUnlockedChallengesCountByPackUID(pack.UId);
+        int currentPackUnlockedChallenges = GetUnlockedChallengesCountByPackUID(pack.uid);
         int previousChallengeStars = GetStarsForTicket(challengeId);
         // Only an improvement is kept: a replay with fewer stars leaves the stored value. Example:
         // stored "2", new result 1, and "2" stays; new result 3 gives "3".
@@ -273,17 +273,17 @@ public class ChallengesConfigCacheManager
 
         // Receives both the old and the new star counts, so rewards can depend on what changed
         // between them.
-        GetChallengeByUID(challengeId).challengeRewards.AcceptChallengeRewards(previousChallengeStars, stars);
+        GetChallengeByUID(challengeId).challengeReward.AcceptChallengeRewards(previousChallengeStars, stars);
 
         if (NetworkController.IsAuthenticated)
         {
             NetworkController.IsProfileDirty = true;
         }
 
-        int packUid = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challengeId).UId;
+        int packUid = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challengeId).uid;
         if (ChallengesConfigCacheManager.Instance.IsChallengePackCompleted(packUid, true, true))
         {
-            KontagentEventTracker.Instance.SendEvent("MissionsCompleteOn3Stars", new object[] { ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challengeId).UId });
+            KontagentEventTracker.Instance.SendEvent("MissionsCompleteOn3Stars", new object[] { ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challengeId).uid });
         }
 
         if (GameController.gameMode == GameMode.Tutorial && stars == 3)
@@ -297,7 +297,7 @@ public class ChallengesConfigCacheManager
             }
         }
 
-        int packUnlockedChallenges = GetUnlockedChallengesCountByPackUID(pack.UId);
+        int packUnlockedChallenges = GetUnlockedChallengesCountByPackUID(pack.uid);
         if (challengeId == 100 && stars == 3 && !UserController.Instance.trackEvent("succes.tutorials"))
         {
             AchievementsController.Instance.succesTutorials = 1;
@@ -358,7 +358,7 @@ public class ChallengesConfigCacheManager
         ChallengePack pack = GetChallengePackByUID(id);
         foreach (Challenge challenge in pack.challenges)
         {
-            int numStars = GetStarsForTicket(challenge.UId);
+            int numStars = GetStarsForTicket(challenge.uid);
             if (numStars < 1)
             {
                 return false;
@@ -383,7 +383,7 @@ public class ChallengesConfigCacheManager
             if (challenge.Number > maxChallenge)
             {
                 maxChallenge = challenge.Number;
-                maxChallengeUId = challenge.UId;
+                maxChallengeUId = challenge.uid;
             }
         }
 
@@ -391,17 +391,17 @@ public class ChallengesConfigCacheManager
         {
             // When factorUnlockableChallenge is false, a pack whose last challenge already has
             // stars is never reported as completed.
-            if (!factorUnlockableChallenge && challenge2.UId == maxChallengeUId && GetStarsForTicket(challenge2.UId) > 0)
+            if (!factorUnlockableChallenge && challenge2.uid == maxChallengeUId && GetStarsForTicket(challenge2.uid) > 0)
             {
                 return false;
             }
 
             int minStarsRequired = celebrateCurrentCompleted ? 3 : 1;
-            if (GetStarsForTicket(challenge2.UId) < minStarsRequired)
+            if (GetStarsForTicket(challenge2.uid) < minStarsRequired)
             {
                 // When factorUnlockableChallenge is false, the last challenge may fall short of
                 // the minimum; any other challenge below the minimum fails the pack.
-                if (challenge2.UId != maxChallengeUId && !factorUnlockableChallenge)
+                if (challenge2.uid != maxChallengeUId && !factorUnlockableChallenge)
                 {
                     return false;
                 }
@@ -420,13 +420,13 @@ public class ChallengesConfigCacheManager
     {
         int maxChallenge = -1;
 
-        ChallengePack pack = GetChallengePackByUID(ChallengesForm.currentChallengePack.UId);
+        ChallengePack pack = GetChallengePackByUID(ChallengesForm.currentChallengePack.uid);
         int maxChallengeUId = -1;
         foreach (Challenge challenge in pack.challenges)
         {
             if (challenge.Number > maxChallenge)
             {
-                maxChallengeUId = challenge.UId;
+                maxChallengeUId = challenge.uid;
                 maxChallenge = challenge.Number;
             }
         }
@@ -444,7 +444,7 @@ public class ChallengesConfigCacheManager
         {
             foreach (Challenge challenge in pack.challenges)
             {
-                if (GetStarsForTicket(challenge.UId) > 0)
+                if (GetStarsForTicket(challenge.uid) > 0)
                 {
                     unlockedChallengesCount++;
                 }
@@ -461,7 +461,7 @@ public class ChallengesConfigCacheManager
 
     bool DidUnlockChallenge(Challenge challenge)
     {
-        return GetStarsForTicket(challenge.UId) > 0;                
+        return GetStarsForTicket(challenge.uid) > 0;                
     }
 
     /// <summary>
@@ -508,7 +508,7 @@ public class ChallengesConfigCacheManager
         {
             for (int j = 0; j < packModel.challenges.Count; j++)
             {
-                if (packModel.challenges[j].UId == uid)
+                if (packModel.challenges[j].uid == uid)
                 {
                     return packIndex;
                 }
@@ -524,7 +524,7 @@ public class ChallengesConfigCacheManager
         {
             for (int j = 0; j < packModel.challenges.Count; j++)
             {
-                if (packModel.challenges[j].UId == uid)
+                if (packModel.challenges[j].uid == uid)
                 {
                     return packModel;
                 }
@@ -568,11 +568,11 @@ public class ChallengesConfigCacheManager
         {
             foreach (Challenge challenge in GetAllChallenges())
             {
-                for (int i = 0; i < challenge.challengeRewards.rewards.Length; i++)
+                for (int i = 0; i < challenge.challengeReward.rewards.Length; i++)
                 {
-                    ChallengeRewards reward = response.rewards.rewards.Find(cr => cr.id == challenge.UId);
+                    ChallengeRewards reward = response.rewards.rewards.Find(cr => cr.id == challenge.uid);
                     if(reward != null)
-                        challenge.challengeRewards.rewards[i] = reward.rewards[i];
+                        challenge.challengeReward.rewards[i] = reward.rewards[i];
                 }
             }
         }
@@ -600,7 +600,7 @@ public class ChallengesConfigCacheManager
         {
             if (challenge.Number < minChallenge)
             {
-                minChallengeUId = challenge.UId;
+                minChallengeUId = challenge.uid;
                 minChallenge = challenge.Number;
             }
         }
@@ -613,7 +613,7 @@ public class ChallengesConfigCacheManager
         bool passedAny = false;
         foreach (ChallengePack pack in iconCache)
         {
-            int challengePackUID = pack.UId;
+            int challengePackUID = pack.uid;
             if (hasPassedChallengePack(challengePackUID))
             {
                 passedAny = true;
@@ -634,13 +634,13 @@ public class ChallengesConfigCacheManager
         {
             if (challenge.Number < minChallenge)
             {
-                minChallengeUId = challenge.UId;
+                minChallengeUId = challenge.uid;
                 minChallenge = challenge.Number;
             }
         }
         foreach (Challenge challenge2 in pack.challenges)
         {
-            if (GetStarsForTicket(challenge2.UId) > 0 && challenge2.UId != minChallengeUId)
+            if (GetStarsForTicket(challenge2.uid) > 0 && challenge2.uid != minChallengeUId)
             {
                 return true;
             }
@@ -661,7 +661,7 @@ public class ChallengesConfigCacheManager
         {
             if (challenge.Number > biggestChallengeNumber)
             {
-                biggestChallengeUId = challenge.UId;
+                biggestChallengeUId = challenge.uid;
                 biggestChallengeNumber = challenge.Number;
             }
         }
@@ -673,12 +673,12 @@ public class ChallengesConfigCacheManager
         int preBiggestChallengeNumber = -1;
         int preBiggestChallengeUId = -1;
         // Holds a UId despite the name; it excludes the last challenge by UId.
-        int biggestChallengeNumber = GetLastPassedChallenge().UId;
+        int biggestChallengeNumber = GetLastPassedChallenge().uid;
         foreach (Challenge challenge in ChallengesForm.currentChallengePack.challenges)
         {
-            if (challenge.Number > preBiggestChallengeNumber && challenge.UId != biggestChallengeNumber)
+            if (challenge.Number > preBiggestChallengeNumber && challenge.uid != biggestChallengeNumber)
             {
-                preBiggestChallengeUId = challenge.UId;
+                preBiggestChallengeUId = challenge.uid;
                 preBiggestChallengeNumber = challenge.Number;
             }
         }
@@ -703,9 +703,9 @@ public class ChallengesConfigCacheManager
         {
             // Skips the challenge whose UId is at least the UId of the pack's last list entry.
             // This matches the count-minus-one total in CalculateNumberOfPossibleStarsInPack.
-            if (!IsPackResponsibleForEventAlert(challenge.UId, challengePackUID))
+            if (!IsPackResponsibleForEventAlert(challenge.uid, challengePackUID))
             {
-                starsCount += GetStarsForTicket(challenge.UId);
+                starsCount += GetStarsForTicket(challenge.uid);
             }
         }
 
@@ -719,47 +719,29 @@ public class ChallengesConfigCacheManager
         hard = 2,
     }
 
-    // Names other screens use for the members above.
-    public static ChallengesConfigCacheManager Manager { get { return instance; } }
-    public static void Initialize() { Init(); }
-    public void LoadChallengesPacks() { Restore(); }
     public void CheckChallenges(bool notify) { ReadPassedChallengesJson(); }
-    public void RefreshChallengesStars() { ReadPassedChallengesJson(); }
-    public List<ChallengePack> GetChallengePacks() { return GetPackList(); }
-    public int GetChallengePacksCount() { return GetPackCount(); }
-    public ChallengePack GetOriginalChallengeByUID(ChallengePack pack) { return GetChallengePackByUID(pack.UId); }
+    public ChallengePack GetOriginalChallengeByUID(ChallengePack pack) { return GetChallengePackByUID(pack.uid); }
     public int GetNumChallenges(int packUid) { return GetChallengePackByUID(packUid).challenges.Count; }
-    public int GetNumStars(int packUid) { return CalculateNumberOfPossibleStarsInPack(packUid); }
-    public int GetNumWonStars(int packUid) { return CalculateCollectedStarsForPack(packUid); }
-    public bool HasClaimedChestAvalible(int packUid, bool factorUnlockableChallenge, bool celebrateCurrentCompleted) { return IsChallengePackCompleted(packUid, factorUnlockableChallenge, celebrateCurrentCompleted); }
-    public bool CanPlayChallenge(int challengeUid) { return IsChallengeAvailable(challengeUid); }
-    public bool IsChallengeEnabled(int challengeUid) { return IsChallengeAvailable(challengeUid); }
-    public int GetChallengeAchievedStars(int challengeUid) { return GetChallengeStars(challengeUid); }
-    public Challenge GetFirstChallenge() { return GetFirstQuestForPath(); }
-    public Challenge FindLastProcessedChallenge() { return GetLastPassedChallenge(); }
     public Challenge GetLastChallenge() { List<Challenge> all = GetAllChallenges(); return all.Count > 0 ? all[all.Count - 1] : null; }
-    public void SetCompleted(int challengeUid, int stars) { SaveChallengeProgress(challengeUid, stars); }
-    public void UpdateChallenge(int challengeUid, int stars) { SaveChallengeProgress(challengeUid, stars); }
     // A challenge counts as challenged once a result (or a claim, status 0) is stored for it; its
     // stars tell new (none stored), failed (0), in progress (1-2) and done (3).
-    public Challenge GetNextChallegeNotChallenged() { return GetAllChallenges().Find(challenge => !passedChallenges.ContainsKey(challenge.UId.ToString())); }
-    public void UpdateChallengeStatus(int challengeUid, int status) { SaveChallengeProgress(challengeUid, status); }
+    public Challenge GetNextChallegeNotChallenged() { return GetAllChallenges().Find(challenge => !passedChallenges.ContainsKey(challenge.uid.ToString())); }
     public bool IsNewChallenge(int challengeUid) { return IsChallengeAvailable(challengeUid) && !passedChallenges.ContainsKey(challengeUid.ToString()); }
     public bool IsFailedChallenge(int challengeUid) { return passedChallenges.ContainsKey(challengeUid.ToString()) && GetChallengeStars(challengeUid) == 0; }
     public bool IsInProgressChallenge(int challengeUid) { int stars = GetChallengeStars(challengeUid); return stars > 0 && stars < 3; }
     // The last challenge of a pack is its treasure mission (it earns no stars); its chest opens once
     // the pack is completed.
-    public bool IsTreasureMission(int challengeUid) { ChallengePack pack = FindPackByChallengeUID(challengeUid); return pack != null && pack.challenges[pack.challenges.Count - 1].UId == challengeUid; }
+    public bool IsTreasureMission(int challengeUid) { ChallengePack pack = FindPackByChallengeUID(challengeUid); return pack != null && pack.challenges[pack.challenges.Count - 1].uid == challengeUid; }
     // The pack's chest can be claimed: the missions before it are completed and the chest is not claimed yet.
     public bool IsComebackComping(int packUid) { return IsComebackComping(packUid, false); }
-    public bool IsComebackComping(int packUid, bool celebrateCurrentCompleted) { ChallengePack pack = GetChallengePackByUID(packUid); return IsChallengePackCompleted(packUid, false, celebrateCurrentCompleted) && !passedChallenges.ContainsKey(pack.challenges[pack.challenges.Count - 1].UId.ToString()); }
+    public bool IsComebackComping(int packUid, bool celebrateCurrentCompleted) { ChallengePack pack = GetChallengePackByUID(packUid); return IsChallengePackCompleted(packUid, false, celebrateCurrentCompleted) && !passedChallenges.ContainsKey(pack.challenges[pack.challenges.Count - 1].uid.ToString()); }
     public bool HasFirstChallengesBeenCompleted(int challengeUid) { return HasPackChallengeBeenCompleted(challengeUid, 0); }
     public bool HasSecondChallengesBeenCompleted(int challengeUid) { return HasPackChallengeBeenCompleted(challengeUid, 1); }
-    public bool HasLastChallengesBeenCompleted() { Challenge last = GetLastChallenge(); return last != null && IsChallengePassed(last.UId); }
+    public bool HasLastChallengesBeenCompleted() { Challenge last = GetLastChallenge(); return last != null && IsChallengePassed(last.uid); }
 
     bool HasPackChallengeBeenCompleted(int challengeUid, int index)
     {
         ChallengePack pack = FindPackByChallengeUID(challengeUid);
-        return pack != null && pack.challenges.Count > index && IsChallengePassed(pack.challenges[index].UId);
+        return pack != null && pack.challenges.Count > index && IsChallengePassed(pack.challenges[index].uid);
     }
 }

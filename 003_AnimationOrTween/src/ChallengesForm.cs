@@ -119,7 +119,7 @@ public partial class ChallengesForm : MonoBehaviour {
 
     public void OnEnterChallenge(Challenge challenge)
     {
-        enteredChallengeUID = challenge.ChallengeUid;
+        enteredChallengeUID = challenge.uid;
         SceneLoader.LoadChallenge(challenge);
     }
 
@@ -162,14 +162,14 @@ public partial class ChallengesForm : MonoBehaviour {
         for (int i = 0; i < challenges.Count; i++)
         {
             // Миссии пройденные
-            if (ChallengesConfigCacheManager.instance.GetChallengeStars(challenges[i].ChallengeUid) > 0)
+            if (ChallengesConfigCacheManager.instance.GetChallengeStars(challenges[i].uid) > 0)
             {
-                challenge = NGUITools.AddChild(missionsContainer, ChallengesConfigCacheManager.instance.IsTreasureMission(challenges[i].ChallengeUid) == true ? missionTreasureOpenPrefab : missionPassedPrefab);
-                challenge.transform.localPosition = new Vector3(challenges[i].position.PosX, challenges[i].position.PosY, 0);
+                challenge = NGUITools.AddChild(missionsContainer, ChallengesConfigCacheManager.instance.IsTreasureMission(challenges[i].uid) == true ? missionTreasureOpenPrefab : missionPassedPrefab);
+                challenge.transform.localPosition = new Vector3(challenges[i].point.X, challenges[i].point.Y, 0);
                 challenge.GetComponent<MissionPassedPrefab>().Init(challenges[i]);
                 allMissions.Add(challenge);
             }
-            else if (ChallengesConfigCacheManager.instance.CanPlayChallenge(challenges[i].ChallengeUid))
+            else if (ChallengesConfigCacheManager.instance.IsChallengeAvailable(challenges[i].uid))
             {
                 // A blocker mission opens normally when it is offline or the player has started at
                 // least "count_games_breakpoint" games (default 1); otherwise it is drawn as a
@@ -178,25 +178,25 @@ public partial class ChallengesForm : MonoBehaviour {
                 if (challenges[i].IsBlocker == false || NetworkController.IsConnected == false || PlayerPrefsExt.GetInt("games_started", 0) >= PlayerPrefsExt.GetInt("count_games_breakpoint", 1))
                 {
                     GameObject prefab;
-                    if (ChallengesConfigCacheManager.instance.IsTreasureMission(challenges[i].ChallengeUid) == true)
+                    if (ChallengesConfigCacheManager.instance.IsTreasureMission(challenges[i].uid) == true)
                     {
                         // A playable treasure mission shows as open only while the pack's comeback
                         // state is active; otherwise it is drawn closed.
-                        prefab = ChallengesConfigCacheManager.instance.IsComebackComping(currentChallengePack.ChallengeUid) == true ? missionTreasureOpenPrefab : missionTreasureClosePrefab;
+                        prefab = ChallengesConfigCacheManager.instance.IsComebackComping(currentChallengePack.uid) == true ? missionTreasureOpenPrefab : missionTreasureClosePrefab;
                     }
                     else
                     {
                         prefab = missionOpenedPrefab;
                     }
                     challenge = NGUITools.AddChild(missionsContainer, prefab);
-                    challenge.transform.localPosition = new Vector3(challenges[i].position.PosX, challenges[i].position.PosY, 0);
+                    challenge.transform.localPosition = new Vector3(challenges[i].point.X, challenges[i].point.Y, 0);
                     challenge.GetComponent<MissionPassedPrefab>().Init(currentChallengePack.challenges[i]);
                     allMissions.Add(challenge);
                 }
                 else
                 {
                     challenge = NGUITools.AddChild(missionsContainer, missionBlocker);
-                    challenge.transform.localPosition = new Vector3(challenges[i].position.PosX, challenges[i].position.PosY, 0);
+                    challenge.transform.localPosition = new Vector3(challenges[i].point.X, challenges[i].point.Y, 0);
                     challenge.GetComponent<MissionPassedPrefab>().Init(currentChallengePack.challenges[i]);
                     allMissions.Add(challenge);
                     // The analytics event fires only the first time any blocker is reached,
@@ -204,15 +204,15 @@ public partial class ChallengesForm : MonoBehaviour {
                     if (PlayerPrefsExt.GetInt("ReachBlocker", 0) == 0)
                     {
                         // The pack uid is reported with 10000 subtracted.
-                        KontagentEventTracker.instance.FireCustomEvent("MissionBlocker", new object[] { "01_A_ReachBlocker", (currentChallengePack.ChallengeUid - 10000).ToString() });
+                        KontagentEventTracker.instance.FireCustomEvent("MissionBlocker", new object[] { "01_A_ReachBlocker", (currentChallengePack.uid - 10000).ToString() });
                     }
                     PlayerPrefsExt.SetInt("ReachBlocker", 1);
                 }
             }
-            else if (ChallengesConfigCacheManager.instance.IsTreasureMission(challenges[i].ChallengeUid))
+            else if (ChallengesConfigCacheManager.instance.IsTreasureMission(challenges[i].uid))
             {
                 challenge = NGUITools.AddChild(missionsContainer, missionTreasureClosePrefab);
-                challenge.transform.localPosition = new Vector3(challenges[i].position.PosX, challenges[i].position.PosY, 0);
+                challenge.transform.localPosition = new Vector3(challenges[i].point.X, challenges[i].point.Y, 0);
                 challenge.GetComponent<MissionPassedPrefab>().Init(currentChallengePack.challenges[i]);
                 allMissions.Add(challenge);
             }
@@ -221,9 +221,9 @@ public partial class ChallengesForm : MonoBehaviour {
 
     void SetNextMissionLabel()
     {
-        int nextChallengeUID = ChallengesConfigCacheManager.instance.ReturnNextChallengeUIDNodeByPackUID(currentChallengePack.ChallengeUid);
+        int nextChallengeUID = ChallengesConfigCacheManager.instance.ReturnNextChallengeUIDNodeByPackUID(currentChallengePack.uid);
 
-        int lastProcessedChallengeUID = ChallengesConfigCacheManager.instance.FindLastProcessedChallenge().ChallengeUid;
+        int lastProcessedChallengeUID = ChallengesConfigCacheManager.instance.GetLastPassedChallenge().uid;
 
         Challenge nextChallengeUIDByOrder = ChallengesConfigCacheManager.instance.GetChallengeByUID(nextChallengeUID);
 
@@ -232,7 +232,7 @@ public partial class ChallengesForm : MonoBehaviour {
         // stars, the label is hidden.
         if (nextChallengeUIDByOrder != null && nextChallengeUID != lastProcessedChallengeUID)
         {
-            string nextChallengeText = Localization.Localize("const_NextChallenge") + " [FFEEBC]" + Localization.Localize(nextChallengeUIDByOrder.Name) + "[-]";
+            string nextChallengeText = Localization.Localize("const_NextChallenge") + " [FFEEBC]" + Localization.Localize(nextChallengeUIDByOrder.name) + "[-]";
             NextMissionLable.transform.parent.gameObject.SetActive(true);
             NextMissionLable.text = nextChallengeText;
         }
@@ -249,7 +249,7 @@ public partial class ChallengesForm : MonoBehaviour {
 
     private void SM_LoadNextMission()
     {
-        int nextChallengeUID = ChallengesConfigCacheManager.instance.ReturnNextChallengeUIDNodeByPackUID(currentChallengePack.ChallengeUid);
+        int nextChallengeUID = ChallengesConfigCacheManager.instance.ReturnNextChallengeUIDNodeByPackUID(currentChallengePack.uid);
 
         Challenge nextChallengeUIDByOrder = ChallengesConfigCacheManager.instance.GetChallengeByUID(nextChallengeUID);
 
@@ -257,7 +257,7 @@ public partial class ChallengesForm : MonoBehaviour {
         // also returns null, the blitz view opens instead.
         if (nextChallengeUIDByOrder == null)
         {
-            nextChallengeUID = ChallengesConfigCacheManager.instance.FindLastProcessedChallenge().ChallengeUid;
+            nextChallengeUID = ChallengesConfigCacheManager.instance.GetLastPassedChallenge().uid;
             nextChallengeUIDByOrder = ChallengesConfigCacheManager.instance.GetChallengeByUID(nextChallengeUID);
         }
 
@@ -281,7 +281,7 @@ public partial class ChallengesForm : MonoBehaviour {
 
         // For a treasure mission no popup opens; the reward flow is re-run with the tutorial flag
         // false, so a preview or comeback popup can appear.
-        if (ChallengesConfigCacheManager.instance.IsTreasureMission(challenge.ChallengeUid))
+        if (ChallengesConfigCacheManager.instance.IsTreasureMission(challenge.uid))
         {
             RefreshChallengesGrid(false);
         }
@@ -291,7 +291,7 @@ public partial class ChallengesForm : MonoBehaviour {
             // blocker, online, below the games breakpoint, shows the blocker popup instead of the
             // mentor popup. Both places must change together or the map and the popup will
             // disagree.
-            if (ChallengesConfigCacheManager.instance.GetChallengeStars(challenge.ChallengeUid) == 0 && challenge.IsBlocker == true && NetworkController.IsConnected == true
+            if (ChallengesConfigCacheManager.instance.GetChallengeStars(challenge.uid) == 0 && challenge.IsBlocker == true && NetworkController.IsConnected == true
                 && PlayerPrefsExt.GetInt("games_started", 0) < PlayerPrefsExt.GetInt("count_games_breakpoint", 1))
             {
                 OnShowTeacherBlockerMission(challenge);
@@ -434,7 +434,7 @@ public partial class ChallengesForm : MonoBehaviour {
 
     private void FillChallengesGrid()
     {
-        ChallengesConfigCacheManager.instance.RefreshChallengesStars();
+        ChallengesConfigCacheManager.instance.ReadPassedChallengesJson();
         DrawBG();
         FillGrid();
         SetNextMissionLabel();
@@ -496,11 +496,11 @@ public partial class ChallengesForm : MonoBehaviour {
         if (guiController.IsSubChallengesloading == true)
             return;
         //компентер пока не преодолен и не показавался для данного пака, то показываем эту миссию, лочим остальные
-        if (ChallengesConfigCacheManager.instance.IsComebackComping(currentChallengePack.ChallengeUid) == true)
+        if (ChallengesConfigCacheManager.instance.IsComebackComping(currentChallengePack.uid) == true)
         {
             ShowTeacherChallengeReward();
         }
-        else if(ChallengesConfigCacheManager.instance.IsComebackComping(currentChallengePack.ChallengeUid, true) == true && tutorComplitedPopupIsShowed == false)
+        else if(ChallengesConfigCacheManager.instance.IsComebackComping(currentChallengePack.uid, true) == true && tutorComplitedPopupIsShowed == false)
         {
             GameObject teacher = (GameObject)Instantiate(teacherChallengeRewardComeback);
 
@@ -514,8 +514,8 @@ public partial class ChallengesForm : MonoBehaviour {
             teacher.GetComponent<MissionMapMentorPopup>().SetMentorPhoto(currentChallengePack.mentorTexture);
             PopupStack.Instance.Push(teacher.gameObject);
         }
-        else if (ChallengesConfigCacheManager.instance.HasFirstChallengesBeenCompleted(currentChallengePack.ChallengeUid) == true
-            && ChallengesConfigCacheManager.instance.HasSecondChallengesBeenCompleted(currentChallengePack.ChallengeUid) == false)
+        else if (ChallengesConfigCacheManager.instance.HasFirstChallengesBeenCompleted(currentChallengePack.uid) == true
+            && ChallengesConfigCacheManager.instance.HasSecondChallengesBeenCompleted(currentChallengePack.uid) == false)
         {
             //компентер уже преодолен и показавался для данного пака, то показываем туториал о стирании, если не показана
             if (PlayerPrefsExt.GetInt("ShowTutorialPopup", 1) > 0)
@@ -523,8 +523,8 @@ public partial class ChallengesForm : MonoBehaviour {
                 ShowTutorialComplitePopup();
             }
         }
-        else if (ChallengesConfigCacheManager.instance.GetChallengeStars(ChallengesConfigCacheManager.instance.GetLastChallenge().ChallengeUid) > 0 &&
-            ChallengesConfigCacheManager.instance.HasLastChallengesBeenCompleted() == false && enteredChallengeUID == ChallengesConfigCacheManager.instance.GetLastChallenge().ChallengeUid)
+        else if (ChallengesConfigCacheManager.instance.GetChallengeStars(ChallengesConfigCacheManager.instance.GetLastChallenge().uid) > 0 &&
+            ChallengesConfigCacheManager.instance.HasLastChallengesBeenCompleted() == false && enteredChallengeUID == ChallengesConfigCacheManager.instance.GetLastChallenge().uid)
         {
             //финальная миссия пройденная и туториал о строчности не показана, то показываем туториал о строчности
             enteredChallengeUID = 0;

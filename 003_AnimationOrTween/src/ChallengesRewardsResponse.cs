@@ -41,10 +41,10 @@ public class ChallengeRewardFull : JsonInterface {
         // input are ignored.
         Challenge[] challenges = ChallengesConfigCacheManager.Instance.GetChallenges();
         foreach ( var challenge in challenges ) {
-            if ( json.Contains( challenge.UId.ToString() ) ) {
-                this.rewards.Add( MiniJsonExtensions.toObject<ChallengeRewards>( ( Hashtable ) json[challenge.UId.ToString()] ) );
+            if ( json.Contains( challenge.uid.ToString() ) ) {
+                this.rewards.Add( MiniJsonExtensions.toObject<ChallengeRewards>( ( Hashtable ) json[challenge.uid.ToString()] ) );
                 // The id is not part of the nested object, so it is set on the entry just added.
-                this.rewards [ this.rewards.Count -1 ].id = challenge.UId;
+                this.rewards [ this.rewards.Count -1 ].id = challenge.uid;
             }
         }
     }

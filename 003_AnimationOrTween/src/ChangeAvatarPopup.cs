@@ -31,7 +31,7 @@ public class ChangeAvatarPopup : MonoBehaviour
 
 	public void ChangeAvatar(int avatarUID)
 	{
-		currentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(avatarUID)._icon;
+		currentAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(avatarUID).icon;
 		// The preview keeps its material once created, so only the texture and team colour change
 		// on later picks.
 		if (currentAvatar.material == null)
@@ -47,16 +47,16 @@ public class ChangeAvatarPopup : MonoBehaviour
 
 	private void BuildAvatarsList()
 	{
-		int currentAvatarPack = AvatarsConfig.Instance.GetCurrentAvatarPack();
+		int currentAvatarPack = AvatarsConfig.instance.GetCurrentAvatarPack();
 		AvatarPack tempAvatar = new AvatarPack();
 		GameObject avatar;
 
-		int curAvatarUID = AvatarsConfig.Instance.GetCurrentAvatar().uid;
+		int curAvatarUID = AvatarsConfig.instance.GetCurrentAvatar().uid;
 
-		List<AvatarPack> avatarPack = AvatarsConfig.Instance.GetUserAvatarsByUID();
+		List<AvatarPack> avatarPack = AvatarsConfig.instance.GetUserAvatarsByUID();
 		// Packs the shop does not list are left out, even if the user has them; the free pack (no SKU) is everyone's.
-		System.Predicate<AvatarPack> owned = item => item.product_code == string.Empty || ShopController.Instance.AlreadyOwned(item.product_code);
-		List<AvatarPack> availAvatarPacks = avatarPack.FindAll(item => item.product_code == string.Empty || ShopController.Instance.GetProduct(item.product_code) != null);
+		System.Predicate<AvatarPack> owned = item => item.sku == string.Empty || ShopController.Instance.AlreadyOwned(item.sku);
+		List<AvatarPack> availAvatarPacks = avatarPack.FindAll(item => item.sku == string.Empty || ShopController.Instance.GetProduct(item.sku) != null);
 
 		// Comparing y to x puts owned packs first; bool ordering puts true after false.
 		availAvatarPacks.Sort((x, y) => owned(y).CompareTo(owned(x)));
@@ -85,7 +85,7 @@ public class ChangeAvatarPopup : MonoBehaviour
 		}
 		// Only the default avatar is previewed here; for any other, currentAvatarUID stays unset
 		// until a pick arrives through "ChangeBigAvatar".
-		if (curAvatarUID == AvatarsConfig.Instance.GetDefaultAvatarUID())
+		if (curAvatarUID == AvatarsConfig.instance.GetDefaultAvatarUID())
 		{
 			ChangeAvatar(curAvatarUID);
 		}

@@ -33,11 +33,11 @@ public class ChangeColorPopup : MonoBehaviour
 	public void ChangeCurrentColor(TeamColor teamColor)
 	{
 		// Only the two team values are stored; any other team is ignored.
-		if (teamColor.team == Team.TEAM_1)
+		if (teamColor.Team == Team.TEAM_1)
 		{
 			host = teamColor;
 		}
-		if (teamColor.team == Team.TEAM_2)
+		if (teamColor.Team == Team.TEAM_2)
 		{
 			guest = teamColor;
 		}
@@ -49,9 +49,9 @@ public class ChangeColorPopup : MonoBehaviour
 		// Zero counts as "never set", so first use seeds the prefs with the config's current
 		// colours.
 		if (PlayerPrefsExt.GetInt("color_host") == 0)
-			PlayerPrefsExt.SetInt("color_host", config.GetTeamColor(Team.TEAM_1).id);
+			PlayerPrefsExt.SetInt("color_host", config.GetTeamColor(Team.TEAM_1).UID);
 		if (PlayerPrefsExt.GetInt("color_guest") == 0)
-			PlayerPrefsExt.SetInt("color_guest", config.GetTeamColor(Team.TEAM_2).id);
+			PlayerPrefsExt.SetInt("color_guest", config.GetTeamColor(Team.TEAM_2).UID);
 
 		BuildColorLists();
 	}
@@ -60,8 +60,8 @@ public class ChangeColorPopup : MonoBehaviour
 	{
 		mainHostColorSprite.TeamColor = config.GetTeamColor(Team.TEAM_1);
 		mainGuestColorSprite.TeamColor = config.GetTeamColor(Team.TEAM_2);
-		List<TeamColor> hostColors = config.GetTeamColorsList(Team.TEAM_1);
-		List<TeamColor> guestColors = config.GetTeamColorsList(Team.TEAM_2);
+		List<TeamColor> hostColors = config.GetTeamColors(Team.TEAM_1);
+		List<TeamColor> guestColors = config.GetTeamColors(Team.TEAM_2);
 		int i = 0;
 		// Each swatch takes the colour at its index, so the colour lists must hold at least as
 		// many entries as there are swatches.
@@ -81,8 +81,8 @@ public class ChangeColorPopup : MonoBehaviour
 	{
 		// Both host and guest must have been picked through "ChangeCurrentColor" before accepting,
 		// since only that handler sets them.
-		PlayerPrefsExt.SetInt("color_guest", guest.id);
-		PlayerPrefsExt.SetInt("color_host", host.id);
+		PlayerPrefsExt.SetInt("color_guest", guest.UID);
+		PlayerPrefsExt.SetInt("color_host", host.UID);
 		PlayerPrefsExt.Save();
 
 		NetworkController.IsProfileDirty = true;

@@ -32,10 +32,10 @@ public class ColorsPackDescriptionPopup : MonoBehaviour {
 	public void FillInfo () {
 		labelBonus.gameObject.SetActive(false);
 		
-		Product currentProduct = ShopController.Instance.GetProduct(profileColorsConfig.skuItem);
+		Product currentProduct = ShopController.Instance.GetProduct(profileColorsConfig.sku);
 		
 		// Treated as owned when the shop has it or its product quantity is 1.
-		if (ShopController.Instance.AlreadyOwned(profileColorsConfig.skuItem) || currentProduct.quantity == 1) {
+		if (ShopController.Instance.AlreadyOwned(profileColorsConfig.sku) || currentProduct.stockedValue == 1) {
 			
 			buttonBuy.gameObject.SetActive( false );
 			labelOwned.gameObject.SetActive( true );
@@ -52,7 +52,7 @@ public class ColorsPackDescriptionPopup : MonoBehaviour {
 
 	public void FillInfo(TeamColorsConfig profileColorsConfig) {
 		this.profileColorsConfig = profileColorsConfig;
-		labelName.text = Localization.Localize (profileColorsConfig.nameKey);
+		labelName.text = Localization.Localize (profileColorsConfig.localizationKey);
 		FillInfo ();
 	}
 }

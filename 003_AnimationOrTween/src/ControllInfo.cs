@@ -37,7 +37,7 @@ public class ControllInfo : MonoBehaviour
     {
         // Replaces every "##TEAM_PATH##" in the image path with the resource folder of the
         // player's own team, so the image is resolved per team.
-        string teamName = TeamsConfig.Instance.GetTeamConfigByName(TeamHelper.TeamToShortStringNotation(GameController.Instance.OwnTeam)).resourceFolderName;
+        string teamName = TeamsConfig.Instance.GetTeamConfigByName(TeamHelper.TeamToShortStringNotation(GameController.Instance.OwnTeam)).Path;
 
         controllInfoData.NameKey = data.NameKey;
         controllInfoData.DescriptionKey = data.DescriptionKey;

@@ -39,7 +39,7 @@ public class CraftCardPrefab : MonoBehaviour {
 
     public void Init(CardProfile prof)
     {
-        _product = ShopController.Instance.GetProduct(prof.m_cardName);
+        _product = ShopController.Instance.GetProduct(prof.sku);
         _cardProfile = prof;
 
         Init();
@@ -47,15 +47,15 @@ public class CraftCardPrefab : MonoBehaviour {
 
     public void Init()
     {
-        ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfig(_product.m_cardName);
+        ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(_product.sku);
 
-        // Expects iconTexture in "atlas:sprite" form and keeps the part after the colon; a value
+        // Expects icon in "atlas:sprite" form and keeps the part after the colon; a value
         // with no colon throws.
-        sprite.spriteName = config.iconTexture.Split(':')[1];
+        sprite.spriteName = config.icon.Split(':')[1];
         sprite.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
         // Uses _cardProfile, which only Init(CardProfile) sets, so the Init(Product) path throws
         // on a fresh instance.
-        amount = _cardProfile.availableCardsCount;
+        amount = _cardProfile.amountValue;
         indicator.LablelValue = amount - cardsInSlotsCount;
     }
 
@@ -82,7 +82,7 @@ public class CraftCardPrefab : MonoBehaviour {
     {
         DragableCraftCard card = craftCard.GetComponent<DragableCraftCard>();
 
-        if (card != null && card.Card.m_cardName == _product.m_cardName)
+        if (card != null && card.Card.sku == _product.sku)
         {
             PlayPickSound();
             // Dropping a card back returns it to the stack, which raises the shown count through
@@ -185,7 +185,7 @@ public class CraftCardPrefab : MonoBehaviour {
 
     public void SM_ShowCardInfo()
     {
-        Messenger.Invoke<string>("ShowExtraCardInfoPopup", _product.m_cardName);
+        Messenger.Invoke<string>("ShowExtraCardInfoPopup", _product.sku);
     }
 
 
@@ -223,7 +223,7 @@ public class CraftCardPrefab : MonoBehaviour {
 
     public string getTitle()
     {
-        return _product.m_titleKey;
+        return _product.title;
     }
 
 }

@@ -34,7 +34,7 @@ public class CraftCardSlot : MonoBehaviour {
 			placeSlot.localScale = new Vector3(0.9f, 0.9f, 1.0f);
 			
 			dragableCard.CanBeDropped = true;
-			Messenger.Broadcast<string>("OnCardToSlotAdded", dragableCard.Card.ID);
+			Messenger.Broadcast<string>("OnCardToSlotAdded", dragableCard.Card.sku);
 			// Lowered by one panel depth once it is placed in the slot.
 			placeSlot.gameObject.GetComponent<UIPanel>().depth--;
 		}

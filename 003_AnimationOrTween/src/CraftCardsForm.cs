@@ -232,8 +232,8 @@ public partial class CraftCardsForm : MonoBehaviour
 
     public void setCraftedCardTextureBG()
     {
-        ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetCardByName(_craftedCardType);
-        craftedCard.material.mainTexture = ResourcesHelper.Load(extraCardConfig.BgImageNew) as Texture;
+        ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(_craftedCardType);
+        craftedCard.material.mainTexture = ResourcesHelper.Load(extraCardConfig.largeIcon) as Texture;
         Color alpha = craftedCard.color;
         alpha.a = 1f;
         craftedCard.color = alpha;
@@ -379,7 +379,7 @@ public partial class CraftCardsForm : MonoBehaviour
         CardProfile[] cps = ShopController.Instance.currentCards;
         CardProfile[] cardsListVisible = System.Array.FindAll(cps,(CardProfile cp) =>
 		{
-            return cp.amount>0;
+            return cp.amountValue>0;
 		});
 		UpdateCardsList(cardsListVisible);
     }
@@ -426,7 +426,7 @@ public partial class CraftCardsForm : MonoBehaviour
 
         foreach (UnityEngine.GameObject slot in slots)
         {
-            List.Add(slot.GetComponentInChildren<DragableCraftCard>().Card.CardName);
+            List.Add(slot.GetComponentInChildren<DragableCraftCard>().Card.sku);
         }
 
         NetworkController.Instance.CraftCard(List);

@@ -9,10 +9,6 @@ public class Block
     public string Title;
     [XmlElement("Text")]
     public string Text;
-
-    /// <summary>The block's body text (CreditsForm's name for it).</summary>
-    [XmlIgnore]
-    public string List { get { return Text; } }
 }
 
 public class CreditsConfig

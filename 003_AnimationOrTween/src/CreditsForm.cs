@@ -44,8 +44,8 @@ public class CreditsForm : MonoBehaviour
             title.text = block.Title;
 
 			UILabel text = block1.transform.Find("TextAnchor/Text").gameObject.GetComponent<UILabel>();
-            text.rtlMode = ArabicProcessor.containsArabic(block.List) ? NGUIText.RTLMode.ArabicDigits : NGUIText.RTLMode.Digits;
-			text.text = block.List;
+            text.rtlMode = ArabicProcessor.containsArabic(block.Text) ? NGUIText.RTLMode.ArabicDigits : NGUIText.RTLMode.Digits;
+			text.text = block.Text;
 
 			_blocks.Add(block1);
 		}

@@ -25,13 +25,6 @@ public class CurrencyPack : BaseProductConfig
 
     public bool UseExternalPrice;
 
-    // The names the store screens use for the fields above.
-    [XmlIgnore] public string NameKey { get { return localizationKey; } }
-    [XmlIgnore] public string imageName { get { return icon; } }
-    [XmlIgnore] public string normalText { get { return freeTitle; } }
-    [XmlIgnore] public string freeIntroText { get { return freeDescription; } }
-    /// <summary>1 for a video offer, 0 for a simple one.</summary>
-    [XmlIgnore] public int modelId { get { return isVideoOffer; } }
     /// <summary>A pack of coins (gold) rather than of crystals.</summary>
     [XmlIgnore] public bool isGold { get { return CurrencyPacksConfig.Instance.CoinPacks.Contains(this); } }
 }
@@ -63,24 +56,20 @@ public class CurrencyPacksConfig
                 }
 
                 // Coin packs are marked to show their external price and crystal packs not; both
-                // register their NameKey under ProductId, and a later pack with the same id
+                // register their localizationKey under sku, and a later pack with the same id
                 // overwrites an earlier one.
-                instance.CoinPacks.ForEach(x => { BaseProductConfig.productIcons[x.ProductId] = x.NameKey; x.UseExternalPrice = true;});
-                instance.CrystalPacks.ForEach(x => { BaseProductConfig.productIcons[x.ProductId] = x.NameKey; x.UseExternalPrice = false; });
+                instance.CoinPacks.ForEach(x => { BaseProductConfig._localizationKeyPool[x.sku] = x.localizationKey; x.UseExternalPrice = true;});
+                instance.CrystalPacks.ForEach(x => { BaseProductConfig._localizationKeyPool[x.sku] = x.localizationKey; x.UseExternalPrice = false; });
             }
             return instance;
         }
     }
 
-    /// <summary>A coin pack by its store id, and a crystal pack by its SKU (BankCurrency's two tabs).</summary>
-    public CurrencyPack GetConfigByStoreId(string id) { return GetCurrencyPackById(id); }
-    public CurrencyPack GetConfigBySKU(string sku) { return GetCrystalPackById(sku); }
-
     public CurrencyPack GetCurrencyPackById(string id)
     {
         for (int i = 0; i < CoinPacks.Count; i++)
         {
-            if (CoinPacks[i].ProductId == id)
+            if (CoinPacks[i].sku == id)
                 return CoinPacks[i];
         }
 
@@ -91,7 +80,7 @@ public class CurrencyPacksConfig
     {
         for (int i = 0; i < CrystalPacks.Count; i++)
         {
-            if (CrystalPacks[i].ProductId == id)
+            if (CrystalPacks[i].sku == id)
                 return CrystalPacks[i];
         }
 

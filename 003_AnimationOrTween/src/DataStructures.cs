@@ -70,10 +70,6 @@ public class HexGridItemData : UnitStateData
 	public int tileInfo = -1;
 	public int rotation;
 	public int knockoutDeathTurnCounter;
-	// The grid's names: the unit's type id, its instance id and its team.
-	public int ID { get { return unitUID; } set { unitUID = value; } }
-	public int InstanceID { get { return UID; } set { UID = value; } }
-	public Team Team { get { return team; } set { team = value; } }
 
 	public int spellId = 0;
 	public Point location = Point.Cross;
@@ -343,13 +339,6 @@ public class HexGridData : JsonInterface
 	public bool flat = false;
 	public Point[] blocked;
 	public List<HexGridItemData> items = new List<HexGridItemData>();
-
-	// The grid's names for the same data (HexGrid.LoadConfig/GetConfig).
-	public int Width { get { return gw; } set { gw = value; } }
-	public int Height { get { return gh; } set { gh = value; } }
-	public bool ShiftFirstRow { get { return flat; } set { flat = value; } }
-	public Point[] ZeroedTiles { get { return blocked; } set { blocked = value; } }
-	public List<HexGridItemData> Items { get { return items; } set { items = value; } }
 
 	public HexGridData()
 	{

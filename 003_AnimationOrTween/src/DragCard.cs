@@ -17,8 +17,8 @@ public class DragCard : MonoBehaviour {
 
     public void SetConfig(ExtraCardConfig config, ExtraCardViewPrefab viewPrefab) {
         view = viewPrefab;
-        // Takes the text after the first ':' in iconName, so the name must contain a colon.
-        icon.spriteName = config.iconName.Split(':')[1];
+        // Takes the text after the first ':' in icon, so the name must contain a colon.
+        icon.spriteName = config.icon.Split(':')[1];
         icon.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
     }
 

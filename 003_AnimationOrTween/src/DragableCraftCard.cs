@@ -64,16 +64,16 @@ public class DragableCraftCard : MonoBehaviour {
         Card = viewPrefab.GetProduct();
         view = viewPrefab;
 
-        ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardConfigByName(Card.productType);
+        ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(Card.sku);
 
-        icon.spriteName = config.iconName.Split(':')[1];
+        icon.spriteName = config.icon.Split(':')[1];
     }
 
 
     public void SetConfig(string ProductType) {
-        ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardConfigByName(ProductType);
+        ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(ProductType);
 
-        icon.spriteName = config.iconName.Split(':')[1];
+        icon.spriteName = config.icon.Split(':')[1];
     }
 
     /// <summary>

@@ -42,7 +42,7 @@ public class ExtraCardDescriptionPopup : MonoBehaviour
 
         // The card prefab is instantiated under this popup so its Card component can supply the
         // localized name, type and description.
-        GameObject card = Instantiate(ResourcesHelper.Load(item.prefab, typeof(GameObject)) as GameObject) as GameObject;
+        GameObject card = Instantiate(ResourcesHelper.Load(item.path, typeof(GameObject)) as GameObject) as GameObject;
         card.transform.parent = transform;
 
         Card co = card.GetComponent<Card>();
@@ -50,8 +50,8 @@ public class ExtraCardDescriptionPopup : MonoBehaviour
         icon.material.mainTexture = ResourcesHelper.Load(item.icon) as Texture;
         icon.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1)); 
 
-        labelDescription.text = Localization.Localize(co.info.description);
-        labelType.text = Localization.Localize(co.info.type);
+        labelDescription.text = Localization.Localize(co.info.localizedDescription);
+        labelType.text = Localization.Localize(co.info.localizedClass);
         labelName.text = Localization.Localize(co.info.name);
 
         Refresh();
@@ -63,11 +63,11 @@ public class ExtraCardDescriptionPopup : MonoBehaviour
     /// </summary>
     public void Refresh()
     {
-		Product product = ShopController.Instance.GetProduct(item.collection);
+		Product product = ShopController.Instance.GetProduct(item.sku);
 
         // Only owned == 1 hides the shop controls and shows the unavailable label; any other value
         // shows the buy button.
-        if (product.owned == 1)
+        if (product.stockedValue == 1)
         {
             labelOwned.gameObject.SetActive(true);
             shopControls.SetActive(false);
@@ -84,7 +84,7 @@ public class ExtraCardDescriptionPopup : MonoBehaviour
         }
 
 		// The availability count is updated whether or not the card is owned.
-		int count = ShopController.Instance.CardCountAvailaible(item.collection);
+		int count = ShopController.Instance.CardCountAvailaible(item.sku);
 		indicator.LablelValue =  count;
     }
 

@@ -35,14 +35,14 @@ public class ExtraCardViewPrefab : MonoBehaviour
     public void SetupProfile(CardProfile profile)
     {
         this.profile = profile;
-        config = ExtraCardsConfig.Instance.GetConfigByType(profile.cardType);
-        // atlasName is split on ':' and the part after the first colon is used as the sprite; with
+        config = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(profile.sku);
+        // icon is split on ':' and the part after the first colon is used as the sprite; with
         // no colon this index throws.
-        icon.spriteName = config.atlasName.Split(':')[1];
+        icon.spriteName = config.icon.Split(':')[1];
         icon.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
         
-        product = ShopController.Instance.GetProduct(config.productId);
-        amount = this.profile.amount;
+        product = ShopController.Instance.GetProduct(config.sku);
+        amount = this.profile.amountValue;
 
         // Unlike the setter, this is not clamped and can show a negative count.
         indicator.LablelValue = amount - cardsInSlotsCount;
@@ -51,12 +51,12 @@ public class ExtraCardViewPrefab : MonoBehaviour
     public void UpdateView()
     {
 
-        product = ShopController.Instance.GetProduct(config.productId);
+        product = ShopController.Instance.GetProduct(config.sku);
         if (product != null)
         {
             // An enabled product with zero card slots hides the card, just as a missing product
             // does.
-            if (product.isEnabled == 1 && product.cardSlots == 0)
+            if (product.status == 1 && product.cardSlots == 0)
             {
                 gameObject.SetActive(false);
             }
@@ -84,7 +84,7 @@ public class ExtraCardViewPrefab : MonoBehaviour
 
     public void SM_ShowInfo()
     {
-        Messenger.Send<string>("ShowExtraCardInfoPopup", config.productId);
+        Messenger.Send<string>("ShowExtraCardInfoPopup", config.sku);
     }
 
     /// <summary>
@@ -103,7 +103,7 @@ public class ExtraCardViewPrefab : MonoBehaviour
         // either way.
         if (clicked > 1)
         {
-			Messenger.Send<string>("ShowExtraCardInfoPopup", config.productId);
+			Messenger.Send<string>("ShowExtraCardInfoPopup", config.sku);
         }
         else
         {

@@ -179,7 +179,7 @@ public class FacebookController : MonoBehaviour {
             foreach (var product in ShopController.Instance.currentInventory.products) {
                 // Converts to local currency and rounds to the offset's precision. Example: val
                 // 0.99, inverse 30.5, offset 100 gives round(3019.5)/100 = 30.2.
-                var val = Math.Round(product.val * currency.GetDouble("usd_exchange_inverse") * currency.GetInt32("currency_offset")) / currency.GetInt32("currency_offset");
+                var val = Math.Round(product.priceDollars * currency.GetDouble("usd_exchange_inverse") * currency.GetInt32("currency_offset")) / currency.GetInt32("currency_offset");
                 // The number of decimals is log10 of the offset, so 100 gives 2 and 1 gives 0.
                 // Values below zero are clamped to 0.
                 var count = (int)Math.Round(Math.Log10(currency.GetDouble("currency_offset")));
@@ -188,7 +188,7 @@ public class FacebookController : MonoBehaviour {
                     count = 0;
                 }
 
-                product.buy = StringFormatter.GetMoneyFormat(currency.GetString("user_currency"), val, count);
+                product.priceText = StringFormatter.GetMoneyFormat(currency.GetString("user_currency"), val, count);
             }
         }
     }

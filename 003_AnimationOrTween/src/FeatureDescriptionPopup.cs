@@ -36,23 +36,23 @@ public class FeatureDescriptionPopup : MonoBehaviour
         labelBonus.gameObject.SetActive(false);
         
         // With no product for this id, p is null and reading its fields throws.
-        Product p = ShopController.Instance.GetProduct(_config.productId);
+        Product p = ShopController.Instance.GetProduct(_config.sku);
 				
         // Owned or enabled comes first and shows "owned" whatever the price.
-        if (ShopController.Instance.AlreadyOwned(_config.productId) || p.isEnabled == 1)
+        if (ShopController.Instance.AlreadyOwned(_config.sku) || p.status == 1)
         {
             buttonBuy.gameObject.SetActive(false);
             labelOwned.gameObject.SetActive(true);
             buttonBuy.labelPrice.gameObject.SetActive(false);
         }
-        else if (p.amount != 0 || p.cost != 0 || p.lockAmount == 1)
+        else if (p.amount != 0 || p.bonesCost != 0 || p.isFree == 1)
         {
             buttonBuy.gameObject.SetActive(true);
             buttonBuy.labelPrice.gameObject.SetActive(true);
             buttonBuy.InitFromProduct(p, _config);
             labelOwned.gameObject.SetActive(false);
         }
-        else if (p.amount == 0 && p.cost == 0 && p.lockAmount == 0)
+        else if (p.amount == 0 && p.bonesCost == 0 && p.isFree == 0)
         {
             buttonBuy.gameObject.SetActive(false);
             labelOwned.gameObject.SetActive(false);
@@ -77,7 +77,7 @@ public class FeatureDescriptionPopup : MonoBehaviour
         {
             DebugUtils.Log("Unsupported Product Config type");
         }
-        labelName.text = Localization.Get(cfg.tag);
+        labelName.text = Localization.Get(cfg.localizationKey);
         var gameObj = new GameObject();
         // _config must be set before this call, since the update reads its productId.
         OnProductUpdate();

@@ -11,7 +11,7 @@ public class FirstLaunchPopup : MonoBehaviour
     public void SM_StartTutorial()         // SendMessage from PopupButton:FirstLaunchPopup
     {
         SendMessage("SM_ClosePopup");
-        Challenge challenge = ChallengesConfigCacheManager.Instance.GetFirstChallenge();
+        Challenge challenge = ChallengesConfigCacheManager.Instance.GetFirstQuestForPath();
         ChallengesForm.currentChallengePack = ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid);
         guiController.ShowGuiObjects();
         SceneLoader.LoadChallenge(challenge);

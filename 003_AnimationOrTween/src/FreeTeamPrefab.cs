@@ -24,7 +24,7 @@ public class FreeTeamPrefab : MonoBehaviour
 	public void InitLocalizedTexts()
 	{
 		// Requires the team to have been set by InitTeam.
-		gameObject.GetComponentInChildren<UILabel>().text = Localization.Get(team.LocalizedName);
+		gameObject.GetComponentInChildren<UILabel>().text = Localization.Get(team.localizationKey);
 	}
 	
 	public void SM_ShowInfo()

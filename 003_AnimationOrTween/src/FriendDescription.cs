@@ -35,7 +35,7 @@ public class FriendDescription : MonoBehaviour
 
         nickName.text = user.Name;
 		buttonUnfriend.SetActive(isFriend && true);
-        avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(user.availableItem).texture;
+        avatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(user.availableItem).SpriteLoader;
         // A material is only created when none is set, so the team colour below has one to write
         // to.
         if (avatar.material == null)
@@ -48,7 +48,7 @@ public class FriendDescription : MonoBehaviour
         if (user.Cash != 0)
         {
             avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(user.Cash));
-        } else avatar.material.SetColor("_TeamColor", (Color)TeamColorsConfig.Instance.GetTeamColorByTeam(Team.TEAM_2).color);
+        } else avatar.material.SetColor("_TeamColor", (Color)TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).color);
 
         rankName.text = Localization.Get("rank.name_" + user.gameScore);
         // The rank number picks both the localisation key and the texture path, e.g. rank 5 loads

@@ -195,7 +195,7 @@ public class GUIController : MonoBehaviour
 
     public void OnDestroy()
     {
-        AvatarsConfig.Instance.OnAvatarDestroy();
+        AvatarsConfig.instance.OnAvatarDestroy();
         gameQueuedPrefab = null;
         firstLaunchPopup = null;
     }
@@ -1314,11 +1314,11 @@ public class GUIController : MonoBehaviour
         {
             TeamConfig conf = TeamsConfig.Instance.teams[i];
 
-            Product prod = ShopController.Instance.GetProduct(conf.PurchaseProductId);
+            Product prod = ShopController.Instance.GetProduct(conf.sku);
 
             // Scans all teams even after a match; the result is true if any team product has stock
             // above zero, false for zero teams.
-            if (prod != null && prod.stock > 0)
+            if (prod != null && prod.stockedValue > 0)
             {
                 isAnyTeamBought = true;
             }
@@ -1378,9 +1378,9 @@ public class GUIController : MonoBehaviour
 
         // With no team bought and the default avatar still selected, the avatar of the setup team
         // is stored and the profile marked dirty so the next update sends it.
-        if (!isAnyTeamBought() && AvatarsConfig.Instance.GetSelectedAvatar().unlockId == AvatarsConfig.Instance.GetDefaultAvatarUID())
+        if (!isAnyTeamBought() && AvatarsConfig.instance.GetCurrentAvatar().uid == AvatarsConfig.instance.GetDefaultAvatarUID())
         {
-            PlayerPrefsExt.SetInt("avatar_id", TeamsConfig.Instance.GetTeamByUID(Game.team).Avatar);
+            PlayerPrefsExt.SetInt("avatar_id", TeamsConfig.Instance.GetTeamByUID(Game.team).DefaultAvatarID);
             PlayerPrefsExt.Save();
             NetworkController.IsProfileDirty = true;
             Messenger.Broadcast("UpdateMyAvatar");
@@ -1521,7 +1521,7 @@ public class GUIController : MonoBehaviour
 
         var texture = timer.transform.Find("BackSprite").GetComponentInChildren<UITexture>();
 
-        ResourcesHelper.LoadSingleTexture(texture, ChallengesForm.currentChallengePack.texture);
+        ResourcesHelper.LoadSingleTexture(texture, ChallengesForm.currentChallengePack.thumbnailUrl);
 
         while (texture.mainTexture == null) yield return null;
         
@@ -1600,7 +1600,7 @@ public class GUIController : MonoBehaviour
             popup.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = Game.toPlayer.Name;
 
             UITexture textureAvatar = popup.GetComponentInChildren<UITexture>();
-            textureAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(Game.toPlayer.availableItem).texture;
+            textureAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(Game.toPlayer.availableItem).SpriteLoader;
 
             if (textureAvatar.material == null)
             {
@@ -1619,7 +1619,7 @@ public class GUIController : MonoBehaviour
             }
             else
             {
-                textureAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByTeamId(Team.TEAM_1).color);
+                textureAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_1).color);
             }
             PopupStack.Instance.ShowPopUp(popup, false, Vector3.zero);
         }
@@ -1630,7 +1630,7 @@ public class GUIController : MonoBehaviour
             popup.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = Game.toPlayer.Name;
 
             UITexture textureAvatar = popup.GetComponentInChildren<UITexture>();
-            textureAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(Game.toPlayer.availableItem).texture;
+            textureAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(Game.toPlayer.availableItem).SpriteLoader;
 
             if (textureAvatar.material == null)
             {
@@ -1647,7 +1647,7 @@ public class GUIController : MonoBehaviour
             }
             else
             {
-                textureAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByTeamId(Team.TEAM_2).color);
+                textureAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).color);
             }
 
             PopupStack.Instance.ShowPopUp(popup, false, Vector3.zero);

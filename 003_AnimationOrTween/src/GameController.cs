@@ -520,13 +520,13 @@ public partial class GameController : MonoBehaviour {
 			// Teacher challenges use the tutorial path, so the AI team and starting team come from
 			// the data instead of fixed TEAM_2.
 			if(gameMode == GameMode.Tutorial || isTeacherChallenge) {
-				gameData2 = isTeacherChallenge ? crntChal.gameData2 : TutorialsConfigCacheManager.Instance.GetTutorialByUID(MapUID).gameData2;
+				gameData2 = isTeacherChallenge ? crntChal.config : TutorialsConfigCacheManager.Instance.GetTutorialByUID(MapUID).gameData;
 				_aiTeam = gameData2.turnTeam;
 				_currentTeam = gameData2.firstTurnTeam;
 				gameData2.Initialize();
 			} else if(gameMode == GameMode.Challenge) {
 				_aiTeam = Team.TEAM_2;
-				gameData2 = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID).gameData2;
+				gameData2 = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID).config;
 				if(MapUID == 101)
 					KontagentEventTracker.Instance.TrackEvent("InitialUX", new object[] { "03_A_StartNextMission" });
 				gameData2.Initialize();
@@ -589,15 +589,15 @@ public partial class GameController : MonoBehaviour {
 			Challenge crntChal = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID);
 
 			if(gameMode == GameMode.Tutorial && crntChal == null) {
-				sceneName = TutorialsConfigCacheManager.Instance.GetTutorialByUID(MapUID).gameData2.mapScene;
+				sceneName = TutorialsConfigCacheManager.Instance.GetTutorialByUID(MapUID).gameData.mapScene;
 			} else if(gameMode == GameMode.Challenge || crntChal != null) {
-				sceneName = crntChal.gameData2.mapScene;
+				sceneName = crntChal.config.mapScene;
 			}
 		} else if(gameMode == GameMode.Online || IsOnlineGame()) {
 			Map map = MiniJsonExtensions.toObject<Map>(NetworkController.Instance.currentGame.gd);
-			int mapGroupUID = map != null ? map.mapGroupUID : 0;
-			int mapUID = map != null ? map.mapUID : 0;
-			MapEnvironment environment = GameMapCacheManager.Instance.GetMapGroupByUID(mapGroupUID).GetMapByUID(mapUID);
+			int mapGroupUID = map != null ? map.environmentUID : 0;
+			int mapUID = map != null ? map.mapEnvUID : 0;
+			MapEnvironment environment = GameMapCacheManager.Instance.getMapEnvById(mapGroupUID).GetMapByUID(mapUID);
 			if(environment != null)
 				sceneName = environment.sceneName;
 		} else if(gameMode == GameMode.HotSeat) {
@@ -606,9 +606,9 @@ public partial class GameController : MonoBehaviour {
 			string hsGameData = PlayerPrefsExt.GetString("HSGD", null);
 			if (!string.IsNullOrEmpty(hsGameData)) {
 				Map map = MiniJsonExtensions.toObject<GameData>(hsGameData).map;
-				int mapGroupUID = map != null ? map.mapGroupUID : 0;
-				int mapUID = map != null ? map.mapUID : 0;
-				sceneName = GameMapCacheManager.Instance.GetMapGroupByUID(mapGroupUID).GetMapByUID(mapUID).sceneName;
+				int mapGroupUID = map != null ? map.environmentUID : 0;
+				int mapUID = map != null ? map.mapEnvUID : 0;
+				sceneName = GameMapCacheManager.Instance.getMapEnvById(mapGroupUID).GetMapByUID(mapUID).sceneName;
 			}
 		}
 		// An environment or save that yields no scene name falls back to the default scene.
@@ -720,7 +720,7 @@ public partial class GameController : MonoBehaviour {
 
 		PlayerPrefsExt.Save();
 
-		AvatarsConfig.Instance.SaveUserAvatars();
+		AvatarsConfig.instance.SaveUserAvatars();
 	}
 
 	/// <summary>
@@ -893,7 +893,7 @@ public partial class GameController : MonoBehaviour {
 	}
 
 	private void OnTilePressAndHoldListener(Tile tile) {
-		if(gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID) return;
+		if(gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.UID == GameActionData.UNITINFO_ACTION_UID) return;
 
 		MassUnselectedTiles();
 		BaseUnit unit = tile.GetUnit();
@@ -1995,10 +1995,10 @@ public partial class GameController : MonoBehaviour {
 			int stars = (challenge == null || challenge.type == Challenge.Type.Teacher) ? 3 : Mathf.Max(3 - numberCurrentTurn / 2, 1);
 
 			if(gameMode == GameMode.Tutorial && challenge == null)
-				TutorialsConfigCacheManager.Instance.SetCompleted(MapUID);
+				TutorialsConfigCacheManager.Instance.AddTutorialToPassed(MapUID);
 
 			if(gameMode == GameMode.Challenge || challenge != null)
-				ChallengesConfigCacheManager.Instance.SetCompleted(MapUID, stars);
+				ChallengesConfigCacheManager.Instance.SaveChallengeProgress(MapUID, stars);
 
 			// An AI-side resolution is marked Lost but still plays the win effect.
 			CurrentGameState = !IsAITurn ? GameState.Won : GameState.Lost;
@@ -2052,9 +2052,9 @@ public partial class GameController : MonoBehaviour {
 		GameObject teacherPopup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/TutorialTeacherPopup", typeof(GameObject)) as GameObject);
 		teacherPopup.GetComponent<Popup>().onCancel = delegate() {
 			PopupStack.Instance.PopPopup();
-			Messenger.Broadcast<int>("OnMessageClosed", message.id);
-			if(message.onClose != null)
-				message.onClose(message);
+			Messenger.Broadcast<int>("OnMessageClosed", message.index);
+			if(message.callwhenhide != null)
+				message.callwhenhide(message);
 		};
 		teacherPopup.GetComponent<TutorialTeacherPopup>().SetMessage(message, ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID).mentorName);
 		PopupStack.Instance.PushPopup(teacherPopup);
@@ -2388,7 +2388,7 @@ public partial class GameController : MonoBehaviour {
 		if(Ability.abilityInstances.Count > 0)
 			return false;
 
-		if(gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.actionUID != GameActionData.UNDO_ACTION_UID)
+		if(gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.UID != GameActionData.UNDO_ACTION_UID)
 			return false;
 
 		return true;
@@ -2468,8 +2468,8 @@ public partial class GameController : MonoBehaviour {
 
 	public static string CreateHandStringFromServerResponse(int teamID, List<Card> cards, bool isFirst) {
 		Hand hand = new Hand();
-		Deck deck = CreateDeckFromServerResponse(isFirst ? TeamsConfig.Instance.GetTeamByTeamId(teamID).teamID : teamID, cards);
-		hand.handCards = deck.SaveToDeckDataJson();
+		Deck deck = CreateDeckFromServerResponse(isFirst ? TeamsConfig.Instance.GetTeamByTeamId(teamID).Id : teamID, cards);
+		hand.deck = deck.SaveToDeckDataJson();
 		deck.Destroy();
 		return MiniJSON.jsonEncode(hand);
 	}
@@ -2480,7 +2480,7 @@ public partial class GameController : MonoBehaviour {
 		deck.FillHandFromDeck(true);
 
 		Hand hand = new Hand();
-		hand.handCards = deck.SaveToDeckDataJson();
+		hand.deck = deck.SaveToDeckDataJson();
 
 		deck.Destroy();
 
@@ -2508,18 +2508,18 @@ public partial class GameController : MonoBehaviour {
 		}
 
 		foreach(CardProfile profile in profiles) {
-			if(profile.count <= 0)
+			if(profile.amountValue <= 0)
 				continue;
 
-			ExtraCardConfig config = ExtraCardsConfig.Instance.GetConfigById(profile.id);
+			ExtraCardConfig config = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(profile.sku);
 			if(config == null)
 				continue;
 
-			Card card = ExtraCardsConfig.Instance.GetCardByUID(config.cardUID);
+			Card card = ExtraCardsConfig.Instance.GetCardByUID(config.uid);
 			if(card != null) {
 				// A copy of the config card is added to the deck, not the config card itself.
 				card = (Instantiate(card.gameObject) as GameObject).GetComponent<Card>();
-				card.Counter = profile.count;
+				card.Counter = profile.amountValue;
 				card.deck = deck;
 				deck.cards.Add(card);
 			}
@@ -2546,8 +2546,8 @@ public partial class GameController : MonoBehaviour {
 			_ownTeam = _currentTeam;
 
 			if(NetworkController.Instance.Current.useTeamsConfig) {
-				TeamId2 = TeamsConfig.Instance.GetTeamByTeamId(game.opponentTeamId).teamID;
-				TeamId1 = TeamsConfig.Instance.GetTeamByTeamId(game.myTeamId).teamID;
+				TeamId2 = TeamsConfig.Instance.GetTeamByTeamId(game.opponentTeamId).Id;
+				TeamId1 = TeamsConfig.Instance.GetTeamByTeamId(game.myTeamId).Id;
 			} else {
 				TeamId2 = game.opponentTeamId;
 				TeamId1 = game.myTeamId;
@@ -2557,32 +2557,32 @@ public partial class GameController : MonoBehaviour {
 			// from the server hand.
 			if(!keepLoadedDecks) {
 				deck1 = Deck.CreateBaseDeck(TeamId1);
-				deck1.LoadFromDeckDataJson(myHand.handCards);
+				deck1.LoadFromDeckDataJson(myHand.deck);
 			}
 			AddExtraCards(deck1, false);
 
 			deck2 = Deck.CreateBaseDeck(TeamId2);
-			deck2.LoadFromDeckDataJson(opponentHand.handCards);
+			deck2.LoadFromDeckDataJson(opponentHand.deck);
 			AddExtraCards(deck2, true);
 		} else {
 			_currentTeam = Team.TEAM_2;
 			_ownTeam = _currentTeam;
 
 			if(NetworkController.Instance.Current.useTeamsConfig) {
-				TeamId1 = TeamsConfig.Instance.GetTeamByTeamId(game.opponentTeamId).teamID;
-				TeamId2 = TeamsConfig.Instance.GetTeamByTeamId(game.myTeamId).teamID;
+				TeamId1 = TeamsConfig.Instance.GetTeamByTeamId(game.opponentTeamId).Id;
+				TeamId2 = TeamsConfig.Instance.GetTeamByTeamId(game.myTeamId).Id;
 			} else {
 				TeamId1 = game.opponentTeamId;
 				TeamId2 = game.myTeamId;
 			}
 
 			deck1 = Deck.CreateBaseDeck(TeamId1);
-			deck1.LoadFromDeckDataJson(opponentHand.handCards);
+			deck1.LoadFromDeckDataJson(opponentHand.deck);
 			AddExtraCards(deck1, true);
 
 			if(!keepLoadedDecks) {
 				deck2 = Deck.CreateBaseDeck(TeamId2);
-				deck2.LoadFromDeckDataJson(myHand.handCards);
+				deck2.LoadFromDeckDataJson(myHand.deck);
 			}
 			AddExtraCards(deck2, false);
 		}
@@ -2633,9 +2633,9 @@ public partial class GameController : MonoBehaviour {
 		numberCurrentTurn = gameData.state;
 
 		deck1 = Deck.CreateBaseDeck(TeamId1);
-		deck1.LoadFromDeckDataJson(gameData.myHand.handCards);
+		deck1.LoadFromDeckDataJson(gameData.myHand.deck);
 		deck2 = Deck.CreateBaseDeck(TeamId2);
-		deck2.LoadFromDeckDataJson(gameData.opponentHand.handCards);
+		deck2.LoadFromDeckDataJson(gameData.opponentHand.deck);
 
 		CurrentMap = gameData.map;
 		BaseUnit.lastUID = CurrentMap.lastUID;

@@ -58,7 +58,7 @@ public class GameMapCacheManager {
 	}
 
 	public void AddToCache(MapEnvironment mapEnvCfg) {
-		if (mapEnvCfg.uid >= 0) {
+		if (mapEnvCfg.UID >= 0) {
 			mapEnvCfgPool.Add(mapEnvCfg);
 		} else {
 			DebugUtils.LogError("Trying to cache Game Environment without UID");
@@ -79,7 +79,7 @@ public class GameMapCacheManager {
 
 	public MapEnvironment getMapEnvById(int _goID) {
 		foreach (MapEnvironment cfg in mapEnvCfgPool) {
-			if (cfg.uid == _goID) {
+			if (cfg.UID == _goID) {
 				return cfg;
 			}
 		}
@@ -89,11 +89,4 @@ public class GameMapCacheManager {
 	public bool containsMapCfgId(int _goID) {
 		return getMapCfgById(_goID) != null;
 	}
-
-	// Names other classes use for the members above.
-	public static GameMapCacheManager Manager { get { return Instance; } }
-	public static void Initialize() { CreateSingleton(); }
-	public MapConfig GetData(int uid) { return getMapCfgById(uid); }
-	public MapEnvironment GetMapGroupByUID(int uid) { return getMapEnvById(uid); }
-	public MapEnvironment GetEnvironmentByUID(int uid) { return getMapEnvById(uid); }
 }

@@ -27,7 +27,7 @@ public class GameQueuedPopup : MonoBehaviour
     {
         m_GameReference = _gameReference;
 
-        avatarMy.     mainTexture  = AvatarsConfig.Instance.GetCurrentAvatar().avatarTextureFullPower;
+        avatarMy.     mainTexture  = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
         // A material is created only when none is assigned, so the team colour below has something
         // to be set on; an existing one is reused and tinted in place.
         if (avatarMy.material == null)
@@ -37,7 +37,7 @@ public class GameQueuedPopup : MonoBehaviour
             avatarMy.material = _material;
         }
         avatarMy.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
-        avatarOpponent.mainTexture      = AvatarsConfig.Instance.GetAvatarByUID(m_GameReference.toPlayer.availableItem).avatarTextureFullPower;
+        avatarOpponent.mainTexture      = AvatarsConfig.instance.GetAvatarByUID(m_GameReference.toPlayer.availableItem).SpriteLoader;
         if (avatarOpponent.material == null)
         {
             Material _material  = new Material(avatarOpponent.shader);
@@ -54,7 +54,7 @@ public class GameQueuedPopup : MonoBehaviour
         }
         else
         {
-            avatarOpponent.material.SetColor("_TeamColor", (Color)TeamColorsConfig.Instance.GetTeamColorVSByTeam(Team.TEAM_2).color);
+            avatarOpponent.material.SetColor("_TeamColor", (Color)TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).color);
         }
 
         // An empty opponent name marks a random (queued) match; the same test picks the title and

@@ -153,7 +153,7 @@ public class GameResponse : CommonResponse
             // the lookup.
             foreach (CardProfile profile in op_cards)
             {
-                ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetByID(profile.sku);
+                ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(profile.sku);
                 result.Add(ExtraCardsConfig.Instance.GetCardByUID(extraCardConfig.uid));
             }
             return result.ToArray();
@@ -172,7 +172,7 @@ public class GameResponse : CommonResponse
             List<Card> result = new List<Card>();
             foreach (CardProfile profile in pp_cards)
             {
-                ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetByID(profile.sku);
+                ExtraCardConfig extraCardConfig = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(profile.sku);
                 result.Add(ExtraCardsConfig.Instance.GetCardByUID(extraCardConfig.uid));
             }
             return result.ToArray();

@@ -76,11 +76,11 @@ public class GameSubmitState : StateBase
                 this.currentMapBackup.history = gameController.CurrentTurn.GetActionsDataForSendingToServer();
                 if (gameController.CurrentTeam == Team.TEAM_1)
                 {
-                    HotSeatController.Instance.currentHotSeatData.myHand.handCards = gameController.CurrentDeck.SaveToDeckDataJson();
+                    HotSeatController.Instance.currentHotSeatData.myHand.deck = gameController.CurrentDeck.SaveToDeckDataJson();
                 }
                 else if (gameController.CurrentTeam == Team.TEAM_2)
                 {
-                    HotSeatController.Instance.currentHotSeatData.opponentHand.handCards = gameController.CurrentDeck.SaveToDeckDataJson();
+                    HotSeatController.Instance.currentHotSeatData.opponentHand.deck = gameController.CurrentDeck.SaveToDeckDataJson();
                 }
                 // Saved as the next turn's number, so loading resumes with the other player.
                 HotSeatController.Instance.currentHotSeatData.state = GameController.Instance.numberCurrentTurn + 1;
@@ -109,7 +109,7 @@ public class GameSubmitState : StateBase
         Deck deck = Deck.CloneAsBaseDeck(gameController.CurrentDeck);
         Hand hand = new Hand()
         {
-            handCards = deck.SaveToDeckDataJson()
+            deck = deck.SaveToDeckDataJson()
         };
         request.addProperty("playerExtra", MiniJSON.jsonEncode(gameController.CurrentTurn.GetExtraCardsSKUUsedInThisTurn()));
         request.addProperty("opponentExtra", "[]");

@@ -63,7 +63,7 @@ public class GridManager : MonoBehaviour {
 			   GameController.gameMode == GameMode.Challenge) {
 				_hexGrid.LoadConfig(GameController.Instance.gameData2.gridConfig);
 			} else {
-				GridConfig gridConfig = GameMapCacheManager.Instance.GetData(defaultMapId).GridConfig;
+				GridConfig gridConfig = GameMapCacheManager.Instance.getMapCfgById(defaultMapId).grid;
 				_hexGrid.LoadConfig(gridConfig);
 			}
 			// Both teams get fresh victory units whenever the map comes from a config, whether a
@@ -82,7 +82,7 @@ public class GridManager : MonoBehaviour {
 			} else if(map.OptionalGridConfig != null) {
 				_hexGrid.LoadConfig(map.OptionalGridConfig);
 			} else {
-				GridConfig gridConfig = GameMapCacheManager.Instance.GetData(map.GridConfigId).GridConfig;
+				GridConfig gridConfig = GameMapCacheManager.Instance.getMapCfgById(map.mapEnvUID).grid;
 				_hexGrid.LoadConfig(gridConfig);
 				map.stealth = VictoryUnit.GetNewCopy(Team.TEAM_1);
 				map.stealth2 = VictoryUnit.GetNewCopy(Team.TEAM_2);

@@ -136,7 +136,7 @@ public partial class HUD : MonoBehaviour
 		}
 
 
-		TeamConfig config = TeamsConfig.Instance.GetTeamConfigByUID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
+		TeamConfig config = TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
 		ce44ad42b25203a29b487ccd61bd2ec7a = (GameObject)Instantiate(config.gameAreaLabelPrefab);
 		UILabel labelNumber = ce44ad42b25203a29b487ccd61bd2ec7a.transform.Find("LabelNumber").gameObject.GetComponent<UILabel>();
 		labelNumber.text = (GameController.Instance.CurrentTurnNumber() + 1).ToString();
@@ -207,7 +207,7 @@ public partial class HUD : MonoBehaviour
 			if (GameController.Instance.CurrentTeam == GameController.Instance.OwnTeam)
 			{
 				playerLabel_label.text = Localization.Get("const_YourTurn");
-				playerLabel_texture.mainTexture = AvatarsConfig.Instance.DefaultAvatar().spriteComponent;
+				playerLabel_texture.mainTexture = AvatarsConfig.instance.GetDefaultAvatar().SpriteLoader;
 
 				// The texture gets its own material the first time, so that setting _TeamColor
 				// affects only this label.
@@ -222,7 +222,7 @@ public partial class HUD : MonoBehaviour
 			else
 			{
 				playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), NetworkController.Instance.Current.name);
-				playerLabel_texture.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.avatar).spriteComponent;
+				playerLabel_texture.mainTexture = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.avatar).SpriteLoader;
 
 				Color teamPlayerColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.team);
 				// A team value of 0 falls back to the current team colour instead of the
@@ -250,7 +250,7 @@ public partial class HUD : MonoBehaviour
 			else if (GameController.Instance.CurrentTeam == Team.TEAM_1)
 				playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), HotSeatController.Instance.currentHotSeatData.gameName);
 
-			playerLabel_texture.mainTexture = AvatarsConfig.Instance.DefaultAvatar().spriteComponent;
+			playerLabel_texture.mainTexture = AvatarsConfig.instance.GetDefaultAvatar().SpriteLoader;
 			if (playerLabel_texture.material == null)
 			{
 				Material mat = new Material(playerLabel_texture.shader);
@@ -269,8 +269,8 @@ public partial class HUD : MonoBehaviour
 			playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), Localization.Get("const_Enemy"));
 			// A missing gameData2 or an avatar UID of -1 uses the default avatar.
 			playerLabel_texture.mainTexture = (GameController.Instance.gameData2 != null && GameController.Instance.gameData2.opponentAvatarUID != -1) ?
-			                                       AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.opponentAvatarUID).spriteComponent :
-					AvatarsConfig.Instance.DefaultAvatar().spriteComponent;
+			                                       AvatarsConfig.instance.GetAvatarByUID(GameController.Instance.gameData2.opponentAvatarUID).SpriteLoader :
+					AvatarsConfig.instance.GetDefaultAvatar().SpriteLoader;
 
 			if (playerLabel_texture.material == null)
 			{
@@ -316,7 +316,7 @@ public partial class HUD : MonoBehaviour
 		// Six hand slots: only the last N slots get a card back, where N is the blitz cards still
 		// in hand. With 4 in hand, slots 2 to 5 are filled and slots 0 and 1 stay empty.
 		int index = 6 - GameController.Instance.CurrentDeck.GetBlitzCardsInHand().Count;
-		TeamConfig opponentTeam = TeamsConfig.Instance.GetTeamConfigByUID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
+		TeamConfig opponentTeam = TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
 
 		for (int i = index; i < 6; ++i)
 		{
@@ -324,7 +324,7 @@ public partial class HUD : MonoBehaviour
 			go.GetComponentInChildren<UISprite>().spriteName = opponentTeam.cardTypeSprite;
 
 			UITexture back = go.GetComponentInChildren<UITexture>();
-			ResourcesHelper.LoadImageAtURL(back, opponentTeam.cardBackSpritePath);
+			ResourcesHelper.LoadImageAtURL(back, opponentTeam.TeamCardBackName);
 			back.gameObject.SetActive(false);
 		}
 

@@ -29,7 +29,7 @@ public partial class HUD : MonoBehaviour
     {
         if (GameController.gameMode == GameMode.HotSeat || GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
         {
-            avatar1.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().AvatarTexture;
+            avatar1.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
             // The material is created once and then reused; later calls only change the texture
             // and the team colour.
             if (avatar1.material == null)
@@ -42,8 +42,8 @@ public partial class HUD : MonoBehaviour
 
             // Falls back to the local player's avatar when there is no second game data or no
             // avatar was chosen (-1).
-            avatar2.mainTexture = (GameController.Instance.gameData2 != null && GameController.Instance.gameData2.ChosenAvatar != -1) ? AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.ChosenAvatar).AvatarTexture :
-                AvatarsConfig.Instance.GetCurrentAvatar().AvatarTexture;
+            avatar2.mainTexture = (GameController.Instance.gameData2 != null && GameController.Instance.gameData2.ChosenAvatar != -1) ? AvatarsConfig.instance.GetAvatarByUID(GameController.Instance.gameData2.ChosenAvatar).SpriteLoader :
+                AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
             if (avatar2.material == null)
             {
                 Material mat = new Material(avatar2.shader);
@@ -54,8 +54,8 @@ public partial class HUD : MonoBehaviour
         }
         else if (NetworkController.Instance.currentGame != null)
         {
-            Texture opponentsTexture = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem).AvatarTexture;
-            Texture mascotTexture = AvatarsConfig.Instance.GetCurrentAvatar().AvatarTexture;
+            Texture opponentsTexture = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem).SpriteLoader;
+            Texture mascotTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
 
             Color avatar1Color = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.Cash);
             Color avatar2Color = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
@@ -193,24 +193,24 @@ public partial class HUD : MonoBehaviour
         {
             //cards spyglass button
             BaseProductConfig config = new BaseProductConfig();
-            config.ProductID = "misc.spyglass";
-            config.LocalizationKey = "lbl_Spyglass";
+            config.sku = "misc.spyglass";
+            config.localizationKey = "lbl_Spyglass";
 
             // The shop SKU suffix is added after the base ID is set, so the name table key matches
             // the ID the shop checks above.
-            config.ProductID = config.ProductID + ShopController.skuSuffix;
+            config.sku = config.sku + ShopController.skuSuffix;
 
-            BaseProductConfig.NameByIdTable[config.ProductID] = config.LocalizationKey;
+            BaseProductConfig._localizationKeyPool[config.sku] = config.localizationKey;
 
             //mojika spyglass descr
             BaseProductConfig descrConfig = new BaseProductConfig()
             {
-                ProductID = "token.Spyglass",
-                LocalizationKey = "lbl_Spyglass",
+                sku = "token.Spyglass",
+                localizationKey = "lbl_Spyglass",
             };
             // Both the shop ID and the token ID map to the same localization key, so either one
             // resolves to the spyglass name.
-            BaseProductConfig.NameByIdTable[descrConfig.ProductID] = config.LocalizationKey;
+            BaseProductConfig._localizationKeyPool[descrConfig.sku] = config.localizationKey;
 
             GameObject popupClone = (GameObject)GameObject.Instantiate(slidingPopup.gameObject);
             SlidingPopupForStack slidingCmp = popupClone.GetComponent<SlidingPopupForStack>();
@@ -284,7 +284,7 @@ public partial class HUD : MonoBehaviour
         if ( GameController.gameMode == GameMode.Tutorial ||
             ( challenge != null && challenge.ChallengeType == Challenge.ChallengeTypeKind.First ) )
         {
-            ChallengesConfigCacheManager.Instance.UpdateChallenge( GameController.MapUID, 1 );
+            ChallengesConfigCacheManager.Instance.SaveChallengeProgress( GameController.MapUID, 1 );
         }
 
         if (GameController.gameMode == GameMode.Challenge )

@@ -6,12 +6,6 @@ public class Hand : JsonInterface
 {
     public DeckDataJson deck;
 
-    public DeckDataJson handCards
-    {
-        get { return deck; }
-        set { deck = value; }
-    }
-
     public Hand() : base()
     {
     }

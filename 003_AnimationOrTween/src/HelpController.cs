@@ -240,7 +240,7 @@ public class HelpController : MonoBehaviour
 
     // During the tutorial's unit-info step help stays on unless the tutorial allows it to be
     // turned off.
-    if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance != null && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.uid == GameActionData.UNITINFO_ACTION_UID)
+    if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance != null && TutorialAI.Instance.CurrentAction != null && TutorialAI.Instance.CurrentAction.UID == GameActionData.UNITINFO_ACTION_UID)
     {
       if (!TutorialAI.Instance.canDeactivateHelp)
       {
@@ -310,8 +310,8 @@ public class HelpController : MonoBehaviour
       {
         // In the tutorial's unit-info step only the unit on the step's tile may open its info.
         if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null &&
-          TutorialAI.Instance.CurrentAction.uid == GameActionData.UNITINFO_ACTION_UID &&
-          baseUnit.GetTile().PositionOnGrid != TutorialAI.Instance.CurrentAction.tilePosition)
+          TutorialAI.Instance.CurrentAction.UID == GameActionData.UNITINFO_ACTION_UID &&
+          baseUnit.GetTile().PositionOnGrid != TutorialAI.Instance.CurrentAction.to)
         {
           return;
         }
@@ -340,8 +340,8 @@ public class HelpController : MonoBehaviour
           BaseUnit baseUnit = target.parent.GetComponent<BaseUnit>();
 
           if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null &&
-            TutorialAI.Instance.CurrentAction.uid == GameActionData.UNITINFO_ACTION_UID &&
-            baseUnit.GetTile().PositionOnGrid != TutorialAI.Instance.CurrentAction.tilePosition)
+            TutorialAI.Instance.CurrentAction.UID == GameActionData.UNITINFO_ACTION_UID &&
+            baseUnit.GetTile().PositionOnGrid != TutorialAI.Instance.CurrentAction.to)
           {
             return;
           }
@@ -353,7 +353,7 @@ public class HelpController : MonoBehaviour
           // Card balloons are blocked throughout the tutorial's unit-info step, since only board
           // units count there.
           if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null &&
-            TutorialAI.Instance.CurrentAction.uid == GameActionData.UNITINFO_ACTION_UID)
+            TutorialAI.Instance.CurrentAction.UID == GameActionData.UNITINFO_ACTION_UID)
           {
             return;
           }
@@ -380,7 +380,7 @@ public class HelpController : MonoBehaviour
       else
       {
         if (GameController.gameMode == GameMode.Tutorial && TutorialAI.Instance.CurrentAction != null &&
-        TutorialAI.Instance.CurrentAction.uid == GameActionData.UNITINFO_ACTION_UID)
+        TutorialAI.Instance.CurrentAction.UID == GameActionData.UNITINFO_ACTION_UID)
         {
           return;
         }

@@ -307,21 +307,21 @@ public class HexGrid
         IsLoading = true;
         IsNetworkLoading = true;
 
-        this._heigth = gridConfig.Height;
-        this._width = gridConfig.Width;
+        this._heigth = gridConfig.gh;
+        this._width = gridConfig.gw;
         
-        this.ShiftFirstRow = gridConfig.ShiftFirstRow;
-        this._zeroedTiles = gridConfig.ZeroedTiles;
+        this.ShiftFirstRow = gridConfig.flat;
+        this._zeroedTiles = gridConfig.blocked;
 
         Init();
 
-        foreach (var item in gridConfig.Items)
+        foreach (var item in gridConfig.items)
         {
             // Only entries with a positive unit ID create a unit; the rest are skipped.
-            if (item.ID > 0)
+            if (item.unitUID > 0)
             {
-                string relPath = BaseUnitCacheManager.Instance.GetUnitWithId(item.ID).contractAddress;
-                var obj = ResourcesHelper.GetInstance(item.Team, relPath);
+                string relPath = BaseUnitCacheManager.Instance.GetUnitWithId(item.unitUID).contractAddress;
+                var obj = ResourcesHelper.GetInstance(item.team, relPath);
 
                 obj = GameObject.Instantiate(obj) as GameObject;
                 BaseUnit hex = obj.GetComponent<BaseUnit>();
@@ -338,13 +338,13 @@ public class HexGrid
 
     public void Update(HexGridData gridConfig)
     {
-        foreach (var item in gridConfig.Items)
+        foreach (var item in gridConfig.items)
         {
             // Only units that already exist and have a positive instance ID are updated; unknown
             // ones are ignored.
-            if (item.ID > 0 && item.InstanceID > 0)
+            if (item.unitUID > 0 && item.UID > 0)
             {
-                var hex = BaseUnit.GetById(item.InstanceID);
+                var hex = BaseUnit.GetById(item.UID);
                 if (hex != null)
                 {
                     hex.Update(item);
@@ -361,11 +361,11 @@ public class HexGrid
     {
         return new HexGridData
         {
-            Height = _heigth,
-            Width = _width,
-            ShiftFirstRow = _shiftFirstRow,
-            ZeroedTiles = _zeroedTiles,
-            Items = BaseUnit.GetGridState()
+            gh = _heigth,
+            gw = _width,
+            flat = _shiftFirstRow,
+            blocked = _zeroedTiles,
+            items = BaseUnit.GetGridState()
         };
     }
 

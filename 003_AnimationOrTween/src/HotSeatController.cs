@@ -54,7 +54,7 @@ public class HotSeatController : MonoBehaviour
   private void StartGame()
   {
     // The random map is picked only from the first player's team config.
-    TeamConfig teamConfigFromID = TeamsConfig.Instance.GetTeamConfigFromID(this.currentHotSeatData.player1Team);
+    TeamConfig teamConfigFromID = TeamsConfig.Instance.GetTeamByTeamId(this.currentHotSeatData.player1Team);
     // Reset here so that a later setup begins with the first player again.
     this.currentHotSeatUserCounter = 0;
     // The new game is built before it is saved, as the match loads it from the save: a default map
@@ -63,8 +63,8 @@ public class HotSeatController : MonoBehaviour
     this.currentHotSeatData.mapID = this.currentHotSeatData.map.mapEnvUID;
     this.currentHotSeatData.myHand = NewHand(this.currentHotSeatData.player1Team);
     this.currentHotSeatData.opponentHand = NewHand(this.currentHotSeatData.player2Team);
-    this.currentHotSeatData.myID = AvatarsConfig.Instance.DefaultAvatarId().Id;
-    this.currentHotSeatData.opponentID = AvatarsConfig.Instance.DefaultAvatarId().Id;
+    this.currentHotSeatData.myID = AvatarsConfig.instance.GetDefaultAvatar().uid;
+    this.currentHotSeatData.opponentID = AvatarsConfig.instance.GetDefaultAvatar().uid;
     GameController.SaveHotSeatGameData(this.currentHotSeatData);
     SceneLoader.LoadGame();
   }

@@ -18,21 +18,6 @@ public class ExtraCardConfig : BaseProductConfig
 
     [XmlElement("LargeIcon")]
     public string largeIcon;
-
-    // The names other parts of the game use for the fields above (icon reads "atlas:sprite").
-    [XmlIgnore] public string cardSKU { get { return sku; } set { sku = value; } }
-    [XmlIgnore] public string id { get { return sku; } }
-    [XmlIgnore] public string collection { get { return sku; } }
-    [XmlIgnore] public int cardUID { get { return uid; } }
-    [XmlIgnore] public string locTitle { get { return localizationKey; } }
-    [XmlIgnore] public string iconName { get { return icon; } }
-    [XmlIgnore] public string iconTexture { get { return icon; } }
-    [XmlIgnore] public string atlasName { get { return icon; } }
-    [XmlIgnore] public string imageName { get { return icon; } }
-    [XmlIgnore] public string prefab { get { return path; } }
-    [XmlIgnore] public string CardPrefabName { get { return path; } }
-    [XmlIgnore] public string CardImageFile { get { return largeIcon; } }
-    [XmlIgnore] public string BgImageNew { get { return largeIcon; } }
 }
 
 public class ExtraCardsConfig
@@ -70,10 +55,10 @@ public class ExtraCardsConfig
                 instance.extraCardsList.ForEach(
                     card =>
                     {
-                        card.cardSKU = card.cardSKU;
+                        card.sku = card.sku;
                         // Prices are registered in the shared table by SKU; with duplicate SKUs,
                         // the last card in the file wins.
-                        BaseProductConfig.productsPrices[card.cardSKU] = card.price;
+                        BaseProductConfig.productsPrices[card.sku] = card.price;
                     }
                     );
             }
@@ -113,7 +98,7 @@ public class ExtraCardsConfig
 
         if (cardConfig != null)
         {
-            return cardConfig.cardSKU;
+            return cardConfig.sku;
         }
 
         return null;
@@ -132,23 +117,11 @@ public class ExtraCardsConfig
         return null;
     }
 
-    // The names other parts of the game use for the lookup by SKU below.
-    public ExtraCardConfig GetByID(string sku) { return GetExtraCardsCardBySKU(sku); }
-    public ExtraCardConfig GetConfig(string sku) { return GetExtraCardsCardBySKU(sku); }
-    public ExtraCardConfig GetConfigById(string sku) { return GetExtraCardsCardBySKU(sku); }
-    public ExtraCardConfig GetConfigByType(string sku) { return GetExtraCardsCardBySKU(sku); }
-    public ExtraCardConfig GetCardConfigByType(string sku) { return GetExtraCardsCardBySKU(sku); }
-    public ExtraCardConfig GetExtraCardConfigByName(string sku) { return GetExtraCardsCardBySKU(sku); }
-    public ExtraCardConfig GetExtraCard(string sku) { return GetExtraCardsCardBySKU(sku); }
-    public ExtraCardConfig GetCardBySKU(string sku) { return GetExtraCardsCardBySKU(sku); }
-    public ExtraCardConfig GetCardByName(string sku) { return GetExtraCardsCardBySKU(sku); }
-    public ExtraCardConfig GetCardById(string sku) { return GetExtraCardsCardBySKU(sku); }
-
     public ExtraCardConfig GetExtraCardsCardBySKU(string pSKU)
     {
         for (int i = 0; i < extraCardsList.Count; i++)
         {
-            if (extraCardsList[i].cardSKU == pSKU)
+            if (extraCardsList[i].sku == pSKU)
             {
                 return extraCardsList[i];
             }

@@ -26,9 +26,9 @@ public class IntroController : MonoBehaviour
 			AbilityCacheManager.Initialize,
 			BaseUnitCacheManager.Initialize,
 			CardDataCacheManager.Initialize,
-			GameMapCacheManager.Initialize,
-			ChallengesConfigCacheManager.Initialize,
-			TutorialsConfigCacheManager.Initialize
+			GameMapCacheManager.CreateSingleton,
+			ChallengesConfigCacheManager.Init,
+			TutorialsConfigCacheManager.CheckAndCreateInstance
 		};
 	
 	bool isPopupStackLoaded = false;

@@ -104,7 +104,7 @@ public class LabelMoneyController : MonoBehaviour
     {
         // The material is created once and then reused; only the texture and team colour change on
         // later calls.
-        avatar.mainTexture = AvatarsConfig.Instance.GetCurrent().sprite; 
+        avatar.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader; 
 
    
         if(avatar.material == null)
@@ -157,7 +157,7 @@ public class LabelMoneyController : MonoBehaviour
             progress.value = (float)(PlayerPrefsExt.GetInt("progress_level") - PlayerPrefsExt.GetInt("current_level"))/ (float)(PlayerPrefsExt.GetInt("next_level") - PlayerPrefsExt.GetInt("current_level"));
         }
         // Offline always shows the unknown avatar.
-        avatar.mainTexture = success ? AvatarsConfig.Instance.GetCurrent().sprite : avatarUnkown;
+        avatar.mainTexture = success ? AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader : avatarUnkown;
         
         if(avatar.material == null)
         {

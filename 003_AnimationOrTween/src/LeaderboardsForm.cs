@@ -43,7 +43,7 @@ public class LeaderboardsForm : MonoBehaviour {
 	}
 	private void UpdateAvatar()
     {
-		avatar.mainTexture = AvatarsConfig.instance.GetRandomUserAvatar().texture;
+		avatar.mainTexture = AvatarsConfig.instance.GetRandomUserAvatar().SpriteLoader;
 		if(avatar.material==null){
 			Material m = new Material(avatar.shader); 
 			m.mainTexture = avatar.mainTexture;

@@ -94,7 +94,7 @@ public class LoadingScreen : MonoBehaviour
 	{
 		if (this.hostAvatar != null)
 		{
-			Avatar avatarByUID = AvatarsConfig.Instance.GetAvatarByUID(hostAvatarUID);
+			Avatar avatarByUID = AvatarsConfig.instance.GetAvatarByUID(hostAvatarUID);
 			// DownloadAvatar is cleared before the texture is read, so this screen shows whatever
 			// SpriteLoader holds right now.
 			avatarByUID.DownloadAvatar = false;
@@ -126,13 +126,13 @@ public class LoadingScreen : MonoBehaviour
 			}
 			else
 			{
-				this.hostAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetDefaultColor(Team.TEAM_1).color);
-				this.hostColorSprite.color = TeamColorsConfig.Instance.GetDefaultColor(Team.TEAM_1).color;
+				this.hostAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_1).color);
+				this.hostColorSprite.color = TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_1).color;
 			}
 		}
 		if (this.guestAvatar != null)
 		{
-			Avatar avatarByUID2 = AvatarsConfig.Instance.GetAvatarByUID(guestAvatarUID);
+			Avatar avatarByUID2 = AvatarsConfig.instance.GetAvatarByUID(guestAvatarUID);
 			avatarByUID2.DownloadAvatar = false;
 			this.guestAvatar.mainTexture = avatarByUID2.SpriteLoader;
 			Color teamColorByUID2 = TeamColorsConfig.Instance.GetTeamColorByUID(guestTeamUID);
@@ -152,8 +152,8 @@ public class LoadingScreen : MonoBehaviour
 			}
 			else
 			{
-				this.guestAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetDefaultColor(Team.TEAM_2).color);
-				this.guestColorSprite.color = TeamColorsConfig.Instance.GetDefaultColor(Team.TEAM_2).color;
+				this.guestAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).color);
+				this.guestColorSprite.color = TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).color;
 			}
 		}
 	}
@@ -280,11 +280,11 @@ public class LoadingScreen : MonoBehaviour
 		// Needs both team UIDs to resolve in TeamsConfig; the host and guest labels and pictures
 		// are filled in that order.
 		TeamConfig teamByUID = TeamsConfig.Instance.GetTeamByUID(host);
-		this.hostTeam.mainTexture = (ResourcesHelper.LoadResource(teamByUID.pictureRes, typeof(Texture2D)) as Texture2D);
-		this.hostTeamName.text = Localization.Get(teamByUID.nameRes);
+		this.hostTeam.mainTexture = (ResourcesHelper.LoadResource(teamByUID.StorePicture, typeof(Texture2D)) as Texture2D);
+		this.hostTeamName.text = Localization.Get(teamByUID.localizationKey);
 		teamByUID = TeamsConfig.Instance.GetTeamByUID(guest);
-		this.guestTeam.mainTexture = (ResourcesHelper.LoadResource(teamByUID.pictureRes, typeof(Texture2D)) as Texture2D);
-		this.guestTeamName.text = Localization.Get(teamByUID.nameRes);
+		this.guestTeam.mainTexture = (ResourcesHelper.LoadResource(teamByUID.StorePicture, typeof(Texture2D)) as Texture2D);
+		this.guestTeamName.text = Localization.Get(teamByUID.localizationKey);
 	}
 
 	public void SM_SetTurn(GameReference gr)

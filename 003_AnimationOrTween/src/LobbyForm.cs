@@ -120,7 +120,7 @@ public partial class LobbyForm : MonoBehaviour
 
 	private void OnPreferences()
 	{
-		this.myAvatar.mainTexture = AvatarsConfig.Instance.GetMyAvatar().SpriteLoader;
+		this.myAvatar.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
 		if (this.myAvatar.material == null)
 		{
 			Material material = new Material(this.myAvatar.shader);

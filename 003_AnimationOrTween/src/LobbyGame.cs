@@ -101,7 +101,7 @@ public class LobbyGame : MonoBehaviour {
 		}
 		else
 		{
-			iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetTeamByUID(game.team).SpriteName;
+			iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetTeamByUID(game.team).TeamLogoSprite;
 		}
 
 		if (game.OpponentAvatarUID == 0 || TeamsConfig.Instance.GetTeamByUID(game.OpponentAvatarUID) == null)
@@ -110,7 +110,7 @@ public class LobbyGame : MonoBehaviour {
 		}
 		else
 		{
-			iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetTeamByUID(game.OpponentAvatarUID).SpriteName;
+			iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetTeamByUID(game.OpponentAvatarUID).TeamLogoSprite;
 		}
 
         // Random.Range with ints excludes the top value, so the tilt is 0 to 8 degrees, and
@@ -188,7 +188,7 @@ public class LobbyGame : MonoBehaviour {
 	public void UpdateOpponentAvatar()
 	{
 		// The avatar is looked up by toPlayer.availableItem, not by an opponent field.
-		opponentAvatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(game.toPlayer.availableItem).SpriteLoader;
+		opponentAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(game.toPlayer.availableItem).SpriteLoader;
 		// A material is created only when none is set, so the team color below is set on a
 		// material owned by this widget.
 		if (opponentAvatar.material == null)

@@ -25,11 +25,6 @@ public class Map : JsonInterface
     public List<HexGridItemData> stealth;
     public List<HexGridItemData> stealth2;
 
-    // The names other parts of the game use: the environment (map group) and the map config.
-    public int mapGroupUID { get { return environmentUID; } }
-    public int mapUID { get { return mapEnvUID; } }
-    public int GridConfigId { get { return mapEnvUID; } }
-
     /// <summary>The units on the grid (the grid data's items).</summary>
     public List<HexGridItemData> tiles
     {

@@ -16,9 +16,6 @@ public class MapConfig : JsonInterface {
     /// <summary>The map may be picked at random for its environment.</summary>
     public bool isDefault;
 
-    public int UID { get { return uid; } }
-    public GridConfig GridConfig { get { return grid; } }
-
     public MapConfig() {
 
     }

@@ -13,8 +13,6 @@ public class MapEnvironment : JsonInterface
     /// <summary>Scene that is loaded for a match in this environment.</summary>
     public string sceneName = string.Empty;
 
-    public int uid { get { return UID; } }
-
     List<MapConfig> mapConfigs = new List<MapConfig>();
 
     public MapConfig GetRandomMapConfig()

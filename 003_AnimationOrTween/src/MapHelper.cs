@@ -14,7 +14,7 @@ public static class MapHelper
         MapEnvironment environment = config.GetEnvironment();
 
         MapConfig mapconfig = environment.GetRandomMapConfig();
-        map.mapEnvUID = mapconfig.UID;
+        map.mapEnvUID = mapconfig.uid;
         map.environmentUID = environment.UID;
         return map;
     }

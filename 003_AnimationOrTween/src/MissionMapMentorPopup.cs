@@ -21,10 +21,10 @@ public class MissionMapMentorPopup : MonoBehaviour
 		SendMessage( "SM_ClosePopup" );
 		
 		// Claims the first challenge not yet challenged, on the server and in the local cache.
-		int challengeUID = ChallengesConfigCacheManager.Manager.GetNextChallegeNotChallenged().uid;
+		int challengeUID = ChallengesConfigCacheManager.instance.GetNextChallegeNotChallenged().uid;
 		
 		NetworkController.Instance.CompleteChallenge(challengeUID, (int)ChallengeStatus.Claimed);
-		ChallengesConfigCacheManager.Manager.UpdateChallengeStatus(challengeUID, (int)ChallengeStatus.Claimed);
+		ChallengesConfigCacheManager.instance.SaveChallengeProgress(challengeUID, (int)ChallengeStatus.Claimed);
 	}
 
 	public void SM_CreateAccount()
@@ -39,15 +39,15 @@ public class MissionMapMentorPopup : MonoBehaviour
 		PopupStack.Instance.CloseAll();
 		
 		// Moves to the next pack, wrapping to the first after the last one.
-		int currentPackIndex = ChallengesConfigCacheManager.Manager.GetChallengePacks().IndexOf(ChallengesForm.currentChallengePack);
+		int currentPackIndex = ChallengesConfigCacheManager.instance.GetPackList().IndexOf(ChallengesForm.currentChallengePack);
 
-		if (currentPackIndex == ChallengesConfigCacheManager.Manager.GetChallengePacks().Count - 1)
+		if (currentPackIndex == ChallengesConfigCacheManager.instance.GetPackList().Count - 1)
 		{
-			Messenger.Broadcast<ChallengePack>("ShowSubChallenges", ChallengesConfigCacheManager.Manager.GetChallengePacks()[0]);
+			Messenger.Broadcast<ChallengePack>("ShowSubChallenges", ChallengesConfigCacheManager.instance.GetPackList()[0]);
 		}
 		else
 		{
-			Messenger.Broadcast<ChallengePack>("ShowSubChallenges", ChallengesConfigCacheManager.Manager.GetChallengePacks()[currentPackIndex + 1]);
+			Messenger.Broadcast<ChallengePack>("ShowSubChallenges", ChallengesConfigCacheManager.instance.GetPackList()[currentPackIndex + 1]);
 		}
 	}
 

@@ -32,9 +32,9 @@ public class MissionPacksScreen : MonoBehaviour
 
     private void DrawPacks()
     {
-        ChallengesConfigCacheManager.Instance.LoadChallengesPacks();
-        int count = ChallengesConfigCacheManager.Instance.GetChallengePacksCount();
-        List<ChallengePack> packs = ChallengesConfigCacheManager.Instance.GetChallengePacks();
+        ChallengesConfigCacheManager.Instance.Restore();
+        int count = ChallengesConfigCacheManager.Instance.GetPackCount();
+        List<ChallengePack> packs = ChallengesConfigCacheManager.Instance.GetPackList();
         UIScrollView scrollView = missionContainer.transform.parent.gameObject.GetComponent<UIScrollView>();
         // Only packs whose team has a shop product with ProductStatus 0 get a row. Packs without a
         // team, or whose team has no product, are skipped.
@@ -42,8 +42,8 @@ public class MissionPacksScreen : MonoBehaviour
         {
             if (TeamsConfig.Instance.GetTeamByUID(packs[j].AvatarUID) != null)
             {
-                Product product = ShopController.Instance.GetProduct((ShopController.ProductIDs)TeamsConfig.Instance.GetTeamByUID(packs[j].AvatarUID).ID);
-                if (product != null && product.ProductStatus == 0)
+                Product product = ShopController.Instance.GetProduct((ShopController.ProductIDs)TeamsConfig.Instance.GetTeamByUID(packs[j].AvatarUID).Id);
+                if (product != null && product.status == 0)
                 {
                     GameObject containerAdd = NGUITools.AddChild(missionContainer.gameObject, missionPackPrefab);
                     containerAdd.GetComponent<ChallengePackPrefab>().FillInfo(packs[j]);

@@ -25,7 +25,7 @@ public class MissionPassedPrefab : MonoBehaviour
     {
         // The first starCount stars are opaque and the rest are faded to alpha 0.1. Example: 2
         // achieved out of 3 gives 1, 1, 0.1.
-        int starCount = ChallengesConfigCacheManager.Instance.GetChallengeAchievedStars(challenge.ChallengeID);
+        int starCount = ChallengesConfigCacheManager.Instance.GetChallengeStars(challenge.uid);
         int counter = 0;
         foreach(UISprite star in stars)
         {
@@ -53,9 +53,9 @@ public class MissionPassedPrefab : MonoBehaviour
     {
         // Only new, in-progress or failed missions can be entered. Other states do nothing on
         // click.
-        if (ChallengesConfigCacheManager.Instance.IsNewChallenge(challenge.ChallengeID) 
-            || ChallengesConfigCacheManager.Instance.IsInProgressChallenge(challenge.ChallengeID)
-            || ChallengesConfigCacheManager.Instance.IsFailedChallenge(challenge.ChallengeID))
+        if (ChallengesConfigCacheManager.Instance.IsNewChallenge(challenge.uid) 
+            || ChallengesConfigCacheManager.Instance.IsInProgressChallenge(challenge.uid)
+            || ChallengesConfigCacheManager.Instance.IsFailedChallenge(challenge.uid))
         {
             Messenger.Broadcast<Challenge>("ShowTeacherChallenges", challenge);
         }

@@ -195,7 +195,7 @@ public partial class NetworkController : MonoBehaviour
         int quickDuel,
         bool shouldBlock)
     {
-        TeamConfig fromTeam = TeamsConfig.Instance.GetTeamById(teamId);
+        TeamConfig fromTeam = TeamsConfig.Instance.GetTeamByUID(teamId);
 
         // Fill in team slots
         ArrayList slotListToSend = new ArrayList();
@@ -218,7 +218,7 @@ public partial class NetworkController : MonoBehaviour
         req.SetField("serverId", matchRef.serverId);
         // For a quick duel the encoded team comes from the source team (srcTeamID), while teamId
         // and teamSetup still use the selected team.
-        req.SetField("gameData", MapHelper.GetDefaultMapString(quickDuel == 1 ? TeamsConfig.Instance.GetTeamById(fromTeam.srcTeamID) : fromTeam));
+        req.SetField("gameData", MapHelper.GetDefaultMapString(quickDuel == 1 ? TeamsConfig.Instance.GetTeamByUID(fromTeam.srcTeamID) : fromTeam));
         req.SetField("teamId", teamId);
         req.SetField("teamSetup", slotListToSend.toJson());
         req.SetField("turnData", GameController.CreateHandStringFromServerResponse(teamId, gameData, quickDuel == 1));

@@ -206,7 +206,7 @@ public partial class NetworkController : MonoBehaviour
 		case 200:
 			// A 200 reply whose card is not in ExtraCardsConfig is shown as a failed craft, and no
 			// card is added.
-			if( ExtraCardsConfig.Instance.GetByID(response.key) == null )
+			if( ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(response.key) == null )
 			{
 				_toast = "error_CraftFailed";
 				

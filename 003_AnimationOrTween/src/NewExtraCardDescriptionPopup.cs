@@ -27,15 +27,15 @@ public class NewExtraCardDescriptionPopup : MonoBehaviour {
 	/// </summary>
 	public void Load (string productID) {
 		imageName=productID;
-		ExtraCardConfig extraCardConfig= ExtraCardsConfig.Instance.GetExtraCard(productID);
+		ExtraCardConfig extraCardConfig= ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(productID);
 		// The card prefab is instantiated under this popup only to read its text info.
-		GameObject front = (GameObject) Instantiate(ResourcesHelper.LoadResources(extraCardConfig.CardPrefabName, typeof(GameObject)) as GameObject);
+		GameObject front = (GameObject) Instantiate(ResourcesHelper.LoadResources(extraCardConfig.path, typeof(GameObject)) as GameObject);
 		front.transform.parent = transform;
 		Card card = front.GetComponent<Card>();
 
         // Sets the texture on the existing material before the null check, so a material must
         // already be assigned.
-        imageTexture.material.mainTexture = ResourcesHelper.Load(extraCardConfig.CardImageFile) as Texture;
+        imageTexture.material.mainTexture = ResourcesHelper.Load(extraCardConfig.largeIcon) as Texture;
 
 		if (imageTexture.material == null) 
 		{
@@ -45,10 +45,10 @@ public class NewExtraCardDescriptionPopup : MonoBehaviour {
 		
 		imageTexture.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 		
-		labelSmallDescription.text = Localization.Get(card.info.ShortDescription);
-		labelDescription.text = Localization.Get(card.info.Description);
-		labelType.text = Localization.Get(card.info.Type);
-		labelName.text = Localization.Get(card.info.Name);
+		labelSmallDescription.text = Localization.Get(card.info.localizedShortDescription);
+		labelDescription.text = Localization.Get(card.info.localizedDescription);
+		labelType.text = Localization.Get(card.info.localizedClass);
+		labelName.text = Localization.Get(card.info.localizedName);
 		LoadRarityIcon();
 	}
 

@@ -104,8 +104,8 @@ public class News : MonoBehaviour
 
 		// Items not marked remaining are closed on the server; remaining ones are recorded locally
 		// as seen, each id at most once.
-		if (!newsItem.remaining) {
-			Request.CloseNews (newsItem.id);
+		if (!newsItem.un) {
+			Request.CloseNews (newsItem.uid);
 		} else {
 			ArrayList seenNewsFromServer = (PlayerPrefsExt.GetString ("Seen News")).arrayListFromJson ();
 			List<int> seenNews = seenNewsFromServer.asList<int> ();
@@ -114,11 +114,11 @@ public class News : MonoBehaviour
 				seenNews = new List<int> ();
 			}
 			
-			if (seenNews.Contains (newsItem.id)) {
+			if (seenNews.Contains (newsItem.uid)) {
 				return;
 			}
 			
-			seenNews.Add (newsItem.id);
+			seenNews.Add (newsItem.uid);
 			PlayerPrefsExt.SetString ("Seen News", MiniJSON.jsonEncode (seenNews));
 			PlayerPrefsExt.Save ();
 		}

@@ -28,15 +28,6 @@ public class NewsItem : CommonResponse
 
     public DateTime createDate;
 
-    // The names the news screens use: the id, the text key, the end time (z sets createDate to
-    // it), the icon sprite, the action link, and whether the item stays until it is seen ("un").
-    public int id { get { return uid; } }
-    public string title_dictinary_key { get { return message; } }
-    public DateTime expire_time { get { return createDate; } }
-    public string icon { get { return imagename; } }
-    public string action { get { return addvantureName; } }
-    public bool remaining { get { return un; } }
-
     public NewsItem()
 	{
 	}

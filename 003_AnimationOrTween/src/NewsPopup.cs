@@ -10,9 +10,9 @@ public class NewsItemObject : MonoBehaviour
 	public void setNewsItem(NewsItem newsItem) 
 	{
 		m_NewsItem = newsItem;
-		labelMessage.text = Localization.Localize(m_NewsItem.title_dictinary_key);
-		labelTime.text = StringFormatter.TimeRemainingFormat(m_NewsItem.expire_time);
-		icon.spriteName = m_NewsItem.icon;
+		labelMessage.text = Localization.Localize(m_NewsItem.message);
+		labelTime.text = StringFormatter.TimeRemainingFormat(m_NewsItem.createDate);
+		icon.spriteName = m_NewsItem.imagename;
 	}
 	
 	public void OnClick()
@@ -20,7 +20,7 @@ public class NewsItemObject : MonoBehaviour
 		// The item is removed before its link opens; a null item (setNewsItem never called) throws
 		// here.
 		News.Instance.onItemClick(m_NewsItem);
-		News.Instance.DoActionURLString(m_NewsItem.action);
+		News.Instance.DoActionURLString(m_NewsItem.addvantureName);
 	}
 }
 

@@ -8,7 +8,7 @@ public class ParticleTeamColor : MonoBehaviour
         // sit in scenes without a running match.
         if (particleSystem != null && GameController.Instance != null)
         {
-            particleSystem.renderer.material.SetColor("_TeamColor", TeamHelper.GetColorByTeam(GameController.Instance.CurrentTeam));
+            particleSystem.renderer.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(GameController.Instance.CurrentTeam));
         }
     }
 }

@@ -47,7 +47,7 @@ public class PlayerProfileInfo : MonoBehaviour
         wins.text = this.profile.matchmadeRank.ToString();
         looses.text = this.profile.gemcount.ToString();
 
-        avatar.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(this.profile.availableItem).icon;
+        avatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(this.profile.availableItem).icon;
         if (avatar.material == null)
         {
             Material material = new Material(avatar.shader);
@@ -62,7 +62,7 @@ public class PlayerProfileInfo : MonoBehaviour
         }
         else
         {
-            avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetItem(Team.TEAM_1).color);
+            avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_1).color);
         }
     }
 }

@@ -9,9 +9,6 @@ using UnityEngine;
 public class Point : JsonInterface
 {
   public int X;
-  /// <summary>X and Y as map coordinates (a mission's place on the mission map).</summary>
-  public int PosX { get { return X; } }
-  public int PosY { get { return Y; } }
   private int y;
   public int XType;
   public int RowType;
@@ -145,16 +142,6 @@ public class Point : JsonInterface
   public static bool IsDifferent(Point p0, Point p1)
   {
     return !IsEqual(p0, p1);
-  }
-
-  public static bool Compare(Point p0, Point p1)
-  {
-    return IsEqual(p0, p1);
-  }
-
-  public static bool ArePointsEquivalent(Point p0, Point p1)
-  {
-    return IsEqual(p0, p1);
   }
 
   public override void FromJson(Hashtable json)

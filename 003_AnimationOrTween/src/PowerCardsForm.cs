@@ -52,7 +52,7 @@ public class PowerCardsForm : MonoBehaviour
         {
             // Cards whose id has no entry in the extra cards config are skipped and never get a
             // popup.
-            if (ExtraCardsConfig.Instance.GetCardById(current_cards[i].powerCardId) == null)
+            if (ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(current_cards[i].sku) == null)
                 continue;
             GameObject g2 = (GameObject)Object.Instantiate(cardPrefab);
             g2.transform.parent = gridCards.transform;

@@ -19,7 +19,7 @@ public class ProfileCard : MonoBehaviour
     {
         profile = cardUsage;
         // The config must exist here, as LoadIcon reads its icon field without a null check.
-        cardConfig = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(profile.card_id);
+        cardConfig = ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(profile.sku);
         LoadIcon();
         InitData();
     }
@@ -29,11 +29,11 @@ public class ProfileCard : MonoBehaviour
     /// </summary>
     public void RefreshCardCount()
     {
-        avaliable.text = profile.left.ToString();
-        inUse.text = profile.in_use.ToString();
+        avaliable.text = profile.amountValue.ToString();
+        inUse.text = profile.inUse.ToString();
         // Owned is the sum of free and in-use copies, e.g. 3 left and 2 in use shows 5.
-        owned.text = (profile.left + profile.in_use).ToString();
-        nameLabel.gameObject.GetComponent<UILocalize>().key = cardConfig.locTitle;
+        owned.text = (profile.amountValue + profile.inUse).ToString();
+        nameLabel.gameObject.GetComponent<UILocalize>().key = cardConfig.localizationKey;
         nameLabel.gameObject.GetComponent<UILocalize>().Localize();
     }
 
@@ -46,7 +46,7 @@ public class ProfileCard : MonoBehaviour
         {
             // The profile passed in is replaced by the shop's current entry, and a card the shop
             // no longer lists is hidden.
-            profile = ShopController.Instance.GetCardStats(cardConfig.id);
+            profile = ShopController.Instance.GetCardStats(cardConfig.sku);
             if (profile != null)
             {
                 RefreshCardCount();
@@ -74,7 +74,7 @@ public class ProfileCard : MonoBehaviour
     /// </summary>
     private void SM_ShowBuyForm()
     {
-        Messenger.Broadcast<string>("ShowExtraCardInfoPopup", profile.card_id);
+        Messenger.Broadcast<string>("ShowExtraCardInfoPopup", profile.sku);
     }
     
 

@@ -199,7 +199,7 @@ public partial class ProfileForm : MonoBehaviour
 
 	void OnUpdateAvatar()
 	{
-		avatar.mainTexture = AvatarsConfig.Instance.GetMyAvatarInfo().picture;
+		avatar.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
 		if(avatar.material == null)
 		{
 			Material standartMat = new Material(avatar.shader);
@@ -279,7 +279,7 @@ public partial class ProfileForm : MonoBehaviour
 	{
 		// If the team colours product is not in the inventory, the product info form for it opens
 		// instead of the colour popup.
-		if(ShopController.Instance.AlreadyOwned(TeamColorsConfig.Instance.buyInventoryResource))
+		if(ShopController.Instance.AlreadyOwned(TeamColorsConfig.Instance.sku))
 		{
 			GameObject popup = (GameObject)Instantiate(changeColorPopup);
 			PopupStack.Instance.AddPopup(popup);

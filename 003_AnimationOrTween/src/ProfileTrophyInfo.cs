@@ -153,7 +153,7 @@ public class ProfileTrophyInfo : Popup
                     {
                         quantity = " x" + reward.Amount;
                     }
-                    prefab.GetComponentInChildren<UILabel>().text = Localization.Localize(extraCardConfig.locTitle) + quantity;
+                    prefab.GetComponentInChildren<UILabel>().text = Localization.Localize(extraCardConfig.localizationKey) + quantity;
 
                     prefab.transform.parent = grid.transform;
                     prefab.transform.localPosition = Vector3.zero;
@@ -162,7 +162,7 @@ public class ProfileTrophyInfo : Popup
                 else
                 {
                     //check if avatar
-                    AvatarPack avatar = AvatarsConfig.Instance.GetAvatarById(int.Parse(id));
+                    AvatarPack avatar = AvatarsConfig.instance.GetAvatarById(int.Parse(id));
                     if (avatar != null)
                     {
                         prefab = (GameObject)Instantiate(rewardAvatar);
@@ -174,7 +174,7 @@ public class ProfileTrophyInfo : Popup
                         {
                             quantity = " x" + reward.Amount;
                         }
-                        prefab.GetComponentInChildren<UILabel>().text = Localization.Localize(avatar.locTitle) + quantity;
+                        prefab.GetComponentInChildren<UILabel>().text = Localization.Localize(avatar.localizationKey) + quantity;
 
                         prefab.transform.parent = grid.transform;
                         prefab.transform.localPosition = Vector3.zero;

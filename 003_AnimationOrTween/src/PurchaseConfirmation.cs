@@ -118,7 +118,7 @@ public class PurchaseConfirmation : Popup
     private void InitWithTeam_and_set_LABEL_ICON(TeamConfig teamConfig)
     {
         labelText.text = string.Format(Localization.Get(mainLocalizationKey), Localization.Get(teamConfig.localizationKey));
-        iconTexture.mainTexture = (Texture2D)ResourcesHelper.LoadFromFile(teamConfig.imageName, typeof(Texture2D));
+        iconTexture.mainTexture = (Texture2D)ResourcesHelper.LoadFromFile(teamConfig.StorePicture, typeof(Texture2D));
         iconTexture.MakePixelPerfect();
 
         UpdatePurchaseLabel();
@@ -127,9 +127,9 @@ public class PurchaseConfirmation : Popup
     private void InitWithExtraCardConfig_and_set_LABEL_ICON(ExtraCardConfig extraCardConfig)
     {
         labelText.text = string.Format(Localization.Get(mainLocalizationKey), Localization.Get(extraCardConfig.localizationKey));
-        // imageName is "atlas:sprite"; without a colon, index 1 throws.
-        icon.atlas = AtlasKeeper.Instance.GetAtlas(extraCardConfig.imageName.Split(':')[0]);
-        icon.spriteName = extraCardConfig.imageName.Split(':')[1];
+        // icon is "atlas:sprite"; without a colon, index 1 throws.
+        icon.atlas = AtlasKeeper.Instance.GetAtlas(extraCardConfig.icon.Split(':')[0]);
+        icon.spriteName = extraCardConfig.icon.Split(':')[1];
         icon.MakePixelPerfect();
 
         UpdatePurchaseLabel();
@@ -139,7 +139,7 @@ public class PurchaseConfirmation : Popup
     {
         labelText.text = string.Format(Localization.Get(mainLocalizationKey), Localization.Get(boosterPackConfig.localizationKey));
         // The icon arrives later through OnConfigImageLoadComplete; the spinner stays until then.
-        BundleManager.Instance.GetObjectFromBundle(boosterPackConfig.bundleUID, boosterPackConfig.imageName, typeof(Texture2D), OnConfigImageLoadComplete);
+        BundleManager.Instance.GetObjectFromBundle(boosterPackConfig.bundleUID, boosterPackConfig.Icon, typeof(Texture2D), OnConfigImageLoadComplete);
 
         UpdatePurchaseLabel();
     }
@@ -157,8 +157,8 @@ public class PurchaseConfirmation : Popup
     private void InitWithTeamColorsConfig_and_LABEL_ICON(TeamColorsConfig teamColorsConfig)
     {
         labelText.text = string.Format(Localization.Get(mainLocalizationKey), Localization.Get(teamColorsConfig.localizationKey));
-        icon.atlas = AtlasKeeper.Instance.GetAtlas(teamColorsConfig.imageName.Split(':')[0]);
-        icon.spriteName = teamColorsConfig.imageName.Split(':')[1];
+        icon.atlas = AtlasKeeper.Instance.GetAtlas(teamColorsConfig.Icon.Split(':')[0]);
+        icon.spriteName = teamColorsConfig.Icon.Split(':')[1];
         icon.MakePixelPerfect();
 
         UpdatePurchaseLabel();
@@ -171,7 +171,7 @@ public class PurchaseConfirmation : Popup
     private void InitWithCurrencyPack_and_set_LABEL_ICON(CurrencyPack currencyPack)
     {
         labelText.text = string.Format(Localization.Get(mainLocalizationKey), Localization.Get(currencyPack.localizationKey));
-        icon.spriteName = currencyPack.imageName;
+        icon.spriteName = currencyPack.icon;
         icon.MakePixelPerfect();
         string priceText = product.priceDollars.ToString();
         if (priceText == "0")

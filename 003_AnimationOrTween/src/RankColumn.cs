@@ -54,7 +54,7 @@ public class RankColumn : MonoBehaviour
    public void UpdateLayout()
    {
       UITexture sh = avatar.GetComponentInChildren<UITexture>();
-      sh.mainTexture = AvatarsConfig.Instance.GetActiveAvatarRecord().texture;
+      sh.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
       if (sh.material == null)
       {
          Material mat = new Material(sh.shader);

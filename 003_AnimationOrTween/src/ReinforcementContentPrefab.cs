@@ -303,9 +303,9 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 	
 	void SetupTabTexts()
 	{
-		var teamConfig = TeamsConfig.Instance.teamConfigByUID(TeamHelper.GetTeamId(team));
-		teamName.text = Localization.Localize(teamConfig.teamName);
-		cardsButton.GetComponentInChildren<UITexture>().mainTexture = ResourcesHelper.LoadFromResources(teamConfig.tabIconTextureName, typeof(Texture2D)) as Texture2D;
+		var teamConfig = TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(team));
+		teamName.text = Localization.Localize(teamConfig.localizationKey);
+		cardsButton.GetComponentInChildren<UITexture>().mainTexture = ResourcesHelper.LoadFromResources(teamConfig.HUDIcon, typeof(Texture2D)) as Texture2D;
 	}
 	
 	/// <summary>
@@ -315,12 +315,12 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 	/// </summary>
 	void SetupAvatarAndColors()
 	{
-		Texture mainTexture = AvatarsConfig.Instance.CurrentPlayerInfo_1().avatarTexture;
+		Texture mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
 		Color teamColor_1 = new Color();
 		Color teamColor_2 = new Color();
 		if ( GameController.gameMode == GameMode.HotSeat || GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial )
 		{
-			mainTexture = AvatarsConfig.Instance.CurrentPlayerInfo_1().avatarTexture;
+			mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
 
 			if (team == Team.TEAM_1)
 			{
@@ -339,15 +339,15 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 				return;
 			}
 			
-			var opponentInfo = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem);
-			var myInfo = AvatarsConfig.Instance.CurrentPlayerInfo_1(); 
+			var opponentInfo = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem);
+			var myInfo = AvatarsConfig.instance.GetCurrentAvatar(); 
 			var opponentColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.Cash);
 			var myColor = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 			if (team == Team.TEAM_1)
 			{
 				if(NetworkController.Instance.Current.toPlayer.Cash == 0)
 					opponentColor = TeamHelper.GetTeamColor(Team.TEAM_1);
-				mainTexture = NetworkController.Instance.currentGame.hasFlag ? myInfo.avatarTexture : opponentInfo.avatarTexture;
+				mainTexture = NetworkController.Instance.currentGame.hasFlag ? myInfo.SpriteLoader : opponentInfo.SpriteLoader;
 				var teamColor = NetworkController.Instance.currentGame.hasFlag ? myColor : opponentColor;
 				teamColor_1 = teamColor;
 			}
@@ -355,7 +355,7 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 			{
 				if(NetworkController.Instance.Current.toPlayer.Cash == 0)
 					opponentColor = TeamHelper.GetTeamColor(Team.TEAM_2);
-				mainTexture = NetworkController.Instance.currentGame.hasFlag ? opponentInfo.avatarTexture : myInfo.avatarTexture;
+				mainTexture = NetworkController.Instance.currentGame.hasFlag ? opponentInfo.SpriteLoader : myInfo.SpriteLoader;
 				var teamColor = NetworkController.Instance.currentGame.hasFlag ? opponentColor : myColor;
 				teamColor_2 = teamColor;
 			}

@@ -557,22 +557,22 @@ public class ShopResponse : CommonResponse
             {
                 foreach(Product si in shopInfos)
                 {
-                    si.Image = playertokenimagepath + si.Image;
+                    si.image = playertokenimagepath + si.image;
                 }
             }
             // This runs on every parse that has "pd", even with no prefix. Only entries whose
-            // ModuleDescription is exactly "booster" (case-sensitive) pass, and null entries are
+            // description is exactly "booster" (case-sensitive) pass, and null entries are
             // dropped.
-            BoosterPacksConfig.Instance.SetProducts(Array.FindAll(shopInfos,(info) => info != null && info.ModuleDescription == "booster"));
+            BoosterPacksConfig.Instance.SetProducts(Array.FindAll(shopInfos,(info) => info != null && info.description == "booster"));
             if(!string.IsNullOrEmpty(suffix) && shopInfos != null)
             {
                 foreach(Product el in shopInfos)
                 {
-                    // Products with a CreditPrice of 0 keep the price they were parsed with.
-                    // Otherwise, for example, CreditPrice 250 and suffix "cr" give "250 cr".
-                    if(el.CreditPrice != 0)
+                    // Products with a bonesCost of 0 keep the price they were parsed with.
+                    // Otherwise, for example, bonesCost 250 and suffix "cr" give "250 cr".
+                    if(el.bonesCost != 0)
                     {
-                        el.priceText = el.CreditPrice.ToString() + " " + suffix;
+                        el.priceText = el.bonesCost.ToString() + " " + suffix;
                     }
                 }
             }
@@ -645,7 +645,7 @@ public class Reward : JsonInterface
     }
     public override void ToJsonObject(Hashtable json)
     {
-        json ["s"] = rewardItem.ProductId;
+        json ["s"] = rewardItem.sku;
         json ["a"] = Amount;
     }
 }

@@ -39,17 +39,17 @@ public class SelectTeamForm : MonoBehaviour
         int availableTeamCount = 0;
         for (int i = 0; i < teamCount; i++)
 		{
-			if (ShopController.Instance.GetProduct(TeamsConfig.Instance.configs[i].buyInventoryResource) == null)
+			if (ShopController.Instance.GetProduct(TeamsConfig.Instance.teams[i].sku) == null)
 			    continue;
             GameObject freeTeamObject = (GameObject)Object.Instantiate(freeTeamPrefab);
             freeTeamObject.transform.parent = grid.transform;
             freeTeamObject.transform.localPosition = Vector3.zero;
-            freeTeamObject.GetComponent<FreeTeamPrefab>().InitTeam(TeamsConfig.Instance.configs[i]);
+            freeTeamObject.GetComponent<FreeTeamPrefab>().InitTeam(TeamsConfig.Instance.teams[i]);
 			freeTeamObject.GetComponent<FreeTeamPrefab>().stf = this;
             freeTeams.Add(freeTeamObject);
 			// This check repeats the one above, so availableTeamCount always equals the number of
 			// created teams.
-			if (ShopController.Instance.GetProduct(TeamsConfig.Instance.configs[i].buyInventoryResource) != null)
+			if (ShopController.Instance.GetProduct(TeamsConfig.Instance.teams[i].sku) != null)
 			    availableTeamCount++;
 		}
         // The grid is shifted left by half its total width so the row is centred, for example 3
@@ -77,14 +77,14 @@ public class SelectTeamForm : MonoBehaviour
 
 	public void OnTryFreeTeam(TeamConfig config)
 	{
-		GUIController.Instance.ShowTeamChallenges(config.teamId);
+		GUIController.Instance.ShowTeamChallenges(config.Id);
 	}
 	public void OnChooseFreeTeam (TeamConfig config)
 	{
 		// In hot seat the team is the current player's, as SetupForm.SM_NextGame passes it.
 		if (GameController.gameMode == GameMode.HotSeat)
-			HotSeatController.Instance.SetTeamId(config.teamId);
-		GUIController.Instance.SetCurrentTeamId(config.teamId);
+			HotSeatController.Instance.SetTeamId(config.Id);
+		GUIController.Instance.SetCurrentTeamId(config.Id);
         GUIController.Instance.SetCurrentDeckType(DeckType.Free);
         GUIController.Instance.ShowExtraCardsForm();
 	}

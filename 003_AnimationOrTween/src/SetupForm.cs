@@ -138,9 +138,9 @@ public class SetupForm : MonoBehaviour
 
 			// Only the first purchased team that matches the saved id (or any purchased team when
 			// none was saved) is selected. Locked teams are always shown unselected.
-			if (!found && ShopController.Instance.AlreadyOwned(cTeams[i].productId))
+			if (!found && ShopController.Instance.AlreadyOwned(cTeams[i].sku))
 			{
-				if (teamId == -1 || teamId == cTeams[i].teamId)
+				if (teamId == -1 || teamId == cTeams[i].Id)
 				{
 					currentTeamConfig = cTeams[i];
 					uiToggle.value = true;
@@ -159,7 +159,7 @@ public class SetupForm : MonoBehaviour
 			
 			teamPrefabsGo.Add(tpgo);
 			
-			if (ShopController.Instance.AlreadyOwned(cTeams[i].productId))
+			if (ShopController.Instance.AlreadyOwned(cTeams[i].sku))
 			{
 				countPurchased++;
 			}
@@ -262,7 +262,7 @@ public class SetupForm : MonoBehaviour
 		
 		// These values are read back by OnEnable the next time the form opens. The keys must match
 		// the ones used there.
-		PlayerPrefsExt.SetInt("LastSetupTeamId", currentTeamConfig.teamId);
+		PlayerPrefsExt.SetInt("LastSetupTeamId", currentTeamConfig.Id);
 		PlayerPrefsExt.SetInt("LastSetupRanked", typeGame);
 		PlayerPrefsExt.SetInt("LastSetupQuick", typeDeck);
 		PlayerPrefsExt.Save();
@@ -279,9 +279,9 @@ public class SetupForm : MonoBehaviour
 		{
 			var teamConfig = TeamsConfig.Instance.teams[selectedGameObjectIndex];
 			
-			if (ShopController.Instance.AlreadyOwned(teamConfig.productId))
+			if (ShopController.Instance.AlreadyOwned(teamConfig.sku))
 			{
-				currentTeamNameLabel.text = teamConfig.teamName.Localize();
+				currentTeamNameLabel.text = teamConfig.localizationKey.Localize();
 				uiToggle = teamPrefabsGo[selectedGameObjectIndex].GetComponent<UIToggle>();
 				currentTeamConfig = teamConfig;
 			}
@@ -496,7 +496,7 @@ public class SetupForm : MonoBehaviour
 	{		
 		// The player's own avatar is drawn with the TEAM_1 colour through the _TeamColor shader
 		// property. A material is created only when the texture has none yet.
-		avatarMine.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().avatarTexture;
+		avatarMine.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
 		
 		if (avatarMine.material == null)
 		{
@@ -521,14 +521,14 @@ public class SetupForm : MonoBehaviour
 			// current avatar in the TEAM_2 colour.
 			if (GameController.gameMode == GameMode.HotSeat)
 			{
-				avatarOpponent.mainTexture = AvatarsConfig.Instance.GetCurrentAvatar().avatarTexture;
+				avatarOpponent.mainTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
 				avatarOpponent.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_2));
 			}
 			else
 			{
 				// For an online game with no challenged user, the avatar for uid -1 is shown,
 				// along with placeholder stats and a hidden stats container.
-				avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(-1).avatarTexture;
+				avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(-1).SpriteLoader;
 			}
 			
 
@@ -540,7 +540,7 @@ public class SetupForm : MonoBehaviour
 		}
 		else
 		{
-			avatarOpponent.mainTexture = AvatarsConfig.Instance.GetAvatarByUID(wantToPlayUser.availableItem).avatarTexture;
+			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(wantToPlayUser.availableItem).SpriteLoader;
 			var enemyColor = TeamColorsConfig.Instance.GetTeamColorByUID(wantToPlayUser.Cash);
 
 			if (avatarOpponent.material == null)
@@ -558,7 +558,7 @@ public class SetupForm : MonoBehaviour
 			}
 			else
 			{
-				avatarOpponent.material.SetColor("_TeamColor", (Color) TeamColorsConfig.Instance.GetTeamColorScheme(Team.TEAM_2).teamColor);
+				avatarOpponent.material.SetColor("_TeamColor", (Color) TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).teamColor);
 			}
 
 			opponentStatsContainer.SetActive(true);
@@ -582,18 +582,18 @@ public class SetupForm : MonoBehaviour
 	public void SM_NextGame()
 	{
 		// A locked current team never starts a game; the shop info for it opens instead.
-		if (ShopController.Instance.AlreadyOwned(currentTeamConfig.productId))
+		if (ShopController.Instance.AlreadyOwned(currentTeamConfig.sku))
 		{
 			// HotSeat passes the team and the typed name to HotSeatController. Online games pass
 			// the team, mode and deck to GuiController.
 			if (GameController.gameMode == GameMode.HotSeat)
 			{
-				HotSeatController.Instance.SetTeamId(currentTeamConfig.teamId);	
+				HotSeatController.Instance.SetTeamId(currentTeamConfig.Id);	
 				HotSeatController.Instance.SetName(nickName.value);
 			}
 			else
 			{
-				GuiController.SetCurrentTeamId(currentTeamConfig.teamId);
+				GuiController.SetCurrentTeamId(currentTeamConfig.Id);
 				GuiController.SetCurrentGameType(typeGame);
 				GuiController.SetCurrentDeckType(typeDeck);
 			}

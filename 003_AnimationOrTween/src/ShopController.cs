@@ -397,7 +397,7 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     private void RequestInventory (ShopResponse response)
     {
-        currentInventory.updatedAt  = response.updatedAt;
+        currentInventory.lastUpdate  = response.updatedAt;
         currentInventory.products   = response.shopInfos;
         
         // cards keeps only card-type products, matched by the enum name as a string.
@@ -425,7 +425,7 @@ public class ShopController : MonoBehaviour {
     {
         // Drops profiles whose card id is unknown to ExtraCardsConfig, so the comparison and cache
         // only hold cards this client can show.
-        CardProfile[] profiles = Array.FindAll<CardProfile>(response.summary, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.card) != null; });
+        CardProfile[] profiles = Array.FindAll<CardProfile>(response.summary, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.sku) != null; });
         
         allowedExtraCardsQuantity = response.numProducts;
         Messenger.Broadcast<int>("OnUpdateAllowedCardsCount", allowedExtraCardsQuantity);
@@ -444,7 +444,7 @@ public class ShopController : MonoBehaviour {
     
     public void ParseSummary (CraftResponse response)
     {
-        CardProfile[] profiles = Array.FindAll<CardProfile>(response.cardProfiles, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.card) != null; });
+        CardProfile[] profiles = Array.FindAll<CardProfile>(response.cardProfiles, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.sku) != null; });
 
         // Return if there are no changes
         if (!CheckAndRemember(profiles))
@@ -477,8 +477,8 @@ public class ShopController : MonoBehaviour {
             var iLenthProperty = currentCards.Length;
             for (int index = 0; index < iLenthProperty; index++)
             {
-                if (ProfilesToCheck[index].card != currentCards[index].card ||
-                    ProfilesToCheck[index].amount != currentCards[index].amount ||
+                if (ProfilesToCheck[index].sku != currentCards[index].sku ||
+                    ProfilesToCheck[index].amountValue != currentCards[index].amountValue ||
                     ProfilesToCheck[index].winsCount != currentCards[index].winsCount ||
                     ProfilesToCheck[index].recoveryLevel != currentCards[index].recoveryLevel ||
                     ProfilesToCheck[index].enhancementLevel != currentCards[index].enhancementLevel)
@@ -518,7 +518,7 @@ public class ShopController : MonoBehaviour {
         if(!string.IsNullOrEmpty(summary))
         {
             currentCards = MiniJsonExtensions.toArray<CardProfile>(MiniJsonExtensions.arrayListFromJson(summary));
-            currentCards = Array.FindAll<CardProfile>(currentCards, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.card) != null; });
+            currentCards = Array.FindAll<CardProfile>(currentCards, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.sku) != null; });
         }
         Messenger.Broadcast("OnSummary");
     }
@@ -571,7 +571,7 @@ public class ShopController : MonoBehaviour {
 
         foreach(CardProfile card in currentCards)
         {
-            if(card.card == sku)
+            if(card.sku == sku)
                 return card;
         }
         return null;            
@@ -580,7 +580,7 @@ public class ShopController : MonoBehaviour {
     public List<Product> GetInventoryCards()
     {
         var prod      = new List<Product>(currentInventory.products);
-        return prod.FindAll(x => (x.type == ShopController.ProductType.card.ToString()) && (x.cntAvailable > 0));
+        return prod.FindAll(x => (x.type == ShopController.ProductType.card.ToString()) && (x.stockedValue > 0));
     }
 
     #region USU server interaction
@@ -664,7 +664,7 @@ public class ShopController : MonoBehaviour {
         Request request = NetworkController.Instance.InitRequest();
         request.blockerMessage = "const_ConnectingToServer";
         request.MarkJSONAsFormData ();
-        request.AddParameter("updatedAt", currentInventory.updatedAt);
+        request.AddParameter("updatedAt", currentInventory.lastUpdate);
         NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_PING, OnRequestPingFinished);
     }
     
@@ -709,7 +709,7 @@ public class ShopController : MonoBehaviour {
         {
             TeamConfig team = TeamsConfig.Instance.teams[i];
             Product teamProd = GetProduct(team.defaultCard);
-            if (teamProd != null && teamProd.cntAvailable > 0)
+            if (teamProd != null && teamProd.stockedValue > 0)
             {
                 ++newTeamsOwned;
                 justBoughtTeam = team;
@@ -717,9 +717,9 @@ public class ShopController : MonoBehaviour {
         }
         
         // no need to check change of my avatar, if I'm not going to change it
-        if ((newTeamsOwned == 1) && (AvatarsConfig.Instance.GetMyAvatar().uid == AvatarsConfig.Instance.GetDefaultAvatarUID()))
+        if ((newTeamsOwned == 1) && (AvatarsConfig.instance.GetCurrentAvatar().uid == AvatarsConfig.instance.GetDefaultAvatarUID()))
         {
-            PlayerPrefsExt.SetInt("avatar_id", justBoughtTeam.uid);
+            PlayerPrefsExt.SetInt("avatar_id", justBoughtTeam.Id);
             PlayerPrefsExt.Save();
             NetworkController.IsProfileDirty = true;
             
@@ -912,7 +912,7 @@ public class ShopController : MonoBehaviour {
             case CommonResponse.CODE_OK: {
                 if(!String.IsNullOrEmpty(response.rewardProduct))
                 {
-                    string product = BaseProductConfig.GetTypeByID(response.rewardProduct);
+                    string product = BaseProductConfig.GetlocalizationKeyForKey(response.rewardProduct);
                     if (!string.IsNullOrEmpty(product) && response.awardBoosters == null)
                     {
                         string message = String.Format(Localization.Get("const_YouHavePurchased"), Localization.Get(product));
@@ -923,8 +923,8 @@ public class ShopController : MonoBehaviour {
                     }
                     else if (response.awardBoosters != null && response.awardBoosters.Length > 0)
                     {
-                        BoosterPackConfig m_totalPack = BoosterPacksConfig.Instance.GetByID(response.rewardProduct);
-                        m_totalPack.possibleOpenings = response.awardBoosters;
+                        BoosterPackConfig m_totalPack = BoosterPacksConfig.Instance.GetProductWithIdentifier(response.rewardProduct);
+                        m_totalPack.extraCards = response.awardBoosters;
                         Messenger.Broadcast<BoosterPackConfig>("ShowBoosterPurchasedScreen", m_totalPack);
                     }
                 }
@@ -970,7 +970,7 @@ public class ShopController : MonoBehaviour {
         if (string.IsNullOrEmpty(response.rewardProduct))
             return;
 
-        string product = BaseProductConfig.GetTypeByID(response.rewardProduct);
+        string product = BaseProductConfig.GetlocalizationKeyForKey(response.rewardProduct);
         // A reward with awardBoosters set never gets the text message, even when its type name is
         // known.
         if (!string.IsNullOrEmpty(product) && response.awardBoosters == null)
@@ -979,10 +979,10 @@ public class ShopController : MonoBehaviour {
         }
         else if (response.awardBoosters != null && response.awardBoosters.Length > 0)
         {
-            // GetByID may return null for an unknown id; the assignment below assumes the reward
+            // GetProductWithIdentifier may return null for an unknown id; the assignment below assumes the reward
             // id is a booster pack.
-            BoosterPackConfig m_totalPack = BoosterPacksConfig.Instance.GetByID(response.rewardProduct);
-            m_totalPack.possibleOpenings = response.awardBoosters;
+            BoosterPackConfig m_totalPack = BoosterPacksConfig.Instance.GetProductWithIdentifier(response.rewardProduct);
+            m_totalPack.extraCards = response.awardBoosters;
             Messenger.Broadcast<BoosterPackConfig>("ShowBoosterPurchasedScreen", m_totalPack);
         }
     }
@@ -1050,7 +1050,7 @@ public class ShopController : MonoBehaviour {
         if(prod == null)
             return false;
         
-        return (prod.cntDefault == 1 || prod.cntAvailable > 0);
+        return (prod.isFree == 1 || prod.stockedValue > 0);
     }
 
     /// <summary>
@@ -1065,7 +1065,7 @@ public class ShopController : MonoBehaviour {
             return false;
         
         // Stats are needed for anything owned or for products that can be held more than once.
-        return (prod.cntAvailable != 0) || (prod.cntMax != 1);
+        return (prod.stockedValue != 0) || (prod.cntMax != 1);
     }
 
     /// <summary>
@@ -1078,7 +1078,7 @@ public class ShopController : MonoBehaviour {
         if(prod == null)
             return 0;
         
-        return prod.cntOwned;
+        return prod.stockedValue;
     }
 
     /// <summary>
@@ -1091,7 +1091,7 @@ public class ShopController : MonoBehaviour {
         if(prod == null)
             return 0;
         
-        return prod.cntAvailable;
+        return prod.stockedValue;
     }
     #endregion
     

@@ -22,35 +22,9 @@ public class BaseProductConfig
 
     public static System.Collections.Generic.Dictionary<string, string> _localizationKeyPool = new System.Collections.Generic.Dictionary<string, string>();
 
-    /// <summary>
-    /// Name (localization key) of every product, by SKU; each config adds itself when loaded
-    /// (the other names are what different callers call this one table).
-    /// </summary>
-    public static System.Collections.Generic.Dictionary<string, string> configs { get { return _localizationKeyPool; } }
-    public static System.Collections.Generic.Dictionary<string, string> KeysDictionary { get { return _localizationKeyPool; } }
-    public static System.Collections.Generic.Dictionary<string, string> NameByIdTable { get { return _localizationKeyPool; } }
-    public static System.Collections.Generic.Dictionary<string, string> productIcons { get { return _localizationKeyPool; } }
-    public static System.Collections.Generic.Dictionary<string, string> PlatformIdToIdMapping { get { return _localizationKeyPool; } }
-
     /// <summary>Shop titles by SKU (not localization keys), and prices by SKU.</summary>
     public static System.Collections.Generic.Dictionary<string, string> productWebSKUToNonLocalizedTitle = new System.Collections.Generic.Dictionary<string, string>();
     public static System.Collections.Generic.Dictionary<string, int> productsPrices = new System.Collections.Generic.Dictionary<string, int>();
-
-    /// <summary>The name key of the product with this SKU (what a purchase message names), null if unknown.</summary>
-    public static string GetTypeByID(string productId)
-    {
-        return GetlocalizationKeyForKey(productId);
-    }
-
-    // The names callers use for the SKU and the name key.
-    [XmlIgnore] public string ProductID { get { return sku; } set { sku = value; } }
-    [XmlIgnore] public string productId { get { return sku; } set { sku = value; } }
-    [XmlIgnore] public string ProductId { get { return sku; } set { sku = value; } }
-    [XmlIgnore] public string groupID { get { return sku; } set { sku = value; } }
-    [XmlIgnore] public string LocalizationKey { get { return localizationKey; } set { localizationKey = value; } }
-    [XmlIgnore] public string nameTextKey { get { return localizationKey; } set { localizationKey = value; } }
-    [XmlIgnore] public string title { get { return localizationKey; } set { localizationKey = value; } }
-    [XmlIgnore] public string tag { get { return localizationKey; } set { localizationKey = value; } }
 
     /// <summary>
     /// Returns null, not empty, for a missing key, since TryGetValue overwrites result. A null key
@@ -115,56 +89,14 @@ public class Product : JsonInterface
     /// <summary>Price in crystals (the premium currency), and card slots the product takes.</summary>
     public int crystals;
     public int cardSlots;
-    public int rating_price { get { return crystals; } }
-    /// <summary>The real-money price (a VIP purchase goes to the store).</summary>
-    public double priceVIP { get { return priceDollars; } }
     /// <summary>1 when the product is sold for real money.</summary>
     public int cash_price { get { return priceDollars > 0 ? 1 : 0; } }
-    public int price { get { return bonesCost; } }
-    public int coins { get { return bonesCost; } }
-    public int coin_price { get { return bonesCost; } }
-    public int cost { get { return bonesCost; } }
     public int amount { get { return bonesCost; } }
-    public int CreditPrice { get { return bonesCost; } }
-    public int free { get { return isFree; } }
-    public int cntDefault { get { return isFree; } }
-    public int item_price { get { return isFree; } }
-    public int lockAmount { get { return isFree; } }
-    public int cntAvailable { get { return stockedValue; } }
-    public int cntOwned { get { return stockedValue; } }
-    public int Owned { get { return stockedValue; } }
-    public int owned { get { return stockedValue; } }
-    public int quantity { get { return stockedValue; } }
-    public int balance { get { return stockedValue; } }
-    public int purchased { get { return stockedValue; } }
-    public int gotFromStore { get { return stockedValue; } }
-    public int stock { get { return stockedValue; } }
     /// <summary>A consumable can be held many times; anything else once.</summary>
     public bool isConsumable { get { return type == "consumable"; } }
     public int cntMax { get { return isConsumable ? int.MaxValue : 1; } }
-    public int ProductStatus { get { return status; } }
-    public int visible { get { return status; } }
-    public int isEnabled { get { return status; } }
-    public int Available { get { return status; } }
-    public int modalityPlayment { get { return mode; } }
-    public double val { get { return priceDollars; } }
     public string priceInRealmoney { get { return priceDollars.ToString(System.Globalization.CultureInfo.InvariantCulture); } }
-    public string localizedMoneyPrice { get { return priceText; } }
-    public string productUID { get { return sku; } }
-    [XmlIgnore] public string priceString { get { return priceText; } set { priceText = value; } }
-    [XmlIgnore] public string buy { get { return priceText; } set { priceText = value; } }
-    public string localizedPrice { get { return priceText; } }
-    public string id { get { return sku; } }
-    public string ID { get { return sku; } }
-    public string ProductId { get { return sku; } }
-    public string productIdentifier { get { return sku; } }
-    public string m_cardName { get { return sku; } }
-    public string CardName { get { return sku; } }
-    public string productType { get { return sku; } }
     public string ProductType { get { return sku; } }
-    public string m_titleKey { get { return title; } }
-    [XmlIgnore] public string Image { get { return image; } set { image = value; } }
-    public string ModuleDescription { get { return description; } }
 
     /// <summary>
     /// Only keys present in the JSON are read; other fields keep their values. A number stored
@@ -314,10 +246,6 @@ public class ProductsData : JsonInterface
     /// <summary>The player's coins when the inventory was sent.</summary>
     public int balance;
 
-    [XmlIgnore] public int updatedAt { get { return lastUpdate; } set { lastUpdate = value; } }
-    public int pocketCoins { get { return balance; } }
-    public int currentCoins { get { return balance; } }
-
     public int version
     {
         get { return _version.UndoStaticRandomMod(); }
@@ -371,24 +299,6 @@ public class CardProfile : JsonInterface
     public int winsCount;
     public int recoveryLevel;
     public int enhancementLevel;
-
-    // The names callers use: the card's SKU, and the copies held that are not in use.
-    public string card { get { return sku; } }
-    public string card_id { get { return sku; } }
-    public string id { get { return sku; } }
-    public string type { get { return sku; } }
-    public string cardType { get { return sku; } }
-    public string powerCardId { get { return sku; } }
-    public string m_cardName { get { return sku; } }
-    public int count { get { return amountValue; } }
-    public int countOwn { get { return amountValue; } }
-    public int amount { get { return amountValue; } }
-    public int left { get { return amountValue; } }
-    public int numAvailable { get { return amountValue; } }
-    public int availableCardsCount { get { return amountValue; } }
-    public int in_use { get { return inUse; } }
-    public int countEquiped { get { return inUse; } }
-    public int numUsingNow { get { return inUse; } }
 
     public override void FromJson(Hashtable json)
     {

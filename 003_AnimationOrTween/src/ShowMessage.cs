@@ -18,8 +18,8 @@ public class ShowMessage : UnitEventAction
 		if(!String.IsNullOrEmpty(message))
 		{
 			TutorialMessage msg = new TutorialMessage();
-			msg.id = id;
-			msg.text = message;
+			msg.index = id;
+			msg.messageText = message;
 			msg.duration = duration;
 			msg.color = color;
 

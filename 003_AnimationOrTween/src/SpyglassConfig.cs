@@ -9,9 +9,6 @@ public class SpyglassConfig : BaseProductConfig
 	[XmlElement("Icon")]
 	public string icon = string.Empty;
 
-	[XmlIgnore] public string id { get { return sku; } set { sku = value; } }
-	[XmlIgnore] public string name { get { return localizationKey; } }
-
 	// Product instance
 	public static SpyglassConfig Instance 
 	{
@@ -28,10 +25,10 @@ public class SpyglassConfig : BaseProductConfig
 				}
 
 				// The store SKU suffix is appended, so id then holds the platform product id.
-				ConfigInstance.id = ConfigInstance.id + ShopController.skuSuffix;
+				ConfigInstance.sku = ConfigInstance.sku + ShopController.skuSuffix;
 				
 				// Maps the platform product id back to the product name for purchase lookups.
-				PlatformIdToIdMapping[ConfigInstance.id] = ConfigInstance.name;
+				_localizationKeyPool[ConfigInstance.sku] = ConfigInstance.localizationKey;
 			}
 			return ConfigInstance;
 		}

@@ -48,9 +48,9 @@ public class SpyglassDescriptionPopup : MonoBehaviour
 	/// </summary>
 	public void UpdateBuyButtonStatus()
 	{
-		Product product = ShopController.Instance.GetProduct(productConfigAllGames.groupID);
+		Product product = ShopController.Instance.GetProduct(productConfigAllGames.sku);
 		// Shown as owned if it has been bought or if its balance is exactly 1.
-		if (ShopController.Instance.AlreadyOwned(productConfigAllGames.groupID) || product.balance == 1) 
+		if (ShopController.Instance.AlreadyOwned(productConfigAllGames.sku) || product.stockedValue == 1) 
 		{
 			buttonBuyAllGames.gameObject.SetActive (false);
 			labelOwnedAllGames.gameObject.SetActive(true);
@@ -65,10 +65,10 @@ public class SpyglassDescriptionPopup : MonoBehaviour
 		// Only the two-product SetCard sets this, so the single-product form leaves the second row
 		// as it was.
 		if (productConfigOneGameOnly != null) {
-			product = ShopController.Instance.GetProduct(productConfigOneGameOnly.groupID);
+			product = ShopController.Instance.GetProduct(productConfigOneGameOnly.sku);
 			// Ownership here checks the all-games group ID, while the balance check uses the
 			// one-game product.
-			if (ShopController.Instance.AlreadyOwned(productConfigAllGames.groupID) || product.balance == 1) {
+			if (ShopController.Instance.AlreadyOwned(productConfigAllGames.sku) || product.stockedValue == 1) {
 				buttonBuyOneGameOnly.gameObject.SetActive (false);
 				labelOwnedOneGameOnly.gameObject.SetActive (true);
 				buttonBuyOneGameOnly.labelPrice.gameObject.SetActive (false);

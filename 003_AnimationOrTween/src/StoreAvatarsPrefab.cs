@@ -35,22 +35,22 @@ public class StoreAvatarsPrefab : MonoBehaviour
 			
 			if (product != null)
 			{
-				if(product.gotFromStore == 0 && !ShopController.Instance.AlreadyOwned(config.sku))
+				if(product.stockedValue == 0 && !ShopController.Instance.AlreadyOwned(config.sku))
 				{	
 					// A product with any coin or crystal price, or marked free, is shown for sale;
 					// one with no price and not free is shown as a bonus.
-					if( (product.coins != 0 ) || (product.crystals != 0 ) || (product.free == 1 ))
+					if( (product.bonesCost != 0 ) || (product.crystals != 0 ) || (product.isFree == 1 ))
 					{
 						UpdateUIWithProduct();
 					}
-					else if(product.coins == 0 && product.crystals == 0 && product.free == 0)
+					else if(product.bonesCost == 0 && product.crystals == 0 && product.isFree == 0)
 					{
 						showAsBonus();
 					}
 				}
 				else
 				{
-					if (product.status == 0 && product.free != 1)
+					if (product.status == 0 && product.isFree != 1)
 					{
 						this.gameObject.SetActive(false);
 					}
@@ -90,7 +90,7 @@ public class StoreAvatarsPrefab : MonoBehaviour
 	// Обновление UI
 	private void UpdateUI()
 	{
-		labelName.gameObject.GetComponent<UILocalize>().key = config.title;
+		labelName.gameObject.GetComponent<UILocalize>().key = config.localizationKey;
 		labelName.gameObject.GetComponent<UILocalize>().Localize();
 		
 		if(!string.IsNullOrEmpty(config.icon))

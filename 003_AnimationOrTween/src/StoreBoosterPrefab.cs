@@ -36,9 +36,9 @@ public class StoreBoosterPrefab : MonoBehaviour
 			product = ShopController.Instance.GetProduct(booster.sku);
 			
 			//if booster's sku available
-			if (product != null && product.gotFromStore != 1)
+			if (product != null && product.stockedValue != 1)
 			{
-				BundleManager.Instance.getAsset(booster.bundleUID, booster.url, typeof(Texture2D), delegate(Object asset, bool success) { 
+				BundleManager.Instance.getAsset(booster.bundleUID, booster.Icon, typeof(Texture2D), delegate(Object asset, bool success) { 
 					// The asset callback can arrive after the entry is destroyed, so it stops if
 					// the icon or spinner is gone.
 					if (this.icon == null || this.icon.gameObject == null || this.spin.gameObject == null) return;
@@ -106,7 +106,7 @@ public class StoreBoosterPrefab : MonoBehaviour
 	// update displayed information
 	private void UpdateUI()
 	{
-		labelName.text = booster.title;
+		labelName.text = booster.localizationKey;
 		labelDescription.text = booster.description;
 	}
 	

@@ -26,7 +26,7 @@ public class StoreColorsPrefab : MonoBehaviour
 			
 			if(product != null)
 			{
-				if(product.gotFromStore == 0)
+				if(product.stockedValue == 0)
 				{
 					UpdateUIWithProduct();
 					
@@ -57,10 +57,10 @@ public class StoreColorsPrefab : MonoBehaviour
 		// A stored value of 0 counts as unset, so the config's default colours are saved as the
 		// player's choice on first show.
 		if (PlayerPrefsExt.GetUserInt("color_host") == 0)
-			PlayerPrefsExt.SetUserInt("color_host", config.GetSimpleColor(Team.TEAM_1).colorIndex);
+			PlayerPrefsExt.SetUserInt("color_host", config.GetTeamColor(Team.TEAM_1).UID);
 		
 		if (PlayerPrefsExt.GetUserInt("color_guest") == 0)
-			PlayerPrefsExt.SetUserInt("color_guest", config.GetSimpleColor(Team.TEAM_2).colorIndex);
+			PlayerPrefsExt.SetUserInt("color_guest", config.GetTeamColor(Team.TEAM_2).UID);
 		
 		UpdateUI();
 		Show();
@@ -68,11 +68,11 @@ public class StoreColorsPrefab : MonoBehaviour
 	
 	private void UpdateUI()
 	{
-		mainHostColorSprite.TeamColor = config.GetSimpleColor(Team.TEAM_1);
-		mainGuestColorSprite.TeamColor = config.GetSimpleColor(Team.TEAM_2);
+		mainHostColorSprite.TeamColor = config.GetTeamColor(Team.TEAM_1);
+		mainGuestColorSprite.TeamColor = config.GetTeamColor(Team.TEAM_2);
 		
-		List<TeamColor> hostColors = config.GetPallete(Team.TEAM_1);
-		List<TeamColor> guestColors = config.GetPallete(Team.TEAM_2);
+		List<TeamColor> hostColors = config.GetTeamColors(Team.TEAM_1);
+		List<TeamColor> guestColors = config.GetTeamColors(Team.TEAM_2);
 		
 		// Each palette must hold at least as many colours as there are buttons, or the index goes
 		// out of range.

@@ -38,7 +38,7 @@ public class StoreCurrencyPrefab : MonoBehaviour
 			else
 				product = ShopController.Instance.GetProduct(config.sku + ShopController.skuSuffix);
 			
-			if(product != null && product.gotFromStore == 0)
+			if(product != null && product.stockedValue == 0)
 			{
 				UpdateUIWithProduct();
 				
@@ -85,19 +85,19 @@ public class StoreCurrencyPrefab : MonoBehaviour
 		{
 			// Abs keeps the shown amount positive even if the product stores the currency amount
 			// as negative.
-			config.title = string.Format(Localization.Localize("const_Coins"), Math.Abs(product.coins));
+			config.localizationKey = string.Format(Localization.Localize("const_Coins"), Math.Abs(product.bonesCost));
 		}
 		else
 		{
-			config.title = string.Format(Localization.Localize("const_Crystals"), Math.Abs(product.crystals));
+			config.localizationKey = string.Format(Localization.Localize("const_Crystals"), Math.Abs(product.crystals));
 		}
 		
-		if (product.free != 0)
+		if (product.isFree != 0)
 		{		
 			freeLabel.gameObject.SetActive(true);
 			labelPrice.gameObject.SetActive(false);
 			// Free offers replace the amount title with a localised free text.
-			config.title = Localization.Localize(config.isGold ? "const_FreeCoins" : config.normalText);
+			config.localizationKey = Localization.Localize(config.isGold ? "const_FreeCoins" : config.freeTitle);
 			
 			if (!config.isGold)
 			{				
@@ -109,13 +109,13 @@ public class StoreCurrencyPrefab : MonoBehaviour
 				}
 
 				buttonBuyObj.SetActive(false);
-				freeLabel.text = Localization.Localize(config.freeIntroText);
+				freeLabel.text = Localization.Localize(config.freeDescription);
 				
 				if (this.GetComponent<FreeCoinsController>() == null)
 				{
 					FreeCoinsController controller = this.gameObject.AddComponent<FreeCoinsController>();
-					// Any modelId other than 1 is treated as a simple offer.
-					controller.isSimpleOffer = config.modelId != 1;
+					// Any isVideoOffer other than 1 is treated as a simple offer.
+					controller.isSimpleOffer = config.isVideoOffer != 1;
 				}
 			}
 		}
@@ -127,18 +127,18 @@ public class StoreCurrencyPrefab : MonoBehaviour
 			{
 				// On mobile the price string is rebuilt from the numeric price and written back
 				// into the shared product.
-				product.priceString = StringFormatter.FormatNormalizedCurrency("K", product.price, 0);
+				product.priceText = StringFormatter.FormatNormalizedCurrency("K", product.bonesCost, 0);
 			}
 			
 			// A zero price shows an empty label, as does a missing price string.
-			if(product.price == 0.0)
+			if(product.bonesCost == 0.0)
 			{
 				labelPrice.text = String.Empty;
 			}
-			else if (!string.IsNullOrEmpty(product.priceString))
+			else if (!string.IsNullOrEmpty(product.priceText))
 			{
 				labelPrice.rtlMode = NGUIText.RTLMode.OFF;
-				labelPrice.text = product.priceString;
+				labelPrice.text = product.priceText;
 			}
 			else
 			{
@@ -153,8 +153,8 @@ public class StoreCurrencyPrefab : MonoBehaviour
 		
 		// The title is kept under the suffixed web sku even for free skus that were looked up
 		// without the suffix.
-		BaseProductConfig.productWebSKUToNonLocalizedTitle[config.sku + ShopController.skuSuffix] = config.title;
+		BaseProductConfig.productWebSKUToNonLocalizedTitle[config.sku + ShopController.skuSuffix] = config.localizationKey;
 		
-		labelName.text = config.title;
+		labelName.text = config.localizationKey;
 	}
 }

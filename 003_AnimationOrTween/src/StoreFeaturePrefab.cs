@@ -31,16 +31,16 @@ public class StoreFeaturePrefab : MonoBehaviour
 			
 			if (product != null)
 			{
-				if(product.gotFromStore == 0 && !ShopController.Instance.AlreadyOwned(config.sku))
+				if(product.stockedValue == 0 && !ShopController.Instance.AlreadyOwned(config.sku))
 				{	
-					if( (product.coins != 0 ) || (product.crystals != 0 ) || (product.free == 1 ))
+					if( (product.bonesCost != 0 ) || (product.crystals != 0 ) || (product.isFree == 1 ))
 					{
 						UpdateUIWithProduct();
 					}
 				}
 				else
 				{
-					if (product.status == 0 && product.free != 1)
+					if (product.status == 0 && product.isFree != 1)
 					{
 						this.gameObject.SetActive(false);
 					}
@@ -71,7 +71,7 @@ public class StoreFeaturePrefab : MonoBehaviour
 	// Обновление UI
 	private void UpdateUI()
 	{
-		labelName.gameObject.GetComponent<UILocalize>().key = config.title;
+		labelName.gameObject.GetComponent<UILocalize>().key = config.localizationKey;
 		labelName.gameObject.GetComponent<UILocalize>().Localize();
 		
 		// Only team colour and spyglass configs have an icon here; any other type leaves the icon
@@ -81,8 +81,8 @@ public class StoreFeaturePrefab : MonoBehaviour
 			TeamColorsConfig tmpTeamColorConfig = config as TeamColorsConfig;
 			
 			// Icon is stored as "atlas:sprite"; a value without a colon throws on index 1.
-			icon.atlas = AtlasKeeper.Instance.GetAtlas(tmpTeamColorConfig.icon.Split(':')[0]);
-			icon.spriteName = tmpTeamColorConfig.icon.Split(':')[1];
+			icon.atlas = AtlasKeeper.Instance.GetAtlas(tmpTeamColorConfig.Icon.Split(':')[0]);
+			icon.spriteName = tmpTeamColorConfig.Icon.Split(':')[1];
 		}
 		else if(config is SpyglassConfig)
 		{

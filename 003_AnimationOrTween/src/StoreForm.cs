@@ -134,7 +134,7 @@ public partial class StoreForm : MonoBehaviour
     private void HandleBoostersGrid()
     {
 
-        currentPocketCoins = ShopController.Instance.currentInventory.pocketCoins;
+        currentPocketCoins = ShopController.Instance.currentInventory.balance;
 
         // Walks backwards while destroying; the list is emptied afterwards, so an entry is never
         // destroyed twice.
@@ -144,9 +144,9 @@ public partial class StoreForm : MonoBehaviour
         }
         gridBoostersHandle.Clear();
          
-        int countBoosters = BoosterPacksConfig.Instance.GetProductsCount();
+        int countBoosters = BoosterPacksConfig.Instance.GetProductCount();
 
-        foreach (BoosterPackConfig booster in BoosterPacksConfig.Instance.BoosterPackList())
+        foreach (BoosterPackConfig booster in BoosterPacksConfig.Instance.GetProducts())
         {
             GameObject newBoosterObject = Instantiate(ResourcesHelper.Load("HUD/StoreBoosterPrefab", typeof(GameObject)) as GameObject) as GameObject;
             newBoosterObject.transform.parent = gridBoosters.transform;
@@ -162,13 +162,13 @@ public partial class StoreForm : MonoBehaviour
 
     private void HandleAvatarsGrid()
     {
-        int countAvatars = AvatarsConfig.Instance.GetProductsCount();
+        int countAvatars = AvatarsConfig.instance.GetProductsCount();
         for (var i = 0; i < countAvatars; i++)
         {
             GameObject obj = Instantiate(ResourcesHelper.Load("HUD/StoreAvatarsPrefab", typeof(GameObject)) as GameObject) as GameObject;
             obj.transform.parent = gridAvatars.transform;
             obj.transform.localPosition = Vector3.zero;
-            obj.GetComponent<StoreAvatarsPrefab>().Show(AvatarsConfig.Instance.avatarList[i]);
+            obj.GetComponent<StoreAvatarsPrefab>().Show(AvatarsConfig.instance.avatarList[i]);
 
             // Hack to be able to properly sort the objects in the grid.
             obj.name = (countAvatars > 10 ? countAvatars + i :  i).ToString() + obj.name;

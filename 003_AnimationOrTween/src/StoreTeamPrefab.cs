@@ -26,15 +26,15 @@ public class StoreTeamPrefab : MonoBehaviour
 
         if(team != null)
         {
-            product = ShopController.Instance.GetProduct((ShopController.ProductIDs)team.uniqueId);
+            product = ShopController.Instance.GetProduct((ShopController.ProductIDs)team.Id);
 
             if (product != null)
             {
-                if (product.visible == 0)
+                if (product.status == 0)
                 {
                     DoButtonBuy();
                 }
-                else if(product.purchased == 0)
+                else if(product.stockedValue == 0)
                 {
                     this.gameObject.SetActive(false);
                 }
@@ -74,13 +74,13 @@ public class StoreTeamPrefab : MonoBehaviour
 
     private void SetLocalizedStrings()
     {
-        labelName.gameObject.GetComponent<UILocalize>().key = team.name;
+        labelName.gameObject.GetComponent<UILocalize>().key = team.localizationKey;
         labelName.gameObject.GetComponent<UILocalize>().Localize();
 
-        labelDescription.gameObject.GetComponent<UILocalize>().key = team.description;
+        labelDescription.gameObject.GetComponent<UILocalize>().key = team.Description;
         labelDescription.gameObject.GetComponent<UILocalize>().Localize();
 
-        icon.mainTexture = ResourcesHelper.Load(this.team.resourcesPathIcon, typeof(Texture2D)) as Texture2D;
+        icon.mainTexture = ResourcesHelper.Load(this.team.Icon, typeof(Texture2D)) as Texture2D;
     }
 
     /// <summary>
@@ -89,7 +89,7 @@ public class StoreTeamPrefab : MonoBehaviour
     public void SM_ButtonBuyClicked()
     {
 
-        KontagentEventTracker.Instance.TrackEvent("StoreClick", new object[] { "Teams", team.uniqueId });
+        KontagentEventTracker.Instance.TrackEvent("StoreClick", new object[] { "Teams", team.Id });
 
         Messenger.Broadcast<BaseProductConfig>("ShowProductInfo", this.team);
     }
@@ -97,7 +97,7 @@ public class StoreTeamPrefab : MonoBehaviour
     public void SM_ButtonInfoClicked()
     {
 
-        KontagentEventTracker.Instance.TrackEvent("StoreClick", new object[] { "Teams", team.uniqueId });
+        KontagentEventTracker.Instance.TrackEvent("StoreClick", new object[] { "Teams", team.Id });
 
         Messenger.Broadcast<BaseProductConfig>("ShowProductInfo", this.team);
     }

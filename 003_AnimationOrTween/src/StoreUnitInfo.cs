@@ -23,9 +23,4 @@ public class StoreUnitInfo
   /// <summary>Icon of the unit as "atlas:sprite".</summary>
   [XmlElement("Icon")]
   public string AtlasList = string.Empty;
-
-  // The names the team description popup uses for the localization keys above.
-  [XmlIgnore] public string NameLocalizationKey { get { return Name; } }
-  [XmlIgnore] public string TypeLocalizationKey { get { return Type; } }
-  [XmlIgnore] public string DescriptionLocalizationKey { get { return Description; } }
 }

@@ -6,7 +6,7 @@ public class SubmitVictoryPopup : MonoBehaviour
 
   void OnEnable()
   {
-    Texture tex = AvatarsConfig.Instance.GetSelectedAvatar().thumbnail;
+    Texture tex = AvatarsConfig.instance.GetCurrentAvatar().icon;
     Color teamColor = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 
     avatar.mainTexture = tex;

@@ -13,7 +13,7 @@ public class TeacherChallenges : MonoBehaviour {
 	{
 		// Kept so SM_EnterChallenge can send the same challenge that was last shown.
 		myChallenge = currentChallenge;
-		title.text = Localization.Get(currentChallenge.title);
+		title.text = Localization.Get(currentChallenge.name);
 		description.text = Localization.Get(currentChallenge.challengerData.message);
 		
 		string im = currentChallenge.imageTeacher;

@@ -42,11 +42,11 @@ public class TeamColorButton : MonoBehaviour {
 	{
 		if (state)
 		{
-            if (_teamColor.teamColor_team == Team.TEAM_1)
+            if (_teamColor.Team == Team.TEAM_1)
 			{
 				PlayerPrefsExt.SetString("color_host", _teamColor.teamColorCode);
 			} 
-			if (_teamColor.teamColor_team == Team.TEAM_2)
+			if (_teamColor.Team == Team.TEAM_2)
 			{
 				PlayerPrefsExt.SetString("color_guest", _teamColor.teamColorCode);
 			}

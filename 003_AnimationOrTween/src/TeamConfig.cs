@@ -136,42 +136,11 @@ public class TeamConfig : BaseProductConfig
     [XmlElement("BaseProduct")]
     public int BaseProduct;
 
-    public int ID { get { return Id; } }
-    public string SpriteName { get { return TeamLogoSprite; } }
-    public string cardBackSpritePath { get { return TeamCardBackName; } }
-
     /// <summary>The banner prefab shown over the game area on the team's turn.</summary>
     public GameObject gameAreaLabelPrefab
     {
         get { return ResourcesHelper.Load(gameAreaLabelPath, typeof(GameObject)) as GameObject; }
     }
-
-    // The names other parts of the game use for the fields above.
-    public int teamId { get { return Id; } }
-    public int teamID { get { return Id; } }
-    public int uid { get { return Id; } }
-    public int uniqueId { get { return Id; } }
-    public int Avatar { get { return DefaultAvatarID; } }
-    public string ItemId { get { return sku; } }
-    public string PurchaseProductId { get { return sku; } }
-    public string buyInventoryResource { get { return sku; } }
-    public string name { get { return localizationKey; } }
-    public string teamName { get { return localizationKey; } }
-    public string nameRes { get { return localizationKey; } }
-    public string LocalizedName { get { return localizationKey; } }
-    public string NameLocalizationKey { get { return localizationKey; } }
-    public string description { get { return Description; } }
-    public string DescriptionLocalizationKey { get { return Description; } }
-    public string TeamBonusDescriptionKey { get { return TeamBonus; } }
-    public string iconName { get { return Icon; } }
-    public string resourcesPathIcon { get { return Icon; } }
-    public string SmallIconImage { get { return Icon; } }
-    public string pathLargeTeamLogo { get { return LargeIcon; } }
-    public string tabIconTextureName { get { return HUDIcon; } }
-    public string pictureRes { get { return StorePicture; } }
-    public string imageName { get { return StorePicture; } }
-    public string BackgroundImage { get { return StorePicture; } }
-    public string resourceFolderName { get { return Path; } }
 
     /// <summary>
     /// 单位信息列表

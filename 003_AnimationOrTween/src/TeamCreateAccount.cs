@@ -18,7 +18,7 @@ public class TeamCreateAccount : MonoBehaviour
     public void Init(TeamConfig newTeam)
     {
         team = newTeam;
-        icon.spriteName = team.iconName;
+        icon.spriteName = team.Icon;
         HandleTeamProduct();
     }
 
@@ -91,10 +91,10 @@ public class TeamCreateAccount : MonoBehaviour
     public void HandleTeamProduct()
     {
 
-        Product product = ShopController.Instance.GetProduct((ShopController.ProductIDs)team.uniqueId);
+        Product product = ShopController.Instance.GetProduct((ShopController.ProductIDs)team.Id);
 
         // Hidden when no product exists or when visible but not purchased.
-        if (product == null || (product.visible == 1 && product.purchased == 0))
+        if (product == null || (product.status == 1 && product.stockedValue == 0))
         {
             this.gameObject.SetActive(false);
         }

@@ -41,16 +41,16 @@ public class TeamDescriptionPopup : MonoBehaviour {
 	public void Init(){
 		TeamConfig config = teamConfig;
 		// A config with BaseProduct 0 is swapped for the one TeamsConfig returns for its
-		// ProductId. Price and ownership are then read from that config's ItemId.
+		// sku. Price and ownership are then read from that config's ItemId.
 		if (config.BaseProduct == 0){
-			config = TeamsConfig.Instance.GetConfig(config.ProductId);
+			config = TeamsConfig.Instance.GetConfig(config.sku);
 		}
 		
-		Product product = ShopController.Instance.GetProduct(config.ItemId);
+		Product product = ShopController.Instance.GetProduct(config.sku);
 		
-		// Either availability or Owned == 1 is enough to hide the buy button and show the owned
+		// Either availability or stockedValue == 1 is enough to hide the buy button and show the owned
 		// label.
-		if (ShopController.Instance.AlreadyOwned(config.ItemId) || product.Owned == 1)
+		if (ShopController.Instance.AlreadyOwned(config.sku) || product.stockedValue == 1)
 		{
 			if (buttonBuy != null){
 				buttonBuy.gameObject.SetActive(false);
@@ -97,12 +97,12 @@ public class TeamDescriptionPopup : MonoBehaviour {
 	public void ApplyConfig(TeamConfig productConfig)
 	{
 		teamConfig = productConfig;
-		labelName.text = Localization.C(productConfig.NameLocalizationKey);
-		Texture texture = (Texture2D)ResourcesHelper.Load(productConfig.BackgroundImage, typeof(Texture2D));
+		labelName.text = Localization.C(productConfig.localizationKey);
+		Texture texture = (Texture2D)ResourcesHelper.Load(productConfig.StorePicture, typeof(Texture2D));
 		
 		icon.mainTexture = texture;
 		
-		labelDescription.text = Localization.C(productConfig.DescriptionLocalizationKey);
+		labelDescription.text = Localization.C(productConfig.Description);
 		
 		// Blocks are stacked downward, each starting below the previous block's height plus
 		// offset. For example, a description at y 0 and 100 high, with offset 20, puts the bonus
@@ -110,7 +110,7 @@ public class TeamDescriptionPopup : MonoBehaviour {
 		float y = labelDescription.transform.localPosition.y;		
 		y -= (NGUIMath.CalculateAbsoluteWidgetBounds(labelDescription.transform).size.y + offset);
 		
-		labelTeamBonus.text = Localization.C(productConfig.TeamBonusDescriptionKey);
+		labelTeamBonus.text = Localization.C(productConfig.TeamBonus);
 		labelTeamBonus.transform.parent.transform.localPosition = new Vector3(-315, y, 0);
 		
 		y -= (NGUIMath.CalculateAbsoluteWidgetBounds(labelTeamBonus.transform.parent.transform).size.y + offset);
@@ -124,9 +124,9 @@ public class TeamDescriptionPopup : MonoBehaviour {
 			unitInfo.transform.localPosition = new Vector3(-260, y,0);
 			
 			UnitStoreDescription info = unitInfo.GetComponent<UnitStoreDescription>();
-			info.labelName.text = Localization.C(unit.NameLocalizationKey);
-			info.labelType.text = Localization.C(unit.TypeLocalizationKey);
-			info.labelDescription.text = Localization.C(unit.DescriptionLocalizationKey);
+			info.labelName.text = Localization.C(unit.Name);
+			info.labelType.text = Localization.C(unit.Type);
+			info.labelDescription.text = Localization.C(unit.Description);
 			// AtlasList must read "atlas:sprite". A value without ':' throws at the [1] index.
 			info.icon.atlas = AtlasKeeper.Instance.GetAtlas(unit.AtlasList.Split(':')[0]);
 			info.icon.spriteName = unit.AtlasList.Split(':')[1];

@@ -4,7 +4,7 @@ public class TeamHelper
 {
   public static string GetTeamAvatarUrl(int playerId)
   {
-    return TeamsConfig.Instance.GetTeamById(playerId).AvatarURL;
+    return TeamsConfig.Instance.GetTeamByUID(playerId).AvatarURL;
   }
 
   public static int GetTeamId(Team team)
@@ -96,13 +96,6 @@ public class TeamHelper
     TeamConfig config = TeamsConfig.Instance.GetTeamByUID(GetTeamId(team));
     return config != null ? config.ShortName : string.Empty;
   }
-  // Other names callers use for the team colour.
-  public static Color GetColor(Team team) { return GetTeamColor(team); }
-  public static Color GetColorByTeam(Team team) { return GetTeamColor(team); }
-  public static Color GetColorForTeam(Team team) { return GetTeamColor(team); }
-  public static Color GetColorById(Team team) { return GetTeamColor(team); }
-  public static Color GetTeamIDColor(Team team) { return GetTeamColor(team); }
-  public static Color TeamIdToColor(Team team) { return GetTeamColor(team); }
 
   /// <summary>1 for the first player's team, 2 for the second, 0 for none.</summary>
   public static int GetTeamNumber(Team team)
@@ -114,16 +107,10 @@ public class TeamHelper
     return 0;
   }
 
-  /// <summary>Short name of the team's config (TeamsConfig.GetTeamConfigByName finds it again).</summary>
-  public static string GetTeamName(Team team)
-  {
-    return TeamToShortStringNotation(team);
-  }
-
   /// <summary>Resource folder of a team (its config's Path, e.g. "Order"), under Teams/.</summary>
   public static string GetFolderName(int teamId)
   {
-    TeamConfig config = TeamsConfig.Instance.GetTeamById(teamId);
+    TeamConfig config = TeamsConfig.Instance.GetTeamByUID(teamId);
     return config != null ? config.Path : string.Empty;
   }
 

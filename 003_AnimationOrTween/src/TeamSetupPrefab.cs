@@ -18,7 +18,7 @@ public class TeamSetupPrefab : MonoBehaviour
 	public void Init(TeamConfig configTeam)
 	{
 		team = configTeam;
-		icon.mainTexture = ResourcesHelper.Load(configTeam.SmallIconImage,typeof(Texture)) as Texture;
+		icon.mainTexture = ResourcesHelper.Load(configTeam.Icon,typeof(Texture)) as Texture;
 		// A material is made only when the texture has none, using its shader and the loaded icon.
 		if (icon.material == null){
 			Material mt = new Material(icon.shader);
@@ -79,7 +79,7 @@ public class TeamSetupPrefab : MonoBehaviour
 
 	private void OnClick(){
         // Taps on teams not available in the shop are ignored.
-        if (ShopController.Instance.GetProduct(team.ItemId) == null)
+        if (ShopController.Instance.GetProduct(team.sku) == null)
             return;
 
         // The first tap only centers an entry. Tapping the already centered entry opens its info
@@ -103,10 +103,10 @@ public class TeamSetupPrefab : MonoBehaviour
 
 	public void CheckForAvailability()
 	{
-		Product product = ShopController.Instance.GetProduct(team.ItemId);
+		Product product = ShopController.Instance.GetProduct(team.sku);
 		
 		//owned and not available
-		if(product == null ||product.Owned == 1 && product.Available == 0)
+		if(product == null ||product.stockedValue == 1 && product.status == 0)
 		{
 			gameObject.SetActive(false);
 		}

@@ -28,16 +28,10 @@ public class TeamsConfig
 					_instance = serializer.Deserialize(reader) as TeamsConfig;
 				}
 				foreach (TeamConfig team in _instance.teams)
-					BaseProductConfig.configs[team.sku] = team.localizationKey;
+					BaseProductConfig._localizationKeyPool[team.sku] = team.localizationKey;
 			}
 			return _instance;
 		}
-	}
-
-	[XmlIgnore]
-	public List<TeamConfig> configs
-	{
-		get { return teams; }
 	}
 
 	public TeamConfig GetTeamByUID(int uid)
@@ -45,18 +39,10 @@ public class TeamsConfig
 		return teams.Find(team => team.Id == uid);
 	}
 
-	public TeamConfig GetTeamById(int id) { return GetTeamByUID(id); }
-	public TeamConfig GetTeamConfigByID(int id) { return GetTeamByUID(id); }
-	public TeamConfig GetTeamConfigByUID(int uid) { return GetTeamByUID(uid); }
-	public TeamConfig teamConfigByUID(int uid) { return GetTeamByUID(uid); }
-
 	public TeamConfig GetTeamByTeamId(int teamId)
 	{
 		return teams.Find(team => team.ShortId == teamId);
 	}
-
-	public TeamConfig GetTeamFromTeamId(int teamId) { return GetTeamByTeamId(teamId); }
-	public TeamConfig GetTeamConfigFromID(int teamId) { return GetTeamByTeamId(teamId); }
 
 	public TeamConfig GetTeamConfigByName(string name)
 	{

@@ -142,15 +142,15 @@ public class TutorialAI : MonoBehaviour
 			{
 				// This bounds check uses the total action count, not the doable count. An index
 				// past the last doable action falls through to null.
-				if( Utils.IsValueBetween(i, 0, gameData2.tutorialTurns[j].actions.Length-1) )
+				if( Utils.IsValueBetween(i, 0, gameData2.tutorialTurns[j].Actions.Length-1) )
 				{
 					TutorialTurn tTurn = gameData2.tutorialTurns[j];
 
 					TutorialAction currentAction = null;
 					int actionCountIterator = 0;
-					for( int k = 0, count = tTurn.actions.Length; k < count; k += 1 )
+					for( int k = 0, count = tTurn.Actions.Length; k < count; k += 1 )
 					{
-						currentAction = tTurn.actions[k];
+						currentAction = tTurn.Actions[k];
 						if( currentAction.canBeDone )
 						{
 							if( actionCountIterator == i )
@@ -169,8 +169,8 @@ public class TutorialAI : MonoBehaviour
 
 	public bool CanUseAnyCard
 	{
-		// A card step needs actionUID 3 and a positive card uid.
-		get { return ( CurrentAction != null && CurrentAction.actionUID == 3 && CurrentAction.cardUID > 0 ); }
+		// A card step needs UID 3 and a positive card uid.
+		get { return ( CurrentAction != null && CurrentAction.UID == 3 && CurrentAction.cardUID > 0 ); }
 	}
 
 	public bool CanUseThisCard(int p_cardUID)
@@ -182,7 +182,7 @@ public class TutorialAI : MonoBehaviour
 
 	public bool CanUseAnyUnit
 	{
-		get { return ( CurrentAction != null && CurrentAction.actionUID == 1 && !object.ReferenceEquals(CurrentAction.srcPoint, null) ); }
+		get { return ( CurrentAction != null && CurrentAction.UID == 1 && !object.ReferenceEquals(CurrentAction.from, null) ); }
 	}
 
 	public bool IsActing
@@ -192,17 +192,17 @@ public class TutorialAI : MonoBehaviour
 
 	public bool IsThisTheTileToUnity( Tile p_tile )
 	{
-		if( CurrentAction == null || object.ReferenceEquals(CurrentAction.srcPoint, null) )
+		if( CurrentAction == null || object.ReferenceEquals(CurrentAction.from, null) )
 			return false;
 
-		return ( Point.ArePointsEquivalent( CurrentAction.srcPoint, p_tile.PositionOnGrid ) );
+		return ( Point.IsEqual( CurrentAction.from, p_tile.PositionOnGrid ) );
 	}
 
 	public bool IsThisTheTileToGo( Tile p_tile )
 	{		
-		if( CurrentAction == null || object.ReferenceEquals(CurrentAction.targetPoint, null) )
+		if( CurrentAction == null || object.ReferenceEquals(CurrentAction.to, null) )
 			return false;
-		return ( Point.ArePointsEquivalent( CurrentAction.targetPoint, p_tile.PositionOnGrid ) );
+		return ( Point.IsEqual( CurrentAction.to, p_tile.PositionOnGrid ) );
 	}
 
 	public bool CanSwitchCards
@@ -233,7 +233,7 @@ public class TutorialAI : MonoBehaviour
 		// Once a card or unit action starts, its target tile pointer is no longer needed.
 		if( ((p_action is UseCardAction) || (p_action is ApplyUnitAbilitiesAction)) )
 		{			
-			DestroyDestinationPointer(CurrentAction.targetPoint);
+			DestroyDestinationPointer(CurrentAction.to);
 		}
 		
 		// CurrentAction must not be null here. Every player action outside the AI turn is expected
@@ -255,28 +255,28 @@ public class TutorialAI : MonoBehaviour
 
 		int nextIndex = GameController.Instance.CurrentTurn.UndoableActionsCount + 1;
 		int currentTurn = GameController.Instance.CurrentTurnNumber();
-		if( Utils.IsValueBetween(currentTurn, 0, gameData2.tutorialTurns.Length-1) && Utils.IsValueBetween(nextIndex, 0, gameData2.tutorialTurns[currentTurn].actions.Length-1) )
+		if( Utils.IsValueBetween(currentTurn, 0, gameData2.tutorialTurns.Length-1) && Utils.IsValueBetween(nextIndex, 0, gameData2.tutorialTurns[currentTurn].Actions.Length-1) )
 		{	
 			// The bound is re-read on every pass, so each skipped action stretches the scan by
 			// one. With a sub-turn index of 0, nextIndex starts at 1; if action 0 has
-			// actionTypeUID 1 it becomes 2, and the scan then also checks index 2. The clamp keeps
+			// UID 1 it becomes 2, and the scan then also checks index 2. The clamp keeps
 			// it at the last action.
 			for(int i = 0; i <= nextIndex; i += 1)
 			{
-				if( gameData2.tutorialTurns[currentTurn].actions[i].actionTypeUID == 1 )
+				if( gameData2.tutorialTurns[currentTurn].Actions[i].UID == 1 )
 				{
-					nextIndex = Mathf.Clamp(nextIndex+1, 0, (gameData2.tutorialTurns[currentTurn].actions.Length-1));
+					nextIndex = Mathf.Clamp(nextIndex+1, 0, (gameData2.tutorialTurns[currentTurn].Actions.Length-1));
 				}
 			}
 
 			// This clears pointers that the following action may already have placed, before the
 			// cancel takes effect.
-			TutorialAction nextAction = gameData2.tutorialTurns[currentTurn].actions[nextIndex];	
+			TutorialAction nextAction = gameData2.tutorialTurns[currentTurn].Actions[nextIndex];	
 		
 			// Clear possible pointer
 			DestroySourceAndTargetPointer(nextAction.cardUID);
-			DestroyDestinationPointer(nextAction.targetPoint);
-			DestroyDestinationPointer(nextAction.srcPoint);
+			DestroyDestinationPointer(nextAction.to);
+			DestroyDestinationPointer(nextAction.from);
 		}
 
 	}
@@ -293,9 +293,9 @@ public class TutorialAI : MonoBehaviour
 		if( GameController.Instance.IsAITurn || !CanUseThisCard(p_card.uid) )
 			return;
 		
-		ShowMessages(CurrentAction.destinationHint);
+		ShowMessages(CurrentAction.PreMessages);
 		DestroySourceAndTargetPointer(CurrentAction.cardUID);
-		ShowDestinationPointer(CurrentAction.targetPoint);
+		ShowDestinationPointer(CurrentAction.to);
 	}
 	
 	// Called when a card is deselected
@@ -319,9 +319,9 @@ public class TutorialAI : MonoBehaviour
 			// Deselecting it restores the step.
 			if( p_unit.IsSelected )
 			{
-				ShowMessages(CurrentAction.destinationHint);
-				DestroyDestinationPointer(CurrentAction.srcPoint);
-				ShowDestinationPointer(CurrentAction.targetPoint);				
+				ShowMessages(CurrentAction.PreMessages);
+				DestroyDestinationPointer(CurrentAction.from);
+				ShowDestinationPointer(CurrentAction.to);				
 			}
 			else if( GameController.Instance.IsBusy() == false )
 				ExecuteAICommands();
@@ -352,7 +352,7 @@ public class TutorialAI : MonoBehaviour
 
 	private void OnUnitInfoShowed()
 	{
-		if( CurrentAction != null && CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID )
+		if( CurrentAction != null && CurrentAction.UID == GameActionData.UNITINFO_ACTION_UID )
 		{
 			if( GameController.Instance.IsAITurn )
 				return;
@@ -373,15 +373,15 @@ public class TutorialAI : MonoBehaviour
 
 	private void OnActivateHelp()
 	{
-		if( CurrentAction != null && CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID )
+		if( CurrentAction != null && CurrentAction.UID == GameActionData.UNITINFO_ACTION_UID )
 		{
 			CheckUnitHelpActivationPanel();
 
 			// This stays false until the unit info has been shown.
 			canDeactivateHelp = false;
 
-			ShowMessages(CurrentAction.destinationHint);
-			ShowDestinationPointer(CurrentAction.targetPoint);
+			ShowMessages(CurrentAction.PreMessages);
+			ShowDestinationPointer(CurrentAction.to);
 
 			// Held until OnUnitInfoShowed. It then broadcasts OnDeActivateHelp and completes the
 			// action.
@@ -455,11 +455,11 @@ public class TutorialAI : MonoBehaviour
 		}
 
 		// Showing commands dialog message
-		if( (CurrentAction != null) && (CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID) )
+		if( (CurrentAction != null) && (CurrentAction.UID == GameActionData.UNITINFO_ACTION_UID) )
 		{
 			CheckExtraCardsPanelActivation();
 		}
-		else if( (CurrentAction != null) && (CurrentAction.actionUID == GameActionData.UNDO_ACTION_UID) )
+		else if( (CurrentAction != null) && (CurrentAction.UID == GameActionData.UNDO_ACTION_UID) )
 		{
 			CheckMessageHelp();
 		}
@@ -470,8 +470,8 @@ public class TutorialAI : MonoBehaviour
 		
 		// Hide pointers
 		DestroySourceAndTargetPointer(CurrentAction.cardUID);
-		DestroyDestinationPointer(CurrentAction.targetPoint);
-		DestroyDestinationPointer(CurrentAction.srcPoint);
+		DestroyDestinationPointer(CurrentAction.to);
+		DestroyDestinationPointer(CurrentAction.from);
 
 		HideHealthBarPointer();
 
@@ -486,7 +486,7 @@ public class TutorialAI : MonoBehaviour
 			yield return new WaitForSeconds(1.0f);
 		}
 
-		ShowMessages(CurrentAction.actionMessages);
+		ShowMessages(CurrentAction.UnitPreMessages);
 		
 		while( isMessageShowing )
 		{
@@ -501,13 +501,13 @@ public class TutorialAI : MonoBehaviour
 			if (CanUseAnyCard)
 			{
 				Card card = CardUtils.GetWithUID(GameController.Instance.CurrentDeck.GetDrawableCards(), CurrentAction.cardUID);
-				Tile targetTile = GridManager.Instance.Grid.GetCell(CurrentAction.targetPoint);
+				Tile targetTile = GridManager.Instance.Grid.GetCell(CurrentAction.to);
 				gameAction = new UseCardAction(card, targetTile);
 			}
 			else if (CanUseAnyUnit)
 			{
-				gameAction = new ApplyUnitAbilitiesAction(GridManager.Instance.Grid.GetCell(CurrentAction.srcPoint),
-					GridManager.Instance.Grid.GetCell(CurrentAction.targetPoint));
+				gameAction = new ApplyUnitAbilitiesAction(GridManager.Instance.Grid.GetCell(CurrentAction.from),
+					GridManager.Instance.Grid.GetCell(CurrentAction.to));
 			}
 			
 			if( gameAction != null )
@@ -526,16 +526,16 @@ public class TutorialAI : MonoBehaviour
 			{
 				// If the destination already has a pointer, the unit was selected earlier, so the
 				// source tile is not pointed at again.
-				if( IsTileContainingPointer(CurrentAction.targetPoint) == false )
-					ShowDestinationPointer(CurrentAction.srcPoint);
+				if( IsTileContainingPointer(CurrentAction.to) == false )
+					ShowDestinationPointer(CurrentAction.from);
 			}
-			else if( (CurrentAction != null) && (CurrentAction.actionUID == GameActionData.UNDO_ACTION_UID) )
+			else if( (CurrentAction != null) && (CurrentAction.UID == GameActionData.UNDO_ACTION_UID) )
 			{					
 				CurrentAction.ExecuteUIMessages(null);	
 				showNextMessageAction = () => CurrentAction.HandleActionCompleted(null);
 				CurrentAction.nbActionUse += 1;	
 			}
-			else if( (CurrentAction != null) && (CurrentAction.actionUID == GameActionData.SUBMIT_MESSAGE_UID) )
+			else if( (CurrentAction != null) && (CurrentAction.UID == GameActionData.SUBMIT_MESSAGE_UID) )
 			{
 				CheckSubmitMessageDeactivationPanel();
 
@@ -543,7 +543,7 @@ public class TutorialAI : MonoBehaviour
 				showNextMessageAction = () => CurrentAction.HandleActionCompleted(null);
 				CurrentAction.nbActionUse += 1;	
 			}
-			else if( (CurrentAction != null) && (CurrentAction.actionUID == GameActionData.UNITINFO_ACTION_UID) )
+			else if( (CurrentAction != null) && (CurrentAction.UID == GameActionData.UNITINFO_ACTION_UID) )
 			{
 				CurrentAction.ExecuteUIMessages(null);	
 			}
@@ -617,23 +617,23 @@ public class TutorialAI : MonoBehaviour
 		}
 		IsMessageShowing = true;
 
-		if( p_message.messageType == TutorialMessage.TutorialMessageType.SPEECH )
+		if( p_message.Type == TutorialMessage.TutorialMessageType.SPEECH )
 		{
 			// A speech tooltip does not wait for input. The chain moves straight on to the next
 			// message.
-			if ( (string.IsNullOrEmpty(p_message.tooltip) == false) && (HUD.Instance != null) ) 
+			if ( (string.IsNullOrEmpty(p_message.messageText) == false) && (HUD.Instance != null) ) 
 			{
-				HUD.Instance.ShowSpeechBoard(p_message.tooltip);
+				HUD.Instance.ShowSpeechBoard(p_message.messageText);
 				OnMessageDone(p_message);
 			}
 		}
-		else if( p_message.messageType == TutorialMessage.TutorialMessageType.SWITCHER )
+		else if( p_message.Type == TutorialMessage.TutorialMessageType.SWITCHER )
 		{
 			// A SWITCHER message waits only when the extra panel is active. With the panel
 			// inactive, it is skipped and the chain moves on. SWITCHEREXTRA does the reverse.
-			if ( (string.IsNullOrEmpty(p_message.tooltip) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated ) 
+			if ( (string.IsNullOrEmpty(p_message.messageText) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated ) 
 			{
-				HUD.Instance.ShowSpeechBoard(p_message.tooltip);
+				HUD.Instance.ShowSpeechBoard(p_message.messageText);
 
 				// Activate the switcher for this message
 				CheckCardSwitcherActivation();
@@ -645,16 +645,16 @@ public class TutorialAI : MonoBehaviour
 				// the cards panel is opened.
 				showNextMessageSwitcher = () => OnMessageDone(p_message);
 			}
-			else if ( (string.IsNullOrEmpty(p_message.tooltip) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated == false )	
+			else if ( (string.IsNullOrEmpty(p_message.messageText) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated == false )	
 			{
 				OnMessageDone(p_message);
 			}
 		}
-		else if( p_message.messageType == TutorialMessage.TutorialMessageType.SWITCHEREXTRA )
+		else if( p_message.Type == TutorialMessage.TutorialMessageType.SWITCHEREXTRA )
 		{
-			if ( (string.IsNullOrEmpty(p_message.tooltip) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated == false )	
+			if ( (string.IsNullOrEmpty(p_message.messageText) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated == false )	
 			{
-				HUD.Instance.ShowSpeechBoard(p_message.tooltip);
+				HUD.Instance.ShowSpeechBoard(p_message.messageText);
 
 				// Activate the switcher for this message
 				CheckCardSwitcherActivation();
@@ -662,15 +662,15 @@ public class TutorialAI : MonoBehaviour
 				showNextMessageAction = () => { IsMessageShowing = false; isActing = false; };
 				showNextMessageSwitcher = () => OnMessageDone(p_message);
 			}
-			else if ( (string.IsNullOrEmpty(p_message.tooltip) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated )
+			else if ( (string.IsNullOrEmpty(p_message.messageText) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated )
 			{
 				OnMessageDone(p_message);
 			}
 		}
-		else if( p_message.messageType == TutorialMessage.TutorialMessageType.MESSAGE )
+		else if( p_message.Type == TutorialMessage.TutorialMessageType.MESSAGE )
 		{
 			// Popup messages advance when their delegate fires, not here.
-			p_message.onMessageDoneDelegate = OnMessageDone;
+			p_message.callwhenhide = OnMessageDone;
 
 			if( HUD.Instance != null )
 			{
@@ -679,9 +679,9 @@ public class TutorialAI : MonoBehaviour
 
 			GameController.Instance.ShowTutorialMessage(p_message);
 		}
-		else if( p_message.messageType == TutorialMessage.TutorialMessageType.HEALTHBARPOINTER )
+		else if( p_message.Type == TutorialMessage.TutorialMessageType.HEALTHBARPOINTER )
 		{
-			p_message.onMessageDoneDelegate = OnMessageDone;
+			p_message.callwhenhide = OnMessageDone;
 
 			if( HUD.Instance != null )
 			{
@@ -898,9 +898,9 @@ public class TutorialAI : MonoBehaviour
 		// zeroed when the tutorial starts.
 		for( int i = 0; i < gameData2.tutorialTurns.Length; i+=1 )
 		{
-			for( int j = 0; j < gameData2.tutorialTurns[i].actions.Length; j+=1 )
+			for( int j = 0; j < gameData2.tutorialTurns[i].Actions.Length; j+=1 )
 			{
-				gameData2.tutorialTurns[i].actions[j].nbActionUse = 0;
+				gameData2.tutorialTurns[i].Actions[j].nbActionUse = 0;
 			}
 
 		}

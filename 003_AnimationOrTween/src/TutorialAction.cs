@@ -17,18 +17,6 @@ public class TutorialAction : GameActionData
     /// <summary>UID of a UI action the step waits for (e.g. UNITINFO_ACTION_UID), 0 for none.</summary>
     public int actionUIDWaiting;
 
-    // The scripted action is the game action it stands for: its UID and its source and target.
-    public int actionUID { get { return UID; } }
-    public int actionTypeUID { get { return UID; } }
-    public int uid { get { return UID; } }
-    public Point srcPoint { get { return from; } }
-    public Point targetPoint { get { return to; } }
-    public Point tilePosition { get { return to; } }
-    /// <summary>Messages that point the player at the target, shown before the step.</summary>
-    public TutorialMessage[] destinationHint { get { return PreMessages; } }
-    /// <summary>Messages shown while the player's action runs.</summary>
-    public TutorialMessage[] actionMessages { get { return UnitPreMessages; } }
-
     /// <summary>The player's action for this step has started: its messages are shown.</summary>
     public void ExecuteUIMessages(GameAction action)
     {

@@ -14,10 +14,6 @@ public class TutorialConfig : JsonInterface
     /// <summary>Localization key of the loading screen title.</summary>
     public string mode = string.Empty;
 
-    public GameData2 gameData2 { get { return gameData; } }
-    public int tutorialId { get { return uid; } }
-    public string displayNameId { get { return TeamConfigName; } }
-
     public override void FromJson(System.Collections.Hashtable json)
     {
         if (json.Contains("u")) { TeamId = (int)json["u"]; }

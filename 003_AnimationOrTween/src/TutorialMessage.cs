@@ -22,14 +22,6 @@ public class TutorialMessage : JsonInterface
     public float duration;
     public string color;
 
-    // The names other parts of the game use for the fields above.
-    public int id { get { return index; } set { index = value; } }
-    public string text { get { return messageText; } set { messageText = value; } }
-    public string tooltip { get { return messageText; } }
-    public TutorialMessageType messageType { get { return Type; } }
-    /// <summary>Called with the message once it is closed (callwhenhide).</summary>
-    public Callback<TutorialMessage> onClose { get { return callwhenhide; } set { callwhenhide = value; } }
-    public Callback<TutorialMessage> onMessageDoneDelegate { get { return callwhenhide; } set { callwhenhide = value; } }
     public float VerticalOffset;
 
     public string customCapsule;

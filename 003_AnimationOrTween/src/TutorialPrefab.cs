@@ -22,8 +22,8 @@ public class TutorialPrefab : MonoBehaviour
     public void InitializeTutorialData()
     {
         // The won marker shows only for tutorials the cache reports as already won.
-        tutorialWon.gameObject.SetActive(TutorialsConfigCacheManager.Instance.IsTutorialAlreadyWon(config.tutorialId));
-        name.gameObject.GetComponentInChildren<UILocalize>().key = this.config.displayNameId;
+        tutorialWon.gameObject.SetActive(TutorialsConfigCacheManager.Instance.IsTutorialPassed(config.uid));
+        name.gameObject.GetComponentInChildren<UILocalize>().key = this.config.TeamConfigName;
         name.gameObject.GetComponentInChildren<UILocalize>().Localize();
     }
 

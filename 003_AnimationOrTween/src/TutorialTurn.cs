@@ -6,8 +6,6 @@ public class TutorialTurn : JsonInterface
 {
     public TutorialAction[] Actions;
 
-    public TutorialAction[] actions { get { return Actions; } }
-
     public override void FromJson(System.Collections.Hashtable json)
     {
         // Without the "aa" key, Actions keeps its previous value and may stay null.

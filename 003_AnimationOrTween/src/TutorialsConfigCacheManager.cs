@@ -157,9 +157,4 @@ public class TutorialsConfigCacheManager
         }
         return false;
     }
-
-    // Names other screens use for the members above.
-    public static void Initialize() { CheckAndCreateInstance(); }
-    public bool IsTutorialAlreadyWon(int uid) { return IsTutorialPassed(uid); }
-    public void SetCompleted(int uid) { AddTutorialToPassed(uid); }
 }

@@ -69,22 +69,6 @@ public class UnitInfo : JsonInterface
 	/// <summary>Text the opponent sees when a card of this unit is played hidden.</summary>
 	public string invisibleCardUsingMessage = string.Empty;
 
-	// The names other parts of the game use for the keys above.
-	public string key { get { return name; } }
-	public string nameKey { get { return localizedName; } }
-	public string Name { get { return localizedName; } }
-	public string typeKey { get { return localizedClass; } }
-	public string type { get { return localizedClass; } }
-	public string Type { get { return localizedClass; } }
-	public string description { get { return localizedDescription; } }
-	public string Description { get { return localizedDescription; } }
-	public string ShortDescription { get { return localizedShortDescription; } }
-	public string cardImage { get { return mainImage; } }
-
-	public bool IsInfoExist(){
-		return HasLocalizedName();
-	}
-
 	public UnitInfo() {}
 	public override void FromJson (Hashtable json)
 	{

@@ -108,7 +108,7 @@ public class UseCardAction:GameAction
             {
                 if ( GameController.Instance.IsReplaying() && !GameController.Instance.SkipReplay && GameController.Instance.OwnTeam != GameController.Instance.CurrentTeam )
                 {
-                    HUD.Instance.SM_ShowCardExtraUsing(AfterShowMessage, card.info.cardImage, card.InvisibleCardUsingMessage);
+                    HUD.Instance.SM_ShowCardExtraUsing(AfterShowMessage, card.info.mainImage, card.InvisibleCardUsingMessage);
                 }
                 else
                 {

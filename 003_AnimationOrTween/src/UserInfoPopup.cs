@@ -125,8 +125,8 @@ public class UserInfoPopup : MonoBehaviour
 			Debug.LogWarning("bad user");
 		}
 		
-		lableTeamName.text = Localization.Localize(TeamsConfig.Instance.GetTeamConfigByID(TeamHelper.GetTeamId(team)).nameTextKey);
-		var teamConfig = TeamsConfig.Instance.GetTeamConfigByID(TeamHelper.GetTeamId(team));
+		lableTeamName.text = Localization.Localize(TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(team)).localizationKey);
+		var teamConfig = TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(team));
 		teamIcon.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.cardTextPath, typeof(Texture2D));
 		
 		ShowDailyQuestsButton();
@@ -302,11 +302,11 @@ public class UserInfoPopup : MonoBehaviour
 			}
 			
 			if(team == Team.TEAM_1) {			
-				avatar.mainTexture = AvatarsConfig.Instance.GetDefaultAvatar().cardImage;
+				avatar.mainTexture = AvatarsConfig.instance.GetDefaultAvatar().SpriteLoader;
 				avatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 			}
 			else if(team == Team.TEAM_2) {			
-				avatar.mainTexture = (GameController.Instance.gameData2 != null && GameController.Instance.gameData2.user2_uid != -1) ? AvatarsConfig.Instance.GetAvatarByUID(GameController.Instance.gameData2.user2_uid).cardImage : AvatarsConfig.Instance.GetDefaultAvatar().cardImage;
+				avatar.mainTexture = (GameController.Instance.gameData2 != null && GameController.Instance.gameData2.user2_uid != -1) ? AvatarsConfig.instance.GetAvatarByUID(GameController.Instance.gameData2.user2_uid).SpriteLoader : AvatarsConfig.instance.GetDefaultAvatar().SpriteLoader;
 				avatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_2));
 			}	
 		}
@@ -314,8 +314,8 @@ public class UserInfoPopup : MonoBehaviour
 			//network mode			
 			if(NetworkController.Instance.currentGame == null) return;
 			
-			Texture avatarOpp = AvatarsConfig.Instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem).cardImage;
-			Texture avatarOwn = AvatarsConfig.Instance.GetDefaultAvatar().cardImage;
+			Texture avatarOpp = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem).SpriteLoader;
+			Texture avatarOwn = AvatarsConfig.instance.GetDefaultAvatar().SpriteLoader;
 			Color teamColorOpp =  TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.Cash);
 			Color teamColorOwn =  TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 			
@@ -368,20 +368,20 @@ public class UserInfoPopup : MonoBehaviour
 			
 			var spyglassInfo2 = new BaseProductConfig {
 				sku = "misc.spyglass",
-				nameTextKey = "lbl_Spyglass"
+				localizationKey = "lbl_Spyglass"
 			};
 			// The shop SKU includes the suffix, but the token SKU does not. Both keys map to the
 			// same name text so the description popup can label either.
 			spyglassInfo2.sku = spyglassInfo2.sku + ShopController.skuSuffix;	
-			BaseProductConfig.KeysDictionary[spyglassInfo2.sku] = spyglassInfo2.nameTextKey;
+			BaseProductConfig._localizationKeyPool[spyglassInfo2.sku] = spyglassInfo2.localizationKey;
 			
 			var spyglassInfo = new BaseProductConfig {
 				sku = "token.Spyglass",
-				nameTextKey = "lbl_Spyglass"
+				localizationKey = "lbl_Spyglass"
 			};
 			
 			// The token's label deliberately reuses the shop entry's name key.
-			BaseProductConfig.KeysDictionary[spyglassInfo.sku] = spyglassInfo2.nameTextKey;
+			BaseProductConfig._localizationKeyPool[spyglassInfo.sku] = spyglassInfo2.localizationKey;
 			
 			var p = UnityEngine.Object.Instantiate(slidingPopup.gameObject) as GameObject;
 			var popup = p.GetComponent<SlidingPopupForStack>();
@@ -403,10 +403,10 @@ public class UserInfoPopup : MonoBehaviour
 	{
 		var spyglassInfo = new BaseProductConfig {
 			sku = "misc.Spyglass",
-			nameTextKey = "lbl_Spyglass"
+			localizationKey = "lbl_Spyglass"
 		};
 		spyglassInfo.sku = spyglassInfo.sku + ShopController.skuSuffix;	
-		BaseProductConfig.KeysDictionary[spyglassInfo.sku] = spyglassInfo.nameTextKey;
+		BaseProductConfig._localizationKeyPool[spyglassInfo.sku] = spyglassInfo.localizationKey;
 		
 		var p = UnityEngine.Object.Instantiate(slidingPopup.gameObject) as GameObject;
 		var popup = p.GetComponent<SlidingPopupForStack>();
@@ -414,7 +414,7 @@ public class UserInfoPopup : MonoBehaviour
 		
 		var teamInfo = UnityEngine.Object.Instantiate(ResourcesHelper.Load("HUD/TeamDescription", typeof(GameObject)) as GameObject) as GameObject;
 		teamInfo.GetComponent<TeamDescriptionPopup>().team = team;
-		teamInfo.GetComponent<TeamDescriptionPopup>().SetConfig(TeamsConfig.Instance.GetTeamConfigByID(TeamHelper.GetTeamId(team)));
+		teamInfo.GetComponent<TeamDescriptionPopup>().SetConfig(TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(team)));
 		teamInfo.transform.parent = popup.slidePanel.transform;
 		teamInfo.transform.localPosition = new Vector3(330f, 0f, -1f);
 		

@@ -58,9 +58,9 @@ namespace Game.Tests
 			AbilityCacheManager.Initialize();
 			BaseUnitCacheManager.Initialize();
 			CardDataCacheManager.Initialize();
-			GameMapCacheManager.Initialize();
-			ChallengesConfigCacheManager.Initialize();
-			TutorialsConfigCacheManager.Initialize();
+			GameMapCacheManager.CreateSingleton();
+			ChallengesConfigCacheManager.Init();
+			TutorialsConfigCacheManager.CheckAndCreateInstance();
 		}
 
 		/// <summary>An object with the component as a scene or prefab gives it: serialized fields filled before Awake.</summary>

@@ -15,17 +15,17 @@ namespace Game.Tests
 		{
 			ChallengePack pack = PackJson.toObject<ChallengePack>();
 
-			Assert.Equal(10001, pack.UId);
+			Assert.Equal(10001, pack.uid);
 			Assert.Equal(new[] { 100, 101 }, pack.challengesUIDS.ToArray());
 			Challenge first = pack.challenges[0];
-			Assert.Equal(-200, first.position.PosX);
+			Assert.Equal(-200, first.point.X);
 			Assert.Equal(Challenge.ChallengeTypeKind.First, first.ChallengeType);
 			Assert.Equal(new[] { 100 }, pack.challenges[1].requirements);
 
 			ChallengePack copy = pack.ToJsonString().toObject<ChallengePack>();
 			Assert.Equal(10001, copy.uid);
 			Assert.Equal("mentor_name", copy.challenges[0].mentorName);
-			Assert.Equal(30, copy.challenges[0].challengeRewards.rewards[2].gold);
+			Assert.Equal(30, copy.challenges[0].challengeReward.rewards[2].gold);
 		}
 
 		[Fact]

@@ -41,7 +41,7 @@ namespace Game.Tests
 				Menu.SignUp("Other");
 				Menu.LogOut();
 				Menu.SignUp("Skirmisher");
-				ChallengesConfigCacheManager.Instance.SetCompleted(100, 2); // the tutorial (job 12, won on turn 2: 2 stars) is behind the player
+				ChallengesConfigCacheManager.Instance.SaveChallengeProgress(100, 2); // the tutorial (job 12, won on turn 2: 2 stars) is behind the player
 				Program.Tap("send GUI SM_ShowLobby"); // a menu step syncs the profile: the tutorial's stars are paid
 				PlayerLoop.RunSeconds(2f);
 				UILabel coins = GameObject.Find("GUI/topBar").GetComponent<LabelMoneyController>().labelCoins;
@@ -49,7 +49,7 @@ namespace Game.Tests
 				Program.Tap("send GUI SM_ShowMissionsPack");
 				Program.Tap("send ChallengePack(Clone) SM_ButtonClicked");
 				PlayerLoop.RunSeconds(3f);
-				Assert.Contains(Object.FindObjectsOfType<MissionPassedPrefab>(), row => row.Challenge.ChallengeID == 101);
+				Assert.Contains(Object.FindObjectsOfType<MissionPassedPrefab>(), row => row.Challenge.uid == 101);
 				Program.Tap("send GUI/viewSubChallenges SM_LoadNextMission"); // the map's next-mission button opens the mentor
 				Program.Tap("click TeacherButtons(Clone)/Right/ButtonNext");
 				Assert.True(PlayerLoop.RunUntil(() => GameController.Instance != null && GameController.Instance.CurrentGameState == GameState.Playing, 20f));
@@ -92,7 +92,7 @@ namespace Game.Tests
 
 				// Once it is won, the pack's chest opens on the map: its claim pays through the server and the reward shows.
 				Assert.True(PlayerLoop.RunUntil(() => !SceneLoader.Instance.IsLoading, 10f));
-				ChallengesConfigCacheManager.Instance.SetCompleted(102, 1);
+				ChallengesConfigCacheManager.Instance.SaveChallengeProgress(102, 1);
 				PopupStack.Instance.CloseAll();
 				Program.Tap("send GUI/viewSubChallenges SM_LoadNextMission");
 				Program.Tap("send MissionMapReward(Clone) SM_ClaimReward");

@@ -29,7 +29,7 @@ namespace Game.Tests
 				Menu.PlayWithTheFreeTeam();
 
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("GameQueued(Clone)") != null, 10f));
-				Assert.Equal(TeamsConfig.Instance.configs[0].teamId, gui.GetCurrentTeamId());
+				Assert.Equal(TeamsConfig.Instance.teams[0].Id, gui.GetCurrentTeamId());
 				PopupStack.Instance.CloseAll();
 
 				Program.Tap("send GUI SM_ShowShop");
@@ -48,7 +48,7 @@ namespace Game.Tests
 				Program.Tap("send GUI/viewExtraCards SM_PlayGame");
 				Program.Tap("send GUI SM_ShowLobby");
 				Assert.True(PlayerLoop.RunUntil(() => Menu.Games() == 2, 10f));
-				GameReference game = NetworkController.Instance.currentGames.ToArray().Concat(NetworkController.Instance.waitingGames.ToArray()).First(g => g.team == TeamsConfig.Instance.configs[1].teamId);
+				GameReference game = NetworkController.Instance.currentGames.ToArray().Concat(NetworkController.Instance.waitingGames.ToArray()).First(g => g.team == TeamsConfig.Instance.teams[1].Id);
 				Assert.True(game.isRanked);
 				Assert.False(game.isQuickmatch);
 			}
@@ -115,7 +115,7 @@ namespace Game.Tests
 				using (HttpClient http = OtherDevice("user/signup", "rex@example.com", out token))
 				{
 					Post(http, "user/name", new Dictionary<string, string> { ["authtoken"] = token, ["username"] = "rex" });
-					string game = JsonDocument.Parse(Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["teamId"] = TeamsConfig.Instance.configs[0].teamId.ToString() }))
+					string game = JsonDocument.Parse(Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["teamId"] = TeamsConfig.Instance.teams[0].Id.ToString() }))
 						.RootElement.GetProperty("gameId").ToString();
 					Post(http, "lobby/cancel", new Dictionary<string, string> { ["authtoken"] = token, ["gameId"] = game });
 				}
@@ -249,7 +249,7 @@ namespace Game.Tests
 				string token;
 				using (HttpClient http = OtherDevice("user/signup", "rex@example.com", out token))
 				{
-					Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["is_blitz"] = "1", ["teamId"] = TeamsConfig.Instance.configs[0].teamId.ToString() });
+					Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["is_blitz"] = "1", ["teamId"] = TeamsConfig.Instance.teams[0].Id.ToString() });
 				}
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("BlitzConfirmation(Clone)") != null, 10f));
 				System.Text.StringBuilder exceptions = new System.Text.StringBuilder();
@@ -344,7 +344,7 @@ namespace Game.Tests
 				Assert.Equal("UserInfo(Clone)", PopupStack.CurrentPopup.name);
 				Program.Tap("send UserInfo(Clone) SM_ShowReinforcements");
 				SpyglassDescriptionPopup spyglass = (SpyglassDescriptionPopup)UnityEngine.Object.FindObjectOfType(typeof(SpyglassDescriptionPopup));
-				Assert.Equal(ShopController.Instance.GetProduct("token.Spyglass").price.ToString(), spyglass.buttonBuyOneGameOnly.labelPrice.labelCommon.text);
+				Assert.Equal(ShopController.Instance.GetProduct("token.Spyglass").bonesCost.ToString(), spyglass.buttonBuyOneGameOnly.labelPrice.labelCommon.text);
 			}
 		}
 	}

@@ -38,7 +38,7 @@ namespace Game.Tests
 						PlayerLoop.RunSeconds(2f);
 						Menu.PlayWithTheFreeTeam();
 						PopupStack.Instance.CloseAll();
-						string game = JsonDocument.Parse(Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["teamId"] = TeamsConfig.Instance.configs[0].teamId.ToString() }))
+						string game = JsonDocument.Parse(Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["teamId"] = TeamsConfig.Instance.teams[0].Id.ToString() }))
 							.RootElement.GetProperty("gameId").ToString();
 						PlayerLoop.RunSeconds(1f);
 						Post(http, "lobby/cancel", new Dictionary<string, string> { ["authtoken"] = token, ["gameId"] = game });

@@ -12,7 +12,7 @@ namespace Game.Tests
 		{
 			int owned = 0;
 			foreach (CardProfile card in ShopController.Instance.currentCards)
-				owned += card.amount;
+				owned += card.amountValue;
 			return owned;
 		}
 
@@ -36,7 +36,7 @@ namespace Game.Tests
 				GUIController gui = play.MainMenu();
 				Menu.SignUp("una");
 				int balance = ShopController.Instance.currentInventory.balance;
-				int price = ShopController.Instance.GetProduct("booster.gold.gp").price;
+				int price = ShopController.Instance.GetProduct("booster.gold.gp").bonesCost;
 
 				Menu.BuyABooster();
 
@@ -154,8 +154,8 @@ namespace Game.Tests
 				Program.Tap("send \"ChangeColor(Clone)\" OnAcceptChangesEvent");
 				PlayerLoop.RunSeconds(2f);
 
-				Assert.Equal(host.TeamColor.id, PlayerPrefsExt.GetInt("color_host"));
-				Assert.Equal(guest.TeamColor.id, PlayerPrefsExt.GetInt("color_guest"));
+				Assert.Equal(host.TeamColor.UID, PlayerPrefsExt.GetInt("color_host"));
+				Assert.Equal(guest.TeamColor.UID, PlayerPrefsExt.GetInt("color_guest"));
 				Assert.False(NetworkController.IsProfileDirty);
 			}
 		}
