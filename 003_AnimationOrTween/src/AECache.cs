@@ -11,7 +11,7 @@ public static class AECache
 
 	public static bool IsAliveEnemyVictoryUnit(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is VictoryUnit && target != null && target.IsEnemyOf(self) && target.IsAlive;
+		return target is VictoryUnit && target != null && target.IsEnemy(self) && target.IsAlive;
 	}
 	public static bool Always(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -81,11 +81,11 @@ public static class AECache
 	}
 	public static bool IsAllyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && (target != null && target.IsAllyOf(self));
+		return target is Character && (target != null && target.IsAlly(self));
 	}
 	public static bool IsWoundedAliveAllyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if (!(target is Character) || !(target != null && target.IsAllyOf(self)) || !(target != null && target.IsAlive))
+		if (!(target is Character) || !(target != null && target.IsAlly(self)) || !(target != null && target.IsAlive))
 		{
 			return false;
 		}
@@ -94,7 +94,7 @@ public static class AECache
 	}
 	public static bool IsAliveAllyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && (target != null && target.IsAllyOf(self)) && (target != null && target.IsAlive);
+		return target is Character && (target != null && target.IsAlly(self)) && (target != null && target.IsAlive);
 	}
 	public static bool IsOwnTurn(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -115,15 +115,15 @@ public static class AECache
 		{
 			return false;
 		}
-		return target != null && target.IsAllyOf(self);
+		return target != null && target.IsAlly(self);
 	}
 	public static bool IsOtherAliveAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return self != target && (target != null && target.IsAlive) && (target != null && target.IsAllyOf(self));
+		return self != target && (target != null && target.IsAlive) && (target != null && target.IsAlly(self));
 	}
 	public static bool IsAliveAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target != null && target.IsAlive && (target != null && target.IsAllyOf(self));
+		return target != null && target.IsAlive && (target != null && target.IsAlly(self));
 	}
 	public static bool IsThunderbolt(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -153,15 +153,15 @@ public static class AECache
 	public static bool IsMortalEnemyCharacterOutOfTurn(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
 		// The out-of-turn condition applies to self, not to the target.
-		return target is BaseCharacter && !(target != null && target.IsImmortal) && (target != null && target.IsEnemyOf(self)) && !(self != null && self.team == GameController.Instance.CurrentTeam);
+		return target is BaseCharacter && !(target != null && target.IsImmortal) && (target != null && target.IsEnemy(self)) && !(self != null && self.team == GameController.Instance.CurrentTeam);
 	}
 	public static bool IsMortalEnemyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is BaseCharacter && !(target != null && target.IsImmortal) && (target != null && target.IsEnemyOf(self));
+		return target is BaseCharacter && !(target != null && target.IsImmortal) && (target != null && target.IsEnemy(self));
 	}
 	public static bool IsWoundedAllyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if (!(target is Character) || !(target != null && target.IsAllyOf(self)))
+		if (!(target is Character) || !(target != null && target.IsAlly(self)))
 		{
 			return false;
 		}
@@ -170,7 +170,7 @@ public static class AECache
 	}
 	public static bool IsWoundedAllyCharacterAlive(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if (!(target is Character) || !(target != null && target.IsAllyOf(self)))
+		if (!(target is Character) || !(target != null && target.IsAlly(self)))
 		{
 			return false;
 		}
@@ -179,7 +179,7 @@ public static class AECache
 	}
 	public static bool IsAliveAllyCharacterOrVictoryUnit(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return (target is VictoryUnit || target is Character) && (target != null && target.IsAllyOf(self)) && (target != null && target.IsAlive);
+		return (target is VictoryUnit || target is Character) && (target != null && target.IsAlly(self)) && (target != null && target.IsAlive);
 	}
 	public static bool IsNotOwnTurn(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -188,11 +188,11 @@ public static class AECache
 	}
 	public static bool IsAliveMortalEnemyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is BaseCharacter && !(target != null && target.IsImmortal) && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive);
+		return target is BaseCharacter && !(target != null && target.IsImmortal) && (target != null && target.IsEnemy(self)) && (target != null && target.IsAlive);
 	}
 	public static bool IsAllyCharacterAlive(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && (target != null && target.IsAllyOf(self)) && (target != null && target.IsAlive);
+		return target is Character && (target != null && target.IsAlly(self)) && (target != null && target.IsAlive);
 	}
 	public static bool IsSelfAliveOnOwnTurn(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -204,13 +204,13 @@ public static class AECache
 	}
 	public static bool IsDeadAllyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && (target != null && target.IsAllyOf(self)) && (target != null && target.IsDead);
+		return target is Character && (target != null && target.IsAlly(self)) && (target != null && target.IsDead);
 	}
 	public static bool CanEnterTile(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
 		// The tile is used without a null check, so callers must pass a tile. An entrance owned by
 		// an ally or by no one is allowed; only an enemy entrance refuses entry.
-		return tile.isClosed && (!(tile.EntranceUnit != null) || !tile.EntranceUnit.IsEnemyOf(self)) && !tile.IsBlocked;
+		return tile.isClosed && (!(tile.EntranceUnit != null) || !tile.EntranceUnit.IsEnemy(self)) && !tile.IsBlocked;
 	}
 	public static bool IsDeadCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -218,13 +218,13 @@ public static class AECache
 	}
 	public static bool IsAliveMortalEnemy(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive);
+		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemy(self)) && (target != null && target.IsAlive);
 	}
 	public static bool IsPassableOrAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
 		// && binds tighter than ||, so a passable tile is enough on its own whatever the target
 		// is.
-		return tile.isClosed || target != null && target.IsAllyOf(self);
+		return tile.isClosed || target != null && target.IsAlly(self);
 	}
 	public static bool IsSelfOnOwnTurn(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -235,76 +235,76 @@ public static class AECache
 	/// </summary>
 	public static bool IsAllyCharacterExceptTeleporter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && !(target is Teleporter) && (target != null && target.IsAllyOf(self));
+		return target is Character && !(target is Teleporter) && (target != null && target.IsAlly(self));
 	}
 	public static bool IsAllyTeleporter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target != null && target.IsAllyOf(self) && target is Teleporter;
+		return target != null && target.IsAlly(self) && target is Teleporter;
 	}
 	public static bool IsFriendlyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && (target != null && target.IsAllyOf(self));
+		return target is Character && (target != null && target.IsAlly(self));
 	}
 	public static bool IsEnemy(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target != null && target.IsEnemyOf(self);
+		return target != null && target.IsEnemy(self);
 	}
 	public static bool IsDeadEnemyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsDead);
+		return target is Character && (target != null && target.IsEnemy(self)) && (target != null && target.IsDead);
 	}
 	public static bool IsAliveMortalEnemyExceptVictoryUnit(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return !(target != null && target.IsImmortal) && !(target is VictoryUnit) && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive);
+		return !(target != null && target.IsImmortal) && !(target is VictoryUnit) && (target != null && target.IsEnemy(self)) && (target != null && target.IsAlive);
 	}
 	public static bool IsAliveMortalEnemyVictoryUnit(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return !(target != null && target.IsImmortal) && target is VictoryUnit && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive);
+		return !(target != null && target.IsImmortal) && target is VictoryUnit && (target != null && target.IsEnemy(self)) && (target != null && target.IsAlive);
 	}
 	public static bool CanMoveOntoTile(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
 		// The standing target must be null or dead. A living unit occupies the tile even when it
 		// is an ally.
-		return tile.isClosed && (!(tile.EntranceUnit != null) || !tile.EntranceUnit.IsEnemyOf(self)) && !(target != null && target.IsAlive);
+		return tile.isClosed && (!(tile.EntranceUnit != null) || !tile.EntranceUnit.IsEnemy(self)) && !(target != null && target.IsAlive);
 	}
 	public static bool IsDeadEnemyOnEnemyEntrance(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
 		// Both the entrance owner and the dead character must be enemies of self.
-		return tile.EntranceUnit != null && tile.EntranceUnit.IsEnemyOf(self) && target is Character && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsDead);
+		return tile.EntranceUnit != null && tile.EntranceUnit.IsEnemy(self) && target is Character && (target != null && target.IsEnemy(self)) && (target != null && target.IsDead);
 	}
 	public static bool IsDistantAliveMortalEnemy(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
 		// Distance 1 is adjacent and anything greater is distant. Zero or negative distances match
 		// neither check.
-		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive) && distance > 1;
+		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemy(self)) && (target != null && target.IsAlive) && distance > 1;
 	}
 	public static bool IsAdjacentAliveMortalEnemy(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive) && distance == 1;
+		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemy(self)) && (target != null && target.IsAlive) && distance == 1;
 	}
 	public static bool IsEnemyMortalCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is BaseCharacter && !(target != null && target.IsImmortal) && (target != null && target.IsEnemyOf(self));
+		return target is BaseCharacter && !(target != null && target.IsImmortal) && (target != null && target.IsEnemy(self));
 	}
 	public static bool IsDeadMortalEnemy(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsDead);
+		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemy(self)) && (target != null && target.IsDead);
 	}
 	public static bool IsAliveEnemyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive);
+		return target is Character && (target != null && target.IsEnemy(self)) && (target != null && target.IsAlive);
 	}
 	public static bool IsEnemyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && (target != null && target.IsEnemyOf(self));
+		return target is Character && (target != null && target.IsEnemy(self));
 	}
 	public static bool IsHostileCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && (target != null && target.IsEnemyOf(self));
+		return target is Character && (target != null && target.IsEnemy(self));
 	}
 	public static bool IsUpgradableWoundedAliveAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if (!(target is Character) || !(target != null && target.canBeUpgraded) || !(target != null && target.IsAllyOf(self)))
+		if (!(target is Character) || !(target != null && target.canBeUpgraded) || !(target != null && target.IsAlly(self)))
 		{
 			return false;
 		}
@@ -313,7 +313,7 @@ public static class AECache
 	}
 	public static bool IsOtherUpgradableWoundedAliveAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if (!(target is Character) || !(target != null && target.canBeUpgraded) || !(target != null && target.IsAllyOf(self)))
+		if (!(target is Character) || !(target != null && target.canBeUpgraded) || !(target != null && target.IsAlly(self)))
 		{
 			return false;
 		}
@@ -322,7 +322,7 @@ public static class AECache
 	}
 	public static bool CanHealOrReviveOtherAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if (!(target is Character) || !(target != null && target.IsAllyOf(self)))
+		if (!(target is Character) || !(target != null && target.IsAlly(self)))
 		{
 			return false;
 		}
@@ -347,7 +347,7 @@ public static class AECache
 	}
 	public static bool CanPlaceOnTile(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		bool enemyEntrance = tile.EntranceUnit != null && tile.EntranceUnit.IsEnemyOf(self);
+		bool enemyEntrance = tile.EntranceUnit != null && tile.EntranceUnit.IsEnemy(self);
 		// A tile with no blocking units and no enemy entrance is accepted here without checking
 		// IsPassable or the target.
 		if (tile.GetAllUnits(new System.Predicate<BaseUnit>(BaseUnit.IsBlockingUnit)).Count == 0 && !enemyEntrance)
@@ -361,7 +361,7 @@ public static class AECache
 		{
 			return false;
 		}
-		if (tile.EntranceUnit != null && tile.EntranceUnit.IsEnemyOf(self))
+		if (tile.EntranceUnit != null && tile.EntranceUnit.IsEnemy(self))
 		{
 			return false;
 		}
@@ -371,12 +371,12 @@ public static class AECache
 		}
 		// A null target passes this line, so a passable blocked tile with a friendly or empty
 		// entrance is accepted when no target is given.
-		return !(target != null && target.IsAllyOf(self));
+		return !(target != null && target.IsAlly(self));
 	}
 	public static bool IsDeadCharacterOnSafeEntrance(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
 		// A tile with no entrance unit counts as safe.
-		return target is Character && (target != null && target.IsDead) && !(tile.EntranceUnit != null && tile.EntranceUnit.IsEnemyOf(self));
+		return target is Character && (target != null && target.IsDead) && !(tile.EntranceUnit != null && tile.EntranceUnit.IsEnemy(self));
 	}
 	public static bool IsSelfDeadTarget(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -384,11 +384,11 @@ public static class AECache
 	}
 	public static bool IsLivingEnemyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive);
+		return target is Character && (target != null && target.IsEnemy(self)) && (target != null && target.IsAlive);
 	}
 	public static bool IsDeadWoundedAllyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if (!(target is Character) || !(target != null && target.IsAllyOf(self)))
+		if (!(target is Character) || !(target != null && target.IsAlly(self)))
 		{
 			return false;
 		}
@@ -399,19 +399,19 @@ public static class AECache
 	}
 	public static bool IsPassableTileOrAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return tile.isClosed || (target != null && target.IsAllyOf(self));
+		return tile.isClosed || (target != null && target.IsAlly(self));
 	}
 	public static bool IsEnemyCharacterMortal(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is BaseCharacter && (target != null && target.IsEnemyOf(self)) && !(target != null && target.IsImmortal);
+		return target is BaseCharacter && (target != null && target.IsEnemy(self)) && !(target != null && target.IsImmortal);
 	}
 	public static bool IsDeadEnemyBaseCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is BaseCharacter && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsDead);
+		return target is BaseCharacter && (target != null && target.IsEnemy(self)) && (target != null && target.IsDead);
 	}
 	public static bool IsHealthyUpgradableAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if (!(target is Character) || !(target != null && target.canBeUpgraded) || !(target != null && target.IsAllyOf(self)) || !(target != null && target.IsAlive))
+		if (!(target is Character) || !(target != null && target.canBeUpgraded) || !(target != null && target.IsAlly(self)) || !(target != null && target.IsAlive))
 		{
 			return false;
 		}
@@ -420,7 +420,7 @@ public static class AECache
 	}
 	public static bool IsFullHealthUpgradableAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if (!(target is Character) || !(target != null && target.canBeUpgraded) || !(target != null && target.IsAllyOf(self)) || !(target != null && target.IsAlive))
+		if (!(target is Character) || !(target != null && target.canBeUpgraded) || !(target != null && target.IsAlly(self)) || !(target != null && target.IsAlive))
 		{
 			return false;
 		}
@@ -429,7 +429,7 @@ public static class AECache
 	}
 	public static bool IsHealthyAliveAllyCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if (!(target is Character) || !(target != null && target.IsAllyOf(self)) || !(target != null && target.IsAlive))
+		if (!(target is Character) || !(target != null && target.IsAlly(self)) || !(target != null && target.IsAlive))
 		{
 			return false;
 		}
@@ -448,7 +448,7 @@ public static class AECache
 	}
 	public static bool IsWoundedUpgradableAliveAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if (!(target is Character) || !(target != null && target.canBeUpgraded) || !(target != null && target.IsAllyOf(self)))
+		if (!(target is Character) || !(target != null && target.canBeUpgraded) || !(target != null && target.IsAlly(self)))
 		{
 			return false;
 		}
@@ -457,12 +457,12 @@ public static class AECache
 	}
 	public static bool IsAllyCharacterDead(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is Character && (target != null && target.IsAllyOf(self)) && (target != null && target.IsDead);
+		return target is Character && (target != null && target.IsAlly(self)) && (target != null && target.IsDead);
 	}
 	public static bool IsAliveEnemyNonFighter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
 		// This also requires self to be alive, unlike the other enemy checks.
-		if (!(target is Character) || !(target != null && target.IsEnemyOf(self)) || !(target != null && target.IsAlive) || !(self != null && self.IsAlive))
+		if (!(target is Character) || !(target != null && target.IsEnemy(self)) || !(target != null && target.IsAlive) || !(self != null && self.IsAlive))
 		{
 			return false;
 		}
@@ -474,7 +474,7 @@ public static class AECache
 	{
 		// Self must be alive. Any identifier other than "teleporter", including an empty one,
 		// passes.
-		if ((target != null && target.IsImmortal) || !(target != null && target.IsEnemyOf(self)) || !(target != null && target.IsAlive) || !(self != null && self.IsAlive))
+		if ((target != null && target.IsImmortal) || !(target != null && target.IsEnemy(self)) || !(target != null && target.IsAlive) || !(self != null && self.IsAlive))
 		{
 			return false;
 		}
@@ -484,11 +484,11 @@ public static class AECache
 	public static bool IsNotAlly(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
 		// A null target counts as not an ally.
-		return !(target != null && target.IsAllyOf(self));
+		return !(target != null && target.IsAlly(self));
 	}
 	public static bool IsAliveMortalEnemyInLine(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		if ((target != null && target.IsImmortal) || !(target != null && target.IsEnemyOf(self)) || !(target != null && target.IsAlive))
+		if ((target != null && target.IsImmortal) || !(target != null && target.IsEnemy(self)) || !(target != null && target.IsAlive))
 		{
 			return false;
 		}
@@ -510,13 +510,13 @@ public static class AECache
 			}
 		}
 		// Self is excluded even though it is rarely its own enemy.
-		return target != null && target.IsEnemyOf(self) && self != target;
+		return target != null && target.IsEnemy(self) && self != target;
 	}
 	public static bool IsDistantAliveMortalEnemyCharacterInLine(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
 		// Requiring distance > 1 leaves out adjacent targets, so this check and the adjacent one
 		// never both pass.
-		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive && target is Character && self != null && target != null && target.GetTile() != null && self.GetTile() != null && Mathf.Abs(target.GetTile().SignedAngleTo(self.GetTile())) % 60 == 0) && distance > 1;
+		return !(target != null && target.IsImmortal) && (target != null && target.IsEnemy(self)) && (target != null && target.IsAlive && target is Character && self != null && target != null && target.GetTile() != null && self.GetTile() != null && Mathf.Abs(target.GetTile().SignedAngleTo(self.GetTile())) % 60 == 0) && distance > 1;
 	}
 	public static bool IsBaseCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -524,7 +524,7 @@ public static class AECache
 	}
 	public static bool IsAliveEnemyBaseCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is BaseCharacter && (target != null && target.IsEnemyOf(self)) && (target != null && target.IsAlive);
+		return target is BaseCharacter && (target != null && target.IsEnemy(self)) && (target != null && target.IsAlive);
 	}
 	public static bool IsNonNeutralCharacter(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
@@ -553,10 +553,10 @@ public static class AECache
 	public static bool IsVictoryUnitEnemyOfOther(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
 		// Hostility is judged against other, not self. A null other returns false.
-		return target is VictoryUnit && (target != null && other != null && target.IsEnemyOf(other));
+		return target is VictoryUnit && (target != null && other != null && target.IsEnemy(other));
 	}
 	public static bool IsAllyVictoryUnit(Tile tile, BaseUnit self, BaseUnit target, BaseUnit other, int distance)
 	{
-		return target is VictoryUnit && (target != null && target.IsAllyOf(self));
+		return target is VictoryUnit && (target != null && target.IsAlly(self));
 	}
 }

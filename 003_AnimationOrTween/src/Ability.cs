@@ -715,7 +715,7 @@ public class Ability : JsonInterface {
 	/// duration and the owner UID. Returns null if the UID is not in the cache.
 	/// </summary>
 	public static Ability GetFromAbilityData (AbilityData data) {
-		Ability ab = AbilityCacheManager.Instance.Get(data.UID);
+		Ability ab = AbilityCacheManager.Instance.GetAbility(data.UID);
 		if(ab == null) {
 			return null;
 		}

@@ -91,5 +91,4 @@ public class AbilityCacheManager
 
 	// Names other classes use for the members above.
 	public static AbilityCacheManager Instance { get { return mInstance; } }
-	public Ability Get(int uid) { return GetAbility(uid); }
 }

@@ -167,7 +167,7 @@ public class AbilityEffect : JsonInterface
 		{
 			case AbilityEffectType.CreateUnit:
 				CreateUnitCommand command = new CreateUnitCommand();
-				string path = BaseUnitCacheManager.Instance.GetUnitWithId(value.Value).contractAddress;
+				string path = BaseUnitCacheManager.Instance.GetBaseUnitCacheByUID(value.Value).contractAddress;
 				command.identifier = path.Replace("TeamUnit/", "Teams/" + TeamHelper.GetFolderName(GameController.Instance.CurrentTeam) + "/");
 				command.tile = tile;
 				command.OnComplete = onApplied;

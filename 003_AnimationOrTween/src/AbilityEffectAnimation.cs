@@ -7,10 +7,6 @@ public class AbilityEffectAnimation : JsonInterface
 	public string mAnimationClipName;
 	public string mTargetAnimationClip;
 
-	/// <summary>The clip the unit plays for the effect, and the animation slot it plays in.</summary>
-	public string animationName { get { return mAnimationClipName; } }
-	public AnimationType unitTileType { get { return mAnimationType; } }
-	
 	public override void FromJson(Hashtable json)
     {
 	    // Each key is optional, and a missing key leaves the field at its current value.

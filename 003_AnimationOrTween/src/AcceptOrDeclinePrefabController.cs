@@ -41,9 +41,9 @@ public class AcceptOrDeclinePrefabController : MonoBehaviour
 		SendMessage ("SM_ClosePopup");
 		// A joined game is rejected as a game, otherwise the challenge is rejected as a client.
 		if (temp_reference.opponentAccepted) {
-			NetworkController.Instance.GameReject (temp_reference);
+			NetworkController.Instance.CancelLobbyGame (temp_reference);
 		} else {
-			NetworkController.Instance.ClientReject (temp_reference);
+			NetworkController.Instance.CancelLobbyGame (temp_reference);
 		}
 	}
 	public void SM_UnChalengeGame ()
@@ -51,9 +51,9 @@ public class AcceptOrDeclinePrefabController : MonoBehaviour
 
 		SendMessage ("SM_ClosePopup");
 		if (temp_reference.opponentAccepted) {
-			NetworkController.Instance.GameReject (temp_reference);
+			NetworkController.Instance.CancelLobbyGame (temp_reference);
 		} else {
-			NetworkController.Instance.ClientReject (temp_reference);
+			NetworkController.Instance.CancelLobbyGame (temp_reference);
 		}
 	}
 }

@@ -136,10 +136,10 @@ private static AchievementsController instance;
 		// assignment above this check would stop the crossing from being detected.
 		if (damageCounter<3500 && value>3499){
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-			ipcc.from = DamageTotalCounter;
-			ipcc.to = DamageTotalCounter+1;
+			ipcc.value2 = DamageTotalCounter;
+			ipcc.value1 = DamageTotalCounter+1;
 			ipcc.OnApplyChange+=setDamageTotalCounter;
-			GameController.Instance.AddCommandToStep(ipcc);
+			GameController.Instance.PerformCommand(ipcc);
 		}
 		damageCounter = value;
 	}
@@ -156,10 +156,10 @@ private static AchievementsController instance;
  	void setKnockActionCounter(int value){
 		if (knockActionCounter<3 && value>2){
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-			ipcc.from = knockCounter;
-			ipcc.to = knockCounter+1;
+			ipcc.value2 = knockCounter;
+			ipcc.value1 = knockCounter+1;
 			ipcc.OnApplyChange+=setKnockCounter;
-			GameController.Instance.AddCommandToStep(ipcc);
+			GameController.Instance.PerformCommand(ipcc);
 		}
 		knockActionCounter = value;
 	}
@@ -169,10 +169,10 @@ private static AchievementsController instance;
 	void setHitActionCounter(int value){
 		if (hitActionCounter<3 && value>2){
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-			ipcc.from = hitCounter;
-			ipcc.to = hitCounter+1;
+			ipcc.value2 = hitCounter;
+			ipcc.value1 = hitCounter+1;
 			ipcc.OnApplyChange+=setHitCounter;
-			GameController.Instance.AddCommandToStep(ipcc);
+			GameController.Instance.PerformCommand(ipcc);
 		}
 		hitActionCounter = value;
 	}
@@ -186,10 +186,10 @@ private static AchievementsController instance;
 	void setHit6ActionCounter(int value){
 		if (hitActionCounter<7 && value>6){
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-			ipcc.from = hit6Counter;
-			ipcc.to = hit6Counter+1;
+			ipcc.value2 = hit6Counter;
+			ipcc.value1 = hit6Counter+1;
 			ipcc.OnApplyChange+=setHitCounter6;
-			GameController.Instance.AddCommandToStep(ipcc);
+			GameController.Instance.PerformCommand(ipcc);
 		}
 		hitActionCounter = value;
 	}
@@ -202,10 +202,10 @@ private static AchievementsController instance;
 	void setDamage6ActionCounter(int value){
 		if (hitActionCounter<6 && value>5){
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-			ipcc.from = damage6Counter;
-			ipcc.to = damage6Counter+1;
+			ipcc.value2 = damage6Counter;
+			ipcc.value1 = damage6Counter+1;
 			ipcc.OnApplyChange+=setDamageCounter6;
-			GameController.Instance.AddCommandToStep(ipcc);
+			GameController.Instance.PerformCommand(ipcc);
 		}
 		hitActionCounter = value;
 	}
@@ -216,10 +216,10 @@ private static AchievementsController instance;
 	void setKnockPowderKegFull(int value){
 		if (knockPowderKegFull<2 && value>1){
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-			ipcc.from = PowderFullKegs;
-			ipcc.to = PowderFullKegs+1;
+			ipcc.value2 = PowderFullKegs;
+			ipcc.value1 = PowderFullKegs+1;
 			ipcc.OnApplyChange+=setPowderFullKegs;
-			GameController.Instance.AddCommandToStep(ipcc);
+			GameController.Instance.PerformCommand(ipcc);
 		}
 		knockPowderKegFull = value;
 	}
@@ -229,10 +229,10 @@ private static AchievementsController instance;
 	void setKnockPowderKeg(int value){
 		if (knockPowderKeg<3 && value>2){
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-			ipcc.from = PowderKegs;
-			ipcc.to = PowderKegs+1;
+			ipcc.value2 = PowderKegs;
+			ipcc.value1 = PowderKegs+1;
 			ipcc.OnApplyChange+=setPowderKegs;
-			GameController.Instance.AddCommandToStep(ipcc);
+			GameController.Instance.PerformCommand(ipcc);
 		}
 		knockPowderKeg = value;
 	}
@@ -262,90 +262,90 @@ private static AchievementsController instance;
 			// hit to equal the target's full MaxHealth.
 			if (destUnit is Character && destUnit.IsDead){
 				IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-				ipcc.from = FriendlyFireCounter;
-				ipcc.to = FriendlyFireCounter+1;
+				ipcc.value2 = FriendlyFireCounter;
+				ipcc.value1 = FriendlyFireCounter+1;
 				ipcc.OnApplyChange+=setFriendlyFireCounter;
-				GameController.Instance.AddCommandToStep(ipcc);
+				GameController.Instance.PerformCommand(ipcc);
 				
 				// Only the first matching source branch applies. The archer check also requires
 				// the hit to equal the target's full MaxHealth.
 				if (srcUnit!=null && srcUnit.identifier=="archer"
 				    && damageReceived==destUnit.MaxHealth){
 					ipcc = new IntPropertyChangeCommand();
-					ipcc.from = toggleCounter;
-					ipcc.to = toggleCounter+1;
+					ipcc.value2 = toggleCounter;
+					ipcc.value1 = toggleCounter+1;
 					ipcc.OnApplyChange+=setToggleCounter;
-					GameController.Instance.AddCommandToStep(ipcc);
+					GameController.Instance.PerformCommand(ipcc);
 				}
 				else if (srcUnit!=null && 
 				    srcUnit.identifier=="cyclops"){
 					ipcc = new IntPropertyChangeCommand();
-					ipcc.from = knockActionCounter;
-					ipcc.to = knockActionCounter+1;
+					ipcc.value2 = knockActionCounter;
+					ipcc.value1 = knockActionCounter+1;
 					ipcc.OnApplyChange+=setKnockActionCounter;
-					GameController.Instance.AddCommandToStep(ipcc);
+					GameController.Instance.PerformCommand(ipcc);
 				}else if (destUnit.identifier=="captainflint" && srcUnit!=null && srcUnit.identifier=="captainflint"){
 					ipcc = new IntPropertyChangeCommand();
-					ipcc.from = ColonelKilled;
-					ipcc.to = ColonelKilled+1;
+					ipcc.value2 = ColonelKilled;
+					ipcc.value1 = ColonelKilled+1;
 					ipcc.OnApplyChange+=setColonelKillCounter;
-					GameController.Instance.AddCommandToStep(ipcc);
+					GameController.Instance.PerformCommand(ipcc);
 				}else if (srcUnit!=null && 
 				    srcUnit.identifier=="powderkeg"){
 					ipcc = new IntPropertyChangeCommand();
-					ipcc.from = knockPowderKeg;
-					ipcc.to = knockPowderKeg+1;
+					ipcc.value2 = knockPowderKeg;
+					ipcc.value1 = knockPowderKeg+1;
 					ipcc.OnApplyChange+=setKnockPowderKeg;
-					GameController.Instance.AddCommandToStep(ipcc);
+					GameController.Instance.PerformCommand(ipcc);
 					// A powder keg kill that deals exactly MaxHealth feeds a second per-action
 					// counter with its own threshold of 2.
 					if (damageReceived==destUnit.MaxHealth){
 						ipcc = new IntPropertyChangeCommand();
-						ipcc.from = knockPowderKegFull;
-						ipcc.to = knockPowderKegFull+1;
+						ipcc.value2 = knockPowderKegFull;
+						ipcc.value1 = knockPowderKegFull+1;
 						ipcc.OnApplyChange+=setKnockPowderKegFull;
-						GameController.Instance.AddCommandToStep(ipcc);
+						GameController.Instance.PerformCommand(ipcc);
 					}
 				}
 			}else if (destUnit is VictoryUnit && destUnit.IsDead){
 				IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-				ipcc.from = EnemiesKilled;
-				ipcc.to = EnemiesKilled+1;
+				ipcc.value2 = EnemiesKilled;
+				ipcc.value1 = EnemiesKilled+1;
 				ipcc.OnApplyChange+=setEnemyKillCounter;
-				GameController.Instance.AddCommandToStep(ipcc);
+				GameController.Instance.PerformCommand(ipcc);
 			}
 			// A separate if, not an else, so a Teleporter is counted whether or not an earlier
 			// branch matched.
 			if (destUnit is Teleporter && destUnit.IsDead){
 				IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-				ipcc.from = TeleporterKilled;
-				ipcc.to = TeleporterKilled+1;
+				ipcc.value2 = TeleporterKilled;
+				ipcc.value1 = TeleporterKilled+1;
 				ipcc.OnApplyChange+=setTeleporterKillCounter;
-				GameController.Instance.AddCommandToStep(ipcc);
+				GameController.Instance.PerformCommand(ipcc);
 			}
 			if (destUnit is BaseCharacter && damageReceived>0){
 				IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-				ipcc.from = damageCounter;
+				ipcc.value2 = damageCounter;
 				// Records net damage. Example: 5 received and 2 avoided adds 3. A negative net can
 				// lower the running value.
-				ipcc.to = damageCounter+damageReceived-damageAvoided;
+				ipcc.value1 = damageCounter+damageReceived-damageAvoided;
 				ipcc.OnApplyChange+=setDamageCounter;
-				GameController.Instance.AddCommandToStep(ipcc);
+				GameController.Instance.PerformCommand(ipcc);
 				
 				// A cyclops hit feeds the threshold of 3. Any other source feeds the threshold of
 				// 7 on the same field.
 				if (srcUnit!=null && srcUnit.identifier=="cyclops"){
 					ipcc = new IntPropertyChangeCommand();
-					ipcc.from = hitActionCounter;
-					ipcc.to = hitActionCounter+1;
+					ipcc.value2 = hitActionCounter;
+					ipcc.value1 = hitActionCounter+1;
 					ipcc.OnApplyChange+=setHitActionCounter;
-					GameController.Instance.AddCommandToStep(ipcc);
+					GameController.Instance.PerformCommand(ipcc);
 				}else{
 					ipcc = new IntPropertyChangeCommand();
-					ipcc.from = hitActionCounter;
-					ipcc.to = hitActionCounter+1;
+					ipcc.value2 = hitActionCounter;
+					ipcc.value1 = hitActionCounter+1;
 					ipcc.OnApplyChange+=setHit6ActionCounter;
-					GameController.Instance.AddCommandToStep(ipcc);
+					GameController.Instance.PerformCommand(ipcc);
 				}
 			}
 		}
@@ -381,41 +381,41 @@ private static AchievementsController instance;
 			// AddCommandToStep so that no queued command is changed later.
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
 			if (srcUnit!=null){
-				ipcc.from = stompTurnCounter;
-				ipcc.to = stompTurnCounter+1;
+				ipcc.value2 = stompTurnCounter;
+				ipcc.value1 = stompTurnCounter+1;
 				ipcc.OnApplyChange+=setStompTurnCounter;
-				GameController.Instance.AddCommandToStep(ipcc);
+				GameController.Instance.PerformCommand(ipcc);
 				
 				ipcc = new IntPropertyChangeCommand();
 			}
 			if (destUnit.identifier=="dragon"){			
-				ipcc.from = DragonCounter;
-				ipcc.to = DragonCounter+1;
+				ipcc.value2 = DragonCounter;
+				ipcc.value1 = DragonCounter+1;
 				ipcc.OnApplyChange+=setDragonKillCounter;
-				GameController.Instance.AddCommandToStep(ipcc);
+				GameController.Instance.PerformCommand(ipcc);
 
 				ipcc = new IntPropertyChangeCommand();
 			}else if (destUnit.identifier=="chaos"){		
-				ipcc.from = ChaosKillCounter;
-				ipcc.to = ChaosKillCounter+1;
+				ipcc.value2 = ChaosKillCounter;
+				ipcc.value1 = ChaosKillCounter+1;
 				ipcc.OnApplyChange+=setChaosKillCounter;
-				GameController.Instance.AddCommandToStep(ipcc);
+				GameController.Instance.PerformCommand(ipcc);
 
 				ipcc = new IntPropertyChangeCommand();
 			}else if (destUnit.identifier=="captainflint"){		
-				ipcc.from = Hitcounter;
-				ipcc.to = Hitcounter+1;
+				ipcc.value2 = Hitcounter;
+				ipcc.value1 = Hitcounter+1;
 				ipcc.OnApplyChange+=setCaptainFlintHitCounter;
-				GameController.Instance.AddCommandToStep(ipcc);
+				GameController.Instance.PerformCommand(ipcc);
 
 				ipcc = new IntPropertyChangeCommand();
 			}
 			// KillCounter rises on every qualifying call, in addition to any identifier-specific
 			// counter above.
-			ipcc.from = KillCounter;
-			ipcc.to = KillCounter+1;
+			ipcc.value2 = KillCounter;
+			ipcc.value1 = KillCounter+1;
 			ipcc.OnApplyChange+=setKillCounter;
-			GameController.Instance.AddCommandToStep(ipcc);
+			GameController.Instance.PerformCommand(ipcc);
 		}
 	}
 	int dogCounter {		get { return GetRegisteredEvent("3"); }
@@ -436,10 +436,10 @@ private static AchievementsController instance;
 			if (damageReceived==0)
 			{
 				IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-				ipcc.from = dogCounter;
-				ipcc.to = dogCounter+1;
+				ipcc.value2 = dogCounter;
+				ipcc.value1 = dogCounter+1;
 				ipcc.OnApplyChange+=setDogCounter;
-				GameController.Instance.AddCommandToStep(ipcc);
+				GameController.Instance.PerformCommand(ipcc);
 			}
 		}
 	}
@@ -452,10 +452,10 @@ private static AchievementsController instance;
 		if (srcUnit.identifier=="doctor" && healValue>=3)
 		{
 				IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-				ipcc.from = HealDoctorCounter;
-				ipcc.to = HealDoctorCounter+1;
+				ipcc.value2 = HealDoctorCounter;
+				ipcc.value1 = HealDoctorCounter+1;
 				ipcc.OnApplyChange+=setHealDoctorCounter;
-				GameController.Instance.AddCommandToStep(ipcc);
+				GameController.Instance.PerformCommand(ipcc);
 		}
 	}
 
@@ -505,86 +505,86 @@ private static AchievementsController instance;
 		IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
 		// IPCC is an alias of ipcc. Each conditional block creates a new command before filling it
 		// in, so earlier queued commands are left unchanged.
-		ipcc.to = 1;IntPropertyChangeCommand IPCC=ipcc;
+		ipcc.value1 = 1;IntPropertyChangeCommand IPCC=ipcc;
 		switch (victoryType){
 		case GameController.VictoryType.Elimination:
-			IPCC.from = onlyArcherVictoryCounter;
+			IPCC.value2 = onlyArcherVictoryCounter;
 			IPCC.OnApplyChange+=setonlyArcherVictoryCounter;
-			GameController.Instance.AddCommandToStep(IPCC);
+			GameController.Instance.PerformCommand(IPCC);
 
 			if (TeamHelper.GetTeamNumber(desolationTeam)==1){
 				ipcc = new IntPropertyChangeCommand();
-				ipcc.to = 1;IPCC=ipcc;
-				IPCC.from = challengeVictoryCounter;
+				ipcc.value1 = 1;IPCC=ipcc;
+				IPCC.value2 = challengeVictoryCounter;
 				IPCC.OnApplyChange+=setChallengeVictoryCounter;
-				GameController.Instance.AddCommandToStep(IPCC);
+				GameController.Instance.PerformCommand(IPCC);
 			}
 			if (TeamHelper.GetTeamNumber(desolationTeam)==3){
 				ipcc = new IntPropertyChangeCommand();
-				ipcc.to = 1;IPCC=ipcc;
-				IPCC.from = thirdTeamEliminationCounter;
+				ipcc.value1 = 1;IPCC=ipcc;
+				IPCC.value2 = thirdTeamEliminationCounter;
 				IPCC.OnApplyChange+=setThirdTeamEliminationCounter;
-				GameController.Instance.AddCommandToStep(IPCC);
+				GameController.Instance.PerformCommand(IPCC);
 			}
 			if (TeamHelper.GetTeamNumber(retreatTeam)==2){
 				ipcc = new IntPropertyChangeCommand();
-				ipcc.to = 1;IPCC=ipcc;
-				IPCC.from = noKillVictoryCounter;
+				ipcc.value1 = 1;IPCC=ipcc;
+				IPCC.value2 = noKillVictoryCounter;
 				IPCC.OnApplyChange+=setNoKillVictoryCounter;
-				GameController.Instance.AddCommandToStep(IPCC);
+				GameController.Instance.PerformCommand(IPCC);
 			}
 			// Reads key "13" from StatsController's table, not from this class. Zero means that
 			// event was never registered there.
 			if (StatsController.Instance.GetStat("13")==0){
 				ipcc = new IntPropertyChangeCommand();
-				ipcc.to = 1;IPCC=ipcc;
-				IPCC.from = allVictoryVictoryCounter;
+				ipcc.value1 = 1;IPCC=ipcc;
+				IPCC.value2 = allVictoryVictoryCounter;
 				IPCC.OnApplyChange+=setAllVictoryCounter;
-				GameController.Instance.AddCommandToStep(IPCC);
+				GameController.Instance.PerformCommand(IPCC);
 			}
 			break;
 		case GameController.VictoryType.Desecration:
-			IPCC.from = noCommonEnemyCounter;
+			IPCC.value2 = noCommonEnemyCounter;
 			IPCC.OnApplyChange+=setnoCommonEnemyCounter;
-			GameController.Instance.AddCommandToStep(IPCC);
+			GameController.Instance.PerformCommand(IPCC);
 
 			if (TeamHelper.GetTeamNumber(desolationTeam)==2){
 				ipcc = new IntPropertyChangeCommand();
-				ipcc.to = 1;IPCC=ipcc;
-				IPCC.from = stealVictoryCounter;
+				ipcc.value1 = 1;IPCC=ipcc;
+				IPCC.value2 = stealVictoryCounter;
 				IPCC.OnApplyChange+=setStealVictoryCounter;
-				GameController.Instance.AddCommandToStep(IPCC);
+				GameController.Instance.PerformCommand(IPCC);
 			}
 			if (TeamHelper.GetTeamNumber(retreatTeam)==1){
 				ipcc = new IntPropertyChangeCommand();
-				ipcc.to = 1;IPCC=ipcc;
-				IPCC.from = cleanVictoryCounter;
+				ipcc.value1 = 1;IPCC=ipcc;
+				IPCC.value2 = cleanVictoryCounter;
 				IPCC.OnApplyChange+=setCleanVictoryCounter;
-				GameController.Instance.AddCommandToStep(IPCC);
+				GameController.Instance.PerformCommand(IPCC);
 			}
 			if (TeamHelper.GetTeamNumber(retreatTeam)==3){
 				ipcc = new IntPropertyChangeCommand();
-				ipcc.to = 1;IPCC=ipcc;
-				IPCC.from = thirdTeamRetreatCounter;
+				ipcc.value1 = 1;IPCC=ipcc;
+				IPCC.value2 = thirdTeamRetreatCounter;
 				IPCC.OnApplyChange+=setThirdTeamRetreatCounter;
-				GameController.Instance.AddCommandToStep(IPCC);
+				GameController.Instance.PerformCommand(IPCC);
 			}
 			// Receives desolationTeam in the Desecration case, the same team tested for team
 			// number 2 above.
 			if (VictoryUnit.HasUniqueVictoryUnit(desolationTeam))
 			{
 				ipcc = new IntPropertyChangeCommand();
-				ipcc.to = 1;IPCC=ipcc;
-				IPCC.from = noCommonEnemyKillCounter;
+				ipcc.value1 = 1;IPCC=ipcc;
+				IPCC.value2 = noCommonEnemyKillCounter;
 				IPCC.OnApplyChange+=setnoCommonEnemyKillCounter;
-				GameController.Instance.AddCommandToStep(IPCC);
+				GameController.Instance.PerformCommand(IPCC);
 			}
 			if (StatsController.Instance.GetStat("13")==0){
 				ipcc = new IntPropertyChangeCommand();
-				ipcc.to = 1;IPCC=ipcc;
-				IPCC.from = aloneVictoryCounter;
+				ipcc.value1 = 1;IPCC=ipcc;
+				IPCC.value2 = aloneVictoryCounter;
 				IPCC.OnApplyChange+=setAloneVictoryCounter;
-				GameController.Instance.AddCommandToStep(IPCC);
+				GameController.Instance.PerformCommand(IPCC);
 			}
 			break;
 		// Any other victory type queues nothing.
@@ -614,26 +614,26 @@ private static AchievementsController instance;
 		if (cardLastUsed.uid ==1003)
 		{
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-			ipcc.from = IndianaCounter;
-			ipcc.to = IndianaCounter+1;
+			ipcc.value2 = IndianaCounter;
+			ipcc.value1 = IndianaCounter+1;
 			ipcc.OnApplyChange+=setIndianaCounter;
-			GameController.Instance.AddCommandToStep(ipcc);
+			GameController.Instance.PerformCommand(ipcc);
 		}
 		if (cardLastUsed.uid ==1004)
 		{
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-			ipcc.from = GusCounter;
-			ipcc.to = GusCounter+1;
+			ipcc.value2 = GusCounter;
+			ipcc.value1 = GusCounter+1;
 			ipcc.OnApplyChange+=setGusCounter;
-			GameController.Instance.AddCommandToStep(ipcc);
+			GameController.Instance.PerformCommand(ipcc);
 		}
 		if (cardLastUsed.uid ==1002)
 		{
 			IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-			ipcc.from = CharacterCounter;
-			ipcc.to = CharacterCounter+1;
+			ipcc.value2 = CharacterCounter;
+			ipcc.value1 = CharacterCounter+1;
 			ipcc.OnApplyChange+=setCharacterCounter;
-			GameController.Instance.AddCommandToStep(ipcc);
+			GameController.Instance.PerformCommand(ipcc);
 		}
 	}
 	/// <summary>
@@ -690,12 +690,12 @@ private static AchievementsController instance;
 		if (srcUnit.identifier=="cannoneer")
 		{
 				IntPropertyChangeCommand ipcc = new IntPropertyChangeCommand();
-				ipcc.from = cannoneerCounter;
+				ipcc.value2 = cannoneerCounter;
 				// Adds the passed amount instead of 1, so one call can cross the threshold of 5
 				// alone.
-				ipcc.to = cannoneerCounter+amount;
+				ipcc.value1 = cannoneerCounter+amount;
 				ipcc.OnApplyChange+=setCannoneerCounter;
-				GameController.Instance.AddCommandToStep(ipcc);
+				GameController.Instance.PerformCommand(ipcc);
 		}
 	}
 	

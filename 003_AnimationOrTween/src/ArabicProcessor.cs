@@ -27,7 +27,7 @@ public static class ArabicProcessor
 	/// <summary>Reads the digit setting for the next Process calls.</summary>
 	public static void update()
 	{
-		arabicDigits = GameSettings.instance != null && GameSettings.instance.showArabicNumbers();
+		arabicDigits = GameSettings.instance != null && GameSettings.instance.IsRightToLeft();
 	}
 
 	public static string Process(string text)

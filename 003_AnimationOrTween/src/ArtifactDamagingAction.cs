@@ -65,7 +65,7 @@ public class ArtifactsDamagingAction:GameAction
 					popup.onCancel = OnCancel;
 					popup.Lifetime = 7;
 					popup.timerText = Localization.Localize("const_ContinueTimer");
-					PopupStack.Instance.AddPopup(popupGO);
+					PopupStack.Instance.OpenPopup(popupGO);
 				}
 				else
 				{

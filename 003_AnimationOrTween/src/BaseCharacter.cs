@@ -711,9 +711,9 @@ public class BaseCharacter : BaseUnit
 		
 		foreach (AbilityEffectAnimation anim in aEffectAbility.animationList)
 		{
-			if (false == string.IsNullOrEmpty (anim.animationName))
+			if (false == string.IsNullOrEmpty (anim.mAnimationClipName))
 			{
-				this.animationController.AddChangeableAnimation(anim.unitTileType , anim.animationName);
+				this.animationController.AddChangeableAnimation(anim.mAnimationType , anim.mAnimationClipName);
 			}
 		}
 	}
@@ -724,9 +724,9 @@ public class BaseCharacter : BaseUnit
 		
 		foreach (AbilityEffectAnimation anim in aEffectAbility.animationList)
 		{
-			if (false == string.IsNullOrEmpty (anim.animationName))
+			if (false == string.IsNullOrEmpty (anim.mAnimationClipName))
 			{
-				this.animationController.RemoveChangeableAnimation (anim.unitTileType , anim.animationName);
+				this.animationController.RemoveChangeableAnimation (anim.mAnimationType , anim.mAnimationClipName);
 			}
 		}
 	}

@@ -86,14 +86,6 @@ public partial class BaseUnit
 	}
 
 	/// <summary>
-	/// Shows or hides the small info (health) of every unit.
-	/// </summary>
-	public static void ShowInfoPanel(bool show)
-	{
-		ShowAllUnitsMiniInfo(show);
-	}
-
-	/// <summary>
 	/// Shows the move and attack range of the selected unit, or clears it.
 	/// </summary>
 	public static void ShowUnitRange(bool show)
@@ -161,22 +153,6 @@ public partial class BaseUnit
 		get { return GetTile(); }
 	}
 
-	public Tile GetCurrentTile()
-	{
-		return GetTile();
-	}
-
-	// The grid's names (HexGrid) for GetBaseUnitByID, GetUnitsData and the team colours refresh.
-	public static BaseUnit GetById(int id)
-	{
-		return GetBaseUnitByID(id);
-	}
-
-	public static List<HexGridItemData> GetGridState()
-	{
-		return GetUnitsData();
-	}
-
 	/// <summary>
 	/// After a grid is loaded, every unit shows its team's colours.
 	/// </summary>
@@ -186,27 +162,9 @@ public partial class BaseUnit
 			unit.UpdateRenderersMaterials();
 	}
 
-	/// <summary>
-	/// A unit placed from saved grid data takes that data (the grid's name for ApplyDefaultData).
-	/// </summary>
-	public void LoadConfig(HexGridItemData data)
-	{
-		ApplyDefaultData(data);
-	}
-
 	public IList<Ability> GetAbility(AbilityType type)
 	{
 		return GetAbilitiesByType(type);
-	}
-
-	public bool IsEnemyOf(BaseUnit unit)
-	{
-		return IsEnemy(unit);
-	}
-
-	public bool IsAllyOf(BaseUnit unit)
-	{
-		return IsAlly(unit);
 	}
 
 	/// <summary>

@@ -1251,7 +1251,7 @@ public partial class BaseUnit : BaseMessenger
 	
 	private void ApplyDefaultData()
 	{
-		BaseUnitCache cache = BaseUnitCacheManager.Instance.GetByUID(UID);
+		BaseUnitCache cache = BaseUnitCacheManager.Instance.GetBaseUnitCacheByUID(UID);
 		
 		if (cache != null && cache.data != null)
 		{
@@ -1647,7 +1647,7 @@ public partial class BaseUnit : BaseMessenger
 				{
 					if (selectedSound != null)
 					{
-						SoundManager.Instance.PlaySound(new Sound(selectedSound));
+						SoundManager.instance.PlaySound(new Sound(selectedSound));
 					}
 					if (!string.IsNullOrEmpty(selectedEffect) && GetComponent<EffectsContainer>() != null)
 					{

@@ -86,9 +86,5 @@ public class BaseUnitCacheManager
 		return cache?.info;
 	}
 
-	// Names other classes use for the members above.
-	public static void Initialize () { Init (); }
-	public BaseUnitCache GetByUID (int uid) { return GetBaseUnitCacheByUID (uid); }
-	public BaseUnitCache GetUnitWithId (int uid) { return GetBaseUnitCacheByUID (uid); }
 	public UnitInfo GetUnitById (int uid) { BaseUnitCache cache = GetBaseUnitCacheByUID (uid); return cache != null ? cache.info : null; }
 }

@@ -94,7 +94,7 @@ public class BaseUnitTweener : UITweener {
 			{
 				foreach (Material mat in render.materials) 
 				{
-					mat.shader = ResourcesHelper.Get("Shaders/Character") as Shader ;
+					mat.shader = ResourcesHelper.Load("Shaders/Character") as Shader ;
 				}
 			}
 			tween.unitAlpha = tween.maxAlpha;
@@ -136,13 +136,13 @@ public class BaseUnitTweener : UITweener {
 		}
 		foreach (Material mat in unit.mainRenderer.materials) 
 		{
-			mat.shader =  ResourcesHelper.Get("Shaders/Character (Alpha)") as Shader ;
+			mat.shader =  ResourcesHelper.Load("Shaders/Character (Alpha)") as Shader ;
 		}
 		foreach(Renderer render in unit.renderers)
 		{
 			foreach (Material mat in render.materials) 
 			{
-				mat.shader = ResourcesHelper.Get("Shaders/Character (Alpha)") as Shader ;
+				mat.shader = ResourcesHelper.Load("Shaders/Character (Alpha)") as Shader ;
 			}
 	    }
 		if(isUp){
@@ -194,7 +194,7 @@ public class BaseUnitTweener : UITweener {
 			{
 				foreach (Material mat in render.materials) 
 				{
-					mat.shader =  ResourcesHelper.Get("Shaders/Character") as Shader ;
+					mat.shader =  ResourcesHelper.Load("Shaders/Character") as Shader ;
 				}
 		    }
 			// Clears the delay so replaying this tweener later starts at once.
@@ -228,13 +228,13 @@ public class BaseUnitTweener : UITweener {
 		}
 		foreach (Material mat in unit.mainRenderer.materials) 
 		{
-			mat.shader =  ResourcesHelper.Get("Shaders/Character (Alpha)") as Shader ;
+			mat.shader =  ResourcesHelper.Load("Shaders/Character (Alpha)") as Shader ;
 		}
 		foreach(Renderer render in unit.renderers)
 		{
 			foreach (Material mat in render.materials) 
 			{
-				mat.shader = ResourcesHelper.Get("Shaders/Character (Alpha)") as Shader ;
+				mat.shader = ResourcesHelper.Load("Shaders/Character (Alpha)") as Shader ;
 			}
 	    }
 		if(isUp){
@@ -283,7 +283,7 @@ public class BaseUnitTweener : UITweener {
 				{
 					foreach (Material mat in render.materials) 
 					{
-						mat.shader =  ResourcesHelper.Get("Shaders/Character") as Shader ;
+						mat.shader =  ResourcesHelper.Load("Shaders/Character") as Shader ;
 					}
 				}
 			}

@@ -141,8 +141,8 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 		// When the challenge state is null the wait time falls back to the game default.
 		int defTime = (agameBlitzRef.challengeState == null) ? GameSettings.defaultBlitzWaitTimer : agameBlitzRef.challengeState.lifetime;
 
-		confirmPopup.onCancel = () => NetworkController.Instance.WidthdrawFromBlitz(agameBlitzRef);
-		confirmPopup.onChoice1 = () => NetworkController.Instance.TryAgainBlitz(agameBlitzRef); 
+		confirmPopup.onCancel = () => NetworkController.Instance.CancelLobbyBlitzGame(agameBlitzRef);
+		confirmPopup.onChoice1 = () => NetworkController.Instance.PingBlitzGame(agameBlitzRef); 
 		title.text = Localization.Localize(EnemyTitleStringID);
 		// The text uses the stored reference's nickname, not the one just received.
 		description.text = string.Format (Localization.Localize (EnemyDescriptionStringIDHasBeenMade), gameBlitzRef.name);
@@ -169,7 +169,7 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 	}
 
 	void WidthdrawFromBlitz(){
-		NetworkController.Instance.WidthdrawFromBlitz(gameBlitzRef);
+		NetworkController.Instance.CancelLobbyBlitzGame(gameBlitzRef);
 	}
 
 	void TryAgainBlitz(PreferencesResponse pr){

@@ -26,7 +26,7 @@ public class BlitzConfirmationPopup : MonoBehaviour
 
 		private void Start ()
 		{
-				SoundManager.Instance.PlaySoundClip (new global::Audio.Sound (this.soundBattle));
+				SoundManager.instance.Play (new global::Audio.Sound (this.soundBattle));
 		}
 
 		private void OnEnable ()

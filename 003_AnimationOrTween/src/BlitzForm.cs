@@ -79,7 +79,7 @@ public class BlitzForm : MonoBehaviour
 
 			GameObject confirmPopup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/InfoMessageMentor", typeof(GameObject)) as GameObject);
 			confirmPopup.GetComponent<InfoMessageMentor>().Init("lbl_WelcomeToBlitzTitle", "lbl_WelcomeToBlitzDescription", "btn_Ok", delegate() {
-				PopupStack.Instance.ClearPopupList();
+				PopupStack.Instance.CloseAll();
 				// After the mentor closes, the New Game button pulses at 1.1 scale to draw
 				// attention.
 				TweenScale.Begin(buttonNewGame, 0.5f, new Vector3(1.1f,1.1f,1.1f)).style = UITweener.Style.PingPong;
@@ -87,7 +87,7 @@ public class BlitzForm : MonoBehaviour
 			confirmPopup.GetComponent<Popup>().onCancel = delegate() { confirmPopup.SendMessage("SM_Continue"); };
 			PopupStack.Instance.OpenPopup(confirmPopup);
 
-			KontagentEventTracker.Instance.TrackDSRDesignEvent("InitialPvP", new object[] { "02_OpenBlitz", string.Empty });
+			KontagentEventTracker.Instance.SendEvent("InitialPvP", new object[] { "02_OpenBlitz", string.Empty });
 		}
 	}
 
@@ -212,6 +212,6 @@ public class BlitzForm : MonoBehaviour
 	
 	public void SM_ButtonCancelBlitz() 
 	{
-		NetworkController.Instance.CancelBlitz(_gameReference);
+		NetworkController.Instance.CancelLobbyBlitzGame(_gameReference);
 	}
 }

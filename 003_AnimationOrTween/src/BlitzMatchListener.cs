@@ -87,14 +87,14 @@ public class BlitzMatchListener : MonoBehaviour
 			//if BlitzRandomPopup exists and it is opened
 			if(GUIController.BlitzRandomPopup != null && GUIController.BlitzRandomPopup.GetComponent<ConfirmPopup>().Lifetime>0f)
 			{
-				SoundManager.Instance.RequestPlaySound (new Sound (soundStartBlitz));
+				SoundManager.instance.Play (new Sound (soundStartBlitz));
 				SceneLoader.LoadOnlineGame(this.gameReference);
 				// Cleared after loading so the next notice is not dropped by the held-match check.
 				this.gameReference = null;
 				return;
 			}
-			PopupStack.Instance.ClearPopupList();
-			ShowBlitzSetUp(GUIController.Instance.GetCurrentView().viewType == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup);
+			PopupStack.Instance.CloseAll();
+			ShowBlitzSetUp(GUIController.Instance.GetCurrentView().type == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup);
 		}
 		else if(this.gameReference.waitingGA == 2)
 		{
@@ -120,7 +120,7 @@ public class BlitzMatchListener : MonoBehaviour
 		}
 		
 		//Cancelar se a tela for a tela de loja. O popup de blitz nao pode encobrir
-		if(GlobalController.Instance.viewPath.Peek().viewType == ViewType.Shop)
+		if(GlobalController.Instance.viewPath.Peek().type == ViewType.Shop)
 		{
 			return;
 		}
@@ -158,7 +158,7 @@ public class BlitzMatchListener : MonoBehaviour
 			}
 		};
 		popup.stopBubble = true;
-		PopupStack.Instance.PushAndMoveOffscreen(confirmPopup);
+		PopupStack.Instance.OpenPopupNoTween(confirmPopup);
 	}
 	
 	private void DissConfirmPopup()
@@ -182,17 +182,17 @@ public class BlitzMatchListener : MonoBehaviour
 	
 	private void RecusePopup()
 	{
-		PopupStack.Instance.ClearPopupList();
+		PopupStack.Instance.CloseAll();
 		
 		// waitingGA 2 cancels the match; any other state sends a decline for its UID.
 		if (gameReference!=null && gameReference.waitingGA == 2) 
 		{
-			NetworkController.Instance.CancelBlitz (gameReference);
+			NetworkController.Instance.CancelLobbyBlitzGame (gameReference);
 		} 
 		else
 		{
-			NetworkController.Instance.SendRecuseBlitzMatch(gameReference.challengeId1);
-			if (GUIController.Instance.GetCurrentView().viewType == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup) 
+			NetworkController.Instance.RejectBlitz(gameReference.challengeId1);
+			if (GUIController.Instance.GetCurrentView().type == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup) 
 			{
 				Messenger.Broadcast("OnBlitzDeclined");
 			}
@@ -210,7 +210,7 @@ public class BlitzMatchListener : MonoBehaviour
 		// either way.
 		if (gameReference!=null && gameReference.gameCallback == 1)
 		{
-			NetworkController.Instance.SendRecuseBlitzMatch(gameReference.challengeId1);
+			NetworkController.Instance.RejectBlitz(gameReference.challengeId1);
 		}
 		gameReference = null;
 		blitzSendedGameReference = null;
@@ -227,14 +227,14 @@ public class BlitzMatchListener : MonoBehaviour
 				// send a decline.
 				confirmPopup.GetComponent<ConfirmPopup>().onCancel = null;
 				confirmPopup.SendMessage("SM_OnCancel");
-				PopupStack.Instance.ShowPopup("error_OpponentCancelTheGame");
+				PopupStack.Instance.OnShowMessage("error_OpponentCancelTheGame");
 			}
 			else
 			{
-				PopupStack.Instance.ShowPopup("error_OpponentCancelTheGame");
+				PopupStack.Instance.OnShowMessage("error_OpponentCancelTheGame");
 				GameObject popup = PopupStack.CurrentPopup;
 				popup.GetComponent<Popup>().onCancel = delegate() {
-					PopupStack.Instance.ClearPopupList();
+					PopupStack.Instance.CloseAll();
 					Messenger.Broadcast("OnBlitzDeclined");
 				};
 			}
@@ -247,10 +247,10 @@ public class BlitzMatchListener : MonoBehaviour
 				confirmPopup.GetComponent<ConfirmPopup>().onCancel = null;
 				confirmPopup.SendMessage("SM_OnCancel");
 			}
-			PopupStack.Instance.ShowPopup("error_OpponentCancelTheGame");
+			PopupStack.Instance.OnShowMessage("error_OpponentCancelTheGame");
 			GameObject popup = PopupStack.CurrentPopup;
 			popup.GetComponent<Popup>().onCancel = delegate() {
-				PopupStack.Instance.ClearPopupList();
+				PopupStack.Instance.CloseAll();
 				Messenger.Broadcast("OnBlitzDeclined");
 			};
 			gameReference = null;
@@ -258,17 +258,6 @@ public class BlitzMatchListener : MonoBehaviour
 
 		// The recorded setup reference is cleared on every ping, whatever its value.
 		blitzSendedGameReference = null;
-	}
-
-	// Names the menus use for the members above.
-	public GameReference GetFindedGREferense()
-	{
-		return GetGameReference();
-	}
-
-	public void RemoveAllBlitzPings()
-	{
-		ClearGameReference();
 	}
 
 	// Back in the menu: a blitz match that arrived meanwhile is offered now.

@@ -146,7 +146,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 
 		public void QueueRandomBlitz ()
 		{
-				NetworkController.Instance.CancelPickUserRequestV2 ();
+				NetworkController.Instance.CancelWaitingBlitz ();
 		}
 
 		public void TryAgainRandomBlitz ()
@@ -159,6 +159,6 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 				// This popup is closed first, then the server cancel runs; SM_ShowBlitz is passed
 				// as its completion callback.
 				PopupStack.Instance.OnClose();
-				NetworkController.Instance.CancelBlitzGame (this.gameReference, new Callback (GUIController.Instance.SM_ShowBlitz));
+				NetworkController.Instance.CancelLobbyBlitzGame (this.gameReference, new Callback (GUIController.Instance.SM_ShowBlitz));
 		}
 }

@@ -36,7 +36,7 @@ public class BoosterPackDescriptionPopup : MonoBehaviour
 				// The icon loads asynchronously, so the labels below are filled before it arrives.
 				// A cached asset is shown at once with the fade and spinner off. A fresh load
 				// fades the icon in and hides the spinner when its fade finishes.
-				BundleManager.Instance.LoadAsset (this.boosterPackConfig.bundleUID, this.boosterPackConfig.Icon, typeof(Texture2D), delegate (UnityEngine.Object loadedAsset, bool isCache) {
+				BundleManager.Instance.LoadObjectAsync (this.boosterPackConfig.bundleUID, this.boosterPackConfig.Icon, typeof(Texture2D), delegate (UnityEngine.Object loadedAsset, bool isCache) {
 						Texture2D texture2D = loadedAsset as Texture2D;
 						if (texture2D != null) {
 								this.icon.mainTexture = texture2D;

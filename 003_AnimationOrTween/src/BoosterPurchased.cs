@@ -133,7 +133,7 @@ public class BoosterPurchased : MonoBehaviour
 			}
 			iTween.MoveTo(cards[i], ht);
 		}
-		Audio.SoundManager.Instance.PlaySound(new Audio.Sound(soundUnpacking));
+		Audio.SoundManager.instance.PlaySound(new Audio.Sound(soundUnpacking));
 		// Finish waits at least 1.3 seconds, e.g. 12 cards give 0.1*12+0.3 = 1.5 seconds.
 		Invoke("IM_UnpackFinished", Mathf.Max(0.1f * cards.Count, 1) + 0.3f);
 	}
@@ -225,7 +225,7 @@ public class BoosterPurchased : MonoBehaviour
         namePack.text = config.localizationKey;
         // When showInstantly is set the icon appears at full alpha with no spinner fade; otherwise
         // the icon fades in and the spinner fades out.
-        BundleManager.Instance.LoadTexture2DInUrl(config.bundleUID, config.Icon, typeof(Texture2D), (content, showInstantly) => {
+        BundleManager.Instance.LoadObjectAsync(config.bundleUID, config.Icon, typeof(Texture2D), (content, showInstantly) => {
             Texture2D texture = content as Texture2D;
 			if (texture != null) {
 				boosterIcon.mainTexture = texture;

@@ -13,17 +13,13 @@ public class BundleData : JsonInterface
     
     string url;
 
-    // The names the intro's progress screen reads: the bundle's name (its URL) and its download.
-    public string Name { get { return urlPlatform; } }
-    public WWW OBBData { get { return loader; } }
-    
     public string urlPlatform
     {
         get
         {
             // The {PLATFORM} placeholder becomes the platform name plus main and minor version, so
             // each build version gets its own bundle URL and cache entry.
-            string platform = Platform.GetName() + "_" + Version.MAIN + "_" + Version.MINOR;
+            string platform = Platform.GetPlatformName() + "_" + Version.MAIN + "_" + Version.MINOR;
 
             return url.Replace("{PLATFORM}", platform);
         }

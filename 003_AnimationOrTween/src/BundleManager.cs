@@ -88,8 +88,8 @@ public class BundleManager : MonoBehaviour
     {
         IsLoading = true;
 
-        string www = "https://bundles.example/bundles-json/" + Platform.GetName() + ".json";
-        string url = "https://bundles.example/bundles-json/" + Platform.GetName() + "-test.json";
+        string www = "https://bundles.example/bundles-json/" + Platform.GetPlatformName() + ".json";
+        string url = "https://bundles.example/bundles-json/" + Platform.GetPlatformName() + "-test.json";
         Debug.Log("BundleManager :: Attempting to fetch bundles from " + url);
 
         // The catalogue request is built from the www string; url is only used in the log message
@@ -285,42 +285,5 @@ public class BundleManager : MonoBehaviour
         }
 
         return null;
-    }
-
-    // Names other classes use for the members above.
-    public Object Load(string name)
-    {
-        return GetResource(name);
-    }
-
-    public Object Load(string name, System.Type type)
-    {
-        return GetResource(name, type);
-    }
-
-    public void LoadAsset(int bundleUID, string objectName, System.Type objectType, Callback<Object, bool> callback)
-    {
-        LoadObjectAsync(bundleUID, objectName, objectType, callback);
-    }
-
-    public void getAsset(int bundleUID, string objectName, System.Type objectType, Callback<Object, bool> callback)
-    {
-        LoadObjectAsync(bundleUID, objectName, objectType, callback);
-    }
-
-    public void GetObjectFromBundle(int bundleUID, string objectName, System.Type objectType, Callback<Object, bool> callback)
-    {
-        LoadObjectAsync(bundleUID, objectName, objectType, callback);
-    }
-
-    public void LoadTexture2DInUrl(int bundleUID, string objectName, System.Type objectType, Callback<Object, bool> callback)
-    {
-        LoadObjectAsync(bundleUID, objectName, objectType, callback);
-    }
-
-    // Before the game restarts: the loaded bundles go.
-    public void PrepareToRestart()
-    {
-        DisposeResources();
     }
 }

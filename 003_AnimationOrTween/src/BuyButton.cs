@@ -76,7 +76,7 @@ public class BuyButton : MonoBehaviour
             // A zero price leaves that button's callback null, so a product with Price 0 offers
             // only the VIP purchase and PriceVIP 0 offers only coins.
             Callback clbck = Price==0?null:new Callback(HandleCheckingBalanceForBuy), vipCallback = PriceVIP == 0 ? null : new Callback(HandleCheckingBalanceVIP);
-            PopupStack.Instance.ShowPopup(confirmationPopup,null,clbck, vipCallback);
+            PopupStack.Instance.OpenPopup(confirmationPopup,null,clbck, vipCallback);
         }
         else
         {

@@ -23,7 +23,7 @@ public class CameraFollow
 
     public static bool CameraFollowEnabled()
     {
-        return GameSettings.Instance.GetBool(GameSettings.Options.CAMERA_FOLLOW_ON_ACTION);
+        return GameSettings.instance.GetBoolOption(GameSettings.Options.CAMERA_FOLLOW_ON_ACTION);
     }
 
     public static bool IsCameraFollowingApplicable()
@@ -66,7 +66,7 @@ public class CameraFollow
     {
         // When follow does not apply, the callback still runs at once, so the caller's sequence
         // continues without waiting on the camera.
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowMove == false)
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowMove == false)
         {
             if (callback != null)
             {
@@ -90,14 +90,14 @@ public class CameraFollow
     }
     public static void CameraFollowMoveFinished(WalkState state, BaseCharacter character)
     {
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowMove == false)
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowMove == false)
             return;
         followCamera = true;
         InGameCamera.Instance.EndFollow(CameraFollow.onCameraFinished);
     }
     public static void CameraFollowSpawn(SpawnState state, BaseCharacter character)
     {
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowSpawn == false)
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowSpawn == false)
             return;
         startPos = state.GetName();
         // Built once and reused, so every spawn follow hands the camera the same delegate
@@ -111,14 +111,14 @@ public class CameraFollow
     }
     public static void CameraFollowSpawnFinished(SpawnState state, BaseCharacter character)
     {
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowSpawn == false)
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowSpawn == false)
             return;
         followCamera = true;
         InGameCamera.Instance.EndFollow(CameraFollow.onCameraFinished);
     }
     public static void CameraFollowTeleport(TeleportingState state, BaseCharacter character, Callback callback)
     {
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowTeleport == false)
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowTeleport == false)
         {
             if (callback != null)
             {
@@ -140,7 +140,7 @@ public class CameraFollow
     }
     public static void CameraFollowTeleportFinished(TeleportingState state, BaseCharacter character)
     {
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowTeleport == false)
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowTeleport == false)
             return;
         followCamera = true;
         InGameCamera.Instance.EndFollow(CameraFollow.onCameraFinished);
@@ -150,7 +150,7 @@ public class CameraFollow
     {
         // A null character or one with identifier "cannoneer" skips follow and only runs the
         // callback.
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowAttack == false || character == null || (character != null && character.identifier == "cannoneer"))
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowAttack == false || character == null || (character != null && character.identifier == "cannoneer"))
         {
             if (callback != null)
             {
@@ -189,7 +189,7 @@ public class CameraFollow
     }
     public static void CameraFollowAttackFinished(AttackState state, BaseCharacter character)
     {
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowAttack == false || character == null || (character != null && character.identifier == "cannoneer"))
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowAttack == false || character == null || (character != null && character.identifier == "cannoneer"))
             return;
         // Only the last attack to finish sets the end event; earlier ones decrement and return
         // while the count stays above zero.
@@ -203,7 +203,7 @@ public class CameraFollow
 
     public static void CameraFollowHeal(HealState state, BaseCharacter character, Callback callback)
     {
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowHealing == false)
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowHealing == false)
         {
             if (callback != null)
             {
@@ -226,7 +226,7 @@ public class CameraFollow
     }
     public static void CameraFollowHealFinished(HealState state, BaseCharacter character)
     {
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowHealing == false)
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowHealing == false)
             return;
         followCamera = true;
         InGameCamera.Instance.EndFollow(CameraFollow.onCameraFinished);
@@ -234,7 +234,7 @@ public class CameraFollow
     public static void CameraFollowCustomAction(CustomActionState state, BaseCharacter character, Callback callback)
     {
         // Unlike the attack check, character is not null-tested here, so a null character throws.
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowCustomAction == false || character.identifier == "cannoneer")
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowCustomAction == false || character.identifier == "cannoneer")
         {
             if (callback != null)
             {
@@ -257,7 +257,7 @@ public class CameraFollow
     }
     public static void CameraFollowCustomActionFinished(CustomActionState state, BaseCharacter character)
     {
-        if (IsCameraFollowingApplicable() == false || GameSettings.Instance.CameraFollowCustomAction == false || character.identifier == "cannoneer")
+        if (IsCameraFollowingApplicable() == false || GameSettings.instance.CameraFollowCustomAction == false || character.identifier == "cannoneer")
             return;
         followCamera = true;
         InGameCamera.Instance.EndFollow(CameraFollow.onCameraFinished);

@@ -72,14 +72,14 @@ public class CaptainSpecialAttackState : SpecialAttackState
 		// simple animation of hook fly
 		else if (captain.animationController.IsPlaying(AnimationType.ATTACK))
 		{
-			if ((captain as Captain).moveHook && !specialAttackSuccessfull)
+			if ((captain as Captain).moveHook && !isHitting)
 			{
 				Vector3 pos = (captain as Captain).hook.position;
 				// The hook covers the distance in about 0.15 seconds of frames.
 				pos += direction * UnityEngine.Time.deltaTime * ((distance / 0.15f));
 				(captain as Captain).hook.position = new Vector3(pos.x, 1.2f, pos.z);
 			}
-			if (specialAttackSuccessfull)
+			if (isHitting)
 			{
 				// With speed 0.3 the pull covers the distance in about 0.3 seconds.
 				captain.transform.position += direction * UnityEngine.Time.deltaTime * ((distance / specialAttackSpeedPerMap));
@@ -94,7 +94,7 @@ public class CaptainSpecialAttackState : SpecialAttackState
 	public override void OnInterrupted(FiniteStateAutomaton Owner)
 	{
 		// Cleared first so SkipAnimations resets the hook without pulling further.
-		specialAttackSuccessfull = false;
+		isHitting = false;
 		(captain as Captain).moveHook = false;
 		SkipAnimations();
 		base.OnInterrupted(Owner);
@@ -105,7 +105,7 @@ public class CaptainSpecialAttackState : SpecialAttackState
 		(captain as Captain).moveHook = false;
 		// On success the captain snaps to the final tile so the frame-by-frame pull cannot stop
 		// short.
-		if (specialAttackSuccessfull && !skipAnim)
+		if (isHitting && !skipAnim)
 		{
 			SkipAnimations();
 		}

@@ -326,7 +326,7 @@ public class Card : MonoBehaviour
         GameAction action = new UseCardAction(this, tile); // make sure that action will be before game event (for example SkillPointsChange)
         GameController.Instance.PerformAction(action);
         // The card is marked used by one of the action's commands, so undoing the action gives it back.
-        PropertyChangeCommand<CardState> used = new PropertyChangeCommand<CardState> { from = cardState, to = CardState.USED };
+        PropertyChangeCommand<CardState> used = new PropertyChangeCommand<CardState> { value2 = cardState, value1 = CardState.USED };
         used.OnApplyChange += setCardState;
         action.RunCommand(used);
         action.Execute();

@@ -75,7 +75,4 @@ public class CardDataCacheManager
     }
 
     #endregion
-
-    // The name the intro uses for Initialise.
-    public static void Initialize() { Initialise(); }
 }

@@ -29,15 +29,15 @@ public class CardSoundController : MonoBehaviour
 				// unselect.
 				if (GameController.Instance.SelectedCard == card) {
 						if (card.viewObj != null && card.viewObj == base.gameObject) {
-								SoundManager.Instance.PlaySoundClip (new global::Audio.Sound (this.selectSound));
+								SoundManager.instance.Play (new global::Audio.Sound (this.selectSound));
 						}
 				} else if (card.viewObj != null && card.viewObj == base.gameObject) {
-						SoundManager.Instance.PlaySoundClip (new global::Audio.Sound (this.unSelectSound));
+						SoundManager.instance.Play (new global::Audio.Sound (this.unSelectSound));
 				}
 		}
 
 		public void SwitchCardsSound ()
 		{
-				SoundManager.Instance.PlaySoundClip (new global::Audio.Sound (this.cardSwapSound));
+				SoundManager.instance.Play (new global::Audio.Sound (this.cardSwapSound));
 		}
 }

@@ -55,10 +55,10 @@ public class CardSwappedController : MonoBehaviour {
 		if (!UseSpecialInfo) {
 			TeamConfig teamConfig = TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
 
-			cardTexture.material.mainTexture = ResourcesHelper.GetResource(teamConfig.LargeIcon, typeof(Texture)) as Texture;
+			cardTexture.material.mainTexture = ResourcesHelper.Load(teamConfig.LargeIcon, typeof(Texture)) as Texture;
 		}
 		else {
-			cardTexture.material.mainTexture = ResourcesHelper.GetResource(PathTexture, typeof(Texture)) as Texture;
+			cardTexture.material.mainTexture = ResourcesHelper.Load(PathTexture, typeof(Texture)) as Texture;
 
 			label.GetComponent<UILocalize>().key = DescriptionKey;
 

@@ -133,7 +133,7 @@ public partial class ChallengeForm : MonoBehaviour
 	}
 	
 	public void RequestFriendsList(string headerText) {
-		NetworkController.Instance.FetchFriendLists(headerText);
+		NetworkController.Instance.UpdateFriendsList(headerText);
 	}
 
 	/* Do cleanup to avoid eventing fails*/
@@ -188,7 +188,7 @@ public partial class ChallengeForm : MonoBehaviour
 		// still the friend who was shown when the question was asked.
 		PopupStack.Instance.OnClose();
 		// remove friend from DB
-		NetworkController.Instance.RemoveFriend(selectedFriend.Id);
+		NetworkController.Instance.DeleteFriend(selectedFriend.Id);
 	}
 	
 	public void SM_Unfriend() {
@@ -293,7 +293,7 @@ public partial class ChallengeForm : MonoBehaviour
 		}
 		this.guiController.challengedUser = null;
 		this.guiController.addToFriends = true;
-		ResourcesHelper.UnloadUnusedAssets();
+		ResourcesHelper.UnloadUnused();
 	}
 	
     public void SM_CreateGame() {
@@ -377,26 +377,26 @@ public partial class ChallengeForm : MonoBehaviour
 #endregion
 	// needed because of gui binding
 	void SM_OnFacebook() {
-		NetworkController.Instance.FBManualLogin();
+		NetworkController.Instance.FacebookLogin();
 	}
 	
 	void SM_SendEmail() {
-		GameSettings.Instance.ShareEmailTemplate();
+		GameSettings.instance.SendInviteEmail();
 	}
 
 	void SM_AddToFriend() {
 		this.slidingPopup.SM_HidePopup();
-		NetworkController.Instance.SendFriendRequest(selectedFriend);
+		NetworkController.Instance.OnAddToFriends(selectedFriend);
 	}
 	
 	void SM_AcceptFriend() {
 		this.slidingPopup.SM_HidePopup();
-		NetworkController.Instance.AcceptFriendRequest(selectedFriend.Id);
+		NetworkController.Instance.OnAcceptFriend(selectedFriend.Id);
 	}
 	
 	void SM_DeclineFriend() {
 		this.slidingPopup.SM_HidePopup();
-		NetworkController.Instance.DeclineFriendRequest(selectedFriend.Id);
+		NetworkController.Instance.OnDontAcceptFriend(selectedFriend.Id);
 	}
 	
 	void OnCloseFriendBanner() {

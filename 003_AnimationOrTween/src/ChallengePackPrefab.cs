@@ -59,7 +59,7 @@ public class ChallengePackPrefab : MonoBehaviour {
 		completedLabel.text = string.Format(Localization.Localize("const_Passed"),challengesLength,currentPackLength);
 		if (challengesLength == currentPackLength)
 		{
-			completedLabel.color = GameSettings.Instance.colorGreenChallenge;
+			completedLabel.color = GameSettings.instance.colorGreenChallenge;
 		}
 		iconTexture.shader = normalShader;
 		// Completed or available packs turn clickable again; FillNotAvailableLabel does the

@@ -254,7 +254,7 @@ public class ChallengesConfigCacheManager
     {
         if (!passedChallenges.ContainsKey(challengeId.ToString()))
         {
-            GameSettings.Instance.TrackLevelStarted(Localization.Get(GetChallengeByUID(challengeId).name), FindPackIndexByChallengeUID(challengeId));
+            GameSettings.instance.TrackLevelStarted(Localization.Get(GetChallengeByUID(challengeId).name), FindPackIndexByChallengeUID(challengeId));
         }
 
         ChallengePack pack = FindPackByChallengeUID(challengeId);
@@ -298,7 +298,7 @@ public class ChallengesConfigCacheManager
         }
 
         int packUnlockedChallenges = GetUnlockedChallengesCountByPackUID(pack.uid);
-        if (challengeId == 100 && stars == 3 && !UserController.Instance.trackEvent("succes.tutorials"))
+        if (challengeId == 100 && stars == 3 && !UserController.Instance.HasAchievment("succes.tutorials"))
         {
             AchievementsController.Instance.succesTutorials = 1;
             SendEvents();
@@ -320,9 +320,9 @@ public class ChallengesConfigCacheManager
 
     public void SendEvents()
     {
-        Request request = NetworkController.Instance.GetBaseRequest();
-        request.AddData("playerCounters", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
-        NetworkController.Instance.PostRequest(request);
+        Request request = NetworkController.Instance.CreateRequest();
+        request.SetField("playerCounters", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
+        NetworkController.Instance.UpdateAchievments(request);
     }
 
     /// <summary>

@@ -126,7 +126,7 @@ public partial class ChallengesForm : MonoBehaviour {
     public void OnShowSubChallenges(ChallengePack challengePack)
     {
         currentChallengePack = challengePack;
-        if (guiController.viewPath.Peek().viewType != ViewType.SubChallenges)
+        if (guiController.viewPath.Peek().type != ViewType.SubChallenges)
         {
             guiController.SM_ShowSubChallengesForm();
         }
@@ -141,7 +141,7 @@ public partial class ChallengesForm : MonoBehaviour {
         int i = 0;
         foreach (var back in backgrounds)
         {
-            back.mainTexture = (Texture2D)ResourcesHelper.GetPreloadedResource(currentChallengePack.IconName + i.ToString(), typeof(Texture2D));
+            back.mainTexture = (Texture2D)ResourcesHelper.Load(currentChallengePack.IconName + i.ToString(), typeof(Texture2D));
             i++;
         }
     }
@@ -204,7 +204,7 @@ public partial class ChallengesForm : MonoBehaviour {
                     if (PlayerPrefsExt.GetInt("ReachBlocker", 0) == 0)
                     {
                         // The pack uid is reported with 10000 subtracted.
-                        KontagentEventTracker.instance.FireCustomEvent("MissionBlocker", new object[] { "01_A_ReachBlocker", (currentChallengePack.uid - 10000).ToString() });
+                        KontagentEventTracker.Instance.SendEvent("MissionBlocker", new object[] { "01_A_ReachBlocker", (currentChallengePack.uid - 10000).ToString() });
                     }
                     PlayerPrefsExt.SetInt("ReachBlocker", 1);
                 }
@@ -303,7 +303,7 @@ public partial class ChallengesForm : MonoBehaviour {
 
                 currentGOPopup.GetComponent<TeacherChallenges>().ChangeTeacherChallenges(challenge);
                 currentGOPopup.GetComponent<Popup>().onCancel = CloseTeacherChallenge;
-                PopupStack.Instance.Push(currentGOPopup);
+                PopupStack.Instance.OpenPopup(currentGOPopup);
 
                 teacherButtonsPopupInstance = (GameObject)Instantiate(teacherButtons);
                 // The button panel copies the popup's depth so its buttons draw on the same layer
@@ -317,7 +317,7 @@ public partial class ChallengesForm : MonoBehaviour {
                 EventDelegate.Add(teacherButtonsPopupInstance.transform.Find("Right/ButtonNext").GetComponent<UIEventTrigger>().onClick, () =>
                 {
                     Messenger.Broadcast<Challenge>("EnterChallenge", challenge);
-                    PopupStack.Instance.Pop();
+                    PopupStack.Instance.OnClose();
                 }, true);
 
                 // The map's own back and next controls are hidden while the mentor popup is open;
@@ -335,7 +335,7 @@ public partial class ChallengesForm : MonoBehaviour {
 
         currentGOPopup.GetComponent<MissionBlockerController>().SetSettings(challenge);
         currentGOPopup.GetComponent<Popup>().onCancel = CloseTeacherChallenge;
-        PopupStack.Instance.Push(currentGOPopup);
+        PopupStack.Instance.OpenPopup(currentGOPopup);
 
         buttonNextMission.SetActive(false);
         NextMissionLable.transform.parent.gameObject.SetActive(false);
@@ -343,7 +343,7 @@ public partial class ChallengesForm : MonoBehaviour {
 
     private void CloseTeacherChallenge()
     {
-        PopupStack.Instance.Pop();
+        PopupStack.Instance.OnClose();
 
         // The button panel was created apart from the popup, so it must be destroyed here as well,
         // not just popped.
@@ -365,14 +365,14 @@ public partial class ChallengesForm : MonoBehaviour {
             var teacher = ((GameObject)Instantiate(teacherChallengeRewardOnline)).GetComponent<MissionMapMentorPopup>();
 
             teacher.SetMentorPhoto(currentChallengePack.mentorTexture);
-            PopupStack.Instance.Push(teacher.gameObject);
+            PopupStack.Instance.OpenPopup(teacher.gameObject);
         }
         else
         {
             var teacher = ((GameObject)Instantiate(teacherChallengeRewardOffline)).GetComponent<MissionMapMentorPopup>();
 
             teacher.SetMentorPhoto(currentChallengePack.mentorTexture);
-            PopupStack.Instance.Push(teacher.gameObject);
+            PopupStack.Instance.OpenPopup(teacher.gameObject);
         }
     }
 
@@ -393,9 +393,9 @@ public partial class ChallengesForm : MonoBehaviour {
 
                 teacher.SetMentorPhoto(currentChallengePack.mentorTexture);
 
-                PopupStack.Instance.Push(teacher.gameObject);
+                PopupStack.Instance.OpenPopup(teacher.gameObject);
 
-                KontagentEventTracker.instance.FireCustomEvent("InitialUX", new object[] { "03_B_ShowChoice" });
+                KontagentEventTracker.Instance.SendEvent("InitialUX", new object[] { "03_B_ShowChoice" });
 
                 tutorialComplitedPopupShowed = true;
                 PlayerPrefsExt.SetInt("TutorialComplited", 1);
@@ -505,14 +505,14 @@ public partial class ChallengesForm : MonoBehaviour {
             GameObject teacher = (GameObject)Instantiate(teacherChallengeRewardComeback);
 
             teacher.GetComponent<MissionMapMentorPopup>().SetMentorPhoto(currentChallengePack.mentorTexture);
-            PopupStack.Instance.Push(teacher.gameObject);
+            PopupStack.Instance.OpenPopup(teacher.gameObject);
         }
         else if (tutorComplitedPopupIsShowed == false)
         {
             GameObject teacher = (GameObject)Instantiate(teacherChallengeRewardPreview);
 
             teacher.GetComponent<MissionMapMentorPopup>().SetMentorPhoto(currentChallengePack.mentorTexture);
-            PopupStack.Instance.Push(teacher.gameObject);
+            PopupStack.Instance.OpenPopup(teacher.gameObject);
         }
         else if (ChallengesConfigCacheManager.instance.HasFirstChallengesBeenCompleted(currentChallengePack.uid) == true
             && ChallengesConfigCacheManager.instance.HasSecondChallengesBeenCompleted(currentChallengePack.uid) == false)
@@ -537,7 +537,7 @@ public partial class ChallengesForm : MonoBehaviour {
         var teacher = ((GameObject)Instantiate(teacherChallengeRewardPreview)).GetComponent<MissionMapMentorPopup>();
 
         teacher.SetMentorPhoto(currentChallengePack.mentorTexture);
-        PopupStack.Instance.Push(teacher.gameObject);
+        PopupStack.Instance.OpenPopup(teacher.gameObject);
     }
 
     #region Mission complite

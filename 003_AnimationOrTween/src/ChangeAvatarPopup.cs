@@ -102,14 +102,14 @@ public class ChangeAvatarPopup : MonoBehaviour
 		NetworkController.IsProfileDirty = true;
 		
 		Messenger.Broadcast("UpdateMyAvatar");
-		NetworkController.Instance.UpdateProfile();
+		NetworkController.Instance.SyncProfile();
 
-		PopupStack.Instance.TryToClose();
+		PopupStack.Instance.OnClose();
 	}
 	
 	public void OnBuyAvatarsEvent()
 	{
-		PopupStack.Instance.TryToClose();
+		PopupStack.Instance.OnClose();
 		Messenger.Broadcast("ShowShopAvatars");
 	}
 }

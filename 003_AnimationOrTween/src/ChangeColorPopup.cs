@@ -88,8 +88,8 @@ public class ChangeColorPopup : MonoBehaviour
 		NetworkController.IsProfileDirty = true;
 
 		Messenger.Broadcast("UpdateMyAvatar");
-		NetworkController.Instance.UpdateProfile();
+		NetworkController.Instance.SyncProfile();
 
-		PopupStack.Instance.TryToClose();
+		PopupStack.Instance.OnClose();
 	}
 }

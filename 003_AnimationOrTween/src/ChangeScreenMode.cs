@@ -46,15 +46,15 @@ public class ChangeScreenMode : MonoBehaviour
     {
         // Polling catches fullscreen changes made outside OnClick, keeping the setting and the
         // button label in step.
-        if (Screen.fullScreen != GameSettings.Instance.fullscreen)
+        if (Screen.fullScreen != GameSettings.instance.fullscreen)
         {
-            GameSettings.Instance.fullscreen = Screen.fullScreen;
-            ChangeButtonText(GameSettings.Instance.fullscreen);
+            GameSettings.instance.fullscreen = Screen.fullScreen;
+            ChangeButtonText(GameSettings.instance.fullscreen);
         }
     }
 
     void OnClick()
     {
-		GameSettings.Instance.ChangeScreenMode(!Screen.fullScreen);
+		GameSettings.instance.ChangeScreenMode(!Screen.fullScreen);
     }
 }

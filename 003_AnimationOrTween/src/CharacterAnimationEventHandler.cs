@@ -63,7 +63,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
         if (SoundTime == effectName.time)
             return;
         SoundTime = effectName.time;
-        SoundManager.Instance.PlaySound(effectName.stringParameter);
+        SoundManager.instance.PlaySound(effectName.stringParameter);
     }
     #endregion
 

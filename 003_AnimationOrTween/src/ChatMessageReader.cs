@@ -76,7 +76,7 @@ public class ChatMessageReader : MonoBehaviour {
         // Polling is used only in online games that have no websocket. With a websocket, messages
         // arrive as pushes instead.
         if (GameController.IsOnlineGame() && !NetworkController.Instance.IsWSAvailable) {
-            InvokeRepeating("IM_PingServer", GameSettings.Instance.chatPingTimeWhenNotActivChatSec, GameSettings.Instance.chatPingTimeWhenNotActivChatSec);
+            InvokeRepeating("IM_PingServer", GameSettings.instance.chatPingTimeWhenNotActivChatSec, GameSettings.instance.chatPingTimeWhenNotActivChatSec);
         }
 
     }
@@ -119,7 +119,7 @@ public class ChatMessageReader : MonoBehaviour {
 
         if (GameController.IsOnlineGame() && !NetworkController.Instance.IsWSAvailable) {
             CancelInvoke("IM_PingServer");
-            InvokeRepeating("IM_PingServer", GameSettings.Instance.chatPingTimeWhenNotActivChatSec, GameSettings.Instance.chatPingTimeWhenNotActivChatSec);
+            InvokeRepeating("IM_PingServer", GameSettings.instance.chatPingTimeWhenNotActivChatSec, GameSettings.instance.chatPingTimeWhenNotActivChatSec);
         }
 	}
 
@@ -351,10 +351,10 @@ public class ChatMessageReader : MonoBehaviour {
         // while the chat is open.
         if (GameController.IsOnlineGame() && !NetworkController.Instance.IsWSAvailable) {
 			if (IsActiv) {
-                InvokeRepeating("IM_PingServer", GameSettings.Instance.chatPingTimeWhenActivChatSec, GameSettings.Instance.chatPingTimeWhenActivChatSec);
+                InvokeRepeating("IM_PingServer", GameSettings.instance.chatPingTimeWhenActivChatSec, GameSettings.instance.chatPingTimeWhenActivChatSec);
 			}
 			else {
-                InvokeRepeating("IM_PingServer", GameSettings.Instance.chatPingTimeWhenNotActivChatSec, GameSettings.Instance.chatPingTimeWhenNotActivChatSec);
+                InvokeRepeating("IM_PingServer", GameSettings.instance.chatPingTimeWhenNotActivChatSec, GameSettings.instance.chatPingTimeWhenNotActivChatSec);
 			}
 		}
 		isChatMessageSenderWorking = false;
@@ -435,16 +435,16 @@ public class ChatMessageReader : MonoBehaviour {
             CancelInvoke("IM_PingServer");
             countMessagesToRead = 0;
             Messenger.Invoke<int>("OnReadMessages", countMessagesToRead);
-            Request request = NetworkController.Instance.IndexMessage(); 
+            Request request = NetworkController.Instance.CreateAuthenticatedRequest(); 
             request.blockerMessage = message;
-            request.Push("time", time);
+            request.SetField("time", time);
             NetworkController.Instance.GenericRequest(request);
         }
     }
 
 	void IM_PingServer(){
         if (!ChatMessageSender.isSending && !isChatMessageSenderWorking) {
-			NetworkController.Instance.PingMessage();
+			NetworkController.Instance.GenericPing();
 		}
 	}
 

@@ -8,30 +8,5 @@ public class CompleatedDailyQuestsContainer
 {
 	public static readonly CompleatedDailyQuestsContainer Shared = new CompleatedDailyQuestsContainer();
 
-	public static CompleatedDailyQuestsContainer Instance
-	{
-		get { return Shared; }
-	}
-
-	public static CompleatedDailyQuestsContainer instance
-	{
-		get { return Shared; }
-	}
-
 	public List<DailyQuest> quests = new List<DailyQuest>();
-
-	public List<DailyQuest> completedQuests
-	{
-		get { return quests; }
-	}
-
-	public List<DailyQuest> CompletedDailyQuests
-	{
-		get { return quests; }
-	}
-
-	public List<DailyQuest> currentUserCompleatedQuests
-	{
-		get { return quests; }
-	}
 }

@@ -265,13 +265,13 @@ public class ConfirmPopup : Popup
 	
 	void ConfirmPopupTimeOut()
 	{
-		PopupStack.Instance.RemovePopup ();
+		PopupStack.Instance.OnClose ();
 		onTimeOut();
 	}
 	
 	void SM_OnYes ()
 	{
-		PopupStack.Instance.RemovePopup ();
+		PopupStack.Instance.OnClose ();
 		if (onChoice1 != null)
 			onChoice1();
 	}
@@ -285,7 +285,7 @@ public class ConfirmPopup : Popup
 		if (onChoice1 != null)
 			onChoice1();
 		
-		PopupStack.Instance.RemovePopup();
+		PopupStack.Instance.OnClose();
 	}
 	
 	/// <summary>
@@ -299,7 +299,7 @@ public class ConfirmPopup : Popup
 	
 	void SM_OnCancel ()
 	{
-		PopupStack.Instance.RemovePopup ();
+		PopupStack.Instance.OnClose ();
 		if (onCancel != null)
 			onCancel();
 	}
@@ -315,6 +315,6 @@ public class ConfirmPopup : Popup
 		if (onCancel != null)
 			onCancel();
 		
-		PopupStack.Instance.RemovePopup();
+		PopupStack.Instance.OnClose();
 	}
 }

@@ -15,7 +15,7 @@ public class ControllInfoPopup : MonoBehaviour
         // was shown before.
         if (!string.IsNullOrEmpty(data.ImageConfig) && imageTexture != null)
         {
-            imageTexture.mainTexture = ResourcesHelper.GetResources(data.ImageConfig) as Texture2D;
+            imageTexture.mainTexture = ResourcesHelper.Load(data.ImageConfig) as Texture2D;
             // Resizes the widget to the loaded texture's native size.
             imageTexture.MakePixelPerfect();
         }    

@@ -75,7 +75,7 @@ public class CraftCardPrefab : MonoBehaviour {
 
     public void PlayPickSound()
     {
-        Audio.SoundManager.Instance.PlaySound(new Audio.Sound(soundMovingCard));
+        Audio.SoundManager.instance.PlaySound(new Audio.Sound(soundMovingCard));
     }
 
     public void DoDrop(GameObject craftCard)

@@ -6,15 +6,6 @@ using UnityEngine;
 public partial class CraftCardsForm
 {
 	/// <summary>
-	/// A slot was emptied (a card went back to the list, or the crafted cards left the slots): the
-	/// craft button and hint follow the free slots again.
-	/// </summary>
-	void OnClearSlot()
-	{
-		CheckCraftingAvailible();
-	}
-
-	/// <summary>
 	/// A card (id cardId) went into a slot: the enough/not-enough cards picture is brought up to date.
 	/// </summary>
 	void SetButtons(string cardId)

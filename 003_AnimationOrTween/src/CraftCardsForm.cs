@@ -44,7 +44,7 @@ public partial class CraftCardsForm : MonoBehaviour
 	public void OnEnable()
 	{
         Messenger.AddListener<String>("OnCardToSlotAdded", OnCardDragedToSlot);
-        Messenger.AddListener("OnCardDrop", OnClearSlot);
+        Messenger.AddListener("OnCardDrop", CheckCraftingAvailible);
 		Messenger.AddListener<CraftResponse>("OnCardCrafted", SM_Crafted);
         Messenger.AddListener<CraftCardPrefab>("OnCraftCardSelected", SM_OnCraftCardSelected);
         Messenger.AddListener("OnSummary", SM_Summary);
@@ -74,7 +74,7 @@ public partial class CraftCardsForm : MonoBehaviour
 	public void OnDisable()
 	{
 		Messenger.RemoveListener<String>("OnCardToSlotAdded", OnCardDragedToSlot);
-        Messenger.RemoveListener("OnCardDrop", OnClearSlot);
+        Messenger.RemoveListener("OnCardDrop", CheckCraftingAvailible);
 		Messenger.RemoveListener<CraftResponse>("OnCardCrafted", SM_Crafted);
         Messenger.RemoveListener<CraftCardPrefab>("OnCraftCardSelected", SM_OnCraftCardSelected);
         Messenger.RemoveListener("OnSummary", SM_Summary);
@@ -227,7 +227,7 @@ public partial class CraftCardsForm : MonoBehaviour
         _extraCardInfoPopupInstance.GetComponent<Popup>().onCancel = OnCancel;
         _extraCardInfoPopup.Load(_craftedCardType);
         _extraCardInfoPopup.TurnOffTexture();
-        PopupStack.Instance.ShowPopup(_extraCardInfoPopupInstance,false,Vector3.zero);
+        PopupStack.Instance.OpenPopup(_extraCardInfoPopupInstance,false,Vector3.zero);
     }
 
     public void setCraftedCardTextureBG()
@@ -243,7 +243,7 @@ public partial class CraftCardsForm : MonoBehaviour
     {
         yield return new WaitForSeconds(0.2f);
         // The sound plays 0.2 s into the craft and the rays appear 0.9 s in.
-        SoundManager.Instance.PlayGUI(new Sound(craftSound));
+        SoundManager.instance.Play(new Sound(craftSound));
 
         yield return new WaitForSeconds(0.7f);
         _addCardsIcon = Instantiate(raysEffect) as UnityEngine.GameObject;
@@ -280,7 +280,7 @@ public partial class CraftCardsForm : MonoBehaviour
 		Destroy(blik);
         HideAllCardsInFormBanOn();
         // After the flash, the slots are emptied for the next craft.
-        OnClearSlot();
+        CheckCraftingAvailible();
         
         _withoutProccess = false;
 	}

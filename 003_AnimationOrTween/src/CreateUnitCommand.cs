@@ -20,7 +20,7 @@ public class CreateUnitCommand:GameCommand
 
     protected override void ExecuteInternal(Callback pOnComplete)
     {
-        instance = ResourcesHelper.LoadAndInstantiate(identifier);
+        instance = ResourcesHelper.LoadInst(identifier);
         var unit = instance.GetComponent<BaseUnit>();
         if (unit == null)
         {

@@ -43,7 +43,7 @@ public class CreditsConfig
     {
         // Reparses the localized credits file on every call and replaces the shared instance; a
         // missing file makes textAsset null and throws.
-        TextAsset textAsset = ResourcesHelper.GetResources(string.Format("Credits/{0}Credits", GameSettings.Instance.GetLocalizationName()), typeof(TextAsset)) as TextAsset;
+        TextAsset textAsset = ResourcesHelper.Load(string.Format("Credits/{0}Credits", GameSettings.instance.Language()), typeof(TextAsset)) as TextAsset;
         XmlSerializer serializer = new XmlSerializer(typeof(CreditsConfig), new XmlRootAttribute("Config"));
         using (TextReader reader = new StringReader(textAsset.text))
         {

@@ -48,7 +48,7 @@ public class CurrencyPacksConfig
             if (instance == null)
             {
                 instance = new CurrencyPacksConfig();
-                TextAsset textAsset = ResourcesHelper.GetResources("Store/CurrencyPacks", typeof(TextAsset)) as TextAsset;
+                TextAsset textAsset = ResourcesHelper.Load("Store/CurrencyPacks", typeof(TextAsset)) as TextAsset;
                 XmlSerializer serializer = new XmlSerializer(typeof(CurrencyPacksConfig), new XmlRootAttribute("Config"));
                 using (TextReader reader = new StringReader(textAsset.text))
                 {

@@ -59,7 +59,7 @@ public class DailyQuestsCompletedPopup : MonoBehaviour
             EventDelegate.Add(TweenAlpha.Begin(gameObject, 0.3f, 0f).onFinished, () =>
             {
                 Init(_quests[i]);
-                CompleatedDailyQuestsContainer.Instance.currentUserCompleatedQuests.Remove(_quests[i]);
+                CompleatedDailyQuestsContainer.Shared.quests.Remove(_quests[i]);
 
                 TweenAlpha.Begin(gameObject, 0.3f, 1f);
             }, true);

@@ -90,10 +90,6 @@ public partial class Deck
 	/// </summary>
 	public List<Card> Cards { get { return GetDrawableCards(); } }
 
-	public List<Card> GetHand() { return GetDrawableCards(); }
-
-	public List<Card> GetSlots() { return GetDrawableCards(); }
-
 	/// <summary>
 	/// The cards still in the deck (not in hand, not used).
 	/// </summary>
@@ -118,13 +114,6 @@ public partial class Deck
 	/// </summary>
 	public int cardsPerGame { get { return cards.FindAll(c => c.IsUsed && !c.IsExtra).Count; } }
 
-	/// <summary>
-	/// The cards that can still come into play.
-	/// </summary>
-	public List<Card> GetCards() { return GetAvailableCards(); }
-
-	public List<Card> GetRecruitCards() { return GetExtraBaseCards(); }
-
 	public int GetReinforcementCount() { return GetAvailableCards().Count; }
 
 	/// <summary>
@@ -133,11 +122,6 @@ public partial class Deck
 	public int GetCardRemainder(Card card) { return cards.FindAll(c => c.GetUID() == card.GetUID() && (c.IsInDeck || c.IsInSwap)).Count; }
 
 	public int GetSimpleCardsRemainder(Card card) { return cards.FindAll(c => c.GetUID() == card.GetUID() && (c.IsInDeck || c.IsInSwap) && !c.IsExtra).Count; }
-
-	/// <summary>
-	/// The reinforcements of this side; of the opponent only those the player may see.
-	/// </summary>
-	public List<Card> humu() { return GetAvailableCards(); }
 
 	public List<Card> opponentsHumu() { return GetAvailableCards().FindAll(c => c.IsVisibleForOpponent); }
 

@@ -130,11 +130,11 @@ public partial class Deck : MonoBehaviour
 		// On a setup draw, while the hand holds fewer units than handLimit, draws are restricted
 		// to unit cards. With handLimit 3 and one unit already in hand, the next two draws must be
 		// units.
-		bool challengeDrawInsurance = setupDraw && n < GameSettings.Instance.handLimit;
+		bool challengeDrawInsurance = setupDraw && n < GameSettings.instance.handLimit;
 
 		// Loops until the hand holds initialCardsInHand cards; it exits early only when the deck
 		// is empty and nothing sits in the swap area to recycle.
-		while(this.cards.FindAll(c=>c.IsInHand).Count < GameSettings.Instance.initialCardsInHand )
+		while(this.cards.FindAll(c=>c.IsInHand).Count < GameSettings.instance.initialCardsInHand )
 		{
 			Card drawnCard = DrawFromDeck(challengeDrawInsurance);
 
@@ -143,7 +143,7 @@ public partial class Deck : MonoBehaviour
 				// The unit count is bumped on every insured draw, even one that returns null, so
 				// the insurance always ends after at most handLimit minus the starting count
 				// draws.
-				challengeDrawInsurance = (++n) < GameSettings.Instance.handLimit;
+				challengeDrawInsurance = (++n) < GameSettings.instance.handLimit;
 
 				if(drawnCard==null)
 				{
@@ -406,7 +406,7 @@ public partial class Deck : MonoBehaviour
 
 	public static Deck CreateBaseDeck( int teamId )
 	{
-		Deck deck = CreateNewGameObject(ResourcesHelper.LoadTeamPrefab(teamId, "TeamUnit/Deck/Deck"));
+		Deck deck = CreateNewGameObject(ResourcesHelper.Load(teamId, "TeamUnit/Deck/Deck"));
 		if(deck != null)
 		{
 			deck.TeamId = teamId;

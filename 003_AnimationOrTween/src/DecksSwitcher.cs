@@ -30,7 +30,7 @@ public class DecksSwitcher : MonoBehaviour {
     }
 
     public void SetTeamConfig(TeamConfig config) {
-        cardsButton.GetComponentInChildren<UITexture>().mainTexture = (Texture2D)ResourcesHelper.LoadTexture(config.cardsButton, typeof(Texture2D));
+        cardsButton.GetComponentInChildren<UITexture>().mainTexture = (Texture2D)ResourcesHelper.Load(config.cardsButton, typeof(Texture2D));
     }
 
     /// <summary>

@@ -27,6 +27,6 @@ public class DisablePreProduction : MonoBehaviour
 	
 	public void SM_NotImplementedYet()
 	{
-		PopupStack.Instance.ShowPopup("Feature is not available yet");
+		PopupStack.Instance.OnShowMessage("Feature is not available yet");
 	}
 }

@@ -64,7 +64,7 @@ public class DragCard : MonoBehaviour {
     /// </summary>
     public void SM_DragCardSelected() {
         if (transform.parent != null && transform.parent.GetComponent<ExtraCardSlot>() != null) {
-            view.Return();
+            view.PlaySound();
             view.cardsInSlotsCount--;
             Destroy(gameObject);
         }

@@ -77,7 +77,7 @@ public class Effect
             }
             else
             {
-                instance = ResourcesHelper.LoadGameObject( owner.team, data.prefabPath );
+                instance = ResourcesHelper.Load( owner.team, data.prefabPath );
             }
 
             if ( instance != null )

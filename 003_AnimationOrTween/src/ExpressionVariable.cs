@@ -24,15 +24,6 @@ public class ExpressionVariable : JsonInterface
     {
     }
 
-    // The names the custom-variable actions use for the variable's name and its typed value.
-    public string varName { get { return name; } }
-    public string key { get { return name; } }
-
-    public object GetVariable()
-    {
-        return GetValue();
-    }
-
     /// <summary>
     /// Returns a boxed bool or int, or null when the text does not parse for the declared type or
     /// the type is unknown.

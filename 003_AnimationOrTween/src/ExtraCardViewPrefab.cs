@@ -28,7 +28,7 @@ public class ExtraCardViewPrefab : MonoBehaviour
 
     public void PlaySound()
     {
-        SoundManager.Instance.Play(new Sound(soundMovingCard));
+        SoundManager.instance.Play(new Sound(soundMovingCard));
     }
 
 
@@ -121,14 +121,6 @@ public class ExtraCardViewPrefab : MonoBehaviour
         cardsInSlotsCount--;
         copy.transform.parent = null;
         Destroy(copy);
-    }
-
-    /// <summary>
-    /// A copy is taken back out of its slot (the caller lowers the count): plays the card sound.
-    /// </summary>
-    public void Return()
-    {
-        PlaySound();
     }
 
     #region ??? I don't know how it works

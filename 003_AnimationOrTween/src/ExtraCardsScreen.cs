@@ -112,7 +112,7 @@ public class ExtraCardsScreen : MonoBehaviour
 
 	public void OnCancelingClick()
 	{
-		NetworkController.Instance.CheckBlitzGame ();
+		NetworkController.Instance.GetBlitz ();
 	}
 
 
@@ -170,7 +170,7 @@ public class ExtraCardsScreen : MonoBehaviour
             	// anything else reopens the blitz screen.
             	if (guiController.accepted != null && guiController.accepted.blitzTimers != null)
 				{
-					NetworkController.Instance.CheckBlitzGame (guiController.accepted);
+					NetworkController.Instance.PingBlitzGame (guiController.accepted);
 				}
 				else
 				{

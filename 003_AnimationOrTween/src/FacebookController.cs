@@ -94,8 +94,8 @@ public class FacebookController : MonoBehaviour {
 	// SP login result
 	public void SM_spLogin() {
 		IsAvailable = false;
-		PlayerPrefsExt.RemoveKey("facebook_id");
-		PlayerPrefsExt.RemoveKey("facebook_token");
+		PlayerPrefsExt.DeleteKey("facebook_id");
+		PlayerPrefsExt.DeleteKey("facebook_token");
 		PlayerPrefsExt.Save();
 
 		NetworkController.Instance.FacebookName = string.Empty;
@@ -122,7 +122,7 @@ public class FacebookController : MonoBehaviour {
 		NetworkController.Instance.FacebookFirst = (string)tmpPurchase["first_name"];
 		
 		// Reads the id and token that SM_fbLogin stored, so SM_fbLogin must run before this.
-		NetworkController.Instance.AuthenticateFB(
+		NetworkController.Instance.FacebookLoginUpstream(
 			PlayerPrefsExt.GetString("facebook_id"),
 			PlayerPrefsExt.GetString("facebook_token"),
 			json
@@ -137,12 +137,12 @@ public class FacebookController : MonoBehaviour {
 		if (!string.IsNullOrEmpty(fbUIDforMerge) && string.IsNullOrEmpty(fbUIDforCanvas)) { 
 			fbUIDforMerge = null;
 			fbUIDforCanvas = null;
-			PlayerPrefsExt.RemoveKey("facebook_merge");
+			PlayerPrefsExt.DeleteKey("facebook_merge");
 			FacebookAndroid.logout();
 		}
 		
-		PlayerPrefsExt.RemoveKey("facebook_id");
-		PlayerPrefsExt.RemoveKey("facebook_token");
+		PlayerPrefsExt.DeleteKey("facebook_id");
+		PlayerPrefsExt.DeleteKey("facebook_token");
 		PlayerPrefsExt.Save();
 	}
 	
@@ -215,17 +215,17 @@ public class FacebookController : MonoBehaviour {
 				PlayerPrefsExt.SetString("facebook_merge", fbuid);
 				
 				Dictionary<string, object> tmpDict = (Dictionary<string, object>)result;
-				NetworkController.Instance.doMergeFB( fbuid, FacebookAndroid.getAccessToken(), JsonExtensions.toJson(tmpDict) );
+				NetworkController.Instance.AuthorizeWithFacebook( fbuid, FacebookAndroid.getAccessToken(), JsonExtensions.toJson(tmpDict) );
 			} else if (fbUIDforCanvas == fbuid) {
 				// Merge
 				PlayerPrefsExt.SetString("facebook_id", fbUIDforCanvas);
-				PlayerPrefsExt.RemoveKey("facebook_merge");
+				PlayerPrefsExt.DeleteKey("facebook_merge");
 			} else {
 				/* if User is already logged into SSO, when logging into FB */
 				fbUIDforCanvas = null;
 				fbUIDforMerge = null;
-				PlayerPrefsExt.RemoveKey("facebook_id");
-				PlayerPrefsExt.RemoveKey("facebook_merge");
+				PlayerPrefsExt.DeleteKey("facebook_id");
+				PlayerPrefsExt.DeleteKey("facebook_merge");
 				
 				FacebookAndroid.logout();
 			}
@@ -242,11 +242,11 @@ public class FacebookController : MonoBehaviour {
 			// restore it, unless this was a manual logout.
 			fbUIDforCanvas = PlayerPrefsExt.GetString("facebook_id");
 			
-			PlayerPrefsExt.RemoveKey("facebook_id");
+			PlayerPrefsExt.DeleteKey("facebook_id");
 			if (NetworkController.IsManualLogout) {
 				fbUIDforCanvas = null;
 				fbUIDforMerge = null;
-				PlayerPrefsExt.RemoveKey("facebook_merge");
+				PlayerPrefsExt.DeleteKey("facebook_merge");
 				FacebookAndroid.logout();
 			}
 			PlayerPrefsExt.Save();
@@ -264,7 +264,7 @@ public class FacebookController : MonoBehaviour {
 				// With an expired plugin session the id is not written back until re-login
 				// happens.
 				if (!tmpBool) {
-					NetworkController.Instance.reLoginFBplugin();
+					NetworkController.Instance.FacebookLogin();
 				} else {
 					PlayerPrefsExt.SetString("facebook_id", fbUIDforCanvas);
 					PlayerPrefsExt.Save();
@@ -274,7 +274,7 @@ public class FacebookController : MonoBehaviour {
 				fbUIDforCanvas = fbUIDforMerge;
 				PlayerPrefsExt.SetString("facebook_id", fbUIDforCanvas);
 				fbUIDforMerge = null;
-				PlayerPrefsExt.RemoveKey("facebook_merge");
+				PlayerPrefsExt.DeleteKey("facebook_merge");
 				PlayerPrefsExt.Save();
 				Messenger.Broadcast("FacebookSSOsuccessful");
 			}
@@ -284,8 +284,8 @@ public class FacebookController : MonoBehaviour {
 	public void OnPluginFBLogout() {
         fbUIDforCanvas = null;
         fbUIDforMerge = null;
-		PlayerPrefsExt.RemoveKey("facebook_id");
-		PlayerPrefsExt.RemoveKey("facebook_merge");
+		PlayerPrefsExt.DeleteKey("facebook_id");
+		PlayerPrefsExt.DeleteKey("facebook_merge");
 		FacebookAndroid.logout();
 		PlayerPrefsExt.Save();
 	}
@@ -295,7 +295,7 @@ public class FacebookController : MonoBehaviour {
         // Only a non-empty reply whose length is not 4 shows the popup.
         if( !string.IsNullOrEmpty(json) && json.Length != 4 )
         {
-            PopupStack.Instance.AddPopup( "const_FbInviteHasBeenSent" );
+            PopupStack.Instance.OnShowMessage( "const_FbInviteHasBeenSent" );
         }
     }
 }

@@ -30,7 +30,7 @@ public class FacebookFriendPrefab : MonoBehaviour
 		// The popup only shows for a dialog this item opened and whose url contains a request.
 		if (url.Contains("request=") && canShowPopup)
 		{
-			PopupStack.Instance.ShowPopup("const_FbInviteHasBeenSent");
+			PopupStack.Instance.OnShowMessage("const_FbInviteHasBeenSent");
 		}
 		// The flag is reset on every completion or failure, so a later dialog does not show the
 		// popup again.

@@ -27,7 +27,7 @@ public class FirstOnlineMatchPopup : MonoBehaviour
     public void OnShowBlitzEvent()
     {
         // Closes this popup through the stack before the blitz screen opens.
-        PopupStack.Instance.RemovePopup();
+        PopupStack.Instance.OnClose();
 
         GUIController.Instance.SM_ShowBlitz();
     }

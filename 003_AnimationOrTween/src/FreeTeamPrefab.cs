@@ -17,7 +17,7 @@ public class FreeTeamPrefab : MonoBehaviour
 	public void InitTeam(TeamConfig teamConfig)
 	{
 		team = teamConfig;
-		gameObject.GetComponentInChildren<UITexture>().mainTexture = ResourcesHelper.GetObject(teamConfig.Icon, typeof(Texture2D)) as Texture2D;
+		gameObject.GetComponentInChildren<UITexture>().mainTexture = ResourcesHelper.Load(teamConfig.Icon, typeof(Texture2D)) as Texture2D;
 		InitLocalizedTexts();
 	}
 	

@@ -218,7 +218,7 @@ public class GUIController : MonoBehaviour
     {
         if (viewPath.Count > 0)
         {
-            if (viewPath.Peek().viewType == ViewType.Splash)
+            if (viewPath.Peek().type == ViewType.Splash)
             {
                 ReInputSplash();
             }
@@ -227,7 +227,7 @@ public class GUIController : MonoBehaviour
                 // Back from SubChallenges resets the history to Splash, MissionPacks,
                 // SubChallenges, so the back pass below lands on MissionPacks whatever path led
                 // there.
-                if (viewPath.Peek().viewType == ViewType.SubChallenges)
+                if (viewPath.Peek().type == ViewType.SubChallenges)
                 {
                     ReInputSplash();
                     viewPath.Push(new View(ViewType.MissionPacks, true));
@@ -236,7 +236,7 @@ public class GUIController : MonoBehaviour
                 ChangeViewBack();
                 // Peek after the back move: landing on ExtraCards steps the hot-seat user counter
                 // down by one.
-                if (viewPath.Peek().viewType == ViewType.ExtraCards)
+                if (viewPath.Peek().type == ViewType.ExtraCards)
                 {
                     HotSeatController.Instance.currentHotSeatUserCounter--;
                 }
@@ -283,7 +283,7 @@ public class GUIController : MonoBehaviour
     {
         if (NetworkController.IsAuthenticated && NetworkController.IsProfileDirty)
         {
-            NetworkController.Instance.SendUserUpdate();
+            NetworkController.Instance.SyncProfile();
         }
     }
 
@@ -350,8 +350,8 @@ public class GUIController : MonoBehaviour
                 GameObject fellInPopup = (GameObject)Instantiate(firstLaunchPopup);
                 fellInPopup.GetComponent<FirstLaunchPopup>().guiController = this;
                 HideGuiObjects();
-                PopupStack.Instance.ShowPopUp(fellInPopup);
-                KontagentEventTracker.Instance.sendEventMessage("InitialUX", new object[] { "01_1stAppLaunch" });
+                PopupStack.Instance.OpenPopup(fellInPopup);
+                KontagentEventTracker.Instance.SendEvent("InitialUX", new object[] { "01_1stAppLaunch" });
             }
         }
     }
@@ -382,7 +382,7 @@ public class GUIController : MonoBehaviour
         if (newVersionAvailablePopupObj == null)
         {
             newVersionAvailablePopupObj = (GameObject)Instantiate(newVersionAvailablePopup);
-            PopupStack.Instance.ShowPopUp(newVersionAvailablePopupObj);
+            PopupStack.Instance.OpenPopup(newVersionAvailablePopupObj);
         }
     }
 
@@ -428,7 +428,7 @@ public class GUIController : MonoBehaviour
                 bool contains = false;
                 foreach (View view in viewPath)
                 {
-                    if (view.viewType == forceReturnPoint)
+                    if (view.type == forceReturnPoint)
                     {
                         contains = true;
                     }
@@ -476,9 +476,9 @@ public class GUIController : MonoBehaviour
 
             // Deactivates and pops every view above the start view without fades. If the start
             // view is absent the history empties and is rebuilt as Splash only.
-            while (viewPath.Count != 0 && viewPath.Peek().viewType != startView)
+            while (viewPath.Count != 0 && viewPath.Peek().type != startView)
             {
-                GetView(viewPath.Pop().viewType).SetActive(false);
+                GetView(viewPath.Pop().type).SetActive(false);
             }
 
             if (viewPath.Count == 0)
@@ -487,20 +487,20 @@ public class GUIController : MonoBehaviour
             }
             else
             {
-                GetView(viewPath.Peek().viewType).SetActive(true);
+                GetView(viewPath.Peek().type).SetActive(true);
             }
 
             if (startView == ViewType.Blitz)
             {
-                NetworkController.Instance.SendBlitzIndex();
+                NetworkController.Instance.GetBlitz();
             }
             // SubChallenges and Lobby are only switched to with ChangeView when the trim did not
             // leave them on top; other start views rely on the trim loop alone.
-            if (startView == ViewType.SubChallenges && viewPath.Peek().viewType != startView)
+            if (startView == ViewType.SubChallenges && viewPath.Peek().type != startView)
             {
                 ChangeView(startView, false);
             }
-            if (startView == ViewType.Lobby && viewPath.Peek().viewType != startView)
+            if (startView == ViewType.Lobby && viewPath.Peek().type != startView)
             {
                 ChangeView(startView, false);
             }
@@ -645,7 +645,7 @@ public class GUIController : MonoBehaviour
     {
         DebugUtils.Log(Message);
 
-        PopupStack.Instance.ShowAlertPopup(Message);
+        PopupStack.Instance.OnShowMessage(Message);
     }
 
     GameObject GetView(ViewType viewType)
@@ -854,7 +854,7 @@ public class GUIController : MonoBehaviour
         // pop and hide the current screen
         if (viewPath.Count > 0)
         {
-            ViewType type = viewPath.Peek().viewType;
+            ViewType type = viewPath.Peek().type;
 
             // Asking for the view already on top does nothing and returns it, so no fade out and
             // in of the same screen.
@@ -866,7 +866,7 @@ public class GUIController : MonoBehaviour
             // remove the views from the stack if it is in it...
             if (StackContains(viewType))
             {
-                while (viewPath.Peek().viewType != viewType)
+                while (viewPath.Peek().type != viewType)
                 {
                     viewPath.Pop();
                 }
@@ -878,7 +878,7 @@ public class GUIController : MonoBehaviour
             // so back from there never returns into a finished team setup. Peek throws if this
             // empties the stack.
             while ((viewType == ViewType.Blitz || viewType == ViewType.Lobby) && 
-                   (viewPath.Peek().viewType == ViewType.Setup || viewPath.Peek().viewType == ViewType.ExtraCards))
+                   (viewPath.Peek().type == ViewType.Setup || viewPath.Peek().type == ViewType.ExtraCards))
             {
                 viewPath.Pop();
             }
@@ -898,15 +898,15 @@ public class GUIController : MonoBehaviour
         //push and show the new screen
         viewPath.Push(new View(viewType, isMain));
 
-        _ShowView(viewPath.Peek().viewType);
-        return GetView(viewPath.Peek().viewType);
+        _ShowView(viewPath.Peek().type);
+        return GetView(viewPath.Peek().type);
     }
 
     bool StackContains(ViewType viewType)
     {
         foreach (View view in viewPath)
         {
-            if (view.viewType == viewType)
+            if (view.type == viewType)
             {
                 return true;
             }
@@ -930,7 +930,7 @@ public class GUIController : MonoBehaviour
         // sub-level with a different type is where back lands. Example: a stack of Splash(main),
         // Lobby(main), Challenge(sub) with Challenge current stops on Lobby.
         while (Convert.ToInt32(viewPath.Peek().isBanner) < Convert.ToInt32(current.isBanner) ||
-            viewPath.Peek().viewType == current.viewType)
+            viewPath.Peek().type == current.type)
         {
             temp.Push(viewPath.Pop());
         }
@@ -938,7 +938,7 @@ public class GUIController : MonoBehaviour
         // Only peeks at the landing entry; the parked entries are pushed back unchanged, so the
         // Blitz branch leaves the history as it was and asks the server for the Blitz index
         // instead of fading.
-        if (viewPath.Peek().viewType == ViewType.Blitz) 
+        if (viewPath.Peek().type == ViewType.Blitz) 
         {
             // back to blitz fragment
             while (temp.Count != 0)
@@ -955,19 +955,19 @@ public class GUIController : MonoBehaviour
             }
             // The stack is restored first, so this pops and fades out the view that was on screen;
             // the loop below then drops the remaining entries of the same level without a fade.
-            _HideView(viewPath.Pop().viewType);
+            _HideView(viewPath.Pop().type);
             // Relies on a lower-level or different-type entry sitting below; if every entry
             // matched, Peek on the emptied stack would throw.
             while (Convert.ToInt32(viewPath.Peek().isBanner) < Convert.ToInt32(current.isBanner) ||
-                viewPath.Peek().viewType == current.viewType)
+                viewPath.Peek().type == current.type)
             {
-                GetView(viewPath.Pop().viewType).SetActive(false);
+                GetView(viewPath.Pop().type).SetActive(false);
             }
 
-            _ShowView(viewPath.Peek().viewType);
+            _ShowView(viewPath.Peek().type);
         }
 
-        return GetView(viewPath.Peek().viewType);
+        return GetView(viewPath.Peek().type);
     }
 
     public void ShowSplash()
@@ -1025,7 +1025,7 @@ public class GUIController : MonoBehaviour
         {
             ShopController.Instance.RequestPing();
             ChangeView(ViewType.PowerCards, true);
-            KontagentEventTracker.Instance.sendEventMessage("ViewPowerCards", new object[] { Platform.name });
+            KontagentEventTracker.Instance.SendEvent("ViewPowerCards", new object[] { Platform.name });
             UpdateUserData();
         }
     }
@@ -1042,9 +1042,9 @@ public class GUIController : MonoBehaviour
 
     void SM_Logout()
     {
-        NetworkController.Instance.Logout();
+        NetworkController.Instance.LogOut();
 
-        if (viewPath.Peek().viewType != ViewType.Splash)
+        if (viewPath.Peek().type != ViewType.Splash)
         {
             ShowSplash();
         }
@@ -1053,14 +1053,14 @@ public class GUIController : MonoBehaviour
     void MergeTrue()
     {
         Messenger.Broadcast("ClosePopup");
-        NetworkController.Instance.SendUserMerge(true);
+        NetworkController.Instance.MergeFacebookAccount(true);
         ShowSplash();
     }
 
     void MergeFalse()
     {
         Messenger.Broadcast("ClosePopup");
-        NetworkController.Instance.SendUserMerge(false);
+        NetworkController.Instance.MergeFacebookAccount(false);
         SM_OnBack();
     }
 
@@ -1108,7 +1108,7 @@ public class GUIController : MonoBehaviour
     {
         if (!ShowLoginForm())
         {
-            NetworkController.Instance.SendBlitzIndex();
+            NetworkController.Instance.GetBlitz();
         }
     }
 
@@ -1134,9 +1134,9 @@ public class GUIController : MonoBehaviour
         if (gr.gameState == 2)
         {
             // battle we're in is start now
-            if (viewPath.Count == 1 && viewPath.Peek().viewType == ViewType.Splash)
+            if (viewPath.Count == 1 && viewPath.Peek().type == ViewType.Splash)
             {
-                this._ShowView(viewPath.Peek().viewType);
+                this._ShowView(viewPath.Peek().type);
             }
 
             accepted = gr;
@@ -1149,8 +1149,8 @@ public class GUIController : MonoBehaviour
             var popup = popupBlitzConfirmation.GetComponent<ConfirmPopup>();
             popup.onCancel = () =>
             {
-                PopupStack.Instance.OnClosePopup();
-                NetworkController.Instance.CancelBlitzGame(gr);
+                PopupStack.Instance.OnClose();
+                NetworkController.Instance.CancelLobbyBlitzGame(gr);
             };
             popup.onChoice1 = () =>
             {
@@ -1165,7 +1165,7 @@ public class GUIController : MonoBehaviour
             popup.Lifetime = 0;
             popup.stopBubble = true;
 
-            PopupStack.Instance.ShowPopUp(popupBlitzConfirmation);
+            PopupStack.Instance.OpenPopup(popupBlitzConfirmation);
         }
         else if (gr.toPlayer.Id != 0 && gr.gameState != 1 && !SceneLoader.Instance.IsLoading)
         {
@@ -1179,7 +1179,7 @@ public class GUIController : MonoBehaviour
 
             if (BlitzRandomPopup != null)
             {
-                PopupStack.Instance.OnClosePopup();
+                PopupStack.Instance.OnClose();
             }
         }
         else if (SceneLoader.Instance.IsLoading)
@@ -1190,7 +1190,7 @@ public class GUIController : MonoBehaviour
 
     void OnChallengeBlitzUser()
     {
-        GameReference gr = BlitzMatchListener.Instance.GetFindedGREferense();
+        GameReference gr = BlitzMatchListener.Instance.GetGameReference();
 
         // No pending blitz reference found means nothing to accept, so Splash is shown and no
         // color or setup is sent.
@@ -1201,10 +1201,10 @@ public class GUIController : MonoBehaviour
         }
         else if (PopupStack.CurrentPopupType == PopupIdentifier.PopupType.ChallengeHasBeenMade) // blitz made by ourself
         {
-            PopupStack.Instance.OnClosePopup();
+            PopupStack.Instance.OnClose();
         }
         // Sent blitz color
-        NetworkController.Instance.SendQIGongColor(gr);
+        NetworkController.Instance.AcceptBlitzGame(gr);
 
         accepted = gr;
         challengedUser = gr.toPlayer;
@@ -1218,16 +1218,16 @@ public class GUIController : MonoBehaviour
         // Cleared after Setup is opened; assigning false only stores the flag, so this does not
         // reenter the setter path.
         acceptedBlitzMatch = false;
-        BlitzMatchListener.Instance.RemoveAllBlitzPings();
+        BlitzMatchListener.Instance.ClearGameReference();
     }
 
     public void SM_ShowProfile()
     {
         if (!ShowLoginForm())
         {
-            if (viewPath.Peek().viewType != ViewType.Profile)
+            if (viewPath.Peek().type != ViewType.Profile)
             {
-                NetworkController.Instance.SendFetch();
+                NetworkController.Instance.FetchGamesList();
                 ShopController.Instance.RequestPing();
                 ChangeView(ViewType.Profile, true);
                 UpdateUserData();
@@ -1338,10 +1338,10 @@ public class GUIController : MonoBehaviour
         // left as is on this path.
         if (currentTeamId == 0)
         {
-            PopupStack.Instance.ShowAlertPopup("Please choose your team");
+            PopupStack.Instance.OnShowMessage("Please choose your team");
             return;
         }
-        else if (NetworkController.Instance.SendTeamSetup(currentTeamId, extraCards, accepted, challengedUser, onlineGameMode, addToFriends, currentGameType, currentDeckType))
+        else if (NetworkController.Instance.MakeSetupCall(currentTeamId, extraCards, accepted, challengedUser, onlineGameMode, addToFriends, currentGameType, currentDeckType))
         {
         }
         else
@@ -1424,14 +1424,14 @@ public class GUIController : MonoBehaviour
 
                     blitzPopup.onChoice1 = () =>
                     {
-                        NetworkController.Instance.CancelBlitzGame(Game);
+                        NetworkController.Instance.CancelLobbyBlitzGame(Game);
                         ChangeView(ViewType.Blitz, true);
                         viewBlitz.GetComponent<BlitzForm>().SM_ShowTabNewGame();
                     };
                     blitzPopup.Lifetime = lifetime;
                     blitzPopup.stopBubble = true;
 
-                    PopupStack.Instance.ShowPopUp(popup);
+                    PopupStack.Instance.OpenPopup(popup);
                 }
                 else
                 {
@@ -1448,7 +1448,7 @@ public class GUIController : MonoBehaviour
 
                     rndPopup.Lifetime = lifetime;
                     rndPopup.stopBubble = true;
-                    PopupStack.Instance.ShowPopUp(popup);
+                    PopupStack.Instance.OpenPopup(popup);
                 }
                 else
                 {
@@ -1469,7 +1469,7 @@ public class GUIController : MonoBehaviour
 
             Callback callback = new Callback(OnGameQueued);
 
-            PopupStack.Instance.ShowPopUp(popup, callback, null, null);
+            PopupStack.Instance.OpenPopup(popup, callback, null, null);
         }
 
         ShopController.Instance.RequestPing();
@@ -1488,7 +1488,7 @@ public class GUIController : MonoBehaviour
     {
         //We need to close the queued game popup so as to not interfere with user switching back and fro, between screens.
 
-        PopupStack.Instance.OnClosePopup();
+        PopupStack.Instance.OnClose();
 
         SM_ShowLobby();
     }
@@ -1527,7 +1527,7 @@ public class GUIController : MonoBehaviour
         
         texture.MakePixelPerfect();
 
-        PopupStack.Instance.ShowPopUp(timer);
+        PopupStack.Instance.OpenPopup(timer);
 
         // The loading flag is set while the popup is shown so daily quests wait; the delays
         // stagger the view change, popup close and loaded broadcast.
@@ -1621,7 +1621,7 @@ public class GUIController : MonoBehaviour
             {
                 textureAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_1).color);
             }
-            PopupStack.Instance.ShowPopUp(popup, false, Vector3.zero);
+            PopupStack.Instance.OpenPopup(popup, false, Vector3.zero);
         }
         else if (Game.gameState == 1)
         {
@@ -1650,7 +1650,7 @@ public class GUIController : MonoBehaviour
                 textureAvatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).color);
             }
 
-            PopupStack.Instance.ShowPopUp(popup, false, Vector3.zero);
+            PopupStack.Instance.OpenPopup(popup, false, Vector3.zero);
         }
         else if (Game.gameState > 1 && Game.gameState < 7)
         {
@@ -1658,21 +1658,21 @@ public class GUIController : MonoBehaviour
         }
         else if (Game.gameState == 7)
         {
-            PopupStack.Instance.ShowAlertPopup("const_GameWasCanceled");
+            PopupStack.Instance.OnShowMessage("const_GameWasCanceled");
         }
         else if (Game.gameState == 8)
         {
-            PopupStack.Instance.ShowAlertPopup("const_GameWasDeclined");
+            PopupStack.Instance.OnShowMessage("const_GameWasDeclined");
         }
         else
         {            
-            PopupStack.Instance.ShowAlertPopup("const_OpponentNotFoundYet");
+            PopupStack.Instance.OnShowMessage("const_OpponentNotFoundYet");
         }
     }
 
     void SM_Wheel()
     {
-        NetworkController.Instance.SendWheelRequest();
+        NetworkController.Instance.GetWheelInfo();
     }
 
     void OnEnterWheel(WheelResponse response)
@@ -1700,7 +1700,7 @@ public class GUIController : MonoBehaviour
     void SM_ShowShopBank()
     {
         // Switches to the shop only when not already there.
-        if (viewPath.Peek().viewType != ViewType.Shop)
+        if (viewPath.Peek().type != ViewType.Shop)
         {
             SM_ShowShop(false);
         }
@@ -1708,14 +1708,14 @@ public class GUIController : MonoBehaviour
 
     public void SM_ShowShopCards()
     {
-        if (viewPath.Peek().viewType != ViewType.Shop)
+        if (viewPath.Peek().type != ViewType.Shop)
         {
             SM_ShowShop(true);
         }
 
         // The tab is chosen only if the shop is now on top; when login blocks the switch no tab
         // changes.
-        if (viewPath.Peek().viewType == ViewType.Shop)
+        if (viewPath.Peek().type == ViewType.Shop)
         {
             Messenger.Broadcast("OnShowTabCards");
 
@@ -1726,12 +1726,12 @@ public class GUIController : MonoBehaviour
 
     void SM_ShowShopAvatar()
     {
-        if (viewPath.Peek().viewType != ViewType.Shop)
+        if (viewPath.Peek().type != ViewType.Shop)
         {
             SM_ShowShop(true);
         }
 
-        if (viewPath.Peek().viewType == ViewType.Shop)
+        if (viewPath.Peek().type == ViewType.Shop)
         {
             Messenger.Broadcast("OnShowTabAvatar");
 
@@ -1742,12 +1742,12 @@ public class GUIController : MonoBehaviour
 
     void SM_ShowShopColor()
     {
-        if (viewPath.Peek().viewType != ViewType.Shop)
+        if (viewPath.Peek().type != ViewType.Shop)
         {
             SM_ShowShop(true);
         }
 
-        if (viewPath.Peek().viewType == ViewType.Shop)
+        if (viewPath.Peek().type == ViewType.Shop)
         {
             Messenger.Broadcast("OnShowTabColor");
 
@@ -1778,14 +1778,14 @@ public class GUIController : MonoBehaviour
 
     public void SM_OpenHelpPage()
     {
-        GameSettings.instance.OpenHelpPage();
+        GameSettings.instance.OpenGuidePage();
     }
 
     public void ShowExtraCardInfoPopup(string sku)
     {
         var popup = (GameObject)Instantiate(extraCardInfoPopup);
         popup.GetComponentInChildren<NewExtraCardDescriptionPopup>().Load(sku);
-        PopupStack.Instance.ShowPopUp(popup, false, Vector3.zero);
+        PopupStack.Instance.OpenPopup(popup, false, Vector3.zero);
     }
 
     public void SM_OnInvite()
@@ -1823,13 +1823,13 @@ public class GUIController : MonoBehaviour
         }
         label.text = textLabel + textFollow + string.Format(textEnd, countCrystals);
 
-        PopupStack.Instance.ShowPopUp(popup, false, Vector3.zero);
+        PopupStack.Instance.OpenPopup(popup, false, Vector3.zero);
     }
 
     public void OnShowPlayerProfile(PreferencesResponse pr)
     {
         var popup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/PlayerProfilePopup", typeof(GameObject)) as GameObject);
-        PopupStack.Instance.ShowPopUp(popup);
+        PopupStack.Instance.OpenPopup(popup);
         popup.GetComponentInChildren<PlayerProfileInfo>().InitData(pr);
     }
     
@@ -1848,12 +1848,12 @@ public class GUIController : MonoBehaviour
     void TryAgainBlitz(PreferencesResponse user)
     {
         challengedUser = user;
-        NetworkController.Instance.SendTeamSetup(currentTeamId, new List<Card>(), accepted, challengedUser, onlineGameMode, addToFriends, currentGameType, currentDeckType, false);
+        NetworkController.Instance.MakeSetupCall(currentTeamId, new List<Card>(), accepted, challengedUser, onlineGameMode, addToFriends, currentGameType, currentDeckType, false);
     }
 
     void TryAgainRandomBlitz()
     {
-        NetworkController.Instance.SendTeamSetup(currentTeamId, new List<Card>(), accepted, challengedUser, onlineGameMode, addToFriends, currentGameType, currentDeckType, true);
+        NetworkController.Instance.MakeSetupCall(currentTeamId, new List<Card>(), accepted, challengedUser, onlineGameMode, addToFriends, currentGameType, currentDeckType, true);
     }
 
     /// <summary>
@@ -1880,11 +1880,11 @@ public class GUIController : MonoBehaviour
             // Show the login screen...
             if (FacebookController.IsAvailable)
             {
-                PopupStack.Instance.ShowAlertPopup("error_FbNotLoggedIn");
+                PopupStack.Instance.OnShowMessage("error_FbNotLoggedIn");
             }
             else if (KongregateController.IsAvailable)
             {
-                PopupStack.Instance.ShowAlertPopup("error_KongregateNotLoggedIn");
+                PopupStack.Instance.OnShowMessage("error_KongregateNotLoggedIn");
             }
             else
             {
@@ -1915,12 +1915,12 @@ public class GUIController : MonoBehaviour
         var popup = popupBlitzConfinue.GetComponent<ConfirmPopup>();
         popup.onChoice1 = () =>
         {
-            PopupStack.Instance.OnClosePopup();
+            PopupStack.Instance.OnClose();
             GUIController.IsBlitzPopupShowed = false;
             SceneLoader.LoadOnlineGame(gr);
         };
 
-        PopupStack.Instance.ShowPopUp(popupBlitzConfinue);
+        PopupStack.Instance.OpenPopup(popupBlitzConfinue);
         IsBlitzPopupShowed = true;
     }
 
@@ -1929,7 +1929,7 @@ public class GUIController : MonoBehaviour
     {
         // Only shown on Splash for a 200 response, and skipped in blitz hint mode when the user
         // deck setting is below 1.
-        if (GetCurrentView().viewType != ViewType.Splash || 
+        if (GetCurrentView().type != ViewType.Splash || 
             response.code != 200 || 
             (PlayerPrefsExt.GetInt("blitz_hint_mode") > 0 && PlayerPrefsExt.GetInt("userDeck", 1) < 1))
         {
@@ -2046,7 +2046,7 @@ public class GUIController : MonoBehaviour
 
     private void OnShowCompleatedDailyQuestsPopup()
     {
-        if ((CompleatedDailyQuestsContainer.instance.CompletedDailyQuests.Count == 0) || SceneLoader.Instance.IsLoading)
+        if ((CompleatedDailyQuestsContainer.Shared.quests.Count == 0) || SceneLoader.Instance.IsLoading)
         {
             return;
         }
@@ -2054,13 +2054,13 @@ public class GUIController : MonoBehaviour
         // An open completed-quests popup is refreshed in place rather than duplicated.
         if (dailyQuestsCompleatedPopupObj != null && dailyQuestsCompleatedPopupObj.activeInHierarchy)
         {
-            ((DailyQuestsCompletedPopup)dailyQuestsCompleatedPopupObj.GetComponent(typeof(DailyQuestsCompletedPopup))).Init(CompleatedDailyQuestsContainer.instance.CompletedDailyQuests);
+            ((DailyQuestsCompletedPopup)dailyQuestsCompleatedPopupObj.GetComponent(typeof(DailyQuestsCompletedPopup))).Init(CompleatedDailyQuestsContainer.Shared.quests);
         }
         else
         {
             dailyQuestsCompleatedPopupObj = (GameObject)Instantiate(this.dailyQuestsCompleatedPopup);
             dailyQuestsCompleatedPopupObj.transform.parent = this.gameObject.transform;
-            ((DailyQuestsCompletedPopup)dailyQuestsCompleatedPopupObj.GetComponent(typeof(DailyQuestsCompletedPopup))).Init(CompleatedDailyQuestsContainer.instance.CompletedDailyQuests);
+            ((DailyQuestsCompletedPopup)dailyQuestsCompleatedPopupObj.GetComponent(typeof(DailyQuestsCompletedPopup))).Init(CompleatedDailyQuestsContainer.Shared.quests);
         }
     }
 

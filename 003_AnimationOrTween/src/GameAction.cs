@@ -130,14 +130,6 @@ public abstract class GameAction
         }
     }
 
-    /// <summary>
-    /// Runs a received (replayed) action the same way as a local one.
-    /// </summary>
-    public void DoAction()
-    {
-        Execute();
-    }
-
     private IEnumerator WaitForFinish()
     {
         while (isStarted)
@@ -151,16 +143,6 @@ public abstract class GameAction
     {
         ActionFinished();
         executing = false;
-    }
-
-    public GameActionData GetGameActionData()
-    {
-        return GetActionData();
-    }
-
-    public void SetupWithGameActionData(GameActionData actionData)
-    {
-        SetupActionFromData(actionData);
     }
 
     public static void ResetSomeStaticsVariablesOnGameReset()

@@ -56,20 +56,6 @@ public partial class GameController
 		return !IsOnlineGame();
 	}
 
-	/// <summary>
-	/// An online game of the local player (there is no spectating).
-	/// </summary>
-	public static bool IsOwnGame() {
-		return IsOnlineGame();
-	}
-
-	/// <summary>
-	/// Turns go to the game's server (online games); local games submit at once.
-	/// </summary>
-	public static bool UseServerTurnSubmission() {
-		return IsOnlineGame();
-	}
-
 	public static bool IsTimerBased() {
 		return IsOnlineGame() && onlineGameMode == OnlineGameMode.Blitz;
 	}
@@ -138,24 +124,12 @@ public partial class GameController
 		return CurrentGameState == GameState.Won || CurrentGameState == GameState.Lost;
 	}
 
-	public bool IsGameFinished() {
-		return IsGameOver();
-	}
-
-	public bool CheckEndGame() {
-		return IsGameOver();
-	}
-
 	public bool IsFighting() {
 		return CurrentGameState == GameState.Playing;
 	}
 
 	public int numberOfActionPerformedOrPlayingThisTurn {
 		get { return GetDoableCount(); }
-	}
-
-	public int GetActionPointsLeft() {
-		return GetMaxCountDoableActions();
 	}
 
 	/// <summary>
@@ -215,13 +189,6 @@ public partial class GameController
 
 	#endregion
 
-	/// <summary>
-	/// Online games can be continued from the match scene (next game, rematch).
-	/// </summary>
-	public static bool CanPlayGames() {
-		return IsOnlineGame();
-	}
-
 	// Obfuscated names kept as CharacterAnimation calls them: undoing (animations jump to their
 	// end) and the game paused.
 	public bool c68e48af779915e65e8760678fbc8611b() {
@@ -242,13 +209,6 @@ public partial class GameController
 	}
 
 	/// <summary>
-	/// Starts the current round again: the turn is reverted.
-	/// </summary>
-	public void DoRebeginRound() {
-		RequestRevertTurn();
-	}
-
-	/// <summary>
 	/// Lets the AI side finish its turn after the game was decided.
 	/// </summary>
 	public void ContinueToEnemyTurn() {
@@ -261,10 +221,6 @@ public partial class GameController
 	/// </summary>
 	public bool IsInterruptedGame() {
 		return IsOnlineGame() && _isCheckingCurrentGame;
-	}
-
-	public int GetCountOfCommandPoints() {
-		return GetMaxCountDoableActions();
 	}
 
 	/// <summary>
@@ -294,20 +250,6 @@ public partial class GameController
 	}
 
 	/// <summary>
-	/// Submits the turn (the finished game's last turn included).
-	/// </summary>
-	public void SimpleSend() {
-		OnEndTurnClick();
-	}
-
-	/// <summary>
-	/// Records the challenge's result (goals, stars, progress).
-	/// </summary>
-	public void SendChallengeScore() {
-		CheckTutorialGoals();
-	}
-
-	/// <summary>
 	/// A card of the opponent was revealed: the card views refresh.
 	/// </summary>
 	public void SendCardUsageUpdate(CardView view) {
@@ -321,28 +263,5 @@ public partial class GameController
 		return SelectedCard != null && !IsBusy();
 	}
 
-	public void SwitchMouseTilesHighlightingOff() {
-		MassUnselectedTiles();
-	}
-
-	/// <summary>
-	/// The player is submitting the turn.
-	/// </summary>
-	public bool IsPassing() {
-		return IsGameSubmiting();
-	}
-
 	#endregion
-
-	/// <summary>
-	/// The name the achievements and statistics counters use to run their counter commands
-	/// (see PerformCommand).
-	/// </summary>
-	public void AddCommandToStep(GameCommand command) {
-		PerformCommand(command);
-	}
-
-	public void RegisterCommandToServer(GameCommand command) {
-		PerformCommand(command);
-	}
 }

@@ -411,7 +411,7 @@ public partial class GameController : MonoBehaviour {
 
 	private bool isMoveConfirmed {
 		get {
-			return !GameSettings.Instance.needMoveConfirmation || _isMoveConfirmed;
+			return !GameSettings.instance.needMoveConfirmation || _isMoveConfirmed;
 		}
 
 		set {
@@ -528,7 +528,7 @@ public partial class GameController : MonoBehaviour {
 				_aiTeam = Team.TEAM_2;
 				gameData2 = ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID).config;
 				if(MapUID == 101)
-					KontagentEventTracker.Instance.TrackEvent("InitialUX", new object[] { "03_A_StartNextMission" });
+					KontagentEventTracker.Instance.SendEvent("InitialUX", new object[] { "03_A_StartNextMission" });
 				gameData2.Initialize();
 			}
 
@@ -1031,7 +1031,7 @@ public partial class GameController : MonoBehaviour {
 		if(!CanRevertTurn()) return;
 
 		if(gameMode == GameMode.Challenge)
-			HUD.Instance.ReleaseSelectedUndoAction();
+			HUD.Instance.DisableReplayControlsPointers();
 
 		StopCurrentGameChecking();
 		_needRevertTurn = false;
@@ -1190,7 +1190,7 @@ public partial class GameController : MonoBehaviour {
 				if(crntGame.trophyDetails.Length > 0) {
 					// Only a finished game's trophy popup also closes the current popup.
 					if(crntGame.winner != 0) {
-						Messenger.Broadcast<Callback>("OnTrophiesEarned", new Callback(() => PopupStack.Instance.PopPopup()));
+						Messenger.Broadcast<Callback>("OnTrophiesEarned", new Callback(() => PopupStack.Instance.OnClose()));
 					} else {
 						Messenger.Broadcast<Callback>("OnTrophiesEarned", null);
 					}
@@ -1400,7 +1400,7 @@ public partial class GameController : MonoBehaviour {
 		// _isWaitingBlitzMoves.
 		if(_isRealTimeReplay && blitzReplayActions.Count == 0 && _isOpponentTurnFinished) {
 			_isWaitingBlitzMoves = true;
-			NetworkController.Instance.LoadBlitzMoves(new Callback(RequestBlitzMoves));
+			NetworkController.Instance.OnTurnReady(new Callback(RequestBlitzMoves));
 
 			while(_isWaitingBlitzMoves)
 				yield return null;
@@ -1440,7 +1440,7 @@ public partial class GameController : MonoBehaviour {
 				// yet, so trailing moves that missed the push channel are still picked up.
 				if(!_isBlitzChecked && _isOpponentTurnFinished) {
 					_isWaitingBlitzMoves = true;
-					NetworkController.Instance.LoadBlitzMoves(new Callback(RequestBlitzMoves));
+					NetworkController.Instance.OnTurnReady(new Callback(RequestBlitzMoves));
 				}
 
 				while(_isWaitingBlitzMoves)
@@ -1548,7 +1548,7 @@ public partial class GameController : MonoBehaviour {
 	/// the flag.
 	/// </summary>
 	private void RequestBlitzMoves() {
-		NetworkController.Instance.LoadBlitzMoves(new Callback(RequestBlitzMoves));
+		NetworkController.Instance.OnTurnReady(new Callback(RequestBlitzMoves));
 	}
 
 	public bool IsFirstPlayer() {
@@ -1791,14 +1791,14 @@ public partial class GameController : MonoBehaviour {
 		_isCheckingCurrentGame = false;
 
 		if(_errorPopup != null) {
-			PopupStack.Instance.HidePopup(PopupIdentifier.PopupType.ErrorCommunication);
+			PopupStack.Instance.CloseConnectingPopup(PopupIdentifier.PopupType.ErrorCommunication);
 			_errorPopup = null;
 		}
 	}
 
 	private void CurrentGameCheckFailedHandler(bool checkFrozen) {
 		if(checkFrozen) {
-			PopupStack.Instance.ShowConfirmPopup("error_Communication", "btn_Cancel", "btn_TryAgain", new Callback(PopupStack.Instance.PopPopup), new Callback(OnRetryCurrentGameCheck));
+			PopupStack.Instance.OnConfirmMessage("error_Communication", "btn_Cancel", "btn_TryAgain", new Callback(PopupStack.Instance.OnClose), new Callback(OnRetryCurrentGameCheck));
 			_errorPopup = PopupStack.CurrentPopup;
 			NGUITools.AddMissingComponent<PopupIdentifier>(_errorPopup).popupType = PopupIdentifier.PopupType.ErrorCommunication;
 		}
@@ -1820,7 +1820,7 @@ public partial class GameController : MonoBehaviour {
 	}
 
 	private void OnRetryCurrentGameCheck() {
-		PopupStack.Instance.PopPopup();
+		PopupStack.Instance.OnClose();
 		CancelInvoke("IM_CheckCurrentGame");
 		_isCurrentGameCheckFrozen = true;
 		InvokeRepeating("IM_CheckCurrentGame", 0f, 10f);
@@ -1835,7 +1835,7 @@ public partial class GameController : MonoBehaviour {
 			_nextGameReference = NetworkController.Instance.GetUnansweredRematchChallenge();
 
 			if(_nextGameReference == null) {
-				InvokeRepeating("IM_CheckGameList", 0f, GameSettings.Instance.gameListCheckInterval);
+				InvokeRepeating("IM_CheckGameList", 0f, GameSettings.instance.gameListCheckInterval);
 				_isFirstCheckingGamesList = true;
 			} else if(IsInvoking("IM_CheckGameList")) {
 				CancelInvoke("IM_CheckGameList");
@@ -1876,7 +1876,7 @@ public partial class GameController : MonoBehaviour {
 	}
 
 	private void IM_CheckGameList() {
-		NetworkController.Instance.LoadGamesList(true);
+		NetworkController.Instance.FetchGamesList(true);
 	}
 
 	private bool NeedCheckGamesList() {
@@ -1917,11 +1917,11 @@ public partial class GameController : MonoBehaviour {
 		welcomeMessagePopup.GetComponent<WelcomeMessageMentor>().Setup(gameData2, hasWelcomeMessage, new Callback(OnWelcomeMessageClosed));
 
 		welcomeMessagePopup.GetComponent<Popup>().onCancel = delegate() { welcomeMessagePopup.SendMessage("SM_Continue"); };
-		PopupStack.Instance.PushPopup(welcomeMessagePopup);
+		PopupStack.Instance.OpenPopup(welcomeMessagePopup);
 	}
 
 	private void OnWelcomeMessageClosed() {
-		PopupStack.Instance.PopPopup();
+		PopupStack.Instance.OnClose();
 		Messenger.Broadcast("OnWelcomeMessageClosed");
 	}
 
@@ -1949,7 +1949,7 @@ public partial class GameController : MonoBehaviour {
 		int randNum = UnityEngine.Random.Range(0, gameData2.hints[curNum].hint.Length);
 
 		hintsPopup.GetComponent<HintsMentor>().ShowHint(gameData2.hints[curNum].hint[randNum]);
-		PopupStack.Instance.PushPopup(hintsPopup);
+		PopupStack.Instance.OpenPopup(hintsPopup);
 
 		if(trainerCrntChal != null) {
 			trainerCrntChal.lessonPlayed += lessonPlayed;
@@ -2019,18 +2019,18 @@ public partial class GameController : MonoBehaviour {
 		buttonsPopup.onCancel = new Callback(OnLoseChallengeCancel);
 		buttonsPopup.onChoice1 = new Callback(RestartChallenge);
 		losePopup.transform.GetChild(0).Find("Mentor").GetComponent<UITexture>().mainTexture = ResourcesHelper.Load(ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(MapUID).mentorTexture, typeof(Texture)) as Texture;
-		PopupStack.Instance.PushPopup(losePopup);
+		PopupStack.Instance.OpenPopup(losePopup);
 	}
 
 	public void RestartChallenge() {
-		PopupStack.Instance.PopPopup();
+		PopupStack.Instance.OnClose();
 		Messenger.Broadcast<Challenge>("EnterChallenge", ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID));
 		SceneLoader.LoadGame();
 	}
 
 	private void OnLoseChallengeCancel() {
 		RadialUndo.Instance.EnableButtonUndo(true);
-		PopupStack.Instance.PopPopup();
+		PopupStack.Instance.OnClose();
 	}
 
 	private void OnActionCanceling() {
@@ -2051,26 +2051,26 @@ public partial class GameController : MonoBehaviour {
 
 		GameObject teacherPopup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/TutorialTeacherPopup", typeof(GameObject)) as GameObject);
 		teacherPopup.GetComponent<Popup>().onCancel = delegate() {
-			PopupStack.Instance.PopPopup();
+			PopupStack.Instance.OnClose();
 			Messenger.Broadcast<int>("OnMessageClosed", message.index);
 			if(message.callwhenhide != null)
 				message.callwhenhide(message);
 		};
 		teacherPopup.GetComponent<TutorialTeacherPopup>().SetMessage(message, ChallengesConfigCacheManager.Instance.GetChallengeByUID(MapUID).mentorName);
-		PopupStack.Instance.PushPopup(teacherPopup);
+		PopupStack.Instance.OpenPopup(teacherPopup);
 
 		_isTutorialMessageShowing = false;
 	}
 
 	public void OnBack_ExitChallenge() {
-		PopupStack.Instance.PopPopup();
+		PopupStack.Instance.OnClose();
 		SceneLoader.LoadMainMenu();
 	}
 
 	public void LoadNextTutorial() {
 		if(TutorialsConfigCacheManager.Instance.GetNextTutorialsUID(MapUID) == -1) return;
 
-		PopupStack.Instance.PopPopup();
+		PopupStack.Instance.OnClose();
 		MapUID = TutorialsConfigCacheManager.Instance.GetNextTutorialsUID(MapUID);
 		gameMode = GameMode.Tutorial;
 		Messenger.Broadcast<TutorialConfig>("EnterTutorial", TutorialsConfigCacheManager.Instance.GetTutorialByUID(MapUID));
@@ -2118,7 +2118,7 @@ public partial class GameController : MonoBehaviour {
 		Messenger.Broadcast("RadialUndoCommand");
 
 		if(gameMode == GameMode.Challenge)
-			HUD.Instance.ReleaseSelectedUndoAction();
+			HUD.Instance.DisableReplayControlsPointers();
 
 		isUndoing = true;
 
@@ -2163,9 +2163,9 @@ public partial class GameController : MonoBehaviour {
 
 	public int GetMaxCountDoableActions() {
 		if(_currentTurn == null)
-			return GameSettings.Instance.turnRestrictionCount;
+			return GameSettings.instance.turnRestrictionCount;
 
-		return GameSettings.Instance.turnRestrictionCount - _currentTurn.UndoableActionsCount;
+		return GameSettings.instance.turnRestrictionCount - _currentTurn.UndoableActionsCount;
 	}
 
 	public GameAction PerformAction(GameAction action) {
@@ -2193,7 +2193,7 @@ public partial class GameController : MonoBehaviour {
 		StartCoroutine(CheckTutorialGoalsAfterAbilities());
 
 		// The last allowed action in blitz submits the turn automatically.
-		if(IsOnlineGame() && onlineGameMode == OnlineGameMode.Blitz && IsMyTurn() && GetDoableCount() == GameSettings.Instance.turnRestrictionCount && _isTurnTimerStarted)
+		if(IsOnlineGame() && onlineGameMode == OnlineGameMode.Blitz && IsMyTurn() && GetDoableCount() == GameSettings.instance.turnRestrictionCount && _isTurnTimerStarted)
 			StartCoroutine(AutoSubmitAfterLastAction());
 	}
 
@@ -2314,7 +2314,7 @@ public partial class GameController : MonoBehaviour {
 			return false;
 
 		// Standalone has no per-turn action limit.
-		if(gameMode != GameMode.None && _currentTurn != null && _currentTurn.UndoableActionsCount >= GameSettings.Instance.turnRestrictionCount)
+		if(gameMode != GameMode.None && _currentTurn != null && _currentTurn.UndoableActionsCount >= GameSettings.instance.turnRestrictionCount)
 			return false;
 
 		if(CurrentGameState != GameState.Playing && (gameMode == GameMode.Tutorial || gameMode == GameMode.Challenge))
@@ -2794,11 +2794,11 @@ public partial class GameController : MonoBehaviour {
 		if(actionsData.Count > 0) {
 			Request request = NetworkController.Instance.CreateRequest();
 			request.Reset();
-			request.AddField("turnNumber", NetworkController.Instance.currentGame.mn);
-			request.AddField("moveNumber", actionsData.Count);
-			request.AddField("moveData", actionsData[actionsData.Count - 1].ToJsonString());
-			request.AddField("gameId", NetworkController.Instance.Current.challengeId1);
-			NetworkController.Instance.SendRequest(request);
+			request.SetField("turnNumber", NetworkController.Instance.currentGame.mn);
+			request.SetField("moveNumber", actionsData.Count);
+			request.SetField("moveData", actionsData[actionsData.Count - 1].ToJsonString());
+			request.SetField("gameId", NetworkController.Instance.Current.challengeId1);
+			NetworkController.Instance.SM_YourMove(request);
 		}
 	}
 
@@ -2817,7 +2817,7 @@ public partial class GameController : MonoBehaviour {
 			blitzReplayActions.Add(response.mv);
 		} else {
 			Debug.LogWarning("something wrong with actions");
-			NetworkController.Instance.LoadBlitzMoves(new Callback(RequestBlitzMoves));
+			NetworkController.Instance.OnTurnReady(new Callback(RequestBlitzMoves));
 		}
 	}
 
@@ -2872,16 +2872,16 @@ public partial class GameController : MonoBehaviour {
 
 	#region Daily quests
 	private void OnCompleatedDailyQuestsLoaded() {
-		if(CompleatedDailyQuestsContainer.Instance.completedQuests.Count == 0 || SceneLoader.Instance.IsLoading) return;
+		if(CompleatedDailyQuestsContainer.Shared.quests.Count == 0 || SceneLoader.Instance.IsLoading) return;
 
 		if(_compleatedDailyQuestsPopupInstance != null && _compleatedDailyQuestsPopupInstance.activeInHierarchy) {
-			_compleatedDailyQuestsPopupInstance.GetComponent<DailyQuestsCompletedPopup>().Init(CompleatedDailyQuestsContainer.Instance.completedQuests);
+			_compleatedDailyQuestsPopupInstance.GetComponent<DailyQuestsCompletedPopup>().Init(CompleatedDailyQuestsContainer.Shared.quests);
 			return;
 		}
 
 		_compleatedDailyQuestsPopupInstance = (GameObject)Instantiate(dailyQuestsCompleatedPopup);
 		_compleatedDailyQuestsPopupInstance.transform.parent = gameObject.transform;
-		_compleatedDailyQuestsPopupInstance.GetComponent<DailyQuestsCompletedPopup>().Init(CompleatedDailyQuestsContainer.Instance.completedQuests);
+		_compleatedDailyQuestsPopupInstance.GetComponent<DailyQuestsCompletedPopup>().Init(CompleatedDailyQuestsContainer.Shared.quests);
 	}
 
 	private void OnDailyQuestsLoaded(DailyQuestsResponse response) {
@@ -2895,7 +2895,7 @@ public partial class GameController : MonoBehaviour {
 
 		GameObject dailyQuestsPopupInstance = (GameObject)Instantiate(dailyQuestsPopup);
 		dailyQuestsPopupInstance.GetComponentInChildren<DailyQuestsPopup>().OnDataSetuped(response);
-		PopupStack.Instance.PushPopup(dailyQuestsPopupInstance);
+		PopupStack.Instance.OpenPopup(dailyQuestsPopupInstance);
 	}
 	#endregion Daily quests
 

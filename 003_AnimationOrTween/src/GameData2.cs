@@ -106,7 +106,7 @@ public class GameData2 : JsonInterface {
         gameEval.SetVariable("LOADED", false);
         gameEval.SetVariable("EXECUTING_ACTION", false);
 
-        gameEval.SetVariable("ACTIONS_LEFT", GameSettings.Instance.actionsPerTurn);
+        gameEval.SetVariable("ACTIONS_LEFT", GameSettings.instance.actionsPerTurn);
 
         gameEval.SetVariable("ALL_ENEMIES_DEAD", false);
         gameEval.SetVariable("ALL_ENEMY_VICTORY_UNITS_DESTROYED", false);
@@ -172,7 +172,7 @@ public class GameData2 : JsonInterface {
             for (int i = 0; i < cards.Count; ++i) {
 				// The first cardsInHand cards start in hand and the rest in the deck; for example,
 				// with 3 in hand and 5 cards, indexes 0-2 are IN_HAND and 3-4 are IN_DECK.
-				deckData.cardsData[i] = new CardDataJson(cards[i].UID, i < GameSettings.Instance.cardsInHand ? Card.CardState.IN_HAND : Card.CardState.IN_DECK);
+				deckData.cardsData[i] = new CardDataJson(cards[i].UID, i < GameSettings.instance.cardsInHand ? Card.CardState.IN_HAND : Card.CardState.IN_DECK);
             }
 
             // The index is the card's position in the combined list, so deck cards come first and
@@ -243,7 +243,7 @@ public class GameData2 : JsonInterface {
             return allDead || allVictoryDead;
         }
         else {
-            return gameEval.EvaluateAsBool();
+            return gameEval.Eval();
         }
     }
 

@@ -111,14 +111,6 @@ public class GameSettings
         }
     }
 
-    /// <summary>
-    /// Lazily builds the singleton. It loads saved options first and then fills only the missing
-    /// keys, so stored choices win over defaults.
-    /// </summary>
-    public static GameSettings Instance {
-        get { return instance; }
-    }
-
     public static GameSettings instance {
         get {
             if (_instance == null) {
@@ -429,11 +421,6 @@ public class GameSettings
     }
     // ---- Tuning values, service keys and option helpers the rest of the game reads ----
 
-    /// <summary>The settings singleton (PushNotificationsController's name for it).</summary>
-    public static GameSettings Active {
-        get { return instance; }
-    }
-
     /// <summary>Seconds between lobby list fetches that the network layer never goes below.</summary>
     public static class Config {
         public const float FETCH_OVERLOAD_NECESSARY_TIME = 5.0f;
@@ -517,11 +504,6 @@ public class GameSettings
     static readonly Color32[] HEALTH_INDICATOR_COLORS = {
         new Color32(0x3B, 0xD5, 0x55, 255), new Color32(255, 233, 0, 255), new Color32(0xFC, 0x50, 0x50, 255) };
 
-    public bool AcceptBlitzMove {
-        get { return ShowAcceptMoveBlitz; }
-        set { ShowAcceptMoveBlitz = value; }
-    }
-
     /// <summary>The full-screen choice, kept between runs.</summary>
     public bool fullscreen {
         get { return PlayerPrefsExt.GetInt("fullscreen", 0) == 1; }
@@ -533,64 +515,14 @@ public class GameSettings
         SetFullScreen(fullScreen);
     }
 
-    public bool GetBool(Options option) {
-        return GetBoolOption(option);
-    }
-
-    public void SetBool(Options option, bool value) {
-        SetBoolOption(option, value);
-    }
-
     /// <summary>The language code in use: the stored option, else the built-in default ("en").</summary>
     public string Language() {
         string language = GetLanguage();
         return string.IsNullOrEmpty(language) ? LANGUAGE : language;
     }
 
-    public string getLanguageAsString() {
-        return Language();
-    }
-
-    public string GetPreferredLanguageCode() {
-        return Language();
-    }
-
-    /// <summary>Prefix of the localized resource files (e.g. Credits/enCredits).</summary>
-    public string GetLocalizationName() {
-        return Language();
-    }
-
     public bool IsArabicDevice() {
         return Application.systemLanguage == SystemLanguage.Arabic;
-    }
-
-    public bool showArabicNumbers() {
-        return IsRightToLeft();
-    }
-
-    public void OpenURL(string url) {
-        OpenUrl(url);
-    }
-
-    public void OpenHelpPage() {
-        OpenGuidePage();
-    }
-
-    public void ShowForgotPasswordWebPage() {
-        OpenResetPasswordPage();
-    }
-
-    public void ShareEmailTemplate() {
-        SendInviteEmail();
-    }
-
-    /// <summary>Opens the store page of the game (to rate it, or to get a new version).</summary>
-    public void DoRate() {
-        OpenGooglePlayStorePage();
-    }
-
-    public void openBazaarPage() {
-        OpenGooglePlayStorePage();
     }
 
     /// <summary>Analytics: a mission level was started.</summary>

@@ -39,7 +39,7 @@ public class GameSubmitState : StateBase
         base.Enter(owner);
         // Read once on enter so that the same listeners added here are removed again in
         // Leave.
-        this.useServerTurnSubmission = GameController.UseServerTurnSubmission();
+        this.useServerTurnSubmission = GameController.IsOnlineGame();
         if (this.useServerTurnSubmission)
         {
             Messenger.AddListener("OnTurnSubmitSuccess", new Callback(this.OnTurnSubmitSuccess));

@@ -83,7 +83,7 @@ public class GameTurn
         GameAction[] actionsArray = actionsStack.ToArray();
         for(int i = actionsArray.Length - 1; i >= 0; i--)
         {
-            GameActionData data = actionsArray[i].GetGameActionData();
+            GameActionData data = actionsArray[i].GetActionData();
             if(data != null)
             {
                 result.Add(data);
@@ -124,7 +124,7 @@ public class GameTurn
 
             if (action != null)
             {
-                action.SetupWithGameActionData(receivedData[i]);
+                action.SetupActionFromData(receivedData[i]);
                 actionsQueueToProcess.Enqueue(action);
             }
         }
@@ -208,7 +208,7 @@ public class GameTurn
         {
             GameAction action = actionsQueueToProcess.Dequeue();
             actionsStack.Push(action);
-            action.DoAction();
+            action.Execute();
             return true;
         }
 

@@ -11,8 +11,6 @@ public class View
 	public ViewType type;
 	public bool isBanner;
 
-	public ViewType viewType { get { return type; } set { type = value; } }
-
 	public View (ViewType type, bool isBanner)
 	{
 		this.type = type;

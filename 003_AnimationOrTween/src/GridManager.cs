@@ -100,7 +100,7 @@ public class GridManager : MonoBehaviour {
 			
 			// Unwalkable tiles still get an object so FindTileBehaviour can resolve them, but it
 			// is hidden.
-			if(!tile.Walkable) {
+			if(!tile.Enabled) {
 				go.SetActive(false);
 			}
 			_tileList.Add(tb);
@@ -268,7 +268,7 @@ public class GridManager : MonoBehaviour {
 		
 		// The hit point is converted to a tile; points outside the grid give null.
 		Tile t = _hexGrid.GetCell(UICamera.lastHit.point);
-		if(t != null && t.Walkable) {
+		if(t != null && t.Enabled) {
 			Messenger.Broadcast("OnTileClick", t);
 		}
 	}
@@ -279,7 +279,7 @@ public class GridManager : MonoBehaviour {
 		}
 		
 		Tile t = _hexGrid.GetCell(UICamera.lastHit.point);
-		if(t != null && t.Walkable) {
+		if(t != null && t.Enabled) {
 			Messenger.Broadcast<Tile>("OnTileDoubleClick", t);
 		}
 	}
@@ -290,7 +290,7 @@ public class GridManager : MonoBehaviour {
 	
 	private void OnTilePressAndHold() {
 		Tile t = _hexGrid.GetCell(UICamera.lastHit.point);
-		if(t != null && t.Walkable) {
+		if(t != null && t.Enabled) {
 			Messenger.Broadcast<Tile>("OnTilePressAndHold", t);
 		}
 	}

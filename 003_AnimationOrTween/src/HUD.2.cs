@@ -91,7 +91,7 @@ public partial class HUD : MonoBehaviour
 		GameObject swappedPopup = (GameObject)Instantiate(cardSwappedPopupPrefab);
 		c96c1ed925ed209793072e21083880735 = swappedPopup.GetComponent<CardSwappedController>();
 		c96c1ed925ed209793072e21083880735.Finished = callback;
-		SoundManager.Instance.cls_play(new Sound(opponentUseCardSound));
+		SoundManager.instance.Play(new Sound(opponentUseCardSound));
 	}
 
 	public void HideCardSwapped()
@@ -108,7 +108,7 @@ public partial class HUD : MonoBehaviour
 		c96c1ed925ed209793072e21083880735.PathTexture = texturePath;
 		c96c1ed925ed209793072e21083880735.DescriptionKey = description;
 		c96c1ed925ed209793072e21083880735.Finished = callback;
-		SoundManager.Instance.cls_play(new Sound(opponentUseCardSound));
+		SoundManager.instance.Play(new Sound(opponentUseCardSound));
 	}
 
 	public void HideCardExtraUsing()
@@ -128,7 +128,7 @@ public partial class HUD : MonoBehaviour
 	{
 		// For Arabic, the banner slide is replaced by the right extra button routine, which gets
 		// the same completion message.
-		if (GameSettings.Instance.Language() == "ar" || GameSettings.Instance.IsArabicDevice())
+		if (GameSettings.instance.Language() == "ar" || GameSettings.instance.IsArabicDevice())
 		{
 			SetSpriteRightButtonExtra("const_TurnReplay", false);
 			StartCoroutine(RightExtraButtonFire(message));
@@ -149,7 +149,7 @@ public partial class HUD : MonoBehaviour
 		Vector3 _leftPoint = camera.ScreenToWorldPoint(new Vector3(-offsetx, 0, camera.nearClipPlane + 50));
 		Vector3 _rightPoint = camera.ScreenToWorldPoint(new Vector3(camera.pixelWidth + offsetx, 0, camera.nearClipPlane + 50));
 
-		if (gongSound != null) SoundManager.Instance.cls_play(new Sound(gongSound));
+		if (gongSound != null) SoundManager.instance.Play(new Sound(gongSound));
 
 		ce44ad42b25203a29b487ccd61bd2ec7a.transform.position = _leftPoint;
 		Hashtable param = new Hashtable();
@@ -424,7 +424,7 @@ public partial class HUD : MonoBehaviour
 
 		if (ceaa0e1f52708af62dec1ff24a0b155da[index].childCount > 0)
 		{
-			SoundManager.Instance.cls_play(new Sound(opponentSelectCardSound));
+			SoundManager.instance.Play(new Sound(opponentSelectCardSound));
 			TweenPosition.Begin(ceaa0e1f52708af62dec1ff24a0b155da[index].GetChild(0).gameObject, 0.05f, new Vector3(0, 50, 0));
 		}
 	}
@@ -441,7 +441,7 @@ public partial class HUD : MonoBehaviour
 		c571dbc9524d3f53416b821cb47a9d8c2 = -1;
 		if (ceaa0e1f52708af62dec1ff24a0b155da[index].childCount > 0)
 		{
-			SoundManager.Instance.cls_play(new Sound(opponentDeselectCardSound));
+			SoundManager.instance.Play(new Sound(opponentDeselectCardSound));
 			TweenPosition.Begin(ceaa0e1f52708af62dec1ff24a0b155da[index].GetChild(0).gameObject, 0.05f, Vector3.zero);
 		}
 	}

@@ -45,7 +45,7 @@ public partial class HUD : MonoBehaviour {
 
     void OpponentExtraCarousel_OnCardDeselected()
     {
-        Audio.SoundManager.Instance.PlaySoundFX(new Audio.Sound(opponentDeselectCardSound));
+        Audio.SoundManager.instance.Play(new Audio.Sound(opponentDeselectCardSound));
         TweenPosition.Begin(opponentExtraCarousel.GetFirstSelectedItem().gameObject.gameObject, 0.05f, Vector3.zero);
     }
 
@@ -99,15 +99,15 @@ public partial class HUD : MonoBehaviour {
         args.Add("x", deck.transform.parent.InverseTransformPoint(deck.transform.parent.position).x - 200f);
         args.Add("easetype", iTween.EaseType.easeOutBack);
         args.Add("time", 0.3f);
-        // When HaveToSendWithThisOne is set the callback rides on the deck tween; otherwise it
+        // When cardsPanelDown is set the callback rides on the deck tween; otherwise it
         // goes on the slots tween below, so it fires once either way.
-        if (HaveToSendWithThisOne && !string.IsNullOrEmpty(onCompleteCallback))
+        if (cardsPanelDown && !string.IsNullOrEmpty(onCompleteCallback))
         {
             args.Add("oncomplete", onCompleteCallback);
             args.Add("oncompletetarget", gameObject);
         }
         iTween.MoveTo(deck, args);
-        if (!HaveToSendWithThisOne)
+        if (!cardsPanelDown)
         {
             args = new Hashtable();
             args.Add("isLocal", true);
@@ -218,7 +218,7 @@ public partial class HUD : MonoBehaviour {
         args.Add("isLocal", true);
         args.Add("x", deck.transform.parent.InverseTransformPoint(deck.transform.parent.position).x + 88f);
         args.Add("time", 0.3f);
-        if (HaveToSendWithThisOne && !string.IsNullOrEmpty(onCompleteCallback))
+        if (cardsPanelDown && !string.IsNullOrEmpty(onCompleteCallback))
         {
             args.Add("oncomplete", onCompleteCallback);
             args.Add("oncompletetarget", gameObject);
@@ -227,7 +227,7 @@ public partial class HUD : MonoBehaviour {
 
         HideSkipPopup();
 
-        if (!HaveToSendWithThisOne)
+        if (!cardsPanelDown)
         {
             args = new Hashtable();
             args.Add("isLocal", true);
@@ -246,7 +246,7 @@ public partial class HUD : MonoBehaviour {
 
         carousel.transform.parent.gameObject.SetActive(true);
 
-        TweenPosition.Begin(carouselTf.gameObject, 0.3f, new Vector3(carouselTf.localPosition.x, HaveToSendWithThisOne ? 382 : carouselLocalY, 0));
+        TweenPosition.Begin(carouselTf.gameObject, 0.3f, new Vector3(carouselTf.localPosition.x, cardsPanelDown ? 382 : carouselLocalY, 0));
         carouselTf.GetComponent<TweenPosition>().method = UITweener.Method.EaseOut;
 
         // Runs after the tweens start, so the turn order updates while the deck is still sliding
@@ -318,7 +318,7 @@ public partial class HUD : MonoBehaviour {
 
     public void PlaySoundFX(AudioClip clip)
     {
-        Audio.SoundManager.Instance.PlaySoundFX(new Audio.Sound(clip));
+        Audio.SoundManager.instance.Play(new Audio.Sound(clip));
     }
 
     void OnGameOver(GameState state)
@@ -334,7 +334,7 @@ public partial class HUD : MonoBehaviour {
                 if (state == GameState.Won)
                 {
                     //activate submit points popup
-                    if (!(GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.IsOnlineGame() && GameController.Instance.GetCurrentCarouselEntryCount() == GameSettings.Instance.MaxCards))
+                    if (!(GameController.onlineGameMode == OnlineGameMode.Blitz && GameController.IsOnlineGame() && GameController.Instance.GetCurrentCarouselEntryCount() == GameSettings.instance.MaxCards))
                     {
                         // The one-second delay lets the end-of-game animation play before the
                         // popup appears.
@@ -361,16 +361,16 @@ public partial class HUD : MonoBehaviour {
                     // The message names TEAM_1's user as winner when TEAM_1 lost, so the names
                     // follow whose view is current rather than the team labels.
                     if (GameController.Instance.OwnTeam == Team.TEAM_1)
-                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.gameName + " win " + HotSeatController.Instance.currentHotSeatData.opponentName + " lose.");
+                        PopupStack.Instance.OnShowMessage(HotSeatController.Instance.currentHotSeatData.gameName + " win " + HotSeatController.Instance.currentHotSeatData.opponentName + " lose.");
                     else if (GameController.Instance.OwnTeam == Team.TEAM_2)
-                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.opponentName + " win " + HotSeatController.Instance.currentHotSeatData.gameName + " lose.");
+                        PopupStack.Instance.OnShowMessage(HotSeatController.Instance.currentHotSeatData.opponentName + " win " + HotSeatController.Instance.currentHotSeatData.gameName + " lose.");
                 }
                 else if (state == GameState.Won)
                 {
                     if (GameController.Instance.OwnTeam == Team.TEAM_2)
-                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.gameName + " win " + HotSeatController.Instance.currentHotSeatData.opponentName + " lose.");
+                        PopupStack.Instance.OnShowMessage(HotSeatController.Instance.currentHotSeatData.gameName + " win " + HotSeatController.Instance.currentHotSeatData.opponentName + " lose.");
                     else if (GameController.Instance.OwnTeam == Team.TEAM_1)
-                        PopupStack.Instance.ShowSimplePopup(HotSeatController.Instance.currentHotSeatData.opponentName + " win " + HotSeatController.Instance.currentHotSeatData.gameName + " lose.");
+                        PopupStack.Instance.OnShowMessage(HotSeatController.Instance.currentHotSeatData.opponentName + " win " + HotSeatController.Instance.currentHotSeatData.gameName + " lose.");
                 }
             }
             else
@@ -393,7 +393,7 @@ public partial class HUD : MonoBehaviour {
             // Timing out after six seconds submits just as choice 1 does, so the result is sent
             // either way.
             p.Lifetime = 6.0f;
-            PopupStack.Instance.ShowPopup(popup);
+            PopupStack.Instance.OpenPopup(popup);
         }
     }
 
@@ -402,7 +402,7 @@ public partial class HUD : MonoBehaviour {
         GameObject popup = Instantiate(victoryScreenChallenges) as GameObject;
         popup.GetComponentInChildren<VictoryScreenChallenges>().SetSubmitPointsPopup(GameController.MapUID);
         popup.GetComponent<Popup>().onCancel = GameController.Instance.OnBack_ExitChallenge;
-        PopupStack.Instance.ShowPopup(popup);
+        PopupStack.Instance.OpenPopup(popup);
         // The camera turns off 0.8 seconds later, after the popup has had time to show.
         Invoke("IM_DeactivateCamera", 0.8f);
     }
@@ -588,7 +588,7 @@ public partial class HUD : MonoBehaviour {
         GameObject backupConfirm = PopupStack.Instance.confirmSimple;
         PopupStack.Instance.confirmSimple = confirmRevers;
         // Play is the first choice with no action; only the resign button calls DoResign.
-        PopupStack.Instance.ShowConfirmationPopup("const_DoYouWantToResign", "btn_Play", "btn_Resign", null, GameController.Instance.Surrender);
+        PopupStack.Instance.OnConfirmMessage("const_DoYouWantToResign", "btn_Play", "btn_Resign", null, GameController.Instance.Surrender);
         PopupStack.Instance.confirmSimple = backupConfirm;
     }
 
@@ -599,14 +599,14 @@ public partial class HUD : MonoBehaviour {
         if (GameController.Instance.GetCurrentCarouselEntryCount() > 0 && GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial)
         {
             if (!GameController.Instance.CheckForApplyModification())
-                PopupStack.Instance.ShowConfirmationPopup("const_DoYouWantToReplay", null, DoReplay);
+                PopupStack.Instance.OnConfirmMessage("const_DoYouWantToReplay", null, DoReplay);
             else
                 DoReplay();
         }
         else if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial)
         {
             // Challenge and Tutorial restart the whole challenge instead of the round.
-            PopupStack.Instance.ShowConfirmationPopup("const_DoYouWantToReset", null, GameController.Instance.RestartChallenge);
+            PopupStack.Instance.OnConfirmMessage("const_DoYouWantToReset", null, GameController.Instance.RestartChallenge);
         }
         else
             DoReplay();

@@ -124,7 +124,7 @@ public partial class HUD : MonoBehaviour
         if (clicked > 1 && GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial)
         {
             ShowReinforcement(Team.TEAM_1);
-            SoundManager.Instance.PlaySound(new Sound(buttonGeneral));
+            SoundManager.instance.PlaySound(new Sound(buttonGeneral));
         }
         else
         {
@@ -132,7 +132,7 @@ public partial class HUD : MonoBehaviour
             if (PopupStack.CurrentPopupType != PopupIdentifier.PopupType.UserInfo)
             {
                 ShowInfo(Team.TEAM_1, team1Label.transform.position);
-                SoundManager.Instance.PlaySound(new Sound(buttonGeneral));
+                SoundManager.instance.PlaySound(new Sound(buttonGeneral));
             }
         }
 
@@ -147,14 +147,14 @@ public partial class HUD : MonoBehaviour
         if (clicked > 1 && GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial)
         {
             ShowReinforcement(Team.TEAM_2);
-            SoundManager.Instance.PlaySound(new Sound(buttonGeneral));
+            SoundManager.instance.PlaySound(new Sound(buttonGeneral));
         }
         else
         {
             if (PopupStack.CurrentPopupType != PopupIdentifier.PopupType.UserInfo)
             {
                 ShowInfo(Team.TEAM_2, team2Label.transform.position);
-                SoundManager.Instance.PlaySound(new Sound(buttonGeneral));
+                SoundManager.instance.PlaySound(new Sound(buttonGeneral));
             }
         }
 
@@ -183,11 +183,11 @@ public partial class HUD : MonoBehaviour
             || ShopController.Instance.AlreadyOwned("misc.spyglass" + ShopController.skuSuffix)
             || NetworkController.Instance.currentGame.isCardDrop("token.Spyglass"))
         {
-            GameObject clone = (GameObject)GameObject.Instantiate(((GameObject)ResourcesHelper.GetResourceByPath("HUD/ReinforcementContentPrefab", typeof(GameObject))));
+            GameObject clone = (GameObject)GameObject.Instantiate(((GameObject)ResourcesHelper.Load("HUD/ReinforcementContentPrefab", typeof(GameObject))));
             ReinforcementContentPrefab reinforcement = clone.GetComponentInChildren<ReinforcementContentPrefab>();
             reinforcement.Initialize(team);
 
-            PopupStack.Instance.PushAndShowPopup(clone);
+            PopupStack.Instance.OpenPopup(clone);
         }
         else
         {
@@ -217,7 +217,7 @@ public partial class HUD : MonoBehaviour
 
             slidingCmp.width = 800;
 
-            GameObject content = (GameObject)GameObject.Instantiate(((GameObject)ResourcesHelper.GetResourceByPath("HUD/SpyglassDescriptionSpecial", typeof(GameObject))));
+            GameObject content = (GameObject)GameObject.Instantiate(((GameObject)ResourcesHelper.Load("HUD/SpyglassDescriptionSpecial", typeof(GameObject))));
 
             content.GetComponent<SpyglassDescriptionPopup>().SetCard(config, descrConfig);
 
@@ -228,17 +228,17 @@ public partial class HUD : MonoBehaviour
             // content's size and position.
             slidingCmp.CalculatePopupFrame();
 
-            PopupStack.Instance.PushAndShowPopup(popupClone);
+            PopupStack.Instance.OpenPopup(popupClone);
         }
     }
 
     private void ShowInfo(Team team, Vector3 position)
     {
-        GameObject clone = (GameObject)GameObject.Instantiate(((GameObject)ResourcesHelper.GetResourceByPath("HUD/UserInfoPopup", typeof(GameObject))));
+        GameObject clone = (GameObject)GameObject.Instantiate(((GameObject)ResourcesHelper.Load("HUD/UserInfoPopup", typeof(GameObject))));
         UserInfoPopup popup = clone.GetComponentInChildren<UserInfoPopup>();
         popup.Show(team, CurrentOpponentData);
 
-        PopupStack.Instance.PushAndShowPopup(clone, true, position);
+        PopupStack.Instance.OpenPopup(clone, true, position);
     }
 
     public void SM_Exit()
@@ -247,11 +247,11 @@ public partial class HUD : MonoBehaviour
         
         // Quitting asks for confirmation only while it is the player's turn, action points remain
         // and the game has not ended.
-        if ( ( GameController.Instance.GetActionPointsLeft() > 0 &&
+        if ( ( GameController.Instance.GetMaxCountDoableActions() > 0 &&
               GameController.IsMyTurn() &&
-              !GameController.Instance.CheckEndGame() ) )
+              !GameController.Instance.IsGameOver() ) )
         {
-            PopupStack.Instance.ShowInfoPopup("const_DoYouWantToQuit", null, ConfirmShowModeChangePopup );
+            PopupStack.Instance.OnConfirmMessage("const_DoYouWantToQuit", null, ConfirmShowModeChangePopup );
         }
         else if ( GameController.Instance.IsReplaying() && NetworkController.Instance.currentGame != null && NetworkController.Instance.currentGame.submitCounter != 0 )
         {
@@ -289,7 +289,7 @@ public partial class HUD : MonoBehaviour
 
         if (GameController.gameMode == GameMode.Challenge )
         {
-            PopupStack.Instance.FinishedPopupStack();
+            PopupStack.Instance.OnClose();
         }
         else if ( GameController.gameMode == GameMode.Online && NetworkController.Instance.IsWSAvailable )
         {
@@ -327,7 +327,7 @@ public partial class HUD : MonoBehaviour
             return;
         }
 
-        if ( GameController.gameMode == GameMode.Online && !GameController.WasResumed() && !GameController.IsMyTurn() && !GameController.Instance.CheckEndGame() && !IsReplayAnimationPlaying )
+        if ( GameController.gameMode == GameMode.Online && !GameController.WasResumed() && !GameController.IsMyTurn() && !GameController.Instance.IsGameOver() && !IsReplayAnimationPlaying )
         {
             // In blitz the button does nothing while waiting for the opponent; in other online
             // modes it leaves the match.
@@ -375,9 +375,9 @@ public partial class HUD : MonoBehaviour
 
             // Confirmation is asked only when idle cards remain and some, but not all, action
             // points have been spent; a full or empty pool submits straight away.
-            if ( GameController.Instance.AreThereCardsInDeckIdle() && GameController.Instance.GetActionPointsLeft() < GameSettings.Instance.MaxActionPointsOnTurn &&  GameController.Instance.GetActionPointsLeft() != 0 )
+            if ( GameController.Instance.AreThereCardsInDeckIdle() && GameController.Instance.GetMaxCountDoableActions() < GameSettings.instance.MaxActionPointsOnTurn &&  GameController.Instance.GetMaxCountDoableActions() != 0 )
             {
-                PopupStack.Instance.ShowInfoPopup( "const_SubmitTurn", "const_YouHaveUnusedActionPoints", null, GameController.Instance.OnEndTurnClick );
+                PopupStack.Instance.OnConfirmMessage( "const_SubmitTurn", "const_YouHaveUnusedActionPoints", null, GameController.Instance.OnEndTurnClick );
             }
             else
             {
@@ -405,11 +405,11 @@ public partial class HUD : MonoBehaviour
             // Thresholds: at most 50% uses the low colour, up to 75% the medium one, up to 100%
             // the great one. Above 1 the colour is left unchanged.
             if (hpPercent <= 0.5f)
-                bar.foregroundWidget.color = GameSettings.Instance.lowHPBarColor;
+                bar.foregroundWidget.color = GameSettings.instance.lowHPBarColor;
             else if (hpPercent <= 0.75f)
-                bar.foregroundWidget.color = GameSettings.Instance.mediumHPBarColor;
+                bar.foregroundWidget.color = GameSettings.instance.mediumHPBarColor;
             else if (hpPercent <= 1)
-                bar.foregroundWidget.color = GameSettings.Instance.greatHPBarColor;
+                bar.foregroundWidget.color = GameSettings.instance.greatHPBarColor;
         }
     }
 
@@ -428,7 +428,7 @@ public partial class HUD : MonoBehaviour
     {
         // The deck is hidden when it is fully empty (no slots, nothing in the throw pile) outside
         // Tutorial, and always in Challenge or on the AI's turn in Tutorial.
-        if ((GameController.Instance.CurrentDeck.GetSlots().Count == 0
+        if ((GameController.Instance.CurrentDeck.GetDrawableCards().Count == 0
                 && GameController.Instance.CurrentDeck.GetThrowPile() == 0
                 && deck.activeInHierarchy
                 && GameController.gameMode != GameMode.Tutorial
@@ -570,7 +570,7 @@ public partial class HUD : MonoBehaviour
                     TimerLeft.GetComponentInChildren<UILabel>().text = textForSecondLabel;
             }
         }
-        else if ( ( GameController.Instance.CheckEndGame() || GameController.Instance.ReplayOpponentAfterMe ) && !GameController.Instance.IsRealTimeReplaying ) 
+        else if ( ( GameController.Instance.IsGameOver() || GameController.Instance.ReplayOpponentAfterMe ) && !GameController.Instance.IsRealTimeReplaying ) 
         {
             ShowBlitzTimer( false, false );
         }
@@ -636,7 +636,7 @@ public partial class HUD : MonoBehaviour
         }
 
         // Slots already holding a card from the hand are taken out of the free list.
-        foreach(Card card in GameController.Instance.CurrentDeck.GetHand())
+        foreach(Card card in GameController.Instance.CurrentDeck.GetDrawableCards())
         {
             if ( card.slot != null){
                 cf4730f2183984df00e046461f7a6c219.Remove(card.slot);

@@ -176,7 +176,7 @@ public partial class HUD : MonoBehaviour {
 
 	private void ShowMoveNextCardPopup() {
 		// The deck switch and next-card preview only happen for the local player's own game.
-		if (!GameController.IsOwnGame()) {
+		if (!GameController.IsOnlineGame()) {
 			return;
 		}
 		switcher.SM_SwitchDeck();
@@ -228,7 +228,7 @@ public partial class HUD : MonoBehaviour {
 				helpHint.transform.parent = popup.transform;
 				helpHint.GetComponent<UIAnchor>().container = popup.transform.Find("Popup").gameObject;
 			}
-			PopupStack.Instance.AddAndShowPopup(popup, true, vec);
+			PopupStack.Instance.OpenPopup(popup, true, vec);
 		}
 	}
 
@@ -263,7 +263,7 @@ public partial class HUD : MonoBehaviour {
 				helpHint.transform.parent = popup.transform;
 				helpHint.GetComponent<UIAnchor>().container = popup.transform.Find("Popup").gameObject;
 			}
-			PopupStack.Instance.AddAndShowPopup(popup, true, vec);
+			PopupStack.Instance.OpenPopup(popup, true, vec);
 
 		}
 	}
@@ -311,14 +311,14 @@ public partial class HUD : MonoBehaviour {
 	private void ShowInfoPopupOnDeath(BaseUnit unit) {
 
 		if(unit is VictoryUnit) {
-			UpdateVictoryCounter(unit.team, VictoryUnit.GetVictoryCounter(unit.team));
+			UpdateVictoryCounter(unit.team, VictoryUnit.CountAlive(unit.team));
 		}
 		
 	}
 
 	private void InitInfoLabels() {
-		UpdateVictoryCounter(Team.TEAM_1, VictoryUnit.GetVictoryCounter(Team.TEAM_1));
-		UpdateVictoryCounter(Team.TEAM_2, VictoryUnit.GetVictoryCounter(Team.TEAM_2));
+		UpdateVictoryCounter(Team.TEAM_1, VictoryUnit.CountAlive(Team.TEAM_1));
+		UpdateVictoryCounter(Team.TEAM_2, VictoryUnit.CountAlive(Team.TEAM_2));
 		UpdateReplayControlsVisibility();
 		SetupLabels();
 		UpdateCardsCounter();
@@ -352,13 +352,13 @@ public partial class HUD : MonoBehaviour {
             if(gameController.CurrentGameState == GameState.Lost) {
                 ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(true);
                 ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("replay");
-                ShowReplayButtonSettings();
+                ScaleDownSubmitButton();
                 SetButtonBlockTextAndActive(String.Empty,"const_Next");
             }
             else if(gameController.CurrentGameState == GameState.CheckForNextCommand) { // send request for next command is in progress
                 ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(false);
                 ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("commit");
-                SetCursorHourglass();
+                ScaleDownSubmitButton();
                 ShowSubmitButtonSettings();
             }
             else {
@@ -375,11 +375,11 @@ public partial class HUD : MonoBehaviour {
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("replay");
             SetButtonBlockTextAndActive(String.Empty, "const_Skip");
 		}
-		else if(gameController.CurrentGameState != GameState.CheckForNextCommand && GameController.IsOwnGame() &&
+		else if(gameController.CurrentGameState != GameState.CheckForNextCommand && GameController.IsOnlineGame() &&
 				NetworkController.Instance.currentGame.winner == 0) {
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(true);
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("replay");
-            ShowReplayButtonSettings();
+            ScaleDownSubmitButton();
             SetButtonBlockTextAndActive(String.Empty, "const_Continue");
         }
 		else if(IsRealTimeGameLoadingFinished() &&
@@ -389,12 +389,12 @@ public partial class HUD : MonoBehaviour {
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("commit");
 			// When all real-time command points are still available, the button reads "Submit
 			// turn". Once some are spent it shows the waiting state.
-			if(gameController.GetMaxCountDoableActions() == GameSettings.Instance.RealTimeCp) {
+			if(gameController.GetMaxCountDoableActions() == GameSettings.instance.RealTimeCp) {
                 SetButtonBlockTextAndActive(String.Empty, "const_SubmitTurn");
-                ShowReplayButtonSettings();
+                ScaleDownSubmitButton();
 			} else {
                 ShowSubmitButtonSettings();
-                SetCursorHourglass();
+                ScaleDownSubmitButton();
             }
 		}
 		else if(gameController.CanGoToNextGame() && GameController.onlineGameMode == OnlineGameMode.None) {
@@ -405,7 +405,7 @@ public partial class HUD : MonoBehaviour {
         else if(gameController.CurrentGameState == GameState.Won && (GameController.gameMode == GameMode.Tutorial || GameController.gameMode == GameMode.Challenge)) {
 			((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(true);
 			((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("replay");
-            ShowReplayButtonSettings();
+            ScaleDownSubmitButton();
 			SetButtonBlockTextAndActive(string.Empty, "const_Next");
 		}
         else if(gameController.CurrentGameState == GameState.Lost && (GameController.gameMode == GameMode.Tutorial || GameController.gameMode == GameMode.Challenge)) {
@@ -416,9 +416,9 @@ public partial class HUD : MonoBehaviour {
 		else if(submitPointer.activeInHierarchy && (GameController.gameMode == GameMode.Tutorial || GameController.gameMode == GameMode.Challenge)) {
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(true);
             ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("commit");
-            SetCursorHourglass();
+            ScaleDownSubmitButton();
         }
-        else if(GameController.IsOwnGame() && GameController.onlineGameMode == OnlineGameMode.None &&
+        else if(GameController.IsOnlineGame() && GameController.onlineGameMode == OnlineGameMode.None &&
 				!GameController.IsMyTurn() && !gameController.CanGoToNextGame() && !GameController.IsEmptyReplayList &&
 				!gameController.IsReplaying() && !IsReplayAnimationPlaying && !SceneLoader.Instance.IsLoading &&
 				!NetworkController.Instance.IsEnteringGame &&
@@ -435,13 +435,13 @@ public partial class HUD : MonoBehaviour {
                 {
                     ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(false);
                     ((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("commit");
-                    SetCursorHourglass();
+                    ScaleDownSubmitButton();
                     ShowSubmitButtonSettings();
         }
 		else {
 			((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Activate(false);
 			((UIToggleButton) buttonSubmit.GetComponent<UIToggleButton>()).Set("spin");
-            SetCursorHourglass();
+            ScaleDownSubmitButton();
             ShowSubmitButtonSettings();
 			// The cleanup happens only in the final fallback branch, when the button is spinning.
 			if(c87a085bd5d14fa670a4e0b390dcc16cb != null) {
@@ -457,21 +457,21 @@ public partial class HUD : MonoBehaviour {
 			if (Input.GetKeyDown(KeyCode.S)) {
 				// S and R are swapped for the second player, and so are O and P. Each key
 				// therefore opens the same side from the player's point of view.
-				if (GameController.IsOwnGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
+				if (GameController.IsOnlineGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
 					OnShowTeam1ReinforsmentEvent();
 				} else {
 					OnShowTeam2ReinforsmentEvent();
 				}
 			}
             if(Input.GetKeyDown(KeyCode.R)) {
-                if(GameController.IsOwnGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
+                if(GameController.IsOnlineGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
                     OnShowTeam2ReinforsmentEvent();
                 } else {
                     OnShowTeam1ReinforsmentEvent();
                 }
             }
             if(Input.GetKeyDown(KeyCode.O)) {
-				if (GameController.IsOwnGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
+				if (GameController.IsOnlineGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
 					ShowInfo(Team.TEAM_1, team1Label.transform.position);
 				} else {
 					ShowInfo(Team.TEAM_2, team2Label.transform.position);
@@ -486,7 +486,7 @@ public partial class HUD : MonoBehaviour {
             }
 
 			if(Input.GetKeyDown(KeyCode.P)) {
-				if (GameController.IsOwnGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
+				if (GameController.IsOnlineGame() && !NetworkController.Instance.currentGame.isFirstPlayer) {
 					ShowInfo(Team.TEAM_2, team2Label.transform.position);
 				} else {
 					ShowInfo(Team.TEAM_1, team1Label.transform.position);

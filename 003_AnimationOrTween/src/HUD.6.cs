@@ -28,13 +28,13 @@ public partial class HUD : MonoBehaviour
                 !GameController.Instance.IsAITurn))
             {
                 gameStateLabel.GetComponentInChildren<UILabel>().text = Localization.Localize("const_Victory");
-                gameStateLabel.GetComponentInChildren<UILabel>().color = GameSettings.Instance.VictoryNormalText;
+                gameStateLabel.GetComponentInChildren<UILabel>().color = GameSettings.instance.VictoryNormalText;
                 gameStateLabel.transform.Find("Rays").gameObject.SetActive(true);
             }
             else
             {
                 gameStateLabel.GetComponentInChildren<UILabel>().text = Localization.Localize("const_Defeat");
-                gameStateLabel.GetComponentInChildren<UILabel>().color = GameSettings.Instance.DefeatNormalText;
+                gameStateLabel.GetComponentInChildren<UILabel>().color = GameSettings.instance.DefeatNormalText;
                 gameStateLabel.transform.Find("Rays").gameObject.SetActive(false);
             }
         }
@@ -45,13 +45,13 @@ public partial class HUD : MonoBehaviour
                 !GameController.Instance.IsAITurn))
             {
                 gameStateLabel.GetComponentInChildren<UILabel>().text = Localization.Localize("const_Defeat");
-                gameStateLabel.GetComponentInChildren<UILabel>().color = GameSettings.Instance.DefeatNormalText;
+                gameStateLabel.GetComponentInChildren<UILabel>().color = GameSettings.instance.DefeatNormalText;
                 gameStateLabel.transform.Find("Rays").gameObject.SetActive(false);
             }
             else
             {
                 gameStateLabel.GetComponentInChildren<UILabel>().text = Localization.Localize("const_Victory");
-                gameStateLabel.GetComponentInChildren<UILabel>().color = GameSettings.Instance.VictoryNormalText;
+                gameStateLabel.GetComponentInChildren<UILabel>().color = GameSettings.instance.VictoryNormalText;
                 gameStateLabel.transform.Find("Rays").gameObject.SetActive(true);
             }
         }
@@ -188,7 +188,7 @@ public partial class HUD : MonoBehaviour
             trophiesGO.GetComponentInChildren<TrophiesPopup>().onCancel = cancelHandler;
             trophiesGO.GetComponentInChildren<TrophiesPopup>().ReplenishTrophies();    
             trophiesGO.GetComponent<Popup>().onCancel = cancelHandler;
-            PopupStack.Instance.PushPopup(trophiesGO);
+            PopupStack.Instance.OpenPopup(trophiesGO);
         }
         else
         {
@@ -196,7 +196,7 @@ public partial class HUD : MonoBehaviour
             trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().onCancel = cancelHandler;
             trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().InitData(NetworkController.Instance.currentGame.trophyDetails[0]);
             trophiesGO.GetComponent<Popup>().onCancel = cancelHandler;
-            PopupStack.Instance.PushPopup(trophiesGO);
+            PopupStack.Instance.OpenPopup(trophiesGO);
         }
 
         // Logs one ClaimReward event for each trophy, whichever popup was shown.
@@ -216,28 +216,28 @@ public partial class HUD : MonoBehaviour
         {
             GameObject trophiesGO = (GameObject)Instantiate(trophiesPopup);
             trophiesGO.GetComponentInChildren<TrophiesPopup>().ReplenishTrophies(game.trophyDetails);
-            PopupStack.Instance.PushPopup(trophiesGO);
+            PopupStack.Instance.OpenPopup(trophiesGO);
         }
         else if (game.trophyDetails.Length == 1)
         {
 			GameObject trophiesGO = (GameObject)Instantiate(oneTrophyPopup);
             trophiesGO.GetComponentInChildren<ProfileTrophyInfo>().InitData(game.trophyDetails[0]);
-            PopupStack.Instance.PushPopup(trophiesGO);
+            PopupStack.Instance.OpenPopup(trophiesGO);
         }
     }
 
     public void ShowVictoryScreen(Callback cancelHandler)
     {
-        NetworkController.Instance.CommitGame(NetworkController.Instance.Current);
+        NetworkController.Instance.CleanUpUnseenGame(NetworkController.Instance.Current);
         GameObject vsScreen = (GameObject)Instantiate(victoryScreen);
         vsScreen.GetComponentInChildren<VictoryScreen1>().ShowVictoryScreen();    
         vsScreen.GetComponent<Popup>().onCancel = cancelHandler;
-        PopupStack.Instance.PushPopup(vsScreen);
+        PopupStack.Instance.OpenPopup(vsScreen);
     }
 
     private void ShowVictoryScreen()
     {
-        NetworkController.Instance.CommitGame(NetworkController.Instance.Current);
+        NetworkController.Instance.CleanUpUnseenGame(NetworkController.Instance.Current);
         // A finished blitz game clears the saved turn-timer value, so it is not restored for the
         // next game.
         if (GameController.IsOnlineGame() && GameController.onlineGameMode == OnlineGameMode.Blitz)
@@ -250,7 +250,7 @@ public partial class HUD : MonoBehaviour
             // Deactivates the camera 0.8 s after the popup is created, which leaves time for the
             // screen to appear.
             Invoke ("IM_DeactivateCamera", 0.8f);
-        PopupStack.Instance.PushPopup(vsScreen);
+        PopupStack.Instance.OpenPopup(vsScreen);
     }
 
 	public void UpdateMovementPointerForTeam(Team team){
@@ -328,7 +328,7 @@ public partial class HUD : MonoBehaviour
         GameObject helpPanel = (GameObject)Instantiate(ResourcesHelper.Load("HUD/CameraControlsHelp_MOB", typeof(GameObject)) as GameObject);
         Popup popup = helpPanel.GetComponent<Popup>();
         popup.onCancel = delegate { };
-        PopupStack.Instance.PushPopup(helpPanel);
+        PopupStack.Instance.OpenPopup(helpPanel);
     }
 
     public void UpdateChatButton(bool state)
@@ -524,7 +524,7 @@ public partial class HUD : MonoBehaviour
             {
                 Audio.Sound sound = new Audio.Sound(timerSound);
                 sound.loop = true;
-                c87a085bd5d14fa670a4e0b390dcc16cb = Audio.SoundManager.Instance.Play(sound, (float)cef614b593f60c213c258f3383df9be18);
+                c87a085bd5d14fa670a4e0b390dcc16cb = Audio.SoundManager.instance.Play(sound, (float)cef614b593f60c213c258f3383df9be18);
             }
         }
     }

@@ -259,7 +259,7 @@ public partial class HUD : MonoBehaviour
 		if(c77f9e764d84f2ff965bc97b1bfdde1f4 == null)
 		{
 			c77f9e764d84f2ff965bc97b1bfdde1f4 = (GameObject)Instantiate(newVersionAvailablePopup);
-			PopupStack.Instance.PushPopup(c77f9e764d84f2ff965bc97b1bfdde1f4);
+			PopupStack.Instance.OpenPopup(c77f9e764d84f2ff965bc97b1bfdde1f4);
 		}
 	}
 
@@ -287,7 +287,7 @@ public partial class HUD : MonoBehaviour
 
 		c993f6d9624f316839ba512052d0f0bed = true;
 
-		PopupStack.Instance.ShowMessageWithCallbacks( "lbl_SteamExitPopup", OnCloseConfirmPopup, OnExitGame );
+		PopupStack.Instance.OnConfirmMessage( "lbl_SteamExitPopup", OnCloseConfirmPopup, OnExitGame );
 	}
 	
 	private void OnCloseConfirmPopup() {

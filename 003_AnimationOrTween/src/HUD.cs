@@ -217,7 +217,7 @@ public partial class HUD : MonoBehaviour {
 			Challenge challenge = ChallengesConfigCacheManager.Instance.GetChallengeByUID (GameController.MapUID);
 			// Falls back to the cyclops tutorial image when the challenge is unknown or has no
 			// image name. The loaded texture is kept in a field so OnDestroy can unload it.
-			tutorialDefaultTexture = (ResourcesHelper.LoadObjectFromAssetBundleOrResources ((challenge != null && !string.IsNullOrEmpty (challenge.image)) ? challenge.image : "HUD/TutorialsChallenges/cyclops_tutorial", typeof(Texture)) as Texture);
+			tutorialDefaultTexture = (ResourcesHelper.Load ((challenge != null && !string.IsNullOrEmpty (challenge.image)) ? challenge.image : "HUD/TutorialsChallenges/cyclops_tutorial", typeof(Texture)) as Texture);
 			theTexture.mainTexture = tutorialDefaultTexture;
 			// The widget takes the texture's native size, so the art is not stretched to a
 			// previous layout. This throws if the load returned null.
@@ -266,9 +266,9 @@ public partial class HUD : MonoBehaviour {
 		}
 		// Challenge and Tutorial matches are passed false, and every other mode is passed true.
 		if (GameController.gameMode == GameMode.Challenge || GameController.gameMode == GameMode.Tutorial) {
-			OnOfflineMode (false);
+			UpdateReinforcementButtons (false);
 		} else {
-			OnOfflineMode (true);
+			UpdateReinforcementButtons (true);
 		}
 	}
 
@@ -281,7 +281,7 @@ public partial class HUD : MonoBehaviour {
 		Messenger.AddListener ("OnTurnStart", OnTurnStart);
 		Messenger.AddListener ("OnTurnStart", OnRoundChanged);
 		Messenger.AddListener ("OnCardsInHandChanged", OnCardsInHandChanged);
-		Messenger.AddListener ("OnCardsInDeckChanged", OnCardsInDeckChanged);
+		Messenger.AddListener ("OnCardsInDeckChanged", UpdateCardsCounter);
 		Messenger.AddListener<Card,Tile> ("OnCardUsed", OnCardUsed);
 		Messenger.AddListener ("OnUndoCard", OnUndoCard);
 		Messenger.AddListener ("OnTurnSubmiting", OnTurnSubmiting);
@@ -290,46 +290,46 @@ public partial class HUD : MonoBehaviour {
 		Messenger.AddListener ("OnMapLoaded", OnMapLoaded);
 		Messenger.AddListener ("OnHudUpdate", OnHudUpdate);
 		Messenger.AddListener<GameSubmitState.SubmitStatus> ("OnTurnSubmited", OnTurnSubmited);
-		Messenger.AddListener<GameState> ("OnGameStateChanged", OnGameStateChanged);
-		Messenger.AddListener ("OnShowUnitInfo", OnShowUnitInfo);
-		Messenger.AddListener ("OnBtnResignClick", OnResignClickHandler);
+		Messenger.AddListener<GameState> ("OnGameStateChanged", OnGameOver);
+		Messenger.AddListener ("OnShowUnitInfo", ShowInfoPopup);
+		Messenger.AddListener ("OnBtnResignClick", SoftResign);
         Messenger.AddListener("SM_OnBtnReplayClick", SM_OnBtnReplayClick);
         Messenger.AddListener("OnHideCards", OnHideCards);
-		Messenger.AddListener("OnHideDeck", OnHideDeck);
-		Messenger.AddListener<Callback> ("OnTrophiesEarned", OnTrophiesEarned);
-		Messenger.AddListener<Callback> ("OnGameFinished", OnGameFinished);
-		Messenger.AddListener ("ShowGameStateLabel", OnShowGameStateLabel);
-		Messenger.AddListener ("HideGameStateLabel", SM_HideGameStateLabel);
-		Messenger.AddListener<GameResponse> ("OnUpdatedAchivments", OnUpdatedAchivments);
+		Messenger.AddListener("OnHideDeck", DeckOff);
+		Messenger.AddListener<Callback> ("OnTrophiesEarned", ShowTrophies);
+		Messenger.AddListener<Callback> ("OnGameFinished", ShowVictoryScreen);
+		Messenger.AddListener ("ShowGameStateLabel", ShowGameStateLabel);
+		Messenger.AddListener ("HideGameStateLabel", HideGameStateLabel);
+		Messenger.AddListener<GameResponse> ("OnUpdatedAchivments", this.ShowTrophies);
         Messenger.AddListener("SM_Exit", SM_Exit);
-        Messenger.AddListener("OnShowExtraCardsPanel", OnShowExtraCardsPanel);
-        Messenger.AddListener("OnShowCardsPanel", OnShowCardsPanel);
-		Messenger.AddListener<PreferencesResponse> ("OnShowPlayerProfile", OnShowPlayerProfile);
-		Messenger.AddListener<int> ("OnBlitzTimerChanged", OnBlitzTimerChanged);
-		Messenger.AddListener ("OnBeforeBlitzAutosubmit", OnBeforeBlitzAutosubmit);
+        Messenger.AddListener("OnShowExtraCardsPanel", ShowHideLockedCards);
+        Messenger.AddListener("OnShowCardsPanel", ShowHideUnlockedCards);
+		Messenger.AddListener<PreferencesResponse> ("OnShowPlayerProfile", SetOpponentData);
+		Messenger.AddListener<int> ("OnBlitzTimerChanged", UpdateBlitzTimer);
+		Messenger.AddListener ("OnBeforeBlitzAutosubmit", StopCountdown);
 		Messenger.AddListener ("OnTimerStarted", OnTimerStarted);
 		Messenger.AddListener ("OnEnterGame", OnEnterGame);
-		Messenger.AddListener<bool> ("OnTimerPaused", OnTimerPaused);
-		Messenger.AddListener ("OnOpponentStartWatchingReplay", OnOpponentStartWatchingReplay);
+		Messenger.AddListener<bool> ("OnTimerPaused", UpdateClock);
+		Messenger.AddListener ("OnOpponentStartWatchingReplay", ShowBlitzTimerForSpectator);
 		Messenger.AddListener<int> ("OnOpponentActionMade", OnOpponentActionMade);
-		Messenger.AddListener ("ShowNewVersionAvailablePopup", ShowNewVersionAvailablePopup);
+		Messenger.AddListener ("ShowNewVersionAvailablePopup", ShowNewVersionAvailable);
 		Messenger.AddListener<PreferencesResponse[]> ("OnFriendsList", OnFriendsList);
 
-		Messenger.AddListener<int> ("OnOpponentSelectCard", OnOpponentSelectCard);
-		Messenger.AddListener<float> ("OnOpponentSelectExtraCard", OnOpponentSelectExtraCard);
-		Messenger.AddListener("OnShowOpponentExtraCardsPanel", OnShowOpponentExtraCardsPanel);
+		Messenger.AddListener<int> ("OnOpponentSelectCard", UpdateUISelectedCell);
+		Messenger.AddListener<float> ("OnOpponentSelectExtraCard", opponentExtraCarousel_OnCardSelected);
+		Messenger.AddListener("OnShowOpponentExtraCardsPanel", ShowOpponentExtra);
 		Messenger.AddListener("OnShowOpponentCardsPanel", OnShowOpponentCardsPanel);
-		Messenger.AddListener<int> ("OnOpponentDeSelectCard", OnOpponentDeSelectCard);
-		Messenger.AddListener<int> ("OnOpponentUseCard", OnOpponentUseCard);
+		Messenger.AddListener<int> ("OnOpponentDeSelectCard", DeselectCard);
+		Messenger.AddListener<int> ("OnOpponentUseCard", EnqueueOpponentUsingCard);
 		// The swap event reuses the use-card handler, so a swap is shown the same way as a use.
-		Messenger.AddListener<int> ("OnOpponentSwapCard", OnOpponentUseCard);
-		Messenger.AddListener("OnOpponentDeSelectExtraCard", OnOpponentDeSelectExtraCard);
-		Messenger.AddListener("OnOpponentPressRightCarousel", OnOpponentPressRightCarousel);
-		Messenger.AddListener("OnOpponentPressLeftCarousel", OnOpponentPressLeftCarousel);
-		Messenger.AddListener("OnOpponentReleaseLeftCarousel", OnOpponentReleaseLeftCarousel);
-		Messenger.AddListener("OnOpponentReleaseRightCarousel", OnOpponentReleaseRightCarousel);
+		Messenger.AddListener<int> ("OnOpponentSwapCard", EnqueueOpponentUsingCard);
+		Messenger.AddListener("OnOpponentDeSelectExtraCard", OpponentExtraCarousel_OnCardDeselected);
+		Messenger.AddListener("OnOpponentPressRightCarousel", OnClickOpponentRightScroll);
+		Messenger.AddListener("OnOpponentPressLeftCarousel", OnClickOpponentLeftScroll);
+		Messenger.AddListener("OnOpponentReleaseLeftCarousel", OnLeftButtonExtra);
+		Messenger.AddListener("OnOpponentReleaseRightCarousel", OnRightButtonExtra);
 		Messenger.AddListener("OnOpponentUseCardEvent", OnOpponentUseCardEvent);
-		Messenger.AddListener("OnOpponentUseExtraCardEvent", OnOpponentUseExtraCardEvent);
+		Messenger.AddListener("OnOpponentUseExtraCardEvent", DeselectOpponentUsingCard);
 
 		Messenger.AddListener ("OnOpponentSubmitingTurn", OnOpponentSubmittedTurn);
 		Messenger.AddListener ("OnOpponentTurnStarted", OpponentTurnStarted);
@@ -352,51 +352,51 @@ public partial class HUD : MonoBehaviour {
 		Messenger.RemoveListener<Card,Tile> ("OnCardUsed", OnCardUsed);
 		Messenger.RemoveListener ("OnUndoCard", OnUndoCard);
 		Messenger.RemoveListener ("OnTurnSubmiting", OnTurnSubmiting);
-		Messenger.RemoveListener ("OnCardsInDeckChanged", OnCardsInDeckChanged);
+		Messenger.RemoveListener ("OnCardsInDeckChanged", UpdateCardsCounter);
 		Messenger.RemoveListener ("OnShowPopup", OnShowPopup);
 		Messenger.RemoveListener<BaseUnit> ("OnUnitHealthChanged", OnUnitHealthChanged);
 		Messenger.RemoveListener ("OnMapLoaded", OnMapLoaded);
 		Messenger.RemoveListener ("OnHudUpdate", OnHudUpdate);
 		Messenger.RemoveListener<GameSubmitState.SubmitStatus> ("OnTurnSubmited", OnTurnSubmited);
-		Messenger.RemoveListener<GameState> ("OnGameStateChanged", OnGameStateChanged);
-		Messenger.RemoveListener ("OnShowUnitInfo", OnShowUnitInfo);
-		Messenger.RemoveListener ("OnBtnResignClick", OnResignClickHandler);
+		Messenger.RemoveListener<GameState> ("OnGameStateChanged", OnGameOver);
+		Messenger.RemoveListener ("OnShowUnitInfo", ShowInfoPopup);
+		Messenger.RemoveListener ("OnBtnResignClick", SoftResign);
         Messenger.RemoveListener("SM_OnBtnReplayClick", SM_OnBtnReplayClick);
         Messenger.RemoveListener("OnHideCards", OnHideCards);
-		Messenger.RemoveListener("OnHideDeck", OnHideDeck);
-		Messenger.RemoveListener<Callback> ("OnTrophiesEarned", OnTrophiesEarned);
-		Messenger.RemoveListener<Callback> ("OnGameFinished", OnGameFinished);
-		Messenger.RemoveListener ("ShowGameStateLabel", OnShowGameStateLabel);
-		Messenger.RemoveListener ("HideGameStateLabel", SM_HideGameStateLabel);
-		Messenger.RemoveListener<GameResponse> ("OnUpdatedAchivments", OnUpdatedAchivments);
+		Messenger.RemoveListener("OnHideDeck", DeckOff);
+		Messenger.RemoveListener<Callback> ("OnTrophiesEarned", ShowTrophies);
+		Messenger.RemoveListener<Callback> ("OnGameFinished", ShowVictoryScreen);
+		Messenger.RemoveListener ("ShowGameStateLabel", ShowGameStateLabel);
+		Messenger.RemoveListener ("HideGameStateLabel", HideGameStateLabel);
+		Messenger.RemoveListener<GameResponse> ("OnUpdatedAchivments", this.ShowTrophies);
         Messenger.RemoveListener("SM_Exit", SM_Exit);
-        Messenger.RemoveListener("OnShowExtraCardsPanel", OnShowExtraCardsPanel);
-        Messenger.RemoveListener("OnShowCardsPanel", OnShowCardsPanel);
-		Messenger.RemoveListener<PreferencesResponse> ("OnShowPlayerProfile", OnShowPlayerProfile);
-		Messenger.RemoveListener<int> ("OnBlitzTimerChanged", OnBlitzTimerChanged);
-		Messenger.RemoveListener ("OnBeforeBlitzAutosubmit", OnBeforeBlitzAutosubmit);
+        Messenger.RemoveListener("OnShowExtraCardsPanel", ShowHideLockedCards);
+        Messenger.RemoveListener("OnShowCardsPanel", ShowHideUnlockedCards);
+		Messenger.RemoveListener<PreferencesResponse> ("OnShowPlayerProfile", SetOpponentData);
+		Messenger.RemoveListener<int> ("OnBlitzTimerChanged", UpdateBlitzTimer);
+		Messenger.RemoveListener ("OnBeforeBlitzAutosubmit", StopCountdown);
 		Messenger.RemoveListener ("OnTimerStarted", OnTimerStarted);
 		Messenger.RemoveListener ("OnEnterGame", OnEnterGame);
-		Messenger.RemoveListener<bool> ("OnTimerPaused", OnTimerPaused);
-		Messenger.RemoveListener ("OnOpponentStartWatchingReplay", OnOpponentStartWatchingReplay);
+		Messenger.RemoveListener<bool> ("OnTimerPaused", UpdateClock);
+		Messenger.RemoveListener ("OnOpponentStartWatchingReplay", ShowBlitzTimerForSpectator);
 		Messenger.RemoveListener<int> ("OnOpponentActionMade", OnOpponentActionMade);
-		Messenger.RemoveListener ("ShowNewVersionAvailablePopup", ShowNewVersionAvailablePopup);
+		Messenger.RemoveListener ("ShowNewVersionAvailablePopup", ShowNewVersionAvailable);
 		Messenger.RemoveListener<PreferencesResponse[]> ("OnFriendsList", OnFriendsList);
 
-		Messenger.RemoveListener<int> ("OnOpponentSelectCard", OnOpponentSelectCard);
-		Messenger.RemoveListener<float> ("OnOpponentSelectExtraCard", OnOpponentSelectExtraCard);
-		Messenger.RemoveListener("OnShowOpponentExtraCardsPanel", OnShowOpponentExtraCardsPanel);
+		Messenger.RemoveListener<int> ("OnOpponentSelectCard", UpdateUISelectedCell);
+		Messenger.RemoveListener<float> ("OnOpponentSelectExtraCard", opponentExtraCarousel_OnCardSelected);
+		Messenger.RemoveListener("OnShowOpponentExtraCardsPanel", ShowOpponentExtra);
 		Messenger.RemoveListener("OnShowOpponentCardsPanel", OnShowOpponentCardsPanel);
-		Messenger.RemoveListener<int> ("OnOpponentDeSelectCard", OnOpponentDeSelectCard);
-		Messenger.RemoveListener<int> ("OnOpponentUseCard", OnOpponentUseCard);
-		Messenger.RemoveListener<int> ("OnOpponentSwapCard", OnOpponentUseCard);
-		Messenger.RemoveListener("OnOpponentDeSelectExtraCard", OnOpponentDeSelectExtraCard);
-		Messenger.RemoveListener("OnOpponentPressRightCarousel", OnOpponentPressRightCarousel);
-		Messenger.RemoveListener("OnOpponentPressLeftCarousel", OnOpponentPressLeftCarousel);
-		Messenger.RemoveListener("OnOpponentReleaseLeftCarousel", OnOpponentReleaseLeftCarousel);
-		Messenger.RemoveListener("OnOpponentReleaseRightCarousel", OnOpponentReleaseRightCarousel);
+		Messenger.RemoveListener<int> ("OnOpponentDeSelectCard", DeselectCard);
+		Messenger.RemoveListener<int> ("OnOpponentUseCard", EnqueueOpponentUsingCard);
+		Messenger.RemoveListener<int> ("OnOpponentSwapCard", EnqueueOpponentUsingCard);
+		Messenger.RemoveListener("OnOpponentDeSelectExtraCard", OpponentExtraCarousel_OnCardDeselected);
+		Messenger.RemoveListener("OnOpponentPressRightCarousel", OnClickOpponentRightScroll);
+		Messenger.RemoveListener("OnOpponentPressLeftCarousel", OnClickOpponentLeftScroll);
+		Messenger.RemoveListener("OnOpponentReleaseLeftCarousel", OnLeftButtonExtra);
+		Messenger.RemoveListener("OnOpponentReleaseRightCarousel", OnRightButtonExtra);
 		Messenger.RemoveListener("OnOpponentUseCardEvent", OnOpponentUseCardEvent);
-		Messenger.RemoveListener("OnOpponentUseExtraCardEvent", OnOpponentUseExtraCardEvent);
+		Messenger.RemoveListener("OnOpponentUseExtraCardEvent", DeselectOpponentUsingCard);
 
 		Messenger.RemoveListener ("OnOpponentSubmitingTurn", OnOpponentSubmittedTurn);
 		Messenger.RemoveListener ("OnOpponentTurnStarted", OpponentTurnStarted);
@@ -409,8 +409,8 @@ public partial class HUD : MonoBehaviour {
 	void OnDestroy () {
 		// Both textures are unloaded here. tutorialDefaultTexture stays null outside tutorial
 		// mode, and the popup texture is released even when no popup was shown.
-		ResourcesHelper.UnloadObject (tutorialDefaultTexture);
-		ResourcesHelper.UnloadObject (TutorialasChallengesPopup.texture);
+		ResourcesHelper.Unload (tutorialDefaultTexture);
+		ResourcesHelper.Unload (TutorialasChallengesPopup.texture);
 		// Instance is cleared on destroy, so callers of HUD.Instance must handle null once the
 		// scene is gone.
 		instance = null;
@@ -429,8 +429,6 @@ public partial class HUD : MonoBehaviour {
 	float c0d2dda1573d6db222612ac7804d9ca7a { get { return slotsObjectLocalY; } }
 	/// <summary>True while the extra-card tray is raised and the hand slots are moved down.</summary>
 	bool cabe7d64c98ca08610e8e7c34bf85a1d2 { get { return cardsPanelDown; } set { cardsPanelDown = value; } }
-	/// <summary>With the extra-card tray raised, the deck tween carries the callback and the slots stay where they are.</summary>
-	bool HaveToSendWithThisOne { get { return cardsPanelDown; } }
 
 	/// <summary>The turn banner of the replay animation (one at a time).</summary>
 	GameObject ce44ad42b25203a29b487ccd61bd2ec7a;
@@ -529,13 +527,6 @@ public partial class HUD : MonoBehaviour {
 			PlaySoundFX (opponentDeselectCardSound);
 	}
 
-	/// <summary>
-	/// Reinforcement buttons exist only in games against another player (state true).
-	/// </summary>
-	void OnOfflineMode (bool state) {
-		UpdateReinforcementButtons (state);
-	}
-
 	void RemoveTurnTimer () {
 		StopTaunt ();
 		StopSoundCountdown ();
@@ -547,8 +538,8 @@ public partial class HUD : MonoBehaviour {
 	void OnMapLoaded () {
 		SetupLabels ();
 		SetupAvatars ();
-		UpdateVictoryCounter (Team.TEAM_1, VictoryUnit.GetVictoryCounter (Team.TEAM_1));
-		UpdateVictoryCounter (Team.TEAM_2, VictoryUnit.GetVictoryCounter (Team.TEAM_2));
+		UpdateVictoryCounter (Team.TEAM_1, VictoryUnit.CountAlive (Team.TEAM_1));
+		UpdateVictoryCounter (Team.TEAM_2, VictoryUnit.CountAlive (Team.TEAM_2));
 		UpdateTeamHealthBar (Team.TEAM_1);
 		UpdateTeamHealthBar (Team.TEAM_2);
 		UpdateReplayControlsVisibility ();
@@ -577,10 +568,6 @@ public partial class HUD : MonoBehaviour {
 
 	void OnCardsInHandChanged () {
 		IM_RefreshSlots (true);
-	}
-
-	void OnCardsInDeckChanged () {
-		UpdateCardsCounter ();
 	}
 
 	/// <summary>
@@ -676,37 +663,9 @@ public partial class HUD : MonoBehaviour {
 			IM_RefreshSlots (false);
 		OnSendOperationComplete (status);
 	}
-	void OnGameStateChanged (GameState state) { OnGameOver (state); }
-	void OnShowUnitInfo () { ShowInfoPopup (); }
-	void OnResignClickHandler () { SoftResign (); }
-	void OnHideDeck () { DeckOff (); }
-	void OnTrophiesEarned (Callback cancelHandler) { ShowTrophies (cancelHandler); }
-	void OnUpdatedAchivments (GameResponse game) { ShowTrophies (game); }
-	void OnGameFinished (Callback cancelHandler) { ShowVictoryScreen (cancelHandler); }
-	void OnShowGameStateLabel () { ShowGameStateLabel (); }
-	void SM_HideGameStateLabel () { HideGameStateLabel (); }
-	void OnShowExtraCardsPanel () { ShowHideLockedCards (); }
-	void OnShowCardsPanel () { ShowHideUnlockedCards (); }
-	void OnShowPlayerProfile (PreferencesResponse opponentData) { SetOpponentData (opponentData); }
-	void OnBlitzTimerChanged (int seconds) { UpdateBlitzTimer (seconds); }
-	void OnBeforeBlitzAutosubmit () { StopCountdown (); }
-	void OnTimerPaused (bool paused) { UpdateClock (paused); }
-	void ShowNewVersionAvailablePopup () { ShowNewVersionAvailable (); }
 
 	// The opponent's live (blitz) moves.
 	void OpponentTurnStarted () { ShowRealTimeReplayAnimation (); }
-	void OnOpponentStartWatchingReplay () { ShowBlitzTimerForSpectator (); }
-	void OnOpponentSelectCard (int index) { UpdateUISelectedCell (index); }
-	void OnOpponentDeSelectCard (int index) { DeselectCard (index); }
-	void OnOpponentUseCard (int index) { EnqueueOpponentUsingCard (index); }
-	void OnOpponentSelectExtraCard (float dragDistance) { opponentExtraCarousel_OnCardSelected (dragDistance); }
-	void OnOpponentDeSelectExtraCard () { OpponentExtraCarousel_OnCardDeselected (); }
-	void OnOpponentUseExtraCardEvent () { DeselectOpponentUsingCard (); }
-	void OnShowOpponentExtraCardsPanel () { ShowOpponentExtra (); }
-	void OnOpponentPressLeftCarousel () { OnClickOpponentLeftScroll (); }
-	void OnOpponentPressRightCarousel () { OnClickOpponentRightScroll (); }
-	void OnOpponentReleaseLeftCarousel () { OnLeftButtonExtra (); }
-	void OnOpponentReleaseRightCarousel () { OnRightButtonExtra (); }
 	#endregion
 
 	#region Hand, slots and counters
@@ -922,23 +881,12 @@ public partial class HUD : MonoBehaviour {
 			label.text = text + (string.IsNullOrEmpty (key) ? string.Empty : Localization.Get (key));
 	}
 
-	/// <summary>
-	/// Waiting: the button stops pulsing.
-	/// </summary>
-	void SetCursorHourglass () {
-		ScaleDownSubmitButton ();
-	}
-
 	void ShowSubmitButtonSettings () {
 		SetButtonBlockTextAndActive (string.Empty, "const_SubmitTurn");
 	}
 
-	void ShowReplayButtonSettings () {
-		ScaleDownSubmitButton ();
-	}
-
 	void SM_CancelSubmitForOnlineGame () {
-		PopupStack.Instance.ShowConfirmationPopup ("const_DoYouWantToReplay", null, DoReplay);
+		PopupStack.Instance.OnConfirmMessage ("const_DoYouWantToReplay", null, DoReplay);
 	}
 
 	/// <summary>
@@ -952,7 +900,7 @@ public partial class HUD : MonoBehaviour {
 		}
 		GameObject vsScreen = (GameObject)Instantiate (victoryScreen);
 		vsScreen.GetComponentInChildren<VictoryScreen1> ().ShowVictoryScreen ();
-		PopupStack.Instance.PushPopup (vsScreen);
+		PopupStack.Instance.OpenPopup (vsScreen);
 	}
 
 	void PrepareReplay () {
@@ -1084,13 +1032,6 @@ public partial class HUD : MonoBehaviour {
 	public void HideReplayLabel () {
 		if (replayLabel != null)
 			replayLabel.gameObject.SetActive (false);
-	}
-
-	/// <summary>
-	/// An undo in a challenge: the pointer at the undo button goes away.
-	/// </summary>
-	public void ReleaseSelectedUndoAction () {
-		DisableReplayControlsPointers ();
 	}
 
 	/// <summary>

@@ -389,7 +389,7 @@ public class HelpController : MonoBehaviour
         if (gameObject.GetComponent<SpecialInfoPopup>() != null && gameObject.GetComponent<SpecialInfoPopup>().infoPopup != null)
         {
           GameObject popup =  (GameObject)Instantiate(gameObject.GetComponent<SpecialInfoPopup>().infoPopup);
-          PopupStack.Instance.ShowPopup(popup, true, gameObject.transform.position);
+          PopupStack.Instance.OpenPopup(popup, true, gameObject.transform.position);
 
           return;
         }
@@ -405,17 +405,17 @@ public class HelpController : MonoBehaviour
         // The popup prefab is chosen by whether the control's info has an image.
         if(string.IsNullOrEmpty(gameObject.GetComponent<ControllInfo>().controllInfoData.ImageConfig))
         {
-          GameObject popup= (GameObject)Instantiate(ResourcesHelper.GetResource("HUD/ControllInfoPopupWithoutImage",
+          GameObject popup= (GameObject)Instantiate(ResourcesHelper.Load("HUD/ControllInfoPopupWithoutImage",
             typeof(GameObject)) as GameObject);
           popup.GetComponentInChildren<ControllInfoPopup>().ShowPopup(gameObject.GetComponent<ControllInfo>().controllInfoData);
-          PopupStack.Instance.ShowPopup(popup, true, gameObject.transform.position);
+          PopupStack.Instance.OpenPopup(popup, true, gameObject.transform.position);
         }
         else
         {
-          GameObject popup = (GameObject)Instantiate(ResourcesHelper.GetResource("HUD/ControllInfoPopupWithImage",
+          GameObject popup = (GameObject)Instantiate(ResourcesHelper.Load("HUD/ControllInfoPopupWithImage",
             typeof(GameObject)) as GameObject);
           popup.GetComponentInChildren<ControllInfoPopup>().ShowPopup(gameObject.GetComponent<ControllInfo>().controllInfoData);
-          PopupStack.Instance.ShowPopup(popup, true, gameObject.transform.position);
+          PopupStack.Instance.OpenPopup(popup, true, gameObject.transform.position);
         }
       }
     }

@@ -113,7 +113,7 @@ public class HexGrid
 
     public Vector3 GetPositionForTile(Tile element)
     {
-        return GetPositionForTile(element.Position);
+        return GetPositionForTile(element.PositionOnGrid);
     }
 
     public Vector3 GetPositionForTile(Point tile)
@@ -224,7 +224,7 @@ public class HexGrid
 
                 Tiles.Add(cell);
 
-                if (y < 0 || y >= Height || x < 0 || x >= rowWidth || (_zeroedTiles != null && _zeroedTiles.Contains(cell.Position)))
+                if (y < 0 || y >= Height || x < 0 || x >= rowWidth || (_zeroedTiles != null && _zeroedTiles.Contains(cell.PositionOnGrid)))
                 {
                     cell.Enabled = false;
                     cell.SetState(false);
@@ -320,13 +320,13 @@ public class HexGrid
             // Only entries with a positive unit ID create a unit; the rest are skipped.
             if (item.unitUID > 0)
             {
-                string relPath = BaseUnitCacheManager.Instance.GetUnitWithId(item.unitUID).contractAddress;
-                var obj = ResourcesHelper.GetInstance(item.team, relPath);
+                string relPath = BaseUnitCacheManager.Instance.GetBaseUnitCacheByUID(item.unitUID).contractAddress;
+                var obj = ResourcesHelper.Load(item.team, relPath);
 
                 obj = GameObject.Instantiate(obj) as GameObject;
                 BaseUnit hex = obj.GetComponent<BaseUnit>();
 
-                hex.LoadConfig(item);
+                hex.ApplyDefaultData(item);
 
                 Messenger.Broadcast<BaseUnit>("OnUnitCreated", hex);
             }
@@ -344,7 +344,7 @@ public class HexGrid
             // ones are ignored.
             if (item.unitUID > 0 && item.UID > 0)
             {
-                var hex = BaseUnit.GetById(item.UID);
+                var hex = BaseUnit.GetBaseUnitByID(item.UID);
                 if (hex != null)
                 {
                     hex.Update(item);
@@ -365,7 +365,7 @@ public class HexGrid
             gw = _width,
             flat = _shiftFirstRow,
             blocked = _zeroedTiles,
-            items = BaseUnit.GetGridState()
+            items = BaseUnit.GetUnitsData()
         };
     }
 
@@ -425,7 +425,7 @@ public class HexGrid
             team = team == Team.TEAM_1 ? Team.TEAM_2 : Team.TEAM_1;
         }
 
-        var obj = ResourcesHelper.GetInstance(team, gridItem.Prefab);
+        var obj = ResourcesHelper.Load(team, gridItem.Prefab);
 
         if (obj == null)
         {
@@ -483,7 +483,7 @@ public class HexGrid
     {
         foreach (var item in Tiles)
         {
-            var hack = item.GetUnits();
+            var hack = item.GetAllUnits();
             while (hack.Count > 0)
             {
                 GameObject.Destroy(hack[0].gameObject);

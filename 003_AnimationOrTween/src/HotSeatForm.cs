@@ -8,7 +8,7 @@ public class HotSeatForm : MonoBehaviour {
     /// nothing.
     /// </summary>
     public void SM_StartNewGame() {
-        PopupStack.Instance.ShowConfirmPopup("Do you want to abandon current game and start new one?", "No", "Yes", null, StartNewGameiPhone);
+        PopupStack.Instance.OnConfirmMessage("Do you want to abandon current game and start new one?", "No", "Yes", null, StartNewGameiPhone);
     }
 
     public void SM_ContinueGame() {

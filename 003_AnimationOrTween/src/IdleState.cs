@@ -54,14 +54,14 @@ public class IdleState : StateBase
         // Resting starts once no change has happened for timeToCharacterSleep seconds; a
         // TimeOfChange of zero or less never starts or stops it.
         if (!character.IsSelected && !isResting && GameAction.TimeOfChange > 0f  
-            && Time.time > GameAction.TimeOfChange + GameSettings.Instance.timeToCharacterSleep  
+            && Time.time > GameAction.TimeOfChange + GameSettings.instance.timeToCharacterSleep  
             && !GameController.Instance.IsBusy())
         {
             StartResting(0);
 
         }
         else if (!character.IsSelected && GameAction.TimeOfChange > 0f
-            && Time.time < GameAction.TimeOfChange + GameSettings.Instance.timeToCharacterSleep
+            && Time.time < GameAction.TimeOfChange + GameSettings.instance.timeToCharacterSleep
             && !GameController.Instance.IsBusy())
         {
             // A recent change cancels resting until the sleep delay has passed again.
@@ -111,7 +111,7 @@ public class IdleState : StateBase
     private void StartResting(float animationTime)
     {
         // With animationTime 2 and a range of 3 to 5, the next idle lands 5 to 7 seconds from now.
-        restingTime = Time.time + animationTime + Random.Range(GameSettings.Instance.minTimeToRepeatIdle, GameSettings.Instance.maxTimeToRepeatIdle);
+        restingTime = Time.time + animationTime + Random.Range(GameSettings.instance.minTimeToRepeatIdle, GameSettings.instance.maxTimeToRepeatIdle);
         isResting = true;
     }
 

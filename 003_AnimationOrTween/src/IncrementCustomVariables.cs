@@ -27,11 +27,11 @@ public class IncrementCustomVariables : UnitEventAction
 					{
 						ExpressionEvaluation.ExpressionEval expEval = GameController.Instance.gameData2.gameEval;
 						SetCustomVariable setVariable = new SetCustomVariable();
-						setVariable.key = expressionVariable.key;
-						setVariable.oldValue = expEval.getVariableAsInt(expressionVariable.key);
+						setVariable.key = expressionVariable.name;
+						setVariable.oldValue = expEval.getVariableAsInt(expressionVariable.name);
 						// Example: a current value of 3 and an increment of 2 queue a change to 5.
 						setVariable.newValue = System.Convert.ToInt32(setVariable.oldValue) + System.Convert.ToInt32(expressionVariable.GetValue());
-						setVariable.SetOnUpdatedCallback(expEval.onActionCompleteHandler);
+						setVariable.SetOnUpdatedCallback(expEval.SetVariable);
                         // The change goes through the action queue rather than being applied
                         // directly, and the expression evaluator's handler is called when it
                         // completes.

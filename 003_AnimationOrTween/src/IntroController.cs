@@ -22,10 +22,10 @@ public class IntroController : MonoBehaviour
 	/// progress.
 	/// </summary>
 	Callback[] caches = {
-			Audio.SoundManager.Instance.Init,
+			Audio.SoundManager.instance.Init,
 			AbilityCacheManager.Initialize,
-			BaseUnitCacheManager.Initialize,
-			CardDataCacheManager.Initialize,
+			BaseUnitCacheManager.Init,
+			CardDataCacheManager.Initialise,
 			GameMapCacheManager.CreateSingleton,
 			ChallengesConfigCacheManager.Init,
 			TutorialsConfigCacheManager.CheckAndCreateInstance
@@ -95,7 +95,7 @@ public class IntroController : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		ResourcesHelper.IconUnCaching(splashTexture.material.mainTexture);
+		ResourcesHelper.UnloadTexture(splashTexture.material.mainTexture);
 	}
 	
 	IEnumerator LoadScene()
@@ -191,9 +191,9 @@ public class IntroController : MonoBehaviour
 		
 		isPopupStackLoaded = true;
 		
-		BundleManager.Instance.PrepareToRestart();
+		BundleManager.Instance.DisposeResources();
 		
-		PopupStack.Instance.ShowMessage(string.Empty,
+		PopupStack.Instance.OnAlert(string.Empty,
 										Localization.Get("const_DownloadingBundleFailed"),
 										OnDownloadingBundleFailRefresh,
 										Localization.Get("const_DownloadingBundleFailedButton"));
@@ -225,7 +225,7 @@ public class IntroController : MonoBehaviour
 	
 	void OnBundleDownloadingProgress (BundleData bundle, int current, int total)
 	{
-		SetInitBarProgress(bundle.OBBData.progress);
+		SetInitBarProgress(bundle.loader.progress);
 	}
 	
 	void OnBundleDownloadingError(BundleData bundle, int current, int total)
@@ -246,7 +246,7 @@ public class IntroController : MonoBehaviour
 		
 		if(label != null)
 			label.text = Localization.Get("const_Initializing");
-		DebugUtils.Log(bundle.Name);
+		DebugUtils.Log(bundle.urlPlatform);
 	}
 
 	void OnBundleLoadingProgress(BundleData bundle, int current, int total)

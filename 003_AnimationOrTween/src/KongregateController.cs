@@ -32,7 +32,7 @@ public class KongregateController : MonoBehaviour {
 		PlayerPrefsExt.Save();	
 		
 		// Reads the values back from prefs so auth uses exactly what was stored.
-		NetworkController.Instance.RequestAuth(PlayerPrefsExt.GetString("kongregate_id"), PlayerPrefsExt.GetString("kongregate_token"), string.Empty);
+		NetworkController.Instance.PostKongregateLogin(PlayerPrefsExt.GetString("kongregate_id"), PlayerPrefsExt.GetString("kongregate_token"), string.Empty);
 	}
 	
 	public static string proposedName;

@@ -79,13 +79,13 @@ public class Kontagent : MonoBehaviour
 
 	public void OnLogedOut()
 	{
-		KontagentEventTracker.Instance.SendEvent("AccountLogout", Platform.GetNameWithPlatform());
+		KontagentEventTracker.Instance.SendEvent("AccountLogout", Platform.GetPlatform());
 		StopSession();
 	}
 
 	public void OnLogedIn()
 	{
-		KontagentEventTracker.Instance.SendEvent("AccountLogin", Platform.GetNameWithPlatform());
+		KontagentEventTracker.Instance.SendEvent("AccountLogin", Platform.GetPlatform());
 		StartSession();
 	}
 	
@@ -120,7 +120,7 @@ public class Kontagent : MonoBehaviour
 
 	public static void SendAddition()
 	{
-		BaseRequest("apa/?s=" + uid + "&st1=Account&st2=Added&n=" + Platform.GetNameWithPlatform());
+		BaseRequest("apa/?s=" + uid + "&st1=Account&st2=Added&n=" + Platform.GetPlatform());
 	}
 	
 	public static void IM_Pong(string snuid)

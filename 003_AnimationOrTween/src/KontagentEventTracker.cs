@@ -68,18 +68,6 @@ public class KontagentEventTracker
 		}
 	}
 	
-	// Names other classes use for Instance and SendEvent.
-	public static KontagentEventTracker instance { get { return Instance; } }
-	public static KontagentEventTracker Manager { get { return Instance; } }
-	public void TrackEvent(string id, params object[] args) { SendEvent(id, args); }
-	public void TrackInformationEvent(string id, params object[] args) { SendEvent(id, args); }
-	public void TrackDSRDesignEvent(string id, params object[] args) { SendEvent(id, args); }
-	public void LogDesignEvent(string id, params object[] args) { SendEvent(id, args); }
-	public void FireCustomEvent(string id, params object[] args) { SendEvent(id, args); }
-	public void sendEventMessage(string id, params object[] args) { SendEvent(id, args); }
-	public void Click(string id, params object[] args) { SendEvent(id, args); }
-	public void Trace(string id, params object[] args) { SendEvent(id, args); }
-
 	private static void SendTrackingEvent(ktEventInfo eventInfo)
 	{
 		Dictionary<string, string> parameters = new Dictionary<string, string>();

@@ -38,7 +38,7 @@ public class LabelMoneyController : MonoBehaviour
         OnBalance(PlayerPrefsExt.GetInt("balance"), false);
         if(NetworkController.IsAuthenticated)
         {
-            NetworkController.Instance.LoadUsers();
+            NetworkController.Instance.SendPreferences();
         }
         Messenger.AddListener<int, bool>("OnBalance", OnBalance);
         Messenger.AddListener<bool>("OnAuthentication", OnAuthentication);
@@ -201,7 +201,7 @@ public class LabelMoneyController : MonoBehaviour
 
     IEnumerator SC_BalanceChanged(int current)
     {
-        SoundManager.Instance.PlaySound(new Sound(changeSound));
+        SoundManager.instance.PlaySound(new Sound(changeSound));
 
         int countStart;
         // The count starts from the displayed text, so the label must hold a plain integer.

@@ -146,10 +146,10 @@ public class LeaderboardsForm : MonoBehaviour {
 			leaderboardGrid.Reposition();
 			// The request asks for 100 entries from the current offset, and the result arrives
 			// through the OnScoreboard message.
-			var request = NetworkController.Instance.GetRequest();
-			request.SetParamite("offset", offset);
-			request.SetParamite("limit", 100);
-			NetworkController.Instance.RequestLeaderboards(request, currentScoreboardType);
+			var request = NetworkController.Instance.CreateRequest();
+			request.SetField("offset", offset);
+			request.SetField("limit", 100);
+			NetworkController.Instance.Scoreboard(request, currentScoreboardType);
 		}
 	}
 	public void SM_ShowMore(){

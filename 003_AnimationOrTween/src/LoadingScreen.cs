@@ -280,10 +280,10 @@ public class LoadingScreen : MonoBehaviour
 		// Needs both team UIDs to resolve in TeamsConfig; the host and guest labels and pictures
 		// are filled in that order.
 		TeamConfig teamByUID = TeamsConfig.Instance.GetTeamByUID(host);
-		this.hostTeam.mainTexture = (ResourcesHelper.LoadResource(teamByUID.StorePicture, typeof(Texture2D)) as Texture2D);
+		this.hostTeam.mainTexture = (ResourcesHelper.Load(teamByUID.StorePicture, typeof(Texture2D)) as Texture2D);
 		this.hostTeamName.text = Localization.Get(teamByUID.localizationKey);
 		teamByUID = TeamsConfig.Instance.GetTeamByUID(guest);
-		this.guestTeam.mainTexture = (ResourcesHelper.LoadResource(teamByUID.StorePicture, typeof(Texture2D)) as Texture2D);
+		this.guestTeam.mainTexture = (ResourcesHelper.Load(teamByUID.StorePicture, typeof(Texture2D)) as Texture2D);
 		this.guestTeamName.text = Localization.Get(teamByUID.localizationKey);
 	}
 
@@ -318,13 +318,13 @@ public class LoadingScreen : MonoBehaviour
 			// The rank number forms both keys, e.g. rank 3 gives the text key "rank.name_3" and
 			// the texture "Ranks/rank_3".
 			this.guestRankName.text = Localization.Get("rank.name_" + gr.opponent.rank.name.ToString());
-			this.guestRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + gr.opponent.rank.name.ToString(), typeof(Texture2D)) as Texture2D);
+			this.guestRank.mainTexture = (ResourcesHelper.Load("Ranks/rank_" + gr.opponent.rank.name.ToString(), typeof(Texture2D)) as Texture2D);
 			this.hostLevel.text = PlayerPrefsExt.GetInt("level").ToString();
 			this.hostElo.text = PlayerPrefsExt.GetInt("elo").ToString();
 			this.hostLoses.text = PlayerPrefsExt.GetInt("games_lost").ToString();
 			this.hostWins.text = PlayerPrefsExt.GetInt("games_won").ToString();
 			this.hostRankName.text = Localization.Get("rank.name_" + PlayerPrefsExt.GetInt("rank").ToString());
-			this.hostRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + PlayerPrefsExt.GetInt("rank").ToString(), typeof(Texture2D)) as Texture2D);
+			this.hostRank.mainTexture = (ResourcesHelper.Load("Ranks/rank_" + PlayerPrefsExt.GetInt("rank").ToString(), typeof(Texture2D)) as Texture2D);
 			return;
 		}
 		this.hostLevel.text = gr.opponent.rank.level.ToString();
@@ -332,12 +332,12 @@ public class LoadingScreen : MonoBehaviour
 		this.hostLoses.text = gr.opponent.rank.losses.ToString();
 		this.hostWins.text = gr.opponent.rank.wins.ToString();
 		this.hostRankName.text = Localization.Get("rank.name_" + gr.opponent.rank.name.ToString());
-		this.hostRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + gr.opponent.rank.name.ToString(), typeof(Texture2D)) as Texture2D);
+		this.hostRank.mainTexture = (ResourcesHelper.Load("Ranks/rank_" + gr.opponent.rank.name.ToString(), typeof(Texture2D)) as Texture2D);
 		this.guestLevel.text = PlayerPrefsExt.GetInt("level").ToString();
 		this.guestElo.text = PlayerPrefsExt.GetInt("elo").ToString();
 		this.guestLoses.text = PlayerPrefsExt.GetInt("games_lost").ToString();
 		this.guestWins.text = PlayerPrefsExt.GetInt("games_won").ToString();
 		this.guestRankName.text = Localization.Get("rank.name_" + PlayerPrefsExt.GetInt("rank").ToString());
-		this.guestRank.mainTexture = (ResourcesHelper.LoadResource("Ranks/rank_" + PlayerPrefsExt.GetInt("rank").ToString(), typeof(Texture2D)) as Texture2D);
+		this.guestRank.mainTexture = (ResourcesHelper.Load("Ranks/rank_" + PlayerPrefsExt.GetInt("rank").ToString(), typeof(Texture2D)) as Texture2D);
 	}
 }

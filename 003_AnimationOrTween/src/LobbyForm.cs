@@ -38,7 +38,7 @@ public partial class LobbyForm : MonoBehaviour
 
 	public UITexture myAvatar;
 
-	public float refreshTime = GameSettings.Instance.autorefreshTime;
+	public float refreshTime = GameSettings.instance.autorefreshTime;
 
 	private bool lobbyEnabled = true;
 
@@ -106,7 +106,7 @@ public partial class LobbyForm : MonoBehaviour
 
 	public bool SM_UpdateGames(string msg)
 	{
-		return NetworkController.Instance.SM_RequestUserGames(msg);
+		return NetworkController.Instance.FetchGamesList(msg);
 	}
 
 	private void DisableLabels()

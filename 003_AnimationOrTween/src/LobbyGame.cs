@@ -212,12 +212,12 @@ public class LobbyGame : MonoBehaviour {
 
 	public void SM_PlayGame()
 	{
-	    KontagentEventTracker.Instance.Click("DuelScreenClick", "EnterGame");
+	    KontagentEventTracker.Instance.SendEvent("DuelScreenClick", "EnterGame");
         Messenger.Broadcast<GameReference>("EnterGame", game);
 	}
 
     public void OnShowUserProfilePopupEvent()
     {
-        NetworkController.Instance.ShowPopupProfileByUID(game.MyOpponent.Avatar.UID);
+        NetworkController.Instance.OnShowPlayerProfile(game.MyOpponent.Avatar.UID);
     }
 }

@@ -98,7 +98,7 @@ public class LobbyUnseenGame : MonoBehaviour
     public void SM_ClearUnseen()
     {
 
-        NetworkController.Instance.ConfirmGameState(game);
+        NetworkController.Instance.CleanUpUnseenGame(game);
         NetworkController.Instance.unseenGames.Remove(game);
         Messenger.Broadcast("OnCleanupUnseen");
     }

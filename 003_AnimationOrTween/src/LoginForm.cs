@@ -82,7 +82,7 @@ public class LoginForm : MonoBehaviour
             }
             else if (Mode == Methods.Signup)
             {
-                NetworkController.Instance.SignUp(this);
+                NetworkController.Instance.SignIn(this);
             }
             else
             {
@@ -99,7 +99,7 @@ public class LoginForm : MonoBehaviour
 
     public void SM_OnForgotPassword()
     {
-        GameSettings.Instance.ShowForgotPasswordWebPage();
+        GameSettings.instance.OpenResetPasswordPage();
     }
 
     void OnOnAuthentication(bool isAuthorised)
@@ -134,7 +134,7 @@ public class LoginForm : MonoBehaviour
         // input.
         if (string.IsNullOrEmpty(email))
         {
-            PopupStack.Instance.ShowAlertPopup("error_ProvideValidEmail");
+            PopupStack.Instance.OnShowMessage("error_ProvideValidEmail");
             return false;
         }
         // The pattern allows a domain with no dot, so "a@b" passes.
@@ -142,13 +142,13 @@ public class LoginForm : MonoBehaviour
                                     RegexOptions.IgnoreCase);
         if (!isEmail)
         {
-            PopupStack.Instance.ShowAlertPopup("error_ProvideValidEmail");
+            PopupStack.Instance.OnShowMessage("error_ProvideValidEmail");
             return false;
         }
         // Only an empty password is rejected; length and content are not checked.
         if (string.IsNullOrEmpty(password))
         {
-            PopupStack.Instance.ShowAlertPopup("error_EmptyPassword");
+            PopupStack.Instance.OnShowMessage("error_EmptyPassword");
             return false;
         }
         return true;
@@ -156,12 +156,12 @@ public class LoginForm : MonoBehaviour
 
     void SM_OnFacebook()
     {
-        NetworkController.Instance.OnFacebookLogin();
+        NetworkController.Instance.FacebookLogin();
     }
 
 	void ShowMergePopup(){
-        var popup = (GameObject)Instantiate((ResourcesHelper.GetResource("HUD/MergeAccountsContentPrefab", typeof(GameObject)) as GameObject));
-        PopupStack.Instance.ShowPopup(popup);
+        var popup = (GameObject)Instantiate((ResourcesHelper.Load("HUD/MergeAccountsContentPrefab", typeof(GameObject)) as GameObject));
+        PopupStack.Instance.OpenPopup(popup);
 	}
     /// <summary>
     /// OnLoginFailure is reused here because all it does is clear the password.

@@ -75,26 +75,26 @@ public class MainMenuForm : MonoBehaviour
             if (first_online_match_mode == 2)
             {
                 var obj = (GameObject)Instantiate(FirstOnlineMatchPopup);
-                PopupStack.Instance.ShowPopup(obj);
-                KontagentEventTracker.Instance.TrackEvent("InitialPvP", "01_A_ShowPopUp", string.Empty);
+                PopupStack.Instance.OpenPopup(obj);
+                KontagentEventTracker.Instance.SendEvent("InitialPvP", "01_A_ShowPopUp", string.Empty);
                 Popup popup = obj.GetComponent<Popup>();
                 popup.onCancel = () =>
                 {
                     PopupStack.Instance.OnClose();
-                    KontagentEventTracker.Instance.TrackEvent("InitialPvP", "01_B_ShowNoPopUp", string.Empty);
+                    KontagentEventTracker.Instance.SendEvent("InitialPvP", "01_B_ShowNoPopUp", string.Empty);
                 };
             }
             else if (first_online_match_mode == 1 && firstPopupOfSession)
             {
                 var obj = (GameObject)Instantiate(FirstOnlineMatchPopup);
-                PopupStack.Instance.ShowPopup(obj);
+                PopupStack.Instance.OpenPopup(obj);
                 firstPopupOfSession = false;
-                KontagentEventTracker.Instance.TrackEvent("InitialPvP", "01_A_ShowPopUp", string.Empty);
+                KontagentEventTracker.Instance.SendEvent("InitialPvP", "01_A_ShowPopUp", string.Empty);
                 Popup popup = obj.GetComponent<Popup>();
                 popup.onCancel = () =>
                 {
                     PopupStack.Instance.OnClose();
-                    KontagentEventTracker.Instance.TrackEvent("InitialPvP", "01_B_ShowNoPopUp", string.Empty);
+                    KontagentEventTracker.Instance.SendEvent("InitialPvP", "01_B_ShowNoPopUp", string.Empty);
                 };
             }                      
         }

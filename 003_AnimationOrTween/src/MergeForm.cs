@@ -72,7 +72,7 @@ public class MergeForm : MonoBehaviour {
 	
 	
 	void SM_OnFacebook(){
-        NetworkController.Instance.OnFacebookLogin();
+        NetworkController.Instance.FacebookLogin();
 	}
     /// <summary>
     /// Unlike the other forms, this method is static, yet it is still registered as the instance's
@@ -80,7 +80,7 @@ public class MergeForm : MonoBehaviour {
     /// </summary>
     public static void ShowMergePopup()
     {
-        var popup = (GameObject)Instantiate((ResourcesHelper.GetResource("HUD/MergeAccountsContentPrefab", typeof(GameObject)) as GameObject));
-        PopupStack.Instance.ShowPopup(popup);
+        var popup = (GameObject)Instantiate((ResourcesHelper.Load("HUD/MergeAccountsContentPrefab", typeof(GameObject)) as GameObject));
+        PopupStack.Instance.OpenPopup(popup);
     }
 }

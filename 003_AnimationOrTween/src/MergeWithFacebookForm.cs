@@ -33,7 +33,7 @@ public class MergeWithFacebookForm : MonoBehaviour {
 	void OnApplicationFocus(bool focusStatus){
 		if(focusStatus){
 			
-			NetworkController.Instance.Authenticate();
+			NetworkController.Instance.IM_Connect();
 			
 		}
 	}
@@ -46,10 +46,10 @@ public class MergeWithFacebookForm : MonoBehaviour {
 	
 	
 	void SM_OnFacebook(){
-        NetworkController.Instance.OnFacebookLogin();
+        NetworkController.Instance.FacebookLogin();
 	}
 	void ShowMergePopup(){
-        var popup = (GameObject)Instantiate((ResourcesHelper.GetResource("HUD/MergeAccountsContentPrefab", typeof(GameObject)) as GameObject));
-        PopupStack.Instance.ShowPopup(popup);
+        var popup = (GameObject)Instantiate((ResourcesHelper.Load("HUD/MergeAccountsContentPrefab", typeof(GameObject)) as GameObject));
+        PopupStack.Instance.OpenPopup(popup);
 	}
 }

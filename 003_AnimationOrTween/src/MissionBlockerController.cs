@@ -29,7 +29,7 @@ public class MissionBlockerController : MonoBehaviour {
 	{
 		if (ChallengesForm.currentChallengePack != null) 
 		{
-			mentorTexture.mainTexture = ResourcesHelper.LoadAsset(ChallengesForm.currentChallengePack.iconPopup, typeof(Texture)) as Texture;
+			mentorTexture.mainTexture = ResourcesHelper.Load(ChallengesForm.currentChallengePack.iconPopup, typeof(Texture)) as Texture;
 		}
         continueButton.SetActive(isStrickBlocker);
         // The second key ends in the games left before the breakpoint, clamped to 1–5; for
@@ -38,9 +38,9 @@ public class MissionBlockerController : MonoBehaviour {
 
         // Analytics value is the pack uid minus 10000; for example, pack 10003 logs "3".
         if( isStrickBlocker )
-            KontagentEventTracker.Manager.LogDesignEvent( "MissionBlocker", "03_A_ShowNotStrictBlocker", (ChallengesConfigCacheManager.instance.FindPackByChallengeUID(currentChallenge.uid).uid - 10000).ToString());
+            KontagentEventTracker.Instance.SendEvent( "MissionBlocker", "03_A_ShowNotStrictBlocker", (ChallengesConfigCacheManager.instance.FindPackByChallengeUID(currentChallenge.uid).uid - 10000).ToString());
         else
-            KontagentEventTracker.Manager.LogDesignEvent( "MissionBlocker", "03_A_ShowStrictBlocker",  (ChallengesConfigCacheManager.instance.FindPackByChallengeUID(currentChallenge.uid).uid - 10000).ToString());
+            KontagentEventTracker.Instance.SendEvent( "MissionBlocker", "03_A_ShowStrictBlocker",  (ChallengesConfigCacheManager.instance.FindPackByChallengeUID(currentChallenge.uid).uid - 10000).ToString());
 	}
 
 	void SM_PlayOnline()
@@ -49,7 +49,7 @@ public class MissionBlockerController : MonoBehaviour {
 		GUIController.Instance.SM_ShowBlitz();
         if (NetworkController.IsAuthenticated)
         {
-            KontagentEventTracker.Manager.LogDesignEvent("MissionBlocker", "04_A_OpenBlitz", (ChallengesConfigCacheManager.instance.FindPackByChallengeUID(currentChallenge.uid).uid - 10000).ToString());
+            KontagentEventTracker.Instance.SendEvent("MissionBlocker", "04_A_OpenBlitz", (ChallengesConfigCacheManager.instance.FindPackByChallengeUID(currentChallenge.uid).uid - 10000).ToString());
         }
 	}
 
@@ -63,7 +63,7 @@ public class MissionBlockerController : MonoBehaviour {
 		Messenger.Broadcast<Challenge> ("ShowTeacherChallenges", currentChallenge);
 		currentChallenge.needBreakpoint = isNextMap;
 
-        KontagentEventTracker.Manager.LogDesignEvent("MissionBlocker", "02_UnlockBlocker", (ChallengesConfigCacheManager.instance.FindPackByChallengeUID(currentChallenge.uid).uid - 10000).ToString());
+        KontagentEventTracker.Instance.SendEvent("MissionBlocker", "02_UnlockBlocker", (ChallengesConfigCacheManager.instance.FindPackByChallengeUID(currentChallenge.uid).uid - 10000).ToString());
 	}
 
 	// Update is called once per frame

@@ -6,7 +6,7 @@ public class MissionMapMentorPopup : MonoBehaviour
 
 	public void SetMentorPhoto(string imagePath)
 	{
-		mentorTexture.mainTexture = ResourcesHelper.LoadAsset(imagePath,typeof(Texture)) as Texture;
+		mentorTexture.mainTexture = ResourcesHelper.Load(imagePath,typeof(Texture)) as Texture;
 		mentorTexture.MakePixelPerfect();
 	}
 
@@ -23,7 +23,7 @@ public class MissionMapMentorPopup : MonoBehaviour
 		// Claims the first challenge not yet challenged, on the server and in the local cache.
 		int challengeUID = ChallengesConfigCacheManager.instance.GetNextChallegeNotChallenged().uid;
 		
-		NetworkController.Instance.CompleteChallenge(challengeUID, (int)ChallengeStatus.Claimed);
+		NetworkController.Instance.scrapCard(challengeUID, (int)ChallengeStatus.Claimed);
 		ChallengesConfigCacheManager.instance.SaveChallengeProgress(challengeUID, (int)ChallengeStatus.Claimed);
 	}
 

@@ -107,7 +107,7 @@ public class NameForm : MonoBehaviour
             return;
         // A false result means the request could not be sent; the answer arrives later through
         // OnFound or OnCompletion.
-        if (!NetworkController.Instance.CheckAccounts(username))
+        if (!NetworkController.Instance.ValidateName(username))
         {
             DebugUtils.Break("server connection failed");
         }
@@ -131,7 +131,7 @@ public class NameForm : MonoBehaviour
         numAccounts = num;
         var popup = (GameObject)Instantiate(contentPrefab);
         popup.GetComponent<JoinAccounts>().setDescription(username);
-        PopupStack.Instance.ShowPopup(popup);
+        PopupStack.Instance.OpenPopup(popup);
     }
 
     void SM_OnMerge()
@@ -176,7 +176,7 @@ public class NameForm : MonoBehaviour
                 return true;
             }
         }
-        PopupStack.Instance.ShowAlertPopup(Localization.instance.LocalizeForKey("error_InvalidUsername"));
+        PopupStack.Instance.OnShowMessage(Localization.instance.LocalizeForKey("error_InvalidUsername"));
         return false;
     }
 

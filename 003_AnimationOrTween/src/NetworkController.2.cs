@@ -51,14 +51,14 @@ public partial class NetworkController : MonoBehaviour
 					IsAuthenticated = true;
 					// In the editor only Platform.isNetwork() marks the client as connected; FGL
 					// and Kongregate builds count only outside the editor.
-					if ((Platform.isFGL() || Platform.isKongregate()) && !Application.isEditor || Platform.isNetwork()) {
+					if ((Platform.isFGL() || Platform.kongregate()) && !Application.isEditor || Platform.isNetwork()) {
 						IsConnected = true;
 					}
 
 					PlayerPrefsExt.SetInt("user_id", response.Id);
 					PlayerPrefsExt.SetString("username", response.Name);
 					PlayerPrefsExt.SetInt("ads_disable", response.adFree);
-					if (Platform.isKongregate()) {
+					if (Platform.kongregate()) {
 						KongregateController.proposedName = response.suggestName;
 					}
 
@@ -104,7 +104,7 @@ public partial class NetworkController : MonoBehaviour
 					UnblockUI(response.request, reportMessage, response.errorCode);
 
 					cancel = true;
-					PopupStack.Instance.OpenTwoButtons(null, string.Format(Localization.Localize("const_NewUserCreateConfirmMsg"), _facebookIdTry), null, null, new Callback(PopupStack.Instance.CloseTwoButtons), new Callback(BeginNewGame), false);
+					PopupStack.Instance.OnConfirmMessage(null, string.Format(Localization.Localize("const_NewUserCreateConfirmMsg"), _facebookIdTry), null, null, new Callback(PopupStack.Instance.OnClose), new Callback(BeginNewGame), false);
 				}
 				Messenger.Broadcast("OnPluginFBLogout");
 				break;
@@ -153,9 +153,9 @@ public partial class NetworkController : MonoBehaviour
 		_requestAuth = request;
 		
 		request.Accept();
-		request.Add("email", email);
-		request.Add("password", password);
-		request.Post<AuthResponse>(BASE_URL + "user/validatelogin", new Callback<AuthResponse>(OnMerged), new Callback<Request> (OnAuthFail));
+		request.SetField("email", email);
+		request.SetField("password", password);
+		request.Post<AuthResponse>(BASE_URL + "user/validatelogin", new Callback<AuthResponse>(OnMerged), new Callback<Request> (OnAppUnblockServerError));
 	}
 	
 	private void OnMerged(AuthResponse response) {
@@ -201,9 +201,9 @@ public partial class NetworkController : MonoBehaviour
 		BlockUI(request, "const_SigningUp");
 		_requestAuth = request;
 
-		request.Add("email", email);
-		request.Add("password", password);
-		request.Post<AuthResponse>(BASE_URL + METHOD_SIGNUP, new Callback<AuthResponse>(onAccount), new Callback<Request> (OnAuthFail));
+		request.SetField("email", email);
+		request.SetField("password", password);
+		request.Post<AuthResponse>(BASE_URL + METHOD_SIGNUP, new Callback<AuthResponse>(onAccount), new Callback<Request> (OnAppUnblockServerError));
 
 		PlayerPrefsExt.SetString("email", email);
 		PlayerPrefsExt.Save();
@@ -221,8 +221,8 @@ public partial class NetworkController : MonoBehaviour
 		_requestAuth = request;
 
 		request.Accept();
-		request.Add("username", name);
-		request.Post<AuthResponse>(BASE_URL + METHOD_NAME, new Callback<AuthResponse>(OnNameValidation), new Callback<Request> (OnAuthFail));
+		request.SetField("username", name);
+		request.Post<AuthResponse>(BASE_URL + METHOD_NAME, new Callback<AuthResponse>(OnNameValidation), new Callback<Request> (OnAppUnblockServerError));
 		return true;
 	}
 
@@ -278,10 +278,10 @@ public partial class NetworkController : MonoBehaviour
 		_requestAuth = request;
 		
 		request.Accept();
-		request.Add("facebook_id", facebookId);
-		request.Add("oauth_token", oauthToken);
-		request.Add("facebook_data", facebookData);
-		request.Post<AuthResponse>(BASE_URL + METHOD_FACEBOOK, new Callback<AuthResponse>(onAccount), new Callback<Request> (OnAuthFail));
+		request.SetField("facebook_id", facebookId);
+		request.SetField("oauth_token", oauthToken);
+		request.SetField("facebook_data", facebookData);
+		request.Post<AuthResponse>(BASE_URL + METHOD_FACEBOOK, new Callback<AuthResponse>(onAccount), new Callback<Request> (OnAppUnblockServerError));
 		return true;
 	}
 	
@@ -374,7 +374,7 @@ public partial class NetworkController : MonoBehaviour
 			_requestAuth = request;
 			
 			request.Accept();
-			request.Post<AuthResponse>(BASE_URL + METHOD_LOGOUT, new Callback<AuthResponse>(onLogOut), new Callback<Request> (OnAuthFail));
+			request.Post<AuthResponse>(BASE_URL + METHOD_LOGOUT, new Callback<AuthResponse>(onLogOut), new Callback<Request> (OnAppUnblockServerError));
 			return true;
 		} else {
 			return false;
@@ -453,9 +453,9 @@ public partial class NetworkController : MonoBehaviour
 		if (!readyOnly) {_requestFetch = request;}
 		
 		request.Accept();
-		request.Add("readyOnly", readyOnly);
-		request.Add("updatedAt", _lobbyUpdated);
-		request.Post<LobbyResponse>(BASE_URL + METHOD_LOBBY, new Callback<LobbyResponse>(OnGamesList), new Callback<Request> (OnAuthFail));
+		request.SetField("readyOnly", readyOnly);
+		request.SetField("updatedAt", _lobbyUpdated);
+		request.Post<LobbyResponse>(BASE_URL + METHOD_LOBBY, new Callback<LobbyResponse>(OnGamesList), new Callback<Request> (OnAppUnblockServerError));
 		return true;
 	}
 	
@@ -560,12 +560,12 @@ public partial class NetworkController : MonoBehaviour
 	}
 	
 	public bool EnterGame(GameReference game) {
-		_gameCurrentLight = game;
+		_PendingGameReference = game;
 		return EnterGame(_BATTLE_PATH, game.challengeId1, null);
 	}
 
 	public bool EnterGame(GameReference game, Callback callback) {
-		_gameCurrentLight = game;
+		_PendingGameReference = game;
 		return EnterGame(_BATTLE_PATH, game.challengeId1, callback);
 	}
 	
@@ -577,12 +577,12 @@ public partial class NetworkController : MonoBehaviour
 		_requestBattle = request;
 		
 		request.Accept();
-		request.Add("userId", PlayerPrefsExt.GetInt("user_id"));
-		request.Add("gameId", gameID);
+		request.SetField("userId", PlayerPrefsExt.GetInt("user_id"));
+		request.SetField("gameId", gameID);
 		string url = path;
 		// An accepted blitz game (challengeType 1) still at status 0 goes to the blitz confirm endpoint
 		// instead of the normal battle path.
-		if (_gameCurrentLight != null && _gameCurrentLight.challengeType == 1 && _gameCurrentLight.opponentAccepted && _gameCurrentLight.status == 0) {
+		if (_PendingGameReference != null && _PendingGameReference.challengeType == 1 && _PendingGameReference.opponentAccepted && _PendingGameReference.status == 0) {
 			url = _baseUrl + METHOD_BLITZ_CONFIRM;
 		}
 		

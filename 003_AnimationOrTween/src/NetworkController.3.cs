@@ -94,7 +94,7 @@ public partial class NetworkController : MonoBehaviour
         req.Post<GameResponse>(
             BASE_URL + METHOD_CLEANUP_UNSEEN,
             CleanUpUnseenSuccess,
-            cleanupFail
+            OnConnectionReceived
         );
     }
 
@@ -139,7 +139,7 @@ public partial class NetworkController : MonoBehaviour
         req.Post<LobbyResponse>(
             BASE_URL + METHOD_CHALLENGE,
             ChallengeFriendSuccess,
-            cleanupFail
+            OnConnectionReceived
         );
         return true;
     }
@@ -242,7 +242,7 @@ public partial class NetworkController : MonoBehaviour
         req.Post<LobbyResponse>(
             BASE_URL + METHOD_SETUP,
             SetupLobbyGameSuccess,
-            cleanupFail);
+            OnConnectionReceived);
         return true;
     }
 
@@ -313,7 +313,7 @@ public partial class NetworkController : MonoBehaviour
         req.Post<LobbyResponse>(
             BASE_URL + METHOD_REJECT,
             OnGamesList,
-            cleanupFail);
+            OnConnectionReceived);
         return true;
     }
 
@@ -348,7 +348,7 @@ public partial class NetworkController : MonoBehaviour
                     onComplete();
                 }
             },
-            cleanupFail);
+            OnConnectionReceived);
         return true;
     }
 
@@ -386,7 +386,7 @@ public partial class NetworkController : MonoBehaviour
         req.Post<BlitzPingResponse>(
             BASE_URL + METHOD_BLITZ_ACCEPT,
             AcceptBlitzGameSuccess,
-            cleanupFail
+            OnConnectionReceived
         );
         return true;
     }
@@ -421,7 +421,7 @@ public partial class NetworkController : MonoBehaviour
         req.Post<BlitzIndexResponse>(
             BASE_URL + METHOD_BLITZ_PING,
             OnBlitzChallengePing,
-            cleanupFail);
+            OnConnectionReceived);
         return true;
     }
 
@@ -572,7 +572,7 @@ public partial class NetworkController : MonoBehaviour
         req.Post<PreferencesResponse>(
             BASE_URL + METHOD_FRIENDS,
             OnUpdateFriendsList,
-            cleanupFail);
+            OnConnectionReceived);
         return true;
     }
     #endregion

@@ -18,8 +18,8 @@ public partial class NetworkController : MonoBehaviour
 
         c1deb7f91a34425d748d2bd0adffdf84d = request;
 
-        request.ClearSessionArguements();
-        request.AddArguement("username", username);
+        request.Clear();
+        request.SetField("username", username);
 
         request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS,
             (r) =>
@@ -44,7 +44,7 @@ public partial class NetworkController : MonoBehaviour
                 }
 
                 UnblockUI(r.request, error, r.errorCode);
-            }, Request_OnFailure);
+            }, OnConnectionReceived);
 
         return true;
     }
@@ -59,8 +59,8 @@ public partial class NetworkController : MonoBehaviour
 
         c1deb7f91a34425d748d2bd0adffdf84d = request;
 
-        request.ClearSessionArguements();
-        request.AddArguement("username", username);
+        request.Clear();
+        request.SetField("username", username);
 
         request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_SEARCH,
             (r) =>
@@ -84,7 +84,7 @@ public partial class NetworkController : MonoBehaviour
                 }
 
                 UnblockUI(r.request, error, r.errorCode);
-            }, Request_OnFailure);
+            }, OnConnectionReceived);
 
         return true;
     }
@@ -95,9 +95,9 @@ public partial class NetworkController : MonoBehaviour
 
         BlockUI(request, "const_Loading");
 
-        request.ClearSessionArguements();
+        request.Clear();
 
-        request.AddArguement("userId", player.Id);
+        request.SetField("userId", player.Id);
 
         request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_ADD, (r) =>
         {
@@ -119,7 +119,7 @@ public partial class NetworkController : MonoBehaviour
             }
 
             UnblockUI(r.request, error, r.errorCode);
-        }, Request_OnFailure);
+        }, OnConnectionReceived);
 
         return true;
     }
@@ -151,14 +151,14 @@ public partial class NetworkController : MonoBehaviour
 
         c2a012e1b29dcaf6f2fc0827da1b6506e = request;
 
-        request.ClearSessionArguements();
+        request.Clear();
 
-        request.AddArguement("updatedAt", cbb21193b54bcf86d7de895c2811d61dd);
+        request.SetField("updatedAt", cbb21193b54bcf86d7de895c2811d61dd);
 
         // 0 means no specific user, so the argument is omitted.
-        if (userId != 0) request.AddArguement("userId", userId);
+        if (userId != 0) request.SetField("userId", userId);
 
-        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_LIST, OnUpdateFriendsList, Request_OnFailure);
+        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_LIST, OnUpdateFriendsList, OnConnectionReceived);
 
         return true;
     }
@@ -174,9 +174,9 @@ public partial class NetworkController : MonoBehaviour
 
         BlockUI(request, "const_Loading");
 
-        request.ClearSessionArguements();
+        request.Clear();
 
-        request.AddArguement("userId", playerId);
+        request.SetField("userId", playerId);
 
         request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_ACCEPT, (r) =>
         {
@@ -198,7 +198,7 @@ public partial class NetworkController : MonoBehaviour
             }
 
             UnblockUI(r.request, error, r.errorCode);
-        }, Request_OnFailure);
+        }, OnConnectionReceived);
 
         return true;
     }
@@ -214,9 +214,9 @@ public partial class NetworkController : MonoBehaviour
 
         BlockUI(request, "const_Loading");
 
-        request.ClearSessionArguements();
+        request.Clear();
 
-        request.AddArguement("userId", playerId);
+        request.SetField("userId", playerId);
 
         request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_DECLINE, (r) =>
         {
@@ -238,7 +238,7 @@ public partial class NetworkController : MonoBehaviour
             }
 
             UnblockUI(r.request, error, r.errorCode);
-        }, Request_OnFailure);
+        }, OnConnectionReceived);
 
         return true;
     }
@@ -249,11 +249,11 @@ public partial class NetworkController : MonoBehaviour
 
         BlockUI(request, "const_Loading");
 
-        request.ClearSessionArguements();
+        request.Clear();
 
-        request.AddArguement("userId", playerId);
+        request.SetField("userId", playerId);
 
-        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_REMOVE, OnFriendsChanged, Request_OnFailure);
+        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_FRIENDS_REMOVE, OnFriendsChanged, OnConnectionReceived);
 
         return true;
     }
@@ -287,13 +287,13 @@ public partial class NetworkController : MonoBehaviour
 
         BlockUI(request, "const_Loading");
 
-        request.ClearSessionArguements();
+        request.Clear();
 
-        request.AddArguement("id", id);
+        request.SetField("id", id);
 
-        request.AddArguement("oauth_token", oauthToken);
+        request.SetField("oauth_token", oauthToken);
 
-        request.PostSession<AuthResponse>(BASE_URL + METHOD_LOGIN_STEAM, onAccount, Request_OnFailure);
+        request.PostSession<AuthResponse>(BASE_URL + METHOD_LOGIN_STEAM, onAccount, OnConnectionReceived);
     }
 
 
@@ -381,11 +381,11 @@ public partial class NetworkController : MonoBehaviour
 
         BlockUI(request, "const_Deleting");
 
-        request.ClearSessionArguements();
+        request.Clear();
 
-        request.AddArguement("userId", playerId);
+        request.SetField("userId", playerId);
 
-        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_DELETE_FRIEND, OnUpdateFriendsListWhithoutArr, Request_OnFailure);
+        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_DELETE_FRIEND, OnUpdateFriendsListWhithoutArr, OnConnectionReceived);
 
         return true;
     }
@@ -454,16 +454,16 @@ public partial class NetworkController : MonoBehaviour
 
         c16c146d41794b45014dd2f35d30299e2 = request;
 
-        request.ClearSessionArguements();
-        request.AddArguement("userId", PlayerPrefsExt.GetInt("user_id"));
-        request.AddArguement("gameId", currentID);
+        request.Clear();
+        request.SetField("userId", PlayerPrefsExt.GetInt("user_id"));
+        request.SetField("gameId", currentID);
         // currentGame must be non-null here, or this line throws.
-        request.AddArguement("turnNumber", currentGame.ct);
+        request.SetField("turnNumber", currentGame.ct);
 
         request.PostSession<GameResponse>(c7fe7b9c4d078f5e4c24754acdec49a10,
             OnEnterInCurrentGame, (c) =>
             {
-                if (blockUI) Request_OnFailure(c);
+                if (blockUI) OnConnectionReceived(c);
             });
     }
 
@@ -473,17 +473,17 @@ public partial class NetworkController : MonoBehaviour
 
         c16c146d41794b45014dd2f35d30299e2 = request;
 
-        request.ClearSessionArguements();
-        request.AddArguement("userId", PlayerPrefsExt.GetInt("user_id"));
-        request.AddArguement("gameId", currentID);
-        request.AddArguement("turnNumber", currentGame.ct);
+        request.Clear();
+        request.SetField("userId", PlayerPrefsExt.GetInt("user_id"));
+        request.SetField("gameId", currentID);
+        request.SetField("turnNumber", currentGame.ct);
 
         // Also claims the poll slot, which stops HideLogo from polling during a turn-ready
         // request.
         request.PostSession<GameResponse>(BASE_URL + "blitz/actions",
             OnEnterInCurrentBlitzGame, (c) =>
             {
-                Request_OnFailure(c);
+                OnConnectionReceived(c);
                 // onSuccess runs on failure too, so the caller is always resumed.
                 if (onSuccess != null) onSuccess();
             });
@@ -491,7 +491,7 @@ public partial class NetworkController : MonoBehaviour
 
     void OnSubmitTurn(Request c)
     {
-        Request_OnFailure(c);
+        OnConnectionReceived(c);
         Messenger.Broadcast("OnTurnSubmitFail");
     }
 
@@ -504,19 +504,19 @@ public partial class NetworkController : MonoBehaviour
         if (!ca5fac58b09e7b9ae24983b8787c6caa0) return;
         if (c8d9c0b77b6367bf6151c407dd01748da)
         {
-            c8d9c0b77b6367bf6151c407dd01748da.Stop();
+            c8d9c0b77b6367bf6151c407dd01748da.Close();
         }
 
         Request request = gameObject.AddComponent<Request>();
 
         cc1500e18f68970a608ff66c6ce802255 = request;
 
-        request.ClearSessionArguements();
-        request.AddArguement("colorHost", PlayerPrefsExt.GetInt("color_host"));
-        request.AddArguement("colorGuest", PlayerPrefsExt.GetInt("color_guest"));
-        request.AddArguement("avatarId", PlayerPrefsExt.GetInt("avatar_id"));
-        request.AddArguement("tutorialProgress", PlayerPrefsExt.GetString("Passed Tutorials"));
-        request.AddArguement("compaign", PlayerPrefsExt.GetString("Passed Challenges"));
+        request.Clear();
+        request.SetField("colorHost", PlayerPrefsExt.GetInt("color_host"));
+        request.SetField("colorGuest", PlayerPrefsExt.GetInt("color_guest"));
+        request.SetField("avatarId", PlayerPrefsExt.GetInt("avatar_id"));
+        request.SetField("tutorialProgress", PlayerPrefsExt.GetString("Passed Tutorials"));
+        request.SetField("compaign", PlayerPrefsExt.GetString("Passed Challenges"));
 
         request.PostSession<PreferencesResponse>(BASE_URL + METHOD_UPDATE, (r) =>
         {
@@ -539,7 +539,7 @@ public partial class NetworkController : MonoBehaviour
                     break;
             }
 
-        }, Request_OnFailure);
+        }, OnConnectionReceived);
     }
 
     /// <summary>
@@ -565,10 +565,10 @@ public partial class NetworkController : MonoBehaviour
             BlockUI(request, "const_Loading");
         }
 
-        request.ClearSessionArguements();
-        request.AddArguement("userID", steamId);
+        request.Clear();
+        request.SetField("userID", steamId);
 
-        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_USER_INFO, OnShowPlayerProfile, Request_OnFailure);
+        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_USER_INFO, OnShowPlayerProfile, OnConnectionReceived);
 
         return true;
     }
@@ -616,21 +616,21 @@ public partial class NetworkController : MonoBehaviour
 
         if (c8d9c0b77b6367bf6151c407dd01748da)
         {
-            c8d9c0b77b6367bf6151c407dd01748da.Stop();
+            c8d9c0b77b6367bf6151c407dd01748da.Close();
         }
 
         Request request = gameObject.AddComponent<Request>();
 
         cc1500e18f68970a608ff66c6ce802255 = request;
 
-        request.ClearSessionArguements();
+        request.Clear();
 
         if (c24df368112b9a37f71d28e3f13d03c43 > 0)
         {
-            request.AddArguement("updatedAt", c24df368112b9a37f71d28e3f13d03c43);
+            request.SetField("updatedAt", c24df368112b9a37f71d28e3f13d03c43);
         }
 
-        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_PREFERENCES, OnPreferences, Request_OnFailure);
+        request.PostSession<PreferencesResponse>(BASE_URL + METHOD_PREFERENCES, OnPreferences, OnConnectionReceived);
 
         return true;
     }

@@ -165,25 +165,25 @@ public partial class NetworkController : MonoBehaviour
         // Facebook sign-in.
         if (idTokenReqeust)
         {
-            idTokenReqeust.DestroyWhenDone();
+            idTokenReqeust.Close();
         }
         var request = gameObject.AddComponent<Request>();
         FacebookRequest = request;
         BlockUI(request, "const_SigningIn");
         request.SetAuthentationType();
 
-        request.AddParam("facebook_id", id);
-        request.AddParam("oauth_token", token);
-        request.AddParam("facebook_data", json);
+        request.SetField("facebook_id", id);
+        request.SetField("oauth_token", token);
+        request.SetField("facebook_data", json);
         // The SSO endpoint replies to auth_fb_response, which can offer a merge. The plain
         // endpoint goes straight to auth_response.
         if (sendOrginalUniqueIdentifier)
         {
-            request.Post<AuthResponse>(BASE_URL + METHOD_FACEBOOKSSO, (auth) => auth_fb_response(auth), (req) => ErrorHandle(req));
+            request.Post<AuthResponse>(BASE_URL + METHOD_FACEBOOKSSO, (auth) => auth_fb_response(auth), (req) => OnConnectionReceived(req));
         }
         else
         {
-            request.Post<AuthResponse>(BASE_URL + METHOD_FACEBOOK, (auth) => onAccount(auth), (req) => ErrorHandle(req));
+            request.Post<AuthResponse>(BASE_URL + METHOD_FACEBOOK, (auth) => onAccount(auth), (req) => OnConnectionReceived(req));
         }
     }
 
@@ -249,7 +249,7 @@ public partial class NetworkController : MonoBehaviour
     {
         if (idTokenReqeust)
         {
-            idTokenReqeust.DestroyWhenDone();
+            idTokenReqeust.Close();
         }
         var request = gameObject.AddComponent<Request>();
 
@@ -259,8 +259,8 @@ public partial class NetworkController : MonoBehaviour
         request.SetAuthentationType();
 
         // The server response always goes to auth_response, whatever the merge choice was.
-        request.AddParam("merge", merge);
-        request.Post<AuthResponse>(BASE_URL + METHOD_MERGE, (req) => onAccount(req), (req) => ErrorHandle(req));
+        request.SetField("merge", merge);
+        request.Post<AuthResponse>(BASE_URL + METHOD_MERGE, (req) => onAccount(req), (req) => OnConnectionReceived(req));
 
         return true;
     }
@@ -271,8 +271,8 @@ public partial class NetworkController : MonoBehaviour
     {
         BlockUI(request);
         request.SetAuthentationType();
-        request.AddParam("gameId", currentID);
-        request.AddParam("userId", PlayerPrefsExt.GetString("user_id"));
+        request.SetField("gameId", currentID);
+        request.SetField("userId", PlayerPrefsExt.GetString("user_id"));
         request.Post<IndexResponse>(this.EventsURL + METHOD_SEND, (response) => Postbuffin(response), (req) => OnSendMessageError(req));
     }
     void Postbuffin(IndexResponse result)
@@ -296,7 +296,7 @@ public partial class NetworkController : MonoBehaviour
     {
         BlockUI(request);
         request.SetAuthentationType();
-        request.AddParam("gameId", currentID);
+        request.SetField("gameId", currentID);
         request.Post<IndexResponse>(this.EventsURL + METHOD_INDEX, (response) => GenericResponse(response), (req) => OnIndexMessagesError(req));
     }
     void GenericResponse(IndexResponse result)
@@ -321,9 +321,9 @@ public partial class NetworkController : MonoBehaviour
     {
         Request request = CreateAuthenticatedRequest();
         request.SetAuthentationType();
-        request.AddParam("gameId", currentID);
-        request.AddParam("userId", PlayerPrefsExt.GetString("user_id"));
-        request.Post<PingResponse>(this.EventsURL + METHOD_PING, (response) => PingResponse(response), (req) => ErrorHandle(req));
+        request.SetField("gameId", currentID);
+        request.SetField("userId", PlayerPrefsExt.GetString("user_id"));
+        request.Post<PingResponse>(this.EventsURL + METHOD_PING, (response) => PingResponse(response), (req) => OnConnectionReceived(req));
     }
 
     void PingResponse(PingResponse result)
@@ -346,7 +346,7 @@ public partial class NetworkController : MonoBehaviour
         // older response cannot overwrite a newer board.
         if (movesRequest)
         {
-            movesRequest.DestroyWhenDone();
+            movesRequest.Close();
         }
         movesRequest = request;
 
@@ -358,16 +358,16 @@ public partial class NetworkController : MonoBehaviour
         // BlockUI call.
         if (type == ScoreboardType.General)
         {
-            request.Post<ScoreboardResponse>(BASE_URL + METHOD_SCOREBOARD, (res) => ScoreboardResponse(res, type), (req) => ErrorHandle(req));
+            request.Post<ScoreboardResponse>(BASE_URL + METHOD_SCOREBOARD, (res) => ScoreboardResponse(res, type), (req) => OnConnectionReceived(req));
 
         }
         else if (type == ScoreboardType.Friends)
         {
-            request.Post<ScoreboardResponse>(BASE_URL + METHOD_SCOREBOARD_FRIENDS, (res) => ScoreboardResponse(res, type), (req) => ErrorHandle(req));
+            request.Post<ScoreboardResponse>(BASE_URL + METHOD_SCOREBOARD_FRIENDS, (res) => ScoreboardResponse(res, type), (req) => OnConnectionReceived(req));
         }
         else if (type == ScoreboardType.Weekly)
         {
-            request.Post<ScoreboardResponse>(BASE_URL + METHOD_SCOREBOARD_WEEKLY, (res) => ScoreboardResponse(res, type), (req) => ErrorHandle(req));
+            request.Post<ScoreboardResponse>(BASE_URL + METHOD_SCOREBOARD_WEEKLY, (res) => ScoreboardResponse(res, type), (req) => OnConnectionReceived(req));
 
         }
     }
@@ -410,17 +410,17 @@ public partial class NetworkController : MonoBehaviour
     public void Ranks(int updatedAt)
     {
         Request request = CreateAuthenticatedRequest();
-        request.AddParam("updatedAt", updatedAt);
+        request.SetField("updatedAt", updatedAt);
 
         // A newer ranks request replaces any pending one, so stale responses are dropped.
         if (ranksRequest)
         {
-            ranksRequest.DestroyWhenDone();
+            ranksRequest.Close();
         }
         ranksRequest = request;
         request.SetAuthentationType();
 
-        request.Post<RanksResponse>(BASE_URL + METHOD_RANKS, (response) => Ranks(response), (req) => ErrorHandle(req));
+        request.Post<RanksResponse>(BASE_URL + METHOD_RANKS, (response) => Ranks(response), (req) => OnConnectionReceived(req));
     }
 
     void Ranks(RanksResponse response)
@@ -462,7 +462,7 @@ public partial class NetworkController : MonoBehaviour
         BlockUI(request, reason);
         request.SetAuthentationType();
 
-        request.Post<TrophiesResponse>(BASE_URL + METHOD_TROPHIES, (response) => Trophies(response), (req) => ErrorHandle(req));
+        request.Post<TrophiesResponse>(BASE_URL + METHOD_TROPHIES, (response) => Trophies(response), (req) => OnConnectionReceived(req));
     }
 
     void Trophies(TrophiesResponse response)
@@ -499,16 +499,16 @@ public partial class NetworkController : MonoBehaviour
     public void DailyQuests(int updatedAt, string reason, Callback success, bool login)
     {
         Request request = CreateAuthenticatedRequest();
-        request.AddParam("updatedAt", updatedAt);
+        request.SetField("updatedAt", updatedAt);
         BlockUI(request, reason);
         request.SetAuthentationType();
         if (login)
         {
-            request.Post<DailyQuestsResponse>(BASE_URL + METHOD_DEALYQUESTS, login_success => DailyQuestsLoginResponse(login_success), login_failed => ErrorHandle(login_failed));
+            request.Post<DailyQuestsResponse>(BASE_URL + METHOD_DEALYQUESTS, login_success => DailyQuestsLoginResponse(login_success), login_failed => OnConnectionReceived(login_failed));
         }
         else
         {
-            request.Post<DailyQuestsResponse>(BASE_URL + METHOD_DEALYQUESTS, quests_success => DailyQuestsResponse(quests_success), fail => ErrorHandle(fail));
+            request.Post<DailyQuestsResponse>(BASE_URL + METHOD_DEALYQUESTS, quests_success => DailyQuestsResponse(quests_success), fail => OnConnectionReceived(fail));
         }
     }
 

@@ -18,9 +18,9 @@ public partial class NetworkController : MonoBehaviour
 			{
 				// Reload only when the lobby is the top view; other menu screens are left as they
 				// are.
-				ReloadMenu("const_FetchingYourGames");
+				this.FetchGamesList("const_FetchingYourGames");
 			}
-			else if( SceneLoader.IsGameLoaded() && GameController.Instance != null && GameController.CanPlayGames() && GameController.Instance.IsGameOver() )
+			else if( SceneLoader.IsGameLoaded() && GameController.Instance != null && GameController.IsOnlineGame() && GameController.Instance.IsGameOver() )
 			{
 				// A finished game returns to the menu; if the match state is still 0, the opponent
 				// is pinged as well.
@@ -30,7 +30,7 @@ public partial class NetworkController : MonoBehaviour
 					NotifyOpponentToCheckMatch();
 				}
 			}
-			else if( SceneLoader.IsGameLoaded() && GameController.Instance != null && GameController.CanPlayGames() && currentGame != null && currentGame.state == 0 )
+			else if( SceneLoader.IsGameLoaded() && GameController.Instance != null && GameController.IsOnlineGame() && currentGame != null && currentGame.state == 0 )
 			{
 				// On resume during a running match in state 0, only the opponent is pinged and the
 				// scene stays loaded.
@@ -76,7 +76,7 @@ public partial class NetworkController : MonoBehaviour
 		_webRequest = gameObject.AddComponent<Request>();
 		_webRequest.ShowLoading();
 		
-		_webRequest.PostRequest<NewsResponse>( BASE_URL + METHOD_NOTIFICATIONS, OnGetNews, OnRequestServerError);
+		_webRequest.PostRequest<NewsResponse>( BASE_URL + METHOD_NOTIFICATIONS, OnGetNews, OnConnectionReceived);
 	}
 
 	public void OnGetNews(NewsResponse response)
@@ -99,7 +99,7 @@ public partial class NetworkController : MonoBehaviour
 		
 		_webRequest.ShowLoading();
 		
-		_webRequest.PostRequest<PreferencesResponse>( BASE_URL + "shop/tapjoyunseen", OnBuyTapjoyStore, OnRequestServerError);
+		_webRequest.PostRequest<PreferencesResponse>( BASE_URL + "shop/tapjoyunseen", OnBuyTapjoyStore, OnConnectionReceived);
 	}
 
 	void OnBuyTapjoyStore(PreferencesResponse response)
@@ -123,10 +123,10 @@ public partial class NetworkController : MonoBehaviour
 		
 		request.ShowLoading();
 		
-		request.AddField("gameId", 0);
-		request.AddField("userId", PlayerPrefsExt.GetInt("user_id"));
+		request.SetField("gameId", 0);
+		request.SetField("userId", PlayerPrefsExt.GetInt("user_id"));
 		
-		request.PostRequest<GameResponse>(BASE_URL + "achievement/update/", OnUpdateAchievments, OnRequestServerError);
+		request.PostRequest<GameResponse>(BASE_URL + "achievement/update/", OnUpdateAchievments, OnConnectionReceived);
 	}
 
 	void OnUpdateAchievments(GameResponse response)
@@ -147,11 +147,11 @@ public partial class NetworkController : MonoBehaviour
 		Request _webRequest;
 		
 		_webRequest = CreateRequest();
-		_webRequest.AddField("spin", 1);
+		_webRequest.SetField("spin", 1);
 		
 		_webRequest.ShowLoading();
 		
-		_webRequest.PostRequest<WheelResponse>( BASE_URL + "shop/wheel", OnWheelSpin, OnRequestServerError);
+		_webRequest.PostRequest<WheelResponse>( BASE_URL + "shop/wheel", OnWheelSpin, OnConnectionReceived);
 	}
 	
 	public void GetWheelInfo()
@@ -159,12 +159,12 @@ public partial class NetworkController : MonoBehaviour
 		Request _webRequest;
 		
 		_webRequest = CreateRequest();
-		_webRequest.AddField("spin", 0);
+		_webRequest.SetField("spin", 0);
 		
 		_webRequest.ShowLoading();
 		_webRequest.blockerMessage = "Entering";
 		
-		_webRequest.PostRequest<WheelResponse>( BASE_URL + "shop/wheel", OnEnterWheel, OnRequestServerError);
+		_webRequest.PostRequest<WheelResponse>( BASE_URL + "shop/wheel", OnEnterWheel, OnConnectionReceived);
 	}
 
 	void OnWheelSpin(WheelResponse response)
@@ -192,8 +192,8 @@ public partial class NetworkController : MonoBehaviour
 		_webRequest.ShowLoading();
 		
 		// The craft list is sent as one JSON string field, not as separate form fields.
-		_webRequest.AddField("products", MiniJsonExtensions.toJson(crafts));
-		_webRequest.PostRequest<CraftResponse>(BASE_URL + METHOD_CRAFT_CARD, OnCraftCard, OnRequestServerError);
+		_webRequest.SetField("products", MiniJsonExtensions.toJson(crafts));
+		_webRequest.PostRequest<CraftResponse>(BASE_URL + METHOD_CRAFT_CARD, OnCraftCard, OnConnectionReceived);
 		
 		return true;
 	}
@@ -245,7 +245,7 @@ public partial class NetworkController : MonoBehaviour
 		caedc016e4029f5d50806440accefbbed = _webRequest;
 		_webRequest.ShowLoading();
 		
-		_webRequest.PostRequest<BlitzIndexResponse>(BASE_URL + METHOD_BLITZ, OnGetBlitz, OnRequestServerError);
+		_webRequest.PostRequest<BlitzIndexResponse>(BASE_URL + METHOD_BLITZ, OnGetBlitz, OnConnectionReceived);
 		
 		return true;
 	}
@@ -279,10 +279,10 @@ public partial class NetworkController : MonoBehaviour
 	{
 		Request _webRequest = gameObject.AddComponent<Request>();
 		_webRequest.ShowLoading();
-		_webRequest.AddField("userId", PlayerPrefsExt.GetInt("user_id"));
-		_webRequest.AddField("gameId", gameId);
+		_webRequest.SetField("userId", PlayerPrefsExt.GetInt("user_id"));
+		_webRequest.SetField("gameId", gameId);
 		
-		_webRequest.PostRequest<CommonResponse>(ce80289af7e9282488d370a436c699e2a + "blitz/reject", OnRejectBlitz, OnRequestServerError);
+		_webRequest.PostRequest<CommonResponse>(ce80289af7e9282488d370a436c699e2a + "blitz/reject", OnRejectBlitz, OnConnectionReceived);
 	}
 
 	void OnRejectBlitz(CommonResponse response)
@@ -364,7 +364,7 @@ public partial class NetworkController : MonoBehaviour
 		// bytes "Hi" become "SGk=".
 		byte[] bytesToEncode = System.Text.Encoding.UTF8.GetBytes(builder.ToString());
 		
-		request.AddField("data", System.Convert.ToBase64String(bytesToEncode));
+		request.SetField("data", System.Convert.ToBase64String(bytesToEncode));
 		
 		request.PostRequest<CommonResponse>(NetworkController.BASE_URL + METHOD_REPORT_ERROR, (Callback<CommonResponse>)null, (Callback<Request>)null);
 	}
@@ -372,18 +372,18 @@ public partial class NetworkController : MonoBehaviour
 	public bool PostKongregateLogin(string id, string token, string data)
 	{
 		if( c8d9c0b77b6367bf6151c407dd01748da )
-			c8d9c0b77b6367bf6151c407dd01748da.DestroyRequest();
+			c8d9c0b77b6367bf6151c407dd01748da.Close();
 		
 		Request _webRequest = gameObject.AddComponent<Request>();
 		BlockUI(_webRequest, "const_SigningIn");
 		cc1500e18f68970a608ff66c6ce802255 = _webRequest;
 		_webRequest.ShowLoading();
 		
-		_webRequest.AddField("kongregate_id", id);
-		_webRequest.AddField("oauth_token", token);
-		_webRequest.AddField("kongregate_data", data);
+		_webRequest.SetField("kongregate_id", id);
+		_webRequest.SetField("oauth_token", token);
+		_webRequest.SetField("kongregate_data", data);
 		
-		_webRequest.PostRequest<AuthResponse>(BASE_URL + METHOD_KONGREGATE, onAccount, OnRequestServerError);
+		_webRequest.PostRequest<AuthResponse>(BASE_URL + METHOD_KONGREGATE, onAccount, OnConnectionReceived);
 		
 		return true;
 	}
@@ -401,18 +401,18 @@ public partial class NetworkController : MonoBehaviour
 								}
 								
 						}, (Callback)delegate {
-								this.OnRequestServerError (_webRequest);
+								this.OnConnectionReceived (_webRequest);
 						});
 				} else {
 						Request _webRequest = this.CreateRequest ();
-						_webRequest.PostRequest<ChallengesRewardsResponse> (NetworkController.BASE_URL + "mission/rewards", onSuccess, OnRequestServerError);
+						_webRequest.PostRequest<ChallengesRewardsResponse> (NetworkController.BASE_URL + "mission/rewards", onSuccess, OnConnectionReceived);
 				}
 	}
 
 	#region in development
 	public void SM_YourMove(Request request)
 	{
-		request.PostRequest<CommonResponse>( BASE_URL + METHOD_BLITZ_MOVE, OnYourMove, OnRequestServerError);
+		request.PostRequest<CommonResponse>( BASE_URL + METHOD_BLITZ_MOVE, OnYourMove, OnConnectionReceived);
 	}
 
 	void OnYourMove(CommonResponse response)
@@ -431,9 +431,9 @@ public partial class NetworkController : MonoBehaviour
 		// level 2 give {"3":"2"}.
 		_list[campaignId.ToString()] = level.ToString();
 		
-		_webRequest.AddField("compaign", MiniJSON.jsonEncode(_list));
+		_webRequest.SetField("compaign", MiniJSON.jsonEncode(_list));
 		
-		_webRequest.PostRequest<MissionsCompletedResponse>(BASE_URL + NetworkController.METHOD_MISSION_COMPLETED, CheckCompaignCompletedComplete, OnRequestServerError);
+		_webRequest.PostRequest<MissionsCompletedResponse>(BASE_URL + NetworkController.METHOD_MISSION_COMPLETED, CheckCompaignCompletedComplete, OnConnectionReceived);
 	}
 	
 	void CheckCompaignCompletedComplete(MissionsCompletedResponse response)
@@ -452,7 +452,7 @@ public partial class NetworkController : MonoBehaviour
 		
 		_webRequest.ShowLoading();
 		
-		_webRequest.PostRequest<UserPendingResponse>( BASE_URL + "user/pending", OnPendingIndicators, OnRequestServerError);
+		_webRequest.PostRequest<UserPendingResponse>( BASE_URL + "user/pending", OnPendingIndicators, OnConnectionReceived);
 	}
 
 	void OnPendingIndicators(UserPendingResponse response)
@@ -493,7 +493,7 @@ public partial class NetworkController : MonoBehaviour
 
 	void OnAppUnblockServerError(Request request)
 	{
-		OnRequestServerError(request);
+		OnConnectionReceived(request);
 		
 		// AppUnblocked is broadcast only while IsAppUnblocked is false, and then the flag is set,
 		// so repeated errors do not resend it.
@@ -506,7 +506,7 @@ public partial class NetworkController : MonoBehaviour
 
 	void RetryLogin()
 	{
-		PopupStack.Instance.Pop();
+		PopupStack.Instance.OnClose();
 		
 		// The saved values are passed to Login before they are cleared. Reversing this order would
 		// log in with nulls.
@@ -533,14 +533,14 @@ public partial class NetworkController : MonoBehaviour
 	void OnSendMessageError(Request request)
 	{
 		// The shared error handling runs first, then listeners are told the send failed.
-		OnRequestServerError(request);
+		OnConnectionReceived(request);
 		
 		Messenger.Broadcast("SendMessageFail");
 	}
 
 	void OnIndexMessagesError(Request request)
 	{
-		OnRequestServerError(request);
+		OnConnectionReceived(request);
 		
 		Messenger.Broadcast("IndexMessageFail");
 	}

@@ -287,7 +287,7 @@ public partial class NetworkController : MonoBehaviour
 	{
         get {
 			if (!WebSocketConfig.USE_WEBSOCKETS) return false;
-            return WebSocketController.IsWSAvailable();
+            return WebSocketController.IsOpen();
         }
 	}
 	
@@ -492,7 +492,7 @@ public partial class NetworkController : MonoBehaviour
 					_CurrentUserInfoRequest.Close();
 				}
 
-				if (GUIController.Instance.GetCurrentView().viewType != ViewType.SubChallenges)
+				if (GUIController.Instance.GetCurrentView().type != ViewType.SubChallenges)
 				{
 					Messenger.Broadcast("ShowSplash");
 				}
@@ -578,7 +578,7 @@ public partial class NetworkController : MonoBehaviour
 		request.CreateNormalRequest();
 		
 		// An unset user_id is read as 0 and sent that way.
-		request.attach("userId", PlayerPrefsExt.GetInt("user_id"));
+		request.SetField("userId", PlayerPrefsExt.GetInt("user_id"));
 		
 		
 		request.Send<AuthResponse>(BASE_URL + METHOD_CONNECT, OnConnectionSuccess, OnConnectionReceived);
@@ -610,7 +610,7 @@ public partial class NetworkController : MonoBehaviour
 				break;
 			case CommonResponse.CODE_TEAPOT:
 			{
-				if (Platform.IsFacebook() && !Application.isEditor)
+				if (Platform.facebook() && !Application.isEditor)
 				{
 					// These assignments write the backing field, not the property. No
 					// OnAuthentication broadcast is sent, the counters are not reset and the
@@ -621,7 +621,7 @@ public partial class NetworkController : MonoBehaviour
 					Application.ExternalCall("fbConnect", new object[]{true});	
 					return;
 				}
-				else if (Platform.IsKongregate() && !Application.isEditor)
+				else if (Platform.kongregate() && !Application.isEditor)
 				{
 					_IsAuthenticated = false;
 					UnblockUI(iResponse.request);
@@ -679,8 +679,8 @@ public partial class NetworkController : MonoBehaviour
 		BlockUI(request, "const_SigningIn");
 		_CurrentLoginRequest = request;
 		request.CreateNormalRequest();
-		request.attach("email", email);
-		request.attach("password", password);
+		request.SetField("email", email);
+		request.SetField("password", password);
 		request.Send<AuthResponse>(BASE_URL + METHOD_LOGIN, onAccount, OnConnectionReceived);
 		
 		// The email is saved after Send is called, so it is stored whether or not the login
@@ -702,8 +702,8 @@ public partial class NetworkController : MonoBehaviour
 		BlockUI(request, "const_SigningIn");
 		_CurrentLoginRequest = request;
 		request.CreateNormalRequest();
-		request.attach("id", userID);
-		request.attach("token", authToken);
+		request.SetField("id", userID);
+		request.SetField("token", authToken);
 		request.Send<AuthResponse>(BASE_URL + METHOD_RELOGIN, onAccount, OnConnectionReceived);
 		
 		// The id and token are persisted before the response arrives. A later
@@ -781,11 +781,6 @@ public partial class NetworkController : MonoBehaviour
 	{
 		get { return _gameCurrent; }
 		set { _gameCurrent = value; }
-	}
-	private GameReference _gameCurrentLight
-	{
-		get { return _PendingGameReference; }
-		set { _PendingGameReference = value; }
 	}
 	private GameReference c4b2e5b2e5a0916829b3997124781b61e
 	{
@@ -878,7 +873,7 @@ public partial class NetworkController : MonoBehaviour
 
 	void c8fc2785abeb3ec38ab7fcb246988efcd(Request request)
 	{
-		OnRequestServerError(request);
+		OnConnectionReceived(request);
 	}
 
 	void cdc03d75de8d159d207b57361e7b9bea5(ScoreboardResponse response, ScoreboardType type)
@@ -902,78 +897,10 @@ public partial class NetworkController : MonoBehaviour
 		return request;
 	}
 
-	public Request InitRequest()
-	{
-		return CreateRequest();
-	}
-
-	public Request GetRequest()
-	{
-		return CreateRequest();
-	}
-
-	public Request GetBaseRequest()
-	{
-		return CreateRequest();
-	}
-
-	public Request IndexMessage()
-	{
-		return CreateAuthenticatedRequest();
-	}
-
-	public void PingMessage()
-	{
-		GenericPing();
-	}
-
-	// The achievement counters a caller put into the request.
-	public void Send(Request request)
-	{
-		UpdateAchievments(request);
-	}
-
-	public void PostRequest(Request request)
-	{
-		UpdateAchievments(request);
-	}
-
-	// A blitz move (GameController.SendLastBlitzMove).
-	public void SendRequest(Request request)
-	{
-		SM_YourMove(request);
-	}
-
-	// A request that failed on the way (no reply, HTTP error, no JSON): the server counts as unreachable.
-	void OnRequestServerError(Request request)
-	{
-		OnConnectionReceived(request);
-	}
-
-	void Request_OnFailure(Request request)
-	{
-		OnRequestServerError(request);
-	}
-
-	void ErrorHandle(Request request)
-	{
-		OnRequestServerError(request);
-	}
-
-	void cleanupFail(Request request)
-	{
-		OnRequestServerError(request);
-	}
-
-	void OnAuthFail(Request request)
-	{
-		OnAppUnblockServerError(request);
-	}
-
 	void OnEnterGameFail(Request request, Callback callback)
 	{
 		IsEnteringGame = false;
-		OnRequestServerError(request);
+		OnConnectionReceived(request);
 		Messenger.Broadcast("OnEnterGameFail");
 		if (callback != null)
 			callback();
@@ -988,81 +915,11 @@ public partial class NetworkController : MonoBehaviour
 		Login(PlayerPrefsExt.GetInt("user_id"), Token);
 	}
 
-	public void Authenticate()
-	{
-		IM_Connect();
-	}
-
-	public void ConnectingToSServer(string blockerMessage)
-	{
-		Trophies(blockerMessage);
-	}
-
-	public void SignUp(LoginForm form)
-	{
-		SignIn(form);
-	}
-
-	public bool CheckAccounts(string name)
-	{
-		return ValidateName(name);
-	}
-
-	public bool Logout()
-	{
-		return LogOut();
-	}
-
-	public void AuthenticateFB(string facebookId, string oauthToken, string facebookData)
-	{
-		FacebookLoginUpstream(facebookId, oauthToken, facebookData);
-	}
-
-	public void OnFacebookLogin()
-	{
-		FacebookLogin();
-	}
-
-	public void FBManualLogin()
-	{
-		FacebookLogin();
-	}
-
-	public void reLoginFBplugin()
-	{
-		FacebookLogin();
-	}
-
-	public void doMergeFB(string facebookId, string oauthToken, string facebookData)
-	{
-		AuthorizeWithFacebook(facebookId, oauthToken, facebookData);
-	}
-
-	public void SendUserMerge(bool merge)
-	{
-		MergeFacebookAccount(merge);
-	}
-
-	public void RequestAuth(string kongregateId, string token, string data)
-	{
-		PostKongregateLogin(kongregateId, token, data);
-	}
-
 	// The player confirmed a new account for the social id that had none.
 	void BeginNewGame()
 	{
-		PopupStack.Instance.CloseTwoButtons();
+		PopupStack.Instance.OnClose();
 		AuthorizeWithFacebook(_facebookIdTry, PlayerPrefsExt.GetString("facebook_token"), _facebookDataTry);
-	}
-
-	public void SendUserUpdate()
-	{
-		SyncProfile();
-	}
-
-	public void UpdateProfile()
-	{
-		SyncProfile();
 	}
 
 	// The name is set: the profile goes up once fresh preferences are in.
@@ -1088,46 +945,31 @@ public partial class NetworkController : MonoBehaviour
 	{
 		Request request = CreateAuthenticatedRequest();
 		BlockUI(request, blockerMessage);
-		request.AddParam("userID", userId);
+		request.SetField("userID", userId);
 		request.Post<PreferencesResponse>(BASE_URL + METHOD_USER_INFO, delegate(PreferencesResponse response) {
 			UnblockUI(response.request);
 			if (response.Code == 200 && saveOwn && userId == 0)
 				SavePreferences(response);
 			if (onLoaded != null)
 				onLoaded();
-		}, Request_OnFailure);
+		}, OnConnectionReceived);
 	}
 
 	public void GetUserProfile(string username)
 	{
 		Request request = CreateAuthenticatedRequest();
 		BlockUI(request, "const_Loading");
-		request.AddParam("username", username);
-		request.Post<PreferencesResponse>(BASE_URL + METHOD_USER_INFO, OnShowPlayerProfile, Request_OnFailure);
+		request.SetField("username", username);
+		request.Post<PreferencesResponse>(BASE_URL + METHOD_USER_INFO, OnShowPlayerProfile, OnConnectionReceived);
 	}
 
 	void GetPreferencesIndex(int userId, string token)
 	{
 		Request request = CreateAuthenticatedRequest();
 		c8d9c0b77b6367bf6151c407dd01748da = request;
-		request.AddParam("userId", userId);
-		request.AddParam("token", token);
-		request.Post<PreferencesResponse>(BASE_URL + METHOD_PREFERENCES, OnPreferences, Request_OnFailure);
-	}
-
-	public void LoadUsers()
-	{
-		SendPreferences();
-	}
-
-	public void UpdateMoney()
-	{
-		BuyTapjoyStore();
-	}
-
-	public void GetPlayerStats(int userId, bool blockUI)
-	{
-		OnShowPlayerProfile(userId, blockUI);
+		request.SetField("userId", userId);
+		request.SetField("token", token);
+		request.Post<PreferencesResponse>(BASE_URL + METHOD_PREFERENCES, OnPreferences, OnConnectionReceived);
 	}
 
 	public void GetPlayerStats(string userId, bool blockUI)
@@ -1140,35 +982,9 @@ public partial class NetworkController : MonoBehaviour
 		OnShowPlayerProfile(player.Id);
 	}
 
-	public void ShowPopupProfileByUID(int userId)
-	{
-		OnShowPlayerProfile(userId);
-	}
-
 	#endregion
 
 	#region lobby and games
-
-	public bool SM_RequestUserGames(string startupAppBlockerID)
-	{
-		return FetchGamesList(startupAppBlockerID);
-	}
-
-	public bool LoadGamesList(bool readyOnly)
-	{
-		return FetchGamesList(readyOnly);
-	}
-
-	public bool SendFetch()
-	{
-		return FetchGamesList();
-	}
-
-	// The lobby on top of the menu, or the menu after a finished game.
-	void ReloadMenu(string blockerMessage)
-	{
-		FetchGamesList(blockerMessage);
-	}
 
 	void ReloadMenu(bool leaveGame)
 	{
@@ -1178,60 +994,9 @@ public partial class NetworkController : MonoBehaviour
 			FetchGamesList();
 	}
 
-	public bool SendTeamSetup(int teamId, List<Card> cards, GameReference matchRef, PreferencesResponse challenged, OnlineGameMode mode, bool addToList, int ranked, int quickDuel)
-	{
-		return MakeSetupCall(teamId, cards, matchRef, challenged, mode, addToList, ranked, quickDuel);
-	}
-
-	public bool SendTeamSetup(int teamId, List<Card> cards, GameReference matchRef, PreferencesResponse challenged, OnlineGameMode mode, bool addToList, int ranked, int quickDuel, bool shouldBlock)
-	{
-		return MakeSetupCall(teamId, cards, matchRef, challenged, mode, addToList, ranked, quickDuel, shouldBlock);
-	}
-
 	void OnSetupRejected()
 	{
 		FetchGamesList();
-	}
-
-	public bool SendRefreshOpponents()
-	{
-		return MakeFriendsCall();
-	}
-
-	public bool GetNicknameCheckAvailable(string username)
-	{
-		return ChallengeFriend(username);
-	}
-
-	public bool RejectOnlineGame(GameReference game)
-	{
-		return CancelLobbyGame(game);
-	}
-
-	public bool GameReject(GameReference game)
-	{
-		return CancelLobbyGame(game);
-	}
-
-	public bool ClientReject(GameReference game)
-	{
-		return CancelLobbyGame(game);
-	}
-
-	// A finished game has been shown: it no longer counts as unseen.
-	public void CommitGame(GameReference game)
-	{
-		CleanUpUnseenGame(game);
-	}
-
-	public void ConfirmGameState(GameReference game)
-	{
-		CleanUpUnseenGame(game);
-	}
-
-	public void GetGameById(bool blockUI)
-	{
-		HideLogo(blockUI);
 	}
 
 	// The current-game poll; a failed poll is reported as CurrentGameCheckFailed.
@@ -1241,9 +1006,9 @@ public partial class NetworkController : MonoBehaviour
 		Request request = CreateAuthenticatedRequest();
 		BlockUI(request, "const_ConnectingToServer");
 		c16c146d41794b45014dd2f35d30299e2 = request;
-		request.AddArguement("userId", PlayerPrefsExt.GetInt("user_id"));
-		request.AddArguement("gameId", currentID);
-		request.AddArguement("turnNumber", currentGame.ct);
+		request.SetField("userId", PlayerPrefsExt.GetInt("user_id"));
+		request.SetField("gameId", currentID);
+		request.SetField("turnNumber", currentGame.ct);
 		request.PostSession<GameResponse>(c7fe7b9c4d078f5e4c24754acdec49a10, delegate(GameResponse response) {
 			UnblockUI(response.request);
 			OnEnterInCurrentGame(response);
@@ -1288,49 +1053,9 @@ public partial class NetworkController : MonoBehaviour
 			WebSocketController.Instance.SendTurn(Current.opponent.player.id.ToString(), "notify " + currentID + "|" + Current.opponent.player.id + "|submit");
 	}
 
-	public void CompleteChallenge(int challengeUID, int status)
-	{
-		scrapCard(challengeUID, status);
-	}
-
 	#endregion
 
 	#region blitz
-
-	public bool SendBlitzIndex()
-	{
-		return GetBlitz();
-	}
-
-	public bool CheckBlitzGame()
-	{
-		return GetBlitz();
-	}
-
-	public bool CheckBlitzGame(GameReference game)
-	{
-		return PingBlitzGame(game);
-	}
-
-	public bool CancelBlitz(GameReference game)
-	{
-		return CancelLobbyBlitzGame(game);
-	}
-
-	public bool CancelBlitzGame(GameReference game)
-	{
-		return CancelLobbyBlitzGame(game);
-	}
-
-	public bool CancelBlitzGame(GameReference game, Callback onComplete)
-	{
-		return CancelLobbyBlitzGame(game, onComplete);
-	}
-
-	public bool WidthdrawFromBlitz(GameReference game)
-	{
-		return CancelLobbyBlitzGame(game);
-	}
 
 	// Game id 0: the player's own waiting blitz, whichever it is.
 	public bool CancelWaitingBlitz()
@@ -1338,79 +1063,14 @@ public partial class NetworkController : MonoBehaviour
 		return CancelLobbyBlitzGame(new GameReference());
 	}
 
-	public bool CancelPickUserRequestV2()
-	{
-		return CancelWaitingBlitz();
-	}
-
 	public void DeclineBlitzGame(GameReference game)
 	{
 		RejectBlitz(game.challengeId1);
 	}
 
-	public void SendRecuseBlitzMatch(int gameId)
-	{
-		RejectBlitz(gameId);
-	}
-
-	public bool TryAgainBlitz(GameReference game)
-	{
-		return PingBlitzGame(game);
-	}
-
-	public bool SendQIGongColor(GameReference game)
-	{
-		return AcceptBlitzGame(game);
-	}
-
-	public void LoadBlitzMoves(Callback onFailure)
-	{
-		OnTurnReady(onFailure);
-	}
-
-	public bool GetSocketServerIP(Callback<SocketConfigResponse> okCallback, Callback<Request> errorCallback)
-	{
-		return GetSocketStatus(okCallback, errorCallback);
-	}
-
 	#endregion
 
 	#region friends, scores, news
-
-	public bool FetchFriendLists(string loadingText)
-	{
-		return UpdateFriendsList(loadingText);
-	}
-
-	public bool SendFriendRequest(PreferencesResponse player)
-	{
-		return OnAddToFriends(player);
-	}
-
-	public bool AcceptFriendRequest(int playerId)
-	{
-		return OnAcceptFriend(playerId);
-	}
-
-	public bool AcceptFriendRequest(int playerId, Callback onSuccess)
-	{
-		return OnAcceptFriend(playerId, onSuccess);
-	}
-
-	public bool DeclineFriendRequest(int playerId)
-	{
-		return OnDontAcceptFriend(playerId);
-	}
-
-	public bool RejectFriendRequest(int playerId, Callback onSuccess)
-	{
-		return OnDontAcceptFriend(playerId, onSuccess);
-	}
-
-	public bool RemoveFriend(int playerId)
-	{
-		return DeleteFriend(playerId);
-	}
 
 	// The friends' count of requests waiting for this player.
 	void OnFriendsListLoaded()
@@ -1419,44 +1079,9 @@ public partial class NetworkController : MonoBehaviour
 		Messenger.Broadcast("OnIndicatorsUpdate");
 	}
 
-	public void GetRanks(int updatedAt)
-	{
-		Ranks(updatedAt);
-	}
-
-	public void RequestLeaderboards(Request request, ScoreboardType type)
-	{
-		Scoreboard(request, type);
-	}
-
-	public void GetDailyQuests(int updatedAt, string reason, Callback success)
-	{
-		DailyQuests(updatedAt, reason, success);
-	}
-
-	public void NRK_GetNews()
-	{
-		GetNews();
-	}
-
-	public void CheckNotificationsFromServer()
-	{
-		PendingGetIndicators();
-	}
-
-	public void SendWheelRequest()
-	{
-		GetWheelInfo();
-	}
-
 	#endregion
 
 	#region messages
-
-	public static void SendExceptionReport(string message, string stackTrace, string type)
-	{
-		ReportException(message, stackTrace, type);
-	}
 
 	public void FormatAndDisplayError(string message)
 	{

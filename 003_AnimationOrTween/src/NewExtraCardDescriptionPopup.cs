@@ -29,7 +29,7 @@ public class NewExtraCardDescriptionPopup : MonoBehaviour {
 		imageName=productID;
 		ExtraCardConfig extraCardConfig= ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(productID);
 		// The card prefab is instantiated under this popup only to read its text info.
-		GameObject front = (GameObject) Instantiate(ResourcesHelper.LoadResources(extraCardConfig.path, typeof(GameObject)) as GameObject);
+		GameObject front = (GameObject) Instantiate(ResourcesHelper.Load(extraCardConfig.path, typeof(GameObject)) as GameObject);
 		front.transform.parent = transform;
 		Card card = front.GetComponent<Card>();
 

@@ -12,6 +12,6 @@ public class NewVersionAvailablePopup : MonoBehaviour
 	public void SM_Download()
 	{
 		// Only opens the store page; no download is done in the client itself.
-		GameSettings.Instance.openBazaarPage();
+		GameSettings.instance.OpenGooglePlayStorePage();
 	}
 }

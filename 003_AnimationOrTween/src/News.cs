@@ -57,7 +57,7 @@ public class News : MonoBehaviour
 		if (slidingPopup.isOpened) {
 			SM_HidePopup ();
 		} else {
-			NetworkController.Instance.NRK_GetNews ();
+			NetworkController.Instance.GetNews ();
 		}
     }
 
@@ -89,7 +89,7 @@ public class News : MonoBehaviour
 			switch (type) {
 			
 			case "view": GUIController.Instance.ShowScreen(args); break;
-			case "url": GameSettings.Instance.OpenURL(args); break;
+			case "url": GameSettings.instance.OpenUrl(args); break;
 
 			default: DebugUtils.LogError("Invalid action type: "+type); break;
 			

@@ -35,7 +35,7 @@ public class ParticleController : UnityEngine.MonoBehaviour
         theSound.isLooped = true;
         // Each call replaces audioRef, so only the most recent looped sound can later be destroyed
         // here.
-        audioRef = Audio.SoundManager.instance.PlaySound(theSound, 5);
+        audioRef = Audio.SoundManager.instance.Play(theSound, 5);
         particle.Play();
 	}
 
@@ -55,7 +55,7 @@ public class ParticleController : UnityEngine.MonoBehaviour
                 particle.Play();
                 Audio.Sound theSound = new Audio.Sound(audioClip);
                 theSound.isLooped = true;
-                audioRef = Audio.SoundManager.instance.PlaySound(theSound, 5);
+                audioRef = Audio.SoundManager.instance.Play(theSound, 5);
             }
 
             return;

@@ -232,9 +232,9 @@ public static class PathFinder
     public static double Estimate(Tile start, Tile destination)
     {
         float dx = Mathf.Abs(destination.Hex_coordinatesX - start.Hex_coordinatesX);
-        float dy = Mathf.Abs(destination.Hex_coordinatesY - start.Hex_coordinatesY);
-        int dxy = -(start.Hex_coordinatesX + start.Hex_coordinatesY);
-        int dxy1 = -(destination.Hex_coordinatesX + destination.Hex_coordinatesY);
+        float dy = Mathf.Abs(destination.Y - start.Y);
+        int dxy = -(start.Hex_coordinatesX + start.Y);
+        int dxy1 = -(destination.Hex_coordinatesX + destination.Y);
         float dz = Mathf.Abs(dxy1 - dxy);
         return Mathf.Max(dx, dy, dz);
     }

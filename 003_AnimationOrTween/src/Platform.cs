@@ -83,24 +83,9 @@ public static class Platform
 		return false;
 	}
 
-	public static bool isKongregate()
-	{
-		return kongregate();
-	}
-
-	public static bool IsKongregate()
-	{
-		return kongregate();
-	}
-
 	public static bool isFacebook
 	{
 		get { return facebook(); }
-	}
-
-	public static bool IsFacebook()
-	{
-		return facebook();
 	}
 
 	public static bool HasNoFacebookSupport()
@@ -128,11 +113,6 @@ public static class Platform
 		return false;
 	}
 
-	public static bool IsMobile()
-	{
-		return mobile();
-	}
-
 	public static bool IsIosOrAndroidEditor()
 	{
 		return Application.isEditor && (mobile() || iOS());
@@ -143,26 +123,9 @@ public static class Platform
 		return !mobile() && !iOS() && !Application.isWebPlayer;
 	}
 
-	/// <summary>Platform part of asset bundle names.</summary>
-	public static string GetName()
-	{
-		return GetPlatformName();
-	}
-
 	public static string name
 	{
 		get { return GetPlatformName(); }
-	}
-
-	/// <summary>Platform name sent with tracking events.</summary>
-	public static string GetCurrentPlatformString()
-	{
-		return GetPlatform();
-	}
-
-	public static string GetNameWithPlatform()
-	{
-		return GetPlatform();
 	}
 
 	public static string GetDeviceName()

@@ -87,22 +87,6 @@ public class PlayerPrefsExt
 		PlayerPrefs.DeleteKey(key);
 	}
 	
-	public static void RemoveKey(string key)
-	{
-		DeleteKey(key);
-	}
-
-	/// <summary>A setting of the player on this device (the same store as GetInt/SetInt).</summary>
-	public static int GetUserInt(string key)
-	{
-		return GetInt(key);
-	}
-
-	public static void SetUserInt(string key, int value)
-	{
-		SetInt(key, value);
-	}
-	
 	/// <summary>Forgets a stored value (the friends leaderboard's last update time, so it is fetched again).</summary>
 	public static void c6552cce332074f5408833e96559b6163(string key)
 	{

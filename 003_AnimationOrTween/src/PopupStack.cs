@@ -775,7 +775,7 @@ public class PopupStack : MonoBehaviour {
 			OnCrash();
 		}
 		if (type == LogType.Exception) {
-			NetworkController.SendExceptionReport(condition, stackTrace, type.ToString());
+			NetworkController.ReportException(condition, stackTrace, type.ToString());
 #if (UNITY_ANDROID && RELEASE_BUILD) || (UNITY_IPHONE && RELEASE_BUILD)
 			FlurryController.SendExceptionReport(condition, stackTrace, type);
 #endif
@@ -789,48 +789,7 @@ public class PopupStack : MonoBehaviour {
 	}
 
 	#region Names other screens use for the methods above
-		public void ShowPopup(GameObject popup) { OpenPopup(popup); }
-		public void ShowPopup(GameObject popup, bool animation, Vector3 pos) { OpenPopup(popup, animation, pos); }
-		public void ShowPopup(GameObject popup, Callback closeCallback, Callback choice1Callback, Callback choice2Callback) { OpenPopup(popup, closeCallback, choice1Callback, choice2Callback); }
-		public void ShowPopup(string message) { OnShowMessage(message); }
-		public void ShowPopUp(GameObject popup) { OpenPopup(popup); }
-		public void ShowPopUp(GameObject popup, bool animation, Vector3 pos) { OpenPopup(popup, animation, pos); }
-		public void ShowPopUp(GameObject popup, Callback closeCallback, Callback choice1Callback, Callback choice2Callback) { OpenPopup(popup, closeCallback, choice1Callback, choice2Callback); }
-		public void PushPopup(GameObject popup) { OpenPopup(popup); }
-		public void Push(GameObject popup) { OpenPopup(popup); }
-		public void PushAndShowPopup(GameObject popup) { OpenPopup(popup); }
-		public void PushAndShowPopup(GameObject popup, bool animation, Vector3 pos) { OpenPopup(popup, animation, pos); }
-		public void AddAndShowPopup(GameObject popup, bool animation, Vector3 pos) { OpenPopup(popup, animation, pos); }
-		public void AddPopup(GameObject popup) { OpenPopup(popup); }
-		public void AddPopup(string message) { OnShowMessage(message); }
-		public void ShowNextPopup(GameObject popup) { OpenPopup(popup); }
-		/// <summary>The popup is opened behind the shade's slide-in, without the scale-up tween.</summary>
-		public void PushAndMoveOffscreen(GameObject popup) { OpenPopupNoTween(popup); }
-		public void ShowAlertPopup(string message) { OnShowMessage(message); }
-		public void ShowSimplePopup(string message) { OnShowMessage(message); }
-		public void AddMessage(string message) { OnShowMessage(message); }
-		public void ShowMessage(string message, Callback okCallback) { OnShowMessage(message, okCallback); }
-		public void ShowMessage(string title, string message, Callback yesCallback, string yes) { OnAlert(title, message, yesCallback, yes); }
 		public void c7d63b84a0d4a66b224679fc594a7e194(string message) { OnShowMessage(message); }
-		public void ShowConfirmPopup(string message, string no, string yes, Callback cancelCallback, Callback yesCallback) { OnConfirmMessage(message, no, yes, cancelCallback, yesCallback); }
-		public void ShowConfirmationPopup(string message, string no, string yes, Callback cancelCallback, Callback yesCallback) { OnConfirmMessage(message, no, yes, cancelCallback, yesCallback); }
-		public void ShowConfirmationPopup(string message, Callback cancelCallback, Callback yesCallback) { OnConfirmMessage(message, cancelCallback, yesCallback); }
-		public void ShowInfoPopup(string message, Callback cancelCallback, Callback yesCallback) { OnConfirmMessage(message, cancelCallback, yesCallback); }
-		public void ShowInfoPopup(string title, string message, Callback cancelCallback, Callback yesCallback) { OnConfirmMessage(title, message, cancelCallback, yesCallback); }
-		public void ShowMessageWithCallbacks(string message, Callback cancelCallback, Callback yesCallback) { OnConfirmMessage(message, cancelCallback, yesCallback); }
-		public void OpenTwoButtons(string title, string message, string no, string yes, Callback cancelCallback, Callback yesCallback, bool LocalizeTexts) { OnConfirmMessage(title, message, no, yes, cancelCallback, yesCallback, LocalizeTexts); }
-		public void CloseTwoButtons() { OnClose(); }
-		public void OnClosePopup() { OnClose(); }
-		public void CloseLast() { OnClose(); }
-		public void PopPopup() { OnClose(); }
-		public void Pop() { OnClose(); }
-		public void RemovePopup() { OnClose(); }
-		public void TryToClose() { OnClose(); }
-		public void OnPopupClosed() { OnClose(); }
-		public void FinishedPopupStack() { OnClose(); }
-		public void EndRequest(Request r) { CloseBlockerForRequest(r); }
-		public void HidePopup(PopupIdentifier.PopupType type) { CloseConnectingPopup(type); }
-		public void HideLoader() { OnClose(); }
 
 		/// <summary>
 		/// Closes every open popup.
@@ -841,7 +800,6 @@ public class PopupStack : MonoBehaviour {
 			}
 			UpdateStack(false);
 		}
-		public void ClearPopupList() { CloseAll(); }
 
 		/// <summary>
 		/// Opens the popup only when no other popup is open; otherwise the popup is dropped.
@@ -853,7 +811,5 @@ public class PopupStack : MonoBehaviour {
 				OpenPopup(popup);
 			}
 		}
-		public void ClearStack() { CloseAll(); }
-		public void SM_CloseAllMessages() { CloseAll(); }
 	#endregion
 }

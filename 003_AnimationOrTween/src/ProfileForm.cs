@@ -225,14 +225,14 @@ public partial class ProfileForm : MonoBehaviour
 	{
 			currentPopup = tabTrophies;
 			trophiesList.transform.parent.GetComponent<UIScrollView>().ResetPosition();
-			NetworkController.Instance.ConnectingToSServer("const_ConnectingToServer");
+			NetworkController.Instance.Trophies("const_ConnectingToServer");
 	}
 
 	public void SM_ShowTabDailyTabs()
 	{
 		// lastUpdateDailyQuest is static, so the server time from the last response is kept across
 		// instances of this form.
-		NetworkController.Instance.GetDailyQuests(lastUpdateDailyQuest, "const_ConnectingToServer", ShowTabDailyTabsEvent);
+		NetworkController.Instance.DailyQuests(lastUpdateDailyQuest, "const_ConnectingToServer", ShowTabDailyTabsEvent);
 	}
 	void ShowTabDailyTabsEvent()
 	{
@@ -272,7 +272,7 @@ public partial class ProfileForm : MonoBehaviour
 	public void SM_ShowChangeAvatarPopup()
 	{
 		GameObject popup = (GameObject)Instantiate(changeAvatarPopup);
-		PopupStack.Instance.AddPopup(popup);
+		PopupStack.Instance.OpenPopup(popup);
 	}
 	
 	public void SM_ShowChangeColorPopup()
@@ -282,7 +282,7 @@ public partial class ProfileForm : MonoBehaviour
 		if(ShopController.Instance.AlreadyOwned(TeamColorsConfig.Instance.sku))
 		{
 			GameObject popup = (GameObject)Instantiate(changeColorPopup);
-			PopupStack.Instance.AddPopup(popup);
+			PopupStack.Instance.OpenPopup(popup);
 		}else{
 			Messenger.Invoke<BaseProductConfig>("UpdateProductInfoForm", TeamColorsConfig.Instance);
 		}

@@ -55,7 +55,7 @@ public class ProfileTrophy : MonoBehaviour
     {
         // The trophy is fetched again by uid so the state shown is the controller's current one,
         // not the copy passed in.
-        trophy = UserController.Instance.GetTropyDetailsById(trophy.code);
+        trophy = UserController.Instance.GetTrophyById(trophy.code);
         trophyState = trophy.state;
         // State 0 is locked and gray, 1 earned and in colour, 2 secret with a placeholder icon;
         // other values leave the icon unchanged.
@@ -95,6 +95,6 @@ public class ProfileTrophy : MonoBehaviour
         // The details popup gets this trophy before it is pushed onto the popup stack.
         GameObject popup = (GameObject)Instantiate(infoPopupPrefab);
         popup.GetComponentInChildren<ProfileTrophyInfo>().InitData(trophy);
-        PopupStack.Instance.PushPopup(popup);
+        PopupStack.Instance.OpenPopup(popup);
     }
 }

@@ -118,7 +118,7 @@ public class PurchaseConfirmation : Popup
     private void InitWithTeam_and_set_LABEL_ICON(TeamConfig teamConfig)
     {
         labelText.text = string.Format(Localization.Get(mainLocalizationKey), Localization.Get(teamConfig.localizationKey));
-        iconTexture.mainTexture = (Texture2D)ResourcesHelper.LoadFromFile(teamConfig.StorePicture, typeof(Texture2D));
+        iconTexture.mainTexture = (Texture2D)ResourcesHelper.Load(teamConfig.StorePicture, typeof(Texture2D));
         iconTexture.MakePixelPerfect();
 
         UpdatePurchaseLabel();
@@ -139,7 +139,7 @@ public class PurchaseConfirmation : Popup
     {
         labelText.text = string.Format(Localization.Get(mainLocalizationKey), Localization.Get(boosterPackConfig.localizationKey));
         // The icon arrives later through OnConfigImageLoadComplete; the spinner stays until then.
-        BundleManager.Instance.GetObjectFromBundle(boosterPackConfig.bundleUID, boosterPackConfig.Icon, typeof(Texture2D), OnConfigImageLoadComplete);
+        BundleManager.Instance.LoadObjectAsync(boosterPackConfig.bundleUID, boosterPackConfig.Icon, typeof(Texture2D), OnConfigImageLoadComplete);
 
         UpdatePurchaseLabel();
     }

@@ -103,7 +103,7 @@ public class PushNotificationsController : MonoBehaviour
 		// changes send just the final language.
 		yield return new WaitForSeconds(3);
 
-		if( GameSettings.Active.getLanguageAsString() == language)
+		if( GameSettings.instance.Language() == language)
 			RegisterForNotifications();
 	}
 
@@ -164,7 +164,7 @@ public class PushNotificationsController : MonoBehaviour
 		var hash = new Hashtable();
 
 		hash.Add("alias", PlayerPrefsExt.GetString("user_id").ToString());
-		hash.Add("locale", GameSettings.Active.getLanguageAsString());
+		hash.Add("locale", GameSettings.instance.Language());
 
 		return MiniJsonExtensions.toJson(hash);
 	}

@@ -140,7 +140,7 @@ public class RadialUndo : MonoBehaviour {
     /// Ignored once the game is finished, so no reverse spin runs then.
     /// </summary>
     void OnActionCanceledByAlreadyExecuting() {
-        if (!GameController.Instance.IsGameFinished()) {
+        if (!GameController.Instance.IsGameOver()) {
             StartCoroutine(ActionCanceledByAlreadyExecuting());
         }
     }
@@ -155,7 +155,7 @@ public class RadialUndo : MonoBehaviour {
 
     void setCurrentUndoCountingIndicator() {
         int undoSegmentsFilledCount = GameController.Instance.GetDoableCount();
-        if (!GameController.IsInReplayMode && !GameController.Instance.IsGameFinished()) {
+        if (!GameController.IsInReplayMode && !GameController.Instance.IsGameOver()) {
             for (int i = segmentsCount - 1; i >= 0; i--) {
                 radialSegments[i].color = usedSegmentColor;
             }
@@ -207,7 +207,7 @@ public class RadialUndo : MonoBehaviour {
                     label.gameObject.SetActive(true);
                 }
                 Color tempC = backgroundButton.GetComponent<UISprite>().color;
-                if (GameController.Instance.IsGameFinished()) {
+                if (GameController.Instance.IsGameOver()) {
                     tempC.a = 0.3f;
                     buttonUndo.GetComponent<BoxCollider>().enabled = false;
                 }
@@ -221,7 +221,7 @@ public class RadialUndo : MonoBehaviour {
                 label.gameObject.SetActive(false);
                 replaySprite.SetActive(true);
                 Color tempC = backgroundButton.GetComponent<UISprite>().color;
-                if (GameController.Instance.IsGameFinished()) {
+                if (GameController.Instance.IsGameOver()) {
                     tempC.a = 0.3f;
                     buttonUndo.GetComponent<BoxCollider>().enabled = false;
                 }
@@ -342,7 +342,7 @@ public class RadialUndo : MonoBehaviour {
     /// replay mode.
     /// </summary>
     void OnChangeUndo(int count) {
-        if (GameController.Instance.IsGameFinished() || GameController.IsInReplayMode) {
+        if (GameController.Instance.IsGameOver() || GameController.IsInReplayMode) {
             return;
         }
         // The click sound stays muted until the next "OnActionExecuted".
@@ -383,7 +383,7 @@ public class RadialUndo : MonoBehaviour {
                 label.gameObject.SetActive(true);
             }
             Color tempC = backgroundButton.GetComponent<UISprite>().color;
-            if (GameController.Instance.IsGameFinished()) {
+            if (GameController.Instance.IsGameOver()) {
                 tempC.a = 0.3f;
                 buttonUndo.GetComponent<BoxCollider>().enabled = false;
             }
@@ -398,7 +398,7 @@ public class RadialUndo : MonoBehaviour {
             label.gameObject.SetActive(false);
             replaySprite.SetActive(true);
             Color tempC = backgroundButton.GetComponent<UISprite>().color;
-            if (GameController.Instance.IsGameFinished()) {
+            if (GameController.Instance.IsGameOver()) {
                 tempC.a = 0.3f;
                 buttonUndo.GetComponent<BoxCollider>().enabled = false;
             }

@@ -26,7 +26,7 @@ public class RanksForm : MonoBehaviour
     {
         // The request is sent before the listener is added, so a reply delivered synchronously
         // would be missed.
-        NetworkController.Instance.GetRanks(lastUpdateRanks);
+        NetworkController.Instance.Ranks(lastUpdateRanks);
         Messenger.AddListener<int>("OnRanks", OnRanksUpdate);
         MoveToMyRank();
         StartCoroutine("SC_UpdateColumns");

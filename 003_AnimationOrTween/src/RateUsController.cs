@@ -26,7 +26,7 @@ public class RateUsController : MonoBehaviour
 	    if (DateTime.Now > nextReviewTime)
 	    {
             GameObject popupObject = (GameObject) Instantiate(rateUsPopup);
-            PopupStack.Instance.ShowPopup(popupObject);
+            PopupStack.Instance.OpenPopup(popupObject);
             popupObject.GetComponent<RateUsPopup>().isAuto = true;
 	    }
 	}
@@ -49,7 +49,7 @@ public class RateUsController : MonoBehaviour
         PlayerPrefsExt.SetString("NextReviewTime", DateTime.Now.AddDays(365).ToString("g"));
         PlayerPrefsExt.Save();
 
-        GameSettings.Instance.DoRate();
+        GameSettings.instance.OpenGooglePlayStorePage();
     }
 
     public void OnCancelRateUs(bool isAuto)
@@ -60,8 +60,8 @@ public class RateUsController : MonoBehaviour
 
         int cancelCounter = PlayerPrefsExt.GetInt("reviewCancelCounter");
 
-        float[] schedule = GameSettings.Instance.CancelationIntervals;
-        int scheduleCount = GameSettings.Instance.CancelationIntervals.Length;
+        float[] schedule = GameSettings.instance.CancelationIntervals;
+        int scheduleCount = GameSettings.instance.CancelationIntervals.Length;
         DateTime nextReviewTime;
         // The nth dismissal uses the nth interval; past the end the last interval repeats.
         if(cancelCounter < scheduleCount)
@@ -83,6 +83,6 @@ public class RateUsController : MonoBehaviour
     public void OnClick()
     {
         GameObject popupObject = (GameObject)Instantiate(rateUsPopup);
-        PopupStack.Instance.ShowPopup(popupObject);
+        PopupStack.Instance.OpenPopup(popupObject);
     }
 }

@@ -6,13 +6,13 @@ public class RateUsPopup : MonoBehaviour
 
     public void SM_RateUs()
     {
-        PopupStack.Instance.CloseLast();
+        PopupStack.Instance.OnClose();
         Messenger.Broadcast("OnRateUs");
     }
 
     public void SM_OnCancelRateUs()
     {
-        PopupStack.Instance.CloseLast();
+        PopupStack.Instance.OnClose();
         // isAuto tells the controller whether this was the automatic prompt.
         Messenger.Broadcast("CancelRateUs", isAuto);
     }

@@ -305,7 +305,7 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 	{
 		var teamConfig = TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(team));
 		teamName.text = Localization.Localize(teamConfig.localizationKey);
-		cardsButton.GetComponentInChildren<UITexture>().mainTexture = ResourcesHelper.LoadFromResources(teamConfig.HUDIcon, typeof(Texture2D)) as Texture2D;
+		cardsButton.GetComponentInChildren<UITexture>().mainTexture = ResourcesHelper.Load(teamConfig.HUDIcon, typeof(Texture2D)) as Texture2D;
 	}
 	
 	/// <summary>
@@ -440,7 +440,7 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 	
 	GameObject SetupButtonForCard(Card card, int count)
 	{
-		GameObject newButton = (GameObject) Instantiate(ResourcesHelper.LoadFromResources("HUD/ReinforcementCardPrefab", typeof(GameObject)) as GameObject);;
+		GameObject newButton = (GameObject) Instantiate(ResourcesHelper.Load("HUD/ReinforcementCardPrefab", typeof(GameObject)) as GameObject);;
 		var icon = newButton.transform.Find("Icon").gameObject.GetComponent<UISprite>();
 		
 		// Only the first button made for a card becomes its view object.
@@ -479,12 +479,12 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 		{
 			if ( GameController.Instance.OwnTeam == GameController.Instance.CurrentTeam )
 			{
-				cards = GameController.Instance.CurrentDeck.humu();
+				cards = GameController.Instance.CurrentDeck.GetAvailableCards();
 				reinforcementCardsAreVisible = true;
 			}
 			else
 			{
-				cards = GameController.Instance.OpponentsDeck.humu();
+				cards = GameController.Instance.OpponentsDeck.GetAvailableCards();
 				reinforcementCardsAreVisible = true;
 			}
 		}

@@ -46,17 +46,6 @@ public class Request : MonoBehaviour
 		fields[key] = value;
 	}
 
-	public void AddField(string key, object value) { SetField(key, value); }
-	public void AddParameter(string key, object value) { SetField(key, value); }
-	public void AddParam(string key, object value) { SetField(key, value); }
-	public void AddArguement(string key, object value) { SetField(key, value); }
-	public void Add(string key, object value) { SetField(key, value); }
-	public void attach(string key, object value) { SetField(key, value); }
-	public void PutField(string key, object value) { SetField(key, value); }
-	public void Push(string key, object value) { SetField(key, value); }
-	public void AddData(string key, object value) { SetField(key, value); }
-	public void SetParamite(string key, object value) { SetField(key, value); }
-
 	public void addProperty(string key, object value)
 	{
 		properties[key] = value;
@@ -70,7 +59,6 @@ public class Request : MonoBehaviour
 		fields.Clear();
 	}
 
-	public void ClearSessionArguements() { Clear(); }
 	public void Reset() { Clear(); }
 
 	/// <summary>
@@ -171,10 +159,6 @@ public class Request : MonoBehaviour
 		isClosed = true;
 		Finish();
 	}
-
-	public void Stop() { Close(); }
-	public void DestroyRequest() { Close(); }
-	public void DestroyWhenDone() { Close(); }
 
 	private void Begin(string target, byte[] body)
 	{

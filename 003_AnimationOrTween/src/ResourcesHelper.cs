@@ -90,13 +90,13 @@ public static class ResourcesHelper
 
    public static Object Load(string path)
    {
-      string replaceString = path.Replace("#MOBILE_OR_PC#", Platform.IsMobile() ? "MOBILE" : "PC");
-      return Application.isPlaying ? BundleManager.Instance.Load(replaceString) ?? Resources.Load(replaceString) : Resources.Load(replaceString);
+      string replaceString = path.Replace("#MOBILE_OR_PC#", Platform.mobile() ? "MOBILE" : "PC");
+      return Application.isPlaying ? BundleManager.Instance.GetResource(replaceString) ?? Resources.Load(replaceString) : Resources.Load(replaceString);
    }
    
    public static Object Load(string path, System.Type systemTypeInstance)
    {
-      return Application.isPlaying ? BundleManager.Instance.Load(path, systemTypeInstance) ?? Resources.Load(path, systemTypeInstance) : Resources.Load(path, systemTypeInstance);
+      return Application.isPlaying ? BundleManager.Instance.GetResource(path, systemTypeInstance) ?? Resources.Load(path, systemTypeInstance) : Resources.Load(path, systemTypeInstance);
    }
 
    public static void Unload(Object assetToUnload)
@@ -127,29 +127,8 @@ public static class ResourcesHelper
    }
    // ---- The names other parts of the game use for the loaders above ----
 
-   public static Object Get(string path) { return Load(path); }
-   public static Object GetResource(string path, System.Type type) { return Load(path, type); }
-   public static Object GetResources(string path) { return Load(path); }
-   public static Object GetResources(string path, System.Type type) { return Load(path, type); }
-   public static Object GetResourceByPath(string path, System.Type type) { return Load(path, type); }
-   public static Object GetObject(string path, System.Type type) { return Load(path, type); }
-   public static Object GetPreloadedResource(string path, System.Type type) { return Load(path, type); }
-   public static Object LoadResource(string path, System.Type type) { return Load(path, type); }
-   public static Object LoadResources(string path, System.Type type) { return Load(path, type); }
-   public static Object LoadFromResources(string path) { return Load(path); }
-   public static Object LoadFromResources(string path, System.Type type) { return Load(path, type); }
-   public static Object LoadAsset(string path, System.Type type) { return Load(path, type); }
-   public static Object LoadFromFile(string path, System.Type type) { return Load(path, type); }
-   public static Object LoadResourcesWithFullPath(string path, System.Type type) { return Load(path, type); }
-   public static Object LoadObjectFromAssetBundleOrResources(string path, System.Type type) { return Load(path, type); }
    public static Object LoadTexture(string path) { return Load(path, typeof(Texture2D)); }
-   public static Object LoadTexture(string path, System.Type type) { return Load(path, type); }
    public static Object GetAtlasTexture(string path) { return Load(path, typeof(Texture2D)); }
-
-   public static GameObject GetInstance(Team team, string path) { return Load(team, path); }
-   public static GameObject LoadGameObject(Team team, string path) { return Load(team, path); }
-   public static GameObject LoadTeamPrefab(int teamId, string path) { return Load(teamId, path); }
-   public static GameObject LoadAndInstantiate(string path) { return LoadInst(path); }
 
    /// <summary>Shows the texture at path in the widget (loaded at once; there is no download here).</summary>
    public static void LoadTexture(UITexture texture, string path) { texture.LoadTextureContent(path); }
@@ -171,10 +150,4 @@ public static class ResourcesHelper
          Unload(texture);
       }
    }
-
-   public static void IconUnCaching(Texture texture) { UnloadTexture(texture); }
-   public static void UnloadObject(Object asset) { Unload(asset); }
-   public static void UnLoadUnusedResources(Object asset) { Unload(asset); }
-   public static AsyncOperation UnloadUnusedAssets() { return UnloadUnused(); }
-   public static AsyncOperation UnloadAll() { return UnloadUnused(); }
 }

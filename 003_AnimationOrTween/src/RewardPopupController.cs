@@ -25,7 +25,7 @@ public class RewardPopupController : MonoBehaviour
       EventDelegate.Add(TweenScale.Begin(gameObject, 0.2f, Vector3.zero).onFinished,
          delegate ()
          {
-            PopupStack.Instance.PopPopup();
+            PopupStack.Instance.OnClose();
          }, true);
    }
 }

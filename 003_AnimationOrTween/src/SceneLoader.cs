@@ -130,7 +130,7 @@ public class SceneLoader : MonoBehaviour
 	private void OnEnterGameFail()
 	{
 		onlineGameDataStatus = OnlineGameDataStatus.Fail;
-		PopupStack.Instance.ShowPopup(Localization.Get("error_Unknown"));
+		PopupStack.Instance.OnShowMessage(Localization.Get("error_Unknown"));
 	}
 
 	private void OnEnterGameFailResponse()
@@ -501,7 +501,7 @@ public class SceneLoader : MonoBehaviour
 		yield return null;
 		yield return null;
 
-		AsyncOperation aO = ResourcesHelper.UnloadUnusedAssets();
+		AsyncOperation aO = ResourcesHelper.UnloadUnused();
 
 		while (!aO.isDone)
 		{
@@ -667,7 +667,7 @@ public class SceneLoader : MonoBehaviour
 					
 					// Arabic language or Arabic numerals turn on the online-and-unlocked layout
 					// for the online back screen.
-					if (GameSettings.instance.GetPreferredLanguageCode() == "ar" || GameSettings.instance.showArabicNumbers())
+					if (GameSettings.instance.Language() == "ar" || GameSettings.instance.IsRightToLeft())
 					{
 						Instance.loadingScreen.OnSwitchLoadingImage(true);
 					}
@@ -759,7 +759,7 @@ public class SceneLoader : MonoBehaviour
 			{
 				// The pack uid is reported with 10000 subtracted; for example a uid of 10004 is
 				// sent as "4".
-				KontagentEventTracker.Instance.TrackInformationEvent("MissionBlocker", new object[]{"04_B_StartNextMission", (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).uid - 10000).ToString()});
+				KontagentEventTracker.Instance.SendEvent("MissionBlocker", new object[]{"04_B_StartNextMission", (ChallengesConfigCacheManager.Instance.FindPackByChallengeUID(challenge.uid).uid - 10000).ToString()});
 				ChallengesForm.teacherShowedAfterBlocker = false;
 			}
 

@@ -25,10 +25,10 @@ public class SetCustomVariables : UnitEventAction
 					ExpressionEvaluation.ExpressionEval expressionEval = GameController.Instance.gameData2.gameEval;
 
 					SetCustomVariable command = new SetCustomVariable();
-					command.key = variable.varName;
+					command.key = variable.name;
 					// The value the variable has when the command is queued is what undo restores.
-					command.oldValue = expressionEval.GetVariable(variable.varName);
-					command.newValue = variable.GetVariable();
+					command.oldValue = expressionEval.GetVariable(variable.name);
+					command.newValue = variable.GetValue();
 					// The result is reported back through the evaluator's LogForValue.
 					command.SetOnUpdatedCallback(new Callback<string, object>(expressionEval.LogForValue));
 					

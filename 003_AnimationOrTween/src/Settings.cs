@@ -20,9 +20,9 @@ public class Settings : MonoBehaviour
 		Messenger.AddListener<string>("SM_ButtonLanguageClicked", SM_ButtonLanguageClicked);
 
 		//set the check boxes on the buttons
-		buttonMusic.isChecked = !GameSettings.Instance.GetBool(GameSettings.Options.MUSIC_MUTE);
-		buttonSound.isChecked = !GameSettings.Instance.GetBool(GameSettings.Options.SOUND_MUTE);
-		buttonAccept.isChecked = GameSettings.Instance.AcceptBlitzMove;
+		buttonMusic.isChecked = !GameSettings.instance.GetBoolOption(GameSettings.Options.MUSIC_MUTE);
+		buttonSound.isChecked = !GameSettings.instance.GetBoolOption(GameSettings.Options.SOUND_MUTE);
+		buttonAccept.isChecked = GameSettings.instance.ShowAcceptMoveBlitz;
 
 		//set the button text
 		buttonReplay.GetComponentInChildren<UILabel>().text = Localization.Get("btn_Replay");
@@ -109,22 +109,22 @@ public class Settings : MonoBehaviour
 	//settings options
 	public void SM_PlayMusic(bool state)
 	{
-		GameSettings.Instance.SetBool(GameSettings.Options.MUSIC_MUTE, !state);
+		GameSettings.instance.SetBoolOption(GameSettings.Options.MUSIC_MUTE, !state);
 	}
 
 	public void SM_PlaySound(bool state)
 	{
-		GameSettings.Instance.SetBool(GameSettings.Options.SOUND_MUTE, !state);
+		GameSettings.instance.SetBoolOption(GameSettings.Options.SOUND_MUTE, !state);
 	}
 
 	public void SM_ShowAcceptMoveBlitz(bool state)
 	{
-		GameSettings.Instance.AcceptBlitzMove = state;
+		GameSettings.instance.ShowAcceptMoveBlitz = state;
 	}
 
 	public void SM_ButtonLanguageClicked(string language)
 	{
-		GameSettings.Instance.SetStringOption(GameSettings.Options.LANGUAGE, language);
+		GameSettings.instance.SetStringOption(GameSettings.Options.LANGUAGE, language);
 		Messenger.Broadcast<string>("OnLanguageChanged", language);
 	}
 

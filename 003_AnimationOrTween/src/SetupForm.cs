@@ -622,7 +622,7 @@ public class SetupForm : MonoBehaviour
 				// just going back to the Blitz screen.
 				if (GuiController.accepted != null && GuiController.accepted.whiteUserUID != null)
 				{
-					NetworkController.Instance.RejectOnlineGame(GuiController.accepted);
+					NetworkController.Instance.CancelLobbyGame(GuiController.accepted);
 				}
 				else
 				{
@@ -685,6 +685,6 @@ public class SetupForm : MonoBehaviour
 	public void OnBlitzCanceled()
 	{
 		// When a Blitz game is cancelled, the opponent list is refreshed from the server.
-		NetworkController.Instance.SendRefreshOpponents();
+		NetworkController.Instance.MakeFriendsCall();
 	}
 }

@@ -41,7 +41,7 @@ public class SheepBleater : MonoBehaviour {
 				// 3.5 seconds.
 				timeUntilNextBleat = sound.length + Random.Range(minDelay,maxDelay);
 				isPlayingBleat = true;
-				SoundManager.Instance.PlayGUISound(bleatSound);
+				SoundManager.instance.Play(bleatSound);
 			}
 		}
 	}
@@ -53,7 +53,7 @@ public class SheepBleater : MonoBehaviour {
 	{
 		timeUntilNextBleat = sound.length + Random.Range(minDelay,maxDelay);
 		isPlayingBleat = true;
-		SoundManager.Instance.PlayGUISound(bleatSound);
+		SoundManager.instance.Play(bleatSound);
 	}
 	
 	void Update () 

@@ -269,15 +269,15 @@ public class ShopController : MonoBehaviour {
 
         // Tracked before server verification, so this event counts store orders, not confirmed
         // grants.
-        KontagentEventTracker.Instance.Trace("OrderPlaced", Platform.GetCurrentPlatformString(), purchaseInfo.productId);
+        KontagentEventTracker.Instance.SendEvent("OrderPlaced", Platform.GetPlatform(), purchaseInfo.productId);
         
-        Request request = NetworkController.Instance.InitRequest();
+        Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "const_ConnectingToServer";
         // Sends the store's signed JSON and signature unchanged; the server checks them against
         // each other, so neither may be reformatted.
         request.MarkJSONAsFormData();
-        request.AddParameter ("signedData", purchaseInfo.originalJson);
-        request.AddParameter ("signature", purchaseInfo.signature);
+        request.SetField ("signedData", purchaseInfo.originalJson);
+        request.SetField ("signature", purchaseInfo.signature);
         NetworkController.Instance.SendRequest <ShopResponse>(request, NetworkController.BASE_URL + METHOD_GOOGLEORDER, OnRequestSendPurchaseFinished);
     }
     
@@ -291,7 +291,7 @@ public class ShopController : MonoBehaviour {
         }
         else
         {
-            KontagentEventTracker.Instance.Trace("OrderError", Platform.GetCurrentPlatformString());
+            KontagentEventTracker.Instance.SendEvent("OrderError", Platform.GetPlatform());
         }
     }
     
@@ -302,11 +302,11 @@ public class ShopController : MonoBehaviour {
     private void OnConsumePurchaseSucceeded(GooglePurchase purchaseInfo)
     {
         DebugUtils.Log("consumptionSucceededEvent: " + purchaseInfo);
-        Request request = NetworkController.Instance.InitRequest();
+        Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "const_ConnectingToServer";
         request.MarkJSONAsFormData();
-        request.AddParameter ("signedData", purchaseInfo.originalJson);
-        request.AddParameter ("signature", purchaseInfo.signature);
+        request.SetField ("signedData", purchaseInfo.originalJson);
+        request.SetField ("signature", purchaseInfo.signature);
         NetworkController.Instance.SendRequest <ShopResponse>(request, NetworkController.BASE_URL + METHOD_GOOGLECONSUME, OnPurchaseFinalized);
     }
     
@@ -340,7 +340,7 @@ public class ShopController : MonoBehaviour {
             // returned no purchases.
             if (count == 0)
             {
-                PopupStack.Instance.AddMessage("const_RestorePurchases");
+                PopupStack.Instance.OnShowMessage("const_RestorePurchases");
             }
         }
 
@@ -362,7 +362,7 @@ public class ShopController : MonoBehaviour {
     private void OnQueryInventoryFailed(string error) {
         if (_shouldHandlePurchases)
         {
-            PopupStack.Instance.AddMessage("const_RestorePurchasesFailed");
+            PopupStack.Instance.OnShowMessage("const_RestorePurchasesFailed");
         }
         _shouldHandlePurchases = false;
         
@@ -589,7 +589,7 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     public void RequestUSUProfile()
     {
-        Request request = NetworkController.Instance.InitRequest();
+        Request request = NetworkController.Instance.CreateRequest();
         request.MarkJSONAsFormData();
         NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_SHOP, OnRequestUSUProfileFinished);
     }
@@ -622,19 +622,19 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     public void RequestSummary()
     {
-        Request request = NetworkController.Instance.InitRequest();
+        Request request = NetworkController.Instance.CreateRequest();
         request.MarkJSONAsFormData ();
         NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_CARDS, OnRequestSummaryFinished);
     }
 
     public void RequestSummary(OnlineGameMode gameMode, int instant, int rank)
     {
-        Request request = NetworkController.Instance.InitRequest();
+        Request request = NetworkController.Instance.CreateRequest();
         request.MarkJSONAsFormData ();
-        request.AddParameter ("ranked", rank);
-        request.AddParameter ("quick", instant);
+        request.SetField ("ranked", rank);
+        request.SetField ("quick", instant);
         if (gameMode == OnlineGameMode.Blitz)
-            request.AddParameter("is_blitz", 1);
+            request.SetField("is_blitz", 1);
         NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_CARDS, OnRequestSummaryFinished);
     }
     
@@ -661,10 +661,10 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     public void RequestPing()
     {
-        Request request = NetworkController.Instance.InitRequest();
+        Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "const_ConnectingToServer";
         request.MarkJSONAsFormData ();
-        request.AddParameter("updatedAt", currentInventory.lastUpdate);
+        request.SetField("updatedAt", currentInventory.lastUpdate);
         NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_PING, OnRequestPingFinished);
     }
     
@@ -753,7 +753,7 @@ public class ShopController : MonoBehaviour {
                 // The user id is passed as the developer payload so the order can be tied to the
                 // account.
                 GoogleIAB.purchaseProduct(product.sku, PlayerPrefsExt.GetInt("user_id").ToString());
-                KontagentEventTracker.Instance.Trace("PackageSelected", Platform.GetCurrentPlatformString(), product.sku);
+                KontagentEventTracker.Instance.SendEvent("PackageSelected", Platform.GetPlatform(), product.sku);
                 break;
 
                 case BuyButton.Methods.Steam:
@@ -771,10 +771,10 @@ public class ShopController : MonoBehaviour {
     
     private void DoSteamPurchase(Product product)
     {
-        Request request = NetworkController.Instance.InitRequest();
+        Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "const_ConnectingToServer";
         request.MarkJSONAsFormData();
-        request.AddParameter ("sku", product.sku);
+        request.SetField ("sku", product.sku);
         NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_STEAM_INIT, OnDoSteamPurchaseCompleted);
     }
 
@@ -797,11 +797,11 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     public void DoSteamPurchaseCompleted(uint id, string orderID)
     {
-        Request request = NetworkController.Instance.InitRequest();
+        Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "const_ConnectingToServer";
         request.MarkJSONAsFormData();
-        request.AddParameter ("id", (int)id);
-        request.AddParameter ("orderId", orderID);
+        request.SetField ("id", (int)id);
+        request.SetField ("orderId", orderID);
         NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_STEAM_FINALIZE, OnPurchaseFinalized);
     }
     
@@ -812,26 +812,26 @@ public class ShopController : MonoBehaviour {
     
     private void RequestPurchase(BuyButton button)
     {
-        Request request = NetworkController.Instance.InitRequest();
+        Request request = NetworkController.Instance.CreateRequest();
         request.blockerMessage = "const_ConnectingToServer";
         request.MarkJSONAsFormData();
         // A fresh GUID on every call, so a retried click is a distinct transaction to the server.
-        request.AddParameter ("txnId", GenerateTransactionNumber());
-        request.AddParameter ("txnType", (int)button.Mode);
+        request.SetField ("txnId", GenerateTransactionNumber());
+        request.SetField ("txnType", (int)button.Mode);
         // VIP buttons send an amount of zero. Example: Price 50, Qty 3 gives 150; with VIP set it
         // gives 0.
-        request.AddParameter ("amount", (button.VIP ? 0 : button.Price) * button.Qty);
-        request.AddParameter ("qty", button.Qty);
-        request.AddParameter ("sku", button.SKU);
+        request.SetField ("amount", (button.VIP ? 0 : button.Price) * button.Qty);
+        request.SetField ("qty", button.Qty);
+        request.SetField ("sku", button.SKU);
         if (GameController.IsGame())
         {
             // Ties the purchase to the running game so the server can return an updated context.
-            request.AddParameter ("details", 
+            request.SetField ("details", 
                 "{\"gameId\":" + NetworkController.Instance.currentID.ToString() + "}");
         }   
         else
         {
-            request.AddParameter ("details", "{}");
+            request.SetField ("details", "{}");
         }
         NetworkController.Instance.SendRequest<ShopResponse>(request, NetworkController.BASE_URL + METHOD_PURCHASE, OnPurchaseFinalized);
     }
@@ -1107,7 +1107,7 @@ public class ShopController : MonoBehaviour {
         }
         else
         {
-            PopupStack.Instance.AddMessage(Localization.Get("error_NoCoinsPurchase"));
+            PopupStack.Instance.OnShowMessage(Localization.Get("error_NoCoinsPurchase"));
         }
     }
     /// <summary>
@@ -1117,7 +1117,7 @@ public class ShopController : MonoBehaviour {
     {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            PopupStack.Instance.AddMessage(Localization.Get("error_Communication"));
+            PopupStack.Instance.OnShowMessage(Localization.Get("error_Communication"));
             return;
         }
         Messenger.Broadcast("Clear");

@@ -182,7 +182,7 @@ public class SlidingPopup : MonoBehaviour {
 		// Ignored while a tween is still running, so an open cannot be cut short halfway.
 		if (isControlLocked) return;
 
-		Audio.SoundManager.defaultGroup.Play("Sound/ui_panel_slide_out");
+		Audio.SoundManager.instance.PlaySound("Sound/ui_panel_slide_out");
 
 		isControlLocked = true;
 		// Cleared before the slide starts, so a resize during closing places the panel at the

@@ -88,7 +88,7 @@ public class SlidingPopupForStack : Popup {
 	public void HM_DisplayPopup()
 	{
 		if (isControlLocked) return;
-		Audio.SoundManager.defaultGroup.Play ("Sound/ui_panel_slide_in");
+		Audio.SoundManager.instance.PlaySound ("Sound/ui_panel_slide_in");
 
 		isControlLocked = true;
 
@@ -127,7 +127,7 @@ public class SlidingPopupForStack : Popup {
 	public void SM_HidePopup()
 	{
 		if (isControlLocked) return;
-		Audio.SoundManager.defaultGroup.Play ("Sound/ui_panel_slide_out");
+		Audio.SoundManager.instance.PlaySound ("Sound/ui_panel_slide_out");
 
 		isControlLocked = true;
 		this.isPopupOpened = false;
@@ -162,7 +162,7 @@ public class SlidingPopupForStack : Popup {
 		if(Closed!=null) Closed();
 		// Pops only after the slide-out finishes, so the panel stays visible for the whole
 		// animation.
-		PopupStack.Instance.Pop ();
+		PopupStack.Instance.OnClose ();
 	}
 
 	/// <summary>

@@ -111,7 +111,7 @@ public class SmallInfoManager : MonoBehaviour
     void IM_ShowInfo ()
     {
         // Range display is toggled together with the panel so the two always match.
-        BaseUnit.ShowInfoPanel(true);
+        BaseUnit.ShowAllUnitsMiniInfo(true);
         BaseUnit.ShowUnitRange(true);
     }
 
@@ -119,7 +119,7 @@ public class SmallInfoManager : MonoBehaviour
     void IM_HideInfo ()
     {
 
-        BaseUnit.ShowInfoPanel(false);
+        BaseUnit.ShowAllUnitsMiniInfo(false);
         BaseUnit.ShowUnitRange(false);
     }
 

@@ -56,7 +56,7 @@ public class SocialController : MonoBehaviour {
 	  
 	public void UpdateAchievements()
 	{
-		ReportAchievemntProgress(UserController.Instance.userTrophies.trophys);
+		ReportAchievemntProgress(UserController.Instance.userTrophies.trophies);
 	}
 	
 	public void CallUdateAchievements(Callback callback)

@@ -38,7 +38,7 @@ public class SpawnState : StateBase
         BaseCharacter owner = (BaseCharacter) machine.Owner;
         if (owner.spawnSound != null && !GameController.Instance.SkipReplay)
         {
-            Audio.SoundManager.Instance.playSound(new Audio.Sound(owner.spawnSound));
+            Audio.SoundManager.instance.Play(new Audio.Sound(owner.spawnSound));
         }
         // A zero tween time skips the rise tween; during a skipped replay the sound and tween are
         // both left out.

@@ -26,13 +26,4 @@ public class SpecialAttackState : AttackState
     /// Seconds a pull over one grid distance takes.
     /// </summary>
     protected float specialAttackSpeedPerMap;
-
-    /// <summary>
-    /// The special attack has reached its target: the hitting phase has begun.
-    /// </summary>
-    protected bool specialAttackSuccessfull
-    {
-        get { return isHitting; }
-        set { isHitting = value; }
-    }
 }

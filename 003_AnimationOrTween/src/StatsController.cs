@@ -81,11 +81,11 @@ public class StatsController : MonoBehaviour
             // The new value is read from the stored count, not a pending one. Two kills before the
             // first callback both send old N and new N+1.
             IntPropertyChangeCommand command = new IntPropertyChangeCommand();
-            command.oldPropertyValue = counterIdKill;
-            command.newPropertyValue = counterIdKill + 1;
-            command.NetworkCallbackDeffered(RegKill);
+            command.value2 = counterIdKill;
+            command.value1 = counterIdKill + 1;
+            command.SetValues(RegKill);
 
-            GameController.Instance.RegisterCommandToServer(command);
+            GameController.Instance.PerformCommand(command);
 
         }
     }
@@ -141,20 +141,20 @@ public class StatsController : MonoBehaviour
             if (target is Character && target.IsDead)
             {
                 IntPropertyChangeCommand command = new IntPropertyChangeCommand();
-                command.oldPropertyValue = counterIdReceiveDeath;
-                command.newPropertyValue = counterIdReceiveDeath + 1;
-                command.NetworkCallbackDeffered(RegReceivedDeath);
+                command.value2 = counterIdReceiveDeath;
+                command.value1 = counterIdReceiveDeath + 1;
+                command.SetValues(RegReceivedDeath);
 
-                GameController.Instance.RegisterCommandToServer(command);
+                GameController.Instance.PerformCommand(command);
             }
             else if (target is VictoryUnit && target.IsDead)
             {
                 IntPropertyChangeCommand command = new IntPropertyChangeCommand();
-                command.oldPropertyValue = counterIdReceiveHitFromVictory;
-                command.newPropertyValue = counterIdReceiveHitFromVictory + 1;
-                command.NetworkCallbackDeffered(RegReceivedHitFromVictory);
+                command.value2 = counterIdReceiveHitFromVictory;
+                command.value1 = counterIdReceiveHitFromVictory + 1;
+                command.SetValues(RegReceivedHitFromVictory);
 
-                GameController.Instance.RegisterCommandToServer(command);
+                GameController.Instance.PerformCommand(command);
             }
 
             // Each hit with positive calculated damage adds 1 to the counter, not the damage
@@ -162,10 +162,10 @@ public class StatsController : MonoBehaviour
             if (target is BaseCharacter && damageCalc > 0)
             {
                 IntPropertyChangeCommand command = new IntPropertyChangeCommand();
-                command.oldPropertyValue = counterIdReceiveDamage;
-                command.newPropertyValue = counterIdReceiveDamage + 1;
-                command.NetworkCallbackDeffered(RegReceivedDamage);
-                GameController.Instance.RegisterCommandToServer(command);
+                command.value2 = counterIdReceiveDamage;
+                command.value1 = counterIdReceiveDamage + 1;
+                command.SetValues(RegReceivedDamage);
+                GameController.Instance.PerformCommand(command);
             }
         }
     }
@@ -204,21 +204,21 @@ public class StatsController : MonoBehaviour
         if ((ability.abilityType == AbilityType.Attack || ability.abilityType == AbilityType.Special) && ability.unitOwner.IsAlly(null))
         {
             IntPropertyChangeCommand command = new IntPropertyChangeCommand();
-            command.oldPropertyValue = counterIdDamageTarget;
-            command.newPropertyValue = counterIdDamageTarget + 1;
-            command.NetworkCallbackDeffered(RegDamageTarget);
+            command.value2 = counterIdDamageTarget;
+            command.value1 = counterIdDamageTarget + 1;
+            command.SetValues(RegDamageTarget);
 
 
-            GameController.Instance.RegisterCommandToServer(command);
+            GameController.Instance.PerformCommand(command);
         }
         else if (ability.name == "Bless")
         {
             IntPropertyChangeCommand command = new IntPropertyChangeCommand();
-            command.oldPropertyValue = counterIdAttackMiss;
-            command.newPropertyValue = counterIdAttackMiss + 1;
-            command.NetworkCallbackDeffered(RegAttackMiss);
+            command.value2 = counterIdAttackMiss;
+            command.value1 = counterIdAttackMiss + 1;
+            command.SetValues(RegAttackMiss);
 
-            GameController.Instance.RegisterCommandToServer(command);
+            GameController.Instance.PerformCommand(command);
         }
     }
 
@@ -261,20 +261,20 @@ public class StatsController : MonoBehaviour
             // Zero calculated damage counts as a miss even if real damage was dealt.
             if(damageCalc== 0)
             {                
-                command.oldPropertyValue = counterIdMiss;
-                command.newPropertyValue = counterIdMiss + 1;
-                command.NetworkCallbackDeffered(RegMiss);
+                command.value2 = counterIdMiss;
+                command.value1 = counterIdMiss + 1;
+                command.SetValues(RegMiss);
 
             }
             else if (target.IsAlive && damageReal > damageCalc)
             {
-                command.oldPropertyValue = counterIdDamageSource;
-                command.newPropertyValue = counterIdDamageSource + 1;
-                command.NetworkCallbackDeffered(RegDamageSource);
+                command.value2 = counterIdDamageSource;
+                command.value1 = counterIdDamageSource + 1;
+                command.SetValues(RegDamageSource);
 
             }
 
-            GameController.Instance.RegisterCommandToServer(command);
+            GameController.Instance.PerformCommand(command);
         }
     }
 
@@ -299,11 +299,11 @@ public class StatsController : MonoBehaviour
         if(card.IsExtra)
         {
             IntPropertyChangeCommand command = new IntPropertyChangeCommand();
-            command.oldPropertyValue = counterIdItemReceived;
-            command.newPropertyValue = counterIdItemReceived + 1;
-            command.NetworkCallbackDeffered(RegItemReceived);
+            command.value2 = counterIdItemReceived;
+            command.value1 = counterIdItemReceived + 1;
+            command.SetValues(RegItemReceived);
 
-            GameController.Instance.RegisterCommandToServer(command);
+            GameController.Instance.PerformCommand(command);
 
         }
     }
@@ -377,11 +377,11 @@ public class StatsController : MonoBehaviour
         if ((isInvalid && characterTeam.IsAlly(null)) || (!isInvalid && characterTeam.IsAlly(null)))
         {
             command = new IntPropertyChangeCommand();
-            command.oldPropertyValue = counterIdWin;
-            command.newPropertyValue = counterIdWin + 1;
-            command.NetworkCallbackDeffered(RegWin);
+            command.value2 = counterIdWin;
+            command.value1 = counterIdWin + 1;
+            command.SetValues(RegWin);
 
-            GameController.Instance.RegisterCommandToServer(command);
+            GameController.Instance.PerformCommand(command);
         }
         else if (characterTeam.IsAlly(null))
         {
@@ -390,18 +390,18 @@ public class StatsController : MonoBehaviour
             if (chest == null)
             {
 
-                command.oldPropertyValue = counterIdInclusion;
-                command.newPropertyValue = counterIdInclusion + 1;
-                command.NetworkCallbackDeffered(RegInclusion);
+                command.value2 = counterIdInclusion;
+                command.value1 = counterIdInclusion + 1;
+                command.SetValues(RegInclusion);
             }
             else
             {
-                command.oldPropertyValue = counterIdChestOpen;
-                command.newPropertyValue = counterIdChestOpen + 1;
-                command.NetworkCallbackDeffered(RegChestOpen);
+                command.value2 = counterIdChestOpen;
+                command.value1 = counterIdChestOpen + 1;
+                command.SetValues(RegChestOpen);
             }
 
-            GameController.Instance.RegisterCommandToServer(command);
+            GameController.Instance.PerformCommand(command);
         }
 
     }
@@ -425,11 +425,11 @@ public class StatsController : MonoBehaviour
 
         // Every boost is counted. The boost argument does not filter anything.
         IntPropertyChangeCommand command = new IntPropertyChangeCommand();
-        command.oldPropertyValue = counterIdBoostConsumed;
-        command.newPropertyValue = counterIdBoostConsumed + 1;
-        command.NetworkCallbackDeffered(RegBoostConsumed);
+        command.value2 = counterIdBoostConsumed;
+        command.value1 = counterIdBoostConsumed + 1;
+        command.SetValues(RegBoostConsumed);
 
-        GameController.Instance.RegisterCommandToServer(command);
+        GameController.Instance.PerformCommand(command);
 
     }
 

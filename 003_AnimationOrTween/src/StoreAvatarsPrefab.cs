@@ -104,13 +104,13 @@ public class StoreAvatarsPrefab : MonoBehaviour
 	// Нажатие на кнопку покупки
 	public void SM_ButtonBuyClicked()
 	{
-		KontagentEventTracker.Instance.TrackEvent("StoreClick", new object[] {"Avatars", config.sku});
+		KontagentEventTracker.Instance.SendEvent("StoreClick", new object[] {"Avatars", config.sku});
 		Messenger.Broadcast<BaseProductConfig>("ShowProductInfo", config);
 	}
 	
 	public void SM_ButtonInfoClicked()
 	{
-		KontagentEventTracker.Instance.TrackEvent("StoreClick", new object[] {"Avatars", config.sku});
+		KontagentEventTracker.Instance.SendEvent("StoreClick", new object[] {"Avatars", config.sku});
 		Messenger.Broadcast<BaseProductConfig>("ShowProductInfo", config);
 	}
 	

@@ -38,7 +38,7 @@ public class StoreBoosterPrefab : MonoBehaviour
 			//if booster's sku available
 			if (product != null && product.stockedValue != 1)
 			{
-				BundleManager.Instance.getAsset(booster.bundleUID, booster.Icon, typeof(Texture2D), delegate(Object asset, bool success) { 
+				BundleManager.Instance.LoadObjectAsync(booster.bundleUID, booster.Icon, typeof(Texture2D), delegate(Object asset, bool success) { 
 					// The asset callback can arrive after the entry is destroyed, so it stops if
 					// the icon or spinner is gone.
 					if (this.icon == null || this.icon.gameObject == null || this.spin.gameObject == null) return;
@@ -113,7 +113,7 @@ public class StoreBoosterPrefab : MonoBehaviour
 	// handling buy button events
 	public void SM_ButtonBuyClicked()
 	{
-		KontagentEventTracker.Instance.TrackEvent("StoreClick", new object[] {"Boosters", booster.sku});
+		KontagentEventTracker.Instance.SendEvent("StoreClick", new object[] {"Boosters", booster.sku});
 		Messenger.Broadcast<BaseProductConfig>("ShowProductInfo", booster);
 	}
 	

@@ -56,11 +56,11 @@ public class StoreColorsPrefab : MonoBehaviour
 		config = cfg;
 		// A stored value of 0 counts as unset, so the config's default colours are saved as the
 		// player's choice on first show.
-		if (PlayerPrefsExt.GetUserInt("color_host") == 0)
-			PlayerPrefsExt.SetUserInt("color_host", config.GetTeamColor(Team.TEAM_1).UID);
+		if (PlayerPrefsExt.GetInt("color_host") == 0)
+			PlayerPrefsExt.SetInt("color_host", config.GetTeamColor(Team.TEAM_1).UID);
 		
-		if (PlayerPrefsExt.GetUserInt("color_guest") == 0)
-			PlayerPrefsExt.SetUserInt("color_guest", config.GetTeamColor(Team.TEAM_2).UID);
+		if (PlayerPrefsExt.GetInt("color_guest") == 0)
+			PlayerPrefsExt.SetInt("color_guest", config.GetTeamColor(Team.TEAM_2).UID);
 		
 		UpdateUI();
 		Show();

@@ -123,11 +123,11 @@ public class StoreCurrencyPrefab : MonoBehaviour
 		{
 			labelPrice.gameObject.SetActive(true);
 			
-			if(Platform.IsMobile())
+			if(Platform.mobile())
 			{
 				// On mobile the price string is rebuilt from the numeric price and written back
 				// into the shared product.
-				product.priceText = StringFormatter.FormatNormalizedCurrency("K", product.bonesCost, 0);
+				product.priceText = StringFormatter.FormatDouble("K", product.bonesCost, 0);
 			}
 			
 			// A zero price shows an empty label, as does a missing price string.

@@ -101,13 +101,13 @@ public class StoreFeaturePrefab : MonoBehaviour
 	// Нажатие на кнопку покупки
 	public void SM_ButtonBuyClicked()
 	{
-		KontagentEventTracker.Instance.TrackEvent("StoreClick", new object[] {"Features", config.sku});
+		KontagentEventTracker.Instance.SendEvent("StoreClick", new object[] {"Features", config.sku});
 		Messenger.Broadcast<BaseProductConfig>("ShowProductInfo", config);
 	}
 	
 	public void SM_ButtonInfoClicked()
 	{
-		KontagentEventTracker.Instance.TrackEvent("StoreClick", new object[] {"Features", config.sku});
+		KontagentEventTracker.Instance.SendEvent("StoreClick", new object[] {"Features", config.sku});
 		Messenger.Broadcast<BaseProductConfig>("ShowProductInfo", config);
 	}
 	

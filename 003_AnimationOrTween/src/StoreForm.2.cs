@@ -20,11 +20,6 @@ public partial class StoreForm
 		gridTeams.repositionNow = true;
 	}
 
-	private void UpdateBoostersGrid()
-	{
-		HandleBoostersGrid();
-	}
-
 	private void UpdateAvatarsGrid()
 	{
 		if (gridAvatarsHandle.size == 0)

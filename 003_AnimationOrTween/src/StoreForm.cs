@@ -203,7 +203,7 @@ public partial class StoreForm : MonoBehaviour
     private void HandleProducts()
     {
         UpdateTeamsGrid();
-        UpdateBoostersGrid();
+        HandleBoostersGrid();
         UpdateAvatarsGrid();
         UpdateFeaturesGrid();
     }
@@ -225,7 +225,7 @@ public partial class StoreForm : MonoBehaviour
     public void SM_ShowTabCards()
     {
         currentTab = tabCards;
-        UpdateBoostersGrid();
+        HandleBoostersGrid();
     }
 
     public void SM_ShowTabAvatars()

@@ -89,7 +89,7 @@ public class StoreTeamPrefab : MonoBehaviour
     public void SM_ButtonBuyClicked()
     {
 
-        KontagentEventTracker.Instance.TrackEvent("StoreClick", new object[] { "Teams", team.Id });
+        KontagentEventTracker.Instance.SendEvent("StoreClick", new object[] { "Teams", team.Id });
 
         Messenger.Broadcast<BaseProductConfig>("ShowProductInfo", this.team);
     }
@@ -97,7 +97,7 @@ public class StoreTeamPrefab : MonoBehaviour
     public void SM_ButtonInfoClicked()
     {
 
-        KontagentEventTracker.Instance.TrackEvent("StoreClick", new object[] { "Teams", team.Id });
+        KontagentEventTracker.Instance.SendEvent("StoreClick", new object[] { "Teams", team.Id });
 
         Messenger.Broadcast<BaseProductConfig>("ShowProductInfo", this.team);
     }

@@ -47,11 +47,6 @@ public static class StringFormatter
 		return value.ToString("F" + decimals, CultureInfo.InvariantCulture);
 	}
 
-	public static string FormatNormalizedCurrency(string format, double value, int decimals)
-	{
-		return FormatDouble(format, value, decimals);
-	}
-
 	/// <summary>A price in the user's currency: "9.99 EUR".</summary>
 	public static string GetMoneyFormat(string currency, double value, int decimals)
 	{

@@ -102,10 +102,10 @@ public class TapjoyPluginController : MonoBehaviour {
   /// </summary>
   void OnFullScreenAdFailedHandler()
   {
-    PopupStack.Instance.ShowMessage(
+    PopupStack.Instance.OnShowMessage(
       Localization.Localize("const_VideoIsNotAvailable"),
       delegate {
-        PopupStack.Instance.HideLoader();
+        PopupStack.Instance.OnClose();
         Messenger.Broadcast("OnVideoLoaded");
       });
   }
@@ -127,13 +127,13 @@ public class TapjoyPluginController : MonoBehaviour {
   /// </summary>
   public void OnVideoAdCompletedHandler()
   {
-    NetworkController.Instance.UpdateMoney();
+    NetworkController.Instance.BuyTapjoyStore();
   }
 
   public void OnViewClosed(TapjoyViewType viewType)
   {
     if (viewType == TapjoyViewType.OFFERWALL)
-      NetworkController.Instance.UpdateMoney();
+      NetworkController.Instance.BuyTapjoyStore();
   }
 
   void OnTapjoyConnectSucceed()

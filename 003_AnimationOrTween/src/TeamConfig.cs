@@ -166,7 +166,7 @@ public class TeamConfig : BaseProductConfig
             // retried on the next access.
             if (mRingGirlRes == null)
             {
-                mRingGirlRes = ResourcesHelper.LoadResourcesWithFullPath(RingGirl, typeof(GameObject)) as GameObject;
+                mRingGirlRes = ResourcesHelper.Load(RingGirl, typeof(GameObject)) as GameObject;
             }
             return mRingGirlRes;
         }
@@ -181,7 +181,7 @@ public class TeamConfig : BaseProductConfig
         {
             // Clearing the field after unloading makes the next RingGirlRes access load the prefab
             // again.
-            ResourcesHelper.UnLoadUnusedResources(mRingGirlRes);
+            ResourcesHelper.Unload(mRingGirlRes);
             mRingGirlRes = null;
         }
     }

@@ -84,7 +84,7 @@ public class TeamCreateAccount : MonoBehaviour
         {           
             centerOnChild.CenterOn(transform);
 
-            Audio.SoundManager.Instance.PlayUI(new Audio.Sound(cardSelected));
+            Audio.SoundManager.instance.Play(new Audio.Sound(cardSelected));
         }
     }
 

@@ -47,6 +47,6 @@ public class TeamDecksController : MonoBehaviour
   void OnDestroy()
   {
     // Unloads every asset loaded through the helper, not only the textures loaded here.
-    ResourcesHelper.UnloadAll();
+    ResourcesHelper.UnloadUnused();
   }
 }

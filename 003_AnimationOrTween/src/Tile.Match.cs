@@ -32,14 +32,6 @@ public partial class Tile
     public bool Enabled = true;
 
     /// <summary>
-    /// The tile's place on the grid (the grid's name for PositionOnGrid).
-    /// </summary>
-    public Point Position
-    {
-        get { return PositionOnGrid; }
-    }
-
-    /// <summary>
     /// The grid's names: SetState(false) closes a tile that is not part of the board; GetUnits is
     /// GetAllUnits.
     /// </summary>
@@ -48,27 +40,12 @@ public partial class Tile
         isClosed = open;
     }
 
-    public List<BaseUnit> GetUnits()
-    {
-        return GetAllUnits();
-    }
-
-    public bool Walkable
-    {
-        get { return Enabled; }
-    }
-
     /// <summary>
     /// Axial (cube) coordinates: the column corrected by the shifted rows, and the row.
     /// </summary>
     public int Hex_coordinatesX
     {
         get { return X - (grid != null && grid.ShiftFirstRow ? ax.halfRowDown : ax.halfRowUp); }
-    }
-
-    public int Hex_coordinatesY
-    {
-        get { return Y; }
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ public class Timer : MonoBehaviour
         // frame at or below zero.
         if (Seconds <= 0)
 		{
-            PopupStack.Instance.SM_CloseAllMessages();
+            PopupStack.Instance.CloseAll();
             if(timeoutCallback != null)
             {
                 timeoutCallback();

@@ -12,7 +12,7 @@ public class TrophiesPopup : Popup
     private BetterList<GameObject> grids = new BetterList<GameObject>();
     private void SM_ClosePopup()
     {
-        PopupStack.Instance.OnPopupClosed();
+        PopupStack.Instance.OnClose();
 
         if (onCancel != null)
         {

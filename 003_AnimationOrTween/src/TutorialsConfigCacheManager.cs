@@ -128,7 +128,7 @@ public class TutorialsConfigCacheManager
         PlayerPrefsExt.Save();
         // The achievement fires only when the count reaches exactly ten, on the pass that adds the
         // tenth distinct uid.
-        if (NetworkController.IsAuthenticated && passedTutorialsCountAfter == 10 && !UserController.Instance.HasAchievementCompleted("succes.tutorials"))
+        if (NetworkController.IsAuthenticated && passedTutorialsCountAfter == 10 && !UserController.Instance.HasAchievment("succes.tutorials"))
         {
             AchievementsController.Instance.succesTutorials = 1;
             AchievementsStore();
@@ -138,9 +138,9 @@ public class TutorialsConfigCacheManager
 
     private void AchievementsStore()
     {
-        var rq = NetworkController.Instance.GetRequest();
-        rq.PutField("playerCounters", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
-        NetworkController.Instance.Send(rq);
+        var rq = NetworkController.Instance.CreateRequest();
+        rq.SetField("playerCounters", MiniJSON.jsonEncode(AchievementsController.registeredEvents));
+        NetworkController.Instance.UpdateAchievments(rq);
 
         // Marks the profile for refresh after the counters are sent.
         NetworkController.IsProfileDirty = true;

@@ -6,10 +6,10 @@ using System;
 public class UndoAction : UnitEventAction
 {
 	/// <summary>
-	/// Defaults to GameSettings.Instance.likeCost, read when the action is constructed, not when it
+	/// Defaults to GameSettings.instance.likeCost, read when the action is constructed, not when it
 	/// runs.
 	/// </summary>
-	public int turnCount = GameSettings.Instance.likeCost;
+	public int turnCount = GameSettings.instance.likeCost;
 
     protected override void Invoke(BaseUnit unit)
     {

@@ -146,7 +146,7 @@ public class UnitEventHandler : JsonInterface
             // share global evaluation state.
             ExpressionEvalUtils.SetExpressionEvalFunction(_expressionEval);
 
-            if (!_expressionEval.EvaluateRetrivalAsBool())
+            if (!_expressionEval.Eval())
                 return;
 		}
 
@@ -211,7 +211,7 @@ public class UnitEventHandler : JsonInterface
             ExpressionEvalUtils.SetSourceUnitDefineFunction(_expressionEval, src.GetUnitData(), _sourceUnit, 0);
             ExpressionEvalUtils.SetTargetUnitDefineFunction(_expressionEval, src, _sourceUnit);
 
-            if (!_expressionEval.EvaluateRetrivalAsBool())
+            if (!_expressionEval.Eval())
                 return;
 		}
 
@@ -238,7 +238,7 @@ public class UnitEventHandler : JsonInterface
             ExpressionEvalUtils.SetSourceUnitDefineFunction(_expressionEval, target.GetUnitData(), src, 0);
             ExpressionEvalUtils.SetTargetUnitDefineFunction(_expressionEval, target, src);
 
-            if (!_expressionEval.EvaluateRetrivalAsBool())
+            if (!_expressionEval.Eval())
                 return;
 		}
 

@@ -35,7 +35,7 @@ public class UnitPointerMeneger
                 // name.
                 unit.EffectManager.StartEffect(effectData);
             }
-            _pointerObject = NGUITools.AddChild(HUDRoot.pointersOnUnitsContainer, ResourcesHelper.LoadFromResources("HUD/PointerOnUnitPrefab") as GameObject);
+            _pointerObject = NGUITools.AddChild(HUDRoot.pointersOnUnitsContainer, ResourcesHelper.Load("HUD/PointerOnUnitPrefab") as GameObject);
             _pointerObject.GetComponent<UIFollow2>().target = unit.BalloonTarget;
             // The pointer follows the unit's balloon target and scales with zoom.
             _pointerObject.GetComponent<UIFollow2>().NeedZoom = true;

@@ -19,19 +19,7 @@ public class PropertyChangeCommand<T>:GameCommand
     callback = pCallback;
   }
 
-  // Names the statistics and achievements counters use for the same values and handler: the
-  // old value (applied on undo), the new value (applied on execute) and the handler.
-  public T from { get { return value2; } set { value2 = value; } }
-  public T to { get { return value1; } set { value1 = value; } }
   public event Callback<T> OnApplyChange { add { SetValues(value); } remove { callback = null; } }
-
-  public T oldPropertyValue { get { return value2; } set { value2 = value; } }
-  public T newPropertyValue { get { return value1; } set { value1 = value; } }
-
-  public void NetworkCallbackDeffered(Callback<T> pCallback)
-  {
-    SetValues(pCallback);
-  }
 
   protected override void ExecuteInternal(Callback pOnComplete)
   {

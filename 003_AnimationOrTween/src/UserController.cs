@@ -12,11 +12,6 @@ public class UserController
 	public class Trophies
 	{
 		public TrophyDetails[] trophies = new TrophyDetails[0];
-
-		public TrophyDetails[] trophys
-		{
-			get { return trophies; }
-		}
 	}
 
 	public Trophies userTrophies = new Trophies();
@@ -26,25 +21,9 @@ public class UserController
 		return System.Array.Find(userTrophies.trophies, trophy => trophy.code == code);
 	}
 
-	public TrophyDetails GetTropyDetailsById(string code)
-	{
-		return GetTrophyById(code);
-	}
-
 	public bool HasAchievment(string code)
 	{
 		TrophyDetails trophy = GetTrophyById(code);
 		return trophy != null && trophy.state != 0;
-	}
-
-	public bool HasAchievementCompleted(string code)
-	{
-		return HasAchievment(code);
-	}
-
-	/// <summary>Whether the event's trophy is already earned (callers act only when it is not).</summary>
-	public bool trackEvent(string code)
-	{
-		return HasAchievment(code);
 	}
 }

@@ -241,8 +241,8 @@ public class UserInfoPopup : MonoBehaviour
 			// In Tutorial and Challenge, the own side shows the deck of whoever's turn it is, and
 			// the opponent always shows 0. itemsCount stays 0 on this path.
 			if(team == GameController.Instance.OwnTeam) {
-				reinforcementCardsCount = GameController.Instance.IsAITurn ? GameController.Instance.OpponentsDeck.GetCards().FindAll(c => c.IsExtra == false).Count : 
-							                                        GameController.Instance.CurrentDeck.GetCards().FindAll(c => c.IsExtra == false).Count;
+				reinforcementCardsCount = GameController.Instance.IsAITurn ? GameController.Instance.OpponentsDeck.GetAvailableCards().FindAll(c => c.IsExtra == false).Count : 
+							                                        GameController.Instance.CurrentDeck.GetAvailableCards().FindAll(c => c.IsExtra == false).Count;
 			}
 			else {
 				reinforcementCardsCount = 0;
@@ -254,11 +254,11 @@ public class UserInfoPopup : MonoBehaviour
 		//standart game		
 		if(team == GameController.Instance.OwnTeam) {
 			if(GameController.Instance.OwnTeam == GameController.Instance.CurrentTeam) {
-				reinforcementCardsCount = GameController.Instance.CurrentDeck.GetCards().FindAll(c => c.IsExtra == false).Count;
+				reinforcementCardsCount = GameController.Instance.CurrentDeck.GetAvailableCards().FindAll(c => c.IsExtra == false).Count;
 				itemsCount = GameController.Instance.CurrentDeck.GetReinforcementCount();
 			}		
 			else {
-				reinforcementCardsCount = GameController.Instance.OpponentsDeck.GetCards().FindAll(c => c.IsExtra == false).Count;
+				reinforcementCardsCount = GameController.Instance.OpponentsDeck.GetAvailableCards().FindAll(c => c.IsExtra == false).Count;
 				itemsCount = GameController.Instance.OpponentsDeck.GetReinforcementCount();		
 			}
 		}
@@ -266,11 +266,11 @@ public class UserInfoPopup : MonoBehaviour
 			if(GameController.Instance.OwnTeam == GameController.Instance.CurrentTeam) {
 				// Only the opponent's count adds recruit cards to the non-extra cards. For
 				// example, 5 cards plus 2 recruits shows "7".
-				reinforcementCardsCount = GameController.Instance.OpponentsDeck.GetCards().FindAll(c => c.IsExtra == false).Count + GameController.Instance.OpponentsDeck.GetRecruitCards().Count;
+				reinforcementCardsCount = GameController.Instance.OpponentsDeck.GetAvailableCards().FindAll(c => c.IsExtra == false).Count + GameController.Instance.OpponentsDeck.GetExtraBaseCards().Count;
 				itemsCount = GameController.Instance.OpponentsDeck.GetReinforcementCount();		
 			}		
 			else {
-				reinforcementCardsCount = GameController.Instance.CurrentDeck.GetCards().FindAll(c => c.IsExtra == false).Count + GameController.Instance.CurrentDeck.GetRecruitCards().Count;
+				reinforcementCardsCount = GameController.Instance.CurrentDeck.GetAvailableCards().FindAll(c => c.IsExtra == false).Count + GameController.Instance.CurrentDeck.GetExtraBaseCards().Count;
 				itemsCount = GameController.Instance.CurrentDeck.GetReinforcementCount();		
 			}			
 		}
@@ -362,7 +362,7 @@ public class UserInfoPopup : MonoBehaviour
 			var reinforcementContentPrefab = UnityEngine.Object.Instantiate(ResourcesHelper.Load("HUD/ReinforcementContentPrefab", typeof(GameObject)) as GameObject) as GameObject;
 			reinforcementContentPrefab.GetComponentInChildren<ReinforcementContentPrefab>().Initialize(team);
 			
-			PopupStack.Instance.ShowNextPopup(reinforcementContentPrefab);
+			PopupStack.Instance.OpenPopup(reinforcementContentPrefab);
 		}
 		else {
 			
@@ -395,7 +395,7 @@ public class UserInfoPopup : MonoBehaviour
 			
 			popup.HM_DisplayPopup();
 			
-			PopupStack.Instance.ShowNextPopup(p);
+			PopupStack.Instance.OpenPopup(p);
 		}
 	}
 	
@@ -426,7 +426,7 @@ public class UserInfoPopup : MonoBehaviour
 		}
 		
 		popup.HM_DisplayPopup();		
-		PopupStack.Instance.ShowNextPopup(p);
+		PopupStack.Instance.OpenPopup(p);
 	}
 	
 	public void showPlayerPortfile()
@@ -506,8 +506,8 @@ public class UserInfoPopup : MonoBehaviour
 	
 	public void SM_ShowDailyQuests()
 	{		
-		PopupStack.Instance.ClearStack();
-		NetworkController.Instance.GetDailyQuests(0, "const_Loading", null);
+		PopupStack.Instance.CloseAll();
+		NetworkController.Instance.DailyQuests(0, "const_Loading", null);
 	}
 	
 	public void SM_SendFriendRequest()
@@ -515,7 +515,7 @@ public class UserInfoPopup : MonoBehaviour
 		// When requested is 2, the button opens the accept/decline description instead of
 		// sending a new request.
 		if ((int)u.requested != 2) {
-			NetworkController.Instance.SendFriendRequest(u);
+			NetworkController.Instance.OnAddToFriends(u);
 		} else  {
 			SM_FriendRequestDescription();
 		}
@@ -540,20 +540,20 @@ public class UserInfoPopup : MonoBehaviour
 		
 		friendDescriptionScript.onAccept = () =>
 		{	
-			NetworkController.Instance.AcceptFriendRequest(u.Id,
+			NetworkController.Instance.OnAcceptFriend(u.Id,
 				delegate {
 					// The stack is cleared twice after accept or decline, once for each level that
 					// was pushed.
-					PopupStack.Instance.ClearStack();
-					PopupStack.Instance.ClearStack();
+					PopupStack.Instance.CloseAll();
+					PopupStack.Instance.CloseAll();
 				});
 		};
 		friendDescriptionScript.onDecline = () =>
 		{
-			NetworkController.Instance.RejectFriendRequest(u.Id,
+			NetworkController.Instance.OnDontAcceptFriend(u.Id,
 				delegate {
-					PopupStack.Instance.ClearStack();
-					PopupStack.Instance.ClearStack();
+					PopupStack.Instance.CloseAll();
+					PopupStack.Instance.CloseAll();
 				});
 		};
 
@@ -562,7 +562,7 @@ public class UserInfoPopup : MonoBehaviour
 		
 		popup.HM_DisplayPopup();
 		
-		PopupStack.Instance.ShowNextPopup(p);
+		PopupStack.Instance.OpenPopup(p);
 	}
 
 }

@@ -22,14 +22,6 @@ public class VictoryUnit : BaseUnit
 	}
 
 	/// <summary>
-	/// The number shown on the victory counter of a team: its victory units still alive.
-	/// </summary>
-	public static int GetVictoryCounter(Team team)
-	{
-		return CountAlive(team);
-	}
-
-	/// <summary>
 	/// True when the team has exactly one victory unit left alive.
 	/// </summary>
 	public static bool HasUniqueVictoryUnit(Team team)

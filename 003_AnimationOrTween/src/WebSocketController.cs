@@ -40,11 +40,6 @@ public class WebSocketController : MonoBehaviour
         return instance != null && instance.xmppConn != null && instance.xmppConn.Authenticated;
     }
 
-    public static bool IsWSAvailable()
-    {
-        return IsOpen();
-    }
-
     void Awake()
     {
         if (instance == null)
@@ -231,7 +226,7 @@ public class WebSocketController : MonoBehaviour
         if (GameController.onlineGameMode != OnlineGameMode.Blitz)
             return;
 
-        if (GameController.IsMyTurn() && GameController.Instance.IsTurnTimerStarted && NetworkController.Instance.currentGame.order == 0 && !GameController.Instance.IsPassing())
+        if (GameController.IsMyTurn() && GameController.Instance.IsTurnTimerStarted && NetworkController.Instance.currentGame.order == 0 && !GameController.Instance.IsGameSubmiting())
         {
             SendTurn(NetworkController.Instance.Current.opponent.player.id.ToString(), "notify " + NetworkController.Instance.currentID + "|" + NetworkController.Instance.Current.opponent.player.id + "|action_" + GameController.Instance.GetCurrentStateName());
         }
@@ -449,7 +444,7 @@ public class WebSocketController : MonoBehaviour
 
         led_connecting = true;
         
-        NetworkController.Instance.GetSocketServerIP(OnGetSocketConfigResponse, OnGetSocketConfigFault);
+        NetworkController.Instance.GetSocketStatus(OnGetSocketConfigResponse, OnGetSocketConfigFault);
     }
 
     void OnGetSocketConfigFault(Request rq) 

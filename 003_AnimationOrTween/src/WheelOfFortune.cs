@@ -42,7 +42,7 @@ public class WheelOfFortune : MonoBehaviour
 		}
 		else
 		{
-			PopupStack.Instance.ShowAlertPopup(response.Message);
+			PopupStack.Instance.OnShowMessage(response.Message);
 		}
 	}
 

@@ -36,7 +36,7 @@ public class YourTurnIndicatorController : MonoBehaviour {
 		{
 			// The first poll comes 2 seconds after login, then one every
 			// ClientGetNotificationDelay seconds.
-			InvokeRepeating("IM_CheckGamesCount", 2.0f, GameSettings.Instance.ClientGetNotificationDelay);
+			InvokeRepeating("IM_CheckGamesCount", 2.0f, GameSettings.instance.ClientGetNotificationDelay);
 		}
 		else
 		{
@@ -47,11 +47,11 @@ public class YourTurnIndicatorController : MonoBehaviour {
 	public void IM_GetGameById(string id)
 	{
 		// The id argument is not used; only the flag is passed on.
-		NetworkController.Instance.GetGameById(true);
+		NetworkController.Instance.HideLogo(true);
 	}
 	
 	public void CheckGamesCount()
 	{
-		NetworkController.Instance.CheckNotificationsFromServer();
+		NetworkController.Instance.PendingGetIndicators();
 	}
 }

@@ -56,8 +56,8 @@ namespace Game.Tests
 		public static void LoadCaches()
 		{
 			AbilityCacheManager.Initialize();
-			BaseUnitCacheManager.Initialize();
-			CardDataCacheManager.Initialize();
+			BaseUnitCacheManager.Init();
+			CardDataCacheManager.Initialise();
 			GameMapCacheManager.CreateSingleton();
 			ChallengesConfigCacheManager.Init();
 			TutorialsConfigCacheManager.CheckAndCreateInstance();

@@ -13,16 +13,16 @@ namespace Audio
 
 		protected bool _IsMuted = false;
 		/// <summary>
-		/// Initialised from GameSettings when the static Instance is created, so settings must be
+		/// Initialised from GameSettings when the static instance is created, so settings must be
 		/// available before first access.
 		/// </summary>
-		protected float _Volume = GameSettings.Instance.MUSIC_VOLUME;
+		protected float _Volume = GameSettings.instance.MUSIC_VOLUME;
 
 		// Singleton Implementation
 		protected MusicManager() 
 		{
 			Messenger.AddListener<GameSettings.Options, object>("OnOptionChanged", OnOptionChanged);
-			this.IsMuted = GameSettings.Instance.GetBool(GameSettings.Options.MUSIC_MUTE);
+			this.IsMuted = GameSettings.instance.GetBoolOption(GameSettings.Options.MUSIC_MUTE);
 		}
 		
         public static readonly MusicManager Instance = new MusicManager();

@@ -19,17 +19,6 @@ namespace Audio
 
 		public static readonly SoundManager instance = new SoundManager();
 
-		public static SoundManager Instance
-		{
-			get { return instance; }
-		}
-
-		/// <summary>The group that interface sounds are played through (SlidingPopup).</summary>
-		public static SoundManager defaultGroup
-		{
-			get { return instance; }
-		}
-
 		void OnOptionChanged(GameSettings.Options option, object data)
 		{
 			if (option == GameSettings.Options.SOUND_MUTE)
@@ -46,20 +35,9 @@ namespace Audio
 			return Play(sound, 0f);
 		}
 
-		/// <summary>Plays the sound; a positive lifetime destroys it after that many seconds.</summary>
-		public GameObject PlaySound(Sound sound, float lifetime)
-		{
-			return Play(sound, lifetime);
-		}
-
 		public GameObject PlaySound(string name)
 		{
 			return Play(ResourceManager.Instance.LoadSound(name), 0f);
-		}
-
-		public GameObject Play(string name)
-		{
-			return PlaySound(name);
 		}
 
 		public GameObject Play(Sound sound)
@@ -85,14 +63,5 @@ namespace Audio
 				Object.Destroy(soundObject, sound.Resource.length);
 			return soundObject;
 		}
-
-		public GameObject playSound(Sound sound) { return Play(sound); }
-		public GameObject cls_play(Sound sound) { return Play(sound); }
-		public GameObject PlaySoundClip(Sound sound) { return Play(sound); }
-		public GameObject PlaySoundFX(Sound sound) { return Play(sound); }
-		public GameObject PlayGUISound(Sound sound) { return Play(sound); }
-		public GameObject PlayGUI(Sound sound) { return Play(sound); }
-		public GameObject PlayUI(Sound sound) { return Play(sound); }
-		public GameObject RequestPlaySound(Sound sound) { return Play(sound); }
 	}
 }

@@ -74,16 +74,6 @@ namespace ExpressionEvaluation
 			return ToBool(Evaluate());
 		}
 
-		public bool EvaluateAsBool()
-		{
-			return Eval();
-		}
-
-		public bool EvaluateRetrivalAsBool()
-		{
-			return Eval();
-		}
-
 		/// <summary>
 		/// The result of the last evaluation, as a bool.
 		/// </summary>
@@ -141,11 +131,6 @@ namespace ExpressionEvaluation
 		public void LogForValue(string name, object value)
 		{
 			DebugUtils.Log("Expression variable " + name + " = " + value);
-			SetVariable(name, value);
-		}
-
-		public void onActionCompleteHandler(string name, object value)
-		{
 			SetVariable(name, value);
 		}
 

@@ -80,7 +80,7 @@ namespace Game.Tests
 
 			// 14 of 20 health: 70%, the medium colour.
 			Assert.Equal(0.7f, hud.team1HealthBar.value, 3);
-			Assert.Equal(GameSettings.Instance.mediumHPBarColor, hud.team1HealthBar.foregroundWidget.color);
+			Assert.Equal(GameSettings.instance.mediumHPBarColor, hud.team1HealthBar.foregroundWidget.color);
 		}
 
 		Card HandCard(GameObject view)

@@ -19,9 +19,9 @@ namespace Game.Tests
 			ExpressionEval eval = Eval("(ALL_ENEMIES_DEAD) || (ALL_ENEMY_VICTORY_UNITS_DESTROYED)");
 			eval.SetVariable("ALL_ENEMIES_DEAD", false);
 			eval.SetVariable("ALL_ENEMY_VICTORY_UNITS_DESTROYED", false);
-			Assert.False(eval.EvaluateAsBool());
+			Assert.False(eval.Eval());
 			eval.SetVariable("ALL_ENEMY_VICTORY_UNITS_DESTROYED", true);
-			Assert.True(eval.EvaluateAsBool());
+			Assert.True(eval.Eval());
 			Assert.True(eval.GetReturnValue());
 		}
 
@@ -71,14 +71,14 @@ namespace Game.Tests
 			Assert.True(eval.IsVarOnEval("MESSAGE_ID"));
 			Assert.False(eval.IsVarOnEval("LOADED"));
 			eval.SetDefinition("MESSAGE_ID", 3);
-			Assert.True(eval.EvaluateRetrivalAsBool());
+			Assert.True(eval.Eval());
 		}
 
 		[Fact]
 		public void CommandChangesSetVariablesAndMalformedCodeIsRejected()
 		{
 			ExpressionEval eval = Eval("COUNTER");
-			eval.onActionCompleteHandler("COUNTER", 4);
+			eval.SetVariable("COUNTER", 4);
 			Assert.Equal(4, eval.getVariableAsInt("COUNTER"));
 			Assert.Throws<System.FormatException>(() => Eval("(1 + 2"));
 			Assert.Throws<System.FormatException>(() => Eval("1 + # 2"));

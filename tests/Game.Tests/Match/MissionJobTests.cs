@@ -66,7 +66,7 @@ namespace Game.Tests
 				Assert.True(PlayerLoop.RunUntil(() => GameController.Instance.IsAITurn, 5f));
 				Assert.True(PlayerLoop.RunUntil(() => !GameController.Instance.IsAITurn, 60f));
 				Assert.True(Unit("Knight") == null || Unit("Knight").IsDead);
-				Assert.Equal(new Point(1, 3), Unit("Orc").GetTile().Position);
+				Assert.Equal(new Point(1, 3), Unit("Orc").GetTile().PositionOnGrid);
 
 				Act(0, 2, 1, 3); // the archer shoots the orc
 				Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);

@@ -209,7 +209,7 @@ namespace Game.Tests
 			Assert.True(VictoryUnit.HasUniqueVictoryUnit(Team.TEAM_2));
 
 			second.SetCurrentHealthBase(0);
-			Assert.Equal(1, VictoryUnit.GetVictoryCounter(Team.TEAM_1));
+			Assert.Equal(1, VictoryUnit.CountAlive(Team.TEAM_1));
 			Assert.True(VictoryUnit.HasUniqueVictoryUnit(Team.TEAM_1));
 		}
 	}

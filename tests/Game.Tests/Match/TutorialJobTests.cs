@@ -57,12 +57,12 @@ namespace Game.Tests
 				Move(1, 2, 3, 2);
 				Move(0, 2, 2, 2);
 				Move(2, 2, 5, 2);
-				Assert.Equal(new Point(3, 2), Unit("Knight").GetTile().Position);
+				Assert.Equal(new Point(3, 2), Unit("Knight").GetTile().PositionOnGrid);
 				Assert.Equal(3, Unit("Orc").CurrentHealth);
 				Program.Tap("send HUD(Clone) SM_SubmitTurn");
 				Assert.True(PlayerLoop.RunUntil(() => !GameController.Instance.IsAITurn && GameController.Instance.numberCurrentTurn == 2, 30f));
 				Assert.Equal(3, Unit("Knight").CurrentHealth); // the script's orc came, hit the knight and went back
-				Assert.Equal(new Point(5, 2), Unit("Orc").GetTile().Position);
+				Assert.Equal(new Point(5, 2), Unit("Orc").GetTile().PositionOnGrid);
 
 				Move(2, 2, 5, 2);
 				Move(3, 2, 4, 2);

@@ -24,7 +24,7 @@ namespace Game.Tests
 		[Fact]
 		public void AMessageOpensOnTopAndItsButtonClosesIt()
 		{
-			PopupStack.Instance.ShowAlertPopup("error_ProvideValidEmail");
+			PopupStack.Instance.OnShowMessage("error_ProvideValidEmail");
 			GameObject shown = PopupStack.CurrentPopup;
 			Assert.True(PopupStack.popupsOpen);
 			Assert.Equal("error_ProvideValidEmail", shown.GetComponentInChildren<UILabel>().text);

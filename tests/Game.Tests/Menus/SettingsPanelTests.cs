@@ -14,22 +14,22 @@ namespace Game.Tests
 		{
 			using (Play play = new Play(true))
 			{
-				GameSettings.Instance.SetBool(GameSettings.Options.MUSIC_MUTE, true);
+				GameSettings.instance.SetBoolOption(GameSettings.Options.MUSIC_MUTE, true);
 				GUIController gui = play.MainMenu();
 				Program.Tap("send GUI/viewSplash SM_ShowSettings");
 				Assert.True(gui.viewSplash.GetComponent<MainMenuForm>().settings.isOpened);
 				string panel = "GUI/viewSplash/settings/slidePanel/panel/";
 				Assert.False(Program.Find(panel + "buttonMusic").GetComponent<ToggleCheckbox>().isChecked);
 				Assert.True(Program.Find(panel + "buttonSound").GetComponent<ToggleCheckbox>().isChecked);
-				bool accept = GameSettings.Instance.AcceptBlitzMove;
+				bool accept = GameSettings.instance.ShowAcceptMoveBlitz;
 
 				Program.Tap("click " + panel + "buttonMusic");
 				Program.Tap("click " + panel + "buttonSound");
 				Program.Tap("click " + panel + "buttonAccept");
 
-				Assert.False(GameSettings.Instance.GetBool(GameSettings.Options.MUSIC_MUTE));
-				Assert.True(GameSettings.Instance.GetBool(GameSettings.Options.SOUND_MUTE));
-				Assert.Equal(!accept, GameSettings.Instance.AcceptBlitzMove);
+				Assert.False(GameSettings.instance.GetBoolOption(GameSettings.Options.MUSIC_MUTE));
+				Assert.True(GameSettings.instance.GetBoolOption(GameSettings.Options.SOUND_MUTE));
+				Assert.Equal(!accept, GameSettings.instance.ShowAcceptMoveBlitz);
 
 				Menu.Enter("viewSignup", "ali@example.com", "Ali \u0633\u0644\u0627\u0645");
 				Program.Tap("send " + panel + "languageAr SM_OnActivate true");

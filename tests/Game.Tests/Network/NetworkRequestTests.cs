@@ -24,7 +24,7 @@ namespace Game.Tests
 		{
 			Request request = NetworkController.Instance.CreateRequest();
 			for (int i = 0; i < fields.Length; i += 2)
-				request.AddField((string)fields[i], fields[i + 1]);
+				request.SetField((string)fields[i], fields[i + 1]);
 			T reply = null;
 			Request failure = null;
 			bool done = false;
