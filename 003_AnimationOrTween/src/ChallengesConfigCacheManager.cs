@@ -564,7 +564,7 @@ public class ChallengesConfigCacheManager
             return;
         }
 
-        if (response.status == 200 && response.errorCode == 0)
+        if (response.Code == 200 && response.errorCode == 0)
         {
             foreach (Challenge challenge in GetAllChallenges())
             {

@@ -76,10 +76,6 @@ public class CommonResponse : JsonInterface {
 
     public CommonResponse() { }
 
-    // The names the handlers read for the values above: the status ("c"), the game error number
-    // ("e"), the message ("m") and the request the reply belongs to.
-    public int status { get { return this.Code; } set { this.Code = value; } }
-
     public CommonResponse( Hashtable data ) : base( data ) { }
 
 

@@ -45,14 +45,14 @@ public class FeatureDescriptionPopup : MonoBehaviour
             labelOwned.gameObject.SetActive(true);
             buttonBuy.labelPrice.gameObject.SetActive(false);
         }
-        else if (p.amount != 0 || p.bonesCost != 0 || p.isFree == 1)
+        else if (p.crystals != 0 || p.bonesCost != 0 || p.isFree == 1)
         {
             buttonBuy.gameObject.SetActive(true);
             buttonBuy.labelPrice.gameObject.SetActive(true);
             buttonBuy.InitFromProduct(p, _config);
             labelOwned.gameObject.SetActive(false);
         }
-        else if (p.amount == 0 && p.bonesCost == 0 && p.isFree == 0)
+        else if (p.crystals == 0 && p.bonesCost == 0 && p.isFree == 0)
         {
             buttonBuy.gameObject.SetActive(false);
             labelOwned.gameObject.SetActive(false);

@@ -26,9 +26,9 @@ public class FriendDescription : MonoBehaviour
         requestStateLabel.text = string.Empty;
         // An isFriendly value of 0 also counts as a friend, even when accept is not 1.
         bool isFriend = user.accept == 1 || user.isFriendly == 0;
-        // Status 2, isFriendly 3 or accept 2 each mean a reply is pending, and accept and
+        // requested 2, isFriendly 3 or accept 2 each mean a reply is pending, and accept and
         // decline are shown.
-        bool isWaitingResponse = user.status == 2 || user.isFriendly == 3 || user.accept == 2;
+        bool isWaitingResponse = user.requested == 2 || user.isFriendly == 3 || user.accept == 2;
         // isFriendly 1 marks a request from this user; add is hidden and the have-request text is
         // shown instead.
         bool isRequester = user.isFriendly == 1;

@@ -1609,7 +1609,7 @@ public class GUIController : MonoBehaviour
                 textureAvatar.material = tempMaterial;
             }
 
-            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(Game.avatar);
+            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(Game.toPlayer.Cash);
 
             // White is taken as no team color, so a fixed team color is used instead: team 1 for
             // state 2, team 2 for state 1.
@@ -1639,7 +1639,7 @@ public class GUIController : MonoBehaviour
                 textureAvatar.material = tempMaterial;
             }
 
-            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(Game.avatar);
+            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(Game.toPlayer.Cash);
 
             if (color != Color.white)
             {

@@ -1781,7 +1781,7 @@ public partial class GameController : MonoBehaviour {
 		Messenger.RemoveListener<bool>("CurrentGameCheckFailed", CurrentGameCheckFailedHandler);
 
 		// A 304 status means the game did not change, so a pending skip loads the next game.
-		if(response != null && response.status == 304 && _needSkipCurrentGame && _nextGameReference != null) {
+		if(response != null && response.Code == 304 && _needSkipCurrentGame && _nextGameReference != null) {
 			CancelInvoke("IM_CheckCurrentGame");
 			_localGameData.needRefresh = true;
 			SceneLoader.LoadOnlineGame(_nextGameReference);

@@ -192,8 +192,6 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 	public int opponentId { get { return iAmCreator ? 1 : 2; } }
 	// The opponent: id "u", name "name", profile "d"/"o" (avatar, colour).
 	public string opponentName { get { return name ?? string.Empty; } }
-	public int OpponentAvatarUID { get { return toPlayer.availableItem; } }
-	public int avatar { get { return toPlayer.Cash; } }
 	public OpponentRecord MyOpponent { get { return new OpponentRecord { Avatar = new OpponentAvatar { Name = name, UID = toPlayer.availableItem } }; } }
 	public OpponentAccount OpponentUser { get { return new OpponentAccount { Profile = new OpponentProfile { name = name, avatarImage = toPlayer.availableItem, avatarId = toPlayer.Cash } }; } }
 	public BlitzPing pingResponce { get { return new BlitzPing { preferencesResponse = toPlayer }; } }

@@ -104,13 +104,13 @@ public class LobbyGame : MonoBehaviour {
 			iconMy.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetTeamByUID(game.team).TeamLogoSprite;
 		}
 
-		if (game.OpponentAvatarUID == 0 || TeamsConfig.Instance.GetTeamByUID(game.OpponentAvatarUID) == null)
+		if (game.opponentTeam == 0 || TeamsConfig.Instance.GetTeamByUID(game.opponentTeam) == null)
 		{
 			iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = "random-120x160";
 		}
 		else
 		{
-			iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetTeamByUID(game.OpponentAvatarUID).TeamLogoSprite;
+			iconOpponent.transform.Find("Icon").GetComponent<UISprite>().spriteName = TeamsConfig.Instance.GetTeamByUID(game.opponentTeam).TeamLogoSprite;
 		}
 
         // Random.Range with ints excludes the top value, so the tilt is 0 to 8 degrees, and

@@ -13,7 +13,7 @@ public partial class NetworkController : MonoBehaviour
     private void GameBecameReady(GameResponse response)
     {
         var error = string.Empty;
-        switch (response.status)
+        switch (response.Code)
         {
             case 200: // Game is ready
                 currentGame = response;
@@ -62,8 +62,8 @@ public partial class NetworkController : MonoBehaviour
         // i already held (nothing new to show), or when a 200 belongs to a different
         // team than the open game. Only changed or non-200 results reach GameBecameReady.
         if (currentGame == null ||
-            (response.status == 200 && response.ct == currentGame.ct && response.i == currentGame.i) ||
-            (response.status == 200 && currentGame.myTeamId != response.myTeamId))
+            (response.Code == 200 && response.ct == currentGame.ct && response.i == currentGame.i) ||
+            (response.Code == 200 && currentGame.myTeamId != response.myTeamId))
             return;
 
         Messenger.Broadcast("CurrentGameChecked", response);
@@ -105,7 +105,7 @@ public partial class NetworkController : MonoBehaviour
     public void CleanUpUnseenSuccess(GameResponse response)
     {
         var error = string.Empty;
-        switch (response.status)
+        switch (response.Code)
         {
             case 200: // cleaned-up
                 return;
@@ -147,7 +147,7 @@ public partial class NetworkController : MonoBehaviour
     private void ChallengeFriendSuccess(LobbyResponse response)
     {
         var error = string.Empty;
-        switch (response.status)
+        switch (response.Code)
         {
             case 200: // Normal
                 Messenger.Broadcast("OnChallenge");
@@ -159,7 +159,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
 
             default:
-                DebugUtils.Log(response.status);
+                DebugUtils.Log(response.Code);
                 error = response.Message;
                 break;
         }
@@ -248,7 +248,7 @@ public partial class NetworkController : MonoBehaviour
 
     private void SetupLobbyGameSuccess(LobbyResponse response)
     {
-        switch (response.status)
+        switch (response.Code)
         {
             case 200:
                 GameReference matchReference = new GameReference();
@@ -288,7 +288,7 @@ public partial class NetworkController : MonoBehaviour
 
             case 500: // Internal server error
             default:
-                DebugUtils.Log(response.status);
+                DebugUtils.Log(response.Code);
                 UnblockUI(response.request, response.Message, response.errorCode);
                 break;
         }
@@ -354,7 +354,7 @@ public partial class NetworkController : MonoBehaviour
 
     public void CancelLobbyBlitzGameSuccess(CommonResponse response)
     {
-        switch (response.status)
+        switch (response.Code)
         {
             case 200:
                 UnblockUI(response.request);
@@ -362,7 +362,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500: // Internal server error
             default:
-                DebugUtils.Log(response.status);
+                DebugUtils.Log(response.Code);
                 UnblockUI(response.request, response.Message, response.errorCode);
                 break;
         }
@@ -393,7 +393,7 @@ public partial class NetworkController : MonoBehaviour
 
     public void AcceptBlitzGameSuccess(BlitzPingResponse response)
     {
-        switch (response.status)
+        switch (response.Code)
         {
             case 200:
                 UnblockUI(response.request);
@@ -401,7 +401,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500: // Internal server error
             default:
-                DebugUtils.Log(response.status);
+                DebugUtils.Log(response.Code);
                 UnblockUI(response.request, response.Message, response.errorCode);
                 break;
         }
@@ -427,7 +427,7 @@ public partial class NetworkController : MonoBehaviour
 
     public void OnBlitzChallengePing(BlitzIndexResponse response)
     {
-        switch (response.status)
+        switch (response.Code)
         {
             case 200:
                 Messenger.Broadcast("OnBlitzPingEnterGame", response.game);
@@ -446,7 +446,7 @@ public partial class NetworkController : MonoBehaviour
                 break;
             case 500: // Internal server error
             default:
-                DebugUtils.Log(response.status);
+                DebugUtils.Log(response.Code);
                 UnblockUI(response.request, response.Message, response.errorCode);
                 break;
         }
@@ -485,7 +485,7 @@ public partial class NetworkController : MonoBehaviour
 
     private void SubmitTurnSuccess(GameResponse response)
     {
-        switch (response.status)
+        switch (response.Code)
         {
             case 200: // Success
                 UnblockUI(response.request);

@@ -81,7 +81,7 @@ public partial class NetworkController : MonoBehaviour
 
 	public void OnGetNews(NewsResponse response)
 	{
-		switch(response.status)
+		switch(response.Code)
 		{
 		case 200:
 			Messenger.Broadcast<NewsResponse>("OnGetNews", response);
@@ -104,7 +104,7 @@ public partial class NetworkController : MonoBehaviour
 
 	void OnBuyTapjoyStore(PreferencesResponse response)
 	{
-		switch(response.status)
+		switch(response.Code)
 		{
 		case 200: break;
 		case 304: break;
@@ -131,13 +131,13 @@ public partial class NetworkController : MonoBehaviour
 
 	void OnUpdateAchievments(GameResponse response)
 	{
-		switch(response.status)
+		switch(response.Code)
 		{
 		case 200:
 			Messenger.Broadcast<GameResponse>("OnUpdatedAchivments", response);
 			break;
 		case 500:
-			DebugUtils.Log(response.status);
+			DebugUtils.Log(response.Code);
 			break;
 		}
 	}
@@ -201,7 +201,7 @@ public partial class NetworkController : MonoBehaviour
 	{
 		string _toast = string.Empty;
 		
-		switch(response.status)
+		switch(response.Code)
 		{
 		case 200:
 			// A 200 reply whose card is not in ExtraCardsConfig is shown as a failed craft, and no
@@ -252,7 +252,7 @@ public partial class NetworkController : MonoBehaviour
 	void OnGetBlitz (BlitzIndexResponse response)
 	{
 		string _toast = string.Empty;
-		switch(response.status)
+		switch(response.Code)
 		{
 		case 200:
 			// The toast is empty here, so the UI is unblocked with no message.
@@ -288,7 +288,7 @@ public partial class NetworkController : MonoBehaviour
 	void OnRejectBlitz(CommonResponse response)
 	{
 		string _toast = string.Empty;
-		switch(response.status)
+		switch(response.Code)
 		{
 		case 200:
 			UnblockUI(response.request, _toast);
@@ -457,7 +457,7 @@ public partial class NetworkController : MonoBehaviour
 
 	void OnPendingIndicators(UserPendingResponse response)
 	{
-		if(response.status == 200)
+		if(response.Code == 200)
 		{
 			// The counters are set before the broadcast so that listeners read the new values.
 			Instance.TotalCountYourTurnGames = response.isFightActive;

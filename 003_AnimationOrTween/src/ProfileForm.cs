@@ -254,7 +254,7 @@ public partial class ProfileForm : MonoBehaviour
 		timerForDailyQuest.StartTime = dailyQuestData.timeToUpdate;
 		// When the timer runs out, quests are requested again, which restarts this cycle.
 		timerForDailyQuest.timeoutCallback = SM_ShowTabDailyTabs;
-		if (dailyQuestData.status == 200){
+		if (dailyQuestData.Code == 200){
 			for (int i = dailyQuestsList.transform.childCount-1; i>=0; i--){
 				GameObject oldDailyQuestPrefab = dailyQuestsList.transform.GetChild(i).gameObject;
 				oldDailyQuestPrefab.transform.parent=null;

@@ -91,12 +91,10 @@ public class Product : JsonInterface
     public int cardSlots;
     /// <summary>1 when the product is sold for real money.</summary>
     public int cash_price { get { return priceDollars > 0 ? 1 : 0; } }
-    public int amount { get { return bonesCost; } }
     /// <summary>A consumable can be held many times; anything else once.</summary>
     public bool isConsumable { get { return type == "consumable"; } }
     public int cntMax { get { return isConsumable ? int.MaxValue : 1; } }
     public string priceInRealmoney { get { return priceDollars.ToString(System.Globalization.CultureInfo.InvariantCulture); } }
-    public string ProductType { get { return sku; } }
 
     /// <summary>
     /// Only keys present in the JSON are read; other fields keep their values. A number stored

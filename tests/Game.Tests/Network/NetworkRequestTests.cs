@@ -74,8 +74,8 @@ namespace Game.Tests
 			SignUp("token@example.com");
 			LobbyResponse after = Post<LobbyResponse>(NetworkController.METHOD_LOBBY, out failed);
 
-			Assert.Equal(401, before.status);
-			Assert.Equal(200, after.status);
+			Assert.Equal(401, before.Code);
+			Assert.Equal(200, after.Code);
 		}
 
 		[Fact]
@@ -86,7 +86,7 @@ namespace Game.Tests
 			LobbyResponse setup = Post<LobbyResponse>(NetworkController.METHOD_SETUP, out failed, "teamId", 1, "teamSetup", "[]", "turnData", "{}", "is_blitz", 1);
 			LobbyResponse lobby = Post<LobbyResponse>(NetworkController.METHOD_LOBBY, out failed);
 
-			Assert.Equal(200, setup.status);
+			Assert.Equal(200, setup.Code);
 			Assert.True(lobby.isComplexUpdate);
 			GameReference game = Assert.Single(lobby.games);
 			Assert.Equal(setup.g, game.challengeId1);
@@ -100,7 +100,7 @@ namespace Game.Tests
 			CommonResponse reply = new CommonResponse();
 			reply.FromJson(new Hashtable { { "c", 406 }, { "e", 10262 }, { "m", "text" } });
 
-			Assert.Equal(new[] { 406, 406, 406 }, new[] { reply.status, reply.Code, reply.code });
+			Assert.Equal(new[] { 406, 406, 406 }, new[] { reply.Code, reply.Code, reply.code });
 			Assert.Equal(new[] { 10262, 10262 }, new[] { reply.errorCode, reply.errorCode });
 			Assert.Equal("error_InvalidTurn", reply.Message);
 		}
