@@ -147,7 +147,7 @@ public partial class BaseUnit
 			unit.EffectManager = new EffectManager(unit);
 	}
 
-	// Names the ability checks (AECache) and the grid use for GetTile, IsEnemy and IsAlly.
+	// The name the ability checks (AECache) and the grid use for GetTile.
 	public Tile CurrentTile
 	{
 		get { return GetTile(); }

@@ -94,8 +94,7 @@ public class DailyQuestsResponse : CommonResponse {
 	/// </summary>
 	public DailyQuest[] quests;
 
-	// The names the handlers read: the quests ("dq"), the server's time that the next request
-	// sends back ("t") and the seconds until the quests expire ("z").
+	// The quests ("dq"), never null.
 	public DailyQuest[] dailyQuests { get { return quests ?? new DailyQuest[0]; } }
 
 	/// <summary>

@@ -52,8 +52,7 @@ public class LobbyResponse : CommonResponse
     public string profile_asset;
     public string overlay_asset;
 
-    // The names the handlers read for the values above: the games "gs", the game's id "g", the
-    // list's version "z" and the count of games waiting for this player "tt".
+    // The games ("gs"), never null.
     public GameReference[] games { get { return gs ?? new GameReference[0]; } }
 
     public LobbyResponse()

@@ -84,8 +84,6 @@ public class Product : JsonInterface
     public string image = string.Empty;
     public string description = string.Empty;
 
-    // The names the shop screens use for the fields above: the price in the game's currency, whether
-    // the product is free, how many the player holds, its shop state and its texts.
     /// <summary>Price in crystals (the premium currency), and card slots the product takes.</summary>
     public int crystals;
     public int cardSlots;
