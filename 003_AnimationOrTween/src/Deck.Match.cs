@@ -86,16 +86,6 @@ public partial class Deck
 	#region Card lists the HUD shows
 
 	/// <summary>
-	/// The cards in hand.
-	/// </summary>
-	public List<Card> Cards { get { return GetDrawableCards(); } }
-
-	/// <summary>
-	/// The cards still in the deck (not in hand, not used).
-	/// </summary>
-	public List<Card> CardsRemained { get { return GetCardsFromBase(); } }
-
-	/// <summary>
 	/// How many cards have been played or discarded.
 	/// </summary>
 	public int GetThrowPile() { return cards.FindAll(c => c.IsUsed).Count; }

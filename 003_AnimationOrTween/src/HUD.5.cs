@@ -37,7 +37,7 @@ public partial class HUD : MonoBehaviour {
         // deck's own collection while views and slots are being assigned.
         BetterList<Card> tmpCards = new BetterList<Card>();
         Deck curDeck = GameController.Instance.CurrentDeck;
-        foreach(Card _c in curDeck.Cards) {
+        foreach(Card _c in curDeck.GetDrawableCards()) {
             tmpCards.Add(_c);
         }
 
@@ -168,7 +168,7 @@ public partial class HUD : MonoBehaviour {
 
 		if (GameController.Instance.CurrentDeck != null) {
 			// With no current deck, the counter shows 0 instead of throwing.
-			count = GameController.Instance.CurrentDeck.CardsRemained.Count;
+			count = GameController.Instance.CurrentDeck.GetCardsFromBase().Count;
 		}
 		
 		cardsCounterLabel.text = count.ToString();
