@@ -7,6 +7,16 @@ namespace Game.Tests
 	/// <summary>What a user does again and again in the Player's main menu, typed as the Player's taps.</summary>
 	static class Menu
 	{
+		/// <summary>What the game logs while the taps run (each line: its type, then its text).</summary>
+		public static string Logged(System.Action taps)
+		{
+			System.Text.StringBuilder log = new System.Text.StringBuilder();
+			Logs.Listener = (text, stackTrace, type) => log.AppendLine(type + " " + text);
+			try { taps(); }
+			finally { Logs.Listener = null; }
+			return log.ToString();
+		}
+
 		/// <summary>Types into an input field (the forms keep what was typed before: the user clears the field first).</summary>
 		public static void Type(string path, string text)
 		{

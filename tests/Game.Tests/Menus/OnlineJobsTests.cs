@@ -252,16 +252,13 @@ namespace Game.Tests
 					Post(http, "lobby/setup", new Dictionary<string, string> { ["authtoken"] = token, ["is_blitz"] = "1", ["teamId"] = TeamsConfig.Instance.teams[0].Id.ToString() });
 				}
 				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("BlitzConfirmation(Clone)") != null, 10f));
-				System.Text.StringBuilder exceptions = new System.Text.StringBuilder();
-				Logs.Listener = (text, stackTrace, type) => { if (type == LogType.Exception) { exceptions.AppendLine(text + stackTrace); } };
-				try
+				string log = Menu.Logged(() =>
 				{
 					Program.Tap("send BlitzConfirmation(Clone) SM_OnYes");
 					Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("HUD(Clone)") != null, 10f));
 					Assert.True(PlayerLoop.RunUntil(() => GameController.Instance.UndoStackSize() > 0 && !HUD.IsInputLocked, 20f)); // the turn's banners have run
-				}
-				finally { Logs.Listener = null; }
-				Assert.Equal("", exceptions.ToString()); // the match is entered without an exception
+				});
+				Assert.DoesNotContain(LogType.Exception + " ", log); // the match is entered without an exception
 			}
 		}
 

@@ -16,16 +16,6 @@ namespace Game.Tests
 			return owned;
 		}
 
-		/// <summary>What the game logs while the taps run (each line: its type, then its text).</summary>
-		static string Logged(System.Action taps)
-		{
-			System.Text.StringBuilder log = new System.Text.StringBuilder();
-			Logs.Listener = (text, stackTrace, type) => log.AppendLine(type + " " + text);
-			try { taps(); }
-			finally { Logs.Listener = null; }
-			return log.ToString();
-		}
-
 		// Job 13: a booster pack bought with coins through the shop costs its price and opens its three cards, unpacked with a tap;
 		// the free-coins tab asks for a video, which the ad stand-in never has.
 		[Fact]
@@ -43,7 +33,7 @@ namespace Game.Tests
 				BoosterPurchased opened = gui.viewBoosterPackPurchased.GetComponent<BoosterPurchased>();
 				Assert.Equal(balance - price, ShopController.Instance.currentInventory.balance);
 				Assert.Equal(3, opened.tableForSlots.transform.childCount);
-				string log = Logged(() => { Program.Tap("send GUI/viewBoosterPackPurchased SM_UnpackBooster"); PlayerLoop.RunSeconds(4f); });
+				string log = Menu.Logged(() => { Program.Tap("send GUI/viewBoosterPackPurchased SM_UnpackBooster"); PlayerLoop.RunSeconds(4f); });
 				Assert.True(opened.unpackTab.activeSelf);
 				Assert.DoesNotContain("Exception", log);
 
@@ -65,7 +55,7 @@ namespace Game.Tests
 				GUIController gui = play.MainMenu();
 				Menu.SignUp("uma");
 				int balance = ShopController.Instance.currentInventory.balance;
-				string log = Logged(() => { Menu.BuyABooster(true); PlayerLoop.RunSeconds(2f); });
+				string log = Menu.Logged(() => { Menu.BuyABooster(true); PlayerLoop.RunSeconds(2f); });
 
 				Assert.Contains("purchaseFailedEvent", log); // the shop's answer to the store's refusal
 				Assert.Equal(balance, ShopController.Instance.currentInventory.balance);
@@ -269,7 +259,7 @@ namespace Game.Tests
 				Assert.NotEqual(shown, profile.timerForDailyQuest.label.text);
 
 				Program.Tap("send GUI/viewProfile SM_ShowTabProfile");
-				string log = Logged(() => { Program.Tap("send GUI/viewProfile SM_ShowTabDailyTabs"); PlayerLoop.RunSeconds(2f); });
+				string log = Menu.Logged(() => { Program.Tap("send GUI/viewProfile SM_ShowTabDailyTabs"); PlayerLoop.RunSeconds(2f); });
 				Assert.DoesNotContain("Exception", log);
 				Assert.Equal(2, profile.dailyQuestsList.transform.childCount);
 			}
