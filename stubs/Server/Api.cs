@@ -202,7 +202,7 @@ namespace StandInServer
 				["totalPendingFriends"] = State.Friendships.Count(f => f.To == me.Id && !f.Accepted),
 				["news"] = View.News(me), ["secret"] = me.Notices.Count > 0 ? me.Notices.Max(n => n.Id).ToString() : "0",
 				["gs"] = View.GamesOf(me).Count(g => View.MyTurn(g, me.Id)), ["fd"] = State.Friendships.Count(f => f.To == me.Id && !f.Accepted),
-				["br"] = View.News(me), ["ns"] = me.Notices.Count > 0 ? me.Notices.Max(n => n.Id) : 0,
+				["br"] = me.Notices.Select(n => n.Id).ToList(), ["ns"] = me.Notices.Count > 0 ? me.Notices.Max(n => n.Id) : 0,
 			});
 			// A blitz battle already running, which the client offers to continue.
 			Game blitz = ActiveBlitz(me);

@@ -327,7 +327,7 @@ public class UIToggle : MonoBehaviour
 	{
 		mStarted = true;
 		mIsActive = !startsActive;
-		Set(startsActive, false);
+		Set(startsActive);
 	}
 
 	void OnClick ()

@@ -98,13 +98,14 @@ public static class NGUIText
 		if (fix != null) fix.Invoke(null, new object[] { label });
 	}
 
-	// Shapes right-to-left text (RTLSupport.GetFixedRTLText) and wraps it (RTLSupport.Wrap).
+	// Shapes right-to-left text (RTLSupport.GetFixedRTLText; ArabicDigits marks Arabic text, shaped as ON) and wraps it
+	// (RTLSupport.Wrap).
 	public static string ProcessLabelText (UILabel label, string text)
 	{
 		if (label.rtlMode == RTLMode.OFF || string.IsNullOrEmpty(text)) return text;
 		MethodInfo shape = GameMethod("GetFixedRTLText");
 		if (shape == null) return text;
-		string shaped = (string)shape.Invoke(null, new object[] { text, label.rtlMode });
+		string shaped = (string)shape.Invoke(null, new object[] { text, label.rtlMode == RTLMode.ArabicDigits ? RTLMode.ON : label.rtlMode });
 		if (shaped == text) return text;
 		MethodInfo wrap = GameMethod("Wrap");
 		if (wrap == null) return shaped;

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Prime31
@@ -53,7 +54,7 @@ public static class FacebookAndroid
 
 	public static void showDialog(string dialogType, Dictionary<string, string> options)
 	{
-		Debug.Log("FacebookAndroid.showDialog " + dialogType + ": not signed in");
+		Debug.Log("FacebookAndroid.showDialog " + dialogType + " " + string.Join(", ", options.Select(option => option.Key + "=" + option.Value)) + ": not signed in");
 		FacebookManager.RaiseDialogFailed(new Prime31.P31Error("Facebook dialog failed: not signed in"));
 	}
 }

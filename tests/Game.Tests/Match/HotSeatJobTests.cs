@@ -8,7 +8,7 @@ namespace Game.Tests
 {
 	// Job 10 as the Player's taps: two players on one device, each with a team of their own, take turns, each placing a unit
 	// from the hand (a card played and undone first is back in the hand); the black screen hands the device over, the next
-	// player sees the turn replayed, and a later run goes on with the saved game.
+	// player sees the turn replayed, and a later run goes on with the saved game (where Replay plays the turn again).
 	public class HotSeatJobTests
 	{
 		/// <summary>The player whose turn it is places the first card's unit, submits, and hands the device over: the match loads again.</summary>
@@ -69,10 +69,21 @@ namespace Game.Tests
 
 				// A later run: the hot-seat menu offers the saved game, and it goes on with the first player.
 				PlayerLoop.Reset();
+				UICamera.currentTouch = null; // a new run has no earlier tap
 				play.MainMenu();
 				Program.Tap("send GUI SM_SetHotSeatMode");
 				Program.Tap("send GUI/viewHotSeat SM_ContinueGame");
 				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_1), 30f));
+				Assert.Equal("Knight/TEAM_1,Orc/TEAM_2,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
+				// The pause popup's Replay, confirmed, plays the turn again from its start.
+				Program.Tap("click \"HUD(Clone)/slot1/CardView(Clone)\"");
+				Program.Tap("click \"Hex - (0, 1)\"");
+				PlayerLoop.RunSeconds(2f);
+				Assert.Equal(5, BaseUnit.GetAllUnits().Count(unit => unit.team != Team.NONE));
+				Program.Tap("send HUD(Clone) SM_ShowPausePopup");
+				Program.Tap("click HUD(Clone)/pausePopup/settings/buttonReplay");
+				Program.Tap("send Confirm(Clone) SM_OnYes");
+				PlayerLoop.RunSeconds(5f);
 				Assert.Equal("Knight/TEAM_1,Orc/TEAM_2,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
 			}
 		}

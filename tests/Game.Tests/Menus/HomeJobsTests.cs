@@ -66,14 +66,14 @@ namespace Game.Tests
 			}
 		}
 
-		// Job 26: the invite button hands its message on to Facebook's request dialog (the stand-in: not signed in).
+		// Job 26: the invite button hands its title and message on to Facebook's request dialog (the stand-in: not signed in).
 		[Fact]
 		public void TheInviteGoesToFacebooksRequestDialog()
 		{
 			using (Play play = new Play())
 			{
 				play.MainMenu();
-				Assert.Contains("FacebookAndroid.showDialog apprequests", Printed("send GUI SM_OnInvite"));
+				Assert.Contains("FacebookAndroid.showDialog apprequests title=const_InviteFriend, method=apprequests, message=const_FBInviteMsg:", Printed("send GUI SM_OnInvite"));
 			}
 		}
 

@@ -14,7 +14,7 @@ namespace Game.Tests
 	public class OnlineJobsTests
 	{
 		// Job 5: the free team chosen on the select-team screen sets up an online game that the server queues;
-		// with a team bought, the set-up screen sets up a ranked standard game with it.
+		// with a team bought, the set-up screen sets up a ranked game with it, of the deck type its switch shows.
 		[Fact]
 		public void ChoosingTheFreeTeamOrABoughtOneSetsUpAQueuedOnlineGame()
 		{
@@ -43,14 +43,13 @@ namespace Game.Tests
 				Assert.Equal(ViewType.Setup, gui.viewPath.Peek().type);
 				Program.Tap("click \"GUI/viewSetup/grid/TeamSetup(Clone)#2\"");
 				Program.Tap("click GUI/viewSetup/rankedToggle");
-				Program.Tap("click GUI/viewSetup/standardToggle");
 				Program.Tap("send GUI/viewSetup SM_NextGame");
 				Program.Tap("send GUI/viewExtraCards SM_PlayGame");
 				Program.Tap("send GUI SM_ShowLobby");
 				Assert.True(PlayerLoop.RunUntil(() => Menu.Games() == 2, 10f));
 				GameReference game = NetworkController.Instance.currentGames.ToArray().Concat(NetworkController.Instance.waitingGames.ToArray()).First(g => g.team == TeamsConfig.Instance.teams[1].Id);
 				Assert.True(game.isRanked);
-				Assert.False(game.isQuickmatch);
+				Assert.True(game.isQuickmatch);
 			}
 		}
 
@@ -290,7 +289,8 @@ namespace Game.Tests
 			}
 		}
 
-		// Job 20: a challenge from another player is a notification; the news button lists it in its popup.
+		// Job 20: a challenge from another player is a notification; the news button lists it in its popup. A notice
+		// read there is counted as seen at the next login too.
 		[Fact]
 		public void TheNewsPopupListsAChallengeNotice()
 		{
@@ -298,14 +298,26 @@ namespace Game.Tests
 			{
 				play.MainMenu();
 				Menu.Challenge("cid", "bea");
+				Menu.SignUp("dan");
+				Menu.Find("bea");
+				Program.Tap("send GUI/viewChallenge SM_CreateGame");
+				PlayerLoop.RunSeconds(2f);
+				Menu.PlayWithTheFreeTeam();
+				Menu.LogOut();
 
 				Menu.Enter("viewLogin", "bea@example.com", null);
+				Assert.True(PlayerLoop.RunUntil(() => NetworkController.Instance.TotalCountYourNotifications == 2, 10f));
 				Program.Tap("send GUI/News SM_ShowNews");
 				PlayerLoop.RunSeconds(2f);
 
 				News news = Program.Find("GUI/News").GetComponent<News>();
 				Assert.True(news.slidingPopup.isOpened);
-				Assert.Equal(1, news.newsPopup.GetComponent<NewsPopup>().grid.transform.childCount);
+				Assert.Equal(2, news.newsPopup.GetComponent<NewsPopup>().grid.transform.childCount);
+				Program.Tap("click GUI/News/newsPopup/grid/NewsItem(Clone)");
+				Menu.LogOut();
+				Menu.Enter("viewLogin", "bea@example.com", null);
+				PlayerLoop.RunSeconds(10f);
+				Assert.Equal(1, NetworkController.Instance.TotalCountYourNotifications);
 			}
 		}
 

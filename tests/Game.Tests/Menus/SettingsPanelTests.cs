@@ -5,8 +5,8 @@ using Xunit;
 namespace Game.Tests
 {
 	// Jobs 21 and 28 as the Player's taps: the home screen's settings button slides the settings open; the panel shows the
-	// saved options, and its switches write them back. In Arabic a nickname is drawn shaped right to left and the credits
-	// open; the choice holds in a later run, and English is picked back.
+	// saved options, and its switches write them back. In Arabic a nickname and the credits are drawn shaped right to
+	// left; the choice holds in a later run, and English is picked back.
 	public class SettingsPanelTests
 	{
 		[Fact]
@@ -41,6 +41,7 @@ namespace Game.Tests
 				Program.Tap("send GUI SM_ShowCreditsForm");
 				PlayerLoop.RunSeconds(1f);
 				Assert.Equal(CreditsConfig.Instance.GetBlocks().Count, gui.viewCredits.GetComponent<CreditsForm>().panel.transform.childCount);
+				Assert.Contains("Title \"\uFEE2\uFEF4\uFEE4\uFEBC\uFE98\uFEDF\uFE8D\"", Program.Screen()); // the Arabic credits, shaped
 
 				Program.Tap("send GUI SM_OnBack");
 				Program.Tap("send GUI SM_OnBack");
