@@ -51,7 +51,7 @@ public class GameData2 : JsonInterface {
     /// The scene of the match and the teams of the two decks (JSON keys are the member names).
     /// </summary>
     public string mapScene = GameController.defaultScene;
-    public int deckTeamId1 = 1;
+    public int deckTeamId1 = 4;
     public int deckTeamId2 = 2;
 
     /// <summary>

@@ -163,7 +163,7 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 			return new Opponent {
 				player = new OpponentPlayer { id = userId },
 				rank = new OpponentRank { name = profile.gameScore.ToString(), elo = profile.eo, level = profile.upgradelevel, wins = profile.matchmadeRank, losses = profile.gemcount },
-				socialUser = new OpponentSocialUser { uid = profile.facebookId },
+				socialUser = new OpponentSocialUser { uid = userId.ToString() },
 			};
 		}
 	}

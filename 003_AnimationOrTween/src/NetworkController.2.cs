@@ -240,6 +240,7 @@ public partial class NetworkController : MonoBehaviour
 				IsComplete = true;
 				OnProfileUpdating();
 				GetUserProfile(0, string.Empty, null, true);
+				Trophies();
 
 				// Tapjoy actions fire only when the name is accepted, marking the account as
 				// finished.

@@ -98,12 +98,14 @@ public class UserInfoPopup : MonoBehaviour
 	
 	/// <summary>
 	/// This handles the "OnShowPlayerProfile" message that arrives after the stats request in
-	/// showPlayerPortfile. It redraws the popup for the stored team with the received preferences.
+	/// showPlayerPortfile. It redraws the popup for the stored team with the received preferences,
+	/// and the profile tab then shows them in place of the loading tab.
 	/// </summary>
 	void OnShowPlayerProfile(PreferencesResponse u)
 	{
 		this.u = u;	
 		Show(team, this.u);
+		showPlayerPortfile();
 	}
 	
 	/// <summary>

@@ -7,7 +7,7 @@ namespace Game.Tests
 	// Jobs 1-4 (shared/JOBS.md) typed into the Player's main scene, against the server stand-in.
 	public class AccountJobsTests
 	{
-		// Job 2: signing up keeps the session and asks for a nickname.
+		// Job 2: signing up keeps the session and asks for a nickname, which completes the account.
 		[Fact]
 		public void SigningUpKeepsTheSessionAndAsksForANickname()
 		{
@@ -20,6 +20,10 @@ namespace Game.Tests
 				Assert.False(string.IsNullOrEmpty(PlayerPrefsExt.GetString("token")));
 				Assert.False(NetworkController.IsComplete);
 				Assert.Equal(ViewType.Nickname, gui.viewPath.Peek().type);
+				Menu.Type("GUI/viewName/Username", "ann");
+				Program.Tap("send GUI/viewName SM_OnSubmit");
+				// The named account's trophies are loaded as at sign-in (a trophy a match grants is looked up there).
+				Assert.True(PlayerLoop.RunUntil(() => UserController.Instance.userTrophies.trophies.Length > 0, 10f));
 			}
 		}
 

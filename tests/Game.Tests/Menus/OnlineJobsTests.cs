@@ -34,6 +34,7 @@ namespace Game.Tests
 
 				Program.Tap("send GUI SM_ShowShop");
 				Program.Tap("send GUI/viewShop SM_ShowTabTeams");
+				Assert.False(Program.Find("GUI/viewShop/gridTeams/StoreTeam(Clone)").GetComponent<StoreTeamPrefab>().buttonBuy.activeSelf); // the free team is owned
 				Program.Tap("send \"GUI/viewShop/gridTeams/StoreTeam(Clone)#2\" SM_ButtonBuyClicked");
 				Program.Tap("click \"GUI/TeamInfo/TeamDescription(Clone)/buttonBuy\"");
 				Program.Tap("send \"PurchaseConfirmation(Clone)\" SM_Choice1");
@@ -323,7 +324,8 @@ namespace Game.Tests
 
 		// Job 22: in an accepted online match, the opponent's chat message (from a second device) raises the
 		// unread count through the push, and opening the chat reads it with its author's name. Then the opponent's
-		// name opens the player's info popup, whose reinforcements offer the spyglass for all games or for this one.
+		// name opens the player's info popup, whose profile tab shows the opponent's stats and whose reinforcements offer
+		// the spyglass for all games or for this one.
 		[Fact]
 		public void AChatMessageFromTheOpponentIsReadInTheMatch()
 		{
@@ -351,6 +353,9 @@ namespace Game.Tests
 
 				Program.Tap("send HUD(Clone) " + (GameController.Instance.OwnTeam == Team.TEAM_1 ? "SM_Team2LabelClicked" : "SM_Team1LabelClicked"));
 				Assert.Equal("UserInfo(Clone)", PopupStack.CurrentPopup.name);
+				Program.Tap("send UserInfo(Clone) SM_ShowTabPlayerProfile");
+				UserInfoPopup info = Program.Find("UserInfo(Clone)").GetComponent<UserInfoPopup>();
+				Assert.True(PlayerLoop.RunUntil(() => info.tabPlayerProfile.activeSelf && info.elo.text == "1000", 10f)); // the opponent's stats, from user/info
 				Program.Tap("send UserInfo(Clone) SM_ShowReinforcements");
 				SpyglassDescriptionPopup spyglass = (SpyglassDescriptionPopup)UnityEngine.Object.FindObjectOfType(typeof(SpyglassDescriptionPopup));
 				Assert.Equal(ShopController.Instance.GetProduct("token.Spyglass").bonesCost.ToString(), spyglass.buttonBuyOneGameOnly.labelPrice.labelCommon.text);
