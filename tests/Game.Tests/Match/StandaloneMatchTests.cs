@@ -97,6 +97,25 @@ namespace Game.Tests
 			Assert.True(deploy.IsValidTarget(grid.GetCell(3, 3)));
 		}
 
+		// Job 9: the teleporter card from the hand goes on one's own character, which can then teleport to a free tile.
+		[Fact]
+		public void TheTeleporterCardLetsAnOwnCharacterTeleport()
+		{
+			Play.Make<InGameCamera>("Camera"); // the match's camera follows a teleport
+			Character knight = Put<Character>(1, 2, Own, 10);
+			BaseUnit orc = Unit(2, 2, Other);
+			Ability teleporter = CardDataCacheManager.Instance.GetCachedCardById(301).card_ability.Clone();
+			teleporter.Init();
+
+			Assert.False(teleporter.IsValidTarget(grid.GetCell(3, 3)));
+			Assert.False(teleporter.IsValidTarget(orc.GetTile()));
+			Assert.True(teleporter.IsValidTarget(knight.GetTile()));
+			teleporter.ApplyAbility(null, knight.GetTile(), null);
+			Assert.True(knight.ExecuteAbilities(grid.GetCell(4, 4)));
+			UnityEngine.Internal.PlayerLoop.RunSeconds(3f);
+			Assert.Equal(grid.GetCell(4, 4), knight.GetTile());
+		}
+
 		[Fact]
 		public void UndoingTheLastActionGivesBackTheDamage()
 		{
