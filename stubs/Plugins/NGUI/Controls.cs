@@ -293,8 +293,8 @@ public class UIButtonScale : MonoBehaviour
 
 /// <summary>
 /// An on/off control. Toggles sharing a non-zero group act as radio buttons; optionCanBeNone lets
-/// the last one of a group go off. A change shows or hides activeSprite and runs onChange with
-/// current set to the toggle.
+/// the last one of a group go off. A change, and the starting state at Start, shows or hides
+/// activeSprite and runs onChange with current set to the toggle.
 /// </summary>
 public class UIToggle : MonoBehaviour
 {
@@ -335,9 +335,7 @@ public class UIToggle : MonoBehaviour
 		if (enabled) value = !value;
 	}
 
-	void Set (bool state) { Set(state, true); }
-
-	void Set (bool state, bool notify)
+	void Set (bool state)
 	{
 		if (!mStarted) { startsActive = state; return; }
 		if (mIsActive == state) return;
@@ -356,13 +354,10 @@ public class UIToggle : MonoBehaviour
 		mIsActive = state;
 		if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
 
-		if (notify)
-		{
-			UIToggle before = current;
-			current = this;
-			EventDelegate.Execute(onChange);
-			current = before;
-		}
+		UIToggle before = current;
+		current = this;
+		EventDelegate.Execute(onChange);
+		current = before;
 	}
 }
 
