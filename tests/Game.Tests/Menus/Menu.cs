@@ -79,6 +79,12 @@ namespace Game.Tests
 		{
 			SignUp(challenged);
 			LogOut();
+			ChallengeAsANewPlayer(challenger, challenged, booster);
+		}
+
+		/// <summary>A new player (with a booster's extra cards, if asked) challenges a player already there with the free team, then logs out.</summary>
+		public static void ChallengeAsANewPlayer(string challenger, string challenged, bool booster = false)
+		{
 			SignUp(challenger);
 			if (booster) { BuyABooster(); }
 			Find(challenged);

@@ -299,12 +299,7 @@ namespace Game.Tests
 			{
 				play.MainMenu();
 				Menu.Challenge("cid", "bea");
-				Menu.SignUp("dan");
-				Menu.Find("bea");
-				Program.Tap("send GUI/viewChallenge SM_CreateGame");
-				PlayerLoop.RunSeconds(2f);
-				Menu.PlayWithTheFreeTeam();
-				Menu.LogOut();
+				Menu.ChallengeAsANewPlayer("dan", "bea");
 
 				Menu.Enter("viewLogin", "bea@example.com", null);
 				Assert.True(PlayerLoop.RunUntil(() => NetworkController.Instance.TotalCountYourNotifications == 2, 10f));
