@@ -86,6 +86,17 @@ namespace Game.Tests
 			return GameObject.Find("GUI").GetComponent<GUIController>();
 		}
 
+		/// <summary>
+		/// A later run of the Player on the same device, up to its main menu: the engine's loop starts again (its clock
+		/// from 0), so the UI camera's last touch, timed on the earlier clock, goes too; sign-in and prefs stay.
+		/// </summary>
+		public GUIController LaterRun()
+		{
+			PlayerLoop.Reset();
+			UICamera.currentTouch = null;
+			return MainMenu();
+		}
+
 		public void Dispose()
 		{
 			PlayerLoop.Reset();

@@ -68,9 +68,7 @@ namespace Game.Tests
 				Assert.Equal(new[] { 102, 103 }, GameController.Instance.CurrentDeck.GetDrawableCards().Select(card => card.GetUID()).OrderBy(uid => uid)); // the undone card was saved in the hand
 
 				// A later run: the hot-seat menu offers the saved game, and it goes on with the first player.
-				PlayerLoop.Reset();
-				UICamera.currentTouch = null; // a new run has no earlier tap
-				play.MainMenu();
+				play.LaterRun();
 				Program.Tap("send GUI SM_SetHotSeatMode");
 				Program.Tap("send GUI/viewHotSeat SM_ContinueGame");
 				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_1), 30f));

@@ -91,8 +91,7 @@ namespace Game.Tests
 				{
 					play.MainMenu();
 					Menu.SignUp("val");
-					PlayerLoop.Reset();
-					play.MainMenu();
+					play.LaterRun();
 					Assert.Equal(popup, GameObject.Find("NewVersion(Clone)") != null);
 				}
 			}

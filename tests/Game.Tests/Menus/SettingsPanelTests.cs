@@ -33,8 +33,7 @@ namespace Game.Tests
 
 				Menu.Enter("viewSignup", "ali@example.com", "Ali \u0633\u0644\u0627\u0645");
 				Program.Tap("send " + panel + "languageAr SM_OnActivate true");
-				PlayerLoop.Reset();
-				gui = play.MainMenu();
+				gui = play.LaterRun();
 				Program.Tap("send GUI SM_ShowProfile");
 				PlayerLoop.RunSeconds(2f);
 				Assert.Contains("\"\uFEE1\uFEFC\uFEB3 Ali\"", Program.Screen());
