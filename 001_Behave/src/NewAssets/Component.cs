@@ -368,11 +368,11 @@ namespace Behave.NewAssets
 				{
 					foreach (Connection outputConnection in outputComponent.Output)
 					{
-						Drag(outputConnection.To, drag);
+						if (outputConnection.To != null) { Drag(outputConnection.To, drag); }
 					}
 
 					DecoratorComponent decorator = outputComponent as DecoratorComponent;
-					if (decorator != null && decorator.Control != null) { Drag(decorator.Control.To, drag); }
+					if (decorator != null && decorator.Control != null && decorator.Control.To != null) { Drag(decorator.Control.To, drag); }
 				}
 			}
 		}
