@@ -513,6 +513,7 @@ public class Ability : JsonInterface {
 		// Added before the active check, so every path must end in InvokeCallback to remove the
 		// entry again.
 		AddAbilityToActive();
+		appDoneCallback = callback;
 		if(!isActive) {
 			InvokeCallback();
 			return;
