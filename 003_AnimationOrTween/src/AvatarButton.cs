@@ -32,9 +32,9 @@ public class AvatarButton : MonoBehaviour {
 	{
 		_avatar = avatar;
 		
-		if(_isOnline)
+		if(!_isOnline)
 		{
-			// The offline texture is used when _isOnline is true.
+			// The offline texture is used when _isOnline is false.
 			avatarSprite.mainTexture = AvatarsConfig.instance.GetAvatarByUID(_avatar.uid).icon;
 		}
 		else
