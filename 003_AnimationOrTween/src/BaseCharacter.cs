@@ -469,9 +469,8 @@ public class BaseCharacter : BaseUnit
 	    state.onCompletedCallback = new Callback(
 	    	delegate()
 			{
-				// aAction is passed to the base stomp as well as fired at the effect moment, so it
-				// can run twice.
-				base.ExecuteStomp(aTarget, aAction);
+				// aAction already ran at the effect moment, so null is passed to the base stomp.
+				base.ExecuteStomp(aTarget, null);
 			});
 		
 		float rot = rotationToTile(aTarget.targetTile);
