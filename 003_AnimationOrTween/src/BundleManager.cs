@@ -101,7 +101,7 @@ public class BundleManager : MonoBehaviour
 
             if (data.error == null)
             {
-                Hashtable json = (Hashtable)MiniJSON.JsonDecode(data.text);
+                Hashtable json = MiniJSON.JsonDecode(data.text) as Hashtable;
 
 
                 // Old bundles are disposed and unloaded before the new catalogue replaces them,
@@ -122,15 +122,25 @@ public class BundleManager : MonoBehaviour
                 }
 
                 
-                // Assumes the catalogue has a "bundles" array of objects; a missing key leaves
-                // _bundles null and the Count access throws.
-                var _bundles = json["bundles"] as ArrayList;
-                bundles = new BundleData[_bundles.Count];
-
-                for (int i = 0; i < _bundles.Count; ++i)
+                // Expects the catalogue to have a "bundles" array of objects; a missing key or
+                // malformed entry is logged and ends the load.
+                try
                 {
-                    bundles[i] = new BundleData();
-                    bundles[i].FromJson((Hashtable)_bundles[i]);
+                    var _bundles = json["bundles"] as ArrayList;
+                    bundles = new BundleData[_bundles.Count];
+
+                    for (int i = 0; i < _bundles.Count; ++i)
+                    {
+                        bundles[i] = new BundleData();
+                        bundles[i].FromJson((Hashtable)_bundles[i]);
+                    }
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogError("Failed to parse bundle catalogue: " + e.Message);
+                    bundles = null;
+                    IsLoading = false;
+                    yield break;
                 }
 
                
