@@ -79,7 +79,7 @@ public class Carousel : MonoBehaviour
 		cardlist.Sort(delegate (GameObject a, GameObject b)
 		{
 			// Orders cards by height, with higher y first.
-			return Convert.ToInt32(a.transform.position.y < b.transform.position.y);
+			return b.transform.position.y.CompareTo(a.transform.position.y);
 		});
 	}
 	
