@@ -473,7 +473,7 @@ public partial class ChallengesForm : MonoBehaviour {
             clipOffset.x -= worldOffset.x;
             clipOffset.y -= worldOffset.y;
             scrollView.panel.clipOffset = clipOffset;
-            scrollView.panel.cachedGameObject.transform.position = trans.localPosition - currentlyLocalOffset;
+            scrollView.panel.cachedGameObject.transform.localPosition = trans.localPosition - currentlyLocalOffset;
 
             scrollView.RestrictWithinBounds(true);
         }
