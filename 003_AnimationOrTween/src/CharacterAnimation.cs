@@ -100,6 +100,8 @@ public partial class CharacterAnimation : MonoBehaviour
 
 	Dictionary<int, Queue<QueuedAnimation>> queuedAnimations;
 
+	Coroutine clearSubMeshesCoroutine;
+
 	private AnimationState CurrentAnimationState
 	{
 		get
@@ -703,11 +705,15 @@ public partial class CharacterAnimation : MonoBehaviour
 
 			// Only the newest clear is kept pending. Submeshes of the outgoing animation are
 			// cleared after the fade has finished.
-			StopCoroutine("SC_ClearSubMeshes");
+			if (clearSubMeshesCoroutine != null)
+			{
+				StopCoroutine(clearSubMeshesCoroutine);
+				clearSubMeshesCoroutine = null;
+			}
 
 			if (CurrentAnimationState != null)
 			{
-				StartCoroutine(SC_ClearSubMeshes(CurrentAnimationState.name, fadeDuration));
+				clearSubMeshesCoroutine = StartCoroutine(SC_ClearSubMeshes(CurrentAnimationState.name, fadeDuration));
 			}
 		}
 		else
@@ -941,7 +947,7 @@ public partial class CharacterAnimation : MonoBehaviour
 		}
 		else
 		{
-			stepTime = Time.deltaTime;
+			stepTime = sampleDeltaTime;
 		}
 
 		if (sampleDeltaTime > 0f)
