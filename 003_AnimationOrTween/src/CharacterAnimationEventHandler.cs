@@ -176,7 +176,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 		character.AddEffect(submeshName.stringParameter, false);
         // Showing a sub-mesh that this state hid only cancels that hide record. Otherwise the show
         // is recorded, so each name sits in at most one of the two maps for a state.
-        if (hidedSubMeshes.ContainsKey(submeshName.animationState.name))
+        if (hidedSubMeshes.ContainsKey(submeshName.animationState.name) && hidedSubMeshes[submeshName.animationState.name].Contains(submeshName.stringParameter))
             hidedSubMeshes[submeshName.animationState.name].Remove(submeshName.stringParameter);
         else if(showedSubMeshes.ContainsKey(submeshName.animationState.name))
             showedSubMeshes[submeshName.animationState.name].Add(submeshName.stringParameter);
@@ -192,7 +192,7 @@ public class CharacterAnimationEventHandler : MonoBehaviour
 		character.RemoveEffect(submeshName.stringParameter, false);
         // This mirrors ShowSubMesh: hiding cancels an earlier show record, otherwise the hide is
         // recorded.
-        if (showedSubMeshes.ContainsKey(submeshName.animationState.name))
+        if (showedSubMeshes.ContainsKey(submeshName.animationState.name) && showedSubMeshes[submeshName.animationState.name].Contains(submeshName.stringParameter))
             showedSubMeshes[submeshName.animationState.name].Remove(submeshName.stringParameter);
         else if(hidedSubMeshes.ContainsKey(submeshName.animationState.name))
             hidedSubMeshes[submeshName.animationState.name].Add(submeshName.stringParameter);
