@@ -167,6 +167,7 @@ public class ChatMessageReader : MonoBehaviour {
                 countMessagesToRead++;
                 Messenger.Invoke<int>("OnReadMessages", countMessagesToRead);
                 isNewMessageSinceLastClose = true;
+                isChatMessageSenderWorking = false;
                 return;
             }
             if (isNewMessageSinceLastClose)
