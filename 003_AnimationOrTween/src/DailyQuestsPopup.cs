@@ -48,7 +48,7 @@ public class DailyQuestsPopup : MonoBehaviour
 	public void OnDataSetuped(DailyQuestsResponse news)
 	{
 		currentQuests.Clear();
-		foreach (var quest in news.quests)
+		foreach (var quest in news.dailyQuests)
 		{
 			// Only unfinished quests are listed; a quest with currentPoints at or above maxPoints
 			// is dropped.

@@ -1946,7 +1946,7 @@ public class GUIController : MonoBehaviour
         }
 
         int count = 0;
-        foreach(DailyQuest q in response.quests)
+        foreach(DailyQuest q in response.dailyQuests)
         {
             // Counts unfinished quests; if all are done or the list is empty, no popup.
             if (q.progress < q.goal)

@@ -260,7 +260,7 @@ public partial class ProfileForm : MonoBehaviour
 				oldDailyQuestPrefab.transform.parent=null;
 				Destroy(oldDailyQuestPrefab);
 			}
-			foreach(DailyQuest dailyQuest in dailyQuestData.quests){
+			foreach(DailyQuest dailyQuest in dailyQuestData.dailyQuests){
 				NGUITools.AddChild(dailyQuestsList.gameObject, dailyQuestPrefab).GetComponent<DailyQuestPrefab>().Init(dailyQuest);
 			}
 		}
