@@ -85,7 +85,7 @@ public partial class Deck : MonoBehaviour
 	public List<Card> GetUnavailableExtraCards()
 	{
 		List<Card> unavailableExtraCards = new List<Card>();
-		foreach( Card c in GetAvailableCards() )
+		foreach( Card c in GetExtraUsedCards() )
 		{
 			int count = unavailableExtraCards.FindAll(cc=>cc.GetUID() == c.GetUID()).Count;
 			if( count == 0 )
@@ -148,7 +148,10 @@ public partial class Deck : MonoBehaviour
 				if(drawnCard==null)
 				{
 					if(AreCardsOutOfHand())
+					{
 						ReturnCardsOutOfHandToDeck();
+						continue;
+					}
 					else
 					{
 						// No unit is left anywhere and the swap area is empty, so unit insurance
