@@ -53,6 +53,7 @@ public class ExtraCardDescriptionPopup : MonoBehaviour
         labelDescription.text = Localization.Localize(co.info.localizedDescription);
         labelType.text = Localization.Localize(co.info.localizedClass);
         labelName.text = Localization.Localize(co.info.name);
+        Destroy(card);
 
         Refresh();
 
