@@ -87,6 +87,7 @@ public partial class GameController : MonoBehaviour {
 	private GameObject _errorPopup;
 	private bool _isPause;
 	private Map _map;
+	private Coroutine _replayCoroutine;
 
 	private Stack<GameTurn> undoActions = new Stack<GameTurn>(0);
 	private OnlineGameData _localGameData = new OnlineGameData();
@@ -1163,7 +1164,8 @@ public partial class GameController : MonoBehaviour {
 		if(submitStatus == GameSubmitState.SubmitStatus.Success && onlineGameMode == OnlineGameMode.Blitz && _isRealTimeReplay && _isSurrendering) {
 			isUndoing = true;
 			blitzReplayActions.Clear();
-			StopCoroutine(ReplayTurn(null));
+			if(_replayCoroutine != null)
+				StopCoroutine(_replayCoroutine);
 			undoActions.Peek().UndoAll();
 			undoActions.Pop();
 			isUndoing = false;
@@ -1279,7 +1281,7 @@ public partial class GameController : MonoBehaviour {
 		if(!isPartiallyLoadedCurrentGame) {
 			StartCoroutine(PerformTurnStart());
 		} else {
-			StartCoroutine(ReplayTurn(new Callback(OnReplayFinished)));
+			_replayCoroutine = StartCoroutine(ReplayTurn(new Callback(OnReplayFinished)));
 		}
 	}
 
@@ -1850,7 +1852,7 @@ public partial class GameController : MonoBehaviour {
 				_isOpponentTurnFinished = false;
 				_isWaitingBlitzMoves = false;
 				_isBlitzChecked = false;
-				StartCoroutine(ReplayTurn(new Callback(OnReplayFinished)));
+				_replayCoroutine = StartCoroutine(ReplayTurn(new Callback(OnReplayFinished)));
 			}
 
 			if(onlineGameMode == OnlineGameMode.Blitz)
@@ -2671,7 +2673,7 @@ public partial class GameController : MonoBehaviour {
 					_isMyActionsReplay = true;
 				}
 
-				StartCoroutine(ReplayTurn(new Callback(OnReplayFinished)));
+				_replayCoroutine = StartCoroutine(ReplayTurn(new Callback(OnReplayFinished)));
 				return;
 			}
 
