@@ -62,11 +62,19 @@ public class GameData2 : JsonInterface {
     public int user2_uid = -1;
 
 
+	private static GameData2 listening;
+
 	/// <summary>
-	/// Listeners are registered in the constructor and removed only in the finalizer, so every
-	/// instance keeps receiving events until it is collected.
+	/// Listeners are registered in Initialize; only the most recently initialized instance stays
+	/// subscribed, and its listeners are removed when another instance is initialized.
 	/// </summary>
 	public GameData2() {
+    }
+
+    private void AddListeners() {
+        if (listening == this) return;
+        if (listening != null) listening.RemoveListeners();
+        listening = this;
         Messenger.AddListener("OnMapLoaded", MapLoaded);
         Messenger.AddListener<GameAction>("OnActionExecuting", ActionExecuting);
         Messenger.AddListener<GameAction>("OnActionExecuted", ActionExecuted);
@@ -75,6 +83,12 @@ public class GameData2 : JsonInterface {
     }
 
     ~GameData2() {
+        RemoveListeners();
+    }
+
+    private void RemoveListeners() {
+        if (listening != this) return;
+        listening = null;
         Messenger.RemoveListener("OnMapLoaded", MapLoaded);
         Messenger.RemoveListener<GameAction>("OnActionExecuting", ActionExecuting);
         Messenger.RemoveListener<GameAction>("OnActionExecuted", ActionExecuted);
@@ -83,6 +97,7 @@ public class GameData2 : JsonInterface {
     }
 
 	public void Initialize() {
+        AddListeners();
         // A zero count means the field was absent from JSON: team one falls back to 1 action and
         // team two copies team one.
         if (initialActions1 == 0) {
