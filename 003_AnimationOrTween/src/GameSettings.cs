@@ -142,8 +142,8 @@ public class GameSettings
     }
     
     public readonly Color32 HEALTH_INDICATOR_HIGH = new Color32(0x3B, 0xD5, 0x55, 255);
-    public readonly Color32 HEALTH_INDICATOR_MEDIUM = new Color32(0xFC, 0x50, 0x50, 255);
-    public readonly Color32 HEALTH_INDICATOR_LOW = new Color32(255, 233, 0, 255);
+    public readonly Color32 HEALTH_INDICATOR_MEDIUM = new Color32(255, 233, 0, 255);
+    public readonly Color32 HEALTH_INDICATOR_LOW = new Color32(0xFC, 0x50, 0x50, 255);
 
     public readonly Color32 ENERGY_INDICATOR_HIGH = new Color32(255, 238, 188, 255);
     public readonly Color32 ENERGY_INDICATOR_LOW = new Color32(208, 206, 200, 255);
