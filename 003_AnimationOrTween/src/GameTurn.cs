@@ -27,12 +27,12 @@ public class GameTurn
     }
 
     /// <summary>
-    /// After the swap the previously second action is on top. The guard counts only undoable
-    /// actions, not the stack size.
+    /// After the swap the previously second action is on top. The guard requires an undoable
+    /// action and at least two actions on the stack.
     /// </summary>
     public void SwapLastTwoActions()
     {
-        if (UndoableActionsCount > 0)
+        if (UndoableActionsCount > 0 && actionsStack.Count > 1)
         {
             GameAction last = actionsStack.Pop();
             GameAction previous = actionsStack.Pop();
