@@ -90,6 +90,7 @@ public class HelpController : MonoBehaviour
     Messenger.RemoveListener("OnRightButtonPressedEvent", OnDeactivateHelp);
     // The balloon is destroyed and the original collider and button re-enabled here, so a disabled
     // object is never left unclickable.
+    CancelInvoke("IM_OnActivateHelp");
     SM_OnDisable();
   }
 
@@ -252,6 +253,7 @@ public class HelpController : MonoBehaviour
 
     isHelpActive = false;
     isSystemDeactivation = false;
+    CancelInvoke("IM_OnActivateHelp");
 
     if (balloon != null)
     {
