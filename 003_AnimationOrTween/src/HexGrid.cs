@@ -160,11 +160,11 @@ public class HexGrid
         float e = this._vert - this._inner_size;
         float c = e / this._height_minor;
 
-        // Boxes are one full cell distance wide and 1.5·r deep, matching the 0.75 row step used
-        // for placement.
-        int ex = (int)Mathf.Floor(x / this._distance);
+        // Boxes are one grid cell wide and 1.5·r deep, matching the column and 0.75 row steps
+        // used for placement.
+        int ex = (int)Mathf.Floor(x / this._gridX);
         int ei = (int)Mathf.Floor(z / this._inner_size);
-        Vector2 deltaCoords = new Vector2(x - ex * this._distance, z - ei * this._inner_size);
+        Vector2 deltaCoords = new Vector2(x - ex * this._gridX, z - ei * this._inner_size);
 
         if (IsInShiftedRow(ei))
         {
@@ -484,9 +484,9 @@ public class HexGrid
         foreach (var item in Tiles)
         {
             var hack = item.GetAllUnits();
-            while (hack.Count > 0)
+            foreach (var unit in hack.ToList())
             {
-                GameObject.Destroy(hack[0].gameObject);
+                GameObject.Destroy(unit.gameObject);
             }
         }
         Tiles.Clear();
