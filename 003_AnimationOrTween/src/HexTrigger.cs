@@ -87,10 +87,13 @@ public class HexTrigger : BaseMessenger
     /// </summary>
     void OnUnitRemoving(BaseUnit unit)
     {
-        // Sends the exit without removing the unit from the list; the list is rebuilt on the next
-        // UpdateUnits.
+        // Sends the exit and removes the unit from the list, so the next UpdateUnits does not
+        // send a second exit for it.
         if (triggeredUnits.Contains(unit))
+        {
             this.SendMessage("OnHexTriggerExit", this, unit);
+            triggeredUnits.Remove(unit);
+        }
     }
 
     /// <summary>
@@ -137,8 +140,8 @@ public class HexTrigger : BaseMessenger
             List<BaseUnit> inRegin = regin[i].GetAllUnits();
             for (int j = 0; j < inRegin.Count; j++)
             {
-                // Dead units and units flagged ignoreTrigger never count as inside.
-                if (inRegin[j].ignoreTrigger || !inRegin[j].IsAlive)
+                // Dead or removed units and units flagged ignoreTrigger never count as inside.
+                if (inRegin[j].ignoreTrigger || !inRegin[j].IsAlive || inRegin[j].IsMarkedAsRemoved)
                     continue;
 
                 units.Add(inRegin[j]);
