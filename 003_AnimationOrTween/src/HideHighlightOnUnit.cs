@@ -7,6 +7,7 @@ public class HideHighlightOnUnit : UnitEventAction
         HighlightableObject obj = unit.gameObject.GetComponent<HighlightableObject>();
         if (obj != null)
         {
+            obj.Off();
             obj.OccluderOn();
         }
     }

@@ -21,6 +21,9 @@ public class HighlightableObject : MonoBehaviour
 		constantlyOn = true;
 	}
 
+	/// <summary>Turns the highlight off.</summary>
+	public void Off() { constantlyOn = false; }
+
 	/// <summary>Re-reads the renderers' materials after the model changed; with no outline drawn there is nothing to rebuild.</summary>
 	public void ReinitMaterials() { }
 }
