@@ -60,7 +60,7 @@ public class IntroController : MonoBehaviour
 		splashTexture.height = (int)size.y;
 		splashTexture.mainTexture = tex;
 		
-		StartCoroutine(LoadScene());
+		StartCoroutine("LoadScene");
 	}
 	
 	void OnEnable()
@@ -201,7 +201,8 @@ public class IntroController : MonoBehaviour
 	
 	private void OnDownloadingBundleFailRefresh() 
 	{
-		StartCoroutine(LoadScene());
+		StopCoroutine("LoadScene");
+		StartCoroutine("LoadScene");
 	}
 	
 	#region OBB FETCH
