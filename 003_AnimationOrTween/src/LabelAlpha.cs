@@ -40,7 +40,7 @@ public class LabelAlpha : MonoBehaviour {
         // folded into 0–359.
         int angle = (int)(Vector3.Angle(dir, Vector3.forward) + 0.5f);
 
-        if (dir.z < 0)
+        if (dir.x < 0)
             angle = -angle;
 
         angle = (angle + 360) % 360;
