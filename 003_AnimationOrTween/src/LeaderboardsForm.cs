@@ -52,6 +52,9 @@ public class LeaderboardsForm : MonoBehaviour {
 		avatar.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 	}
 	void OnScoreboard(ScoreboardResponse response, ScoreboardType scoreboardType){
+		if(scoreboardType != currentScoreboardType){
+			return;
+		}
 		//first we are updating player's own score
 		if(response.userdata!=null){
 			// This reads the score from NetworkController rather than from the response argument,
@@ -61,7 +64,8 @@ public class LeaderboardsForm : MonoBehaviour {
 		items1.Clear();
 		items1.AddRange(response.Scores);
 		//updating cash
-		SetupBackgroundSprite(response, scoreboardType);
+		if (offset == 0)
+			SetupBackgroundSprite(response, scoreboardType);
 		
 		// New rows are added without destroying the old ones, so a second response for the same
 		// view appends to the rows already shown.
@@ -131,7 +135,7 @@ public class LeaderboardsForm : MonoBehaviour {
 			lastUpdate = DateTime.MinValue;
 		}
 		//if it's something recent then request data from cash (saved locally) - too decrease data reccurance
-		if (lastUpdate!=DateTime.MinValue && DateTime.Now.Subtract(lastUpdate).TotalMinutes < 5){
+		if (offset == 0 && lastUpdate!=DateTime.MinValue && DateTime.Now.Subtract(lastUpdate).TotalMinutes < 5){
 			// Only a null check guards this line; an empty string would reach the JSON parser.
 			if(PlayerPrefsExt.GetString("my_leaderboards_cashe_" + currentScoreboardType)!=null){
 				myScoresLabel.InitData(MiniJsonExtensions.toObject<UserScoreboard>(PlayerPrefsExt.GetString("my_leaderboards_cashe_" + currentScoreboardType)));
@@ -153,9 +157,8 @@ public class LeaderboardsForm : MonoBehaviour {
 		}
 	}
 	public void SM_ShowMore(){
-		// Within five minutes of the last update this reloads the cache and ignores the new
-		// offset. Otherwise it asks again at the new offset, with the same limit of 100.
-		offset += 10;
+		// This asks for the next page at the new offset, with the same limit of 100.
+		offset += 100;
 		Show(currentScoreboardType);
 	}
 	public void SM_ShowGeneral()

@@ -166,6 +166,14 @@ namespace Game.Tests
 				Assert.Equal(ViewType.Leaderboards, gui.viewPath.Peek().type);
 				Assert.Equal(1, board.leaderboardGrid.transform.childCount);
 				Assert.Contains("\"jo\"", Program.Screen());
+
+				// The next page is empty: the row is not listed twice, and the tab shows the first page again.
+				Program.Tap("send GUI/viewLeaderboards SM_ShowMore");
+				PlayerLoop.RunSeconds(3f);
+				Assert.Equal(1, board.leaderboardGrid.transform.childCount);
+				Program.Tap("send GUI/viewLeaderboards SM_ShowGeneral");
+				PlayerLoop.RunSeconds(3f);
+				Assert.Equal(1, board.leaderboardGrid.transform.childCount);
 			}
 		}
 
