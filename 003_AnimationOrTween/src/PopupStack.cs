@@ -161,23 +161,28 @@ public class PopupStack : MonoBehaviour {
 		if (shaderGrid) {
 			shaderGrid.SetActive(false);
 		}
-		Application.RegisterLogCallback(LogHandler);
-		Application.RegisterLogCallbackThreaded(LogHandler);
+		if (_instance == this) {
+			Application.RegisterLogCallback(LogHandler);
+		}
 	}
 
 	void OnDisable() {
 		Messenger.RemoveListener("ClosePopup", OnClose);
 		Messenger.RemoveListener<string, int>("ShowMessage", OnShowMessage);
 		Messenger.RemoveListener<Callback>("OnMessageDiscard", OnConfirmMessageDiscard);
-		stack.Clear();
+		if (_instance == this) {
+			stack.Clear();
+		}
 		if (shaderSimple) {
 			shaderSimple.SetActive(false);
 		}
 		if (shaderGrid) {
 			shaderGrid.SetActive(false);
 		}
-		Application.RegisterLogCallback(null);
-		Application.RegisterLogCallbackThreaded(null);
+		if (_instance == this) {
+			Application.RegisterLogCallback(null);
+			Application.RegisterLogCallbackThreaded(null);
+		}
 	}
 	
 	/// <summary>
@@ -241,7 +246,7 @@ public class PopupStack : MonoBehaviour {
 			TweenColor.Begin(shaderSimple, 0.3f, new Color(0f,0f,0f,0.5f));
 			
 			if (shaderSimple.GetComponent<TweenColor>() != null) {
-				EventDelegate.Add(shaderSimple.GetComponent<TweenColor>().onFinished, HideShader);
+				EventDelegate.Remove(shaderSimple.GetComponent<TweenColor>().onFinished, HideShader);
 			}
 			
 			if (CurrentPopup != null && CurrentPopup.GetComponent<Popup>().useSimpleShader) {

@@ -162,6 +162,15 @@ public class EventDelegate
 		list.Add(added);
 		return added;
 	}
+
+	public static bool Remove (List<EventDelegate> list, Callback callback)
+	{
+		if (list == null) return false;
+		int index = list.FindIndex(del => del != null && del.Matches(callback));
+		if (index < 0) return false;
+		list.RemoveAt(index);
+		return true;
+	}
 }
 
 public static class NGUITools

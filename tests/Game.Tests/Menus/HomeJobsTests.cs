@@ -98,7 +98,7 @@ namespace Game.Tests
 			finally { Environment.SetEnvironmentVariable("GAME_APP_VERSION", null); }
 		}
 
-		// Job 27: an exception in the game shows the crash popup, and its report reaches the server.
+		// Job 27: an exception in the game shows the crash popup, and its report reaches the server, once.
 		[Fact]
 		public void AnExceptionIsShownAndReportedToTheServer()
 		{
@@ -113,6 +113,8 @@ namespace Game.Tests
 				Assert.Contains("\"error_AppCrash\"", Program.Screen());
 				Assert.True(PlayerLoop.RunUntil(() => StandInServer.State.Reports.Count > reports, 10f));
 				Assert.Contains(StandInServer.State.Reports, report => report.Contains("broken on purpose"));
+				PlayerLoop.RunSeconds(2f);
+				Assert.Equal(reports + 1, StandInServer.State.Reports.Count);
 			}
 		}
 	}
