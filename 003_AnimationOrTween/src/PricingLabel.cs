@@ -46,10 +46,10 @@ public class PricingLabel : MonoBehaviour
         if (labelOr)
         {
             // The "or" label appears only when both prices are shown.
-            labelOr.gameObject.SetActive((bonesToCommon != 0) && (priceGemsBalanceNoDiscount != 0));
+            labelOr.gameObject.SetActive((bonesToCommon != 0) && !string.IsNullOrEmpty(labelVIP.text));
         }
 
-        labelVIP.gameObject.SetActive(priceGemsBalanceNoDiscount != 0);
+        labelVIP.gameObject.SetActive(!string.IsNullOrEmpty(labelVIP.text));
 
         layout.repositionNow = true;
     }
