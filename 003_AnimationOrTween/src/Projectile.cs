@@ -93,7 +93,7 @@ public class Projectile : MonoBehaviour
         if (GameController.Instance != null)
         {
             // Skipping a replay ends the flight at once and fires the hit callback without moving.
-            if (GameController.Instance.SkipReplay)
+            if (complete && GameController.Instance.SkipReplay)
             {
                 if (autoremoveOnHit)
                 {
