@@ -320,6 +320,9 @@ public class RTLSupport : MonoBehaviour
 		if (start < offset)
 		{			
 			sb.Append(text.Substring(start, offset - start));
+		}
+		if (sb.Length > 0)
+		{
 			OnlyEndLine.Append(StringHelper.ReverseCharacters(sb.ToString()));
 			sb.Length = 0;
 			sb.Capacity = 0;
