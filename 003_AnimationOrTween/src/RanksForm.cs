@@ -123,7 +123,7 @@ public class RanksForm : MonoBehaviour
             clipOffset.x -= pos.x;
             clipOffset.y -= pos.y;
             dragablePanelScrollView.panel.clipOffset = clipOffset;
-            dragablePanelScrollView.panel.cachedGameObject.transform.position = panelTrans.localPosition - localOffset;
+            dragablePanelScrollView.panel.cachedGameObject.transform.localPosition = panelTrans.localPosition - localOffset;
             // Clamps the result so the target near an edge does not leave empty space in view.
             dragablePanelScrollView.RestrictWithinBounds(true);
         }
