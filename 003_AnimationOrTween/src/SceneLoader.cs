@@ -409,6 +409,7 @@ public class SceneLoader : MonoBehaviour
 	{
 		if (loadingScreenObj == null || loadingScreen == null)
 		{
+			IsLoading = false;
 			return;
 		}
 		wasHided = true;
@@ -485,7 +486,7 @@ public class SceneLoader : MonoBehaviour
 
 		// Transfer the listener from the current camera in the GC to the loading screen camera.
 		AudioListener listener = FindObjectOfType(typeof(AudioListener)) as AudioListener;
-		Camera loadingScreenCamera = NGUITools.FindCameraForLayer(loadingScreenObj.layer);
+		Camera loadingScreenCamera = loadingScreenObj != null ? NGUITools.FindCameraForLayer(loadingScreenObj.layer) : null;
 
 		// The current AudioListener is moved to the loading-screen camera so exactly one listener
 		// exists while the old cameras go away.
