@@ -27,6 +27,16 @@ public class SheepBleater : MonoBehaviour {
 		bleatSound = new Sound(sound);
 	}
 
+	void OnDestroy()
+	{
+		// Release the shared flag if this instance still holds it.
+		if (timeUntilNextBleat > 0)
+		{
+			isPlayingBleat = false;
+			timeUntilNextBleat = 0;
+		}
+	}
+
 	public void TryToBleat()
 	{
 		if (!IsPlayingBleat)
