@@ -40,6 +40,10 @@ public class SocialController : MonoBehaviour {
 	
 	public void OnDisable()
 	{
+		Messenger.RemoveListener("OnTrophiesLoaded", UpdateAchievements);
+		Messenger.RemoveListener<Callback>("OnTrophiesEarned", CallUdateAchievements);
+		Messenger.RemoveListener("OnShowAchievements", ShowAchievementsUI);
+		Messenger.RemoveListener("OnLogedOut", ResetAchievements);
 	
 	}
 	
