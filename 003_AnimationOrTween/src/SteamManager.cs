@@ -251,9 +251,9 @@ class SteamManager: MonoBehaviour
         if (!Initialized)
             return;
 
-        // Matches only when the game id equals AppId_t.Invalid, so stats for any other game id
+        // Matches only when the game id equals the running app id, so stats for any other game id
         // leave _statsValid false.
-        if (pCallback.m_nGameID == (ulong)AppId_t.Invalid && pCallback.m_eResult == EResult.k_EResultOK)
+        if (pCallback.m_nGameID == (ulong)SteamUtils.GetAppID() && pCallback.m_eResult == EResult.k_EResultOK)
         {
             _statsValid = true;
         }

@@ -87,6 +87,12 @@ namespace Steamworks
 		public static bool StoreStats() { return false; }
 	}
 
+	/// <summary>No Steam client: no app is running under Steam.</summary>
+	public static class SteamUtils
+	{
+		public static AppId_t GetAppID() { return AppId_t.Invalid; }
+	}
+
 	public static class SteamFriends
 	{
 		public static string GetPersonaName() { return string.Empty; }
