@@ -13,6 +13,18 @@ public class SubMeshController : MonoBehaviour
   public bool needRebuild = false;
   [SerializeField]
   Mesh _sharedMesh;
+  Mesh _builtMesh;
+
+  void _destroyBuiltMesh()
+  {
+    if (_builtMesh == null)
+      return;
+    if (Application.isPlaying)
+      Destroy(_builtMesh);
+    else
+      DestroyImmediate(_builtMesh);
+    _builtMesh = null;
+  }
 
   /// <summary>
   /// Must run before Rebuild does anything: with no shared mesh captured, Rebuild skips the mesh
@@ -60,6 +72,7 @@ public class SubMeshController : MonoBehaviour
   {
     // Puts back the original mesh so the clone built by Rebuild is not left on the renderer.
     GetComponent<SkinnedMeshRenderer>().sharedMesh = _sharedMesh;
+    _destroyBuiltMesh();
   }
 
   public static int rcount = 0;
@@ -173,6 +186,8 @@ public class SubMeshController : MonoBehaviour
       // been read yet.
       mesh.subMeshCount = materialsList.Count;
       smr.sharedMesh = mesh;
+      _destroyBuiltMesh();
+      _builtMesh = mesh;
       smr.sharedMaterials = materialsList.ToArray();
 
       mesh.Optimize();
