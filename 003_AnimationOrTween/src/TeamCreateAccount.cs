@@ -25,6 +25,11 @@ public class TeamCreateAccount : MonoBehaviour
     public void OnEnable()
     {        
         Messenger.AddListener("OnTeamPrefabDeselected", OnTeamPrefabDeselected);
+        if (centerOnChild != null)
+        {
+            centerOnChild.onFinished -= SM_ChangeSelectedTeam;
+            centerOnChild.onFinished += SM_ChangeSelectedTeam;
+        }
     }
 
     /// <summary>
