@@ -37,6 +37,10 @@ public class TeleportingState : ApplicableState
         base.Enter(machine);
         
         effectStartTime = Time.time;
+        playedShortFlattenScale = false;
+        playedMoving = false;
+        playedHide = false;
+        playedUnHide = false;
         isT = true;
         if (!string.IsNullOrEmpty(parameters.prefEffectTeleportStart))
         {
@@ -120,9 +124,9 @@ public class TeleportingState : ApplicableState
             }
             m_bRestoreOccluder = false;
         }
-        // The finish time does not include teleportEffectTime, so if effWaitAfterHide is shorter,
-        // the state can end before the unhide step runs.
-        if (Mathf.Abs(effectStartTime + parameters.effWaitBeforeHide + parameters.delayTeleport + parameters.effWaitAfterHide) <= Time.time)
+        // The finish time does not include teleportEffectTime, so the state also waits until the
+        // unhide step has run.
+        if (Mathf.Abs(effectStartTime + parameters.effWaitBeforeHide + parameters.delayTeleport + parameters.effWaitAfterHide) <= Time.time && playedUnHide)
         {
             return new StateResult(StateResult.Code.RunNewState, owner.stateIdle);
         }
