@@ -21,7 +21,10 @@ public class Timer : MonoBehaviour
     void Update()
 	{
         if (!StartTimer)
+        {
+            previousRealtime = Time.realtimeSinceStartup;
             return;
+        }
 
         // While StartTimer stays true, the popups are closed and the callback is invoked on every
         // frame at or below zero.
