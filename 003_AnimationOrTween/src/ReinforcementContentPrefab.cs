@@ -131,15 +131,22 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 		}
 	}
 	
+	private Vector3 gridBasePosition;
+	private bool gridBasePositionSet = false;
 	/// <summary>
-	/// Runs after each grid reposition and moves the grid left by its own width, so the markers end
-	/// at the grid's former position.
+	/// Runs after each grid reposition and places the grid its own width left of its first
+	/// position, so the markers end there however often the grid repositions.
 	/// </summary>
 	public void grid_onRespoition()
 	{
 		var parent = grid.transform.parent;
 		var bounds = NGUIMath.CalculateRelativeWidgetBounds(parent, grid.transform);
-		grid.transform.localPosition -= new Vector3(bounds.size.x, 0, 0);
+		if (!gridBasePositionSet)
+		{
+			gridBasePosition = grid.transform.localPosition;
+			gridBasePositionSet = true;
+		}
+		grid.transform.localPosition = gridBasePosition - new Vector3(bounds.size.x, 0, 0);
 	}
 	
 	#region Messages

@@ -10,6 +10,8 @@ public class TrophiesPopup : Popup
     public UIGrid trophiesList;
     public GameObject trophiePrefab;
     private BetterList<GameObject> grids = new BetterList<GameObject>();
+    private Vector3 trophiesListBasePosition;
+    private bool trophiesListBasePositionSet = false;
     private void SM_ClosePopup()
     {
         PopupStack.Instance.OnClose();
@@ -58,7 +60,12 @@ public class TrophiesPopup : Popup
         float widthOfTrophiesBG = UIPanel.Find(trophiesList.transform).GetViewSize().x;
         // Shift the grid by half the spare view width, less 5; e.g. a 600 wide view with 400 wide
         // content moves it right by 95.
-        trophiesList.transform.localPosition += new Vector3((widthOfTrophiesBG - b.size.x) / 2 - 5, 0, 0);
+        if (!trophiesListBasePositionSet)
+        {
+            trophiesListBasePosition = trophiesList.transform.localPosition;
+            trophiesListBasePositionSet = true;
+        }
+        trophiesList.transform.localPosition = trophiesListBasePosition + new Vector3((widthOfTrophiesBG - b.size.x) / 2 - 5, 0, 0);
     }
 
     public void IM_Reposition()
