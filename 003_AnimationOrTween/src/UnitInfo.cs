@@ -129,11 +129,11 @@ public class UnitInfo : JsonInterface
 		return false;
 	}
 	/// <summary>
-	/// Calls Equals on the left operand, so a null left side throws; comparing against null with ==
-	/// is unsafe here.
+	/// Calls Equals on the left operand when it is not null; a null left side equals only a null
+	/// right side.
 	/// </summary>
-	public static bool operator==(UnitInfo lhs, UnitInfo rhs){return  lhs.Equals(rhs);}
-	public static bool operator!=(UnitInfo lhs, UnitInfo rhs){return !lhs.Equals(rhs);}
+	public static bool operator==(UnitInfo lhs, UnitInfo rhs){return object.ReferenceEquals(lhs, null) ? object.ReferenceEquals(rhs, null) : lhs.Equals(rhs);}
+	public static bool operator!=(UnitInfo lhs, UnitInfo rhs){return !(lhs == rhs);}
 	public override int GetHashCode() {
 		// Hash follows the serialized form, so it changes whenever any written field changes;
 		// avoid mutating instances held as dictionary keys.
