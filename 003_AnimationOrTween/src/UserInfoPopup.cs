@@ -93,6 +93,7 @@ public class UserInfoPopup : MonoBehaviour
 	{
 		tabMatchInfo.SetActive(false);
 		tabPlayerProfile.SetActive(false);
+		tabLoading.SetActive(false);
 		_visibleTab = null;
 	}
 	
@@ -117,9 +118,8 @@ public class UserInfoPopup : MonoBehaviour
 		team = _team;
 		this.u = u;
 		
-		// u is null in offline modes or before the opponent's profile arrives. Only the log
-		// tolerates that here; FriendRequestUpdate dereferences u when Facebook is connected and
-		// the team is not the own one.
+		// u is null in offline modes or before the opponent's profile arrives. The log and
+		// FriendRequestUpdate both tolerate that here.
 		if(u!=null) {
 			Debug.Log(u.facebookId+" "+u.Id);
 		}
@@ -485,6 +485,7 @@ public class UserInfoPopup : MonoBehaviour
 	void FriendRequestUpdate()
 	{
 		if (team == GameController.Instance.OwnTeam	||
+		    u == null ||
 		    ! GameController.IsConnectedToFacebook()) {
 			FriendRequestButton.SetActive(false);
 			FriendRequestSentLabel.SetActive(false);

@@ -348,8 +348,9 @@ namespace Game.Tests
 
 				Program.Tap("send HUD(Clone) " + (GameController.Instance.OwnTeam == Team.TEAM_1 ? "SM_Team2LabelClicked" : "SM_Team1LabelClicked"));
 				Assert.Equal("UserInfo(Clone)", PopupStack.CurrentPopup.name);
-				Program.Tap("send UserInfo(Clone) SM_ShowTabPlayerProfile");
 				UserInfoPopup info = Program.Find("UserInfo(Clone)").GetComponent<UserInfoPopup>();
+				Assert.False(info.tabLoading.activeSelf); // the match-info tab alone
+				Program.Tap("send UserInfo(Clone) SM_ShowTabPlayerProfile");
 				Assert.True(PlayerLoop.RunUntil(() => info.tabPlayerProfile.activeSelf && info.elo.text == "1000", 10f)); // the opponent's stats, from user/info
 				Program.Tap("send UserInfo(Clone) SM_ShowReinforcements");
 				SpyglassDescriptionPopup spyglass = (SpyglassDescriptionPopup)UnityEngine.Object.FindObjectOfType(typeof(SpyglassDescriptionPopup));
