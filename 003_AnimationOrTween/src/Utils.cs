@@ -286,7 +286,7 @@ static public class Utils
 			// returned without URL-decoding.
 			if(parameters[i].Split('=')[0] == key)
 			{
-				return parameters[i].Split('=')[1];	
+				return parameters[i].Split('=').Length > 1 ? parameters[i].Split('=')[1] : def;
 			}
 		}
 		
