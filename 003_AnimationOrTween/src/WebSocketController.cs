@@ -599,7 +599,10 @@ public class WebSocketController : MonoBehaviour
     void xmppConn_OnMessage(object sender, agsXMPP.protocol.client.Message msg)
     {
         DebugUtils.Log("Message received :" + msg.Body);
-        xmppMessages.Enqueue(msg);
+        lock (xmppMessages)
+        {
+            xmppMessages.Enqueue(msg);
+        }
     }
 
     Queue<agsXMPP.protocol.client.Message> xmppMessages = new Queue<agsXMPP.protocol.client.Message>();
@@ -613,7 +616,11 @@ public class WebSocketController : MonoBehaviour
             {
                 try
                 {
-                    agsXMPP.protocol.client.Message msg = xmppMessages.Dequeue();
+                    agsXMPP.protocol.client.Message msg;
+                    lock (xmppMessages)
+                    {
+                        msg = xmppMessages.Dequeue();
+                    }
 
                     if (msg.Type != MessageType.chat)
                         continue;
