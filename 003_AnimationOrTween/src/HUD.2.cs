@@ -13,47 +13,47 @@ public partial class HUD : MonoBehaviour
 	{
 		// Each replay entry point restarts the queue from scratch. It does nothing while no HUD
 		// instance is registered.
-		if (ce73f94744427d5c896984c8d4ade0bed == null)
+		if (instance == null)
 			return;
 		IsReplayAnimationPlaying = true;
-		c2ae78581d45c6c7776c0837fba807273.Clear();
-		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_LabelShowAnimation);
+		undoActionsQueqe.Clear();
+		undoActionsQueqe.Enqueue(instance.SM_LabelShowAnimation);
 		// Challenge and Tutorial games have no turn banner step between the labels.
 		if (GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial)
-			c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_OpponentHandAnimation);
-		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_PlayerLabelShowAnimation);
-		ce73f94744427d5c896984c8d4ade0bed.SM_OnReplayAnimation();
+			undoActionsQueqe.Enqueue(instance.SM_OpponentHandAnimation);
+		undoActionsQueqe.Enqueue(instance.SM_PlayerLabelShowAnimation);
+		instance.SM_OnReplayAnimation();
 	}
 
 	public static void ShowRealTimeReplayAnimation()
 	{
-		if (ce73f94744427d5c896984c8d4ade0bed == null)
+		if (instance == null)
 			return;
 		IsReplayAnimationPlaying = true;
-		c2ae78581d45c6c7776c0837fba807273.Clear();
-		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.DealOpponentCardBlitzGame);
-		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_PlayerLabelHideAnimation);
+		undoActionsQueqe.Clear();
+		undoActionsQueqe.Enqueue(instance.DealOpponentCardBlitzGame);
+		undoActionsQueqe.Enqueue(instance.SM_PlayerLabelHideAnimation);
 		if (GameController.IsOnlineGame() == true && GameController.onlineGameMode == OnlineGameMode.Blitz)
 		{
-			c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.ShowAnimationBlitzGame);
+			undoActionsQueqe.Enqueue(instance.ShowAnimationBlitzGame);
 			// The extra hand animation is queued only while replaying in real time and when the
 			// value of initDeck2 is zero.
 			if (NetworkController.Instance.currentGame.initDeck2 == 0 && GameController.Instance.IsRealTimeReplaying)
-				c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_OpponentHandAnimation);
+				undoActionsQueqe.Enqueue(instance.SM_OpponentHandAnimation);
 		}
-		c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_PlayerLabelShowAnimation);
-		ce73f94744427d5c896984c8d4ade0bed.SM_OnReplayAnimation();
+		undoActionsQueqe.Enqueue(instance.SM_PlayerLabelShowAnimation);
+		instance.SM_OnReplayAnimation();
 	}
 
 	public static void ShowTurnFinishedReplayAnimation()
 	{
-		if (ce73f94744427d5c896984c8d4ade0bed == null)
+		if (instance == null)
 			return;
 		IsReplayAnimationPlaying = true;
-		c2ae78581d45c6c7776c0837fba807273.Clear();
+		undoActionsQueqe.Clear();
 		if (GameController.IsOnlineGame() == true && GameController.onlineGameMode == OnlineGameMode.Blitz)
-			c2ae78581d45c6c7776c0837fba807273.Enqueue(ce73f94744427d5c896984c8d4ade0bed.SM_OpponentHandAnimation);
-		ce73f94744427d5c896984c8d4ade0bed.SM_OnReplayAnimation();
+			undoActionsQueqe.Enqueue(instance.SM_OpponentHandAnimation);
+		instance.SM_OnReplayAnimation();
 	}
 
 	public static bool IsReplayAnimationPlaying
@@ -66,16 +66,16 @@ public partial class HUD : MonoBehaviour
 	{
 		// A turn banner from the previous step is destroyed before the next step runs, so only one
 		// banner is on screen at a time.
-		if (ce44ad42b25203a29b487ccd61bd2ec7a != null)
+		if (replayTurnBanner != null)
 		{
-			Destroy(ce44ad42b25203a29b487ccd61bd2ec7a);
+			Destroy(replayTurnBanner);
 			IgnoreSkip = false;
 		}
 		// Each queued step receives the name of this method as its completion message. When the
 		// step finishes it calls back here, and the next step runs. An empty queue marks the
 		// replay as finished.
-		if (c2ae78581d45c6c7776c0837fba807273.Count > 0)
-			c2ae78581d45c6c7776c0837fba807273.Dequeue()("SM_OnReplayAnimation");
+		if (undoActionsQueqe.Count > 0)
+			undoActionsQueqe.Dequeue()("SM_OnReplayAnimation");
 		else
 			IsReplayAnimationPlaying = false;
 	}
@@ -89,32 +89,32 @@ public partial class HUD : MonoBehaviour
 	public void SM_ShowCardSwapped(Callback callback)
 	{
 		GameObject swappedPopup = (GameObject)Instantiate(cardSwappedPopupPrefab);
-		c96c1ed925ed209793072e21083880735 = swappedPopup.GetComponent<CardSwappedController>();
-		c96c1ed925ed209793072e21083880735.Finished = callback;
+		cardSwappedController = swappedPopup.GetComponent<CardSwappedController>();
+		cardSwappedController.Finished = callback;
 		SoundManager.instance.Play(new Sound(opponentUseCardSound));
 	}
 
 	public void HideCardSwapped()
 	{
-		if (c96c1ed925ed209793072e21083880735 != null)
-			c96c1ed925ed209793072e21083880735.SelfDestroy();
+		if (cardSwappedController != null)
+			cardSwappedController.SelfDestroy();
 	}
 
 	public void SM_ShowCardExtraUsing(Callback callback, string texturePath, string description)
 	{
 		GameObject swappedPopup = (GameObject)Instantiate(cardExtraUsingPopupPrefab);
-		c96c1ed925ed209793072e21083880735 = swappedPopup.GetComponent<CardSwappedController>();
-		c96c1ed925ed209793072e21083880735.UseSpecialInfo = true;
-		c96c1ed925ed209793072e21083880735.PathTexture = texturePath;
-		c96c1ed925ed209793072e21083880735.DescriptionKey = description;
-		c96c1ed925ed209793072e21083880735.Finished = callback;
+		cardSwappedController = swappedPopup.GetComponent<CardSwappedController>();
+		cardSwappedController.UseSpecialInfo = true;
+		cardSwappedController.PathTexture = texturePath;
+		cardSwappedController.DescriptionKey = description;
+		cardSwappedController.Finished = callback;
 		SoundManager.instance.Play(new Sound(opponentUseCardSound));
 	}
 
 	public void HideCardExtraUsing()
 	{
-		if (c96c1ed925ed209793072e21083880735 != null)
-			c96c1ed925ed209793072e21083880735.SelfDestroy();
+		if (cardSwappedController != null)
+			cardSwappedController.SelfDestroy();
 	}
 
 	void ShowAnimationBlitzGame(string message)
@@ -137,12 +137,12 @@ public partial class HUD : MonoBehaviour
 
 
 		TeamConfig config = TeamsConfig.Instance.GetTeamByUID(TeamHelper.GetTeamId(GameController.Instance.CurrentTeam));
-		ce44ad42b25203a29b487ccd61bd2ec7a = (GameObject)Instantiate(config.gameAreaLabelPrefab);
-		UILabel labelNumber = ce44ad42b25203a29b487ccd61bd2ec7a.transform.Find("LabelNumber").gameObject.GetComponent<UILabel>();
+		replayTurnBanner = (GameObject)Instantiate(config.gameAreaLabelPrefab);
+		UILabel labelNumber = replayTurnBanner.transform.Find("LabelNumber").gameObject.GetComponent<UILabel>();
 		labelNumber.text = (GameController.Instance.CurrentTurnNumber() + 1).ToString();
 
-		Camera camera = NGUITools.FindCameraForLayer(ce44ad42b25203a29b487ccd61bd2ec7a.layer);
-		float offsetx = NGUIMath.CalculateAbsoluteWidgetBounds(ce44ad42b25203a29b487ccd61bd2ec7a.transform).size.x / 2;
+		Camera camera = NGUITools.FindCameraForLayer(replayTurnBanner.layer);
+		float offsetx = NGUIMath.CalculateAbsoluteWidgetBounds(replayTurnBanner.transform).size.x / 2;
 
 		// Both points lie half the banner width outside the screen edges, so the banner enters and
 		// leaves fully off screen.
@@ -151,13 +151,13 @@ public partial class HUD : MonoBehaviour
 
 		if (gongSound != null) SoundManager.instance.Play(new Sound(gongSound));
 
-		ce44ad42b25203a29b487ccd61bd2ec7a.transform.position = _leftPoint;
+		replayTurnBanner.transform.position = _leftPoint;
 		Hashtable param = new Hashtable();
 		param.Add("delay", 0.2f);
 		param.Add("x", 0);
 		param.Add("easetype", iTween.EaseType.easeOutBack);
 		param.Add("time", 0.3f);
-		iTween.MoveTo(ce44ad42b25203a29b487ccd61bd2ec7a, param);
+		iTween.MoveTo(replayTurnBanner, param);
 
 		param = new Hashtable();
 		param.Add("x", _rightPoint.x);
@@ -169,7 +169,7 @@ public partial class HUD : MonoBehaviour
 			param.Add("oncompletetarget", this.gameObject);
 		}
 		param.Add("time", 0.15f);
-		iTween.MoveTo(ce44ad42b25203a29b487ccd61bd2ec7a, param);
+		iTween.MoveTo(replayTurnBanner, param);
 	}
 
 	void DealOpponentCardBlitzGame(string message)
@@ -307,7 +307,7 @@ public partial class HUD : MonoBehaviour
 	{
 		// Clear every slot before dealing, so that redealing never stacks a second card back on
 		// one slot.
-		foreach (Transform tr in ceaa0e1f52708af62dec1ff24a0b155da)
+		foreach (Transform tr in opponentHandSlots)
 		{
 			if (tr.childCount > 0)
 				Destroy(tr.GetChild(0).gameObject);
@@ -320,7 +320,7 @@ public partial class HUD : MonoBehaviour
 
 		for (int i = index; i < 6; ++i)
 		{
-			GameObject go = NGUITools.AddChild(ceaa0e1f52708af62dec1ff24a0b155da[i].gameObject, cardBackPrefab);
+			GameObject go = NGUITools.AddChild(opponentHandSlots[i].gameObject, cardBackPrefab);
 			go.GetComponentInChildren<UISprite>().spriteName = opponentTeam.cardTypeSprite;
 
 			UITexture back = go.GetComponentInChildren<UITexture>();
@@ -350,7 +350,7 @@ public partial class HUD : MonoBehaviour
 
 		// Slide the hand in only when neither the hand nor the extra panel is already shown.
 		// Otherwise forward the message at once, so the replay queue still advances.
-		if (!ca17f26920894b575a74ebe5cea9ac85b && !c33170e9579904ff541bae159cde8c109)
+		if (!opponentHandShown && !opponentExtraShown)
 			ShowOpponentHand(message);
 		else
 		if (!string.IsNullOrEmpty(message))
@@ -359,11 +359,11 @@ public partial class HUD : MonoBehaviour
 
 	void ShowOpponentHand(string message)
 	{
-		ca17f26920894b575a74ebe5cea9ac85b = true;
+		opponentHandShown = true;
 		HideOpponentExtra();
 		Hashtable param = new Hashtable();
 		param.Add("isLocal", true);
-		param.Add("y", c0d2dda1573d6db222612ac7804d9ca7a);
+		param.Add("y", slotsObjectLocalY);
 		param.Add("easetype", iTween.EaseType.easeOutBack);
 		param.Add("time", 0.3f);
 		if (!string.IsNullOrEmpty(message))
@@ -379,13 +379,13 @@ public partial class HUD : MonoBehaviour
 		// A running hand tween is about to be replaced and will never fire its oncomplete, so the
 		// replay queue is advanced here by hand.
 		if (opponentHandBlitz.GetComponent<iTween>() != null)
-			ce73f94744427d5c896984c8d4ade0bed.SM_OnReplayAnimation();
+			instance.SM_OnReplayAnimation();
 
-		ca17f26920894b575a74ebe5cea9ac85b = false;
+		opponentHandShown = false;
 		Hashtable param = new Hashtable();
 		param.Add("isLocal", true);
 		// Hidden position is 200 units below the shown y.
-		param.Add("y", c0d2dda1573d6db222612ac7804d9ca7a - 200);
+		param.Add("y", slotsObjectLocalY - 200);
 		param.Add("easetype", iTween.EaseType.easeOutBack);
 		param.Add("time", 0.3f);
 
@@ -396,7 +396,7 @@ public partial class HUD : MonoBehaviour
 	{
 		// The hand and the extra panel are exclusive: showing one hides the other, and each flag
 		// tracks which one is out.
-		c33170e9579904ff541bae159cde8c109 = true;
+		opponentExtraShown = true;
 		HideOpponentHand();
 		// Shown and hidden extra panel positions are y 462 and y -462.
 		TweenPosition.Begin(opponentExtraCardsPanel, 0.3f, new Vector3(opponentExtraCardsPanel.transform.localPosition.x, 462, 0));
@@ -405,44 +405,44 @@ public partial class HUD : MonoBehaviour
 
 	void HideOpponentExtra()
 	{
-		c33170e9579904ff541bae159cde8c109 = false;
+		opponentExtraShown = false;
 		TweenPosition.Begin(opponentExtraCardsPanel, 0.3f, new Vector3(opponentExtraCardsPanel.transform.localPosition.x, -462, 0));
 		opponentExtraCardsPanel.GetComponent<TweenPosition>().method = UITweener.Method.EaseOut;
 	}
 
 	void UpdateUISelectedCell(int index)
 	{
-		if (c33170e9579904ff541bae159cde8c109)
+		if (opponentExtraShown)
 			ShowOpponentHand(null);
 
 		// Only one slot is raised at a time. The previous slot drops back before the new index is
 		// recorded. -1 means none is raised.
-		if (c571dbc9524d3f53416b821cb47a9d8c2 != -1)
-			DeselectCard(c571dbc9524d3f53416b821cb47a9d8c2);
+		if (availableOpponentHandSlotIndex != -1)
+			DeselectCard(availableOpponentHandSlotIndex);
 
-		c571dbc9524d3f53416b821cb47a9d8c2 = index;
+		availableOpponentHandSlotIndex = index;
 
-		if (ceaa0e1f52708af62dec1ff24a0b155da[index].childCount > 0)
+		if (opponentHandSlots[index].childCount > 0)
 		{
 			SoundManager.instance.Play(new Sound(opponentSelectCardSound));
-			TweenPosition.Begin(ceaa0e1f52708af62dec1ff24a0b155da[index].GetChild(0).gameObject, 0.05f, new Vector3(0, 50, 0));
+			TweenPosition.Begin(opponentHandSlots[index].GetChild(0).gameObject, 0.05f, new Vector3(0, 50, 0));
 		}
 	}
 
 	void DeselectCard(int index)
 	{
-		c571dbc9524d3f53416b821cb47a9d8c2 = -1;
-		if (ceaa0e1f52708af62dec1ff24a0b155da[index].childCount > 0)
-			TweenPosition.Begin(ceaa0e1f52708af62dec1ff24a0b155da[index].GetChild(0).gameObject, 0.05f, Vector3.zero);
+		availableOpponentHandSlotIndex = -1;
+		if (opponentHandSlots[index].childCount > 0)
+			TweenPosition.Begin(opponentHandSlots[index].GetChild(0).gameObject, 0.05f, Vector3.zero);
 	}
 
 	void DeselectExtraCard(int index)
 	{
-		c571dbc9524d3f53416b821cb47a9d8c2 = -1;
-		if (ceaa0e1f52708af62dec1ff24a0b155da[index].childCount > 0)
+		availableOpponentHandSlotIndex = -1;
+		if (opponentHandSlots[index].childCount > 0)
 		{
 			SoundManager.instance.Play(new Sound(opponentDeselectCardSound));
-			TweenPosition.Begin(ceaa0e1f52708af62dec1ff24a0b155da[index].GetChild(0).gameObject, 0.05f, Vector3.zero);
+			TweenPosition.Begin(opponentHandSlots[index].GetChild(0).gameObject, 0.05f, Vector3.zero);
 		}
 	}
 
@@ -454,7 +454,7 @@ public partial class HUD : MonoBehaviour
 
 	void EnqueueOpponentUsingCard(int index)
 	{
-		ce23f1abbf0364b347c789e1fca73470c.Enqueue(index);
+		selectionQueue.Enqueue(index);
 	}
 
 	void OnOpponentUseCardEvent()
@@ -463,21 +463,21 @@ public partial class HUD : MonoBehaviour
 		// The queued slot is used only if it still holds a card; the index is dequeued only in
 		// that case. Otherwise a random slot that still holds a card is picked. If no slot holds a
 		// card, nothing is played.
-		if (ce23f1abbf0364b347c789e1fca73470c.Count > 0 && ceaa0e1f52708af62dec1ff24a0b155da[ce23f1abbf0364b347c789e1fca73470c.Peek()].childCount > 0)
-			target = ceaa0e1f52708af62dec1ff24a0b155da[ce23f1abbf0364b347c789e1fca73470c.Dequeue()].GetChild(0);
+		if (selectionQueue.Count > 0 && opponentHandSlots[selectionQueue.Peek()].childCount > 0)
+			target = opponentHandSlots[selectionQueue.Dequeue()].GetChild(0);
 		else
 		{
-			var query = ceaa0e1f52708af62dec1ff24a0b155da.FindAll(s => s.childCount > 0);
+			var query = opponentHandSlots.FindAll(s => s.childCount > 0);
 			if (query != null && query.Count > 0)
 				target = query[UnityEngine.Random.Range(0, query.Count)].GetChild(0);
 		}
 
 		// The raised card is lowered only when the played card is a different one.
-		if (c571dbc9524d3f53416b821cb47a9d8c2 != -1 && target != null && ceaa0e1f52708af62dec1ff24a0b155da[c571dbc9524d3f53416b821cb47a9d8c2] != null
-			&& ceaa0e1f52708af62dec1ff24a0b155da[c571dbc9524d3f53416b821cb47a9d8c2].childCount > 0 && (target != ceaa0e1f52708af62dec1ff24a0b155da[c571dbc9524d3f53416b821cb47a9d8c2].GetChild(0)))
-			DeselectExtraCard(c571dbc9524d3f53416b821cb47a9d8c2);
+		if (availableOpponentHandSlotIndex != -1 && target != null && opponentHandSlots[availableOpponentHandSlotIndex] != null
+			&& opponentHandSlots[availableOpponentHandSlotIndex].childCount > 0 && (target != opponentHandSlots[availableOpponentHandSlotIndex].GetChild(0)))
+			DeselectExtraCard(availableOpponentHandSlotIndex);
 
-		c571dbc9524d3f53416b821cb47a9d8c2 = -1;
+		availableOpponentHandSlotIndex = -1;
 
 		if (target != null)
 			StartCoroutine(UseOpponentExtraCardAnimation(target.gameObject));
@@ -495,7 +495,7 @@ public partial class HUD : MonoBehaviour
 			Destroy(go.GetComponent<TweenScale>());
 		}
 
-		go.transform.parent = ce73f94744427d5c896984c8d4ade0bed.opponentExtraCardsPanel.transform;
+		go.transform.parent = instance.opponentExtraCardsPanel.transform;
 		go.transform.localPosition = Vector3.zero;
 
 		TweenPosition tweenPos = TweenPosition.Begin(go, 0.3f, Vector3.zero);
@@ -548,7 +548,7 @@ public partial class HUD : MonoBehaviour
 
 				while (!TweenColor.Begin(go, 0.8f, Color.black))
 					yield return null;
-				if (ceaa0e1f52708af62dec1ff24a0b155da[i].childCount < 1)
+				if (opponentHandSlots[i].childCount < 1)
 				{
 					Destroy(go);
 					break;

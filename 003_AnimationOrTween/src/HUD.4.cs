@@ -307,12 +307,12 @@ public partial class HUD : MonoBehaviour
         // A second submit within 0.25 s of the previous one is ignored; the timestamp is still
         // refreshed, so repeated rapid taps keep being swallowed until a 0.25 s gap occurs.
         // Example: taps at 3.00 s and 3.20 s run only the first.
-        if (timeSinceLevLoad-c43e3b37a0ec48309b9a345de7600708b < 0.25f)
+        if (timeSinceLevLoad-lastSubmitTapTime < 0.25f)
         {
-            c43e3b37a0ec48309b9a345de7600708b = timeSinceLevLoad;
+            lastSubmitTapTime = timeSinceLevLoad;
             return;
         }
-        c43e3b37a0ec48309b9a345de7600708b = timeSinceLevLoad;
+        lastSubmitTapTime = timeSinceLevLoad;
         
         if (GameController.gameMode == GameMode.Tutorial)
         {
@@ -478,8 +478,8 @@ public partial class HUD : MonoBehaviour
     {
         // Takes and removes the first free slot; an empty list throws, so the caller must ensure a
         // slot is free.
-        GameObject result = cf4730f2183984df00e046461f7a6c219[0];
-        cf4730f2183984df00e046461f7a6c219.RemoveAt(0);
+        GameObject result = cardSlots[0];
+        cardSlots.RemoveAt(0);
 
         return result;        
     }
@@ -541,7 +541,7 @@ public partial class HUD : MonoBehaviour
         // timers show real times.
         if ( GameController.IsMyTurn() && GameController.Instance.IsTurnTimerStarted && NetworkController.Instance.currentGame.submitCounter == 0 )
         {
-            c758b236572d4e5030f23a957a0bc07f0 = false;
+            tauntsRunning = false;
 
             CancelInvoke( "IM_ShowRandomTaunt" );
             CancelInvoke( "IM_HideTaunt" );
@@ -589,7 +589,7 @@ public partial class HUD : MonoBehaviour
 
                 // The opponent's side shows "Thinking" instead of a time unless either flag
                 // suppresses it.
-                if ( TimerRight.activeSelf && !c8c78424f2d72f3674843294662e6dabf && !c758b236572d4e5030f23a957a0bc07f0 )
+                if ( TimerRight.activeSelf && !spectatorClockShown && !tauntsRunning )
                     TimerRight.GetComponentInChildren<UILabel>().text = Localization.Localize( "const_Thinking" );
             }
             else
@@ -597,7 +597,7 @@ public partial class HUD : MonoBehaviour
                 if ( TimerRight.activeSelf )
                     TimerRight.GetComponentInChildren<UILabel>().text = textForFirstLabel;
 
-                if ( TimerLeft.activeSelf && !c8c78424f2d72f3674843294662e6dabf && !c758b236572d4e5030f23a957a0bc07f0 )
+                if ( TimerLeft.activeSelf && !spectatorClockShown && !tauntsRunning )
                     TimerLeft.GetComponentInChildren<UILabel>().text = Localization.Localize( "const_Thinking" );
             }
 
@@ -628,18 +628,18 @@ public partial class HUD : MonoBehaviour
 
     private void CreateListOfSlots()
     {
-        cf4730f2183984df00e046461f7a6c219 = new BetterList<GameObject>();
+        cardSlots = new BetterList<GameObject>();
 
         foreach(GameObject go in slots)
         {
-            cf4730f2183984df00e046461f7a6c219.Add(go);
+            cardSlots.Add(go);
         }
 
         // Slots already holding a card from the hand are taken out of the free list.
         foreach(Card card in GameController.Instance.CurrentDeck.GetDrawableCards())
         {
             if ( card.slot != null){
-                cf4730f2183984df00e046461f7a6c219.Remove(card.slot);
+                cardSlots.Remove(card.slot);
             }
         }
     }

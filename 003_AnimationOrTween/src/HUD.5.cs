@@ -26,7 +26,7 @@ public partial class HUD : MonoBehaviour {
         // Despite its name, isInstantly selects the animated deal below. It stays true only if the
         // caller asked for it and the flag field is false; otherwise cards snap straight into
         // their slots.
-        isInstantly = !cabe7d64c98ca08610e8e7c34bf85a1d2 && isInstantly;
+        isInstantly = !cardsPanelDown && isInstantly;
 
 
         // Clears the current hand view before rebuilding, so repeated calls don't stack duplicate
@@ -444,8 +444,8 @@ public partial class HUD : MonoBehaviour {
             ScaleDownSubmitButton();
             ShowSubmitButtonSettings();
 			// The cleanup happens only in the final fallback branch, when the button is spinning.
-			if(c87a085bd5d14fa670a4e0b390dcc16cb != null) {
-				Destroy(c87a085bd5d14fa670a4e0b390dcc16cb);
+			if(timerLoopSound != null) {
+				Destroy(timerLoopSound);
 			}
 		}
     }

@@ -374,14 +374,14 @@ public partial class HUD : MonoBehaviour
 
     public void ShowHideLockedCards()
     {
-        // cabe7d64c98ca08610e8e7c34bf85a1d2 records whether the locked tray is already shown, so
+        // cardsPanelDown records whether the locked tray is already shown, so
         // repeated calls return early. During a real-time replay the flag is ignored and the call
         // freezes the replay instead.
-        if (cabe7d64c98ca08610e8e7c34bf85a1d2 && !GameController.Instance.IsRealTimeReplaying)
+        if (cardsPanelDown && !GameController.Instance.IsRealTimeReplaying)
             return;
         if (!GameController.Instance.IsRealTimeReplaying)
         {
-            cabe7d64c98ca08610e8e7c34bf85a1d2 = true;
+            cardsPanelDown = true;
         
             GameObject cards = carousel.transform.parent.parent.gameObject;
             carousel.transform.parent.gameObject.SetActive(true);
@@ -390,10 +390,10 @@ public partial class HUD : MonoBehaviour
 
             Hashtable iTweenArgs = new Hashtable();
             iTweenArgs.Add("isLocal", true);
-            // Slots move 200 units below c0d2dda1573d6db222612ac7804d9ca7a while the tray is
+            // Slots move 200 units below slotsObjectLocalY while the tray is
             // raised. ShowHideUnlockedCards moves them back to exactly that value, so both offsets
             // must stay paired.
-            iTweenArgs.Add("y", c0d2dda1573d6db222612ac7804d9ca7a - 200);
+            iTweenArgs.Add("y", slotsObjectLocalY - 200);
             iTweenArgs.Add("easetype", iTween.EaseType.easeOutQuad);
             iTweenArgs.Add("time", 0.3f);
             iTween.MoveTo(slotsObject,iTweenArgs);
@@ -459,18 +459,18 @@ public partial class HUD : MonoBehaviour
     {
         // Mirrors ShowHideLockedCards: it only acts after the tray was raised, or during a replay,
         // where it unfreezes the replay instead.
-        if (!cabe7d64c98ca08610e8e7c34bf85a1d2 && !GameController.Instance.IsRealTimeReplaying)
+        if (!cardsPanelDown && !GameController.Instance.IsRealTimeReplaying)
             return;
         if (!GameController.Instance.IsRealTimeReplaying)
         {
-            cabe7d64c98ca08610e8e7c34bf85a1d2 = false;
+            cardsPanelDown = false;
             GameObject cards = carousel.transform.parent.parent.gameObject;
             carousel.transform.parent.gameObject.SetActive(true);
             TweenPosition.Begin(cards, 0.3f, new Vector3(cards.transform.localPosition.x, -382f, 0f));
             cards.GetComponent<TweenPosition>().method = UITweener.Method.EaseOut;
             Hashtable iTweenArgs = new Hashtable();
             iTweenArgs.Add("isLocal", true);
-            iTweenArgs.Add("y", c0d2dda1573d6db222612ac7804d9ca7a);
+            iTweenArgs.Add("y", slotsObjectLocalY);
             iTweenArgs.Add("easetype", iTween.EaseType.easeOutQuad);
             iTweenArgs.Add("time", 0.3f);
             iTween.MoveTo(slotsObject, iTweenArgs);
@@ -516,26 +516,26 @@ public partial class HUD : MonoBehaviour
             UpdateBlitzTimerColor();
 
             // The looping warning sound starts once, when the timer first drops to
-            // cef614b593f60c213c258f3383df9be18 on the local player's turn. The null check on the
+            // timerWarningSeconds on the local player's turn. The null check on the
             // stored handle keeps later ticks from stacking a second loop, and a zero timer never
             // starts it.
-            if (GameController.Instance.TurnTimer <= cef614b593f60c213c258f3383df9be18 && c87a085bd5d14fa670a4e0b390dcc16cb == null
+            if (GameController.Instance.TurnTimer <= timerWarningSeconds && timerLoopSound == null
                 && GameController.Instance.TurnTimer != 0f && GameController.IsMyTurn())
             {
                 Audio.Sound sound = new Audio.Sound(timerSound);
                 sound.loop = true;
-                c87a085bd5d14fa670a4e0b390dcc16cb = Audio.SoundManager.instance.Play(sound, (float)cef614b593f60c213c258f3383df9be18);
+                timerLoopSound = Audio.SoundManager.instance.Play(sound, (float)timerWarningSeconds);
             }
         }
     }
 
     private void UpdateClock(bool stopSound)
     {
-        if (stopSound && c87a085bd5d14fa670a4e0b390dcc16cb != null)
+        if (stopSound && timerLoopSound != null)
         {
-            Destroy(c87a085bd5d14fa670a4e0b390dcc16cb);
+            Destroy(timerLoopSound);
         }
-        else if (!stopSound && c87a085bd5d14fa670a4e0b390dcc16cb == null && GameController.IsMyTurn() && !GameController.Instance.IsGameOver())
+        else if (!stopSound && timerLoopSound == null && GameController.IsMyTurn() && !GameController.Instance.IsGameOver())
         {
             StartSoundCountdown();
         }

@@ -102,7 +102,7 @@ public partial class HUD : MonoBehaviour
 		
         // Once the spectator clock has been set up, the waiting spinner stays off whatever
         // bBlitzPause says.
-        if (c8c78424f2d72f3674843294662e6dabf)
+        if (spectatorClockShown)
         {
             SpinnerWaitingBlitz.SetActive(false);
         }
@@ -120,7 +120,7 @@ public partial class HUD : MonoBehaviour
     /// </summary>
     public void ShowBlitzTimerForSpectator()
     {
-        c8c78424f2d72f3674843294662e6dabf = true;
+        spectatorClockShown = true;
         bool isTeam0 = NetworkController.Instance.currentGame.isFirstPlayer;
         ClockLeft.SetActive (!isTeam0);
         ClockRight.SetActive (isTeam0);
@@ -190,11 +190,11 @@ public partial class HUD : MonoBehaviour
 		int randIndex = UnityEngine.Random.Range(0,10);
 		// Rerolls until the index differs from the last taunt, so the same taunt never shows twice
 		// in a row.
-		while(randIndex == cea52ca5e20eb37fd2fae293dceb2481b)
+		while(randIndex == lastTauntIndex)
 		{
 			randIndex = UnityEngine.Random.Range(0,10);
 		}
-		cea52ca5e20eb37fd2fae293dceb2481b = randIndex;
+		lastTauntIndex = randIndex;
 		
 		if(NetworkController.Instance.currentGame.isFirstPlayer)
 		{
@@ -256,10 +256,10 @@ public partial class HUD : MonoBehaviour
 	private void ShowNewVersionAvailable()
 	{
 		// Only one notice is created while the stored instance is still alive.
-		if(c77f9e764d84f2ff965bc97b1bfdde1f4 == null)
+		if(newVersionPopupInstance == null)
 		{
-			c77f9e764d84f2ff965bc97b1bfdde1f4 = (GameObject)Instantiate(newVersionAvailablePopup);
-			PopupStack.Instance.OpenPopup(c77f9e764d84f2ff965bc97b1bfdde1f4);
+			newVersionPopupInstance = (GameObject)Instantiate(newVersionAvailablePopup);
+			PopupStack.Instance.OpenPopup(newVersionPopupInstance);
 		}
 	}
 
@@ -282,20 +282,20 @@ public partial class HUD : MonoBehaviour
 
 	private void SM_SteamExit(){
 		// This flag blocks a second confirm popup while one is open, and both callbacks clear it.
-		if (c993f6d9624f316839ba512052d0f0bed)
+		if (steamExitConfirmOpen)
 			return;
 
-		c993f6d9624f316839ba512052d0f0bed = true;
+		steamExitConfirmOpen = true;
 
 		PopupStack.Instance.OnConfirmMessage( "lbl_SteamExitPopup", OnCloseConfirmPopup, OnExitGame );
 	}
 	
 	private void OnCloseConfirmPopup() {
-		c993f6d9624f316839ba512052d0f0bed = false;
+		steamExitConfirmOpen = false;
     }
 	
 	private void OnExitGame() {
-		c993f6d9624f316839ba512052d0f0bed = false;
+		steamExitConfirmOpen = false;
 		// The flag is set before quitting so PopupStack can tell the app is exiting.
 		PopupStack.Instance.isGameExit = true;
         Application.Quit();

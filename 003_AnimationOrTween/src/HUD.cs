@@ -415,43 +415,30 @@ public partial class HUD : MonoBehaviour {
 		// scene is gone.
 		instance = null;
 	}
-	#region Names the other parts use
-	// The same objects as the fields above, under the names HUD.2 to HUD.7 use.
-	static HUD ce73f94744427d5c896984c8d4ade0bed { get { return instance; } }
-	static Queue<Callback<string>> c2ae78581d45c6c7776c0837fba807273 { get { return undoActionsQueqe; } }
-	CardSwappedController c96c1ed925ed209793072e21083880735 { get { return cardSwappedController; } set { cardSwappedController = value; } }
-	int c571dbc9524d3f53416b821cb47a9d8c2 { get { return availableOpponentHandSlotIndex; } set { availableOpponentHandSlotIndex = value; } }
-	Queue<int> ce23f1abbf0364b347c789e1fca73470c { get { return selectionQueue; } }
-	List<Transform> ceaa0e1f52708af62dec1ff24a0b155da { get { return opponentHandSlots; } }
-	/// <summary>Free hand slots (CreateListOfSlots fills it, FindFirstAvailableSlot takes from it).</summary>
-	BetterList<GameObject> cf4730f2183984df00e046461f7a6c219 { get { return cardSlots; } set { cardSlots = value; } }
-	/// <summary>Resting local Y of the hand slots, taken in Start.</summary>
-	float c0d2dda1573d6db222612ac7804d9ca7a { get { return slotsObjectLocalY; } }
-	/// <summary>True while the extra-card tray is raised and the hand slots are moved down.</summary>
-	bool cabe7d64c98ca08610e8e7c34bf85a1d2 { get { return cardsPanelDown; } set { cardsPanelDown = value; } }
+	#region State the other parts use
 
 	/// <summary>The turn banner of the replay animation (one at a time).</summary>
-	GameObject ce44ad42b25203a29b487ccd61bd2ec7a;
+	GameObject replayTurnBanner;
 	/// <summary>True while the opponent's blitz hand is shown.</summary>
-	bool ca17f26920894b575a74ebe5cea9ac85b = false;
+	bool opponentHandShown = false;
 	/// <summary>True while the opponent's extra-card panel is shown.</summary>
-	bool c33170e9579904ff541bae159cde8c109 = false;
+	bool opponentExtraShown = false;
 	/// <summary>Time (since level load) of the last tap on submit.</summary>
-	float c43e3b37a0ec48309b9a345de7600708b = -1f;
+	float lastSubmitTapTime = -1f;
 	/// <summary>True while taunts run on the opponent's timer balloon (it then shows no "Thinking").</summary>
-	bool c758b236572d4e5030f23a957a0bc07f0 = false;
+	bool tauntsRunning = false;
 	/// <summary>True once the clocks are set up for a spectator (ShowBlitzTimerForSpectator).</summary>
-	bool c8c78424f2d72f3674843294662e6dabf = false;
+	bool spectatorClockShown = false;
 	/// <summary>The looping warning sound of the last seconds of a blitz turn, null when none plays.</summary>
-	GameObject c87a085bd5d14fa670a4e0b390dcc16cb;
+	GameObject timerLoopSound;
 	/// <summary>Seconds left in a blitz turn when the warning sound starts.</summary>
-	int cef614b593f60c213c258f3383df9be18 = 10;
+	int timerWarningSeconds = 10;
 	/// <summary>The new-version notice, while it is shown.</summary>
-	GameObject c77f9e764d84f2ff965bc97b1bfdde1f4;
+	GameObject newVersionPopupInstance;
 	/// <summary>True while the Steam exit confirmation is open.</summary>
-	bool c993f6d9624f316839ba512052d0f0bed = false;
+	bool steamExitConfirmOpen = false;
 	/// <summary>Index of the last taunt shown, -1 before the first.</summary>
-	int cea52ca5e20eb37fd2fae293dceb2481b = -1;
+	int lastTauntIndex = -1;
 
 	bool IsForYourTurnSplash = false;
 	/// <summary>Set when the opponent's extra-card counters no longer match its carousel.</summary>
@@ -512,7 +499,7 @@ public partial class HUD : MonoBehaviour {
 
 	void InitializeTurnSounds () {
 		turnStartSound = null;
-		c87a085bd5d14fa670a4e0b390dcc16cb = null;
+		timerLoopSound = null;
 	}
 
 	/// <summary>
@@ -626,7 +613,7 @@ public partial class HUD : MonoBehaviour {
 	/// An opponent's move arrived: it is no longer thinking, so the taunts stop.
 	/// </summary>
 	void OnOpponentActionMade (int actionsCount) {
-		c758b236572d4e5030f23a957a0bc07f0 = false;
+		tauntsRunning = false;
 		StopTaunt ();
 		UpdateTimerValue ();
 	}
@@ -683,7 +670,7 @@ public partial class HUD : MonoBehaviour {
 	/// A free hand slot, null when every slot holds a card.
 	/// </summary>
 	GameObject GetFreeSlot () {
-		if (cf4730f2183984df00e046461f7a6c219 == null || cf4730f2183984df00e046461f7a6c219.size == 0)
+		if (cardSlots == null || cardSlots.size == 0)
 			return null;
 		return FindFirstAvailableSlot ();
 	}
@@ -771,7 +758,7 @@ public partial class HUD : MonoBehaviour {
 	/// </summary>
 	void UpdateButtonState () {
 		bool hasExtra = opponentExtraCarousel.GetComponentsInChildren<RoundItemController> ().Length > 0;
-		if (!hasExtra && c33170e9579904ff541bae159cde8c109)
+		if (!hasExtra && opponentExtraShown)
 			HideOpponentExtra ();
 	}
 
@@ -934,7 +921,7 @@ public partial class HUD : MonoBehaviour {
 	/// </summary>
 	void SM_TryPlayAutoTaunt () {
 		if (GameController.IsOnlineGame () && GameController.onlineGameMode == OnlineGameMode.Blitz && !GameController.IsMyTurn ()) {
-			c758b236572d4e5030f23a957a0bc07f0 = true;
+			tauntsRunning = true;
 			ReadyForTaunt ();
 		}
 	}
@@ -957,13 +944,13 @@ public partial class HUD : MonoBehaviour {
 	/// Stops the warning sound of the last seconds.
 	/// </summary>
 	void StopGameCountdown () {
-		if (c87a085bd5d14fa670a4e0b390dcc16cb != null)
-			Destroy (c87a085bd5d14fa670a4e0b390dcc16cb);
-		c87a085bd5d14fa670a4e0b390dcc16cb = null;
+		if (timerLoopSound != null)
+			Destroy (timerLoopSound);
+		timerLoopSound = null;
 	}
 
 	void UpdateBlitzTimerColor () {
-		labelBlitzTimer.color = GameController.Instance.TurnTimer <= cef614b593f60c213c258f3383df9be18 ? Color.red : Color.white;
+		labelBlitzTimer.color = GameController.Instance.TurnTimer <= timerWarningSeconds ? Color.red : Color.white;
 	}
 
 	void FreezRealTimeReplay () {
