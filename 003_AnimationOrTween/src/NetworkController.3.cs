@@ -17,12 +17,12 @@ public partial class NetworkController : MonoBehaviour
         {
             case 200: // Game is ready
                 currentGame = response;
-                c19cf21b5cefa30155c5f2529382037ec = c4b2e5b2e5a0916829b3997124781b61e;
+                _gameCurrent = _PendingGameReference;
                 // The entered game is marked as last moved by the local user, and it is dropped
                 // from unseenGames once entered.
-                c19cf21b5cefa30155c5f2529382037ec.opponent_last_moved_by = PlayerPrefsExt.GetString("user_id");
+                _gameCurrent.opponent_last_moved_by = PlayerPrefsExt.GetString("user_id");
 
-                unseenGames.Remove(c19cf21b5cefa30155c5f2529382037ec);
+                unseenGames.Remove(_gameCurrent);
                 UnblockUI(response.request);
                 Messenger.Broadcast("OnEnterGame");
                 IsEnteringGame = false;
@@ -77,7 +77,7 @@ public partial class NetworkController : MonoBehaviour
 
     public bool IsTargetCurrent(GameReference targetRef)
     {
-        return c19cf21b5cefa30155c5f2529382037ec.challengeId1 == targetRef.challengeId1 && c19cf21b5cefa30155c5f2529382037ec.serverId == targetRef.serverId;
+        return _gameCurrent.challengeId1 == targetRef.challengeId1 && _gameCurrent.serverId == targetRef.serverId;
     }
 
     #region CLEANUP
@@ -86,7 +86,7 @@ public partial class NetworkController : MonoBehaviour
     {
         var req = this.gameObject.AddComponent<Request>();
 
-        c16c146d41794b45014dd2f35d30299e2 = req;
+        _requestGame = req;
         req.Clear();
         req.SetField("userId", PlayerPrefsExt.GetString("user_id"));
         req.SetField("gameId", targetRef.challengeId1);
@@ -132,7 +132,7 @@ public partial class NetworkController : MonoBehaviour
         Request req = this.gameObject.AddComponent<Request>();
         BlockUI(req, "const_Searching");
 
-        c16c146d41794b45014dd2f35d30299e2 = req;
+        _requestGame = req;
         req.Clear();
         req.SetField("username", username);
 
@@ -211,7 +211,7 @@ public partial class NetworkController : MonoBehaviour
         if (shouldBlock)
             BlockUI(req, "const_SettingUpTheGame");
 
-        c16c146d41794b45014dd2f35d30299e2 = req;
+        _requestGame = req;
         req.Clear();
 
         req.SetField("gameId", matchRef.challengeId1);
@@ -271,7 +271,7 @@ public partial class NetworkController : MonoBehaviour
                 matchReference.overlay_asset = response.overlay_asset;
 
                 // The pending request field is cleared only on a successful setup.
-                c16c146d41794b45014dd2f35d30299e2 = null;
+                _requestGame = null;
 
                 UnblockUI(response.request);
                 Messenger.Broadcast("OnSetup", matchReference);
@@ -303,7 +303,7 @@ public partial class NetworkController : MonoBehaviour
         Request req = this.gameObject.AddComponent<Request>();
         BlockUI(req, "const_CancellingTheGame");
 
-        ced4804c3c85759bfbc090bf59d468335 = req;
+        _requestCancelGame = req;
         req.Clear();
 
         req.SetField("gameId", targetRef.challengeId1);
@@ -331,7 +331,7 @@ public partial class NetworkController : MonoBehaviour
         Request req = this.gameObject.AddComponent<Request>();
         BlockUI(req, "const_CancellingTheGame");
 
-        ced4804c3c85759bfbc090bf59d468335 = req;
+        _requestCancelGame = req;
         req.Clear();
 
         req.SetField("gameId", targetRef.challengeId1);
@@ -465,7 +465,7 @@ public partial class NetworkController : MonoBehaviour
         else
             BlockUI(req, "const_SubmittingTurn");
 
-        c16c146d41794b45014dd2f35d30299e2 = req;
+        _requestGame = req;
         req.Clear();
         req.SetField("userId", PlayerPrefsExt.GetString("user_id"));
         req.SetField("gameId", currentID);
@@ -476,7 +476,7 @@ public partial class NetworkController : MonoBehaviour
         // Turns go to a separate endpoint field rather than BASE_URL, and failures go to
         // serverAghFail instead of cleanupFail.
         req.Post<GameResponse>(
-            c08c41c592fec5c29168b96320da0ad64,
+            _BATTLE_COMMIT_PATH,
             SubmitTurnSuccess,
             OnSubmitTurn
         );
@@ -491,15 +491,15 @@ public partial class NetworkController : MonoBehaviour
                 UnblockUI(response.request);
                 // Remember where the submitted game sat in readyGames before removing it, so the
                 // next ready game can be picked from the same spot.
-                c5cf8fb6cc1daa71c615dce1356679ecb = readyGames.IndexOf(c19cf21b5cefa30155c5f2529382037ec);
-                readyGames.Remove(c19cf21b5cefa30155c5f2529382037ec);
+                _readyGamesCount = readyGames.IndexOf(_gameCurrent);
+                readyGames.Remove(_gameCurrent);
                 // With no ready games left the index becomes -1. Otherwise, if the removed game
                 // was the last entry, the index equals the new count and wraps to 0. Example: 3
                 // games, submit index 2, count becomes 2, index wraps to 0.
                 if (readyGames.Count == 0)
-                    c5cf8fb6cc1daa71c615dce1356679ecb = -1;
-                if (c5cf8fb6cc1daa71c615dce1356679ecb == readyGames.Count)
-                    c5cf8fb6cc1daa71c615dce1356679ecb = 0;
+                    _readyGamesCount = -1;
+                if (_readyGamesCount == readyGames.Count)
+                    _readyGamesCount = 0;
                 currentGame.ct = response.ct;
                 currentGame.effects = response.effects;
                 currentGame.i = response.i;
@@ -550,24 +550,24 @@ public partial class NetworkController : MonoBehaviour
     {
         if (string.IsNullOrEmpty(blockingTag))
         {
-            if (!ca5fac58b09e7b9ae24983b8787c6caa0)
+            if (!_IsAuthenticated)
                 return false;
 
             //We found an ongoing request for the friends list, don't do anything
-            if (c2a012e1b29dcaf6f2fc0827da1b6506e)
+            if (_requestFriendsList)
                 return false;
         }
 
         //We found an ongoing request for the friends list, don't do anything
-        if (c2a012e1b29dcaf6f2fc0827da1b6506e)
+        if (_requestFriendsList)
             return false;
 
         Request req = this.gameObject.AddComponent<Request>();
         BlockUI(req, blockingTag);
 
-        c2a012e1b29dcaf6f2fc0827da1b6506e = req;
+        _requestFriendsList = req;
         req.Clear();
-        req.SetField("updatedAt", cbb21193b54bcf86d7de895c2811d61dd);
+        req.SetField("updatedAt", _friendsUpdated);
 
         req.Post<PreferencesResponse>(
             BASE_URL + METHOD_FRIENDS,

@@ -10,13 +10,13 @@ public partial class NetworkController : MonoBehaviour
     /// </summary>
     public bool OnSearchFriend(string username)
     {
-        if (c1deb7f91a34425d748d2bd0adffdf84d) return false;
+        if (_requestFriendSearch) return false;
 
         Request request = gameObject.AddComponent<Request>();
 
         BlockUI(request, "const_Searching");
 
-        c1deb7f91a34425d748d2bd0adffdf84d = request;
+        _requestFriendSearch = request;
 
         request.Clear();
         request.SetField("username", username);
@@ -51,13 +51,13 @@ public partial class NetworkController : MonoBehaviour
 
     public bool OnSearchPlayersSteam(string username)
     {
-        if (c1deb7f91a34425d748d2bd0adffdf84d) return false;
+        if (_requestFriendSearch) return false;
 
         Request request = gameObject.AddComponent<Request>();
 
         BlockUI(request, "const_Searching");
 
-        c1deb7f91a34425d748d2bd0adffdf84d = request;
+        _requestFriendSearch = request;
 
         request.Clear();
         request.SetField("username", username);
@@ -108,7 +108,7 @@ public partial class NetworkController : MonoBehaviour
                 case 200:
                     // Frees the search slot so a new search can start, then refreshes the list
                     // silently.
-                    c1deb7f91a34425d748d2bd0adffdf84d = null;
+                    _requestFriendSearch = null;
                     NetworkController.Instance.UpdateFriendsList(string.Empty);
 
                     break;
@@ -131,29 +131,29 @@ public partial class NetworkController : MonoBehaviour
 
     /// <summary>
     /// Refreshes the friends list with a delta token. An empty loadingText marks a silent
-    /// background refresh: it runs only when ca5fac58b09e7b9ae24983b8787c6caa0 is set and never
+    /// background refresh: it runs only when _IsAuthenticated is set and never
     /// shows a message. In all cases only one list request may be in flight.
     /// </summary>
     public bool UpdateFriendsList(string loadingText, int userId)
     {
         if (string.IsNullOrEmpty(loadingText))
         {
-            if (!ca5fac58b09e7b9ae24983b8787c6caa0) return false;
+            if (!_IsAuthenticated) return false;
 
-            if (c2a012e1b29dcaf6f2fc0827da1b6506e) return false;
+            if (_requestFriendsList) return false;
         }
 
-        if (c2a012e1b29dcaf6f2fc0827da1b6506e) return false;
+        if (_requestFriendsList) return false;
 
         Request request = gameObject.AddComponent<Request>();
 
         BlockUI(request, loadingText);
 
-        c2a012e1b29dcaf6f2fc0827da1b6506e = request;
+        _requestFriendsList = request;
 
         request.Clear();
 
-        request.SetField("updatedAt", cbb21193b54bcf86d7de895c2811d61dd);
+        request.SetField("updatedAt", _friendsUpdated);
 
         // 0 means no specific user, so the argument is omitted.
         if (userId != 0) request.SetField("userId", userId);
@@ -186,7 +186,7 @@ public partial class NetworkController : MonoBehaviour
             {
                 case 200:
 
-                    c1deb7f91a34425d748d2bd0adffdf84d = null;
+                    _requestFriendSearch = null;
                     NetworkController.Instance.UpdateFriendsList(string.Empty);
                     if (onSuccess != null) onSuccess();
 
@@ -226,7 +226,7 @@ public partial class NetworkController : MonoBehaviour
             {
                 case 200:
 
-                    c1deb7f91a34425d748d2bd0adffdf84d = null;
+                    _requestFriendSearch = null;
                     NetworkController.Instance.UpdateFriendsList(string.Empty);
                     if (onSuccess != null) onSuccess();
 
@@ -306,7 +306,7 @@ public partial class NetworkController : MonoBehaviour
             // A 200 replaces both lists outright. An entry can land in both when accept is 1 and
             // requested is 2.
             case 200:
-                cbb21193b54bcf86d7de895c2811d61dd = r.Zeni;
+                _friendsUpdated = r.Zeni;
                 currentFriends.Clear();
                 currentFriendsRequsted.Clear();
                 foreach (var z in r.list)
@@ -352,7 +352,7 @@ public partial class NetworkController : MonoBehaviour
         switch (r.Code)
         {
             case 200:
-                cbb21193b54bcf86d7de895c2811d61dd = r.Zeni;
+                _friendsUpdated = r.Zeni;
                 currentFriends.Clear();
                 foreach (var z in r.list)
                 {
@@ -392,7 +392,7 @@ public partial class NetworkController : MonoBehaviour
 
     /// <summary>
     /// Picks the next game to show. Unseen games come first. Then, outside the picked-heroes tab,
-    /// the ready game at index c5cf8fb6cc1daa71c615dce1356679ecb is used, or -1 means none. That
+    /// the ready game at index _readyGamesCount is used, or -1 means none. That
     /// index is not range-checked here.
     /// </summary>
     public GameReference GetPriorityGames()
@@ -404,7 +404,7 @@ public partial class NetworkController : MonoBehaviour
             return unseenGames[0];
         }
 
-        if (c5cf8fb6cc1daa71c615dce1356679ecb > -1
+        if (_readyGamesCount > -1
             && readyGames != null && readyGames.Count > 0)
         {
 
@@ -423,7 +423,7 @@ public partial class NetworkController : MonoBehaviour
                 }
             }
 
-            return readyGames[c5cf8fb6cc1daa71c615dce1356679ecb];
+            return readyGames[_readyGamesCount];
         }
 
         return null;
@@ -442,7 +442,7 @@ public partial class NetworkController : MonoBehaviour
     public void HideLogo(bool blockUI)
     {
 
-        if (cc1500e18f68970a608ff66c6ce802255 || c16c146d41794b45014dd2f35d30299e2) return;
+        if (_requestPreferences || _requestGame) return;
 
         Request request = gameObject.AddComponent<Request>();
 
@@ -452,7 +452,7 @@ public partial class NetworkController : MonoBehaviour
         }
 
 
-        c16c146d41794b45014dd2f35d30299e2 = request;
+        _requestGame = request;
 
         request.Clear();
         request.SetField("userId", PlayerPrefsExt.GetInt("user_id"));
@@ -460,7 +460,7 @@ public partial class NetworkController : MonoBehaviour
         // currentGame must be non-null here, or this line throws.
         request.SetField("turnNumber", currentGame.ct);
 
-        request.PostSession<GameResponse>(c7fe7b9c4d078f5e4c24754acdec49a10,
+        request.PostSession<GameResponse>(_BATTLE_PATH,
             OnEnterInCurrentGame, (c) =>
             {
                 if (blockUI) OnConnectionReceived(c);
@@ -471,7 +471,7 @@ public partial class NetworkController : MonoBehaviour
     {
         Request request = gameObject.AddComponent<Request>();
 
-        c16c146d41794b45014dd2f35d30299e2 = request;
+        _requestGame = request;
 
         request.Clear();
         request.SetField("userId", PlayerPrefsExt.GetInt("user_id"));
@@ -501,15 +501,15 @@ public partial class NetworkController : MonoBehaviour
     /// </summary>
     public void SyncProfile()
     {
-        if (!ca5fac58b09e7b9ae24983b8787c6caa0) return;
-        if (c8d9c0b77b6367bf6151c407dd01748da)
+        if (!_IsAuthenticated) return;
+        if (_requestPreferencesIndex)
         {
-            c8d9c0b77b6367bf6151c407dd01748da.Close();
+            _requestPreferencesIndex.Close();
         }
 
         Request request = gameObject.AddComponent<Request>();
 
-        cc1500e18f68970a608ff66c6ce802255 = request;
+        _requestPreferences = request;
 
         request.Clear();
         request.SetField("colorHost", PlayerPrefsExt.GetInt("color_host"));
@@ -604,30 +604,30 @@ public partial class NetworkController : MonoBehaviour
     /// </summary>
     public bool SendPreferences()
     {
-        if (!ca5fac58b09e7b9ae24983b8787c6caa0)
+        if (!_IsAuthenticated)
         {
             return false;
         }
 
-        if (cc1500e18f68970a608ff66c6ce802255)
+        if (_requestPreferences)
         {
             return false;
         }
 
-        if (c8d9c0b77b6367bf6151c407dd01748da)
+        if (_requestPreferencesIndex)
         {
-            c8d9c0b77b6367bf6151c407dd01748da.Close();
+            _requestPreferencesIndex.Close();
         }
 
         Request request = gameObject.AddComponent<Request>();
 
-        cc1500e18f68970a608ff66c6ce802255 = request;
+        _requestPreferences = request;
 
         request.Clear();
 
-        if (c24df368112b9a37f71d28e3f13d03c43 > 0)
+        if (_LastPreferencesVersion > 0)
         {
-            request.SetField("updatedAt", c24df368112b9a37f71d28e3f13d03c43);
+            request.SetField("updatedAt", _LastPreferencesVersion);
         }
 
         request.PostSession<PreferencesResponse>(BASE_URL + METHOD_PREFERENCES, OnPreferences, OnConnectionReceived);
@@ -757,17 +757,17 @@ public partial class NetworkController : MonoBehaviour
 
                 // Stored as the "updatedAt" argument of the next SendPreferences. While it is 0 or
                 // less the argument is left out.
-                c24df368112b9a37f71d28e3f13d03c43 = response.Zeni;
+                _LastPreferencesVersion = response.Zeni;
 
                 Messenger.Broadcast("OnBalance", response.BoostersCount, true);
                 Messenger.Broadcast("OnPreferences");
                 // A sync queued earlier runs only after fresh preferences are applied, so the
                 // local values it sends already include the server merge. The flag is cleared so
                 // it runs once.
-                if (cae7cfee631a0a1f5430dc03df4fc667d)
+                if (_syncProfileAfterPreferences)
                 {
                     SyncProfile();
-                    cae7cfee631a0a1f5430dc03df4fc667d = false;
+                    _syncProfileAfterPreferences = false;
                 }
 
                 break;

@@ -45,12 +45,12 @@ public partial class NetworkController : MonoBehaviour
 		yield return null;
 
 		// First call after 30 seconds, then every 30 seconds for as long as the component lives.
-		ce73f94744427d5c896984c8d4ade0bed.InvokeRepeating("IM_Preferences"
+		instance.InvokeRepeating("IM_Preferences"
 		                ,30f
 		                ,30f
 		                );
 		
-		if( IsWSAvailable ) ce73f94744427d5c896984c8d4ade0bed.InitSocketPing();
+		if( IsWSAvailable ) instance.InitSocketPing();
 	}
 
 	IEnumerator CheckPreferences()
@@ -182,13 +182,13 @@ public partial class NetworkController : MonoBehaviour
 	public bool CraftCard(ArrayList crafts)
 	{
 		// While this field holds a request, a second craft is refused and the caller gets false.
-		if( c000b04a06b120a933e2d190552070f80 ) return false;
+		if( _requestCraft ) return false;
 		
 		Request _webRequest = gameObject.AddComponent<Request>();
 		BlockUI(_webRequest, "const_Crafting");
 		// The request is stored before posting, so calls made before the reply arrives hit the
 		// guard above.
-		c000b04a06b120a933e2d190552070f80 = _webRequest;
+		_requestCraft = _webRequest;
 		_webRequest.ShowLoading();
 		
 		// The craft list is sent as one JSON string field, not as separate form fields.
@@ -238,11 +238,11 @@ public partial class NetworkController : MonoBehaviour
 	public bool GetBlitz()
 	{
 		// Same pending-request guard as CraftCard; false means no request was sent.
-		if( caedc016e4029f5d50806440accefbbed ) return false;
+		if( _requestBlitz ) return false;
 		
 		Request _webRequest = gameObject.AddComponent<Request>();
 		BlockUI(_webRequest, "const_Loading");
-		caedc016e4029f5d50806440accefbbed = _webRequest;
+		_requestBlitz = _webRequest;
 		_webRequest.ShowLoading();
 		
 		_webRequest.PostRequest<BlitzIndexResponse>(BASE_URL + METHOD_BLITZ, OnGetBlitz, OnConnectionReceived);
@@ -282,7 +282,7 @@ public partial class NetworkController : MonoBehaviour
 		_webRequest.SetField("userId", PlayerPrefsExt.GetInt("user_id"));
 		_webRequest.SetField("gameId", gameId);
 		
-		_webRequest.PostRequest<CommonResponse>(ce80289af7e9282488d370a436c699e2a + "blitz/reject", OnRejectBlitz, OnConnectionReceived);
+		_webRequest.PostRequest<CommonResponse>(BASE_URL + "blitz/reject", OnRejectBlitz, OnConnectionReceived);
 	}
 
 	void OnRejectBlitz(CommonResponse response)
@@ -317,7 +317,7 @@ public partial class NetworkController : MonoBehaviour
 	/// </summary>
 	public static void ReportException(string message, string stackTrace, string type)
 	{
-		if( ce73f94744427d5c896984c8d4ade0bed == null ) return;
+		if( instance == null ) return;
 
 		// The report is a set of labelled sections, each followed by a blank line; empty arguments
 		// drop their section.
@@ -343,8 +343,8 @@ public partial class NetworkController : MonoBehaviour
 		// menu.
 		if( SceneLoader.IsGameLoaded() )
 		{
-			builder.AppendLine("-ID:" + ce73f94744427d5c896984c8d4ade0bed.Current.challengeId1);
-			builder.AppendLine("-Turn:" + ce73f94744427d5c896984c8d4ade0bed.Current.challengeId2);
+			builder.AppendLine("-ID:" + instance.Current.challengeId1);
+			builder.AppendLine("-Turn:" + instance.Current.challengeId2);
 			builder.AppendLine("-Mode:" + GameController.gameMode.ToString());
 			builder.AppendLine("-Online Mode:" + GameController.onlineGameMode.ToString());
 		}
@@ -353,7 +353,7 @@ public partial class NetworkController : MonoBehaviour
 			builder.AppendLine("-Tab:" + GlobalController.Instance.GetCurrentTabName());
 		}
 		
-		var request = ce73f94744427d5c896984c8d4ade0bed.gameObject.AddComponent<Request>();
+		var request = instance.gameObject.AddComponent<Request>();
 		// Failures are not logged, and both callbacks are null, so the result of the report is
 		// never seen.
 		request.logFailure = false;
@@ -371,12 +371,12 @@ public partial class NetworkController : MonoBehaviour
 	
 	public bool PostKongregateLogin(string id, string token, string data)
 	{
-		if( c8d9c0b77b6367bf6151c407dd01748da )
-			c8d9c0b77b6367bf6151c407dd01748da.Close();
+		if( _requestPreferencesIndex )
+			_requestPreferencesIndex.Close();
 		
 		Request _webRequest = gameObject.AddComponent<Request>();
 		BlockUI(_webRequest, "const_SigningIn");
-		cc1500e18f68970a608ff66c6ce802255 = _webRequest;
+		_requestPreferences = _webRequest;
 		_webRequest.ShowLoading();
 		
 		_webRequest.SetField("kongregate_id", id);
@@ -500,7 +500,7 @@ public partial class NetworkController : MonoBehaviour
 		if( !IsAppUnblocked )
 		{
 			Messenger.Broadcast("AppUnblocked");
-			cfff8bb454ba8ac64df6359de520e0323 = true;
+			_IsAppUnblocked = true;
 		}
 	}
 
@@ -510,10 +510,10 @@ public partial class NetworkController : MonoBehaviour
 		
 		// The saved values are passed to Login before they are cleared. Reversing this order would
 		// log in with nulls.
-		Login(c2a63942d13255035a849ac6edd063da8, c0fa20c81d28676bc9cc8a6960cfcc732);
+		Login(loginSourceEmail, loginSourcePassword);
 		
-		c2a63942d13255035a849ac6edd063da8 = null;
-		c0fa20c81d28676bc9cc8a6960cfcc732 = null;
+		loginSourceEmail = null;
+		loginSourcePassword = null;
 	}
 
 	void RetryGetBlitz()

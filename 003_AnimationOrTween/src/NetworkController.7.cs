@@ -7,8 +7,8 @@ public partial class NetworkController : MonoBehaviour {
         /// the localized text formatted using a single argument.
         /// </summary>
         internal void OnFriendRequestSent(PreferencesResponse response) {
-            c2c7c2d8fd1920d3d3d30182deecf1ae1.c542b9357108ea8f6a2f202e34a56aa83(response);
-            PopupStack.Instance.c7d63b84a0d4a66b224679fc594a7e194(string.Format(Localization.cb3fcfe2e9f80276dd525def8da485870("lbl_FriendRequestSent"), (object)cdcd906b5062ac5898e6646450781fa72.c059fc586a93445623241be9997284236));
+            controller.OnUpdateFriendsList(response);
+            PopupStack.Instance.OnShowMessage(string.Format(Localization.Localize("lbl_FriendRequestSent"), (object)player.Name));
         }
     }
 
@@ -21,9 +21,9 @@ public partial class NetworkController : MonoBehaviour {
         /// handling the response, so the next refresh is not skipped as recent.
         /// </summary>
         internal void OnFriendsUpdated(PreferencesResponse response) {
-            PlayerPrefsExt.c6552cce332074f5408833e96559b6163("lastupdate_leaderboards_Friends");
-            PlayerPrefsExt.c66a6fc997e422240fecc4dfc48c39355();
-            controller.c542b9357108ea8f6a2f202e34a56aa83(response);
+            PlayerPrefsExt.DeleteKey("lastupdate_leaderboards_Friends");
+            PlayerPrefsExt.Save();
+            controller.OnUpdateFriendsList(response);
             // The callback is optional; a null callback just ends the handler.
             if (callback != null) {
                 callback();
@@ -36,7 +36,7 @@ public partial class NetworkController : MonoBehaviour {
         internal NetworkController controller;
         public PreferencesClosure() { }
         internal void OnPreferencesReceived(PreferencesResponse response) {
-            controller.c542b9357108ea8f6a2f202e34a56aa83(response);
+            controller.OnUpdateFriendsList(response);
             if (callback != null) {
                 callback();
             }
@@ -53,7 +53,7 @@ public partial class NetworkController : MonoBehaviour {
         /// </summary>
         internal void OnCurrentGameCheckFailed(Request request) {
             controller.UnblockUI(request);
-            Messenger.cb2574bcef01566cfcae0e4ae2c2f332b<bool>("CurrentGameCheckFailed", checkResult);
+            Messenger.Broadcast<bool>("CurrentGameCheckFailed", checkResult);
         }
     }
 
@@ -65,7 +65,7 @@ public partial class NetworkController : MonoBehaviour {
         /// The request is passed on first and the finish callback runs afterwards.
         /// </summary>
         internal void OnRequestFinished(Request request) {
-            controller.c8fc2785abeb3ec38ab7fcb246988efcd(request);
+            controller.OnConnectionReceived(request);
             if (onFinished != null) {
                 onFinished();
             }
@@ -81,13 +81,13 @@ public partial class NetworkController : MonoBehaviour {
         internal NetworkController controller;
         public ScoreboardClosure() { }
         internal void OnFirstScoreboardResponse(ScoreboardResponse response) {
-            controller.cdc03d75de8d159d207b57361e7b9bea5(response, scoreboardType);
+            controller.ScoreboardResponse(response, scoreboardType);
         }
         internal void OnSecondScoreboardResponse(ScoreboardResponse response) {
-            controller.cdc03d75de8d159d207b57361e7b9bea5(response, scoreboardType);
+            controller.ScoreboardResponse(response, scoreboardType);
         }
         internal void OnThirdScoreboardResponse(ScoreboardResponse response) {
-            controller.cdc03d75de8d159d207b57361e7b9bea5(response, scoreboardType);
+            controller.ScoreboardResponse(response, scoreboardType);
         }
     }
 
@@ -103,13 +103,13 @@ public partial class NetworkController : MonoBehaviour {
             if (onFinished != null) {
                 onFinished();
             }
-            controller.c8fc2785abeb3ec38ab7fcb246988efcd(request);
+            controller.OnConnectionReceived(request);
         }
         internal void OnRequestFailed(Request request) {
             if (onFinished != null) {
                 onFinished();
             }
-            controller.c8fc2785abeb3ec38ab7fcb246988efcd(request);
+            controller.OnConnectionReceived(request);
         }
     }
 
@@ -131,8 +131,8 @@ public partial class NetworkController : MonoBehaviour {
         /// </summary>
         internal void OnRewardsLoaded(ChallengesRewardsResponse response) {
             callbackHolder.callback(response);
-            UnityEngine.Object.DestroyImmediate(NetworkController.ce73f94744427d5c896984c8d4ade0bed.gameObject);
-            NetworkController.ce73f94744427d5c896984c8d4ade0bed = null;
+            UnityEngine.Object.DestroyImmediate(NetworkController.instance.gameObject);
+            NetworkController.instance = null;
             UnityEngine.Object.DestroyImmediate(request.gameObject);
         }
         /// <summary>
@@ -140,9 +140,9 @@ public partial class NetworkController : MonoBehaviour {
         /// always null afterwards.
         /// </summary>
         internal void OnRewardsFailed() {
-            DebugUtils.cd7cce5a5505df5b31e5a6fcf4c814101("Rewards isn't loaded!");
-            UnityEngine.Object.DestroyImmediate(NetworkController.ce73f94744427d5c896984c8d4ade0bed.gameObject);
-            NetworkController.ce73f94744427d5c896984c8d4ade0bed = null;
+            DebugUtils.LogWarning("Rewards isn't loaded!");
+            UnityEngine.Object.DestroyImmediate(NetworkController.instance.gameObject);
+            NetworkController.instance = null;
             UnityEngine.Object.DestroyImmediate(request.gameObject);
         }
     }

@@ -748,15 +748,6 @@ public partial class NetworkController : MonoBehaviour
 	// the current-game poll and the blitz reject.
 	private string _baseUrl { get { return BASE_URL; } }
 	private string EventsURL { get { return BASE_URL; } }
-	private string c08c41c592fec5c29168b96320da0ad64 { get { return _BATTLE_COMMIT_PATH; } }
-	private string c7fe7b9c4d078f5e4c24754acdec49a10 { get { return _BATTLE_PATH; } }
-	private string ce80289af7e9282488d370a436c699e2a { get { return BASE_URL; } }
-
-	private static NetworkController ce73f94744427d5c896984c8d4ade0bed
-	{
-		get { return instance; }
-		set { instance = value; }
-	}
 
 	// Requests in flight, one slot per kind: a filled slot keeps a second one of that kind from starting.
 	private Request _requestAuth;
@@ -766,75 +757,27 @@ public partial class NetworkController : MonoBehaviour
 	private Request FacebookRequest;
 	private Request ranksRequest;
 	private Request movesRequest;
-	private Request c16c146d41794b45014dd2f35d30299e2;
-	private Request c1deb7f91a34425d748d2bd0adffdf84d;
-	private Request c2a012e1b29dcaf6f2fc0827da1b6506e;
-	private Request cc1500e18f68970a608ff66c6ce802255;
-	private Request c8d9c0b77b6367bf6151c407dd01748da;
-	private Request ced4804c3c85759bfbc090bf59d468335;
-	private Request caedc016e4029f5d50806440accefbbed;
-	private Request c000b04a06b120a933e2d190552070f80;
+	private Request _requestGame;
+	private Request _requestFriendSearch;
+	private Request _requestFriendsList;
+	private Request _requestPreferences;
+	private Request _requestPreferencesIndex;
+	private Request _requestCancelGame;
+	private Request _requestBlitz;
+	private Request _requestCraft;
 
-	// The game entered last (Current) and the one being entered.
+	// The game entered last (Current).
 	private GameReference _gameCurrent = new GameReference();
-	private GameReference c19cf21b5cefa30155c5f2529382037ec
-	{
-		get { return _gameCurrent; }
-		set { _gameCurrent = value; }
-	}
-	private GameReference c4b2e5b2e5a0916829b3997124781b61e
-	{
-		get { return _PendingGameReference; }
-	}
 
 	// Index in readyGames of the next game to show; -1 when there is none.
 	private int _readyGamesCount = -1;
-	private int c5cf8fb6cc1daa71c615dce1356679ecb
-	{
-		get { return _readyGamesCount; }
-		set { _readyGamesCount = value; }
-	}
 
-	// The updatedAt cursors of the lobby, the friends list and the preferences.
+	// The updatedAt cursors of the lobby and the friends list.
 	private int _lobbyUpdated;
 	private int _friendsUpdated;
-	private int cbb21193b54bcf86d7de895c2811d61dd
-	{
-		get { return _friendsUpdated; }
-		set { _friendsUpdated = value; }
-	}
-	private int c24df368112b9a37f71d28e3f13d03c43
-	{
-		get { return _LastPreferencesVersion; }
-		set { _LastPreferencesVersion = value; }
-	}
-
-	// The preferences and friends requests run only for a signed-in player.
-	private bool ca5fac58b09e7b9ae24983b8787c6caa0
-	{
-		get { return _IsAuthenticated; }
-	}
 
 	// A profile sync waits for the next preferences reply.
-	private bool cae7cfee631a0a1f5430dc03df4fc667d;
-
-	// The credentials of the last form login, for RetryLogin.
-	private string c2a63942d13255035a849ac6edd063da8
-	{
-		get { return loginSourceEmail; }
-		set { loginSourceEmail = value; }
-	}
-	private string c0fa20c81d28676bc9cc8a6960cfcc732
-	{
-		get { return loginSourcePassword; }
-		set { loginSourcePassword = value; }
-	}
-
-	private bool cfff8bb454ba8ac64df6359de520e0323
-	{
-		get { return _IsAppUnblocked; }
-		set { _IsAppUnblocked = value; }
-	}
+	private bool _syncProfileAfterPreferences;
 
 	private float _lastFetchMoment = -1000f;
 	private static bool _isManualLogout;
@@ -865,27 +808,11 @@ public partial class NetworkController : MonoBehaviour
 		GetSocketStatus(delegate(SocketConfigResponse response) { }, delegate(Request request) { });
 	}
 
-	// The closures of NetworkController.7.cs: a friends reply applied, a failed request, a scoreboard reply.
-	void c542b9357108ea8f6a2f202e34a56aa83(PreferencesResponse response)
-	{
-		OnUpdateFriendsList(response);
-	}
-
-	void c8fc2785abeb3ec38ab7fcb246988efcd(Request request)
-	{
-		OnConnectionReceived(request);
-	}
-
-	void cdc03d75de8d159d207b57361e7b9bea5(ScoreboardResponse response, ScoreboardType type)
-	{
-		ScoreboardResponse(response, type);
-	}
-
 	// The friend-request closure: its controller and the player asked.
 	private sealed partial class gm
 	{
-		internal NetworkController c2c7c2d8fd1920d3d3d30182deecf1ae1;
-		internal PreferencesResponse cdcd906b5062ac5898e6646450781fa72;
+		internal NetworkController controller;
+		internal PreferencesResponse player;
 	}
 
 	#region requests and their failures
@@ -926,7 +853,7 @@ public partial class NetworkController : MonoBehaviour
 	void OnProfileUpdating()
 	{
 		IsProfileDirty = true;
-		cae7cfee631a0a1f5430dc03df4fc667d = true;
+		_syncProfileAfterPreferences = true;
 		SendPreferences();
 	}
 
@@ -966,7 +893,7 @@ public partial class NetworkController : MonoBehaviour
 	void GetPreferencesIndex(int userId, string token)
 	{
 		Request request = CreateAuthenticatedRequest();
-		c8d9c0b77b6367bf6151c407dd01748da = request;
+		_requestPreferencesIndex = request;
 		request.SetField("userId", userId);
 		request.SetField("token", token);
 		request.Post<PreferencesResponse>(BASE_URL + METHOD_PREFERENCES, OnPreferences, OnConnectionReceived);
@@ -1002,14 +929,14 @@ public partial class NetworkController : MonoBehaviour
 	// The current-game poll; a failed poll is reported as CurrentGameCheckFailed.
 	public void CheckCurrentGame(bool checkFrozen)
 	{
-		if (cc1500e18f68970a608ff66c6ce802255 || c16c146d41794b45014dd2f35d30299e2) return;
+		if (_requestPreferences || _requestGame) return;
 		Request request = CreateAuthenticatedRequest();
 		BlockUI(request, "const_ConnectingToServer");
-		c16c146d41794b45014dd2f35d30299e2 = request;
+		_requestGame = request;
 		request.SetField("userId", PlayerPrefsExt.GetInt("user_id"));
 		request.SetField("gameId", currentID);
 		request.SetField("turnNumber", currentGame.ct);
-		request.PostSession<GameResponse>(c7fe7b9c4d078f5e4c24754acdec49a10, delegate(GameResponse response) {
+		request.PostSession<GameResponse>(_BATTLE_PATH, delegate(GameResponse response) {
 			UnblockUI(response.request);
 			OnEnterInCurrentGame(response);
 		}, delegate(Request failed) {

@@ -86,17 +86,6 @@ public class PlayerPrefsExt
 	{
 		PlayerPrefs.DeleteKey(key);
 	}
-	
-	/// <summary>Forgets a stored value (the friends leaderboard's last update time, so it is fetched again).</summary>
-	public static void c6552cce332074f5408833e96559b6163(string key)
-	{
-		DeleteKey(key);
-	}
-
-	public static void c66a6fc997e422240fecc4dfc48c39355()
-	{
-		Save();
-	}
 
 	public static void DeleteAll()
 	{

@@ -794,7 +794,6 @@ public class PopupStack : MonoBehaviour {
 	}
 
 	#region Names other screens use for the methods above
-		public void c7d63b84a0d4a66b224679fc594a7e194(string message) { OnShowMessage(message); }
 
 		/// <summary>
 		/// Closes every open popup.

@@ -73,7 +73,6 @@ public class PreferencesResponse : CommonResponse
     public bool blitz;
     public string facebookId;
 
-    public string c059fc586a93445623241be9997284236 { get { return Name; } }
     public PreferencesResponse[] list { get { return Users ?? new PreferencesResponse[0]; } }
 
     public PreferencesResponse() { }

@@ -120,7 +120,6 @@ static public class Messenger
 	static public void Raise<T>(string eventType, T arg1) { Broadcast(eventType, arg1); }
 	static public void EventForTutorial(string eventType) { Broadcast(eventType); }
 	static public void EventForTutorial<T>(string eventType, T arg1) { Broadcast(eventType, arg1); }
-	static public void cb2574bcef01566cfcae0e4ae2c2f332b<T>(string eventType, T arg1) { Broadcast(eventType, arg1); }
 
 	static public void Create(string eventType, Action handler) { Add(eventType, handler); }
 	static public void Create<T>(string eventType, Action<T> handler) { Add(eventType, handler); }

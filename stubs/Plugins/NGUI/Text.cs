@@ -202,8 +202,6 @@ public class Localization
 	public static string C (string key) { return instance.LocalizeForKey(key); }
 	public static string GetString (string key) { return instance.LocalizeForKey(key); }
 	public static string GetByKey (string key) { return instance.LocalizeForKey(key); }
-	// Obfuscated name of the same lookup (text for a key).
-	public static string cb3fcfe2e9f80276dd525def8da485870 (string key) { return instance.LocalizeForKey(key); }
 }
 
 public static class LocalizationExtensions
