@@ -292,7 +292,7 @@ public partial class CharacterAnimation : MonoBehaviour
 	// The animation state played for an animation type: its override if one is set ("NONE_ANIMATION"
 	// plays nothing), else the changeable animation added last, else one of the type's animations
 	// at random, else the type's default animation. Null when the character has no such clip.
-	AnimationState c53e42a1fc23f1e8060611574f74c08da(AnimationType animationType)
+	AnimationState GetAnimationState(AnimationType animationType)
 	{
 		string animationName;
 
@@ -301,8 +301,8 @@ public partial class CharacterAnimation : MonoBehaviour
 			BetterList<string> changeable;
 			string[] names = GetAnimationNames(animationType);
 
-			if (animationChangeableDictionary.TryGetValue(animationType, out changeable) && changeable.cabde635c779be2588861a2a5cfe28983 > 0)
-				animationName = changeable[changeable.cabde635c779be2588861a2a5cfe28983 - 1];
+			if (animationChangeableDictionary.TryGetValue(animationType, out changeable) && changeable.size > 0)
+				animationName = changeable[changeable.size - 1];
 			else if (names != null && names.Length > 0)
 				animationName = names[UnityEngine.Random.Range(0, names.Length)];
 			else
@@ -316,7 +316,7 @@ public partial class CharacterAnimation : MonoBehaviour
 	}
 
 	// Cross fades to the given state at once, as the main animation of layer 0
-	void cd077152ad9f93716de57174374cc414c(AnimationState state)
+	void CrossFadeMainState(AnimationState state)
 	{
 		state.layer = 0;
 		CrossFade(state, 0.1f);
@@ -330,7 +330,7 @@ public partial class CharacterAnimation : MonoBehaviour
 			animationChangeableDictionary[animationType] = new BetterList<string>();
 		}
 
-		animationChangeableDictionary[animationType].c8b6cdd5e57b70d4b713d804388da59b3(animationName);
+		animationChangeableDictionary[animationType].Add(animationName);
 	}
 
 	// Removes an animation name from the changeable animations of the given type
@@ -338,7 +338,7 @@ public partial class CharacterAnimation : MonoBehaviour
 	{
 		if (animationChangeableDictionary.ContainsKey(animationType))
 		{
-			animationChangeableDictionary[animationType].ca6af3bcb799bc56ddcc0e5c6992bba44(animationName);
+			animationChangeableDictionary[animationType].Remove(animationName);
 		}
 	}
 
@@ -351,14 +351,14 @@ public partial class CharacterAnimation : MonoBehaviour
 		}
 		else
 		{
-			DebugUtils.cd7cce5a5505df5b31e5a6fcf4c814101("[" + gameObject.name + "]Trying to override non-existing animation \"" + animationName + "\" for animation type \"" + animationType.ToString() + "\"");
+			DebugUtils.LogWarning("[" + gameObject.name + "]Trying to override non-existing animation \"" + animationName + "\" for animation type \"" + animationType.ToString() + "\"");
 		}
 	}
 
 	// Checks whether an animation exists for the given animation type
 	public bool HasAnimation(AnimationType animationType)
 	{
-		return c53e42a1fc23f1e8060611574f74c08da(animationType) != null;
+		return GetAnimationState(animationType) != null;
 	}
 
 	// Checks whether an animation with the given name exists
@@ -399,7 +399,7 @@ public partial class CharacterAnimation : MonoBehaviour
 		// When replay is skipped, DIE still gets applied by snapping to its last frame so the
 		// character ends in the dead pose. Every other type except the idles is dropped entirely.
 		if (animationType == AnimationType.DIE 
-			&& (GameController.Instance.SkipReplay || GameController.Instance.c68e48af779915e65e8760678fbc8611b())
+			&& (GameController.Instance.SkipReplay || GameController.Instance.IsUndoing())
 			&& !GameController.Instance.IsPerTurnEndActionDoing
 		   )
 		{
@@ -419,10 +419,10 @@ public partial class CharacterAnimation : MonoBehaviour
 		// Jump to the last or a random frame
 		if (frameNumber == FrameNumber.LAST || frameNumber == FrameNumber.RANDOM)
 		{
-			AnimationState animationState = c53e42a1fc23f1e8060611574f74c08da(animationType);
+			AnimationState animationState = GetAnimationState(animationType);
 
 			// Cross fade
-			cd077152ad9f93716de57174374cc414c(animationState);
+			CrossFadeMainState(animationState);
 
 			// Advance frame
 			if (frameNumber == FrameNumber.LAST) // Last frame
@@ -455,7 +455,7 @@ public partial class CharacterAnimation : MonoBehaviour
 			// LOSS and WIN start after a random delay. Any earlier delayed start is stopped first
 			// so two results don't both fire.
 			StartCoroutine(SC_CrossFadeMain(animationType,
-				UnityEngine.Random.Range(GameSettings.c17534de224bca4e91e6316405db6e632.c90441e2ce8c1b5e38cadad0c47b7183c, GameSettings.c17534de224bca4e91e6316405db6e632.c2c16c197d295e67289410c8849825625)));
+				UnityEngine.Random.Range(GameSettings.RESULT_ANIMATION_DELAY.minSeconds, GameSettings.RESULT_ANIMATION_DELAY.maxSeconds)));
 		}
 		else
 		{
@@ -540,7 +540,7 @@ public partial class CharacterAnimation : MonoBehaviour
 		if (character.IsLoading)
 			return;
 
-		if (GameController.Instance.c68e48af779915e65e8760678fbc8611b())
+		if (GameController.Instance.IsUndoing())
 			return;
 
 		if (GameController.Instance.SkipReplay)
@@ -627,7 +627,7 @@ public partial class CharacterAnimation : MonoBehaviour
 			return _animation.IsPlaying(state.name);
 		}
 
-		return activeAnimations.ce183530b32fbc877633b613a6595fff8(state);
+		return activeAnimations.Contains(state);
 	}
 
 	// Plays the animation of the given type
@@ -639,7 +639,7 @@ public partial class CharacterAnimation : MonoBehaviour
 	// Plays the animation of the given type, queued or cross faded
 	protected void ChangeAnimation(AnimationType animationType, bool queued)
 	{
-		AnimationState animationState = c53e42a1fc23f1e8060611574f74c08da(animationType);
+		AnimationState animationState = GetAnimationState(animationType);
 
 		ChangeAnimation(animationState, animationType, queued);
 	}
@@ -649,7 +649,7 @@ public partial class CharacterAnimation : MonoBehaviour
 	{
 		if (state == null)
 		{
-			DebugUtils.cd7cce5a5505df5b31e5a6fcf4c814101("[" + gameObject.name + "]Trying to play non-existing animation: " + animationType.ToString());
+			DebugUtils.LogWarning("[" + gameObject.name + "]Trying to play non-existing animation: " + animationType.ToString());
 			return;
 		}
 
@@ -720,7 +720,7 @@ public partial class CharacterAnimation : MonoBehaviour
 		{
 			int layer = state.layer;
 
-			for (int i = 0, imax = activeAnimations.cabde635c779be2588861a2a5cfe28983; i < imax; i++)
+			for (int i = 0, imax = activeAnimations.size; i < imax; i++)
 			{
 				// Cross-fading to a state that is already active on its layer does nothing, which
 				// keeps its time and weight.
@@ -737,24 +737,24 @@ public partial class CharacterAnimation : MonoBehaviour
 			// avoids restarting it from zero.
 			foreach (var current in fadingAnimations)
 			{
-				for (int j = 0; j < current.Value.cabde635c779be2588861a2a5cfe28983; j++)
+				for (int j = 0; j < current.Value.size; j++)
 				{
 					if (state.name == current.Value[j].name)
 					{
-						current.Value.c6362e53674e2dcf59b49bf46204dd20f(j);
+						current.Value.RemoveAt(j);
 
-						for (int k = 0; k < activeAnimations.cabde635c779be2588861a2a5cfe28983; k++)
+						for (int k = 0; k < activeAnimations.size; k++)
 						{
 							if (activeAnimations[k].layer == layer)
 							{
-								current.Value.c8b6cdd5e57b70d4b713d804388da59b3(activeAnimations[k]);
+								current.Value.Add(activeAnimations[k]);
 								
-								activeAnimations.c6362e53674e2dcf59b49bf46204dd20f(k);
+								activeAnimations.RemoveAt(k);
 								k--;
 							}
 						}
 
-						activeAnimations.c8b6cdd5e57b70d4b713d804388da59b3(state);
+						activeAnimations.Add(state);
 						return;
 					}
 				}
@@ -762,7 +762,7 @@ public partial class CharacterAnimation : MonoBehaviour
 
 			// Only the first active state on the layer is moved to fading. This relies on at most
 			// one active state per layer.
-			for (int l = 0, lmax = activeAnimations.cabde635c779be2588861a2a5cfe28983; l < lmax; l++)
+			for (int l = 0, lmax = activeAnimations.size; l < lmax; l++)
 			{
 				if (activeAnimations[l].layer == layer)
 				{
@@ -771,9 +771,9 @@ public partial class CharacterAnimation : MonoBehaviour
 						fadingAnimations[layer] = new BetterList<AnimationState>();
 					}
 
-					fadingAnimations[layer].c8b6cdd5e57b70d4b713d804388da59b3(activeAnimations[l]);
+					fadingAnimations[layer].Add(activeAnimations[l]);
 					
-					activeAnimations.c6362e53674e2dcf59b49bf46204dd20f(l);
+					activeAnimations.RemoveAt(l);
 					
 					break;
 				}
@@ -793,7 +793,7 @@ public partial class CharacterAnimation : MonoBehaviour
 
 			state.enabled = true;
 
-			activeAnimations.c8b6cdd5e57b70d4b713d804388da59b3(state);
+			activeAnimations.Add(state);
 		}
 	}
 
@@ -817,8 +817,8 @@ public partial class CharacterAnimation : MonoBehaviour
 
 			queuedAnimations[layer].Enqueue(new QueuedAnimation()
 			{
-				cd27fc937bfe4771a69ae4c5330045732 = state,
-				cf7397e672954b5498c3a86a520695971 = fadeDuration
+				animationState = state,
+				time = fadeDuration
 			});
 		}
 	}
@@ -828,11 +828,11 @@ public partial class CharacterAnimation : MonoBehaviour
 	{
 		int layer = state.layer;
 
-		for (int i = 0, imax = activeAnimations.cabde635c779be2588861a2a5cfe28983; i < imax; i++)
+		for (int i = 0, imax = activeAnimations.size; i < imax; i++)
 		{
 			if (activeAnimations[i].layer == layer && activeAnimations[i] == state)
 			{
-				activeAnimations.c6362e53674e2dcf59b49bf46204dd20f(i);
+				activeAnimations.RemoveAt(i);
 				
 				if (!fadingAnimations.ContainsKey(layer))
 				{
@@ -841,7 +841,7 @@ public partial class CharacterAnimation : MonoBehaviour
 
 				layerFadeDurations[layer] = fadeDuration;
 
-				fadingAnimations[layer].c8b6cdd5e57b70d4b713d804388da59b3(state);
+				fadingAnimations[layer].Add(state);
 				
 				break;
 			}
@@ -851,7 +851,7 @@ public partial class CharacterAnimation : MonoBehaviour
 	// Occurs after and Update function has been called
 	private void LateUpdate()
 	{
-		if (GameController.ca120d6f878a62cec7f0508c1ef34a0db())
+		if (GameController.IsGamePause())
 			return;
 
 		if (!weaponTrailsEnabled)
@@ -899,7 +899,7 @@ public partial class CharacterAnimation : MonoBehaviour
 
 		int num = 0; // layer
 
-		for (int i = 0, imax = activeAnimations.cabde635c779be2588861a2a5cfe28983; i < imax; i++)
+		for (int i = 0, imax = activeAnimations.size; i < imax; i++)
 		{
 			animationState = activeAnimations[i];
 			num = animationState.layer;
@@ -914,9 +914,9 @@ public partial class CharacterAnimation : MonoBehaviour
 				{
 					QueuedAnimation queuedAnimation = queuedAnimations[num].Dequeue();
 
-					queuedAnimation.cd27fc937bfe4771a69ae4c5330045732.normalizedTime = 0.0f;
+					queuedAnimation.animationState.normalizedTime = 0.0f;
 
-					CrossFade(queuedAnimation.cd27fc937bfe4771a69ae4c5330045732, queuedAnimation.cf7397e672954b5498c3a86a520695971);
+					CrossFade(queuedAnimation.animationState, queuedAnimation.time);
 
 					if (queuedAnimations.ContainsKey(num) && queuedAnimations[num].Count == 0)
 					{
@@ -965,11 +965,11 @@ public partial class CharacterAnimation : MonoBehaviour
 
 				foreach (var current in fadingAnimations)
 				{
-					for (int i = 0; i < current.Value.cabde635c779be2588861a2a5cfe28983; i++)
+					for (int i = 0; i < current.Value.size; i++)
 					{
 						if (UpdateFadingAnimation(current.Value[i], stepTime))
 						{
-							current.Value.c6362e53674e2dcf59b49bf46204dd20f(i);
+							current.Value.RemoveAt(i);
 							i--;
 						}
 					}
@@ -992,17 +992,17 @@ public partial class CharacterAnimation : MonoBehaviour
 
 				_animation.Sample();
 
-				for (int j = 0; j < weaponTrails.cabde635c779be2588861a2a5cfe28983; j++)
+				for (int j = 0; j < weaponTrails.size; j++)
 				{
 					if (weaponTrails[j].time > 0f)
 					{
 						// The timestamp places each sub-step inside the current frame: Time.time
 						// minus the frame span plus the progress so far.
-						weaponTrails[j].c9fd3731c6859327f466e582dafc7093f(Time.time - sampleDeltaTime + accumulatedTime);
+						weaponTrails[j].Iterate(Time.time - sampleDeltaTime + accumulatedTime);
 					}
 					else
 					{
-						weaponTrails[j].c35f82ab4f2a5e5c5ab2e037abbd2b771();
+						weaponTrails[j].ClearTrail();
 					}
 				}
 			}
@@ -1017,11 +1017,11 @@ public partial class CharacterAnimation : MonoBehaviour
 
 			previousEulerAngles = currentEulerAngles;
 
-			for (int k = 0; k < weaponTrails.cabde635c779be2588861a2a5cfe28983; k++)
+			for (int k = 0; k < weaponTrails.size; k++)
 			{
 				if (weaponTrails[k].time > 0f)
 				{
-					weaponTrails[k].c3baaa01b841c2c06630b69a6be9c7e4f(Time.time, sampleDeltaTime);
+					weaponTrails[k].UpdateTrail(Time.time, sampleDeltaTime);
 				}
 			}
 		}
@@ -1029,7 +1029,7 @@ public partial class CharacterAnimation : MonoBehaviour
 
 	bool IsAnyWeaponTrailActive()
 	{
-		for (int i = 0, imax = weaponTrails.cabde635c779be2588861a2a5cfe28983; i < imax; i++)
+		for (int i = 0, imax = weaponTrails.size; i < imax; i++)
 		{
 			if (weaponTrails[i].time > 0f)
 			{
@@ -1042,7 +1042,7 @@ public partial class CharacterAnimation : MonoBehaviour
 
 	WeaponTrail FindWeaponTrail(string trailName)
 	{
-		for (int i = 0; i < weaponTrails.cabde635c779be2588861a2a5cfe28983; i++)
+		for (int i = 0; i < weaponTrails.size; i++)
 		{
 			if (weaponTrails[i].name == trailName)
 			{
@@ -1061,14 +1061,14 @@ public partial class CharacterAnimation : MonoBehaviour
 		{
 			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(trailData.trailPrefab);
 
-			character.ObjectSocketSystem.c0635f710470bdd48392d6f7c6ec0b32e(trailData.socket, gameObject);
+			character.ObjectSocketSystem.attachObject(trailData.socket, gameObject);
 
 			weaponTrail = gameObject.AddComponent<WeaponTrail>();
 
-			weaponTrails.c8b6cdd5e57b70d4b713d804388da59b3(weaponTrail);
+			weaponTrails.Add(weaponTrail);
 		}
 
-		weaponTrail.cbe9e95a2393e86573338ce3f3b204627(trailData);
+		weaponTrail.StartTrail(trailData);
 	}
 
 	public void StopWeaponTrail(WeaponTrailData trailData)
@@ -1077,7 +1077,7 @@ public partial class CharacterAnimation : MonoBehaviour
 
 		if (weaponTrail != null)
 		{
-			weaponTrail.c647776708a883caf2b6c8c59795ea5e8();
+			weaponTrail.FadeOut();
 		}
 	}
 
@@ -1087,7 +1087,7 @@ public partial class CharacterAnimation : MonoBehaviour
 
 		if (weaponTrail != null)
 		{
-			weaponTrail.c1e18a204aa6406db00536549f31acc57();
+			weaponTrail.ResetTrail();
 		}
 	}
 

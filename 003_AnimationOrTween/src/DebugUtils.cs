@@ -70,9 +70,4 @@ public static class DebugUtils
 		Debug.LogError(message + "\n" + Environment.StackTrace);
 	}
 
-	/// <summary>Warns about a missing item (animation, reward data) that the caller skips.</summary>
-	public static void cd7cce5a5505df5b31e5a6fcf4c814101(object message)
-	{
-		Debug.LogWarning(message);
-	}
 }

@@ -189,16 +189,6 @@ public partial class GameController
 
 	#endregion
 
-	// Obfuscated names kept as CharacterAnimation calls them: undoing (animations jump to their
-	// end) and the game paused.
-	public bool c68e48af779915e65e8760678fbc8611b() {
-		return IsUndoing();
-	}
-
-	public static bool ca120d6f878a62cec7f0508c1ef34a0db() {
-		return IsGamePause();
-	}
-
 	#region HUD queries
 
 	/// <summary>

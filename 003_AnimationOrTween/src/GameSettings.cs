@@ -428,10 +428,10 @@ public class GameSettings
 
     /// <summary>Random delay range (seconds) before a win or loss animation starts.</summary>
     public class ResultAnimationDelay {
-        public float c90441e2ce8c1b5e38cadad0c47b7183c = 0.0f;
-        public float c2c16c197d295e67289410c8849825625 = 0.5f;
+        public float minSeconds = 0.0f;
+        public float maxSeconds = 0.5f;
     }
-    public static readonly ResultAnimationDelay c17534de224bca4e91e6316405db6e632 = new ResultAnimationDelay();
+    public static readonly ResultAnimationDelay RESULT_ANIMATION_DELAY = new ResultAnimationDelay();
 
     public const string NOOB_COMPLETE_TAPJOY_ACTION_ID = "noob_complete";
     public const string CHALLENGE_COMPLETE_TAPJOY_ACTION_ID = "challenge_complete";

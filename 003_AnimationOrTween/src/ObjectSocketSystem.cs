@@ -121,14 +121,6 @@ public class ObjectSocketSystem : MonoBehaviour {
 			return transform.rotation;
 		}
 	}
-	
-	/// <summary>
-	/// The name CharacterAnimation attaches a weapon trail by: the same as attachObject.
-	/// </summary>
-	public void c0635f710470bdd48392d6f7c6ec0b32e(string socketName, GameObject go)
-	{
-		attachObject(socketName, go);
-	}
 
 	public void detachObject(GameObject go)
 	{

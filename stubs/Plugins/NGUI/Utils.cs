@@ -5,16 +5,13 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Growable array list. The game's copy was obfuscated: the c… members are its size, Add,
-/// Remove, RemoveAt and Contains under their shipped names.
+/// Growable array list.
 /// </summary>
 public class BetterList<T> : IEnumerable<T>
 {
 	public T[] buffer;
 	public int size = 0;
 
-	// Obfuscated name of size (read as the count in loops over the list).
-	public int cabde635c779be2588861a2a5cfe28983 { get { return size; } }
 	public int Size { get { return size; } }
 	public int Count { get { return size; } }
 
@@ -93,12 +90,6 @@ public class BetterList<T> : IEnumerable<T>
 			buffer[j + 1] = item;
 		}
 	}
-
-	// Obfuscated names: Add, Remove, RemoveAt, Contains.
-	public void c8b6cdd5e57b70d4b713d804388da59b3 (T item) { Add(item); }
-	public bool ca6af3bcb799bc56ddcc0e5c6992bba44 (T item) { return Remove(item); }
-	public void c6362e53674e2dcf59b49bf46204dd20f (int index) { RemoveAt(index); }
-	public bool ce183530b32fbc877633b613a6595fff8 (T item) { return Contains(item); }
 }
 
 /// <summary>

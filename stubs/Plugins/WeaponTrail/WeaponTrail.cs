@@ -1,4 +1,4 @@
-// Replaces the weapon-trail plug-in's WeaponTrail component (members under the obfuscated names its callers use): keeps the trail's samples and lifetime, draws nothing.
+// Replaces the weapon-trail plug-in's WeaponTrail component: keeps the trail's samples and lifetime, draws nothing.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -29,7 +29,7 @@ public class WeaponTrail : MonoBehaviour
 	bool fadingOut;
 
 	/// <summary>Starts (or restarts) the trail with the given WeaponTrailData; the object takes the trail's name.</summary>
-	public void cbe9e95a2393e86573338ce3f3b204627(object trailData)
+	public void StartTrail(object trailData)
 	{
 		gameObject.name = Field<string>(trailData, "name");
 		desiredTime = Field<float>(trailData, "desiredTime");
@@ -44,13 +44,13 @@ public class WeaponTrail : MonoBehaviour
 	}
 
 	/// <summary>Stops the trail: it fades out over fadeOutTime.</summary>
-	public void c647776708a883caf2b6c8c59795ea5e8()
+	public void FadeOut()
 	{
 		fadingOut = true;
 	}
 
 	/// <summary>Ends the trail at once.</summary>
-	public void c1e18a204aa6406db00536549f31acc57()
+	public void ResetTrail()
 	{
 		time = 0f;
 		fadingOut = false;
@@ -58,7 +58,7 @@ public class WeaponTrail : MonoBehaviour
 	}
 
 	/// <summary>Adds a sample at the current pose, stamped with the given time.</summary>
-	public void c9fd3731c6859327f466e582dafc7093f(float sampleTime)
+	public void Iterate(float sampleTime)
 	{
 		Vector3 position = transform.position;
 		if (sections.Count > 0 && Vector3.Distance(sections[sections.Count - 1].position, position) < minDistance)
@@ -71,13 +71,13 @@ public class WeaponTrail : MonoBehaviour
 	}
 
 	/// <summary>Drops every sample.</summary>
-	public void c35f82ab4f2a5e5c5ab2e037abbd2b771()
+	public void ClearTrail()
 	{
 		sections.Clear();
 	}
 
 	/// <summary>Once a frame: advances the fade-out and drops samples older than the trail's time.</summary>
-	public void c3baaa01b841c2c06630b69a6be9c7e4f(float now, float deltaTime)
+	public void UpdateTrail(float now, float deltaTime)
 	{
 		if (fadingOut) {
 			time = fadeOutTime <= 0f ? 0f : Mathf.Max(0f, time - desiredTime * deltaTime / fadeOutTime);
