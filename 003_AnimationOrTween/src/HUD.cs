@@ -449,7 +449,7 @@ public partial class HUD : MonoBehaviour {
 	static List<UICamera> lockedCameras = new List<UICamera>();
 	#endregion
 
-	#region Replay animation steps (queued by HUD.2)
+	#region Replay animation steps (queued by HUD.ReplayAnimation)
 	/// <summary>
 	/// First step of a replay: the "Replay" label, then the next step.
 	/// </summary>
@@ -641,7 +641,7 @@ public partial class HUD : MonoBehaviour {
 		HideOpponentExtra ();
 	}
 
-	// The handlers below hand the message to the method of HUD.2 to HUD.7 that does the work.
+	// The handlers below hand the message to the method in HUD's other parts that does the work.
 	/// <summary>
 	/// A failed submit gives the turn back: the hand cleared in OnTurnSubmiting is shown again.
 	/// </summary>
