@@ -16,12 +16,12 @@ public partial class HUD : MonoBehaviour
 		if (instance == null)
 			return;
 		IsReplayAnimationPlaying = true;
-		undoActionsQueqe.Clear();
-		undoActionsQueqe.Enqueue(instance.SM_LabelShowAnimation);
+		replayAnimationQueue.Clear();
+		replayAnimationQueue.Enqueue(instance.SM_LabelShowAnimation);
 		// Challenge and Tutorial games have no turn banner step between the labels.
 		if (GameController.gameMode != GameMode.Challenge && GameController.gameMode != GameMode.Tutorial)
-			undoActionsQueqe.Enqueue(instance.SM_OpponentHandAnimation);
-		undoActionsQueqe.Enqueue(instance.SM_PlayerLabelShowAnimation);
+			replayAnimationQueue.Enqueue(instance.SM_OpponentHandAnimation);
+		replayAnimationQueue.Enqueue(instance.SM_PlayerLabelShowAnimation);
 		instance.SM_OnReplayAnimation();
 	}
 
@@ -30,18 +30,18 @@ public partial class HUD : MonoBehaviour
 		if (instance == null)
 			return;
 		IsReplayAnimationPlaying = true;
-		undoActionsQueqe.Clear();
-		undoActionsQueqe.Enqueue(instance.DealOpponentCardBlitzGame);
-		undoActionsQueqe.Enqueue(instance.SM_PlayerLabelHideAnimation);
+		replayAnimationQueue.Clear();
+		replayAnimationQueue.Enqueue(instance.DealOpponentCardBlitzGame);
+		replayAnimationQueue.Enqueue(instance.SM_PlayerLabelHideAnimation);
 		if (GameController.IsOnlineGame() == true && GameController.onlineGameMode == OnlineGameMode.Blitz)
 		{
-			undoActionsQueqe.Enqueue(instance.ShowAnimationBlitzGame);
+			replayAnimationQueue.Enqueue(instance.ShowAnimationBlitzGame);
 			// The extra hand animation is queued only while replaying in real time and when the
 			// value of initDeck2 is zero.
 			if (NetworkController.Instance.currentGame.initDeck2 == 0 && GameController.Instance.IsRealTimeReplaying)
-				undoActionsQueqe.Enqueue(instance.SM_OpponentHandAnimation);
+				replayAnimationQueue.Enqueue(instance.SM_OpponentHandAnimation);
 		}
-		undoActionsQueqe.Enqueue(instance.SM_PlayerLabelShowAnimation);
+		replayAnimationQueue.Enqueue(instance.SM_PlayerLabelShowAnimation);
 		instance.SM_OnReplayAnimation();
 	}
 
@@ -50,9 +50,9 @@ public partial class HUD : MonoBehaviour
 		if (instance == null)
 			return;
 		IsReplayAnimationPlaying = true;
-		undoActionsQueqe.Clear();
+		replayAnimationQueue.Clear();
 		if (GameController.IsOnlineGame() == true && GameController.onlineGameMode == OnlineGameMode.Blitz)
-			undoActionsQueqe.Enqueue(instance.SM_OpponentHandAnimation);
+			replayAnimationQueue.Enqueue(instance.SM_OpponentHandAnimation);
 		instance.SM_OnReplayAnimation();
 	}
 
@@ -74,8 +74,8 @@ public partial class HUD : MonoBehaviour
 		// Each queued step receives the name of this method as its completion message. When the
 		// step finishes it calls back here, and the next step runs. An empty queue marks the
 		// replay as finished.
-		if (undoActionsQueqe.Count > 0)
-			undoActionsQueqe.Dequeue()("SM_OnReplayAnimation");
+		if (replayAnimationQueue.Count > 0)
+			replayAnimationQueue.Dequeue()("SM_OnReplayAnimation");
 		else
 			IsReplayAnimationPlaying = false;
 	}

@@ -61,7 +61,7 @@ public partial class HUD : MonoBehaviour {
 	/// This queue is static, so queued undo actions outlive this HUD instance and are shared across
 	/// matches unless they are cleared.
 	/// </summary>
-	private static Queue<Callback<string>> undoActionsQueqe = new Queue<Callback<string>>();
+	private static Queue<Callback<string>> replayAnimationQueue = new Queue<Callback<string>>();
 	private Queue<int> selectionQueue = new Queue<int>();
 
 	public GameObject BlackScreen;

@@ -465,7 +465,7 @@ public partial class NetworkController : MonoBehaviour
 		switch (response.Code) {
 			case 200:
 				// -1 means no ready games; it becomes 0 once any ORDER game is found.
-				_readyGamesCount = -1;
+				_readyGameIndex = -1;
 				readyGames.Clear();
 				unseenGames.Clear();
 				
@@ -488,7 +488,7 @@ public partial class NetworkController : MonoBehaviour
 							}
 							if (game.isReady) {
 								readyGames.Add(game);
-								_readyGamesCount = 0;
+								_readyGameIndex = 0;
 							}
 							break;
 						

@@ -1,14 +1,14 @@
 using UnityEngine;
 
 public partial class NetworkController : MonoBehaviour {
-    private sealed partial class gm {
+    private sealed partial class FriendRequestClosure {
         /// <summary>
         /// Shows the "friend request sent" notice only after the response has been handed on, with
         /// the localized text formatted using a single argument.
         /// </summary>
         internal void OnFriendRequestSent(PreferencesResponse response) {
             controller.OnUpdateFriendsList(response);
-            PopupStack.Instance.OnShowMessage(string.Format(Localization.Localize("lbl_FriendRequestSent"), (object)player.Name));
+            PopupStack.Instance.OnShowMessage(string.Format(Localization.Localize("lbl_FriendRequestSent"), player.Name));
         }
     }
 

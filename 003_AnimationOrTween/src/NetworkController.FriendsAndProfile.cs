@@ -392,7 +392,7 @@ public partial class NetworkController : MonoBehaviour
 
     /// <summary>
     /// Picks the next game to show. Unseen games come first. Then, outside the picked-heroes tab,
-    /// the ready game at index _readyGamesCount is used, or -1 means none. That
+    /// the ready game at index _readyGameIndex is used, or -1 means none. That
     /// index is not range-checked here.
     /// </summary>
     public GameReference GetPriorityGames()
@@ -404,7 +404,7 @@ public partial class NetworkController : MonoBehaviour
             return unseenGames[0];
         }
 
-        if (_readyGamesCount > -1
+        if (_readyGameIndex > -1
             && readyGames != null && readyGames.Count > 0)
         {
 
@@ -423,15 +423,15 @@ public partial class NetworkController : MonoBehaviour
                 }
             }
 
-            return readyGames[_readyGamesCount];
+            return readyGames[_readyGameIndex];
         }
 
         return null;
     }
 
-    public void HideLogo()
+    public void PollCurrentGame()
     {
-        HideLogo(false);
+        PollCurrentGame(false);
     }
 
     /// <summary>
@@ -439,7 +439,7 @@ public partial class NetworkController : MonoBehaviour
     /// pending, because both share these slot fields. A failure is reported only when the UI was
     /// blocked, so background polls fail silently.
     /// </summary>
-    public void HideLogo(bool blockUI)
+    public void PollCurrentGame(bool blockUI)
     {
 
         if (_requestPreferences || _requestGame) return;
@@ -478,7 +478,7 @@ public partial class NetworkController : MonoBehaviour
         request.SetField("gameId", currentID);
         request.SetField("turnNumber", currentGame.ct);
 
-        // Also claims the poll slot, which stops HideLogo from polling during a turn-ready
+        // Also claims the poll slot, which stops PollCurrentGame from polling during a turn-ready
         // request.
         request.PostSession<GameResponse>(BASE_URL + "blitz/actions",
             OnEnterInCurrentBlitzGame, (c) =>

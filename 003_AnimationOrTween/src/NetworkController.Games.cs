@@ -491,15 +491,15 @@ public partial class NetworkController : MonoBehaviour
                 UnblockUI(response.request);
                 // Remember where the submitted game sat in readyGames before removing it, so the
                 // next ready game can be picked from the same spot.
-                _readyGamesCount = readyGames.IndexOf(_gameCurrent);
+                _readyGameIndex = readyGames.IndexOf(_gameCurrent);
                 readyGames.Remove(_gameCurrent);
                 // With no ready games left the index becomes -1. Otherwise, if the removed game
                 // was the last entry, the index equals the new count and wraps to 0. Example: 3
                 // games, submit index 2, count becomes 2, index wraps to 0.
                 if (readyGames.Count == 0)
-                    _readyGamesCount = -1;
-                if (_readyGamesCount == readyGames.Count)
-                    _readyGamesCount = 0;
+                    _readyGameIndex = -1;
+                if (_readyGameIndex == readyGames.Count)
+                    _readyGameIndex = 0;
                 currentGame.ct = response.ct;
                 currentGame.effects = response.effects;
                 currentGame.i = response.i;

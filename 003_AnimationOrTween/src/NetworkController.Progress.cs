@@ -273,9 +273,9 @@ public partial class NetworkController : MonoBehaviour
         request.SetAuthentationType();
         request.SetField("gameId", currentID);
         request.SetField("userId", PlayerPrefsExt.GetString("user_id"));
-        request.Post<IndexResponse>(this.EventsURL + METHOD_SEND, (response) => Postbuffin(response), (req) => OnSendMessageError(req));
+        request.Post<IndexResponse>(this.EventsURL + METHOD_SEND, (response) => OnMessageSent(response), (req) => OnSendMessageError(req));
     }
-    void Postbuffin(IndexResponse result)
+    void OnMessageSent(IndexResponse result)
     {
         UnblockUI(result.request);
         if (result.code == 200)

@@ -770,7 +770,7 @@ public partial class NetworkController : MonoBehaviour
 	private GameReference _gameCurrent = new GameReference();
 
 	// Index in readyGames of the next game to show; -1 when there is none.
-	private int _readyGamesCount = -1;
+	private int _readyGameIndex = -1;
 
 	// The updatedAt cursors of the lobby and the friends list.
 	private int _lobbyUpdated;
@@ -809,7 +809,7 @@ public partial class NetworkController : MonoBehaviour
 	}
 
 	// The friend-request closure: its controller and the player asked.
-	private sealed partial class gm
+	private sealed partial class FriendRequestClosure
 	{
 		internal NetworkController controller;
 		internal PreferencesResponse player;
@@ -958,7 +958,7 @@ public partial class NetworkController : MonoBehaviour
 
 	public void PlayTurnResume(int gameId, bool blockUI)
 	{
-		HideLogo(blockUI);
+		PollCurrentGame(blockUI);
 	}
 
 	public void PlayReconnect(Callback onFailure)

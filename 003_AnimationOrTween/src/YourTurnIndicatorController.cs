@@ -47,7 +47,7 @@ public class YourTurnIndicatorController : MonoBehaviour {
 	public void IM_GetGameById(string id)
 	{
 		// The id argument is not used; only the flag is passed on.
-		NetworkController.Instance.HideLogo(true);
+		NetworkController.Instance.PollCurrentGame(true);
 	}
 	
 	public void CheckGamesCount()
