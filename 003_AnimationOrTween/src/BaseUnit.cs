@@ -265,7 +265,7 @@ public partial class BaseUnit : BaseMessenger
 				return;
 			
 			_id = value;
-			Messenger.SendStatic("OnUnitUIDChanged", this);
+			Messenger.Broadcast("OnUnitUIDChanged", this);
 		}
 	}
 
@@ -439,7 +439,7 @@ public partial class BaseUnit : BaseMessenger
 	{
 		if (!isNotifiedDeploy)
 		{
-			Messenger.SendStatic<BaseUnit, BaseUnit>("_OnUnitDeployed", null, this);
+			Messenger.Broadcast<BaseUnit, BaseUnit>("_OnUnitDeployed", null, this);
 		}
 
 		if (Started != null)
@@ -688,7 +688,7 @@ public partial class BaseUnit : BaseMessenger
 		if (!string.IsNullOrEmpty(ability.name))
 		{
 			this.SendStaticMessage("On" + ability.name + "AbilityAdded", this);
-			Messenger.SendStatic("On" + ability.name + "AbilityAdded", this);
+			Messenger.Broadcast("On" + ability.name + "AbilityAdded", this);
 		}
 
 		ConsiderAbilityType(ability.abilityType);
@@ -1070,7 +1070,7 @@ public partial class BaseUnit : BaseMessenger
 		currentTile = tile;
 		
 		this.SendStaticMessage("OnTileChanged", this);
-		Messenger.SendStatic("OnUnitTileChanged", this);
+		Messenger.Broadcast("OnUnitTileChanged", this);
 	}
 
 	private void OnDamageConsequence(BaseUnit sender, RefVal realDamage)
@@ -1147,7 +1147,7 @@ public partial class BaseUnit : BaseMessenger
 		if (oldHealth == 0 && value > 0)
 		{
 			this.SendStaticMessage("OnResurrect", this);
-			Messenger.SendStatic("OnResurrect", this);
+			Messenger.Broadcast("OnResurrect", this);
 			Resurrected();
 		}
 
@@ -1158,12 +1158,12 @@ public partial class BaseUnit : BaseMessenger
 			CurrentHealth = 0;
 
 			this.SendStaticMessage("OnDie", this);
-			Messenger.SendStatic("OnUnitDie", this);
+			Messenger.Broadcast("OnUnitDie", this);
 			OnDieInternal();
 
 			SetVisualDeathState(false);
 		}
-		Messenger.SendStatic("OnUnitHealthChanged", this);
+		Messenger.Broadcast("OnUnitHealthChanged", this);
 
 		if( health != null && !GameController.IsOnlineGame() && !GameController.Instance.SkipReplay) {
 			if (CurrentHealth > oldHealth)
@@ -1223,14 +1223,14 @@ public partial class BaseUnit : BaseMessenger
 	{
 		target.DoAttack (sender, realDamage);
 		this.SendStaticMessage<BaseUnit, BaseUnit>("OnDealDamage", sender, target);
-		Messenger.SendStatic<BaseUnit, BaseUnit>("_OnDealDamage", sender, target);
+		Messenger.Broadcast<BaseUnit, BaseUnit>("_OnDealDamage", sender, target);
 	}
 
 	private void DoMagicalAttack (BaseUnit target, ApplicationValue realDamage, BaseUnit sender)
 	{
 		target.DoMagicalAttack (sender, realDamage);
 		this.SendStaticMessage<BaseUnit, BaseUnit>("OnDealDamage", sender, target);
-		Messenger.SendStatic<BaseUnit, BaseUnit>("_OnDealDamage", sender, target);
+		Messenger.Broadcast<BaseUnit, BaseUnit>("_OnDealDamage", sender, target);
 	}
 	
 	protected virtual void OnTileChanged(BaseUnit sender)
@@ -1599,7 +1599,7 @@ public partial class BaseUnit : BaseMessenger
 		StatsController.Instance.RegisterChestOpen(this, unit);
 		AchievementsController.Instance.RegisterSpecialKillEvent(unit, this);
 		this.SendStaticMessage("OnUnitStomp", this);
-		Messenger.SendStatic<BaseUnit, BaseUnit>("_OnUnitsStomped", this, this);
+		Messenger.Broadcast<BaseUnit, BaseUnit>("_OnUnitsStomped", this, this);
 		RemoveSelf();
 	}
 
@@ -1642,7 +1642,7 @@ public partial class BaseUnit : BaseMessenger
 			{
 				isSelected = value;
 				this.SendStaticMessage("OnUnitSelected", this);
-				Messenger.SendStatic("OnUnitSelected", this);
+				Messenger.Broadcast("OnUnitSelected", this);
 				if (value)
 				{
 					if (selectedSound != null)
@@ -1713,7 +1713,7 @@ public partial class BaseUnit : BaseMessenger
 		OnStoppedAtTileInternal(this, oldTile, tile);
 
 		this.SendStaticMessage("OnMoved", this);
-		Messenger.SendStatic<BaseUnit, BaseUnit>("_OnMoved", this, this);
+		Messenger.Broadcast<BaseUnit, BaseUnit>("_OnMoved", this, this);
 
 		if (callback != null)
 			callback();

@@ -151,7 +151,7 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 
 		public void TryAgainRandomBlitz ()
 		{
-				Messenger.Raise ("TryAgainRandomBlitz");
+				Messenger.Broadcast ("TryAgainRandomBlitz");
 		}
 
 		public void OnBlitzCancelEvent ()

@@ -165,7 +165,7 @@ public class ChatMessageReader : MonoBehaviour {
             if (!IsActiv)
             {
                 countMessagesToRead++;
-                Messenger.Invoke<int>("OnReadMessages", countMessagesToRead);
+                Messenger.Broadcast<int>("OnReadMessages", countMessagesToRead);
                 isNewMessageSinceLastClose = true;
                 isChatMessageSenderWorking = false;
                 return;
@@ -404,7 +404,7 @@ public class ChatMessageReader : MonoBehaviour {
 						// it is open, the messages are fetched instead.
 						if (!isActiv) {
 						countMessagesToRead = response.ping[0].n;
-						Messenger.Invoke<int>("OnReadMessages", countMessagesToRead);
+						Messenger.Broadcast<int>("OnReadMessages", countMessagesToRead);
 				}
 				if (isActiv) {	
 					GetLastMessage();
@@ -413,7 +413,7 @@ public class ChatMessageReader : MonoBehaviour {
 		}
 		else {
 			countMessagesToRead = 0;
-			Messenger.Invoke<int>("OnReadMessages", countMessagesToRead);
+			Messenger.Broadcast<int>("OnReadMessages", countMessagesToRead);
 		}
 	}
 				
@@ -435,7 +435,7 @@ public class ChatMessageReader : MonoBehaviour {
             isChatMessageSenderWorking = true;
             CancelInvoke("IM_PingServer");
             countMessagesToRead = 0;
-            Messenger.Invoke<int>("OnReadMessages", countMessagesToRead);
+            Messenger.Broadcast<int>("OnReadMessages", countMessagesToRead);
             Request request = NetworkController.Instance.CreateAuthenticatedRequest(); 
             request.blockerMessage = message;
             request.SetField("time", time);

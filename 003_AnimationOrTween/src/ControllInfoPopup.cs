@@ -9,8 +9,8 @@ public class ControllInfoPopup : MonoBehaviour
 
     public void ShowPopup(InfoData data)
     {
-        labelName.text = Localization.GetByKey(data.NameKey);
-        labelDescription.text = Localization.GetByKey(data.DescriptionKey);
+        labelName.text = Localization.Localize(data.NameKey);
+        labelDescription.text = Localization.Localize(data.DescriptionKey);
         // The image is optional: an empty path or a missing texture widget keeps whatever texture
         // was shown before.
         if (!string.IsNullOrEmpty(data.ImageConfig) && imageTexture != null)

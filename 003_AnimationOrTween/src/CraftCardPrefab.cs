@@ -92,7 +92,7 @@ public class CraftCardPrefab : MonoBehaviour {
             craftCard.transform.parent = null;
             Destroy(card.gameObject);
 
-            Messenger.Invoke("OnCardDrop");
+            Messenger.Broadcast("OnCardDrop");
         }
         else { 
             // A card with a different name is handed to the CraftCardPrefab that is its transform
@@ -185,7 +185,7 @@ public class CraftCardPrefab : MonoBehaviour {
 
     public void SM_ShowCardInfo()
     {
-        Messenger.Invoke<string>("ShowExtraCardInfoPopup", _product.sku);
+        Messenger.Broadcast<string>("ShowExtraCardInfoPopup", _product.sku);
     }
 
 
@@ -218,7 +218,7 @@ public class CraftCardPrefab : MonoBehaviour {
         if (!_canMove)
             return;
 
-        Messenger.Invoke<CraftCardPrefab>("OnCraftCardSelected", this);
+        Messenger.Broadcast<CraftCardPrefab>("OnCraftCardSelected", this);
     }
 
     public string getTitle()

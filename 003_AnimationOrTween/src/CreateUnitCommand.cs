@@ -64,7 +64,7 @@ public class CreateUnitCommand:GameCommand
             unit.transform.localEulerAngles = ( Vector3.up * 180 * ( unit.team == Team.TEAM_1 ? 1 : 0 ) );
         }
 
-        Messenger.EventForTutorial<BaseUnit>("OnUnitCreated", unit);
+        Messenger.Broadcast<BaseUnit>("OnUnitCreated", unit);
         if (!ShowAnimation)
         {
             if (OnComplete != null)
@@ -110,7 +110,7 @@ public class CreateUnitCommand:GameCommand
                     throw new Exception("UID ERROR.");
                 }
             }
-            Messenger.EventForTutorial<BaseUnit>("OnUnitDestroyed", unit);
+            Messenger.Broadcast<BaseUnit>("OnUnitDestroyed", unit);
             GameObject.Destroy(instance);
         }
         pOnComplete();

@@ -27,16 +27,16 @@ public class DailyQuestsPopup : MonoBehaviour
 		coinsLabel.text = quest.reward.balance.ToString();
 		ResourcesHelper.LoadTexture(questIcon,quest.image);		
 		// The counter is one-based, so index 0 of 3 reads "(1/3)".
-		numberCurrentQuest.text = "("+(currentQuestIndex+1).ToString()+"/" + currentQuests.Size + ")";
+		numberCurrentQuest.text = "("+(currentQuestIndex+1).ToString()+"/" + currentQuests.size + ")";
 		title.text = Localization.Localize("lbl_DailyQuests");
 		// The arrows hide at the ends of the list; with a single quest both are hidden.
 		if (currentQuestIndex == 0)
 			leftButton.SetActive(false);
 		if (currentQuestIndex > 0)
 			leftButton.SetActive(true);
-		if (currentQuestIndex == currentQuests.Size - 1)
+		if (currentQuestIndex == currentQuests.size - 1)
 			rightButton.SetActive(false);
-		if (currentQuestIndex < currentQuests.Size - 1)
+		if (currentQuestIndex < currentQuests.size - 1)
 			rightButton.SetActive(true);
 
 		// Shifts the text so its right part leaves room for the counter plus a 20-unit gap, e.g.
@@ -60,14 +60,14 @@ public class DailyQuestsPopup : MonoBehaviour
 
 		// With no unfinished quests, SetupQuest is not called and the labels keep whatever they
 		// showed before.
-		if (currentQuests != null && currentQuests.Size > 0)
+		if (currentQuests != null && currentQuests.size > 0)
 			SetupQuest(currentQuests[currentQuestIndex]);
 	}
 
 	[UsedImplicitly]
 	public void SM_LeftClick()
 	{
-		if (currentQuests == null || currentQuests.Size < 1)
+		if (currentQuests == null || currentQuests.size < 1)
 			return;
 
 		currentQuestIndex--;
@@ -78,11 +78,11 @@ public class DailyQuestsPopup : MonoBehaviour
 	[UsedImplicitly]
 	public void SM_RightClick()
 	{
-		if (currentQuests == null || currentQuests.Size < 1)
+		if (currentQuests == null || currentQuests.size < 1)
 			return;
 
 		// Going past the last quest wraps back to the first.
-		currentQuestIndex = currentQuestIndex + 1 >= currentQuests.Size ? 0 : currentQuestIndex + 1;
+		currentQuestIndex = currentQuestIndex + 1 >= currentQuests.size ? 0 : currentQuestIndex + 1;
 
 		SetupQuest(currentQuests[currentQuestIndex]);
 	}

@@ -84,7 +84,7 @@ public class ExtraCardViewPrefab : MonoBehaviour
 
     public void SM_ShowInfo()
     {
-        Messenger.Send<string>("ShowExtraCardInfoPopup", config.sku);
+        Messenger.Broadcast<string>("ShowExtraCardInfoPopup", config.sku);
     }
 
     /// <summary>
@@ -103,11 +103,11 @@ public class ExtraCardViewPrefab : MonoBehaviour
         // either way.
         if (clicked > 1)
         {
-			Messenger.Send<string>("ShowExtraCardInfoPopup", config.sku);
+			Messenger.Broadcast<string>("ShowExtraCardInfoPopup", config.sku);
         }
         else
         {
-            Messenger.Send<ExtraCardViewPrefab>("OnSelectedCardChange", this);
+            Messenger.Broadcast<ExtraCardViewPrefab>("OnSelectedCardChange", this);
         }
         clicked = 0;
     }

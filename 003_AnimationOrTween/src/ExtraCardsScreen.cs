@@ -151,7 +151,7 @@ public class ExtraCardsScreen : MonoBehaviour
 		if(GameController.gameMode == GameMode.HotSeat)
 			HotSeatController.Instance.ChooseCards(deck);
         else
-			Messenger.Send<List<Card>>("OnTeamSetup",deck);
+			Messenger.Broadcast<List<Card>>("OnTeamSetup",deck);
     }
     
 

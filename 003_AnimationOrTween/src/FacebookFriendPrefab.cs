@@ -76,7 +76,7 @@ public class FacebookFriendPrefab : MonoBehaviour
 	public void SM_OnChallenge()
 	{
 		if(user.ingameFriend != null)
-			Messenger.Send<PreferencesResponse>("OnSearchFriend",user.ingameFriend);
+			Messenger.Broadcast<PreferencesResponse>("OnSearchFriend",user.ingameFriend);
 	}
 	
 	public void SM_OnInvite()

@@ -295,7 +295,7 @@ public partial class HUD : MonoBehaviour
         {
             // The server is told about the leave only when the socket is available; the main menu
             // loads either way.
-            Messenger.Send( "OnLeaveGame" );
+            Messenger.Broadcast( "OnLeaveGame" );
         }
 
         SceneLoader.LoadMainMenu();

@@ -138,7 +138,7 @@ public partial class HUD : MonoBehaviour {
         // The label holds the localized text while txt is a key, so this comparison usually
         // differs and the text is reassigned each call.
         if (l.text != txt)
-            skipPopup.GetComponentInChildren<UILabel>().text = Localization.GetString(txt);
+            skipPopup.GetComponentInChildren<UILabel>().text = Localization.Localize(txt);
         // Alpha 1 means the popup is already shown, so only the text is refreshed and the scale-in
         // animation and its callback are skipped.
         if (l.color.a == 1.0f)
@@ -178,8 +178,8 @@ public partial class HUD : MonoBehaviour {
         IsForYourTurnSplash = true;
 
         var lbls = yourTurnSplash.GetComponentsInChildren<UILabel>();
-        lbls[0].text = Localization.GetString(txt);
-        lbls[1].text = Localization.GetString("lbl_Round") + " " + (GameController.Instance.GetRoundCounter() + 1);
+        lbls[0].text = Localization.Localize(txt);
+        lbls[1].text = Localization.Localize("lbl_Round") + " " + (GameController.Instance.GetRoundCounter() + 1);
 
 
         foreach(UILabel l in lbls)
@@ -389,7 +389,7 @@ public partial class HUD : MonoBehaviour {
             ConfirmPopup p = popup.GetComponent<ConfirmPopup>();
             p.onTimeOut = GameController.Instance.OnEndTurnClick;
             p.onChoice1 = GameController.Instance.OnEndTurnClick;
-            p.timerText = Localization.GetString("const_Submit");
+            p.timerText = Localization.Localize("const_Submit");
             // Timing out after six seconds submits just as choice 1 does, so the result is sent
             // either way.
             p.Lifetime = 6.0f;

@@ -53,7 +53,7 @@ public class LobbyUnseenGame : MonoBehaviour
     public void UpdateIndicator()
     {
         // Shows the total number of unseen games and hides the badge when this is the only one.
-        indicator.LablelValue = NetworkController.Instance.unseenGames.Count;
+        indicator.LablelValue = NetworkController.Instance.unseenGames.size;
 
         if (indicator.LablelValue == 1)
         {

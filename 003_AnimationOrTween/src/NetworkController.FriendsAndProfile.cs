@@ -399,7 +399,7 @@ public partial class NetworkController : MonoBehaviour
     {
 
 
-        if (unseenGames.Count > 0)
+        if (unseenGames.size > 0)
         {
             return unseenGames[0];
         }

@@ -284,7 +284,7 @@ public partial class ProfileForm : MonoBehaviour
 			GameObject popup = (GameObject)Instantiate(changeColorPopup);
 			PopupStack.Instance.OpenPopup(popup);
 		}else{
-			Messenger.Invoke<BaseProductConfig>("UpdateProductInfoForm", TeamColorsConfig.Instance);
+			Messenger.Broadcast<BaseProductConfig>("UpdateProductInfoForm", TeamColorsConfig.Instance);
 		}
 	}    
 

@@ -12,6 +12,6 @@ public class ScreenStuff : MonoBehaviour {
     /// </summary>
     void OnEnable()
     {
-        Messenger.Invoke("SM_UpdateScreenStuff", this);
+        Messenger.Broadcast("SM_UpdateScreenStuff", this);
     }
 }

@@ -26,7 +26,7 @@ public class TeacherChallenges : MonoBehaviour {
 	public void SM_EnterChallenge()
 	{
 		// The challenge is sent before the popup is removed from the stack.
-		Messenger.Invoke<Challenge>("EnterChallenge", myChallenge);		
+		Messenger.Broadcast<Challenge>("EnterChallenge", myChallenge);		
 		PopupStack.Instance.OnClose();
 	}
 

@@ -97,12 +97,12 @@ public class TeamDescriptionPopup : MonoBehaviour {
 	public void ApplyConfig(TeamConfig productConfig)
 	{
 		teamConfig = productConfig;
-		labelName.text = Localization.C(productConfig.localizationKey);
+		labelName.text = Localization.Localize(productConfig.localizationKey);
 		Texture texture = (Texture2D)ResourcesHelper.Load(productConfig.StorePicture, typeof(Texture2D));
 		
 		icon.mainTexture = texture;
 		
-		labelDescription.text = Localization.C(productConfig.Description);
+		labelDescription.text = Localization.Localize(productConfig.Description);
 		
 		// Blocks are stacked downward, each starting below the previous block's height plus
 		// offset. For example, a description at y 0 and 100 high, with offset 20, puts the bonus
@@ -110,7 +110,7 @@ public class TeamDescriptionPopup : MonoBehaviour {
 		float y = labelDescription.transform.localPosition.y;		
 		y -= (NGUIMath.CalculateAbsoluteWidgetBounds(labelDescription.transform).size.y + offset);
 		
-		labelTeamBonus.text = Localization.C(productConfig.TeamBonus);
+		labelTeamBonus.text = Localization.Localize(productConfig.TeamBonus);
 		labelTeamBonus.transform.parent.transform.localPosition = new Vector3(-315, y, 0);
 		
 		y -= (NGUIMath.CalculateAbsoluteWidgetBounds(labelTeamBonus.transform.parent.transform).size.y + offset);
@@ -124,9 +124,9 @@ public class TeamDescriptionPopup : MonoBehaviour {
 			unitInfo.transform.localPosition = new Vector3(-260, y,0);
 			
 			UnitStoreDescription info = unitInfo.GetComponent<UnitStoreDescription>();
-			info.labelName.text = Localization.C(unit.Name);
-			info.labelType.text = Localization.C(unit.Type);
-			info.labelDescription.text = Localization.C(unit.Description);
+			info.labelName.text = Localization.Localize(unit.Name);
+			info.labelType.text = Localization.Localize(unit.Type);
+			info.labelDescription.text = Localization.Localize(unit.Description);
 			// AtlasList must read "atlas:sprite". A value without ':' throws at the [1] index.
 			info.icon.atlas = AtlasKeeper.Instance.GetAtlas(unit.AtlasList.Split(':')[0]);
 			info.icon.spriteName = unit.AtlasList.Split(':')[1];

@@ -9,14 +9,14 @@ public class TestLabel : MonoBehaviour
     {
         // Listeners are registered on enable and removed on disable, so a disabled label gets no
         // messages.
-        Messenger.Create<string>("OnTestLabel", OnTestLabel);
-        Messenger.Create("Clear", OnClear);
+        Messenger.AddListener<string>("OnTestLabel", OnTestLabel);
+        Messenger.AddListener("Clear", OnClear);
     }
 
     public void OnDisable()
     {
-        Messenger.Destroy<string>("OnTestLabel", OnTestLabel);
-        Messenger.Destroy("Clear", OnClear);
+        Messenger.RemoveListener<string>("OnTestLabel", OnTestLabel);
+        Messenger.RemoveListener("Clear", OnClear);
     }
 
     #endregion

@@ -30,6 +30,6 @@ public class TutorialPrefab : MonoBehaviour
     public void SM_ButtonClicked()
     {
         // Listeners of EnterTutorial receive this entry's config.
-        Messenger.Raise("EnterTutorial", config);
+        Messenger.Broadcast("EnterTutorial", config);
     }
 }

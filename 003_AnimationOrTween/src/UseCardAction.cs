@@ -23,7 +23,7 @@ public class MoveCardToDeckAction : GameAction
         // immediately.
         if (IsReplay() && !GameController.Instance.SkipReplay)
         {
-            Messenger.EventForTutorial("OnOpponentUseCardEvent");
+            Messenger.Broadcast("OnOpponentUseCardEvent");
             HUD.Instance.SM_ShowCardSwapped(AnimationComplete);
         }
         else
@@ -123,11 +123,11 @@ public class UseCardAction:GameAction
             {
                 if ( !card.IsExtra )
                 {
-                    Messenger.EventForTutorial( "OnOpponentUseCardEvent" );
+                    Messenger.Broadcast( "OnOpponentUseCardEvent" );
                 }
                 else
                 {
-                    Messenger.EventForTutorial( "OnOpponentUseExtraCardEvent" );
+                    Messenger.Broadcast( "OnOpponentUseExtraCardEvent" );
                 }
             }
             // The extra-card charge is taken when the card is played and given back in

@@ -40,7 +40,7 @@ public class YourTurnIndicatorController : MonoBehaviour {
 		}
 		else
 		{
-			Messenger.Invoke("OnDeactivateIndicator");
+			Messenger.Broadcast("OnDeactivateIndicator");
 		}
     }
 	

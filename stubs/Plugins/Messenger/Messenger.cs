@@ -1,4 +1,4 @@
-// Replaces the Messenger plug-in: string-keyed events with 0-3 typed arguments, plus the game's extra entry points.
+// Replaces the Messenger plug-in: string-keyed events with 0-3 typed arguments.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -107,24 +107,6 @@ static public class Messenger
 		foreach (string eventType in events)
 			Broadcast(eventType);
 	}
-	#endregion
-
-	#region Other names the game uses for the same calls
-	static public void Invoke(string eventType) { Broadcast(eventType); }
-	static public void Invoke<T>(string eventType, T arg1) { Broadcast(eventType, arg1); }
-	static public void Send(string eventType) { Broadcast(eventType); }
-	static public void Send<T>(string eventType, T arg1) { Broadcast(eventType, arg1); }
-	static public void SendStatic<T>(string eventType, T arg1) { Broadcast(eventType, arg1); }
-	static public void SendStatic<T, U>(string eventType, T arg1, U arg2) { Broadcast(eventType, arg1, arg2); }
-	static public void Raise(string eventType) { Broadcast(eventType); }
-	static public void Raise<T>(string eventType, T arg1) { Broadcast(eventType, arg1); }
-	static public void EventForTutorial(string eventType) { Broadcast(eventType); }
-	static public void EventForTutorial<T>(string eventType, T arg1) { Broadcast(eventType, arg1); }
-
-	static public void Create(string eventType, Action handler) { Add(eventType, handler); }
-	static public void Create<T>(string eventType, Action<T> handler) { Add(eventType, handler); }
-	static public void Destroy(string eventType, Action handler) { Remove(eventType, handler); }
-	static public void Destroy<T>(string eventType, Action<T> handler) { Remove(eventType, handler); }
 	#endregion
 
 	#region Table

@@ -199,9 +199,6 @@ public class Localization
 
 	public static string Get (string key) { return instance.LocalizeForKey(key); }
 	public static string Localize (string key) { return instance.LocalizeForKey(key); }
-	public static string C (string key) { return instance.LocalizeForKey(key); }
-	public static string GetString (string key) { return instance.LocalizeForKey(key); }
-	public static string GetByKey (string key) { return instance.LocalizeForKey(key); }
 }
 
 public static class LocalizationExtensions

@@ -12,9 +12,6 @@ public class BetterList<T> : IEnumerable<T>
 	public T[] buffer;
 	public int size = 0;
 
-	public int Size { get { return size; } }
-	public int Count { get { return size; } }
-
 	public T this[int i]
 	{
 		get { return buffer[i]; }

@@ -123,7 +123,7 @@ namespace Game.Tests
 				Program.Tap("send GUI SM_ShowLobby");
 				PlayerLoop.RunSeconds(3f);
 				LobbyForm lobby = gui.viewLobby.GetComponent<LobbyForm>();
-				Assert.Equal(1, NetworkController.Instance.unseenGames.Count);
+				Assert.Equal(1, NetworkController.Instance.unseenGames.size);
 				Assert.True(lobby.unseenGameLabel.activeSelf);
 				LobbyUnseenGame banner = lobby.unseenGameLabel.GetComponent<LobbyUnseenGame>();
 				Assert.Equal("rex", banner.labelName.text);
@@ -134,7 +134,7 @@ namespace Game.Tests
 				Assert.False(lobby.unseenGameLabel.activeSelf);
 				Program.Tap("send GUI/viewLobby SM_ButtonResfreshClicked");
 				PlayerLoop.RunSeconds(3f);
-				Assert.Equal(0, NetworkController.Instance.unseenGames.Count);
+				Assert.Equal(0, NetworkController.Instance.unseenGames.size);
 				Assert.False(lobby.unseenGameLabel.activeSelf);
 			}
 		}
