@@ -102,6 +102,8 @@ public partial class CharacterAnimation : MonoBehaviour
 
 	Coroutine clearSubMeshesCoroutine;
 
+	Coroutine crossFadeMainCoroutine;
+
 	private AnimationState CurrentAnimationState
 	{
 		get
@@ -450,11 +452,15 @@ public partial class CharacterAnimation : MonoBehaviour
 		}
 		else if (animationType == AnimationType.LOSS || animationType == AnimationType.WIN)
 		{
-			StopCoroutine("SC_CrossFadeMain");
+			if (crossFadeMainCoroutine != null)
+			{
+				StopCoroutine(crossFadeMainCoroutine);
+				crossFadeMainCoroutine = null;
+			}
 
 			// LOSS and WIN start after a random delay. Any earlier delayed start is stopped first
 			// so two results don't both fire.
-			StartCoroutine(SC_CrossFadeMain(animationType,
+			crossFadeMainCoroutine = StartCoroutine(SC_CrossFadeMain(animationType,
 				UnityEngine.Random.Range(GameSettings.RESULT_ANIMATION_DELAY.minSeconds, GameSettings.RESULT_ANIMATION_DELAY.maxSeconds)));
 		}
 		else
