@@ -33,7 +33,7 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 		if (gameBlitzRef.userId == 0) {
 			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID (-1).SpriteLoader;
 		} else {
-			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID (gameBlitzRef.toPlayer.availableItem).SpriteLoader;
+			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID (gameBlitzRef.toPlayer.avatarId).SpriteLoader;
 		}
 		if (avatarOpponent.material == null) {
 			Material newMaterial = new Material (avatarOpponent.shader);
@@ -42,7 +42,7 @@ public class BlitzChallengeExpiredPopup : MonoBehaviour
 		}
 
 		if (gameBlitzRef.userId != 0) {
-			Color teamColor = TeamColorsConfig.Instance.GetTeamColorByUID (gameBlitzRef.toPlayer.Cash);
+			Color teamColor = TeamColorsConfig.Instance.GetTeamColorByUID (gameBlitzRef.toPlayer.colorHost);
 			// White from the UID lookup is treated as no color, so the default second-team color
 			// is used.
 			if (teamColor != Color.white) {

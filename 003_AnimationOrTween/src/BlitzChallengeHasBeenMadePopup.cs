@@ -61,7 +61,7 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 		if(gameBlitzRef.userId == 0){
 			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(-1).SpriteLoader;
 		}else{
-			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(gameBlitzRef.toPlayer.availableItem).SpriteLoader;
+			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(gameBlitzRef.toPlayer.avatarId).SpriteLoader;
 		}
 		if (avatarOpponent.material == null)
 		{
@@ -70,7 +70,7 @@ public class BlitzChallengeHasBeenMadePopup : MonoBehaviour
 			avatarOpponent.material = newMaterial;
 		}
 		if(gameBlitzRef.userId != 0){
-			Color teamColor = TeamColorsConfig.Instance.GetTeamColorByUID(gameBlitzRef.toPlayer.Cash);
+			Color teamColor = TeamColorsConfig.Instance.GetTeamColorByUID(gameBlitzRef.toPlayer.colorHost);
 			if(teamColor != Color.white){
 				avatarOpponent.material.SetColor("_TeamColor", teamColor);
 			}else{

@@ -52,14 +52,14 @@ public class BlitzRandomHasBeenMadePopup : MonoBehaviour
 								this.avatarOpponent.material = material2;
 						}
 				} else {
-						this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID (this.gameReference.toPlayer.availableItem).SpriteLoader;
+						this.avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID (this.gameReference.toPlayer.avatarId).SpriteLoader;
 						if (this.avatarOpponent.material == null) {
 								Material material3 = new Material (this.avatarOpponent.shader);
 								material3.mainTexture = this.avatarOpponent.mainTexture;
 								this.avatarOpponent.material = material3;
 						}
 						if (this.gameReference.userId != 0) {
-								Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID (this.gameReference.toPlayer.Cash);
+								Color teamColorByUID = TeamColorsConfig.Instance.GetTeamColorByUID (this.gameReference.toPlayer.colorHost);
 								if (teamColorByUID != Color.white) {
 										this.avatarOpponent.material.SetColor ("_TeamColor", teamColorByUID);
 								} else {

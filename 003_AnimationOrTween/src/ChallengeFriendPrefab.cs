@@ -14,7 +14,7 @@ public class ChallengeFriendPrefab : MonoBehaviour {
 	public void FillInfo(PreferencesResponse preferences) {
 		this.preferences = preferences;
 		nickName.text = preferences.Name;
-		avatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(preferences.availableItem).SpriteLoader;	
+		avatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(preferences.avatarId).SpriteLoader;	
 		
 		if (avatar.material == null)
 		{
@@ -25,8 +25,8 @@ public class ChallengeFriendPrefab : MonoBehaviour {
 		}
 
 		// A teamid of 0 gets the TEAM_2 colour.
-		if (preferences.Cash != 0){
-			avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(preferences.Cash));
+		if (preferences.colorHost != 0){
+			avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(preferences.colorHost));
 		}else{
 			avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).color);
 		}
@@ -34,7 +34,7 @@ public class ChallengeFriendPrefab : MonoBehaviour {
 		blitzAvailableCheckmark.SetActive(preferences.blitz);
 		
 		// The sprite name follows the rank, e.g. rank 4 gives "rank_small_4".
-		rank.spriteName = "rank_small_" + preferences.gameScore.ToString();
+		rank.spriteName = "rank_small_" + preferences.rank.ToString();
 	}
 	
 	public void SM_OnChallenge() {

@@ -35,7 +35,7 @@ public class FriendDescription : MonoBehaviour
 
         nickName.text = user.Name;
 		buttonUnfriend.SetActive(isFriend && true);
-        avatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(user.availableItem).SpriteLoader;
+        avatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(user.avatarId).SpriteLoader;
         // A material is only created when none is set, so the team colour below has one to write
         // to.
         if (avatar.material == null)
@@ -45,15 +45,15 @@ public class FriendDescription : MonoBehaviour
             avatar.material = mat;
         }
         // A team colour of zero falls back to the TEAM_2 colour.
-        if (user.Cash != 0)
+        if (user.colorHost != 0)
         {
-            avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(user.Cash));
+            avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(user.colorHost));
         } else avatar.material.SetColor("_TeamColor", (Color)TeamColorsConfig.Instance.GetTeamColor(Team.TEAM_2).color);
 
-        rankName.text = Localization.Get("rank.name_" + user.gameScore);
+        rankName.text = Localization.Get("rank.name_" + user.rank);
         // The rank number picks both the localisation key and the texture path, e.g. rank 5 loads
         // "Ranks/rank_5".
-        rank.mainTexture = ResourcesHelper.LoadTexture("Ranks/rank_" + user.gameScore) as Texture2D;
+        rank.mainTexture = ResourcesHelper.LoadTexture("Ranks/rank_" + user.rank) as Texture2D;
 
         if (rank.material == null)
         {

@@ -1600,7 +1600,7 @@ public class GUIController : MonoBehaviour
             popup.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = Game.toPlayer.Name;
 
             UITexture textureAvatar = popup.GetComponentInChildren<UITexture>();
-            textureAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(Game.toPlayer.availableItem).SpriteLoader;
+            textureAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(Game.toPlayer.avatarId).SpriteLoader;
 
             if (textureAvatar.material == null)
             {
@@ -1609,7 +1609,7 @@ public class GUIController : MonoBehaviour
                 textureAvatar.material = tempMaterial;
             }
 
-            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(Game.toPlayer.Cash);
+            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(Game.toPlayer.colorHost);
 
             // White is taken as no team color, so a fixed team color is used instead: team 1 for
             // state 2, team 2 for state 1.
@@ -1630,7 +1630,7 @@ public class GUIController : MonoBehaviour
             popup.GetComponent<AcceptOrDeclinePrefabController>().NickName.text = Game.toPlayer.Name;
 
             UITexture textureAvatar = popup.GetComponentInChildren<UITexture>();
-            textureAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(Game.toPlayer.availableItem).SpriteLoader;
+            textureAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(Game.toPlayer.avatarId).SpriteLoader;
 
             if (textureAvatar.material == null)
             {
@@ -1639,7 +1639,7 @@ public class GUIController : MonoBehaviour
                 textureAvatar.material = tempMaterial;
             }
 
-            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(Game.toPlayer.Cash);
+            Color color = TeamColorsConfig.Instance.GetTeamColorByUID(Game.toPlayer.colorHost);
 
             if (color != Color.white)
             {

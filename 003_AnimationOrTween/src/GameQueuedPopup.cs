@@ -37,7 +37,7 @@ public class GameQueuedPopup : MonoBehaviour
             avatarMy.material = _material;
         }
         avatarMy.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
-        avatarOpponent.mainTexture      = AvatarsConfig.instance.GetAvatarByUID(m_GameReference.toPlayer.availableItem).SpriteLoader;
+        avatarOpponent.mainTexture      = AvatarsConfig.instance.GetAvatarByUID(m_GameReference.toPlayer.avatarId).SpriteLoader;
         if (avatarOpponent.material == null)
         {
             Material _material  = new Material(avatarOpponent.shader);
@@ -47,7 +47,7 @@ public class GameQueuedPopup : MonoBehaviour
 
         // White from the colour lookup is treated as "no usable colour", and the opponent then
         // falls back to the TEAM_2 versus colour.
-        Color _teamColor    = TeamColorsConfig.Instance.GetTeamColorByUID(m_GameReference.toPlayer.Cash);
+        Color _teamColor    = TeamColorsConfig.Instance.GetTeamColorByUID(m_GameReference.toPlayer.colorHost);
         if (_teamColor != Color.white)
         {
             avatarOpponent.material.SetColor("_TeamColor", _teamColor);

@@ -90,7 +90,7 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 	public int serverLevel
 	{
 		// These accessors throw if gameDetails or its setup or opponent was never received.
-		get { return gameDetails.opponent.upgradelevel; }
+		get { return gameDetails.opponent.level; }
 	}
 	// game details
 	public int d_SET_GameWaitTime
@@ -107,7 +107,7 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 	}
 	public int d_OPP_Picture
 	{
-		get { return gameDetails.opponent.availableItem; }
+		get { return gameDetails.opponent.avatarId; }
 	}
 	public int d_OPP_UserID
 	{
@@ -162,7 +162,7 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 			PreferencesResponse profile = toPlayer;
 			return new Opponent {
 				player = new OpponentPlayer { id = userId },
-				rank = new OpponentRank { name = profile.gameScore.ToString(), elo = profile.eo, level = profile.upgradelevel, wins = profile.matchmadeRank, losses = profile.gemcount },
+				rank = new OpponentRank { name = profile.rank.ToString(), elo = profile.elo, level = profile.level, wins = profile.wins, losses = profile.losses },
 				socialUser = new OpponentSocialUser { uid = userId.ToString() },
 			};
 		}
@@ -192,8 +192,8 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 	public int opponentId { get { return iAmCreator ? 1 : 2; } }
 	// The opponent: id "u", name "name", profile "d"/"o" (avatar, colour).
 	public string opponentName { get { return name ?? string.Empty; } }
-	public OpponentRecord MyOpponent { get { return new OpponentRecord { Avatar = new OpponentAvatar { Name = name, UID = toPlayer.availableItem } }; } }
-	public OpponentAccount OpponentUser { get { return new OpponentAccount { Profile = new OpponentProfile { name = name, avatarImage = toPlayer.availableItem, avatarId = toPlayer.Cash } }; } }
+	public OpponentRecord MyOpponent { get { return new OpponentRecord { Avatar = new OpponentAvatar { Name = name, UID = toPlayer.avatarId } }; } }
+	public OpponentAccount OpponentUser { get { return new OpponentAccount { Profile = new OpponentProfile { name = name, avatarImage = toPlayer.avatarId, avatarId = toPlayer.colorHost } }; } }
 	public BlitzPing pingResponce { get { return new BlitzPing { preferencesResponse = toPlayer }; } }
 
 	public GameReference() { }

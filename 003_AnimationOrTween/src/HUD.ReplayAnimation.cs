@@ -222,7 +222,7 @@ public partial class HUD : MonoBehaviour
 			else
 			{
 				playerLabel_label.text = string.Format(Localization.Get("const_SomeoneTurn"), NetworkController.Instance.Current.name);
-				playerLabel_texture.mainTexture = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem).SpriteLoader;
+				playerLabel_texture.mainTexture = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.avatarId).SpriteLoader;
 
 				Color teamPlayerColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.team);
 				// A team value of 0 falls back to the current team colour instead of the

@@ -54,16 +54,16 @@ public partial class HUD : MonoBehaviour
         }
         else if (NetworkController.Instance.currentGame != null)
         {
-            Texture opponentsTexture = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem).SpriteLoader;
+            Texture opponentsTexture = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.avatarId).SpriteLoader;
             Texture mascotTexture = AvatarsConfig.instance.GetCurrentAvatar().SpriteLoader;
 
-            Color avatar1Color = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.Cash);
+            Color avatar1Color = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.colorHost);
             Color avatar2Color = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 
             if (avatar1 != null)
             {
                 //0 - mascot, we need to set it to team color
-                if (NetworkController.Instance.Current.toPlayer.Cash == 0)
+                if (NetworkController.Instance.Current.toPlayer.colorHost == 0)
                     avatar1Color = TeamHelper.GetTeamColor(Team.TEAM_1);
 
                 // With an inverted mirror, the left avatar shows the local player and takes the
@@ -81,7 +81,7 @@ public partial class HUD : MonoBehaviour
             if (avatar2 != null)
             {
                 //0 - mascot, we need to set it to team color
-                if (NetworkController.Instance.Current.toPlayer.Cash == 0)
+                if (NetworkController.Instance.Current.toPlayer.colorHost == 0)
                     avatar1Color = TeamHelper.GetTeamColor(Team.TEAM_2);
 
                 avatar2.mainTexture = NetworkController.Instance.currentGame.isInvertedMirror ? opponentsTexture : mascotTexture;

@@ -187,8 +187,8 @@ public class LobbyGame : MonoBehaviour {
 	
 	public void UpdateOpponentAvatar()
 	{
-		// The avatar is looked up by toPlayer.availableItem, not by an opponent field.
-		opponentAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(game.toPlayer.availableItem).SpriteLoader;
+		// The avatar is looked up by toPlayer.avatarId, not by an opponent field.
+		opponentAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(game.toPlayer.avatarId).SpriteLoader;
 		// A material is created only when none is set, so the team color below is set on a
 		// material owned by this widget.
 		if (opponentAvatar.material == null)

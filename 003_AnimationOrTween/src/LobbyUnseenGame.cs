@@ -73,7 +73,7 @@ public class LobbyUnseenGame : MonoBehaviour
 
     public void UpdateOpponentAvatar()
     {
-        opponentAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(game.toPlayer.availableItem).SpriteLoader;
+        opponentAvatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(game.toPlayer.avatarId).SpriteLoader;
         if (opponentAvatar.material == null)
         {
             opponentAvatar.material = new Material(opponentAvatar.shader);

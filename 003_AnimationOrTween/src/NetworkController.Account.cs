@@ -45,7 +45,7 @@ public partial class NetworkController : MonoBehaviour
 					if (id != 0 && id != response.Id) {
 						LogOutLight();
 					}
-					Messenger.Broadcast<int, bool>("OnBalance", response.BoostersCount, false);
+					Messenger.Broadcast<int, bool>("OnBalance", response.balance, false);
 					ConnectionFailed = false;
 
 					IsAuthenticated = true;

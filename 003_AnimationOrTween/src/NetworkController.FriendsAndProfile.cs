@@ -306,7 +306,7 @@ public partial class NetworkController : MonoBehaviour
             // A 200 replaces both lists outright. An entry can land in both when accept is 1 and
             // requested is 2.
             case 200:
-                _friendsUpdated = r.Zeni;
+                _friendsUpdated = r.updateAt;
                 currentFriends.Clear();
                 currentFriendsRequsted.Clear();
                 foreach (var z in r.list)
@@ -352,7 +352,7 @@ public partial class NetworkController : MonoBehaviour
         switch (r.Code)
         {
             case 200:
-                _friendsUpdated = r.Zeni;
+                _friendsUpdated = r.updateAt;
                 currentFriends.Clear();
                 foreach (var z in r.list)
                 {
@@ -525,7 +525,7 @@ public partial class NetworkController : MonoBehaviour
                 case 200:
                     IsProfileDirty = false;
                     UpdateTutorialStateProgress(r);
-                    Messenger.Broadcast("OnBalance", r.BoostersCount, true);
+                    Messenger.Broadcast("OnBalance", r.balance, true);
                     break;
 
                 // 401 and 418 are ignored quietly here and need no assert, presumably handled
@@ -656,9 +656,9 @@ public partial class NetworkController : MonoBehaviour
                 // SyncProfile pushes them up instead.
                 if (PlayerPrefsExt.GetString("updated_at") == string.Empty)
                 {
-                    PlayerPrefsExt.SetInt("avatar_id", response.availableItem);
-                    PlayerPrefsExt.SetInt("color_host", response.Cash);
-                    PlayerPrefsExt.SetInt("color_guest", response.realCash);
+                    PlayerPrefsExt.SetInt("avatar_id", response.avatarId);
+                    PlayerPrefsExt.SetInt("color_host", response.colorHost);
+                    PlayerPrefsExt.SetInt("color_guest", response.colorGuest);
 
                     var stringTutorial = PlayerPrefsExt.GetString("Passed Challenges");
 
@@ -743,7 +743,7 @@ public partial class NetworkController : MonoBehaviour
                 if (!isLogin)
                 {
                     int oldLevel = PlayerPrefsExt.GetInt("level");
-                    int newLevel = response.upgradelevel;
+                    int newLevel = response.level;
 
                     if (newLevel > oldLevel)
                     {
@@ -751,15 +751,15 @@ public partial class NetworkController : MonoBehaviour
                     }
                 }
                 // The level each later answer is compared with.
-                PlayerPrefsExt.SetInt("level", response.upgradelevel);
+                PlayerPrefsExt.SetInt("level", response.level);
 
                 UpdateTutorialStateProgress(response);
 
                 // Stored as the "updatedAt" argument of the next SendPreferences. While it is 0 or
                 // less the argument is left out.
-                _LastPreferencesVersion = response.Zeni;
+                _LastPreferencesVersion = response.updateAt;
 
-                Messenger.Broadcast("OnBalance", response.BoostersCount, true);
+                Messenger.Broadcast("OnBalance", response.balance, true);
                 Messenger.Broadcast("OnPreferences");
                 // A sync queued earlier runs only after fresh preferences are applied, so the
                 // local values it sends already include the server merge. The flag is cleared so
@@ -775,17 +775,17 @@ public partial class NetworkController : MonoBehaviour
             case 304:
 
                 int userElo = PlayerPrefsExt.GetInt("elo");
-                int responseElo = response.eo;
+                int responseElo = response.elo;
 
                 // Uses the response rank as the default. With no stored rank, only an elo
                 // difference can trigger the update below.
-                int userRank = PlayerPrefsExt.GetInt("rank", response.gameScore);
-                int responseRank = response.gameScore;
+                int userRank = PlayerPrefsExt.GetInt("rank", response.rank);
+                int responseRank = response.rank;
 
                 if (userElo != responseElo || userRank != responseRank)
                 {
-                    PlayerPrefsExt.SetInt("elo", response.eo);
-                    PlayerPrefsExt.SetInt("rank", response.gameScore);
+                    PlayerPrefsExt.SetInt("elo", response.elo);
+                    PlayerPrefsExt.SetInt("rank", response.rank);
                     // Cached leaderboards depend on elo, so every ScoreboardType cache and
                     // timestamp is dropped. A rank-only change keeps them.
                     if (userElo != responseElo)

@@ -14,16 +14,16 @@ public partial class NetworkController : MonoBehaviour
     /// </summary>
     void SavePreferences(PreferencesResponse pr)
     {
-        PlayerPrefsExt.SetInt("rank", pr.gameScore);
-        PlayerPrefsExt.SetInt("games_won", pr.matchmadeRank);
-        PlayerPrefsExt.SetInt("games_lost", pr.gemcount);
+        PlayerPrefsExt.SetInt("rank", pr.rank);
+        PlayerPrefsExt.SetInt("games_won", pr.wins);
+        PlayerPrefsExt.SetInt("games_lost", pr.losses);
         PlayerPrefsExt.SetInt("ads_disable", pr.adFree);
-        PlayerPrefsExt.SetInt("level", pr.upgradelevel);
+        PlayerPrefsExt.SetInt("level", pr.level);
         PlayerPrefsExt.SetInt("next_level", pr.nextLevel);
         PlayerPrefsExt.SetInt("current_level", pr.currentLevel);
         // The stored key "progress_level" takes the value of cl2, not currentLevel.
         PlayerPrefsExt.SetInt("progress_level", pr.cl2);
-        PlayerPrefsExt.SetInt("elo", pr.eo);
+        PlayerPrefsExt.SetInt("elo", pr.elo);
         PlayerPrefsExt.SetInt("cards_per_game_count", pr.cardsPerGame);
         PlayerPrefsExt.SetInt("iap", pr.iap);
         PlayerPrefsExt.SetInt("games_started", pr.gamesStarted);

@@ -22,18 +22,18 @@ public class PlayerProfileInfo : MonoBehaviour
         this.profile = profile;
 
         username.text = this.profile.Name ?? string.Empty;
-        elo.text = this.profile.eo.ToString();
-        level.text = this.profile.upgradelevel.ToString();
+        elo.text = this.profile.elo.ToString();
+        level.text = this.profile.level.ToString();
         if (rankName != null)
         {
-            rankName.text = Localization.Localize("rank.name_" + this.profile.gameScore);
+            rankName.text = Localization.Localize("rank.name_" + this.profile.rank);
         }
 
         if (rankBigSprite != null)
         {
             // The rank number picks the texture, so every rank value sent needs a matching
             // "Ranks/rank_N" asset.
-            rankBigSprite.mainTexture = ResourcesHelper.GetAtlasTexture("Ranks/rank_" + this.profile.gameScore) as Texture2D;
+            rankBigSprite.mainTexture = ResourcesHelper.GetAtlasTexture("Ranks/rank_" + this.profile.rank) as Texture2D;
             // A material is made only when none is set, so an assigned shared material is kept and
             // reused.
             if (rankBigSprite.material == null)
@@ -44,10 +44,10 @@ public class PlayerProfileInfo : MonoBehaviour
             }
         }
 
-        wins.text = this.profile.matchmadeRank.ToString();
-        looses.text = this.profile.gemcount.ToString();
+        wins.text = this.profile.wins.ToString();
+        looses.text = this.profile.losses.ToString();
 
-        avatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(this.profile.availableItem).icon;
+        avatar.mainTexture = AvatarsConfig.instance.GetAvatarByUID(this.profile.avatarId).icon;
         if (avatar.material == null)
         {
             Material material = new Material(avatar.shader);
@@ -56,9 +56,9 @@ public class PlayerProfileInfo : MonoBehaviour
         }
         // A team id of 0 means no team was chosen, so the avatar falls back to the first team's
         // colour.
-        if (this.profile.Cash != 0)
+        if (this.profile.colorHost != 0)
         {
-            avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(this.profile.Cash));
+            avatar.material.SetColor("_TeamColor", TeamColorsConfig.Instance.GetTeamColorByUID(this.profile.colorHost));
         }
         else
         {

@@ -346,13 +346,13 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 				return;
 			}
 			
-			var opponentInfo = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem);
+			var opponentInfo = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.avatarId);
 			var myInfo = AvatarsConfig.instance.GetCurrentAvatar(); 
-			var opponentColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.Cash);
+			var opponentColor = TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.colorHost);
 			var myColor = TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 			if (team == Team.TEAM_1)
 			{
-				if(NetworkController.Instance.Current.toPlayer.Cash == 0)
+				if(NetworkController.Instance.Current.toPlayer.colorHost == 0)
 					opponentColor = TeamHelper.GetTeamColor(Team.TEAM_1);
 				mainTexture = NetworkController.Instance.currentGame.hasFlag ? myInfo.SpriteLoader : opponentInfo.SpriteLoader;
 				var teamColor = NetworkController.Instance.currentGame.hasFlag ? myColor : opponentColor;
@@ -360,7 +360,7 @@ public class ReinforcementContentPrefab : MonoBehaviour {
 			}
 			else if (team == Team.TEAM_2)
 			{
-				if(NetworkController.Instance.Current.toPlayer.Cash == 0)
+				if(NetworkController.Instance.Current.toPlayer.colorHost == 0)
 					opponentColor = TeamHelper.GetTeamColor(Team.TEAM_2);
 				mainTexture = NetworkController.Instance.currentGame.hasFlag ? opponentInfo.SpriteLoader : myInfo.SpriteLoader;
 				var teamColor = NetworkController.Instance.currentGame.hasFlag ? opponentColor : myColor;

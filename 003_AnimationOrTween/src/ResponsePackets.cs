@@ -9,16 +9,16 @@ public class PreferencesResponse : CommonResponse
     public int Id = 0;
     public string Name = null;
     public string ProfileName = null;
-    public int BoostersCount = 0;
-    public int availableItem = 0;
+    public int balance = 0;
+    public int avatarId = 0;
     public int credits = 0;
-    public int Cash = 0;
-    public int realCash = 0;
-    public int gameScore = 0;
-    public int matchmadeRank = 0;
-    public int Zeni = 0;
+    public int colorHost = 0;
+    public int colorGuest = 0;
+    public int rank = 0;
+    public int wins = 0;
+    public int updateAt = 0;
     public PreferencesResponse[] Users = null;
-    public int gemcount = 0;
+    public int losses = 0;
     public int lemcount = 0;
     public string DeviceToken = null;
     public string ClientPlatform = null;
@@ -28,9 +28,9 @@ public class PreferencesResponse : CommonResponse
     /// </summary>
     public int AdAggressiveness = 0;
     /// <summary>
-    /// Whether Expansions are enabled
+    /// The player's rating points.
     /// </summary>
-    public int eo;
+    public int elo;
     /// <summary>
     /// Whether Expansions are containing cards.
     /// </summary>
@@ -40,7 +40,7 @@ public class PreferencesResponse : CommonResponse
     /// </summary>
     public int NerfLevel = 1;
     public int betalevel = 0;
-    public int upgradelevel = 0;
+    public int level = 0;
     public string CrimeRank = null;
     public bool CanGiftPacks = false;
     public int upgradegain = 0;
@@ -99,11 +99,11 @@ public class PreferencesResponse : CommonResponse
         }
         if(json.Contains("bc"))
         {
-            BoostersCount = (int)json["bc"];
+            balance = (int)json["bc"];
         }
         if(json.Contains("ai"))
         {
-            availableItem = (int)json["ai"];
+            avatarId = (int)json["ai"];
         }
         if(json.Contains("ci"))
         {
@@ -111,19 +111,19 @@ public class PreferencesResponse : CommonResponse
         }
         if(json.Contains("ch"))
         {
-            Cash = (int)json["ch"];
+            colorHost = (int)json["ch"];
         }
         if(json.Contains("cg"))
         {
-            realCash = (int)json["cg"];
+            colorGuest = (int)json["cg"];
         }
         if(json.Contains("rk"))
         {
-            gameScore = (int)json["rk"];
+            rank = (int)json["rk"];
         }
         if(json.Contains("z"))
         {
-            Zeni = (int)json["z"];
+            updateAt = (int)json["z"];
         }
         if(json.Contains("us"))
         {
@@ -133,11 +133,11 @@ public class PreferencesResponse : CommonResponse
         }
         if(json.Contains("w"))
         {
-            matchmadeRank = (int)json["w"];
+            wins = (int)json["w"];
         }
         if(json.Contains("l"))
         {
-            gemcount = (int)json["l"];
+            losses = (int)json["l"];
         }
         if(json.Contains("f"))
         {
@@ -158,7 +158,7 @@ public class PreferencesResponse : CommonResponse
         }
         if (json.Contains("eo")) 
         {
-            eo = (int)json["eo"];
+            elo = (int)json["eo"];
         }
         if (json.Contains("ex"))
         {
@@ -174,7 +174,7 @@ public class PreferencesResponse : CommonResponse
         }
         if (json.Contains("ul"))
         {
-            upgradelevel = (int)json["ul"];
+            level = (int)json["ul"];
         }
         if (json.Contains("cm"))
         {

@@ -540,8 +540,8 @@ public class SetupForm : MonoBehaviour
 		}
 		else
 		{
-			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(wantToPlayUser.availableItem).SpriteLoader;
-			var enemyColor = TeamColorsConfig.Instance.GetTeamColorByUID(wantToPlayUser.Cash);
+			avatarOpponent.mainTexture = AvatarsConfig.instance.GetAvatarByUID(wantToPlayUser.avatarId).SpriteLoader;
+			var enemyColor = TeamColorsConfig.Instance.GetTeamColorByUID(wantToPlayUser.colorHost);
 
 			if (avatarOpponent.material == null)
 			{
@@ -563,9 +563,9 @@ public class SetupForm : MonoBehaviour
 
 			opponentStatsContainer.SetActive(true);
 			nicknameOpponent.text = wantToPlayUser.Name;
-			winsOpponent.text = wantToPlayUser.matchmadeRank.ToString();
-			losesOpponent.text = wantToPlayUser.gemcount.ToString();
-			rankOpponent.spriteName = "rank_small_" + wantToPlayUser.gameScore;
+			winsOpponent.text = wantToPlayUser.wins.ToString();
+			losesOpponent.text = wantToPlayUser.losses.ToString();
+			rankOpponent.spriteName = "rank_small_" + wantToPlayUser.rank;
 		}
 	}
 

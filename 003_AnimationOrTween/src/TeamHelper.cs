@@ -35,9 +35,9 @@ public class TeamHelper
       if ((team == Team.TEAM_1) || (team == Team.TEAM_2))
       {
         // A colour of zero means none was picked, so the team's main colour is used.
-        if (NetworkController.Instance.Current.toPlayer.Cash != 0)
+        if (NetworkController.Instance.Current.toPlayer.colorHost != 0)
         {
-          return TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.Cash);
+          return TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.colorHost);
         }
         else
         {

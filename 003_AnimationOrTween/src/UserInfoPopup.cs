@@ -316,15 +316,15 @@ public class UserInfoPopup : MonoBehaviour
 			//network mode			
 			if(NetworkController.Instance.currentGame == null) return;
 			
-			Texture avatarOpp = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.availableItem).SpriteLoader;
+			Texture avatarOpp = AvatarsConfig.instance.GetAvatarByUID(NetworkController.Instance.Current.toPlayer.avatarId).SpriteLoader;
 			Texture avatarOwn = AvatarsConfig.instance.GetDefaultAvatar().SpriteLoader;
-			Color teamColorOpp =  TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.Cash);
+			Color teamColorOpp =  TeamColorsConfig.Instance.GetTeamColorByUID(NetworkController.Instance.Current.toPlayer.colorHost);
 			Color teamColorOwn =  TeamHelper.GetTeamColor(GameController.Instance.OwnTeam);
 			
 			if(team == Team.TEAM_1) {
 				// An opponent colour uid of 0 falls back to the colour of the team this popup
 				// shows.
-				if(NetworkController.Instance.Current.toPlayer.Cash == 0)				
+				if(NetworkController.Instance.Current.toPlayer.colorHost == 0)				
 					teamColorOpp =  TeamHelper.GetTeamColor(Team.TEAM_1);
 				
 				// IsSender decides which side the local player sits on. As sender, TEAM_1 is the
@@ -340,7 +340,7 @@ public class UserInfoPopup : MonoBehaviour
 				avatar.material.SetColor("_TeamColor", _color);
 			}
 			else if(team == Team.TEAM_2) {
-				if(NetworkController.Instance.Current.toPlayer.Cash == 0)				
+				if(NetworkController.Instance.Current.toPlayer.colorHost == 0)				
 					teamColorOpp =  TeamHelper.GetTeamColor(Team.TEAM_2);
 				
 				avatar.mainTexture = NetworkController.Instance.currentGame.IsSender ? avatarOpp : avatarOwn;
@@ -452,19 +452,19 @@ public class UserInfoPopup : MonoBehaviour
 		visibleTab = tabPlayerProfile;
 		this.u = shownUserPreferenceResponse;
 		
-		elo.text = shownUserPreferenceResponse.eo.ToString();
-		level.text = shownUserPreferenceResponse.upgradelevel.ToString();
+		elo.text = shownUserPreferenceResponse.elo.ToString();
+		level.text = shownUserPreferenceResponse.level.ToString();
 		// The rank label and sprite are optional in the prefab, so each is filled only if
 		// assigned.
 		if (rankName != null) {
-			rankName.text = Localization.Localize("rank.name_" + shownUserPreferenceResponse.gameScore.ToString());
+			rankName.text = Localization.Localize("rank.name_" + shownUserPreferenceResponse.rank.ToString());
 		}
 		if (rankBigSprite != null) {
-			rankBigSprite.spriteName = "rank_" + shownUserPreferenceResponse.gameScore.ToString();
+			rankBigSprite.spriteName = "rank_" + shownUserPreferenceResponse.rank.ToString();
 		}
 		
-		wins.text = shownUserPreferenceResponse.matchmadeRank.ToString();
-		looses.text = shownUserPreferenceResponse.gemcount.ToString();
+		wins.text = shownUserPreferenceResponse.wins.ToString();
+		looses.text = shownUserPreferenceResponse.losses.ToString();
 	}
 	
 	void getLocalPlayerStats()
