@@ -80,9 +80,9 @@ public class DailyQuest : JsonInterface {
 /// </summary>
 public class DailyQuestsResponse : CommonResponse {
 	/// <summary>
-	/// The random seed
+	/// The server's time of the list, kept as the quests' last update
 	/// </summary>
-	public int seed;
+	public int serverTime;
 
 	/// <summary>
 	/// Time to new update (seconds)
@@ -120,7 +120,7 @@ public class DailyQuestsResponse : CommonResponse {
 
 		// Seeds
 		if ( json.Contains( "t" ) ) {
-			this.seed = ( int ) json["t"];
+			this.serverTime = ( int ) json["t"];
 		}
 
 		// Time to update

@@ -433,7 +433,7 @@ public partial class NetworkController : MonoBehaviour
                 {
 
                     currentRanks = response;
-                    Messenger.Broadcast<int>("OnRanks", response.upgradeRank);
+                    Messenger.Broadcast<int>("OnRanks", response.updatedAt);
 
                 }
                 break;

@@ -460,20 +460,20 @@ public partial class NetworkController : MonoBehaviour
 		if(response.Code == 200)
 		{
 			// The counters are set before the broadcast so that listeners read the new values.
-			Instance.TotalCountYourTurnGames = response.isFightActive;
-			Instance.TotalCountYourFriendRequests = response.placeholder;
+			Instance.TotalCountYourTurnGames = response.totalTurnGames;
+			Instance.TotalCountYourFriendRequests = response.totalPendingFriends;
 			
 			// The secret is passed in to read the news, and only after that is it handed to
 			// NotificationReadSecretKey.
-			Instance.TotalCountYourNotifications = News.Instance.DeserializeNews(response.news, response.packId);
-			News.Instance.NotificationReadSecretKey(response.packId);
+			Instance.TotalCountYourNotifications = News.Instance.DeserializeNews(response.news, response.secret);
+			News.Instance.NotificationReadSecretKey(response.secret);
 			
 			Messenger.Broadcast("OnIndicatorsUpdate");
 			
 			// The active-blitz event is sent only when the reply includes a blitz.
-			if( response.guildFightData != null )
+			if( response.blitz != null )
 			{
-				Messenger.Broadcast<GameReference>("OnUserHasActiveBlitz", response.guildFightData);
+				Messenger.Broadcast<GameReference>("OnUserHasActiveBlitz", response.blitz);
 			}
 		}
 	}

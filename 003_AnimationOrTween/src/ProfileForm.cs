@@ -250,7 +250,7 @@ public partial class ProfileForm : MonoBehaviour
 		buttonDailyQuests.startEvent=false;
 		buttonDailyQuests.isChecked = true;
 		buttonDailyQuests.startEvent=true;
-		lastUpdateDailyQuest = dailyQuestData.seed;
+		lastUpdateDailyQuest = dailyQuestData.serverTime;
 		timerForDailyQuest.StartTime = dailyQuestData.timeToUpdate;
 		// When the timer runs out, quests are requested again, which restarts this cycle.
 		timerForDailyQuest.timeoutCallback = SM_ShowTabDailyTabs;

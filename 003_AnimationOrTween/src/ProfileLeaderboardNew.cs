@@ -19,7 +19,7 @@ public class ProfileLeaderboardNew : MonoBehaviour
         // Rank 0 marks a player outside the ranking, so only "#" is shown.
         position.text = this.profile.Rank == 0 ? "#" : this.profile.Rank.ToString();
         username.text = this.profile.Name ?? string.Empty;
-        elo.text = this.profile.eo.ToString();
+        elo.text = this.profile.elo.ToString();
         level.text = this.profile.levels.ToString();
         if (rankName != null)
         {

@@ -50,7 +50,7 @@ public class ProfileTrophyInfo : Popup
             progress.parent.gameObject.SetActive(true);
 
             // ProgressPoints must not be zero, or the decimal division throws.
-            decimal percentage = ((decimal)trophy.progress) / ((decimal)trophy.ProgressPoints);
+            decimal percentage = ((decimal)trophy.progress) / ((decimal)trophy.maxScore);
             // A locked trophy never shows 100%: e.g. 10 of 10 gives 0.99, shown as 99%.
             if (percentage >= 1) // prevent to say user complete trophy when trophy state = 0
             {

@@ -255,7 +255,7 @@ public class PreferencesResponse : CommonResponse
 public class RanksResponse : CommonResponse
 {
     public int[] levelRanks = null;
-    public int upgradeRank = 0;
+    public int updatedAt = 0;
     // The ranks' version ("z"), sent back as updatedAt.
     public RanksResponse() : base() { }
     public override void FromJson(Hashtable json)
@@ -268,7 +268,7 @@ public class RanksResponse : CommonResponse
         }
         if(json.Contains("z"))
         {
-            upgradeRank = (int)json["z"];
+            updatedAt = (int)json["z"];
         }
     }
 }
@@ -278,7 +278,7 @@ public class RanksResponse : CommonResponse
 /// </summary>
 public class UserScoreboard : JsonInterface
 {
-    public int eo;
+    public int elo;
     /// <summary>
     /// true if has cards from expansion
     /// </summary>
@@ -300,7 +300,7 @@ public class UserScoreboard : JsonInterface
     {
         if(json.Contains("eo"))
         {
-            eo = (int)json["eo"];
+            elo = (int)json["eo"];
         }
         if (json.Contains("p"))
         {
@@ -332,7 +332,7 @@ public class UserScoreboard : JsonInterface
     /// </summary>
     public override void ToJsonObject(Hashtable json)
     {
-        json["eo"] = eo;
+        json["eo"] = elo;
         json["p"] = hasCards;
         json["n"] = Name;
         json["rk"] = Rank;
@@ -436,9 +436,9 @@ public class ShopResponse : CommonResponse
     /// <summary>
     /// Stays 5 unless the reply carries "ug".
     /// </summary>
-    public int numProducts = 5;
+    public int allowedExtraCardsQuantity = 5;
     public Product[] shopInfos = null;
-    public int CashAvailable = 0;
+    public int balance = 0;
     public int credits = 0;
     public string Expiration = null;
     public string ExpirationISO8601 = null;
@@ -473,7 +473,7 @@ public class ShopResponse : CommonResponse
         }
         if(json.Contains("t"))
         {
-            CashAvailable = (int)json["t"];
+            balance = (int)json["t"];
         }
         if(json.Contains("xt"))
         {
@@ -517,7 +517,7 @@ public class ShopResponse : CommonResponse
         }
         if(json.Contains("ug"))
         {
-            numProducts = (int)json["ug"];
+            allowedExtraCardsQuantity = (int)json["ug"];
         }
         if(json.Contains("updatedAt"))
         {
@@ -586,8 +586,8 @@ public class SocketConfigResponse : CommonResponse
 {
     public string SocketVersion;
     public string Host;
-    public int InteractionToken;
-    public int Policy = 0;
+    public int port;
+    public int secure_port = 0;
     public SocketConfigResponse() : base() { }
     public override void FromJson(Hashtable json)
     {
@@ -602,11 +602,11 @@ public class SocketConfigResponse : CommonResponse
         }
         if(json.Contains("it"))
         {
-            InteractionToken = (int)json["it"];
+            port = (int)json["it"];
         }
         if(json.Contains("policy"))
         {
-            Policy = (int)json["policy"];
+            secure_port = (int)json["policy"];
         }
     }
 }
@@ -690,7 +690,7 @@ public class TrophyDetails : JsonInterface
     /// <summary>
     /// Also known as targeted progress. Amount of progress that you'll need to complete trophy
     /// </summary>
-    public int ProgressPoints;
+    public int maxScore;
     /// <summary>
     /// Use on Android devices
     /// </summary>
@@ -774,7 +774,7 @@ public class TrophyDetails : JsonInterface
         }
         if(json.Contains("b"))
         {
-            ProgressPoints = (int)json["b"];
+            maxScore = (int)json["b"];
         }
         if(json.Contains("rw"))
         {
@@ -786,7 +786,7 @@ public class TrophyDetails : JsonInterface
         json["c"] = code;
         json["st"] = state;
         json["pg"] = progress;
-        json["b"] = ProgressPoints;
+        json["b"] = maxScore;
         json["rw"] = Rewards;
     }
 };
@@ -822,43 +822,42 @@ public class TrophiesResponse : CommonResponse
 }
 
 /// <summary>
-/// Specialized Response packet for parsing preloaded data when
-/// guildfight is active and user may not be on Guildfight list (but still eligible for award) OR
-/// user has earned booster reward guild fight pack as still unopened
+/// Specialized Response packet for the user's pending counts: games waiting for their turn, friend
+/// requests, the news' ids and an active blitz match
 /// </summary>
 public class UserPendingResponse : CommonResponse
 {
-    public int isFightActive = 0;
-    public int placeholder = 0;
-    public int packId = 0;
-    public GameReference guildFightData = null;
-    public System.Collections.ArrayList availablePacks = null;
-    public ArrayList news { get { return availablePacks ?? new ArrayList(); } }
+    public int totalTurnGames = 0;
+    public int totalPendingFriends = 0;
+    public int secret = 0;
+    public GameReference blitz = null;
+    public System.Collections.ArrayList newsIds = null;
+    public ArrayList news { get { return newsIds ?? new ArrayList(); } }
     public UserPendingResponse() : base() { }
     public override void FromJson(Hashtable json)
     {
         base.FromJson(json);
         if(json.Contains("gs"))
         {
-            isFightActive = (int)json["gs"];
+            totalTurnGames = (int)json["gs"];
         }
         if(json.Contains("fd"))
         {
-            placeholder = (int)json["fd"];
+            totalPendingFriends = (int)json["fd"];
         }
         if(json.Contains("bm"))
         {
-            guildFightData = ((Hashtable)json["bm"]).toObject<GameReference>();
+            blitz = ((Hashtable)json["bm"]).toObject<GameReference>();
         }
         if(json.Contains("ns"))
         {
-            packId = (int)json["ns"];
+            secret = (int)json["ns"];
         }
         if(json.Contains("br"))
         {
             // Kept as the raw decoded list, so its elements are not turned into typed objects
             // here.
-            availablePacks = (ArrayList)json["br"];
+            newsIds = (ArrayList)json["br"];
         }
     }
 }

@@ -403,9 +403,9 @@ public class ShopController : MonoBehaviour {
         // cards keeps only card-type products, matched by the enum name as a string.
         cards = new List<Product>(currentInventory.products).FindAll(delegate(Product obj) { return obj.type == ShopController.ProductType.card.ToString(); });
         
-        OnBalance(response.CashAvailable, false);
+        OnBalance(response.balance, false);
         
-        InitProducts (response.CashAvailable,true);
+        InitProducts (response.balance,true);
     }
 
     /// <summary>
@@ -427,7 +427,7 @@ public class ShopController : MonoBehaviour {
         // only hold cards this client can show.
         CardProfile[] profiles = Array.FindAll<CardProfile>(response.summary, delegate(CardProfile obj) { return ExtraCardsConfig.Instance.GetExtraCardsCardBySKU(obj.sku) != null; });
         
-        allowedExtraCardsQuantity = response.numProducts;
+        allowedExtraCardsQuantity = response.allowedExtraCardsQuantity;
         Messenger.Broadcast<int>("OnUpdateAllowedCardsCount", allowedExtraCardsQuantity);
 
         // Skips the cache write and the "OnSummary" broadcast when nothing changed. The

@@ -130,7 +130,7 @@ public class SocialController : MonoBehaviour {
 	{
 		// A score of 7 out of 10 gives 0.7, reported as 70. A score of 10 or more out of 10 is
 		// capped at 0.99, reported as 99. Fractions below 0.99 are rounded up, so 0.701 gives 71.
-		float preProgressTemp = (float)trophy.progress / (float)trophy.ProgressPoints;
+		float preProgressTemp = (float)trophy.progress / (float)trophy.maxScore;
 		
 		float preProgress = (preProgressTemp >= 1)? 0.99f: preProgressTemp;
 		

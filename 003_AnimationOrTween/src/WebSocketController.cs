@@ -458,8 +458,8 @@ public class WebSocketController : MonoBehaviour
         {
             led_server_name = response.Host;
             led_server_ip = response.Host;
-            led_port = response.InteractionToken;
-            led_secure_port = response.Policy;
+            led_port = response.port;
+            led_secure_port = response.secure_port;
         }
         else
         { 
