@@ -70,7 +70,7 @@ public class BlitzMatchListener : MonoBehaviour
 		// While a challenge or random popup is open, a notice whose UID differs from the one
 		// recorded by OnSetup is dropped.
 		if((GUIController.BlitzChallengePopup != null || GUIController.BlitzRandomPopup != null) 
-			&& (blitzSendedGameReference != null && blitzSendedGameReference.challengeId1 != gameReference.challengeId1))
+			&& (blitzSendedGameReference != null && blitzSendedGameReference.gameId != gameReference.gameId))
 		{
 			return;	
 		}
@@ -191,7 +191,7 @@ public class BlitzMatchListener : MonoBehaviour
 		} 
 		else
 		{
-			NetworkController.Instance.RejectBlitz(gameReference.challengeId1);
+			NetworkController.Instance.RejectBlitz(gameReference.gameId);
 			if (GUIController.Instance.GetCurrentView().type == ViewType.ExtraCards && ExtraCardsScreen.IsStartedSetup) 
 			{
 				Messenger.Broadcast("OnBlitzDeclined");
@@ -210,7 +210,7 @@ public class BlitzMatchListener : MonoBehaviour
 		// either way.
 		if (gameReference!=null && gameReference.gameCallback == 1)
 		{
-			NetworkController.Instance.RejectBlitz(gameReference.challengeId1);
+			NetworkController.Instance.RejectBlitz(gameReference.gameId);
 		}
 		gameReference = null;
 		blitzSendedGameReference = null;

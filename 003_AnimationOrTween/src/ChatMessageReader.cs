@@ -136,7 +136,7 @@ public class ChatMessageReader : MonoBehaviour {
         if (NetworkController.Instance.Current != null)
         {
             // Responses for any other game, or when there is no current game, are ignored.
-            if (response.g != NetworkController.Instance.Current.challengeId1) {
+            if (response.g != NetworkController.Instance.Current.gameId) {
 				return;
 			}
 		}
@@ -388,7 +388,7 @@ public class ChatMessageReader : MonoBehaviour {
         if (NetworkController.Instance.Current != null)
         {
             // An empty ping passes this check and then resets the unread count below.
-            if (response.ping.Length > 0 && Convert.ToInt32(response.ping[0].g) != NetworkController.Instance.Current.challengeId1)
+            if (response.ping.Length > 0 && Convert.ToInt32(response.ping[0].g) != NetworkController.Instance.Current.gameId)
             {
 				return;
 			} 

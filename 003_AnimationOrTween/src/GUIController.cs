@@ -1389,7 +1389,7 @@ public class GUIController : MonoBehaviour
 
         // Non-challenge games with a server id above 0, or challenges at state 3 or higher, enter
         // directly; other challenges show a made popup, and the rest show the queued popup.
-        if (Game.challengeId1 > 0 && !Game.isChallenge ||
+        if (Game.gameId > 0 && !Game.isChallenge ||
             Game.gameState >= 3 && Game.isChallenge)
         {
             EnterGame(Game);

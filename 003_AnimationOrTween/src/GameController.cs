@@ -1637,7 +1637,7 @@ public partial class GameController : MonoBehaviour {
 
 		_nextGameReference = NetworkController.Instance.GetUnansweredRematchChallenge();
 		// A rematch pointing at the current game is not offered as the next game.
-		if(_nextGameReference != null && _nextGameReference.challengeId1 == NetworkController.Instance.currentID)
+		if(_nextGameReference != null && _nextGameReference.gameId == NetworkController.Instance.currentID)
 			_nextGameReference = null;
 
 		if(_nextGameReference != null && IsInvoking("IM_CheckGameList"))
@@ -2799,7 +2799,7 @@ public partial class GameController : MonoBehaviour {
 			request.SetField("turnNumber", NetworkController.Instance.currentGame.mn);
 			request.SetField("moveNumber", actionsData.Count);
 			request.SetField("moveData", actionsData[actionsData.Count - 1].ToJsonString());
-			request.SetField("gameId", NetworkController.Instance.Current.challengeId1);
+			request.SetField("gameId", NetworkController.Instance.Current.gameId);
 			NetworkController.Instance.SM_YourMove(request);
 		}
 	}

@@ -12,8 +12,8 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 	public const int Quickmatch = 7;
 	public const int ChallengeRoom = 8;
 
-	private int turn;
-	private int stage;
+	private int storedGameId;
+	private int storedTurn;
 	public int userId;
 	public int challengeId;
 	public DateTime lastGameTime;
@@ -36,8 +36,8 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 	public bool isSelected;
 	
 	/// <summary>
-	/// Two records are equal when challengeId1 and gameState both match. Otherwise they sort by
-	/// sLastGameTime, then challengeId1, then gameState.
+	/// Two records are equal when gameId and gameState both match. Otherwise they sort by
+	/// sLastGameTime, then gameId, then gameState.
 	/// </summary>
 	public int CompareTo(GameReference other) {
 		// A null argument sorts before this record.
@@ -45,12 +45,12 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 			return 1;
 
 		// A null value means that this object is greater.
-		if (challengeId1 == other.challengeId1 && gameState == other.gameState) {
+		if (gameId == other.gameId && gameState == other.gameState) {
 			return 0;
 		} if (sLastGameTime != other.sLastGameTime) {
 			return sLastGameTime.CompareTo(other.sLastGameTime);
-		} else if (challengeId1 != other.challengeId1) {
-			return challengeId1.CompareTo(other.challengeId1);
+		} else if (gameId != other.gameId) {
+			return gameId.CompareTo(other.gameId);
 		} else {
 			return gameState.CompareTo(other.gameState);
 		}
@@ -73,15 +73,15 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
         }
     }
 
-	public int challengeId1 {
-		get { return turn; }
-		set { turn = value; }
+	public int gameId {
+		get { return storedGameId; }
+		set { storedGameId = value; }
 	}
-	public int challengeId2
+	public int currentTurn
 	{
-		// Returns 0 whenever challengeId1 is not positive, whatever value was stored.
-		get { return turn > 0 ? stage : 0; }
-		set { stage = value; }
+		// Returns 0 whenever gameId is not positive, whatever value was stored.
+		get { return storedGameId > 0 ? storedTurn : 0; }
+		set { storedTurn = value; }
 	}
 	public bool canBePlayer2
 	{
@@ -212,8 +212,8 @@ public class GameReference : JsonInterface, IComparable<GameReference> {
 		if (json.Contains("d")) gameDetails = ((Hashtable)json["d"]).toObject<GameDetails>();
 		if (json.Contains("mp")) multiPlayer = (int)json["mp"];
 		if (json.Contains("ih")) opponentScore = (int)json["ih"];
-		if (json.Contains("i")) challengeId1 = (int)json["i"];
-		if (json.Contains("st")) challengeId2 = (int)json["st"];
+		if (json.Contains("i")) gameId = (int)json["i"];
+		if (json.Contains("st")) currentTurn = (int)json["st"];
 		if (json.Contains("un")) player2Start = (int)json["un"];
 		if (json.Contains("bm")) facebookInvite = (int)json["bm"] == 1;
 		if (json.Contains("wt")) blitzTimers = ((Hashtable)json["wt"]).toObject<BlitzTimers>();

@@ -290,12 +290,12 @@ public class LoadingScreen : MonoBehaviour
 	public void SM_SetTurn(GameReference gr)
 	{
 		UILabel turnLabel = this.LabelTurn;
-		int num = gr.challengeId2;
-		// Challenge values 5 and 6 show challengeId2 unchanged; every other value shows challengeId2
+		int num = gr.currentTurn;
+		// Challenge values 5 and 6 show currentTurn unchanged; every other value shows currentTurn
 		// + 1, so stored turn 0 reads as "1".
 		if (gr.challenge != 6 && gr.challenge != 5)
 		{
-			num = gr.challengeId2 + 1;
+			num = gr.currentTurn + 1;
 		}
 		turnLabel.text = num.ToString();
 	}

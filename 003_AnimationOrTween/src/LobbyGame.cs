@@ -48,7 +48,7 @@ public class LobbyGame : MonoBehaviour {
 		UpdateNumberOfCrowns();
 		UpdateIcons();
 		
-		labelGameId.text = game.challengeId1.ToString();
+		labelGameId.text = game.gameId.ToString();
 		
 		versusIconsSwitcher.IsRanked = game.isRanked;
 

@@ -505,7 +505,7 @@ public partial class NetworkController : MonoBehaviour
 							if (game.hasLogs) {
 								// A finished game with logs counts as unseen unless it is the game
 								// currently open in a running GameController.
-								if (game.challengeId1 != currentID || GameController.Instance == null) {
+								if (game.gameId != currentID || GameController.Instance == null) {
 									unseenGames.Add(game);
 								}
 							}
@@ -532,7 +532,7 @@ public partial class NetworkController : MonoBehaviour
 	
 	public int currentID {
 		get {
-			return _gameCurrent.challengeId1;
+			return _gameCurrent.gameId;
 		}
 	}
 
@@ -562,12 +562,12 @@ public partial class NetworkController : MonoBehaviour
 	
 	public bool EnterGame(GameReference game) {
 		_PendingGameReference = game;
-		return EnterGame(_BATTLE_PATH, game.challengeId1, null);
+		return EnterGame(_BATTLE_PATH, game.gameId, null);
 	}
 
 	public bool EnterGame(GameReference game, Callback callback) {
 		_PendingGameReference = game;
-		return EnterGame(_BATTLE_PATH, game.challengeId1, callback);
+		return EnterGame(_BATTLE_PATH, game.gameId, callback);
 	}
 	
 	private bool EnterGame(string path, int gameID, Callback callback) {

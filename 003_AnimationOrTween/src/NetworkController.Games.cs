@@ -77,7 +77,7 @@ public partial class NetworkController : MonoBehaviour
 
     public bool IsTargetCurrent(GameReference targetRef)
     {
-        return _gameCurrent.challengeId1 == targetRef.challengeId1 && _gameCurrent.serverId == targetRef.serverId;
+        return _gameCurrent.gameId == targetRef.gameId && _gameCurrent.serverId == targetRef.serverId;
     }
 
     #region CLEANUP
@@ -89,7 +89,7 @@ public partial class NetworkController : MonoBehaviour
         _requestGame = req;
         req.Clear();
         req.SetField("userId", PlayerPrefsExt.GetString("user_id"));
-        req.SetField("gameId", targetRef.challengeId1);
+        req.SetField("gameId", targetRef.gameId);
 
         req.Post<GameResponse>(
             BASE_URL + METHOD_CLEANUP_UNSEEN,
@@ -214,7 +214,7 @@ public partial class NetworkController : MonoBehaviour
         _requestGame = req;
         req.Clear();
 
-        req.SetField("gameId", matchRef.challengeId1);
+        req.SetField("gameId", matchRef.gameId);
         req.SetField("serverId", matchRef.serverId);
         // For a quick duel the encoded team comes from the source team (srcTeamID), while teamId
         // and teamSetup still use the selected team.
@@ -252,7 +252,7 @@ public partial class NetworkController : MonoBehaviour
         {
             case 200:
                 GameReference matchReference = new GameReference();
-                matchReference.challengeId1 = response.g;
+                matchReference.gameId = response.g;
                 matchReference.name = response.defender;
                 // The opponent's id, as the lobby's references carry it (the chat tells the authors apart by it).
                 if (response.d != null && response.d.opponent != null) matchReference.userId = response.d.opponent.Id;
@@ -306,7 +306,7 @@ public partial class NetworkController : MonoBehaviour
         _requestCancelGame = req;
         req.Clear();
 
-        req.SetField("gameId", targetRef.challengeId1);
+        req.SetField("gameId", targetRef.gameId);
         req.SetField("serverId", targetRef.serverId);
 
         // The cancel result is handled by OnGamesList, so the response is treated as a lobby list.
@@ -334,7 +334,7 @@ public partial class NetworkController : MonoBehaviour
         _requestCancelGame = req;
         req.Clear();
 
-        req.SetField("gameId", targetRef.challengeId1);
+        req.SetField("gameId", targetRef.gameId);
 
         // onComplete runs after the success handler for any status the server returns, but not
         // when the request itself fails through cleanupFail.
@@ -381,7 +381,7 @@ public partial class NetworkController : MonoBehaviour
         Request req = this.gameObject.AddComponent<Request>();
 
         req.Clear();
-        req.SetField("gameId", targetRef.challengeId1);
+        req.SetField("gameId", targetRef.gameId);
 
         req.Post<BlitzPingResponse>(
             BASE_URL + METHOD_BLITZ_ACCEPT,
@@ -416,7 +416,7 @@ public partial class NetworkController : MonoBehaviour
         Request req = this.gameObject.AddComponent<Request>();
 
         req.Clear();
-        req.SetField("gameId", targetRef.challengeId1);
+        req.SetField("gameId", targetRef.gameId);
 
         req.Post<BlitzIndexResponse>(
             BASE_URL + METHOD_BLITZ_PING,

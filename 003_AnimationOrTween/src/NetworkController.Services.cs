@@ -343,8 +343,8 @@ public partial class NetworkController : MonoBehaviour
 		// menu.
 		if( SceneLoader.IsGameLoaded() )
 		{
-			builder.AppendLine("-ID:" + instance.Current.challengeId1);
-			builder.AppendLine("-Turn:" + instance.Current.challengeId2);
+			builder.AppendLine("-ID:" + instance.Current.gameId);
+			builder.AppendLine("-Turn:" + instance.Current.currentTurn);
 			builder.AppendLine("-Mode:" + GameController.gameMode.ToString());
 			builder.AppendLine("-Online Mode:" + GameController.onlineGameMode.ToString());
 		}

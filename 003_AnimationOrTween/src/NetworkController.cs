@@ -992,7 +992,7 @@ public partial class NetworkController : MonoBehaviour
 
 	public void DeclineBlitzGame(GameReference game)
 	{
-		RejectBlitz(game.challengeId1);
+		RejectBlitz(game.gameId);
 	}
 
 	#endregion

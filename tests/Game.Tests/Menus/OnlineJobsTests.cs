@@ -334,7 +334,7 @@ namespace Game.Tests
 				string token;
 				using (HttpClient http = OtherDevice("user/login", "max@example.com", out token))
 				{
-					Post(http, "message/send", new Dictionary<string, string> { ["authtoken"] = token, ["gameId"] = NetworkController.Instance.Current.challengeId1.ToString(), ["message"] = "good luck" });
+					Post(http, "message/send", new Dictionary<string, string> { ["authtoken"] = token, ["gameId"] = NetworkController.Instance.Current.gameId.ToString(), ["message"] = "good luck" });
 				}
 				Assert.True(PlayerLoop.RunUntil(() => chat.countMessagesToRead == 1, 10f));
 

@@ -89,7 +89,7 @@ namespace Game.Tests
 			Assert.Equal(200, setup.Code);
 			Assert.True(lobby.isComplexUpdate);
 			GameReference game = Assert.Single(lobby.games);
-			Assert.Equal(setup.g, game.challengeId1);
+			Assert.Equal(setup.g, game.gameId);
 			Assert.Equal((int)Constants.GameStatus.WAITING_FOR_OPPONENT, game.status);
 			Assert.Equal(1, game.challengeType);
 		}
