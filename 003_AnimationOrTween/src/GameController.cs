@@ -2632,7 +2632,7 @@ public partial class GameController : MonoBehaviour {
 	private void Load(GameData gameData) {
 		TeamId1 = gameData.player1Team;
 		TeamId2 = gameData.player2Team;
-		numberCurrentTurn = gameData.state;
+		numberCurrentTurn = gameData.turnNumber;
 
 		deck1 = Deck.CreateBaseDeck(TeamId1);
 		deck1.LoadFromDeckDataJson(gameData.myHand.deck);

@@ -4,7 +4,7 @@ using System.Collections;
 
 public class GameData : JsonInterface
 {
-    public int state;
+    public int turnNumber;
     public Hand myHand;
     public Hand opponentHand;
     public Map map;
@@ -48,9 +48,9 @@ public class GameData : JsonInterface
         if (json.Contains("nm2"))
             opponentName = (string)json["nm2"];
 
-        // The server sends the state under the key "tn".
+        // The server sends the turn number under the key "tn".
         if (json.Contains("tn"))
-            state = (int)json["tn"];
+            turnNumber = (int)json["tn"];
 
         if (json.Contains("ic"))
             isMultiplayer = (bool)json["ic"];
@@ -87,7 +87,7 @@ public class GameData : JsonInterface
         json["nm1"] = gameName;
         json["nm2"] = opponentName;
 
-        json["tn"] = state;
+        json["tn"] = turnNumber;
 
         json["ic"] = isMultiplayer;
         json["a1"] = myID;

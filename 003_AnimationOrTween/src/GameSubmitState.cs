@@ -83,7 +83,7 @@ public class GameSubmitState : StateBase
                     HotSeatController.Instance.currentHotSeatData.opponentHand.deck = gameController.CurrentDeck.SaveToDeckDataJson();
                 }
                 // Saved as the next turn's number, so loading resumes with the other player.
-                HotSeatController.Instance.currentHotSeatData.state = GameController.Instance.numberCurrentTurn + 1;
+                HotSeatController.Instance.currentHotSeatData.turnNumber = GameController.Instance.numberCurrentTurn + 1;
                 // Saved as true when TEAM_1 just played, false otherwise.
                 HotSeatController.Instance.currentHotSeatData.isFirstPlayer = gameController.CurrentTeam != Team.TEAM_1;
                 HotSeatController.Instance.currentHotSeatData.map = this.currentMapBackup;
