@@ -58,17 +58,17 @@ public class CardSwappedController : MonoBehaviour {
 			cardTexture.material.mainTexture = ResourcesHelper.Load(teamConfig.LargeIcon, typeof(Texture)) as Texture;
 		}
 		else {
-			cardTexture.material.mainTexture = ResourcesHelper.Load(PathTexture, typeof(Texture)) as Texture;
-
 			label.GetComponent<UILocalize>().key = DescriptionKey;
 
-			// A UITexture with no material gets its own, so the _TeamColor tint below has a
-			// material to write to.
+			// A UITexture with no material gets its own, so the image and the _TeamColor tint below
+			// have a material to write to.
 			if (cardTexture.material == null) {
 				Material m = new Material(cardTexture.shader);
 				m.mainTexture = cardTexture.mainTexture;
 				cardTexture.material = m;
 			}
+
+			cardTexture.material.mainTexture = ResourcesHelper.Load(PathTexture, typeof(Texture)) as Texture;
 
 			cardTexture.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(GameController.Instance.CurrentTeam));
 		}
