@@ -33,15 +33,13 @@ public class NewExtraCardDescriptionPopup : MonoBehaviour {
 		front.transform.parent = transform;
 		Card card = front.GetComponent<Card>();
 
-        // Sets the texture on the existing material before the null check, so a material must
-        // already be assigned.
-        imageTexture.material.mainTexture = ResourcesHelper.Load(extraCardConfig.largeIcon) as Texture;
-
 		if (imageTexture.material == null) 
 		{
 			imageTexture.material = new Material(imageTexture.shader);
 			imageTexture.material.mainTexture = imageTexture.mainTexture;
 		}
+
+        imageTexture.material.mainTexture = ResourcesHelper.Load(extraCardConfig.largeIcon) as Texture;
 		
 		imageTexture.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
 		
