@@ -33,6 +33,7 @@ public class CraftCardPrefab : MonoBehaviour {
     public void Init(Product prod)
     {
         _product = prod;
+        _cardProfile = ShopController.Instance.GetCardStats(prod.sku);
 
         Init();
     }
@@ -53,8 +54,6 @@ public class CraftCardPrefab : MonoBehaviour {
         // with no colon throws.
         sprite.spriteName = config.icon.Split(':')[1];
         sprite.material.SetColor("_TeamColor", TeamHelper.GetTeamColor(Team.TEAM_1));
-        // Uses _cardProfile, which only Init(CardProfile) sets, so the Init(Product) path throws
-        // on a fresh instance.
         amount = _cardProfile.amountValue;
         indicator.LablelValue = amount - cardsInSlotsCount;
     }
