@@ -96,11 +96,11 @@ public class CreateUnitCommand:GameCommand
         if (instance != null)
         {
             var unit = instance.GetComponent<BaseUnit>();
-            if (unit != null)
+            if (unit != null && !(unit is UnitPointer || unit.identifier == "artifactdamager"))
             {
                 // Undo must run newest-first: only the most recent ordinary unit may be reverted,
-                // and anything else throws. A pointer or damager whose ID equals lastUID also
-                // lowers it.
+                // and anything else throws. Pointers and damagers took their IDs from uidCounter
+                // and leave lastUID alone.
                 if (unit.ID == BaseUnit.lastUID)
                 {
                     BaseUnit.lastUID -= 1;
