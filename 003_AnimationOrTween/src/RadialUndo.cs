@@ -155,7 +155,7 @@ public class RadialUndo : MonoBehaviour {
 
     void setCurrentUndoCountingIndicator() {
         int undoSegmentsFilledCount = GameController.Instance.GetDoableCount();
-        if (!GameController.IsInReplayMode && !GameController.Instance.IsGameOver()) {
+        if (GameController.IsInReplayMode && !GameController.Instance.IsGameOver()) {
             for (int i = segmentsCount - 1; i >= 0; i--) {
                 radialSegments[i].color = usedSegmentColor;
             }

@@ -52,6 +52,8 @@ namespace Game.Tests
 				Program.Tap("click \"HUD(Clone)/slot3/CardView(Clone)\"");
 				Program.Tap("click \"Hex - (1, 2)\"");
 				PlayerLoop.RunSeconds(2f);
+				Assert.Equal("1", Program.Find("HUD(Clone)/undoButton/label").GetComponent<UILabel>().text); // the undo button counts the action and takes a tap
+				Assert.True(Program.Find("HUD(Clone)/undoButton/buttonUndo").GetComponent<BoxCollider>().enabled);
 				Program.Tap("click HUD(Clone)/undoButton/buttonUndo");
 				PlayerLoop.RunSeconds(2f);
 				Assert.Equal("Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
