@@ -624,8 +624,8 @@ public class TutorialAI : MonoBehaviour
 			if ( (string.IsNullOrEmpty(p_message.messageText) == false) && (HUD.Instance != null) ) 
 			{
 				HUD.Instance.ShowSpeechBoard(p_message.messageText);
-				OnMessageDone(p_message);
 			}
+			OnMessageDone(p_message);
 		}
 		else if( p_message.Type == TutorialMessage.TutorialMessageType.SWITCHER )
 		{
@@ -645,7 +645,7 @@ public class TutorialAI : MonoBehaviour
 				// the cards panel is opened.
 				showNextMessageSwitcher = () => OnMessageDone(p_message);
 			}
-			else if ( (string.IsNullOrEmpty(p_message.messageText) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated == false )	
+			else
 			{
 				OnMessageDone(p_message);
 			}
@@ -662,7 +662,7 @@ public class TutorialAI : MonoBehaviour
 				showNextMessageAction = () => { IsMessageShowing = false; isActing = false; };
 				showNextMessageSwitcher = () => OnMessageDone(p_message);
 			}
-			else if ( (string.IsNullOrEmpty(p_message.messageText) == false) && (HUD.Instance != null) && HUD.Instance.IsExtraPanelActivated )
+			else
 			{
 				OnMessageDone(p_message);
 			}
