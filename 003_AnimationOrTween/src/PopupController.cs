@@ -37,9 +37,10 @@ public class PopupController : MonoBehaviour
 
     void OnDisable()
     {
-        // This clears the flag even when other popups are still open, and the count is lowered
-        // only on a close message.
+        // This clears the flag even when other popups are still open. The count is lowered here, so
+        // a popup closed or disabled any way gives back its place.
         isPopupOpen = false;
+        openedPopupCount--;
         Messenger.RemoveListener("ClosePopup", ClosePopupAsync);
     }
 
@@ -58,9 +59,8 @@ public class PopupController : MonoBehaviour
 
     private void ClosePopupAsync()
     {
-        // One close message reaches every open popup's listener, so each of them is destroyed and
-        // counted down.
-        openedPopupCount--;
+        // One close message reaches every open popup's listener, so each of them is destroyed (and
+        // counted down as it is disabled).
         Destroy(gameObject);
     }
 }
