@@ -89,8 +89,7 @@ public class TutorialAction : GameActionData
 
     public void JudgeUnitPreMessages(GameAction action)
     {
-        // Passes PostMessages, not UnitPreMessages, to the tutorial AI.
-        TutorialAI.Instance.ShowMessages(PostMessages);
+        TutorialAI.Instance.ShowMessages(UnitPreMessages);
     }
 
     public void JudgePostMessages()
