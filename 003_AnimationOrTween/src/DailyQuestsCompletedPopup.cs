@@ -54,12 +54,13 @@ public class DailyQuestsCompletedPopup : MonoBehaviour
 
         for (int i = 0; i < _quests.size; i++)
         {
-            // The callback runs after the fade-out, when i has already moved on, so it reads
-            // _quests at a later index, which can be past the last quest.
+            // The callback runs after the fade-out, when i may have moved on, so it keeps this
+            // iteration's quest.
+            DailyQuest quest = _quests[i];
             EventDelegate.Add(TweenAlpha.Begin(gameObject, 0.3f, 0f).onFinished, () =>
             {
-                Init(_quests[i]);
-                CompleatedDailyQuestsContainer.Shared.quests.Remove(_quests[i]);
+                Init(quest);
+                CompleatedDailyQuestsContainer.Shared.quests.Remove(quest);
 
                 TweenAlpha.Begin(gameObject, 0.3f, 1f);
             }, true);

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using StandInPlayer;
 using UnityEngine;
 using UnityEngine.Internal;
@@ -149,6 +151,29 @@ namespace Game.Tests
 				Assert.Equal(GameState.Won, GameController.Instance.CurrentGameState);
 				Assert.Equal(hand, Hand()); // the sent turn kept the undone card in the hand
 				Assert.NotNull(GameObject.Find("SubmitVictory(Clone)"));
+			}
+		}
+
+		// Job 18 in a match: the challenger resigns from a second device, the won game completes the day's quest to win one,
+		// and its popup shows; a tap closes the popup before it has faded to the quest: that quest is done with all the same.
+		[Fact]
+		public void AQuestPopupClosedAtOnceIsDoneWithItsQuest()
+		{
+			using (Play play = new Play(true))
+			{
+				play.MainMenu();
+				Menu.AcceptChallenge("max", "lou");
+				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("HUD(Clone)") != null, 20f));
+				string token;
+				using (HttpClient http = OnlineJobsTests.OtherDevice("user/login", "max@example.com", out token))
+				{
+					OnlineJobsTests.Post(http, "game/submit", new Dictionary<string, string> { ["authtoken"] = token, ["gameId"] = NetworkController.Instance.Current.gameId.ToString(), ["victory"] = "-1" });
+				}
+				Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("DailyQuestsCompleted(Clone)") != null, 20f));
+				PlayerLoop.RunSeconds(0.1f);
+				Program.Tap("send DailyQuestsCompleted(Clone) SM_OnClick");
+				PlayerLoop.RunSeconds(1f);
+				Assert.Empty(CompleatedDailyQuestsContainer.Shared.quests);
 			}
 		}
 	}

@@ -210,7 +210,7 @@ namespace Game.Tests
 		}
 
 		// Another player's device: posts straight to the server stand-in and returns its session token.
-		static HttpClient OtherDevice(string path, string email, out string token)
+		internal static HttpClient OtherDevice(string path, string email, out string token)
 		{
 			string host = Environment.GetEnvironmentVariable("GAME_HOSTS").Split(',')[0].Split('=')[1];
 			HttpClient http = new HttpClient { BaseAddress = new Uri(host + "/public/") };
@@ -219,7 +219,7 @@ namespace Game.Tests
 			return http;
 		}
 
-		static string Post(HttpClient http, string path, Dictionary<string, string> fields)
+		internal static string Post(HttpClient http, string path, Dictionary<string, string> fields)
 		{
 			return http.PostAsync(path, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
 		}
