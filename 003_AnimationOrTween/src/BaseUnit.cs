@@ -1854,8 +1854,8 @@ public partial class BaseUnit : BaseMessenger
 
 		int count = execAbilities.Count;
 		// Counts down once per ability that completes. The callback runs after the last one, but
-		// only if every listed ability calls final. Abilities that are switched off are skipped
-		// and never count down, so the callback may never fire.
+		// only if every active ability calls final. Abilities that are switched off are skipped
+		// and count down at once.
 		Callback final = delegate
 		{
 			count--;
@@ -1872,6 +1872,8 @@ public partial class BaseUnit : BaseMessenger
 				execAbility.refValue = arg;
 				execAbility.ApplyAbility(sender, this, final);
 			}
+			else
+				final();
 		}
 
 	}
