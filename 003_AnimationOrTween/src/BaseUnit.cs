@@ -1468,9 +1468,9 @@ public partial class BaseUnit : BaseMessenger
 		HealthBase = data.health;
 		CurrentHealth = data.currentHealth;
 		isObstacle = data.isObstacle;
-		// Goes through the setter, which does nothing for neutral units and for the local team, so
-		// the stored flag may not change for them.
-		isVisibleForOpponent = data.isVisibleForOpponent;
+		// Writes the backing field directly, as the default data does: the setter does nothing while
+		// the team (set below) is still neutral. Start hides an enemy unit that is not visible.
+		mIsVisibleForOpponent = data.isVisibleForOpponent;
 		isKnockbackable = data.isKnockbackable;
 		isPullable = data.isPullable;
 		isEmpty = data.isEmpty;
