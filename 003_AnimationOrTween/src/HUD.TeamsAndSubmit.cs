@@ -181,7 +181,7 @@ public partial class HUD : MonoBehaviour
         // shown instead.
         if (team == GameController.Instance.OwnTeam
             || ShopController.Instance.AlreadyOwned("misc.spyglass" + ShopController.skuSuffix)
-            || NetworkController.Instance.currentGame.isCardDrop("token.Spyglass"))
+            || (NetworkController.Instance.currentGame != null && NetworkController.Instance.currentGame.isCardDrop("token.Spyglass")))
         {
             GameObject clone = (GameObject)GameObject.Instantiate(((GameObject)ResourcesHelper.Load("HUD/ReinforcementContentPrefab", typeof(GameObject))));
             ReinforcementContentPrefab reinforcement = clone.GetComponentInChildren<ReinforcementContentPrefab>();

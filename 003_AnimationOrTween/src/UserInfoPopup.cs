@@ -360,7 +360,7 @@ public class UserInfoPopup : MonoBehaviour
 	{
 		// The own reserves are always viewable. The opponent's reserves need the spyglass purchase
 		// or a Spyglass token in the current game; otherwise the spyglass offer opens instead.
-		if (team == GameController.Instance.OwnTeam || ShopController.Instance.AlreadyOwned("misc.spyglass" + ShopController.skuSuffix) || NetworkController.Instance.currentGame.isCardDrop("token.Spyglass")) {
+		if (team == GameController.Instance.OwnTeam || ShopController.Instance.AlreadyOwned("misc.spyglass" + ShopController.skuSuffix) || (NetworkController.Instance.currentGame != null && NetworkController.Instance.currentGame.isCardDrop("token.Spyglass"))) {
 			var reinforcementContentPrefab = UnityEngine.Object.Instantiate(ResourcesHelper.Load("HUD/ReinforcementContentPrefab", typeof(GameObject)) as GameObject) as GameObject;
 			reinforcementContentPrefab.GetComponentInChildren<ReinforcementContentPrefab>().Initialize(team);
 			

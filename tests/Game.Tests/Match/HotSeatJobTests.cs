@@ -85,6 +85,13 @@ namespace Game.Tests
 				Program.Tap("send Confirm(Clone) SM_OnYes");
 				PlayerLoop.RunSeconds(5f);
 				Assert.Equal("Knight/TEAM_1,Orc/TEAM_2,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
+
+				// A double tap on the other player's label (both taps inside 0.25 s, so no settling between), without the spyglass,
+				// offers the spyglass.
+				Program.Find("HUD(Clone)").SendMessage("SM_Team2LabelClicked");
+				Program.Find("HUD(Clone)").SendMessage("SM_Team2LabelClicked");
+				PlayerLoop.RunSeconds(1f);
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(SpyglassDescriptionPopup)));
 			}
 		}
 	}
