@@ -35,8 +35,9 @@ public class FeatureDescriptionPopup : MonoBehaviour
         //EDIT: hides Bonus label
         labelBonus.gameObject.SetActive(false);
         
-        // With no product for this id, p is null and reading its fields throws.
+        // With no product for this id, the buy and owned state waits for the next "OnProducts".
         Product p = ShopController.Instance.GetProduct(_config.sku);
+        if (p == null) return;
 				
         // Owned or enabled comes first and shows "owned" whatever the price.
         if (ShopController.Instance.AlreadyOwned(_config.sku) || p.status == 1)
