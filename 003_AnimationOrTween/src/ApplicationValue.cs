@@ -114,6 +114,8 @@ public class ApplicationValue : JsonInterface
     }
 
     public override void ToJsonObject(Hashtable json) {
+        // Read first: its lazy calculation may raise max, which is written below.
+        int match = this.match;
         if (this.earnedPoints != ApplicationValue.DEFAULT.earnedPoints) {
             json["a"] = this.earnedPoints;
         }
@@ -123,10 +125,8 @@ public class ApplicationValue : JsonInterface
         if (this.min != ApplicationValue.DEFAULT.min) {
             json["c"] = this.min;
         }
-        // Reading match here may trigger its lazy calculation and raise max, after max was already
-        // written.
-        if (this.match != ApplicationValue.DEFAULT.match) {
-            json["d"] = this.match;
+        if (match != ApplicationValue.DEFAULT.match) {
+            json["d"] = match;
         }
     }
 }
