@@ -191,16 +191,17 @@ public class GridManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The search uses the move range, raised to the attack rank if larger, otherwise to the
-	/// special range if larger. Example: move 2, rank 1, special 3 gives 3; move 2, rank 3, special
-	/// 4 gives 3.
+	/// The search uses the move range, raised to the attack rank if larger, then to the special
+	/// range if larger. Example: move 2, rank 1, special 3 gives 3; move 2, rank 3, special 4 gives
+	/// 4.
 	/// </summary>
 	public void ShowAvailableMoveAndAttack(BaseUnit unit) {
 		if(unit.IsAlive) {
 			int range = unit.MoveRange;
 			if(unit.AttackerRank > range) {
 				range = unit.AttackerRank;
-			}else if(unit.SpecialRange > range) {
+			}
+			if(unit.SpecialRange > range) {
 				range = unit.SpecialRange;
 			}
 			

@@ -68,6 +68,13 @@ namespace Game.Tests
 				Assert.True(PlayerLoop.RunUntil(() => TurnOf(Team.TEAM_1), 30f));
 				Assert.Equal("Knight/TEAM_1,Orc/TEAM_2,Stronghold/TEAM_1,Stronghold/TEAM_2", Units());
 				Assert.Equal(new[] { 102, 103 }, GameController.Instance.CurrentDeck.GetDrawableCards().Select(card => card.GetUID()).OrderBy(uid => uid)); // the undone card was saved in the hand
+				// The teleporter card (an extra card, job 9) on the knight: selected, the knight shows the teleport's reach
+				// beyond its move and attack.
+				Ability teleporter = CardDataCacheManager.Instance.GetCachedCardById(301).card_ability.Clone();
+				teleporter.Init();
+				teleporter.ApplyAbility(null, GridManager.Instance.Grid.GetCell(1, 2), null);
+				Program.Tap("click \"Hex - (1, 2)\"");
+				Assert.True(Program.Find("Hex - (5, 2)").GetComponent<TileBehaviour>().reticle.reticleSpecial.activeSelf);
 
 				// A later run: the hot-seat menu offers the saved game, and it goes on with the first player.
 				play.LaterRun();
