@@ -329,15 +329,14 @@ public class AISimple : MonoBehaviour, IAgent
 		}
 		if (attackingTroop.FlyRange > 0 )
 		{
-			// Flying units stop one tile before the last path tile. The path is at least 3 tiles
-			// long when first cached, but the removal above mutates the cached list itself, so a
-			// later call with the same pair within one round sees it one tile shorter.
+			// Flying units stop one tile before the last path tile (their own), so they make the
+			// first jump. The path is at least 3 tiles long when cached.
 			destination = path[path.Count - 2];
 		}else
 		{
-			// Walking units stop Speed tiles short of the last path tile, clamped to the path
-			// start. Example: with 7 tiles and Speed 3 this picks index 7 - 4 = 3; with 3 tiles
-			// and Speed 5 it picks index 0.
+			// The path runs from the target back to the attacker, so walking units stop Speed tiles
+			// short of the last path tile (their own), clamped to the target's. Example: with 7 tiles
+			// and Speed 3 this picks index 7 - 4 = 3; with 3 tiles and Speed 5 it picks index 0.
 			destination = path[path.Count - System.Math.Min(path.Count, (attackingTroop.Speed + 1))];
 		}
 		attackingTroop.ExecuteAbilities(destination);

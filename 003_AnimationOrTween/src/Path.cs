@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// An immutable path for the A* search: each AddStep returns a longer path that shares this one.
-/// Enumerating a path yields its steps from the first to the last.
+/// Enumerating a path yields its steps from the last back to the first (the start).
 /// </summary>
 public class Path<T> : IEnumerable<T>
 {
@@ -34,7 +34,6 @@ public class Path<T> : IEnumerable<T>
         {
             steps.Add(p.LastStep);
         }
-        steps.Reverse();
         return steps.GetEnumerator();
     }
 

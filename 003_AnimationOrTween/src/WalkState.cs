@@ -202,8 +202,8 @@ public class WalkState : StateBase
         {
             RecalculatePath(startTile);
         }
-        // Returns the last real tile point, before the end phantom; this assumes the curve is not
-        // empty.
+        // The curve runs from the destination back to the start, so this is the first tile the walk
+        // steps onto; this assumes the curve is not empty.
         return _curve[_curve.size - 3];
     }
 

@@ -60,7 +60,8 @@ namespace Game.Tests
 
 				Act(2, 2, 3, 2); // the knight hits the orc
 				Assert.Equal(2, Unit("Orc").CurrentHealth);
-				Act(1, 2, 0, 2); // the archer steps back
+				Act(1, 2, 0, 2); // the archer steps back: it walks west from its tile, and ends facing the way it walked
+				Assert.True(Mathf.Abs(Mathf.DeltaAngle(Unit("Archer").Rotation, 270f)) < 1f);
 				Program.Tap("send HUD(Clone) SM_SubmitTurn");
 				Program.Tap("send Confirm(Clone) SM_OnYes"); // one action point left unused
 				Assert.True(PlayerLoop.RunUntil(() => GameController.Instance.IsAITurn, 5f));

@@ -36,7 +36,7 @@ namespace Game.Tests
 			Tile start = grid.GetCell(0, 2), goal = grid.GetCell(4, 2);
 
 			Assert.Equal(4, PathFinder.Distance(start, goal));
-			Assert.Equal(new[] { start, goal }, new[] { PathFinder.FindPath(start, goal).First(), PathFinder.FindPath(start, goal).LastStep });
+			Assert.Equal(new[] { goal, start }, new[] { PathFinder.FindPath(start, goal).First(), PathFinder.FindPath(start, goal).Last() }); // from the goal back
 
 			grid.GetCell(2, 2).isClosed = false;
 			Assert.Equal(5, PathFinder.Distance(start, goal));
