@@ -84,11 +84,11 @@ public class News : MonoBehaviour
 		if (actionParams.Length > 1) {
 			
 			var type = actionParams [0].ToLowerInvariant();
-			var args = actionParams [1].ToLowerInvariant();
+			var args = actionParams [1];
 
 			switch (type) {
 			
-			case "view": GUIController.Instance.ShowScreen(args); break;
+			case "view": GUIController.Instance.ShowScreen(args.ToLowerInvariant()); break;
 			case "url": GameSettings.instance.OpenUrl(args); break;
 
 			default: DebugUtils.LogError("Invalid action type: "+type); break;
