@@ -127,8 +127,9 @@ public class CraftCardPrefab : MonoBehaviour {
 
         foreach (UIWidget widget in widgets)
         {
-            // Skips the button's tween target, whose color the button itself drives.
-            if (widget != gameObject.GetComponent<UIButton>().tweenTarget.GetComponent<UIWidget>())
+            // Skips the button's tween target, whose color the button itself drives, and widgets
+            // kept fully transparent, so they stay hidden.
+            if (widget != gameObject.GetComponent<UIButton>().tweenTarget.GetComponent<UIWidget>() && widget.color.a != 0)
             {
                 Color startColor = widget.color;
                 startColor.a = 1;
